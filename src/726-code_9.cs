@@ -16,11 +16,11 @@ internal sealed class StlLinkExporter : CommandBase
 
     public StlLinkExporter() : base(ResourceStrings.GetString(1582378219))
     {
-        phg(ResourceStrings.GetString(1582533309));
+        AssignLabel(ResourceStrings.GetString(1582533309));
         SetDescription(ResourceStrings.GetString(1582448309));
 
-        phm(typeof(ShapeScene));
-        phj(ResourceStrings2.StlLinkStatus());
+        AssignItemType(typeof(ShapeScene));
+        AssignCategory(ResourceStrings2.StlLinkStatus());
     }
 
     [System.Runtime.CompilerServices.SpecialName]

@@ -69,7 +69,7 @@ internal sealed class AcceptCommand : ComputeTask, IComputeJob, IDisposable
                     }
                 }
                 copy.Deselect(0u);
-                packResult.agyh(new ModelCommand(this.model, copy));
+                packResult.Add(new ModelCommand(this.model, copy));
             }
         }
         this.runningFlag = false;

@@ -56,7 +56,4 @@ internal sealed partial class AddDrainageHoleCommand
         float length = Math.Max((SceneState.GetAttachedSettings<FDrainageHoleSettings>() ?? SceneState.GetSupportProfile().DrainageHoleSettings).DiameterOutside, 0.1f);
         AppStartup.GetMainWindow().SceneView.AddNodeLine(slot.Source, slot.Source + slot.Destination * length, SceneState.GetSettings().NodeLineColor, 2f);
     }
-
-    /// <summary>The hover handler under the name the boolean hole tool uses.</summary>
-    public static void orl(ItemSlot slot) => OnSlotMessage(slot);
 }

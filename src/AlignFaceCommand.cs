@@ -11,11 +11,11 @@ internal sealed class AlignFaceCommand : CommandBase
 {
     public AlignFaceCommand() : base(ResourceStrings.GetString(1582489649))
     {
-        phg(ResourceStrings.GetString(1582529000));
-        phi(ResourceStrings.GetString(1582539258));
-        pge = 1120;
-        phm(typeof(cld));
-        phj(ResourceStrings2.mey());
+        AssignLabel(ResourceStrings.GetString(1582529000));
+        AssignTooltip(ResourceStrings.GetString(1582539258));
+        ToolbarOrder = 1120;
+        AssignItemType(typeof(cld));
+        AssignCategory(ResourceStrings2.mey());
     }
     public override string __na0691aff49f81f8ef09e4692()
     {
@@ -58,10 +58,10 @@ internal sealed class AlignFaceCommand : CommandBase
         RenderContext stl = selector.Model;
         Vector3 normal = selector.HitNormal;
         // Only mesh objects can be moved; other object types are left untouched.
-        if (stl.apyv() != default(ItemKind3))
+        if (stl.GetMode() != default(ItemKind3))
             return;
         AppHost.ajpy()?.pdd?.aage();
-        Vector3 zOffsetPosition = ComputeAlignOffset(stl.qwm().First().CreateFaceTriangle(selector.FaceId, stl.Id), normal);
+        Vector3 zOffsetPosition = ComputeAlignOffset(stl.GetMeshList().First().CreateFaceTriangle(selector.FaceId, stl.Id), normal);
         // A zero offset means the face already sits on a slice boundary, so no move is made.
         if (zOffsetPosition.Height == 0)
             return;

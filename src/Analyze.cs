@@ -303,10 +303,10 @@ internal sealed class GcodeTemplate
 
         text = text.Replace("m_types", value);
         text = text.Replace("m_bpps", n.ToString());
-        text = text.Replace("wz", (previewBuilder.auby / 1000f).ToString("0.00"));
+        text = text.Replace("wz", (previewBuilder.Volume / 1000f).ToString("0.00"));
         text = text.Replace("m_material", fP.PName);
-        text = text.Replace("wx", previewBuilder.aucd.ToString("0.0000"));
-        text = text.Replace("wy", previewBuilder.auci.ToString("0.0000"));
+        text = text.Replace("wx", previewBuilder.Weight.ToString("0.0000"));
+        text = text.Replace("wy", previewBuilder.Price.ToString("0.0000"));
         text = text.Replace("px", fM.PixelsX.ToString());
         text = text.Replace("py", fM.PixelsY.ToString());
         text = text.Replace("w", fM.SizeX.ToString("0.00"));

@@ -9,7 +9,7 @@ using System.Threading;
 internal static partial class AppStartup
 {
     /// <summary>Id of the thread that owns the windows.</summary>
-    public static int ackj => ownerThreadId;
+    public static int OwnerThreadId => ownerThreadId;
 
     /// <summary>The control factory (the start chain's ControlFactory).</summary>
     public static ControlFactory Controls => notifier;

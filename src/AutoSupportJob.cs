@@ -124,10 +124,10 @@ internal sealed class AutoSupportJob : BackgroundJob
             group.GetMeshes().Add(new MeshModel(mesh.GetColor(), faces));
         }
         // The model's support or no-support region (its first mesh's faces, kept in order above) masks the group's contacts.
-        if (model.apyk?.GetPlan() != null)
+        if (model.Overlay?.GetPlan() != null)
         {
             group.SupportParams = new SupportObjectSet();
-            group.SupportParams.SetSupportSettings(new SupportSurface(model.apyk.GetPlan().IsSupport(), model.apyk.GetPlan().GetItemName(), model.apyk.GetPlan().GetFaceIndices(), group));
+            group.SupportParams.SetSupportSettings(new SupportSurface(model.Overlay.GetPlan().IsSupport(), model.Overlay.GetPlan().GetItemName(), model.Overlay.GetPlan().GetFaceIndices(), group));
         }
         BoundingBox box = model.GetPrimaryBox();
         group.SetPrimaryBounds(new BoundingBox2(box.GetMin(), box.GetMax()));

@@ -30,7 +30,7 @@ internal sealed class AxisMeasurement : BindingBase, IControlHandle
     /// <summary>Applies the correction (computed once, the result is kept for redo).</summary>
     public void Start()
     {
-        Mesh mesh = model.qwm().FirstOrDefault();
+        Mesh mesh = model.GetMeshList().FirstOrDefault();
         if (mesh == null)
             return;
         if (after == null)
@@ -44,7 +44,7 @@ internal sealed class AxisMeasurement : BindingBase, IControlHandle
     /// <summary>Restores the vertices the mesh had before.</summary>
     public void Stop()
     {
-        Mesh mesh = model.qwm().FirstOrDefault();
+        Mesh mesh = model.GetMeshList().FirstOrDefault();
         if (mesh == null || before == null)
             return;
         SetVertices(mesh, before);

@@ -9,10 +9,10 @@ internal sealed class BatchProcessorView : CommandBase
 {
     public BatchProcessorView() : base(ResourceStrings.GetString(1582489990))
     {
-        phg(ResourceStrings.GetString(1582529076));
-        phi(ResourceStrings.GetString(1582541553));
-        phm(typeof(TwoPanelGraphic));
-        phj(ResourceStrings2.kqj());
+        AssignLabel(ResourceStrings.GetString(1582529076));
+        AssignTooltip(ResourceStrings.GetString(1582541553));
+        AssignItemType(typeof(TwoPanelGraphic));
+        AssignCategory(ResourceStrings2.kqj());
     }
     [System.Runtime.CompilerServices.SpecialName]
     public override string Code()

@@ -50,13 +50,13 @@ public sealed partial class BeamNode : IModelProvider
             // For BOX the stored size is the length argument, not nodeSize; nodeSize and
             // secondSize go to the mesh instead.
             SetSize(length);
-            var height = origin.dje_zTFK5YCCZ_ejd - context.apyt();
+            var height = origin.dje_zTFK5YCCZ_ejd - context.GetBaseHeight();
             // The box spans from context.apyt() up to twice the origin's height above it; for
             // example origin height 12 over apyt 2 gives a height of 10 and a top at 22.
             float zOffset = height * 2;
             SetMesh(new CylinderMesh(AppSettings.GetAppSettings().NodeColor,
-                new Vector3(origin.dje_zTB2J43P4_ejd, origin.dje_z2TBKPFUF_ejd, context.apyt()),
-                secondSize, new Vector3(origin.dje_zTB2J43P4_ejd, origin.dje_z2TBKPFUF_ejd, context.apyt() + zOffset),
+                new Vector3(origin.dje_zTB2J43P4_ejd, origin.dje_z2TBKPFUF_ejd, context.GetBaseHeight()),
+                secondSize, new Vector3(origin.dje_zTB2J43P4_ejd, origin.dje_z2TBKPFUF_ejd, context.GetBaseHeight() + zOffset),
                 nodeSize, false, true, 0, false));
         }
         else if (segmentKind == SegmentKind.ON_TOP_OR_BOTTOM)

@@ -22,17 +22,17 @@ internal sealed class BmpLayer : LayerWriter
     {
         using MemoryStream memoryStream = new MemoryStream();
         stream.CopyTo(memoryStream);
-        afzk(memoryStream.ToArray());
+        SetEncodedData(memoryStream.ToArray());
     }
 
     public override void WriteData(Stream stream, SliceBase job)
     {
-        stream.Write(afzj(), 0, afzj().Length);
+        stream.Write(GetEncodedData(), 0, GetEncodedData().Length);
     }
 
     public override byte[] Decode(SliceBase job, byte[] pixels = null)
     {
-        byte[] file = afzj();
+        byte[] file = GetEncodedData();
         int offset = BitConverter.ToInt32(file, 10);
         int width = BitConverter.ToInt32(file, 18);
         int height = BitConverter.ToInt32(file, 22);
@@ -95,6 +95,6 @@ internal sealed class BmpLayer : LayerWriter
                 writer.Write(line);
             }
         }
-        afzk(memoryStream.ToArray());
+        SetEncodedData(memoryStream.ToArray());
     }
 }

@@ -60,9 +60,9 @@ public sealed class BoundingVolume : Visitor
     /// </summary>
     public override bool OverlapsTriangle(Extents triangle)
     {
-        Vector33 edge0 = triangle.fvh[1] - triangle.fvh[0];
-        Vector33 edge1 = triangle.fvh[2] - triangle.fvh[1];
-        Vector33 edge2 = triangle.fvh[0] - triangle.fvh[2];
+        Vector33 edge0 = triangle.CornerPoints[1] - triangle.CornerPoints[0];
+        Vector33 edge1 = triangle.CornerPoints[2] - triangle.CornerPoints[1];
+        Vector33 edge2 = triangle.CornerPoints[0] - triangle.CornerPoints[2];
         // Thirteen candidate axes: the three fixed vectors, one built from two triangle edges, and
         // nine pairing each fixed vector with each edge.
         Vector33[] axes = new Vector33[13]
@@ -99,11 +99,11 @@ public sealed class BoundingVolume : Visitor
     private FloatRange Project(Extents triangle, Vector33 axis)
     {
         FloatRange result = default(FloatRange);
-        result.Min = Vector33.Dot(axis, triangle.fvh[0]);
+        result.Min = Vector33.Dot(axis, triangle.CornerPoints[0]);
         result.Max = result.Min;
         for (int i = 1; i < 3; i++)
         {
-            float projection = Vector33.Dot(axis, triangle.fvh[i]);
+            float projection = Vector33.Dot(axis, triangle.CornerPoints[i]);
             result.Min = System.Math.Min(result.Min, projection);
             result.Max = System.Math.Max(result.Max, projection);
         }

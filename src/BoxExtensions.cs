@@ -5,30 +5,30 @@
 /// </summary>
 internal static class BoxExtensions
 {
-    public static Vector3 vnl(this BoundingBox2 box) => box.GetMin();
+    public static Vector3 MinCorner(this BoundingBox2 box) => box.GetMin();
 
-    public static Vector3 vnj(this BoundingBox2 box) => box.GetMax();
+    public static Vector3 MaxCorner(this BoundingBox2 box) => box.GetMax();
 
     public static Vector3 GetSize(this BoundingBox2 box) => box.GetMax() - box.GetMin();
 
-    public static Vector3 vnp(this BoundingBox2 box) => box.GetSize();
+    public static Vector3 Dimensions(this BoundingBox2 box) => box.GetSize();
 
     public static Vector3 GetCenter(this BoundingBox2 box) => (box.GetMin() + box.GetMax()) / 2f;
 
     public static Vector3 GetCenterPoint(this BoundingBox2 box) => box.GetCenter();
 
-    public static Vector3 vno(this BoundingBox2 box) => box.GetCenter();
+    public static Vector3 MidPoint(this BoundingBox2 box) => box.GetCenter();
 
-    public static Vector3 vnr(this BoundingBox2 box) => new Vector3(box.GetMin().X, box.GetMin().Y, box.GetMin().Z);
+    public static Vector3 MinXMinYCorner(this BoundingBox2 box) => new Vector3(box.GetMin().X, box.GetMin().Y, box.GetMin().Z);
 
-    public static Vector3 vns(this BoundingBox2 box) => new Vector3(box.GetMax().X, box.GetMin().Y, box.GetMin().Z);
+    public static Vector3 MaxXMinYCorner(this BoundingBox2 box) => new Vector3(box.GetMax().X, box.GetMin().Y, box.GetMin().Z);
 
-    public static Vector3 vnt(this BoundingBox2 box) => new Vector3(box.GetMax().X, box.GetMax().Y, box.GetMin().Z);
+    public static Vector3 MaxXMaxYCorner(this BoundingBox2 box) => new Vector3(box.GetMax().X, box.GetMax().Y, box.GetMin().Z);
 
-    public static Vector3 vnu(this BoundingBox2 box) => new Vector3(box.GetMin().X, box.GetMax().Y, box.GetMin().Z);
+    public static Vector3 MinXMaxYCorner(this BoundingBox2 box) => new Vector3(box.GetMin().X, box.GetMax().Y, box.GetMin().Z);
 
     /// <summary>True when the two boxes overlap.</summary>
-    public static bool voj(this BoundingBox2 box, BoundingBox2 other) => box.Intersects(other);
+    public static bool Overlaps(this BoundingBox2 box, BoundingBox2 other) => box.Intersects(other);
 
     /// <summary>Grows the box so that it also holds the other box.</summary>
     public static void Include(this BoundingBox2 box, BoundingBox2 other)
@@ -60,11 +60,11 @@ internal static class BoxExtensions
         box.SetMax(high);
     }
 
-    public static Vector3 vnl(this BoundingBox box) => box.GetMin();
+    public static Vector3 MinCorner(this BoundingBox box) => box.GetMin();
 
-    public static Vector3 vnj(this BoundingBox box) => box.GetMax();
+    public static Vector3 MaxCorner(this BoundingBox box) => box.GetMax();
 
-    public static Vector3 vnp(this BoundingBox box) => box.GetMax() - box.GetMin();
+    public static Vector3 Dimensions(this BoundingBox box) => box.GetMax() - box.GetMin();
 
-    public static Vector3 vno(this BoundingBox box) => (box.GetMin() + box.GetMax()) / 2f;
+    public static Vector3 MidPoint(this BoundingBox box) => (box.GetMin() + box.GetMax()) / 2f;
 }

@@ -4,7 +4,7 @@
 public sealed partial class BraceElement
 {
     /// <summary>The start size (RenderWidth); Scale is the end size.</summary>
-    public float admi
+    public float StartSize
     {
         get { return RenderWidth; }
         set { RenderWidth = value; }
@@ -23,14 +23,14 @@ public sealed partial class BraceElement
     }
 
     /// <summary>Selected flag (IsSelected).</summary>
-    public bool admo
+    public bool Selected
     {
         get { return IsSelected; }
         set { IsSelected = value; }
     }
 
     /// <summary>Hover/highlight flag (IsLineStartAdd, set by RegisterHover).</summary>
-    public bool admp
+    public bool IsHovered
     {
         get { return IsLineStartAdd; }
         set { IsLineStartAdd = value; }

@@ -23,8 +23,8 @@ public sealed partial class BraceLink
         
         // These run after the setters because they read through the getters. Later SetSourceLink
         // or SetTargetLink calls change only the field, not the entry already added.
-        SourcePort().zwf.Add(SourceLink());
-        TargetPort().zwf.Add(TargetLink());
+        SourcePort().PathPoints.Add(SourceLink());
+        TargetPort().PathPoints.Add(TargetLink());
     }
 
     public IIdentifiedItem SourcePort()

@@ -113,20 +113,20 @@ internal sealed class BranchTreePanel : SettingsPanelBase
 		float height = heightInput.Ratio();
 		RenderContext stl = new RenderContext(text + height.ToString(ResourceStrings.GetString(1582506547)) + ResourceStrings.GetString(1582504287));
 		FaceMesh mesh = BuildMesh(true);
-		stl.qwm().Clear();
-		stl.qwm().Add(mesh);
-		stl.qwp(mesh.GetBounds().Size());
+		stl.GetMeshList().Clear();
+		stl.GetMeshList().Add(mesh);
+		stl.SetOriginalSize(mesh.GetBounds().Size());
 		stl.RefreshBoxes();
 		stl.Initialize();
-		stl.apyw(ItemKind3.Positive);
-		stl.apzy();
+		stl.SetMode(ItemKind3.Positive);
+		stl.RebuildTracerDefaultAsync();
 		SupportBatch batch = new SupportBatch();
-		batch.agyh(new StlItemHolder(stl));
-		if (AppSettings.LoadedModels.Where((RenderContext other) => other.apyv() == ItemKind3.Positive).Count() > 0 && AppHost.GetErrorLogger().__nf5859e0acd80433d6a308163(ResourceStrings2.kys(), ResourceStrings2.kyo()))
+		batch.Add(new StlItemHolder(stl));
+		if (AppSettings.LoadedModels.Where((RenderContext other) => other.GetMode() == ItemKind3.Positive).Count() > 0 && AppHost.GetErrorLogger().__nf5859e0acd80433d6a308163(ResourceStrings2.kys(), ResourceStrings2.kyo()))
 		{
-			foreach (RenderContext existing in AppSettings.LoadedModels.Where((RenderContext other) => other.apyv() == ItemKind3.Positive))
+			foreach (RenderContext existing in AppSettings.LoadedModels.Where((RenderContext other) => other.GetMode() == ItemKind3.Positive))
 			{
-				batch.agyh(new FStlRegistration(existing));
+				batch.Add(new FStlRegistration(existing));
 			}
 		}
 		AppSettings.UndoHistory.AddStep(batch);

@@ -339,7 +339,7 @@ internal sealed class CellLookupTables
     /// <summary>Set from outside to stop a running <see cref="Build"/>.</summary>
     public bool IsCancelled;
 
-    public bool wcu { get { return IsCancelled; } set { IsCancelled = value; } }
+    public bool StopRequested { get { return IsCancelled; } set { IsCancelled = value; } }
 
     public CellLookupTables(SignedDistanceGrid grid, float isoLevel, bool parallel)
     {
@@ -359,8 +359,6 @@ internal sealed class CellLookupTables
         float longest = Math.Max(size.X, Math.Max(size.Y, size.Z));
         return longest / (50f + 2f * clamped);
     }
-
-    public static float wdk(Vector3 size, int detail) { return ComputeThickness(size, detail); }
 
     /// <summary>Extracts the iso surface of the whole grid (see <see cref="GetResult"/>).</summary>
     public void Build()
@@ -406,8 +404,6 @@ internal sealed class CellLookupTables
         result = ToMesh();
     }
 
-    public void wdl() { Build(); }
-
     /// <summary>The mesh made by the last <see cref="Build"/> (built on first use).</summary>
     public FaceMesh GetResult()
     {
@@ -417,8 +413,6 @@ internal sealed class CellLookupTables
         }
         return result;
     }
-
-    public FaceMesh wdm() { return GetResult(); }
 
     /// <summary>The triangles of the iso surface inside one cell, as corner positions.</summary>
     public List<Triangle> Triangulate(CubeCell cell)

@@ -364,7 +364,7 @@ internal sealed class CliImporter : ModelImporter
             wsm = new CurveGroup(pointCount);
             wsm.SetLayers(lpsd);
             wsm.StoreBounds(new BoundingBox(z_min, z_max));
-            GetLayerModel().qwm().Add(wsm);
+            GetLayerModel().GetMeshList().Add(wsm);
 
 
 
@@ -372,7 +372,7 @@ internal sealed class CliImporter : ModelImporter
             // The mesh is imported, and the curve model is kept too only when _Load is set.
             if (_autoArrange)
             {
-                SurfaceBuilder builder = new SurfaceBuilder(GetLayerModel().aseg, wsm, true, _gap, _front);
+                SurfaceBuilder builder = new SurfaceBuilder(GetLayerModel().ModelName, wsm, true, _gap, _front);
                 builder.Build();
                 Mesh consolidatedMesh = builder.ToMesh();
 
@@ -382,8 +382,8 @@ internal sealed class CliImporter : ModelImporter
                     consolidatedMesh = new MeshEdgeFlipOptimizer(null, null, new List<RenderContext>(), _Width, true).OptimizeMesh(consolidatedMesh, _Width, true, IsStopRequested);
                 }
 
-                RenderContext layerObject = new RenderContext(GetLayerModel().aseg + ResourceStrings.GetString(1582375827));
-                layerObject.qwm().Add(consolidatedMesh);
+                RenderContext layerObject = new RenderContext(GetLayerModel().ModelName + ResourceStrings.GetString(1582375827));
+                layerObject.GetMeshList().Add(consolidatedMesh);
                 importedObjects.Add(layerObject);
                 if (this._Load)
                 {
@@ -455,7 +455,7 @@ internal sealed class CliImporter : ModelImporter
             }
         }
 
-        commandQueue.agyh(new StlItemHolder(stl));
+        commandQueue.Add(new StlItemHolder(stl));
 
 
 

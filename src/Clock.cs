@@ -8,7 +8,7 @@ internal static class Clock
     public static DateTime FromTicks(long ticks) => new DateTime(ticks);
 
     /// <summary>Milliseconds since 1970-01-01 UTC.</summary>
-    public static long afrx() => (long)(DateTime.UtcNow - Epoch).TotalMilliseconds;
+    public static long GetUnixTimeMs() => (long)(DateTime.UtcNow - Epoch).TotalMilliseconds;
 
     /// <summary>Seconds since 1970-01-01 UTC.</summary>
     public static int ToUnixTimestamp(DateTime time) => (int)(time.ToUniversalTime() - Epoch).TotalSeconds;

@@ -42,7 +42,7 @@ internal sealed class CommandCallbacks : ModeBase
             return;
         }
         uint id = args.Id;
-        CurveGroup curves = args.Geometry.qwm().OfType<CurveGroup>().FirstOrDefault(c => c.ContainsIndex(id));
+        CurveGroup curves = args.Geometry.GetMeshList().OfType<CurveGroup>().FirstOrDefault(c => c.ContainsIndex(id));
         if (curves == null)
         {
             return;

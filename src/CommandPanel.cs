@@ -15,18 +15,18 @@ internal sealed class CommandPanel : ToolBase
 	public CommandPanel() : base("Modify Properties")
 	{
 		String str = "FMaterial_Undo";
-		nrh("Change Stl Position", new String[] 
+		DefineVertexShader("Change Stl Position", new String[] 
 			{
 				"StlName",
 				"StlPath"
 			});
-		nrj(str);
+		DefineFragmentShader(str);
 	}
 
 	public void Submit(Vector33 start, float startWeight, Vector33 end, float endWeight, Vector4 point, UInt32 curCStlIndex)
 	{
 		Matrix42 matrix = Matrix42.IdentityTransform;
-		affj(ref matrix);
+		SetModelTransform(ref matrix);
 		origin.SubmitVertex(ref point);
 		// The offset comes from the scene's current move delta, not from the arguments.
 		Vector33 delta = SceneState.GetMoveDelta();

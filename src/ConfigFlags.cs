@@ -49,13 +49,13 @@ internal abstract class ConfigFlags
     /// <summary>Normals (attribute 1), the per-corner vec3 the primitive shaders shade with.</summary>
     public GlBuffer ColorBuffer { get; }
 
-    public Vector33[] amjn { get => Vertices; set => Vertices = value; }
+    public Vector33[] TriangleCorners { get => Vertices; set => Vertices = value; }
 
-    public Vector33[] amjo { get => Normals; set => Normals = value; }
+    public Vector33[] CornerNormals { get => Normals; set => Normals = value; }
 
-    public int amjm { get => VertexArray; set => VertexArray = value; }
+    public int VertexArrayId { get => VertexArray; set => VertexArray = value; }
 
-    public bool amjr { get => NeedsBegin; set => NeedsBegin = value; }
+    public bool PendingUpload { get => NeedsBegin; set => NeedsBegin = value; }
 
     public bool NeedsUpload { get => NeedsBegin; set => NeedsBegin = value; }
 
@@ -83,10 +83,6 @@ internal abstract class ConfigFlags
 
     public Triangle2[] MeshTriangles => TemplateTriangles;
 
-    public Vector33[] amjp => TemplateVertices;
-
-    public Triangle2[] amjq => TemplateTriangles;
-
     public virtual void BuildGeometry()
     {
     }
@@ -99,7 +95,7 @@ internal abstract class ConfigFlags
 
     public int VertexCount() => Vertices.Length;
 
-    public int amjv() => Vertices.Length;
+    public int CornerCount() => Vertices.Length;
 
     public int TriangleCount() => Vertices.Length / 3;
 
@@ -111,8 +107,6 @@ internal abstract class ConfigFlags
 
     /// <summary>Pick ids a drawn copy takes: one per triangle.</summary>
     public int GetPickIdCount() => TriangleCount();
-
-    public int amju() => TriangleCount();
 
     /// <summary>Uploads Vertices and Normals into the vertex array (creating it on first use).</summary>
     public void UploadBuffers()

@@ -440,7 +440,7 @@ internal static class ConfigLoader
                 exit.Refresh(EventArgs.Empty);
             }
             // So does the registry's exit (the toolbar's and the window's close), as FileWorkflow.PostExportResult runs it.
-            if (CommandRegistry.Exit.rcv)
+            if (CommandRegistry.Exit.IsSaveConfirmed)
             {
                 CommandRegistry.Exit.__n8eedb0eec2ff9e9ac325f17d(EventArgs.Empty);
             }

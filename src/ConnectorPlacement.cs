@@ -8,8 +8,8 @@ internal sealed class ConnectorPlacement : ToolBase
     public ConnectorPlacement() : base(EncodedStringTable.LookupString(-2032457809))
     {
         string sTyle = EncodedStringTable.LookupString(-2032457799);
-        nrh(EncodedStringTable.LookupString(-2032458394), new string[] { EncodedStringTable.LookupString(-2032457959), EncodedStringTable.LookupString(-2032457877) });
-        nrj(sTyle);
+        DefineVertexShader(EncodedStringTable.LookupString(-2032458394), new string[] { EncodedStringTable.LookupString(-2032457959), EncodedStringTable.LookupString(-2032457877) });
+        DefineFragmentShader(sTyle);
     }
     /// <summary>
     /// The weights become the w component of the start and end points. Matrix and direction are
@@ -18,7 +18,7 @@ internal sealed class ConnectorPlacement : ToolBase
     public void PlaceSegment(Vector33 start, Vector33 end, float startWeight, float endWeight, Vector4 direction, uint id)
     {
         Matrix42 matrix = Matrix42.IdentityTransform;
-        affj(ref matrix);
+        SetModelTransform(ref matrix);
         Direction.SubmitVertex(ref direction);
         Vector33 moveDelta = SceneState.GetMoveDelta();
         Transform.ApplyOffset(ref moveDelta);

@@ -259,7 +259,7 @@ internal sealed class ContourLayer {
         System.Int32 invalidVertexCount = 0;
         System.Int32 invalidNormalCount = 0;
         for (vertexIndex = 0; vertexIndex < GetMesh().GetVertices().Length; vertexIndex++) {
-            vertex = ListUtil.epg(Vector33.TransformPosition(GetMesh().GetVertices()[vertexIndex], transform));
+            vertex = ListUtil.ToPoint3D(Vector33.TransformPosition(GetMesh().GetVertices()[vertexIndex], transform));
             // The level table is indexed in thousandths of a height unit, so z = 2.3456 reads slot
             // 2345. The cast truncates toward zero, so heights down to -0.000999 also read slot 0.
             // Lower heights give a negative slot and skip the lookup.
@@ -309,7 +309,7 @@ internal sealed class ContourLayer {
         vertexTimer.Stop();
         DebugDraw.LogMessage("DEBUG: Number of Invalid Vertices Noted: " + invalidVertexCount);
         DebugDraw.LogMessage("DEBUG: Number of Invalid Normals Noted:  " + invalidNormalCount);
-        SetExtent(new BoundingBox2(ListUtil.epf(GetMaxBounds()), ListUtil.epf(GetMinBounds())));
+        SetExtent(new BoundingBox2(ListUtil.ToFloatVector(GetMaxBounds()), ListUtil.ToFloatVector(GetMinBounds())));
     }
     private void AssignTrianglesToLevels(chf[] levelTable) {
         SetMinIndex(System.Int32.MaxValue);
@@ -448,7 +448,7 @@ internal sealed class ContourLayer {
         System.Boolean found;
         Point3D2 crossing;
         DoublePoint direction;
-        Point3D2 normal = ListUtil.epg(GetMesh().GetFaceNormal(triangle));
+        Point3D2 normal = ListUtil.ToPoint3D(GetMesh().GetFaceNormal(triangle));
         first = Point3D2.dje_z45KHDVGK_ejd;
         second = Point3D2.dje_z45KHDVGK_ejd;
         firstEdge = -1;
@@ -626,7 +626,7 @@ internal sealed class ContourLayer {
         if (v2.dje_zQ2HGKRSG_ejd > level && v0.dje_zQ2HGKRSG_ejd < level || v0.dje_zQ2HGKRSG_ejd > level && v2.dje_zQ2HGKRSG_ejd < level) {
             end = v2 + (v0 - v2) * ((level - v2.dje_zQ2HGKRSG_ejd) / (v0.dje_zQ2HGKRSG_ejd - v2.dje_zQ2HGKRSG_ejd));
         }
-        return new ArrowSegment(ListUtil.epf(start), ListUtil.epf(end), SkiaSharp.SKColors.GreenYellow, null, 1f, false, false);
+        return new ArrowSegment(ListUtil.ToFloatVector(start), ListUtil.ToFloatVector(end), SkiaSharp.SKColors.GreenYellow, null, 1f, false, false);
     }
     private void SliceLevel(System.Double level, System.Int32 levelIndex) {
         crossingTimer.Start();

@@ -59,7 +59,7 @@ internal sealed class TimedSurfaceRenderer : ElapsedTracker {
 		// Only Ids already computed by this step are applied. An unknown Id is skipped without
 		// error.
 		if (cache.ContainsKey(context.Id)) {
-			context.aqat(cache[context.Id]);
+			context.ApplyPoints(cache[context.Id]);
 		}
 		timer.Stop();
 	}
@@ -69,7 +69,7 @@ internal sealed class TimedSurfaceRenderer : ElapsedTracker {
 			return;
 		}
 		System.Diagnostics.Stopwatch timer = BeginTiming();
-		Vector3[] vertices = context.aqas(offset, useOption, defaultOffset);
+		Vector3[] vertices = context.ResolveCollisions(offset, useOption, defaultOffset);
 		// Dictionary.Add throws if this Id has already been computed, so each context may pass
 		// through here only once per instance.
 		cache.Add(context.Id, vertices);

@@ -333,7 +333,7 @@ internal sealed partial class CrashReporter : PanelBase
                 {
                     exceptions.ExceptionStackTrace += Environment.NewLine + Environment.NewLine + num.ToString() + EncodedStringTable.LookupString(-2032609295) + Environment.NewLine + Environment.NewLine;
                 }
-                exceptions.ExceptionStackTrace = exceptions.ExceptionStackTrace + ListUtil.epn(ex.StackTrace);
+                exceptions.ExceptionStackTrace = exceptions.ExceptionStackTrace + ListUtil.TextOf(ex.StackTrace);
             }
             if (ex.InnerException != null)
             {

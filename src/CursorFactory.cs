@@ -6,7 +6,7 @@ using System.Windows.Forms;
 internal sealed class CursorFactory : MainForm
 {
     /// <summary>The cursor for the shape; Custom and unknown shapes give the default cursor.</summary>
-    public static Cursor fte(CursorShape shape)
+    public static Cursor GetCursorFor(CursorShape shape)
     {
         switch (shape)
         {

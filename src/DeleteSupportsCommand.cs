@@ -43,10 +43,10 @@ sealed class DeleteSupportsCommand2 : CommandBase3
             foreach (RenderContext model in AppSettings.GetDisplayModels())
             {
                 var workPart = model.ExtractChildren(true, true);
-                if (workPart.agyg()) { workList.agyi(workPart.agyf); }
+                if (workPart.HasAny()) { workList.AddRange(workPart.Commands); }
             }
 
-            if (workList.agyg())
+            if (workList.HasAny())
                 AppSettings.UndoStack.AddStep(workList, false);
         }
     }

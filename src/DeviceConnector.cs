@@ -497,7 +497,7 @@ internal abstract class DeviceConnector
         // Logging is off by default, and this exits before any disk access.
         if (!GetLoggingEnabled())
             return;
-        var millisecondsSince1970 = Clock.afrx().ToString();
+        var millisecondsSince1970 = Clock.GetUnixTimeMs().ToString();
         var typeOfMessage = isRequest ? EncodedStringTable.LookupString(-2032431155) : EncodedStringTable.LookupString(-2032431110);
         string fullFolderPath = AppStartup.GetLogFilePath();
         // Folder and write failures are passed to MessageLogged instead of thrown, so a logging

@@ -8,8 +8,8 @@ internal sealed class DigitLabelScene : CommandBase
     public DigitLabelScene()
        : base(ResourceStrings.GetString(1582490197))
     {
-        phg(ResourceStrings.GetString(1582490197));
-        phi(ResourceStrings.GetString(1582490197));
+        AssignLabel(ResourceStrings.GetString(1582490197));
+        AssignTooltip(ResourceStrings.GetString(1582490197));
         __n58e0553f635037be4d8081c3(true);
         ShowOnToolbar = true;
     }

@@ -29,17 +29,17 @@ internal sealed class DlpLayer : LayerWriter
     {
         using MemoryStream memoryStream = new MemoryStream();
         stream.CopyTo(memoryStream);
-        afzk(memoryStream.ToArray());
+        SetEncodedData(memoryStream.ToArray());
     }
 
     public override void WriteData(Stream stream, SliceBase job)
     {
-        stream.Write(afzj(), 0, afzj().Length);
+        stream.Write(GetEncodedData(), 0, GetEncodedData().Length);
     }
 
     public override byte[] Decode(SliceBase job, byte[] pixels = null)
     {
-        using MemoryStream input = new MemoryStream(afzj());
+        using MemoryStream input = new MemoryStream(GetEncodedData());
         using Tiff tiff = Tiff.ClientOpen(ResourceStrings.GetString(1582406648), ResourceStrings.GetString(1582406632), input, new TiffStream());
         int width = tiff.GetField(TiffTag.IMAGEWIDTH)[0].ToInt();
         int height = tiff.GetField(TiffTag.IMAGELENGTH)[0].ToInt();
@@ -146,12 +146,12 @@ internal sealed class DlpLayer : LayerWriter
                 }
             }
         }
-        afzk(memoryStream.ToArray());
+        SetEncodedData(memoryStream.ToArray());
     }
 
     public override Tuple<Vector2, IntPair> GetImageSize(SliceBase job)
     {
-        using MemoryStream input = new MemoryStream(afzj());
+        using MemoryStream input = new MemoryStream(GetEncodedData());
         using Tiff tiff = Tiff.ClientOpen(ResourceStrings.GetString(1582406648), ResourceStrings.GetString(1582406632), input, new TiffStream());
         int width = tiff.GetField(TiffTag.IMAGEWIDTH)[0].ToInt();
         int height = tiff.GetField(TiffTag.IMAGELENGTH)[0].ToInt();

@@ -28,7 +28,7 @@ internal sealed class DocumentJob : BindingBase, IControlHandle
 
     public void Start()
     {
-        List<Mesh> meshes = model.qwm();
+        List<Mesh> meshes = model.GetMeshList();
         oldMeshes = new List<Mesh>(meshes);
         meshes.Clear();
         meshes.AddRange(newMeshes);
@@ -41,7 +41,7 @@ internal sealed class DocumentJob : BindingBase, IControlHandle
         {
             return;
         }
-        List<Mesh> meshes = model.qwm();
+        List<Mesh> meshes = model.GetMeshList();
         meshes.Clear();
         meshes.AddRange(oldMeshes);
         model.RefreshBoxes();

@@ -17,7 +17,7 @@ internal static class Drawing2
     public static TorusModel TipMesh;
 
     /// <summary>Sphere for helper tips and lattice nodes.</summary>
-    public static TorusModel aaau;
+    public static TorusModel HelperSphere;
 
     /// <summary>Round prism (cone/cylinder between two radii).</summary>
     public static PrismMesh Cone;
@@ -32,13 +32,13 @@ internal static class Drawing2
     public static PrismMesh PyramidMesh;
 
     /// <summary>Beam shape of lattices.</summary>
-    public static ConfigFlags aaav;
+    public static ConfigFlags LatticeBeam;
 
     /// <summary>Plate shape of lattices.</summary>
-    public static ConfigFlags aaaw;
+    public static ConfigFlags LatticePlate;
 
     /// <summary>Beam shape of lattices whose beams are marked.</summary>
-    public static ConfigFlags aaax;
+    public static ConfigFlags MarkedLatticeBeam;
 
     /// <summary>Sides of the round prisms.</summary>
     public const int RoundSides = 16;
@@ -51,19 +51,19 @@ internal static class Drawing2
         Cube = new CubeGeometry();
         Sphere = new TorusModel(SphereSegments);
         TipMesh = Sphere;
-        aaau = Sphere;
+        HelperSphere = Sphere;
         Cone = new PrismMesh(RoundSides);
         ConeMesh = Cone;
         Pyramid = new PrismMesh(4);
         PyramidMesh = Pyramid;
-        aaav = Cone;
-        aaax = new PrismMesh(RoundSides);
-        aaaw = Cube;
+        LatticeBeam = Cone;
+        MarkedLatticeBeam = new PrismMesh(RoundSides);
+        LatticePlate = Cube;
     }
 
     public static void Shutdown()
     {
-        foreach (ConfigFlags primitive in new ConfigFlags[] { Cube, Sphere, Cone, Pyramid, aaax })
+        foreach (ConfigFlags primitive in new ConfigFlags[] { Cube, Sphere, Cone, Pyramid, MarkedLatticeBeam })
         {
             primitive?.End();
         }

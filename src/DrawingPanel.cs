@@ -62,7 +62,7 @@ internal sealed class DrawingPanel : SettingsPanelBase
     private void OnDocumentLoaded(DocumentLoadedArgs myEventArgs)
     {
         CommandRegistry.Deselect.__n8eedb0eec2ff9e9ac325f17d(EventArgs.Empty);
-        CommandRegistry.PartSelection.ytw(new List<RenderContext>() { myEventArgs.Model });
+        CommandRegistry.PartSelection.ClearSelectionMasks(new List<RenderContext>() { myEventArgs.Model });
         LoadModel(myEventArgs.Model);
         __n78dd573e308160cefd5fb3a9();
     }
@@ -86,7 +86,7 @@ internal sealed class DrawingPanel : SettingsPanelBase
             return;
         }
 
-        FaceMesh ctbPath = (FaceMesh)stl.qwm().First();
+        FaceMesh ctbPath = (FaceMesh)stl.GetMeshList().First();
 
         // Passing true adds hatch lines to the wall triangles.
         FaceMesh lineSet = BuildStitchMesh(ctbPath, true);
@@ -134,10 +134,10 @@ internal sealed class DrawingPanel : SettingsPanelBase
         }
 
         stl = value;
-        names.__n49bd77805b73deabe7c1d383(value.aseg);
+        names.__n49bd77805b73deabe7c1d383(value.ModelName);
 
         Profiler.Begin();
-        FaceMesh ctbFile = (FaceMesh)value.qwm().First();
+        FaceMesh ctbFile = (FaceMesh)value.GetMeshList().First();
         // Add returns false for an id already seen, so edge loops are built once per model until
         // the set is cleared.
         if (stlIDs.Add(value.Id))

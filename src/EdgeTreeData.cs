@@ -127,7 +127,7 @@ internal sealed class EdgeTreeData : IModelProvider
 					{
 						item = new IIdentifiedItem(owner, localPosition, edge.EdgeNormal, kind, groupId, items.Count, new List<int> { edge.FirstFace, edge.SecondFace });
 					}
-					item.zvp = index;
+					item.SampleIndex = index;
 					index++;
 					items.Add(item);
 				}
@@ -158,7 +158,7 @@ internal sealed class EdgeTreeData : IModelProvider
 		{
 			Vector3 position = mesh.GetVertices()[edge.StartVertex];
 			IIdentifiedItem item = new IIdentifiedItem(owner, position, edge.EdgeNormal, kind, groupId, items.Count, new List<int> { edge.FirstFace, edge.SecondFace });
-			item.zvp = 0;
+			item.SampleIndex = 0;
 			items.Add(item);
 			if (startDistances != null)
 			{
@@ -214,7 +214,7 @@ internal sealed class EdgeTreeData : IModelProvider
 					delta = target - position;
 					if (delta.Xy().Length() > minSpread / 2f)
 					{
-						item = new IIdentifiedItem(owner, mesh.ToLocalPoint(target), mesh.GetTriangles()[face].NormalVector, item.zvk, item.zvm, item.zvo, new List<int> { face });
+						item = new IIdentifiedItem(owner, mesh.ToLocalPoint(target), mesh.GetTriangles()[face].NormalVector, item.Kind, item.GroupId, item.Index, new List<int> { face });
 					}
 				}
 				else
@@ -258,7 +258,7 @@ internal sealed class EdgeTreeData : IModelProvider
 							{
 								break;
 							}
-							item = new IIdentifiedItem(owner, mesh.ToLocalPoint(point), mesh.GetTriangles()[current].NormalVector, item.zvk, item.zvm, item.zvo, new List<int> { current });
+							item = new IIdentifiedItem(owner, mesh.ToLocalPoint(point), mesh.GetTriangles()[current].NormalVector, item.Kind, item.GroupId, item.Index, new List<int> { current });
 							break;
 						}
 						if (tile.Indices.Length != 1 || tile.Indices[0] < 0)

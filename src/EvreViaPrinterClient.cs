@@ -175,7 +175,7 @@ internal sealed class EvreViaPrinterClient : DeviceConnector
             printerStatus.SerialNumber = printerStatus.serial;
             printerStatus.FirmWareVersion = printerStatus.software_version;
             printerStatus.IpAddress = this.baseAddress;
-            printerStatus.CurrentFile = ListUtil.epn(printerStatus.selected_model_name);
+            printerStatus.CurrentFile = ListUtil.TextOf(printerStatus.selected_model_name);
             // progress is shown as a percentage: with TotalLayers fixed at 100, progress 42 reads
             // as layer 42 of 100.
             printerStatus.TotalLayers = 100;
@@ -186,7 +186,7 @@ internal sealed class EvreViaPrinterClient : DeviceConnector
             {
                 printerStatus.CurrentLayer = printerStatus.progress;
                 printerStatus.TotalLayers = 100;
-                printerStatus.CurrentFile = ListUtil.epn(printerStatus.selected_model_name);
+                printerStatus.CurrentFile = ListUtil.TextOf(printerStatus.selected_model_name);
             }
             this.isBusy = false;
             this.GetErrorHandler()?.Invoke(this, EventArgs.Empty);

@@ -6,11 +6,11 @@ using System;
 internal sealed class ExitCommand : CommandBase
 {
     // Names the registry's callers use (CommandRegistry.adXX).
-    public bool rcu => SaveStarted;
+    public bool IsSaveStarted => SaveStarted;
 
-    public bool rcv => SaveConfirmed;
+    public bool IsSaveConfirmed => SaveConfirmed;
 
-    public bool rcw() => SaveAndExit();
+    public bool TrySaveAndExit() => SaveAndExit();
 
     public bool SaveStarted = false;
     public bool SaveConfirmed = false;

@@ -58,27 +58,27 @@ internal sealed class ExportOptions
     // ---- the same values under other names ----
 
     public List<RenderContext> Stls { get => Models; set => Models = value; }
-    public List<RenderContext> xqv { get => Models; set => Models = value; }
+    public List<RenderContext> Parts { get => Models; set => Models = value; }
     public List<FLinkedCopy> LinkedCopies { get => Copies; set => Copies = value; }
-    public List<FLinkedCopy> xqw { get => Copies; set => Copies = value; }
+    public List<FLinkedCopy> LinkedCopyList { get => Copies; set => Copies = value; }
     public float AreaMinX { get => OffsetX; set => OffsetX = value; }
     public float AreaMinY { get => OffsetY; set => OffsetY = value; }
     public float AreaMaxX { get => EndX; set => EndX = value; }
     public float AreaMaxY { get => EndY; set => EndY = value; }
-    public float astb { get => OffsetX; set => OffsetX = value; }
-    public float astc { get => OffsetY; set => OffsetY = value; }
-    public float astd { get => EndX; set => EndX = value; }
-    public float aste { get => EndY; set => EndY = value; }
+    public float MinX { get => OffsetX; set => OffsetX = value; }
+    public float MinY { get => OffsetY; set => OffsetY = value; }
+    public float MaxX { get => EndX; set => EndX = value; }
+    public float MaxY { get => EndY; set => EndY = value; }
     public NestOrigin Origin { get => NestOrigin; set => NestOrigin = value; }
-    public NestOrigin asta { get => NestOrigin; set => NestOrigin = value; }
-    public float asss { get => Spacing; set => Spacing = value; }
-    public int assu { get => Rotation; set => Rotation = value; }
-    public bool asst { get => UseRotationAngles; set => UseRotationAngles = value; }
-    public List<float> assv { get => RotationAngles; set => RotationAngles = value; }
-    public bool assx { get => FastOutline; set => FastOutline = value; }
-    public bool assy { get => IncludePlatform; set => IncludePlatform = value; }
-    public bool astf { get => TightPacking; set => TightPacking = value; }
-    public bool astg { get => HighPrecision; set => HighPrecision = value; }
+    public NestOrigin Corner { get => NestOrigin; set => NestOrigin = value; }
+    public float Gap { get => Spacing; set => Spacing = value; }
+    public int RotationSteps { get => Rotation; set => Rotation = value; }
+    public bool OnlyRotationAngles { get => UseRotationAngles; set => UseRotationAngles = value; }
+    public List<float> Angles { get => RotationAngles; set => RotationAngles = value; }
+    public bool QuickOutline { get => FastOutline; set => FastOutline = value; }
+    public bool WithPlatform { get => IncludePlatform; set => IncludePlatform = value; }
+    public bool Tight { get => TightPacking; set => TightPacking = value; }
+    public bool Precise { get => HighPrecision; set => HighPrecision = value; }
     public bool assz { get => ExportOption; set => ExportOption = value; }
 
     // ---- command line ----

@@ -113,7 +113,7 @@ internal sealed class ThreeMfImporter : ImportOperation
                 newc = DrawingHelpers.ParseColor(file.Resources.BaseMaterials.Bases[resource.PIndex].Displaycolor);
             }
 
-            string name = ListUtil.epn(resource.Name);
+            string name = ListUtil.TextOf(resource.Name);
             if (string.IsNullOrEmpty(name))
             {
                 // Fallback name: for resource id 3 this is the file name plus ".3.stl".

@@ -289,8 +289,8 @@ sealed class SummaryPanel : IPresenter
         if (AppSettings.CountDisplayModels() > 0)
         {
             // Counts use only the first element returned by qwm() for each model.
-            var vertexCount = AppSettings.GetDisplayModels().Sum(k => k.qwm().First().GetVertexCount());
-            var triangleCount = AppSettings.GetDisplayModels().Sum(k => k.qwm().First().GetTriangles().Length);
+            var vertexCount = AppSettings.GetDisplayModels().Sum(k => k.GetMeshList().First().GetVertexCount());
+            var triangleCount = AppSettings.GetDisplayModels().Sum(k => k.GetMeshList().First().GetTriangles().Length);
             float percent = percentInput.GetFirstIndex();
             if (modeInput.__n3bf5c5d0d1d5f91f995b4f37() == 0)
             {

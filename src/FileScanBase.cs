@@ -93,8 +93,8 @@ internal abstract class FileScanBase : BackgroundTask
     public static List<RenderContext> FilterObjects(bool flag)
     {
         return AppSettings.LoadedModels
-            .Where(stl => stl.apyv() == ItemKind3.Model || stl.apyv() == ItemKind3.Group)
-            .Where(stl => stl.qwu() || stl.qwu() == flag)
+            .Where(stl => stl.GetMode() == ItemKind3.Model || stl.GetMode() == ItemKind3.Group)
+            .Where(stl => stl.IsMarked() || stl.IsMarked() == flag)
             .ToList();
     }
 
@@ -114,23 +114,23 @@ internal abstract class FileScanBase : BackgroundTask
     public static int CountObjects(bool flag)
     {
         return AppSettings.LoadedModels
-            .Where(stl => stl.apyv() == ItemKind3.Model || stl.apyv() == ItemKind3.Group)
-            .Where(stl => stl.qwu() || stl.qwu() == flag)
+            .Where(stl => stl.GetMode() == ItemKind3.Model || stl.GetMode() == ItemKind3.Group)
+            .Where(stl => stl.IsMarked() || stl.IsMarked() == flag)
             .Count();
     }
 
     public static bool HasStreamEntries(bool flag)
     {
         List<RenderContext> objects = AppSettings.LoadedModels
-            .Where(stl => stl.apyv() == ItemKind3.Model || stl.apyv() == ItemKind3.Group)
-            .Where(stl => stl.qwu() || stl.qwu() == flag)
+            .Where(stl => stl.GetMode() == ItemKind3.Model || stl.GetMode() == ItemKind3.Group)
+            .Where(stl => stl.IsMarked() || stl.IsMarked() == flag)
             .ToList();
         // Returns on the first file or folder child; objects with null children are skipped.
         foreach (RenderContext stl in objects)
         {
-            if (stl.apyx() != null)
+            if (stl.GetChildren() != null)
             {
-                foreach (ChildItem child in stl.apyx())
+                foreach (ChildItem child in stl.GetChildren())
                 {
                     if (child is FileItem || child is FolderItem)
                     {
@@ -149,7 +149,7 @@ internal abstract class FileScanBase : BackgroundTask
         {
             blocks.AddRange(stl.__na64aab93d5907b41fe034df2());
             // Unlike HasStreamEntries, there is no null check on children here.
-            foreach (ChildItem child in stl.apyx())
+            foreach (ChildItem child in stl.GetChildren())
             {
                 blocks.AddRange(child.__na64aab93d5907b41fe034df2());
             }
@@ -176,7 +176,7 @@ internal abstract class FileScanBase : BackgroundTask
                 }
                 if (includeChildren)
                 {
-                    foreach (ChildItem child in stl.apyx())
+                    foreach (ChildItem child in stl.GetChildren())
                     {
                         size += child.__na64aab93d5907b41fe034df2().Sum(mesh => mesh.__n0365f160b514bef6077548a6());
                         count++;
@@ -198,7 +198,7 @@ internal abstract class FileScanBase : BackgroundTask
                 }
                 if (includeChildren)
                 {
-                    foreach (ChildItem child in stl.apyx())
+                    foreach (ChildItem child in stl.GetChildren())
                     {
                         size += child.__na64aab93d5907b41fe034df2().Sum(mesh => mesh.__n0365f160b514bef6077548a6());
                         count++;

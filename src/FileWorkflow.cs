@@ -506,7 +506,7 @@ internal static class FileWorkflow
 				FileWorkflow.RefreshRequested = false;
 				CommandRegistry.OpenCommand.OpenFiles(false, false);
 			}
-			if (CommandRegistry.Exit.rcv)
+			if (CommandRegistry.Exit.IsSaveConfirmed)
 			{
 				CommandRegistry.Exit.__n8eedb0eec2ff9e9ac325f17d(EventArgs.Empty);
 			}

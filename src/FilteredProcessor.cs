@@ -27,7 +27,7 @@ internal sealed class FilteredProcessor : ActionHandlerBase
     public double GetDistance() => distance;
 
     /// <summary>True when the processor changes the outlines (a distance other than 0).</summary>
-    public bool afui() => distance != 0.0;
+    public bool ChangesOutlines() => distance != 0.0;
 
     public new void Apply(Layer layer) => HandleAction(layer);
 

@@ -37,27 +37,27 @@ sealed class FocusCommand2 : CommandBase
         // When item has aseh set and more than one model is active, every other model and linked
         // copy is cleared. When it is the only active one, they are all set again, undoing an
         // earlier focus.
-        if (item.aseh)
+        if (item.IsShown)
         {
             if (AppSettings.CountActiveModels() > 1)
             {
-                foreach (RenderContext other in AppSettings.LoadedModels.Where(model=> model != item)) other.aseh = false;
+                foreach (RenderContext other in AppSettings.LoadedModels.Where(model=> model != item)) other.IsShown = false;
                 foreach (FLinkedCopy copy in AppSettings.LinkedCopies) copy.IsShown = false;
             }
             else
             {
-                foreach (RenderContext other in AppSettings.LoadedModels.Where(model => model != item)) other.aseh = true;
+                foreach (RenderContext other in AppSettings.LoadedModels.Where(model => model != item)) other.IsShown = true;
                 foreach (FLinkedCopy copy in AppSettings.LinkedCopies) copy.IsShown = true;
             }
         }
         else
         {
-            foreach (RenderContext other in AppSettings.LoadedModels.Where(model=> model != item)) other.aseh = false;
+            foreach (RenderContext other in AppSettings.LoadedModels.Where(model=> model != item)) other.IsShown = false;
             foreach (FLinkedCopy copy in AppSettings.LinkedCopies) copy.IsShown = false;
         }
 
         // Set in every branch, including the one that restores the others.
-        item.aseh = true;
+        item.IsShown = true;
         AppHost.camera.LookAt(item.GetPrimaryBox().Center() + 3 * item.GetPrimaryBox().Size(), item.GetPrimaryBox().Center());
         // Events are raised only after all aseh changes, so listeners see the final state.
         EventBus.Instance().Register<ChangedEventArgs>(new ChangedEventArgs());

@@ -10,11 +10,11 @@ internal sealed class GenerateSupportCommand : CommandBase3
 {
     public GenerateSupportCommand() : base(ResourceStrings.GetString(1582378972))
     {
-        phg(ResourceStrings.GetString(1582539086));
-        phi(ResourceStrings.GetString(1582539086));
-        phm(typeof(atz));
+        AssignLabel(ResourceStrings.GetString(1582539086));
+        AssignTooltip(ResourceStrings.GetString(1582539086));
+        AssignItemType(typeof(atz));
         SetIsDirty(true);
-        phj(ResourceStrings2.klz());
+        AssignCategory(ResourceStrings2.klz());
     }
     public override string __na0691aff49f81f8ef09e4692()
     {

@@ -122,25 +122,25 @@ internal sealed class GenerationSettingsView : IPresenter
             {
                 // Any previous overlay is disposed before it is replaced, so repeated runs do not
                 // keep old overlays alive.
-                if (part.apys != null) { part.apys.Dispose(); }
-                part.apys = new SliceAnalysisOverlay(part);
-                part.apys.ForceDisplay = true;
-                part.apys.ApplySliceResult(generator);
-                if (part.apys.GetCupCount() > 0) { cupParts++; cupTotal += part.apys.GetCupCount(); }
-                if (part.apys.GetIslandCount() > 0) { islandParts++; islandTotal += part.apys.GetIslandCount(); }
-                if (part.apys.GetLargeCrossSectionCount() > 0) { crossSectionParts++; crossSectionTotal += part.apys.GetLargeCrossSectionCount(); }
-                if (!part.apys.IsExcluded) { includedParts++; }
+                if (part.AnalysisOverlay != null) { part.AnalysisOverlay.Dispose(); }
+                part.AnalysisOverlay = new SliceAnalysisOverlay(part);
+                part.AnalysisOverlay.ForceDisplay = true;
+                part.AnalysisOverlay.ApplySliceResult(generator);
+                if (part.AnalysisOverlay.GetCupCount() > 0) { cupParts++; cupTotal += part.AnalysisOverlay.GetCupCount(); }
+                if (part.AnalysisOverlay.GetIslandCount() > 0) { islandParts++; islandTotal += part.AnalysisOverlay.GetIslandCount(); }
+                if (part.AnalysisOverlay.GetLargeCrossSectionCount() > 0) { crossSectionParts++; crossSectionTotal += part.AnalysisOverlay.GetLargeCrossSectionCount(); }
+                if (!part.AnalysisOverlay.IsExcluded) { includedParts++; }
                 // A part counts as supported only when it has an entry and that list is not empty.
                 if (generator.SupportPartsByPart.ContainsKey(part.Id) && generator.SupportPartsByPart[part.Id].Count > 0) { supportedParts++; }
                 // Parts with no bridge entry are left unchanged.
                 if (generator.HasBridgeByPart.ContainsKey(part.Id))
                 {
-                    if (generator.HasBridgeByPart[part.Id]) { part.aqaz(); }
+                    if (generator.HasBridgeByPart[part.Id]) { part.ScheduleUpdate(); }
                     else
                     {
                         // With no bridge, every Bendable child is reset; other child types are
                         // skipped.
-                        foreach (ChildItem child in part.apyx())
+                        foreach (ChildItem child in part.GetChildren())
                         {
                             if ((object)child is Bendable bendable) { bendable.ClearIntersectionColors(); }
                         }

@@ -41,7 +41,7 @@ public sealed class GlViewport : GLControl, IViewportHost
 
 	void IViewportHost.SetCursorShape(CursorShape shape)
 	{
-		Cursor = CursorFactory.fte(shape);
+		Cursor = CursorFactory.GetCursorFor(shape);
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]

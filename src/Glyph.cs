@@ -27,11 +27,6 @@ internal sealed class Glyph
         outline.BuildFromText();
     }
 
-    public void wmw()
-    {
-        Build();
-    }
-
     /// <summary>Centre of the outline's bounds.</summary>
     public Vector22 GetOrigin()
     {
@@ -51,11 +46,6 @@ internal sealed class Glyph
     public void ShiftVertical(float offset)
     {
         outline.Offset(offset);
-    }
-
-    public void wnc(float offset)
-    {
-        ShiftVertical(offset);
     }
 
     /// <summary>True when tracing found a usable outline.</summary>
@@ -79,20 +69,10 @@ internal sealed class Glyph
         return outline.GetSize();
     }
 
-    public Vector22 wmo()
-    {
-        return GetSize();
-    }
-
     /// <summary>Scales the outline and its solid per axis (a negative X mirrors the glyph).</summary>
     public void UpdateTransformationValues(float scaleX, float scaleY, float scaleZ)
     {
         outline.Scale(scaleX, scaleY, scaleZ);
-    }
-
-    public void wmz(float scaleX, float scaleY, float scaleZ)
-    {
-        UpdateTransformationValues(scaleX, scaleY, scaleZ);
     }
 
     /// <summary>The solid's triangles as mesh triangles, in the outline's node order.</summary>
@@ -106,16 +86,11 @@ internal sealed class Glyph
         return result;
     }
 
-    public List<Triangle6> wmi()
-    {
-        return GetTriangles();
-    }
-
     /// <summary>
     /// Places copies of the glyphs along the path (TextOutline.Distribute): each copy is turned
     /// to its segment's direction and moved to its point.
     /// </summary>
-    public static List<Glyph> wnd(List<Vector22> path, List<Glyph> glyphs)
+    public static List<Glyph> DistributeAlongPath(List<Vector22> path, List<Glyph> glyphs)
     {
         return TextOutline.Distribute(path, glyphs.Select(glyph => glyph.outline).ToList())
             .Select(placed => new Glyph(placed))

@@ -4,19 +4,12 @@
 /// </summary>
 public partial struct GumballFlags
 {
-    public void fol(bool value) => SetTranslateFlags(value);
 
-    public void foq(bool value) => SetRotateFlags(value);
+    public bool IsReversed { get => Reversed; set => Reversed = value; }
 
-    public bool fof { get => Reversed; set => Reversed = value; }
+    public bool IsHidden { get => Hidden; set => Hidden = value; }
 
-    public bool fog { get => Hidden; set => Hidden = value; }
+    public bool ReversedFlag { get => Reversed; set => Reversed = value; }
 
-    public void qir(bool value) => SetTranslateFlags(value);
-
-    public void qiw(bool value) => SetRotateFlags(value);
-
-    public bool qil { get => Reversed; set => Reversed = value; }
-
-    public bool qim { get => Hidden; set => Hidden = value; }
+    public bool HiddenFlag { get => Hidden; set => Hidden = value; }
 }

@@ -151,10 +151,10 @@ internal sealed partial class GumballTool : IDisposable {
                 TargetNode.__nd231c1e674d7a8d4d6a97607(offset);
             } else {
                 foreach (RenderContext node in AppSettings.LoadedModels) {
-                    if (node.qwu()) {
+                    if (node.IsMarked()) {
                         node.__nd231c1e674d7a8d4d6a97607(offset);
                     } else {
-                        IEnumerable<ChildItem> selectedChildren = node.apyx().Where(it1 => it1.IsMarked());
+                        IEnumerable<ChildItem> selectedChildren = node.GetChildren().Where(it1 => it1.IsMarked());
                         foreach (ChildItem child in selectedChildren) {
                             child.__nd231c1e674d7a8d4d6a97607(offset);
                         }
@@ -207,10 +207,10 @@ internal sealed partial class GumballTool : IDisposable {
                 EventBus.Instance().__nc98f44f092d2321d17a2adb1(new SupportCandidate(a.AngleX, a.AngleY, a.AngleZ, GetPivot()));
             } else {
                 foreach (RenderContext obj in AppSettings.LoadedModels) {
-                    if (obj.qwu()) {
+                    if (obj.IsMarked()) {
                         obj.ApplyTransform(a.AngleX, a.AngleY, a.AngleZ, GetPivot());
                     } else {
-                        IEnumerable<ChildItem> selectedChildren = obj.apyx().Where(it1 => it1.IsMarked());
+                        IEnumerable<ChildItem> selectedChildren = obj.GetChildren().Where(it1 => it1.IsMarked());
                         foreach (ChildItem child in selectedChildren) {
                             child.ApplyTransform(a.AngleX, a.AngleY, a.AngleZ, GetPivot());
                         }
@@ -251,11 +251,11 @@ internal sealed partial class GumballTool : IDisposable {
     /// </summary>
     public void ApplyScale(float factor) {
     	foreach (RenderContext node in AppSettings.LoadedModels) {
-            if (node.qwu()) {
+            if (node.IsMarked()) {
                 node.__nd2cc6788cdd1c840d1cf075c(factor, factor, factor, node.__nafba07bd32e277b56eec890f());
     		    continue;
             }
-            IEnumerable<ChildItem> selectedChildren = node.apyx().Where(it1 => it1.IsMarked());
+            IEnumerable<ChildItem> selectedChildren = node.GetChildren().Where(it1 => it1.IsMarked());
             foreach (ChildItem child in selectedChildren) {
                 child.__nd2cc6788cdd1c840d1cf075c(factor, factor, factor, GetPivot());
             }
@@ -276,19 +276,19 @@ internal sealed partial class GumballTool : IDisposable {
         HandleVisibility.SetAll(true);
         Rotation = Matrix4.None2;
         foreach (RenderContext obj in AppSettings.LoadedModels) {
-            if (obj.qwu()) {
+            if (obj.IsMarked()) {
                 list.Add(obj);
-                SetPivot(GetPivot() + obj.apyz().Center());
-                if (obj.apzb() != null) {
-                    list2.Add(obj.apzb());
+                SetPivot(GetPivot() + obj.GetPrimaryBox().Center());
+                if (obj.GetSecondaryBox() != null) {
+                    list2.Add(obj.GetSecondaryBox());
                 }
-                if (obj.qwm().Count > 0) {
-                    HandleVisibility.IntersectWith(obj.qwm().First().GumballStyle);
+                if (obj.GetMeshList().Count > 0) {
+                    HandleVisibility.IntersectWith(obj.GetMeshList().First().GumballStyle);
                 }
             }
             // Children are visited even when their parent is selected, so a selected child of a
             // selected node is counted twice in list and in the pivot sum.
-            IEnumerable<ChildItem> children = obj.apyx();
+            IEnumerable<ChildItem> children = obj.GetChildren();
             foreach (ChildItem child in children) {
                 if (child.IsMarked()) {
                     list.Add(child);
@@ -552,10 +552,10 @@ internal sealed partial class GumballTool : IDisposable {
         if (!AppSettings.HasCustomTool()) {
             AppSettings.RunWorkflowUpdate(false);
             foreach (RenderContext obj in AppSettings.LoadedModels) {
-                if (obj.qwu()) {
+                if (obj.IsMarked()) {
                     obj.__n8d72accd4a86098a7b465d93(Rotation, false);
                 } else {
-                    IEnumerable<ChildItem> selectedChildren = obj.apyx().Where(it1 => it1.IsMarked());
+                    IEnumerable<ChildItem> selectedChildren = obj.GetChildren().Where(it1 => it1.IsMarked());
                     if (selectedChildren.Count() > 0) {
                         obj.__n8d72accd4a86098a7b465d93(Rotation, true);
                     }
@@ -569,7 +569,7 @@ internal sealed partial class GumballTool : IDisposable {
                 if (TargetNode != null) {
                     AlignFacesCommand.AlignObject(TargetNode, false);
                 } else {
-                    IEnumerable<RenderContext> selectedNodes = AppSettings.LoadedModels.Where(it1 => it1.qwu());
+                    IEnumerable<RenderContext> selectedNodes = AppSettings.LoadedModels.Where(it1 => it1.IsMarked());
                     foreach (RenderContext node in selectedNodes) {
                         AlignFacesCommand.AlignObject(node, false);
                     }
@@ -631,8 +631,8 @@ internal sealed partial class GumballTool : IDisposable {
         }
         IEnumerable<RenderContext> nodes = AppSettings.GetRegularModels();
         foreach (RenderContext node in nodes) {
-            if (node.apzb() != null) {
-                list.Add(node.apzb());
+            if (node.GetSecondaryBox() != null) {
+                list.Add(node.GetSecondaryBox());
             }
         }
         if (list.Count == 0) {

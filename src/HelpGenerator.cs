@@ -27,11 +27,11 @@ internal sealed class HelpGenerator : CommandBase
     public HelpGenerator() : base(ResourceStrings.GetString(1582520644))
     {
         // Configure the menu item
-        phg(ResourceStrings.GetString(1582553777));
-        phi(ResourceStrings.GetString(1582553777));
+        AssignLabel(ResourceStrings.GetString(1582553777));
+        AssignTooltip(ResourceStrings.GetString(1582553777));
         __n09ccaa8d69285215973080cb(FKey.F1 | FKey.Control);
-        phm(typeof(EditorTool));
-        phj(ResourceStrings2.llj());
+        AssignItemType(typeof(EditorTool));
+        AssignCategory(ResourceStrings2.llj());
     }
 
     public override string Code()

@@ -66,7 +66,7 @@ internal sealed class HelperTip : IPickable
 
 	public void DrawHelper()
 	{
-		Drawing2.aaau.DrawMesh(Position, GetScale(), SceneState.GetSettings().HelperTipColor);
+		Drawing2.HelperSphere.DrawMesh(Position, GetScale(), SceneState.GetSettings().HelperTipColor);
 	}
 
 	public uint GetPickMask()
@@ -108,7 +108,7 @@ internal sealed class HelperTip : IPickable
 
 	public int GetPickId()
 	{
-		return Drawing2.aaau.amju();
+		return Drawing2.HelperSphere.TriangleCount();
 	}
 
 	/// <summary>
@@ -117,6 +117,6 @@ internal sealed class HelperTip : IPickable
 	public void ClearPick()
 	{
 		((IPickable)this).SetPick();
-		Drawing2.aaau.DrawMeshWithFlags(Position, GetScale(), SKColors.Gray, GetPickMask());
+		Drawing2.HelperSphere.DrawMeshWithFlags(Position, GetScale(), SKColors.Gray, GetPickMask());
 	}
 }

@@ -16,9 +16,9 @@ internal sealed class HighlightCollection
 	{
 		foreach (bcq group in Groups)
 		{
-			if (group.xhg(id))
+			if (group.BelongsToModel(id))
 			{
-				group.xhh(id);
+				group.Highlight(id);
 				return;
 			}
 		}
@@ -29,16 +29,16 @@ internal sealed class HighlightCollection
 		}
 		bcq newGroup = new bcq(model);
 		Groups.Add(newGroup);
-		newGroup.xhh(id);
+		newGroup.Highlight(id);
 	}
 
 	public bool Contains(uint id)
 	{
 		foreach (bcq group in Groups)
 		{
-			if (group.xhg(id))
+			if (group.BelongsToModel(id))
 			{
-				return group.xhi(id);
+				return group.IsHighlighted(id);
 			}
 		}
 		return false;
@@ -51,7 +51,7 @@ internal sealed class HighlightCollection
 	{
 		foreach (bcq item in Groups)
 		{
-			item.xhj();
+			item.ClearHighlights();
 		}
 	}
 }

@@ -25,7 +25,7 @@ internal sealed class HollowingCommand : CommandBase
     }
 
     /// <summary>Starts the shell build (MeshBuildTask) as the active job; done runs when it ends.</summary>
-    public CommandResult gfu(LogCallback log, CommandCallback done, HollowingSettings settings)
+    public CommandResult StartHollowing(LogCallback log, CommandCallback done, HollowingSettings settings)
     {
         AppSettings.SetActiveView(new MeshBuildTask(log, done, settings));
         AppSettings.GetActiveView().Run(false);

@@ -18,18 +18,18 @@ public class IIdentifiedItem
     public IIdentifiedItem(RenderContext owner, Vector3 position, Vector3 normal, StrandKind kind, Guid groupId, int index, List<int> faces)
     {
         this.owner = owner;
-        zvu = position;
-        zvv = normal;
-        zvk = kind;
-        zvm = groupId;
-        zvo = index;
+        Position = position;
+        Normal = normal;
+        Kind = kind;
+        GroupId = groupId;
+        Index = index;
         Faces = faces ?? new List<int>();
         PickId = nextPickId++;
         IsVisible = true;
-        zwm = position;
-        zwo = new Vector3(position.X, position.Y, 0f);
-        zwh = position.Z;
-        zwi = 0f;
+        TopPoint = position;
+        BottomPoint = new Vector3(position.X, position.Y, 0f);
+        TopHeight = position.Z;
+        BottomHeight = 0f;
     }
 
     // ----- identity -----
@@ -37,22 +37,22 @@ public class IIdentifiedItem
     /// <summary>
     /// Kind of point (surface, edge, snap).
     /// </summary>
-    public StrandKind zvk;
+    public StrandKind Kind;
 
     /// <summary>
     /// Id of the generator (overlay element) the point belongs to.
     /// </summary>
-    public Guid zvm;
+    public Guid GroupId;
 
     /// <summary>
     /// Index of the point in its list.
     /// </summary>
-    public int zvo;
+    public int Index;
 
     /// <summary>
     /// Position used for ordering (set by the edge sampler).
     /// </summary>
-    public int zvp;
+    public int SampleIndex;
 
     public List<int> Faces;
 
@@ -60,11 +60,11 @@ public class IIdentifiedItem
 
     public bool IsVisible;
 
-    public Guid Id => zvm;
+    public Guid Id => GroupId;
 
-    public Guid ItemId => zvm;
+    public Guid ItemId => GroupId;
 
-    public Guid OwnerId => zvm;
+    public Guid OwnerId => GroupId;
 
     public RenderContext GetOwner() => owner;
 
@@ -75,22 +75,22 @@ public class IIdentifiedItem
     /// <summary>
     /// Point on the part (model space).
     /// </summary>
-    public Vector3 zvu;
+    public Vector3 Position;
 
     /// <summary>
     /// Surface normal at the point.
     /// </summary>
-    public Vector3 zvv;
+    public Vector3 Normal;
 
     /// <summary>
     /// Highest point of the pillar (its top).
     /// </summary>
-    public Vector3 Max => zwm;
+    public Vector3 Max => TopPoint;
 
     /// <summary>
     /// Lowest point of the pillar (its foot).
     /// </summary>
-    public Vector3 Min => zwo;
+    public Vector3 Min => BottomPoint;
 
     public void SetTarget(Mesh mesh) => target = mesh;
 
@@ -113,7 +113,7 @@ public class IIdentifiedItem
         }
         float length = (float)Math.Sqrt(x * x + y * y + z * z);
         if (length > 0f)
-            zvv = new Vector3(x / length, y / length, z / length);
+            Normal = new Vector3(x / length, y / length, z / length);
     }
 
     /// <summary>
@@ -128,99 +128,99 @@ public class IIdentifiedItem
     // ----- pillar data used by the lattice splitter -----
 
     /// <summary>Pillar has a tip on the part.</summary>
-    public bool zvl = true;
+    public bool HasTip = true;
 
     /// <summary>Pillar is active (takes part in the lattice).</summary>
-    public bool zvw = true;
+    public bool IsActive = true;
 
     /// <summary>Pillar was visited in the current pass.</summary>
-    public bool zvx;
+    public bool Visited;
 
     /// <summary>Pillar is split onto two partners.</summary>
-    public bool zvy;
+    public bool IsSplit;
 
     /// <summary>Pillar already has its braces.</summary>
-    public bool zvz;
+    public bool HasBraces;
 
     /// <summary>Pillar got its beam segments.</summary>
-    public bool zwj;
+    public bool HasBeamSegments;
 
     /// <summary>Pillar was merged into a neighbour.</summary>
-    public bool zwt;
+    public bool IsMerged;
 
     /// <summary>Split depth (1 or 2 for split pillars).</summary>
-    public int zwa;
+    public int SplitDepth;
 
     /// <summary>First and second partner of a split pillar.</summary>
-    public IIdentifiedItem zwb;
-    public IIdentifiedItem zwc;
+    public IIdentifiedItem FirstPartner;
+    public IIdentifiedItem SecondPartner;
 
-    public List<ValueBand> zwd = new List<ValueBand>();
+    public List<ValueBand> NeighbourBands = new List<ValueBand>();
 
-    public List<CurveEdge> zwe = new List<CurveEdge>();
+    public List<CurveEdge> BraceEdges = new List<CurveEdge>();
 
     /// <summary>Points the pillar passes through.</summary>
-    public HashSet<Vector3> zwf = new HashSet<Vector3>();
+    public HashSet<Vector3> PathPoints = new HashSet<Vector3>();
 
     /// <summary>Tip points on the part.</summary>
-    public List<Vector3> zwg = new List<Vector3>();
+    public List<Vector3> TipPoints = new List<Vector3>();
 
     /// <summary>Highest and lowest height of the pillar.</summary>
-    public float zwh;
-    public float zwi;
+    public float TopHeight;
+    public float BottomHeight;
 
-    public List<BraceLink> zwk = new List<BraceLink>();
+    public List<BraceLink> Braces = new List<BraceLink>();
 
     /// <summary>Top point of the pillar.</summary>
-    public Vector3 zwm;
+    public Vector3 TopPoint;
 
     /// <summary>Split point (where the pillar leaves its partners).</summary>
-    public Vector3 zwn;
+    public Vector3 SplitPoint;
 
     /// <summary>Bottom point of the pillar.</summary>
-    public Vector3 zwo;
+    public Vector3 BottomPoint;
 
     /// <summary>Points on the first and second partner.</summary>
-    public Vector3 zwp;
-    public Vector3 zwq;
+    public Vector3 FirstPartnerPoint;
+    public Vector3 SecondPartnerPoint;
 
     /// <summary>Neighbour pillars and the pillars merged into this one.</summary>
-    public List<IIdentifiedItem> zwr = new List<IIdentifiedItem>();
-    public List<IIdentifiedItem> zws = new List<IIdentifiedItem>();
+    public List<IIdentifiedItem> Neighbours = new List<IIdentifiedItem>();
+    public List<IIdentifiedItem> MergedPillars = new List<IIdentifiedItem>();
 
     /// <summary>Joints (and the foot) of the pillar, top to bottom.</summary>
-    public List<BeamNode> zwu = new List<BeamNode>();
+    public List<BeamNode> Joints = new List<BeamNode>();
 
     /// <summary>Tips of the pillar.</summary>
-    public List<BeamNode> zwv = new List<BeamNode>();
+    public List<BeamNode> Tips = new List<BeamNode>();
 
     /// <summary>Foot of the pillar.</summary>
-    public BeamNode zww;
+    public BeamNode Foot;
 
     /// <summary>
     /// Heights where braces may join the pillar: from the top point down to the lower end.
     /// </summary>
-    public IEnumerable<PointPair> zxm(FSupportLatticeSplitSettings settings)
+    public IEnumerable<PointPair> GetBraceRanges(FSupportLatticeSplitSettings settings)
     {
-        yield return new PointPair(zwm, zxn(settings));
+        yield return new PointPair(TopPoint, GetLowerEnd(settings));
     }
 
     /// <summary>
     /// Lower end of the pillar: its bottom, or the split point when it stands on partners.
     /// </summary>
-    public Vector3 zxn(FSupportLatticeSplitSettings settings)
+    public Vector3 GetLowerEnd(FSupportLatticeSplitSettings settings)
     {
-        return zvy ? zwn : zwo;
+        return IsSplit ? SplitPoint : BottomPoint;
     }
 
     /// <summary>
     /// Clears what the lattice generation built for the pillar, before it is built again.
     /// </summary>
-    public void zxo()
+    public void ClearLattice()
     {
-        zwu.Clear();
-        zwv.Clear();
-        zwk.Clear();
-        zww = null;
+        Joints.Clear();
+        Tips.Clear();
+        Braces.Clear();
+        Foot = null;
     }
 }

@@ -37,7 +37,7 @@ internal sealed class ImportJob : BackgroundTask, IComputeJob, IDisposable
 		List<Placement> list2 = new List<Placement>();
 		// Boxes of the loaded models passing this filter seed the placement list, so every
 		// PlaceImportedPart call receives them.
-		foreach (RenderContext model in AppSettings.LoadedModels.Where((RenderContext f) => f.aseh && f.GetMode() == ItemKind3.dje_zRBNBF9Q58S1ZZU7WVPJE037G12B4_ejd))
+		foreach (RenderContext model in AppSettings.LoadedModels.Where((RenderContext f) => f.IsShown && f.GetMode() == ItemKind3.dje_zRBNBF9Q58S1ZZU7WVPJE037G12B4_ejd))
 		{
 			list2.Add(new Placement(model.GetSecondaryBox().GetMin().Xy(), model.GetSecondaryBox().GetMax()
 				.Xy()));
@@ -57,13 +57,13 @@ internal sealed class ImportJob : BackgroundTask, IComputeJob, IDisposable
 			{
 				Vector3 center = part.SourceMesh.GetBounds().Center();
 				float num = part.GetScale();
-				part.Model.qwm().First().ScaleBy(num, num, num, center);
+				part.Model.GetMeshList().First().ScaleBy(num, num, num, center);
 				part.Model.GetPrimaryBox().ScaleAbout(num, num, num, center);
 				part.Model.GetSecondaryBox().ScaleAbout(num, num, num, center);
 			}
 			if (!string.IsNullOrEmpty(part.GetName()))
 			{
-				part.Model.aseg = part.GetName();
+				part.Model.ModelName = part.GetName();
 			}
 			// Only parts whose flag is explicitly false are queued for repair. A null flag skips
 			// them.
@@ -75,9 +75,9 @@ internal sealed class ImportJob : BackgroundTask, IComputeJob, IDisposable
 			// Each new placement is appended so the parts after it receive it.
 			list2.Add(item);
 			part.Importer.QueueImportedObject(part.Model);
-			if (part.Importer.commandQueue.agyg())
+			if (part.Importer.commandQueue.HasAny())
 			{
-				batch.agyi(part.Importer.commandQueue.agyf);
+				batch.AddRange(part.Importer.commandQueue.Commands);
 			}
 			done++;
 			this.GetContext()?.Invoke(ResourceStrings2.luz() + ResourceStrings.GetString(1582503020) + part.GetName(), done, parts.Count, string.Empty);
@@ -87,9 +87,9 @@ internal sealed class ImportJob : BackgroundTask, IComputeJob, IDisposable
 		{
 			repairJob = new MeshRepairJob(this.GetContext(), null, list, false);
 			repairJob.Run(true);
-			if (repairJob.Output.GetCommands().agyg())
+			if (repairJob.Output.GetCommands().HasAny())
 			{
-				batch.agyi(repairJob.Output.GetCommands().agyf);
+				batch.AddRange(repairJob.Output.GetCommands().Commands);
 			}
 		}
 		if (failedFlag)
@@ -97,14 +97,14 @@ internal sealed class ImportJob : BackgroundTask, IComputeJob, IDisposable
 			callback(true, null);
 			return;
 		}
-		if (batch.agyg())
+		if (batch.HasAny())
 		{
 			AppSettings.UndoStack.AddStep(batch, false);
 		}
 		SupportBatch copyBatch = new SupportBatch();
 		// The placement list is rebuilt from the loaded models after the first batch is recorded.
 		list2.Clear();
-		foreach (RenderContext item2 in AppSettings.LoadedModels.Where((RenderContext f) => f.aseh && f.GetMode() == ItemKind3.dje_zRBNBF9Q58S1ZZU7WVPJE037G12B4_ejd))
+		foreach (RenderContext item2 in AppSettings.LoadedModels.Where((RenderContext f) => f.IsShown && f.GetMode() == ItemKind3.dje_zRBNBF9Q58S1ZZU7WVPJE037G12B4_ejd))
 		{
 			list2.Add(new Placement(item2.GetSecondaryBox().GetMin().Xy(), item2.GetSecondaryBox().GetMax()
 				.Xy()));
@@ -129,18 +129,18 @@ internal sealed class ImportJob : BackgroundTask, IComputeJob, IDisposable
 					FLinkedCopy fLinkedCopy = new FLinkedCopy(part2.Model, Vector3.Zero2);
 					Placement item3 = ModelImporter.PlaceImportedPart(fLinkedCopy, placement, list2);
 					list2.Add(item3);
-					copyBatch.agyh(new LinkedCopyWrapper(fLinkedCopy));
+					copyBatch.Add(new LinkedCopyWrapper(fLinkedCopy));
 				}
 				else
 				{
 					RenderContext copy = part2.Model.Clone();
 					Placement item4 = ModelImporter.PlaceImportedPart(copy, placement, list2);
 					list2.Add(item4);
-					copyBatch.agyh(new StlItemHolder(copy));
+					copyBatch.Add(new StlItemHolder(copy));
 				}
 			}
 		}
-		if (copyBatch.agyg())
+		if (copyBatch.HasAny())
 		{
 			AppSettings.UndoStack.AddStep(copyBatch, false);
 		}

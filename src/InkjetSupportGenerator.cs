@@ -79,10 +79,10 @@ internal sealed class InkjetSupportGenerator : ScreenProcessor
             {
                 writer = new DlpLayer(k, z, thickness, null);
             }
-            writer.afzk(first.afzj());
-            writer.afzg = first.afzg;
-            writer.afzh = first.afzh;
-            writer.afzi = first.afzi;
+            writer.SetEncodedData(first.GetEncodedData());
+            writer.ExposedPixelCount = first.ExposedPixelCount;
+            writer.UnexposedPixelCount = first.UnexposedPixelCount;
+            writer.TotalPixelCount = first.TotalPixelCount;
             writer.Filename = writer.ExpandFilenamePattern(job.GetSliceFileName(), job);
             using (FileStream stream = new FileStream(job.Path + FileSystemHelper.GetSeparator() + writer.Filename, FileMode.Create))
             {

@@ -262,7 +262,7 @@ internal sealed partial class InkjetSupportPipeline : ScreenProcessor {
                 // down from overhangs. Example: with 200 layers the first one loaded is index 199.
                 int index = job.LayerCount - loadedCount - 1;
                 LayerWriter slice = (LayerWriter)job.Slices[index];
-                using (FileStream fstream = new FileStream(output_dir_string + FileSystemHelper.GetSeparator() + slice.atfm, FileMode.Open)) {
+                using (FileStream fstream = new FileStream(output_dir_string + FileSystemHelper.GetSeparator() + slice.LayerFileName, FileMode.Open)) {
                     slice.__n57e1e90eba5a6b3df5388857(fstream, job);
                 }
                 // Each layer needs its own buffer, since several are queued or in work at once.
@@ -336,7 +336,7 @@ internal sealed partial class InkjetSupportPipeline : ScreenProcessor {
                 int index = job.LayerCount - savedCount - 1;
                 LayerWriter slice = (LayerWriter)job.Slices[index];
                 slice.__nbad5cb3140fbc588415cb5ee(panelGroup, job);
-                using (FileStream fstream = new FileStream(output_dir_string + FileSystemHelper.GetSeparator() + slice.atfm, FileMode.Create)) {
+                using (FileStream fstream = new FileStream(output_dir_string + FileSystemHelper.GetSeparator() + slice.LayerFileName, FileMode.Create)) {
                     slice.__n07fcd0029c2e61bb96bab5c8(fstream, job);
                 }
                 // Called before savedCount is incremented, so the first saved layer reports 0.

@@ -60,11 +60,11 @@ internal sealed partial class InternalPropsCommand : ElementBase2
         {
             return;
         }
-        if (AppStartup.GetMainWindow().SceneView.grid3D.alla() != 1)
+        if (AppStartup.GetMainWindow().SceneView.grid3D.Count() != 1)
         {
             return;
         }
-        Vector33 first = System.Linq.Enumerable.First(AppStartup.GetMainWindow().SceneView.grid3D.alkz).Position;
+        Vector33 first = System.Linq.Enumerable.First(AppStartup.GetMainWindow().SceneView.grid3D.items).Position;
         AppStartup.GetMainWindow().SceneView.DrawLine(slot.Source, first, SceneState.GetSettings().NodeLineColor, 2f);
     }
 }

@@ -55,7 +55,7 @@ internal sealed class ItemBinding2 : BindingBase, IControlHandle
 
 	public string GetDisplayName()
 	{
-		return ResourceStrings.GetString(1582525335) + Model.aseg;
+		return ResourceStrings.GetString(1582525335) + Model.ModelName;
 	}
 
 	public void Start() => ClearOverlay();

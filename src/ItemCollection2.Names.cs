@@ -6,11 +6,6 @@ using System.Collections.Generic;
 /// </summary>
 internal sealed partial class ItemCollection2
 {
-    public List<HelperTip> alkz => items;
     public List<HelperTip> Tips => items;
-
-    public int alla() => Count();
     public int TipCount() => Count();
-
-    public HelperTip? allb(uint id) => FindById(id);
 }

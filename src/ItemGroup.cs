@@ -52,7 +52,7 @@ public sealed class ItemGroup
     {
         foreach (var item in other.Items)
         {
-            ListUtil.epb<Chunk>(this.Items, item);
+            ListUtil.AddOnce<Chunk>(this.Items, item);
         }
     }
 

@@ -6,11 +6,11 @@ using System.Linq;
 [Image(SettingsPage.SliceCurves, "\r\n        This command allows you to join slice curves to one part. If you have sliced parts like SLC,CLI,SVG this can be used to manipulate the sliced curves. \r\n", 0)]
 internal sealed class JoinSliceCurvesCommand3 : CommandBase {
     public JoinSliceCurvesCommand3() : base(ResourceStrings.GetString(1582520517)) {
-        phg(ResourceStrings.GetString(1582557625));
-        phi(ResourceStrings.GetString(1582557789));
-        pge = 1186;
-        phj(ResourceStrings2.mvt());
-        phm(typeof(ArrowSketch));
+        AssignLabel(ResourceStrings.GetString(1582557625));
+        AssignTooltip(ResourceStrings.GetString(1582557789));
+        ToolbarOrder = 1186;
+        AssignCategory(ResourceStrings2.mvt());
+        AssignItemType(typeof(ArrowSketch));
     }
     [System.Runtime.CompilerServices.SpecialName]
     public override string Code() {
@@ -23,7 +23,7 @@ internal sealed class JoinSliceCurvesCommand3 : CommandBase {
     protected override void OnChanged(EventArgs e) {
         base.OnChanged(e);
         // Only selected SLC, CLI and SVG parts are joined, and at least two are needed.
-        List<RenderContext> parts = AppSettings.LoadedModels.Where(p => p.qwu()).Where(p => p.apyv() == ItemKind3.Slc || p.apyv() == ItemKind3.Cli || p.apyv() == ItemKind3.Svg).ToList();
+        List<RenderContext> parts = AppSettings.LoadedModels.Where(p => p.IsMarked()).Where(p => p.GetMode() == ItemKind3.Slc || p.GetMode() == ItemKind3.Cli || p.GetMode() == ItemKind3.Svg).ToList();
         if (parts.Count == 0) {
             AppHost.GetErrorLogger().__n91dda341045a0987de75cd8d(ResourceStrings2.mbx());
             return;
@@ -39,8 +39,8 @@ internal sealed class JoinSliceCurvesCommand3 : CommandBase {
         foreach (RenderContext part in parts) {
             // A part counts only when its sole object is a CurveGroup. Skipped parts are neither
             // merged nor added to the batch.
-            if (part.qwm().Count == 1 && part.qwm().First() is CurveGroup) {
-                CurveGroup curves = (CurveGroup)part.qwm().First();
+            if (part.GetMeshList().Count == 1 && part.GetMeshList().First() is CurveGroup) {
+                CurveGroup curves = (CurveGroup)part.GetMeshList().First();
                 foreach (KeyValuePair<float, List<Vector2[]>> layer in curves.GetLayers()) {
                     // The sum covers every input point, so it can be used to size the merged
                     // group.
@@ -74,18 +74,18 @@ internal sealed class JoinSliceCurvesCommand3 : CommandBase {
                         layers.Add(layer.Key, transformedLoops);
                     }
                 }
-                batch.agyh(new FStlRegistration(part));
+                batch.Add(new FStlRegistration(part));
             }
         }
         CurveGroup merged = new CurveGroup(pointCount);
         SlcDocument document = new SlcDocument(ResourceStrings.GetString(1582373427));
         merged.SetLayers(layers);
         merged.ComputeBounds();
-        document.qwm().Add(merged);
+        document.GetMeshList().Add(merged);
         document.SetObjectNames(new List<string>());
-        batch.agyh(new StlItemHolder(document));
+        batch.Add(new StlItemHolder(document));
         // The batch of registrations and the new document is submitted only when agyg() is true.
-        if (batch.agyg()) {
+        if (batch.HasAny()) {
             AppSettings.UndoHistory.AddStep(batch, false);
         }
         Profiler.End();

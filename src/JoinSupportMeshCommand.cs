@@ -9,11 +9,11 @@ using System;
 ]
 internal sealed class JoinSupportMeshCommand : CommandBase {
     public JoinSupportMeshCommand() : base(ResourceStrings.GetString(1582522104)) {
-        phg(ResourceStrings.GetString(1582526943));
-        phi(ResourceStrings.GetString(1582526919));
-        phm(typeof(aih));
-        phj(ResourceStrings2.lcd());
-        this.pge = 1158;
+        AssignLabel(ResourceStrings.GetString(1582526943));
+        AssignTooltip(ResourceStrings.GetString(1582526919));
+        AssignItemType(typeof(aih));
+        AssignCategory(ResourceStrings2.lcd());
+        this.ToolbarOrder = 1158;
         __n58e0553f635037be4d8081c3(true);
     }
 

@@ -51,7 +51,7 @@ internal sealed class JoinSupportsCommand2 : CommandBase
                 int cnt = 0;
                 List<Mesh> allItems = new List<Mesh>();
                 // The part's meshes go into the merge, followed by the meshes of the marked children.
-                allItems.AddRange(entity.qwm());
+                allItems.AddRange(entity.GetMeshList());
                 foreach (ChildItem item2 in entity.GetChildren().Where(_ => _.IsMarked()))
                 {
                     foreach (var fd in item2.GetChildren())
@@ -65,16 +65,16 @@ internal sealed class JoinSupportsCommand2 : CommandBase
                 if (cnt > 0)
                 {
                     // The merged mesh takes the color of the part's first mesh.
-                    FaceMesh fm = FaceMesh.MergeMeshesWithFaces(allItems, entity.qwm().First().GetColor());
+                    FaceMesh fm = FaceMesh.MergeMeshesWithFaces(allItems, entity.GetMeshList().First().GetColor());
                     fm.AssignNeighbors(30, 30, false);
                     DocumentJob cp = new DocumentJob(entity, fm);
-                    fct.agyh(cp);
+                    fct.Add(cp);
 
                     // Each marked child gets a membership entry, added after the merge job.
                     foreach (ChildItem ai in entity.GetChildren().Where(_ => _.IsMarked()))
                     {
                         ShapeGroupMembership cl = new ShapeGroupMembership(entity, ai);
-                        fct.agyh(cl);
+                        fct.Add(cl);
                     }
                 }
             }
@@ -82,7 +82,7 @@ internal sealed class JoinSupportsCommand2 : CommandBase
 
    
         // The batch reaches the undo stack only when agyg() returns true.
-        if (fct.agyg())
+        if (fct.HasAny())
             AppSettings.UndoStack.AddStep(fct, false);
         Profiler.End();
     }

@@ -72,7 +72,7 @@ internal sealed partial class Layer2 : RenderContext, IModelProvider
 			return;
 		}
 		// Rendering runs only when there is at least one mesh, and it uses only the first.
-		if (qwm() == null || qwm().Count == 0)
+		if (GetMeshList() == null || GetMeshList().Count == 0)
 		{
 			return;
 		}
@@ -84,7 +84,7 @@ internal sealed partial class Layer2 : RenderContext, IModelProvider
 		AppSettings.OutsideBuildTableMargin.dje_z9EZFXXFL_ejd = 0f;
 		ViewStyle renderStyle = AppSettings.RenderStyle;
 		AppSettings.RenderStyle = ViewStyle.SLICED_MODEL;
-		qwm().First().Render(default(SliceHeader?), null);
+		GetMeshList().First().Render(default(SliceHeader?), null);
 		AppSettings.RenderStyle = renderStyle;
 		CommandRegistry.CriticalSurfaceView.SetPreviewState(num);
 		AppSettings.OutsideBuildTableMargin.dje_z9EZFXXFL_ejd = outsideMargin;
@@ -92,7 +92,7 @@ internal sealed partial class Layer2 : RenderContext, IModelProvider
 
 	public void RebuildGroups()
 	{
-		Mesh mesh = qwm().FirstOrDefault();
+		Mesh mesh = GetMeshList().FirstOrDefault();
 		if (mesh == null)
 		{
 			return;

@@ -11,11 +11,11 @@ internal sealed class LargeCrossSectionCheck : CommandBase2
 	public LargeCrossSectionCheck()
 		: base(ResourceStrings.GetString(1582374228))
 	{
-		phg(ResourceStrings.GetString(1582442823));
-		phi(ResourceStrings.GetString(1582442823));
-		phm(typeof(CurveShape));
+		AssignLabel(ResourceStrings.GetString(1582442823));
+		AssignTooltip(ResourceStrings.GetString(1582442823));
+		AssignItemType(typeof(CurveShape));
 		Reset();
-		pge = 1248;
+		ToolbarOrder = 1248;
 	}
 
 	public override string Code()
@@ -57,7 +57,7 @@ internal sealed class LargeCrossSectionCheck : CommandBase2
 		}
 		// Kept in step with the icon chosen above: CurveShape when shown, DiamondPattern
 		// otherwise.
-		phm(AppSettings.GetSettings().ShowLargeCrossSections ? typeof(CurveShape) : typeof(DiamondPattern));
+		AssignItemType(AppSettings.GetSettings().ShowLargeCrossSections ? typeof(CurveShape) : typeof(DiamondPattern));
 		__n79c4d23fc99238796477da36(AppSettings.GetSettings().ShowLargeCrossSections);
 	}
 }

@@ -12,12 +12,6 @@ internal static partial class LayerMath
 
     public static float GetModelHeight(RenderContext model) => GetSingleObjectHeight(model);
 
-    /// <summary>The top of the highest model.</summary>
-    public static float ffs(List<RenderContext> models) => GetMaxHeight(models);
-
-    /// <summary>The bottom of the lowest model (0 for none).</summary>
-    public static float fft(List<RenderContext> models) => GetMinHeight(models);
-
     public static float GetBounds(List<RenderContext> models) => GetMaxHeight(models);
 
     public static float PartBoundsMm(List<RenderContext> models) => GetMaxHeight(models);

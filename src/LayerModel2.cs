@@ -13,7 +13,7 @@ internal sealed class LayerModel2 : RenderContext
         : base(fileName)
     {
         // The slice-file kind the slice-curve commands look for, as SLC and SVG documents set theirs.
-        apyw(ItemKind3.Cli);
+        SetMode(ItemKind3.Cli);
     }
 
     /// <summary>The CLI header lines.</summary>

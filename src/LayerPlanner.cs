@@ -18,9 +18,9 @@ internal sealed partial class LayerPlanner : LayerSlicerBase, IProfileManager
         float index_incrementValue;
         int index;
         float currentPosiion;
-        float maxZ = LayerMath.ffs(sliceStls);
+        float maxZ = LayerMath.GetMaxHeight(sliceStls);
         index_incrementValue = printProfile.GetLayerThicknessMm();
-        float minZ = LayerMath.fft(sliceStls);
+        float minZ = LayerMath.GetMinHeight(sliceStls);
         if (string.IsNullOrEmpty(printProfile.LayerThicknessFormula))
         {
             BuildUniformLayers(printProfile, maxZ, index_incrementValue);
@@ -77,8 +77,8 @@ internal sealed partial class LayerPlanner : LayerSlicerBase, IProfileManager
         string exposureTimeGeneratingFormula = profile.ExposureTimeFormula;
 
         BatchItem sliceLayer = GetLayerList()[index];
-        float maxZ = LayerMath.ffs(AppSettings.GetSlicedModels(true));
-        float minZ = LayerMath.fft(AppSettings.GetSlicedModels(true));
+        float maxZ = LayerMath.GetMaxHeight(AppSettings.GetSlicedModels(true));
+        float minZ = LayerMath.GetMinHeight(AppSettings.GetSlicedModels(true));
 
         TemplateRenderer expressionEvaluator = new TemplateRenderer(new Type[] { typeof(Machine), typeof(PrintProfile), typeof(LayerCounter), typeof(ProfileContext) });
         expressionEvaluator.AddItemProvider(AppSettings.GetSelectedMachine());

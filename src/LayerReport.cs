@@ -57,13 +57,13 @@ internal sealed class LayerReport : ReportCollector
         }
 
         // The index facethreshold - 1 and any later index are never reported as empty.
-        if (writer.afzg == 0 && index < facethreshold - 1)
+        if (writer.ExposedPixelCount == 0 && index < facethreshold - 1)
         {
             EmptyLayerIds.Add(index);
         }
 
         // This check is independent of the empty check, so one layer can appear in both lists.
-        if (writer.afzh < 1000)
+        if (writer.UnexposedPixelCount < 1000)
         {
             ThinLayerIds.Add(index);
         }

@@ -21,13 +21,13 @@ public abstract class LayerWriter : BuildLayer
     private List<byte[]> levelImages = new List<byte[]>();
 
     /// <summary>Exposed (white) pixels of the last rasterisation.</summary>
-    public int afzg;
+    public int ExposedPixelCount;
 
     /// <summary>Unexposed (black) pixels of the last rasterisation.</summary>
-    public int afzh;
+    public int UnexposedPixelCount;
 
     /// <summary>All pixels of the layer image.</summary>
-    public int afzi;
+    public int TotalPixelCount;
 
     protected LayerWriter(int layerIndex, float zMm, float thicknessMm, string filename = null)
         : base(layerIndex, zMm, thicknessMm, filename)
@@ -36,50 +36,50 @@ public abstract class LayerWriter : BuildLayer
 
     // ---- the layer's values under the names the formats use ----
 
-    public int atfd => LayerIndex;
+    public int LayerNo => LayerIndex;
 
     public int Index => LayerIndex;
 
-    public float atff => ZPositionMm;
+    public float LayerZ => ZPositionMm;
 
-    public float atfh => ZTop;
+    public float TopZ => ZTop;
 
-    public string atfm => Filename;
+    public string LayerFileName => Filename;
 
-    public int WhitePixelCount => afzg;
+    public int WhitePixelCount => ExposedPixelCount;
 
-    public List<Chunk> fqc() => GetItems();
+    public List<Chunk> GetChunkList() => GetItems();
 
     public List<Chunk> GetChunks() => GetItems();
 
     // ---- encoded data ----
 
     /// <summary>The layer in the job's own encoding.</summary>
-    public byte[] afzj() => data;
+    public byte[] GetEncodedData() => data;
 
-    public void afzk(byte[] value) => data = value;
+    public void SetEncodedData(byte[] value) => data = value;
 
     /// <summary>Further encoded images of the layer (anti-aliasing levels).</summary>
-    public List<byte[]> afzl() => levelImages;
+    public List<byte[]> GetLevelImageList() => levelImages;
 
-    public void afzm(List<byte[]> value) => levelImages = value;
+    public void SetLevelImageList(List<byte[]> value) => levelImages = value;
 
-    public byte[] GetData() => afzj();
+    public byte[] GetData() => GetEncodedData();
 
-    public void SetData(byte[] value) => afzk(value);
+    public void SetData(byte[] value) => SetEncodedData(value);
 
-    public byte[] GetImageData() => afzj();
+    public byte[] GetImageData() => GetEncodedData();
 
-    public void SetImageData(byte[] value) => afzk(value);
+    public void SetImageData(byte[] value) => SetEncodedData(value);
 
-    public byte[] GetRawData() => afzj();
+    public byte[] GetRawData() => GetEncodedData();
 
-    public void SetRawData(byte[] value) => afzk(value);
+    public void SetRawData(byte[] value) => SetEncodedData(value);
 
-    public List<byte[]> GetLevelImages() => afzl();
+    public List<byte[]> GetLevelImages() => GetLevelImageList();
 
     /// <summary>Takes bytes an encoder already finished (filtered and encoded).</summary>
-    public void SetBytes(byte[] value) => afzk(value);
+    public void SetBytes(byte[] value) => SetEncodedData(value);
 
     /// <summary>Length of the encoded layer with its level images.</summary>
     public virtual long __n8cfd5475ba38796883c217c5()
@@ -343,9 +343,9 @@ public abstract class LayerWriter : BuildLayer
             }
             image.EndRow(y);
         }
-        afzi = width * height;
-        afzg = (int)exposed;
-        afzh = afzi - afzg;
+        TotalPixelCount = width * height;
+        ExposedPixelCount = (int)exposed;
+        UnexposedPixelCount = TotalPixelCount - ExposedPixelCount;
         return image;
     }
 

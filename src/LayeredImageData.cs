@@ -38,11 +38,11 @@ internal sealed class LayeredImageData : LayerWriter
 
         var c = PixelRunCodec.SplitRunChunks(width, height, b, antiAliasing);
 
-        afzk(c[0]);
+        SetEncodedData(c[0]);
 
         if (antiAliasing > 1)
         {
-            afzm(c.Skip(1).ToList());
+            SetLevelImageList(c.Skip(1).ToList());
         }
 
         // Returning to just past this 32-byte header lets the next layer's header be read in
@@ -57,7 +57,7 @@ internal sealed class LayeredImageData : LayerWriter
         DataOffset = (int)a.Position;
         // Each layer header is a 32-byte slot after a 20-byte lead at alic, so layer 3 writes at
         // alic + 20 + 96. The image data goes where the stream stood on entry.
-        a.Position = z.LayerSectionOffset + 12 + 4 + 4 + atfd * 32;
+        a.Position = z.LayerSectionOffset + 12 + 4 + 4 + LayerNo * 32;
         var r = new BinaryWriter(a);
 
         r.Write(DataOffset);
@@ -69,9 +69,9 @@ internal sealed class LayeredImageData : LayerWriter
         r.Write(Header);
 
         a.Position = DataOffset;
-        r.Write(afzj());
+        r.Write(GetEncodedData());
 
-        foreach (var item in afzl())
+        foreach (var item in GetLevelImageList())
             r.Write(item);
     }
 
@@ -79,14 +79,14 @@ internal sealed class LayeredImageData : LayerWriter
     {
         var z = (ResinFile)k;
         if (z.AntiAliasingLevel == 1)
-            return PixelRunCodec.DecodeMaskRuns(z.ResolutionX, z.ResolutionY, afzj(), 1);
+            return PixelRunCodec.DecodeMaskRuns(z.ResolutionX, z.ResolutionY, GetEncodedData(), 1);
 
         byte[] b;
         var g = new byte[z.ResolutionX * z.ResolutionY];
 
         var step = (byte)(256 / z.AntiAliasingLevel);
 
-        b = PixelRunCodec.DecodeMaskRuns(z.ResolutionX, z.ResolutionY, afzj(), 1);
+        b = PixelRunCodec.DecodeMaskRuns(z.ResolutionX, z.ResolutionY, GetEncodedData(), 1);
 
         for (int i = 0; i < b.Length; i++)
         {
@@ -99,7 +99,7 @@ internal sealed class LayeredImageData : LayerWriter
             // The last mask adds one less, which keeps the total within a byte. At level 4 the
             // step is 64, and 64 + 64 + 64 + 63 = 255; four 64s would wrap to 0.
             if (i == z.AntiAliasingLevel - 2) step -= 1;
-            b = PixelRunCodec.DecodeMaskRuns(z.ResolutionX, z.ResolutionY, afzl()[i], 1);
+            b = PixelRunCodec.DecodeMaskRuns(z.ResolutionX, z.ResolutionY, GetLevelImageList()[i], 1);
 
             for (int c = 0; c < b.Length; c++)
             {
@@ -116,7 +116,7 @@ internal sealed class LayeredImageData : LayerWriter
         var z = (ResinFile)k;
         var baseLevel = 1;
 
-        if (atfd >= z.BottomLayers)
+        if (LayerNo >= z.BottomLayers)
         {
             Threshold = z.ExposureTime;
         }
@@ -131,8 +131,8 @@ internal sealed class LayeredImageData : LayerWriter
         // Serialize writes Header as it stands, so it must stay 8 bytes to keep the slot at 32.
         Header = new byte[8];
 
-        afzk(PixelRunCodec.EncodeThresholdRuns(a, (byte)baseLevel));
-        afzl().Clear();
+        SetEncodedData(PixelRunCodec.EncodeThresholdRuns(a, (byte)baseLevel));
+        GetLevelImageList().Clear();
 
         if (z.AntiAliasingLevel > 1)
         {
@@ -144,7 +144,7 @@ internal sealed class LayeredImageData : LayerWriter
                 // appended to afzl(), and RenderPixels reads that list from index 0.
                 int level = (i * step) + 3;
                 byte[] mask = PixelRunCodec.EncodeThresholdRuns(a, (byte)level);
-                afzl().Add(mask);
+                GetLevelImageList().Add(mask);
             }
         }
 

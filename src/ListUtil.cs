@@ -26,7 +26,7 @@ internal static partial class ListUtil
         }
     }
 
-    public static void epb<T>(List<T> list, T item)
+    public static void AddOnce<T>(List<T> list, T item)
     {
         AddUnique(list, item);
     }
@@ -56,7 +56,7 @@ internal static partial class ListUtil
     /// <summary>
     /// The value's text, or the empty string for null.
     /// </summary>
-    public static string epn(object value)
+    public static string TextOf(object value)
     {
         if (value == null)
         {
@@ -67,16 +67,16 @@ internal static partial class ListUtil
 
     public static string EmptyIfNull(string value) => value ?? string.Empty;
     public static string NullToEmpty(string value) => value ?? string.Empty;
-    public static string ToStringSafe(object value) => epn(value);
-    public static string WebString(object value) => epn(value);
-    public static string ToDisplayString(object value) => epn(value);
-    public static string FormatName(object value) => epn(value);
-    public static string FormatValue(object value) => epn(value);
-    public static string FormatLabel(object value) => epn(value);
-    public static string FormatAddress(object value) => epn(value);
-    public static string ToPathString(object value) => epn(value);
-    public static string ResolveText(object value) => epn(value);
-    public static string MakeNote(object value) => epn(value);
+    public static string ToStringSafe(object value) => TextOf(value);
+    public static string WebString(object value) => TextOf(value);
+    public static string ToDisplayString(object value) => TextOf(value);
+    public static string FormatName(object value) => TextOf(value);
+    public static string FormatValue(object value) => TextOf(value);
+    public static string FormatLabel(object value) => TextOf(value);
+    public static string FormatAddress(object value) => TextOf(value);
+    public static string ToPathString(object value) => TextOf(value);
+    public static string ResolveText(object value) => TextOf(value);
+    public static string MakeNote(object value) => TextOf(value);
 
     /// <summary>
     /// Server text shown to the user: null becomes empty, control characters become spaces.
@@ -190,7 +190,7 @@ internal static partial class ListUtil
     /// <summary>
     /// The number formatted with the format string in the invariant culture.
     /// </summary>
-    public static string epe(double value, string format)
+    public static string FormatInvariant(double value, string format)
     {
         return value.ToString(format, CultureInfo.InvariantCulture);
     }
@@ -199,33 +199,25 @@ internal static partial class ListUtil
 
     #region Points and vectors
 
-    public static Vector33 epf(Point3D2 p)
+    public static Vector33 ToFloatVector(Point3D2 p)
     {
         return new Vector33((float)p.X, (float)p.Y, (float)p.Z);
     }
 
-    public static Point3D2 epg(Vector33 v)
+    public static Point3D2 ToPoint3D(Vector33 v)
     {
         return new Point3D2(v.X, v.Y, v.Z);
     }
 
-    public static Vector33 ToVector(Point3D2 p) => epf(p);
-    public static Vector33 ToVector33(Point3D2 p) => epf(p);
+    public static Vector33 ToVector(Point3D2 p) => ToFloatVector(p);
+    public static Vector33 ToVector33(Point3D2 p) => ToFloatVector(p);
 
     public static Vector22 ToVector(DoublePoint p)
     {
         return new Vector22((float)p.X, (float)p.Y);
     }
 
-    public static Vector33 ToPoint(Point3D2 p) => epf(p);
-
-    /// <summary>
-    /// True when the position is not a usable point (a NaN or infinite coordinate).
-    /// </summary>
-    public static bool epk(Vector33 v)
-    {
-        return IsInvalid(v);
-    }
+    public static Vector33 ToPoint(Point3D2 p) => ToFloatVector(p);
 
     public static bool IsInvalid(Vector33 v)
     {

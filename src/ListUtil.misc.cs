@@ -2,7 +2,7 @@
 internal static partial class ListUtil
 {
     /// <summary>The point as a float vector.</summary>
-    public static Vector2 epf(Point2D p)
+    public static Vector2 ToFloatVector(Point2D p)
     {
         return new Vector2((float)p.X, (float)p.Y);
     }

@@ -4,7 +4,7 @@ internal sealed partial class MachineProfilePage
     /// Builds the page: the OK/Cancel row, the machine and profile lists with their captions, and
     /// the machine picture beside the size text.
     /// </summary>
-    private void aifm()
+    private void BuildPage()
     {
         BuildButtons(true);
         machineSelector = AppStartup.Controls.CreateValueItem<FCore.pelleria.Machine>(null, nameof(machineSelector));

@@ -753,7 +753,7 @@ public partial class MainForm : Form, IItemCollection
         Text = ResourceStrings.GetString(1582514234);
         WindowState = FormWindowState.Maximized;
         FormClosing += (_, e) => {
-            if (!CommandRegistry.Exit.rcu && CommandRegistry.Exit.rcw()) {
+            if (!CommandRegistry.Exit.IsSaveStarted && CommandRegistry.Exit.TrySaveAndExit()) {
                 e.Cancel = true;
             }
         };

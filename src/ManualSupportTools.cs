@@ -12,7 +12,7 @@ internal static class ManualSupportTools
     /// <summary>The points picked with the current place tool (position, surface normal, part).</summary>
     public static List<HelperTip> Picks()
     {
-        return AppStartup.GetMainWindow().SceneView.grid3D.alkz;
+        return AppStartup.GetMainWindow().SceneView.grid3D.items;
     }
 
     /// <summary>The part of the first pick, or null when nothing is picked.</summary>

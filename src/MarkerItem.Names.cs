@@ -1,10 +1,6 @@
 /// <summary>Caller names: ajfl is the marker's text, ajfb its position.</summary>
 internal partial class MarkerItem
 {
-    public string ajfl()
-    {
-        return GetText();
-    }
 
-    public Vector3 ajfb { get => kind; set => kind = value; }
+    public Vector3 MarkerPosition { get => kind; set => kind = value; }
 }

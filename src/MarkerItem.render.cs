@@ -6,13 +6,13 @@ internal partial class MarkerItem
     /// <summary>Draws the marker's sphere at its position and size (highlighted when enabled).</summary>
     public void Draw()
     {
-        Drawing2.aaau.DrawMesh(kind, GetScale(), GetIsEnabled() ? SceneState.GetSettings().SelectionColor : SceneState.GetSettings().HelperTipColor);
+        Drawing2.HelperSphere.DrawMesh(kind, GetScale(), GetIsEnabled() ? SceneState.GetSettings().SelectionColor : SceneState.GetSettings().HelperTipColor);
     }
 
     /// <summary>Draws the marker's sphere in the pick pass, tagged with its id.</summary>
     public void ClearPick()
     {
-        Drawing2.aaau.DrawMeshWithFlags(kind, GetScale(), SKColors.Gray, identifier);
+        Drawing2.HelperSphere.DrawMeshWithFlags(kind, GetScale(), SKColors.Gray, identifier);
     }
 }
 

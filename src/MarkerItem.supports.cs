@@ -1,7 +1,6 @@
 /// <summary>Caller names: ajfj tells whether the marker is being dragged, ajfc is its dragged offset.</summary>
 internal partial class MarkerItem
 {
-    public bool ajfj() => GetIsEnabled();
 
-    public Vector3 ajfc { get => secondaryKind; set => secondaryKind = value; }
+    public Vector3 DragOffset { get => secondaryKind; set => secondaryKind = value; }
 }

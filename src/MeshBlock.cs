@@ -86,11 +86,11 @@ internal sealed class MeshBlock : LayerWriter {
                         (x1, x2) = (x2, x1);
                         (y1, y2) = (y2, y1);
                     }
-                    spans.Add(new Span2(new Vector33(x1, y1, atff), new Vector33(x2, y2, atff)));
+                    spans.Add(new Span2(new Vector33(x1, y1, LayerZ), new Vector33(x2, y2, LayerZ)));
                 }
                 SetTrailer(reader.ReadBytes(8));
             }
-        } else using (var buffer = new System.IO.MemoryStream()) { stream.CopyTo(buffer); afzk(buffer.ToArray()); };
+        } else using (var buffer = new System.IO.MemoryStream()) { stream.CopyTo(buffer); SetEncodedData(buffer.ToArray()); };
     }
     public override void Serialize(System.IO.Stream stream, SliceBase job) {
         // The cast throws InvalidCastException for any other job type before anything is written.
@@ -98,16 +98,16 @@ internal sealed class MeshBlock : LayerWriter {
         if (GetStructured()) {
             // With no chunks, the values already held are written back unchanged; Min and Max
             // would throw on an empty sequence.
-            if (fqc().Count > 0) {
-                SetTotalValue((float)fqc().Sum(chunk => chunk.GetVolume()));
-                SetMinX((float)fqc().Min(chunk => chunk.Min.dje_z4YYDLJFR_ejd));
-                SetMinY((float)fqc().Min(chunk => chunk.Min.dje_zSSQQKY5C_ejd));
-                SetMaxX((float)fqc().Max(chunk => chunk.Max.dje_z4YYDLJFR_ejd));
-                SetMaxY((float)fqc().Max(chunk => chunk.Max.dje_zSSQQKY5C_ejd));
-                SetRevision((uint)fqc().Count);
+            if (GetChunkList().Count > 0) {
+                SetTotalValue((float)GetChunkList().Sum(chunk => chunk.GetVolume()));
+                SetMinX((float)GetChunkList().Min(chunk => chunk.Min.dje_z4YYDLJFR_ejd));
+                SetMinY((float)GetChunkList().Min(chunk => chunk.Min.dje_zSSQQKY5C_ejd));
+                SetMaxX((float)GetChunkList().Max(chunk => chunk.Max.dje_z4YYDLJFR_ejd));
+                SetMaxY((float)GetChunkList().Max(chunk => chunk.Max.dje_zSSQQKY5C_ejd));
+                SetRevision((uint)GetChunkList().Count);
                 // This counts segments, not outlines, because Deserialize reads one 17-byte
                 // segment record per count; chunks of 4 and 3 vertices give 7.
-                SetPolygonCount((uint)fqc().Sum(chunk => chunk.PointList.Count));
+                SetPolygonCount((uint)GetChunkList().Sum(chunk => chunk.PointList.Count));
             }
             using (var writer = new System.IO.BinaryWriter(stream)) {
                 // Field order and byte lengths must match Deserialize: header and tag take 4
@@ -123,7 +123,7 @@ internal sealed class MeshBlock : LayerWriter {
                 writer.Write(GetDigest());
                 writer.Write(GetPolygonCount());
                 writer.Write(GetExtraCount());
-                foreach (var chunk in fqc())
+                foreach (var chunk in GetChunkList())
                     for (var n = 0; n < chunk.PointList.Count; n++) {
                         // Wrapping the last vertex back to the first closes each outline, so a
                         // chunk of N vertices gives N segments; with 3 vertices they are 0→1, 1→2
@@ -138,7 +138,7 @@ internal sealed class MeshBlock : LayerWriter {
                 writer.Write(GetTrailer());
             }
         } else {
-            using (var writer = new System.IO.BinaryWriter(stream)) writer.Write(afzj());
+            using (var writer = new System.IO.BinaryWriter(stream)) writer.Write(GetEncodedData());
         }
     }
     public override byte[] CreateBuffer(SliceBase job, byte[] data = null) {
@@ -146,10 +146,10 @@ internal sealed class MeshBlock : LayerWriter {
         // With CompactNames set, this returns a zero-filled buffer whose length is the product of
         // the two manifest dimensions, with no decoding.
         if (zipJob.CompactNames) return new byte[(int)(zipJob.GetSettingsManifest().audt.aued * zipJob.GetSettingsManifest().audt.auee)];
-        return PixelRunCodec.DecodeNibbleRuns((int)zipJob.GetSettingsManifest().audt.aued, (int)zipJob.GetSettingsManifest().audt.auee, afzj());
+        return PixelRunCodec.DecodeNibbleRuns((int)zipJob.GetSettingsManifest().audt.aued, (int)zipJob.GetSettingsManifest().audt.auee, GetEncodedData());
     }
     public override void __nbad5cb3140fbc588415cb5ee(byte[] data, SliceBase job) {
         _ = (AnycubicZipJob)job;
-        afzk(PixelRunCodec.EncodeNibbleRuns(data));
+        SetEncodedData(PixelRunCodec.EncodeNibbleRuns(data));
     }
 }

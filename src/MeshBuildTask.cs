@@ -42,7 +42,7 @@ internal sealed class MeshBuildTask : ComputeTask, IComputeJob, IDisposable
 
         if (this.lookupTables != null)
         {
-            this.lookupTables.wcu = true;
+            this.lookupTables.StopRequested = true;
         }
 
         base.Abort();
@@ -60,14 +60,14 @@ internal sealed class MeshBuildTask : ComputeTask, IComputeJob, IDisposable
             if (this.failedFlag)
                 break;
 
-            var nextBoundary = stl.qwm().FirstOrDefault();
+            var nextBoundary = stl.GetMeshList().FirstOrDefault();
             // A model with no mesh is skipped, and later models are still processed.
             if (nextBoundary == null)
                 continue;
 
             // For example, resolution 300 gives 300/3-33 = 67. Any resolution of 99 or less gives
             // zero or a negative value.
-            var boneRadius = CellLookupTables.wdk(stl.GetPrimaryBox().Size(), this.resolution / 3 - 33);
+            var boneRadius = CellLookupTables.ComputeThickness(stl.GetPrimaryBox().Size(), this.resolution / 3 - 33);
 
             if (this.failedFlag)
                 break;
@@ -84,14 +84,14 @@ internal sealed class MeshBuildTask : ComputeTask, IComputeJob, IDisposable
             ProgressReporter.Log(40, 100, ResourceStrings2.lya(), stl);
 
             this.lookupTables = new CellLookupTables(this.distanceGrid, -this.wallThickness, true);
-            this.lookupTables.wdl();
+            this.lookupTables.Build();
 
             if (this.failedFlag)
                 break;
 
             ProgressReporter.Log(60, 100, ResourceStrings2.lof(), stl);
 
-            var newFace = this.lookupTables.wdm();
+            var newFace = this.lookupTables.GetResult();
             // The shell's winding is flipped so it faces opposite to the outer surface it is
             // merged with.
             newFace.FlipWinding();
@@ -113,7 +113,7 @@ internal sealed class MeshBuildTask : ComputeTask, IComputeJob, IDisposable
             var resultGroup = FaceMesh.MergeMeshesWithFaces(new List<Mesh> { newFace, nextBoundary }, nextBoundary.GetColor());
             resultGroup.AssignNeighbors(60, 100, true);
             var job = new DocumentJob(stl, new List<Mesh> { resultGroup });
-            this.results.agyh(job);
+            this.results.Add(job);
         }
 
         clock.Stop();

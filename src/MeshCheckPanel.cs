@@ -115,7 +115,7 @@ internal sealed class MeshCheckPanel : IPresenter {
     if (BindingManager.Enabled) {
       // All meshes returned by AppSettings.vla() are flattened into one sequence, so each count
       // shown is a total across every loaded mesh, not a figure for one mesh.
-      var p = AppSettings.GetDisplayModels().SelectMany(a => a.qwm()).ToList();
+      var p = AppSettings.GetDisplayModels().SelectMany(a => a.GetMeshList()).ToList();
       int nakedEdges = 0, planarHoles = 0, nonPlanarHoles = 0, nonManifoldEdges = 0, intersectingFaces = 0, invertedNormals = 0, degenerateFaces = 0, duplicateFaces = 0, disjointParts = 0;
       // Each defect list may be null for a mesh, and a null list adds nothing. For disjoint parts
       // the value itself is added, not a list count. Two meshes with 3 and 0 naked edges and one

@@ -74,11 +74,11 @@ internal sealed class MeshJoinDialog : Form
             }
             foreach (Mesh mesh in other.GetMeshes())
             {
-                batch.agyh(new ModelCommand(part, new SupportPart(part, mesh, other.Name)));
+                batch.Add(new ModelCommand(part, new SupportPart(part, mesh, other.Name)));
             }
-            batch.agyh(new FStlRegistration(other));
+            batch.Add(new FStlRegistration(other));
         }
-        if (batch.agyg())
+        if (batch.HasAny())
         {
             AppSettings.UndoHistory.AddStep(batch, false);
         }

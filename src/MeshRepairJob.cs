@@ -56,7 +56,7 @@ internal sealed class MeshRepairJob : ComputeTask, IComputeJob, IDisposable
         // and models without a mesh are skipped.
         foreach (RenderContext model in models)
         {
-            Mesh mesh = model.qwm().FirstOrDefault();
+            Mesh mesh = model.GetMeshList().FirstOrDefault();
             if (mesh == null)
             {
                 continue;
@@ -65,7 +65,7 @@ internal sealed class MeshRepairJob : ComputeTask, IComputeJob, IDisposable
             if (!useLocalTool && mesh.CountTriangles() > 1000000)
             {
                 int triangleCount = mesh.CountTriangles();
-                errorMessage = string.Concat(ResourceStrings.GetString(1582504940), model.aseg, ResourceStrings.GetString(1582504928), triangleCount.ToString(), ResourceStrings.GetString(1582504852));
+                errorMessage = string.Concat(ResourceStrings.GetString(1582504940), model.ModelName, ResourceStrings.GetString(1582504928), triangleCount.ToString(), ResourceStrings.GetString(1582504852));
                 failedFlag = true;
                 CommandCallback sizeCallback = configuration;
                 if (sizeCallback != null)
@@ -93,7 +93,7 @@ internal sealed class MeshRepairJob : ComputeTask, IComputeJob, IDisposable
             uploadFailed = false;
             downloadFailed = false;
             jobId = Guid.NewGuid();
-            Mesh mesh = model.qwm().FirstOrDefault();
+            Mesh mesh = model.GetMeshList().FirstOrDefault();
             if (mesh == null)
             {
                 continue;
@@ -581,13 +581,13 @@ internal sealed class MeshRepairJob : ComputeTask, IComputeJob, IDisposable
         {
             CompressedStlImporter importer = new CompressedStlImporter((CommandCallback)null, (LogCallback)null);
             Mesh repaired = importer.ReadBinary(stream);
-            Mesh original = currentModel.qwm().FirstOrDefault();
+            Mesh original = currentModel.GetMeshList().FirstOrDefault();
             // The repaired mesh takes the original's active transform, so it keeps the model's
             // placement.
             repaired.ApplyMatrix(original.GetActiveTransform(false));
             DocumentJob job = new DocumentJob(currentModel, new List<Mesh>() { repaired });
-            Output.GetCommands().agyh(job);
-            Output.GetLines().Add(ResourceStrings.GetString(1582507716) + currentModel.aseg);
+            Output.GetCommands().Add(job);
+            Output.GetLines().Add(ResourceStrings.GetString(1582507716) + currentModel.ModelName);
             // Counts are compared as repaired minus original. For example, 1000 triangles repaired
             // to 1200 gives +200, and the value is negative when triangles were removed.
             int difference = repaired.CountTriangles() - original.CountTriangles();

@@ -79,7 +79,7 @@ internal sealed class MiiCraftPrinter : DeviceConnector
                 // status message carries the stored zip file name. UploadAsync reads both back
                 // through GetStatus.
                 report.SetErrorCode(status.print.initial_curing_time);
-                report.SetStatusMessage(ListUtil.epn(status.print.zipfile_name));
+                report.SetStatusMessage(ListUtil.TextOf(status.print.zipfile_name));
                 report.SetMiiCraftState((FMiiCraftState)status.print.state);
                 report.FirmWareVersion = status.print.device_param.FW_version + EncodedStringTable.LookupString(-2032513257) + status.print.device_param.FW_revision;
                 report.SerialNumber = status.print.device_param.serial_number;

@@ -286,7 +286,7 @@ abstract partial class ModeBase
     /// <summary>Enter may confirm this mode (the locked flag given at construction).</summary>
     public bool CanConfirm() => GetLocked();
 
-    public bool rey() => CanConfirm();
+    public bool IsConfirmable() => CanConfirm();
 
     /// <summary>
     /// Ends the mode keeping its result, as its panel's apply does (Enter, the panels' confirm): its start action
@@ -303,7 +303,7 @@ abstract partial class ModeBase
 
     public void __n516a4fd5cdeae3fa4d9dbc94() => Confirm();
 
-    public void rfl(bool autoSave) => SetAutoSave(autoSave);
+    public void SetAutoSaveEnabled(bool autoSave) => SetAutoSave(autoSave);
 
     /// <summary>The box-selection mode: dragging in the view opens a selection rectangle.</summary>
     public bool IsSelectionTool() => this is ObjectSelectionTask;

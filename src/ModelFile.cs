@@ -258,17 +258,17 @@ internal sealed class ModelFile {
     }
     public void AddEntry(MeshBlock block) {
         // A block whose index is outside the array is dropped without error.
-        if (GetEntries().Length <= block.atfd) {
+        if (GetEntries().Length <= block.LayerNo) {
             return;
         }
-        GetEntries()[block.atfd] = new ToolpathStatistics(block);
+        GetEntries()[block.LayerNo] = new ToolpathStatistics(block);
         // Z always starts at 0, the build plate, and only the top height grows. Re-adding an index
         // overwrites its entry, but the bounds only ever widen.
         SetMinZ(0f);
-        SetMaxZ(Math.Max(GetMaxZ(), block.atfh));
-        SetMinX(Math.Min(GetMinX(), GetEntries()[block.atfd].GetMinX()));
-        SetMinY(Math.Min(GetMinY(), GetEntries()[block.atfd].GetMinY()));
-        SetMaxX(Math.Max(GetMaxX(), GetEntries()[block.atfd].GetMaxX()));
-        SetMaxY(Math.Max(GetMaxY(), GetEntries()[block.atfd].GetMaxY()));
+        SetMaxZ(Math.Max(GetMaxZ(), block.TopZ));
+        SetMinX(Math.Min(GetMinX(), GetEntries()[block.LayerNo].GetMinX()));
+        SetMinY(Math.Min(GetMinY(), GetEntries()[block.LayerNo].GetMinY()));
+        SetMaxX(Math.Max(GetMaxX(), GetEntries()[block.LayerNo].GetMaxX()));
+        SetMaxY(Math.Max(GetMaxY(), GetEntries()[block.LayerNo].GetMaxY()));
     }
 }

@@ -120,13 +120,13 @@ internal abstract class ModelImporter : ComputeTask
                 for (int i = 0; i < meshTriangles.Count; i++)
                 {
                     // Parts without a mesh are skipped and keep their existing bounds.
-                    if (importedObjects[i].qwm().Count > 0)
+                    if (importedObjects[i].GetMeshList().Count > 0)
                     {
                         // Min and max start at the float extremes so the first vertex sets both.
                         // If a part has no triangles, the box stays inverted.
                         Vector3 min = new Vector3(float.MaxValue);
                         Vector3 max = new Vector3(float.MinValue);
-                        Mesh mesh = importedObjects[i].qwm().First();
+                        Mesh mesh = importedObjects[i].GetMeshList().First();
                         mesh.VolumeDirty = false;
                         mesh.AreaDirty = false;
                         Stopwatch stopwatch = new Stopwatch();
@@ -175,10 +175,10 @@ internal abstract class ModelImporter : ComputeTask
                         volumeSum /= 6f;
                         mesh.SetCachedVolume(volumeSum);
                         mesh.SetCachedArea(areaSum / 2f);
-                        importedObjects[i].qwp(max - min);
+                        importedObjects[i].SetOriginalSize(max - min);
                         mesh.StoreBounds(new BoundingBox(min, max));
-                        importedObjects[i].apza(new BoundingBox(min, max));
-                        importedObjects[i].apzc(new BoundingBox(min, max));
+                        importedObjects[i].SetPrimaryBox(new BoundingBox(min, max));
+                        importedObjects[i].SetSecondaryBox(new BoundingBox(min, max));
                         mesh.PublishCornerPositions(meshTriangles[i]);
                         stopwatch.Stop();
                     }
@@ -198,8 +198,8 @@ internal abstract class ModelImporter : ComputeTask
     {
         foreach (RenderContext item in importedObjects)
         {
-            item.aseh = true;
-            foreach (ChildItem child in item.apyx())
+            item.IsShown = true;
+            foreach (ChildItem child in item.GetChildren())
             {
                 child.IsShown = true;
             }
@@ -208,31 +208,31 @@ internal abstract class ModelImporter : ComputeTask
                 // A part with an empty triangle list gets a message and is not placed or queued.
                 if (meshTriangles[importedObjects.IndexOf(item)].Length == 0)
                 {
-                    Warnings.Add(item.aseg + ResourceStrings.GetString(1582409136));
+                    Warnings.Add(item.ModelName + ResourceStrings.GetString(1582409136));
                     continue;
                 }
                 if (AppHost.RunsInConsole)
                 {
-                    item.aqaa(meshTriangles[importedObjects.IndexOf(item)]);
+                    item.TraceSelection(meshTriangles[importedObjects.IndexOf(item)]);
                 }
                 else
                 {
-                    item.apzz(meshTriangles[importedObjects.IndexOf(item)]);
+                    item.RebuildTracerAsync(meshTriangles[importedObjects.IndexOf(item)]);
                 }
             }
             else
             {
-                importedObjects[importedObjects.IndexOf(item)].aqaf(linkedCopies);
-                if (item.apyv() == ItemKind3.rw)
+                importedObjects[importedObjects.IndexOf(item)].RegenerateIds(linkedCopies);
+                if (item.GetMode() == ItemKind3.rw)
                 {
-                    item.apzy();
+                    item.RebuildTracerDefaultAsync();
                 }
             }
-            if (item.apyz() == null)
+            if (item.GetPrimaryBox() == null)
             {
                 item.__nc0778b57ed31562f0fe03bac();
             }
-            foreach (Mesh item2 in item.qwm())
+            foreach (Mesh item2 in item.GetMeshList())
             {
                 if (item2.GetBounds() == null)
                 {
@@ -258,9 +258,9 @@ internal abstract class ModelImporter : ComputeTask
                     if (autoArrangeParts && importedObjects.Count == 1 && !scaled)
                     {
                         List<Placement> placements = new List<Placement>();
-                        foreach (RenderContext item3 in AppSettings.LoadedModels.Where((RenderContext a) => a.aseh && a.apyv() == ItemKind3.rw))
+                        foreach (RenderContext item3 in AppSettings.LoadedModels.Where((RenderContext a) => a.IsShown && a.GetMode() == ItemKind3.rw))
                         {
-                            placements.Add(new Placement(item3.apzb().GetMin().Xy(), item3.apzb().GetMax()
+                            placements.Add(new Placement(item3.GetSecondaryBox().GetMin().Xy(), item3.GetSecondaryBox().GetMax()
                                 .Xy()));
                         }
                         PlaceImportedPart(item, AppSettings.GetAppSettings().ImportPlacement, placements);
@@ -274,14 +274,14 @@ internal abstract class ModelImporter : ComputeTask
         {
             item4.IsShown = true;
             item4.ResetIdentity();
-            commandQueue.agyh(new LinkedCopyWrapper(item4));
+            commandQueue.Add(new LinkedCopyWrapper(item4));
         }
-        if (commandQueue.agyg())
+        if (commandQueue.HasAny())
         {
             AppSettings.UndoHistory.AddStep(commandQueue, false);
             if (AppSettings.GetAppSettings().SelectImportedObject && !replaceExisting && !AppHost.RunsInConsole)
             {
-                CommandRegistry.PartSelection.ytw(importedObjects);
+                CommandRegistry.PartSelection.ClearSelectionMasks(importedObjects);
             }
             else
             {
@@ -327,10 +327,10 @@ internal abstract class ModelImporter : ComputeTask
             Vector3 buildVolume = AppSettings.GetSelectedMachine().GetUsableSize();
             // Requires a first mesh with a bounding box already set. The box is compared per axis
             // against the build volume.
-            Vector3 size = a.qwm().First()
+            Vector3 size = a.GetMeshList().First()
                 .GetBounds()
                 .Size();
-            if (a.apyv() == ItemKind3.rw)
+            if (a.GetMode() == ItemKind3.rw)
             {
                 if (size.dje_zTB2J43P4_ejd > buildVolume.dje_zTB2J43P4_ejd || size.dje_z2TBKPFUF_ejd > buildVolume.dje_z2TBKPFUF_ejd || size.Height > buildVolume.Height)
                 {
@@ -339,7 +339,7 @@ internal abstract class ModelImporter : ComputeTask
                         a.__n645155cbbbef783e24280429(1f, true, 1, false);
                         return true;
                     }
-                    MessageDialog dialog = new MessageDialog(ResourceStrings2.lzq(), ResourceStrings2.mpa() + ResourceStrings.GetString(1582503029) + a.aseg + ResourceStrings.GetString(1582499342));
+                    MessageDialog dialog = new MessageDialog(ResourceStrings2.lzq(), ResourceStrings2.mpa() + ResourceStrings.GetString(1582503029) + a.ModelName + ResourceStrings.GetString(1582499342));
                     dialog.__na237b08343d77cf55d1a1ba0();
                     ConflictChoice choice = dialog.GetChoice();
                     // A choice other than aazn, aazp or aazq leaves the part unscaled, and the
@@ -375,25 +375,25 @@ internal abstract class ModelImporter : ComputeTask
         BoundingBox box = null;
         if (r != null)
         {
-            if (r.qwm() == null)
+            if (r.GetMeshList() == null)
             {
                 return null;
             }
-            if (r.qwm().Count < 1)
+            if (r.GetMeshList().Count < 1)
             {
                 return null;
             }
-            if (r.qwm().First().GetBounds() == null)
+            if (r.GetMeshList().First().GetBounds() == null)
             {
                 return null;
             }
-            box = r.apzb();
+            box = r.GetSecondaryBox();
             // Without a stored box, the first mesh's box is transformed by its current matrix.
             if (box == null)
             {
-                box = r.qwm().First().GetBounds()
+                box = r.GetMeshList().First().GetBounds()
                     .Clone();
-                box.TransformCorners(r.qwm().First()
+                box.TransformCorners(r.GetMeshList().First()
                     .GetActiveTransform(false));
             }
         }
@@ -445,7 +445,7 @@ internal abstract class ModelImporter : ComputeTask
             RenderContext fStl = a as RenderContext;
             if (fStl != null)
             {
-                foreach (Mesh item in fStl.qwm())
+                foreach (Mesh item in fStl.GetMeshList())
                 {
                     item.TranslateBy(offset);
                 }
@@ -460,7 +460,7 @@ internal abstract class ModelImporter : ComputeTask
     }
 
     public virtual void QueueImportedObject(RenderContext a) {
-        commandQueue.agyh(new StlItemHolder(a));
+        commandQueue.Add(new StlItemHolder(a));
     }
 
     /// <summary>
@@ -471,32 +471,32 @@ internal abstract class ModelImporter : ComputeTask
     {
         List<Guid> targetIds = CommandRegistry.ReplaceCommand.TargetIds;
         RenderContext fStl = null;
-        fStl = ((targetIds.Count != 1) ? AppSettings.LoadedModels.FirstOrDefault((RenderContext o) => o.aseg.Equals(a.aseg)) : AppSettings.LoadedModels.FirstOrDefault((RenderContext o) => o.Id == targetIds[0]));
+        fStl = ((targetIds.Count != 1) ? AppSettings.LoadedModels.FirstOrDefault((RenderContext o) => o.ModelName.Equals(a.ModelName)) : AppSettings.LoadedModels.FirstOrDefault((RenderContext o) => o.Id == targetIds[0]));
         if (fStl != null)
         {
-            if (!a.aseg.Equals(fStl.aseg) && AppHost.GetErrorLogger().__nf5859e0acd80433d6a308163(ResourceStrings2.mgj() + ResourceStrings.GetString(1582503029) + a.aseg + ResourceStrings.GetString(1582499342), ResourceStrings2.mgi()))
+            if (!a.ModelName.Equals(fStl.ModelName) && AppHost.GetErrorLogger().__nf5859e0acd80433d6a308163(ResourceStrings2.mgj() + ResourceStrings.GetString(1582503029) + a.ModelName + ResourceStrings.GetString(1582499342), ResourceStrings2.mgi()))
             {
-                fStl.aseg = a.aseg;
+                fStl.ModelName = a.ModelName;
             }
             // Blocks the calling thread in 100 ms steps until both apzj() and apzh() report false.
-            while (a.apzj() || a.apzh())
+            while (a.IsInverted() || a.IsTracing())
             {
                 Thread.Sleep(100);
                 DebugDrawing.LogDebugMessage(ResourceStrings.GetString(1582409293));
                 ProgressReporter.Log(100, 100, ResourceStrings2.lof());
             }
-            if (fStl.qwm().Count == 1 && a.qwm().Count == 1)
+            if (fStl.GetMeshList().Count == 1 && a.GetMeshList().Count == 1)
             {
                 // The new mesh takes on the old mesh's transform only when each part has exactly
                 // one mesh.
-                a.qwm()[0].ApplyMatrix(fStl.qwm()[0].GetActiveTransform(false));
+                a.GetMeshList()[0].ApplyMatrix(fStl.GetMeshList()[0].GetActiveTransform(false));
             }
-            DocumentJob t = new DocumentJob(fStl, a.qwm());
-            commandQueue.agyh(t);
+            DocumentJob t = new DocumentJob(fStl, a.GetMeshList());
+            commandQueue.Add(t);
         }
         else
         {
-            AppHost.GetErrorLogger().__nb5fc47af6a99f9a83b0de95c(ResourceStrings2.mgk() + ResourceStrings.GetString(1582503029) + a.aseg + ResourceStrings.GetString(1582499342));
+            AppHost.GetErrorLogger().__nb5fc47af6a99f9a83b0de95c(ResourceStrings2.mgk() + ResourceStrings.GetString(1582503029) + a.ModelName + ResourceStrings.GetString(1582499342));
         }
     }
 }

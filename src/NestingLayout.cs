@@ -53,7 +53,7 @@ internal sealed class NestingLayout
 
 			foreach ( var clone in groupCopies )
 			{
-				rList.Add( new BoundingBox3( clone.CreateLabel( true ).vnl().Xy(), clone.CreateLabel( true ).GetMax().Xy(), clone.Id ) );
+				rList.Add( new BoundingBox3( clone.CreateLabel( true ).MinCorner().Xy(), clone.CreateLabel( true ).GetMax().Xy(), clone.Id ) );
 			}
 
 			// Items are placed in descending order of Size.asoa(), and each one sees all earlier
@@ -89,7 +89,7 @@ internal sealed class NestingLayout
 				else if ( SceneState.linkedCopies.Any( a => a.Id.Equals( wCloud.Id ) ) )
 				{
 					var fLink = SceneState.linkedCopies.FirstOrDefault( a => a.Id.Equals( wCloud.Id ) );
-					var dParam = new Vector33( 0, 0, -fLink.CreateLabel( true ).vnl().dje_zQ2HGKRSG_ejd );
+					var dParam = new Vector33( 0, 0, -fLink.CreateLabel( true ).MinCorner().dje_zQ2HGKRSG_ejd );
 					wVoid = zVoid + dParam + new Vector33( bTriad.dje_z4YYDLJFR_ejd, bTriad.dje_zSSQQKY5C_ejd, 0 );
 					fLink.Translate( wVoid.X, wVoid.Y, wVoid.Z );
 				}

@@ -13,57 +13,57 @@ internal sealed class NestingTask : BackgroundTask
     public NestingTask(LogCallback log, NotifyHandler notify, ExportOptions options)
         : base(notify, log)
     {
-        this.spacing = options.asss;
+        this.spacing = options.Gap;
 
-        this.fastOutline = options.assx;
+        this.fastOutline = options.QuickOutline;
 
-        this.rotationSteps = options.assu;
+        this.rotationSteps = options.RotationSteps;
 
-        this.parts = options.xqv;
+        this.parts = options.Parts;
 
-        this.linkedCopies = options.xqw;
+        this.linkedCopies = options.LinkedCopyList;
 
-        this.minX = options.astb;
+        this.minX = options.MinX;
 
-        this.maxX = options.astd;
+        this.maxX = options.MaxX;
 
-        this.maxY = options.aste;
+        this.maxY = options.MaxY;
 
-        this.minY = options.astc;
+        this.minY = options.MinY;
 
-        this.tightPacking = options.astf;
+        this.tightPacking = options.Tight;
 
-        this.highPrecision = options.astg;
+        this.highPrecision = options.Precise;
 
-        if (options.asst)
+        if (options.OnlyRotationAngles)
         {
-            this.rotationAngles = options.assv;
+            this.rotationAngles = options.Angles;
         }
         else
             this.rotationAngles = null;
-        this.includePlatform = options.assy;
+        this.includePlatform = options.WithPlatform;
 
         // With None, the constructor returns before any other mapping. Any value not listed leaves
         // origin at its default.
-        if (options.asta == NestOrigin.Center)
+        if (options.Corner == NestOrigin.Center)
         {
             this.origin = NestOrigin2.None;
 
             return;
         }
-        if (options.asta == NestOrigin.LeftBottom)
+        if (options.Corner == NestOrigin.LeftBottom)
 
             this.origin = NestOrigin2.LeftBottom;
 
-        else if (options.asta == NestOrigin.RightTop)
+        else if (options.Corner == NestOrigin.RightTop)
 
             this.origin = NestOrigin2.RightTop;
 
-        else if (options.asta == NestOrigin.BottomRight)
+        else if (options.Corner == NestOrigin.BottomRight)
 
             this.origin = NestOrigin2.BottomRight;
 
-        else if (options.asta == NestOrigin.TopLeft)
+        else if (options.Corner == NestOrigin.TopLeft)
 
             this.origin = NestOrigin2.TopLeft;
     }
@@ -129,7 +129,7 @@ internal sealed class NestingTask : BackgroundTask
     {
         // A fixture with no mesh is skipped. Otherwise it is sliced into a single layer with a
         // cancel check that never cancels, and each closed contour becomes an obstacle.
-        if (stl.qwm().FirstOrDefault<Mesh>() == null)
+        if (stl.GetMeshList().FirstOrDefault<Mesh>() == null)
 
             return;
         TimelineBuilder builder = new TimelineBuilder(new List<BatchItem>
@@ -193,7 +193,7 @@ internal sealed class NestingTask : BackgroundTask
     {
         // Contours whose orientation fails afzn are treated as holes. The last contour that passes
         // becomes the outline, so a footprint with several outer contours keeps only one.
-        List<List<Vector2>> contours = stl.aqap(true, !this.fastOutline, out bool _, out float _, 300);
+        List<List<Vector2>> contours = stl.GetBaseOutline(true, !this.fastOutline, out bool _, out float _, 300);
 
         List<Vector2> outline = null;
 
@@ -221,7 +221,7 @@ internal sealed class NestingTask : BackgroundTask
         if (outline == null)
 
             return null;
-        return new PathShape(outline, stl.aseg, 0f, SKColors.Blue, holes)
+        return new PathShape(outline, stl.ModelName, 0f, SKColors.Blue, holes)
         {
             Id = stl.Id
 
@@ -248,7 +248,7 @@ internal sealed class NestingTask : BackgroundTask
             return;
         // The source outline sits at the source's location. The offset from the source centre to
         // the copy position moves that outline and its holes onto the copy.
-        Vector2 offset = copy.GetOffset().Xy() - stl.apzb().Center().Xy();
+        Vector2 offset = copy.GetOffset().Xy() - stl.GetSecondaryBox().Center().Xy();
 
         Vector2[] outline = source.Outline.ToArray<Vector2>();
 
@@ -353,9 +353,9 @@ internal sealed class NestingTask : BackgroundTask
 
                 if (stl != null)
                 {
-                    stl.__nd231c1e674d7a8d4d6a97607(offset - stl.apzb().GetMin());
+                    stl.__nd231c1e674d7a8d4d6a97607(offset - stl.GetSecondaryBox().GetMin());
 
-                    offset += new Vector3(stl.apzb().Size().dje_zTB2J43P4_ejd + this.spacing * 2f, 0f, 0f);
+                    offset += new Vector3(stl.GetSecondaryBox().Size().dje_zTB2J43P4_ejd + this.spacing * 2f, 0f, 0f);
                 }
             }
         }
@@ -371,7 +371,7 @@ internal sealed class NestingTask : BackgroundTask
     /// </summary>
     protected override void __ne04cd95bd36a9583f1adfd33()
     {
-        List<float> levels = this.parts.Where((RenderContext y) => y.apyv() == ItemKind3.Model && y.aseh).Select((RenderContext y) => y.apyt()).Distinct<float>().ToList<float>();
+        List<float> levels = this.parts.Where((RenderContext y) => y.GetMode() == ItemKind3.Model && y.IsShown).Select((RenderContext y) => y.GetBaseHeight()).Distinct<float>().ToList<float>();
 
         foreach (float level in levels)
         {
@@ -381,7 +381,7 @@ internal sealed class NestingTask : BackgroundTask
 
             BoundingBox bounds = new BoundingBox(new Vector3(this.minX, this.minY, 0f), new Vector3(this.maxX, this.maxY, AppSettings.GetSelectedMachine().SizeZ));
 
-            foreach (RenderContext stl in this.parts.Where((RenderContext y) => y.apyt() == level))
+            foreach (RenderContext stl in this.parts.Where((RenderContext y) => y.GetBaseHeight() == level))
 
             {
                 this.AddPart(stl, false);
@@ -396,7 +396,7 @@ internal sealed class NestingTask : BackgroundTask
             {
                 // Only parts on this level that lie outside the selection and overlap the plate
                 // volume become obstacles.
-                if (other.apyt() == level && !this.parts.Contains(other) && other.apzb().Intersects(bounds))
+                if (other.GetBaseHeight() == level && !this.parts.Contains(other) && other.GetSecondaryBox().Intersects(bounds))
 
                 {
                     this.AddPart(other, true);
@@ -416,7 +416,7 @@ internal sealed class NestingTask : BackgroundTask
             if (this.includePlatform && level < 0.01f)
 
                 this.AddPlatformOutline();
-            foreach (RenderContext fixture in AppSettings.LoadedModels.Where((RenderContext y) => y.aseh && y.apyv() == ItemKind3.Fixture && y.apyt() == level))
+            foreach (RenderContext fixture in AppSettings.LoadedModels.Where((RenderContext y) => y.IsShown && y.GetMode() == ItemKind3.Fixture && y.GetBaseHeight() == level))
 
             {
                 this.AddSlicedObstacles(fixture, level);

@@ -12,12 +12,12 @@ internal sealed class NoSupportZoneCommand : CommandBase
     public NoSupportZoneCommand()
         : base(ResourceStrings.GetString(1582376640))
     {
-        phg(ResourceStrings.GetString(1582562338));
-        phi(ResourceStrings.GetString(1582562500));
-        phm(typeof(ModelType));
+        AssignLabel(ResourceStrings.GetString(1582562338));
+        AssignTooltip(ResourceStrings.GetString(1582562500));
+        AssignItemType(typeof(ModelType));
         __nb705886059e41814b3c05015(false);
         IsLocked(false);
-        pge = 1185;
+        ToolbarOrder = 1185;
     }
 
     public override string Code()
@@ -49,14 +49,14 @@ internal sealed class NoSupportZoneCommand : CommandBase
             {
                 // Only models that already have a non-empty mask are reloaded, so reopening the
                 // command shows the triangles marked last time.
-                if (model.apyk != null && model.apyk.GetPlan() != null && !model.apyk.GetPlan().IsSupport())
+                if (model.Overlay != null && model.Overlay.GetPlan() != null && !model.Overlay.GetPlan().IsSupport())
                 {
                     List<Triangle> mmask = new List<Triangle>();
                     // Each stored index is turned back into a triangle of the model's first mesh,
                     // tagged with the model's id.
-                    foreach (int i in model.apyk.GetPlan().GetFaceIndices())
+                    foreach (int i in model.Overlay.GetPlan().GetFaceIndices())
                     {
-                        var triangle = model.qwm()
+                        var triangle = model.GetMeshList()
                             .First()
                             .CreateFaceTriangle(i, model.Id);
                         mmask.Add(triangle);
@@ -83,7 +83,7 @@ internal sealed class NoSupportZoneCommand : CommandBase
         SupportBatch batch = new SupportBatch();
         // Only mesh models whose aseh flag is set get a plan, and each one gets its own plan even
         // when it has no marks, which clears any earlier zone.
-        foreach (RenderContext current in AppSettings.LoadedModels.Where(a => a.apyv() == (ItemKind3)FObjectType.mesh && a.aseh))
+        foreach (RenderContext current in AppSettings.LoadedModels.Where(a => a.GetMode() == (ItemKind3)FObjectType.mesh && a.IsShown))
         {
             var model = current;
             // Marks are shared across all models, so they are filtered by model id before their
@@ -93,27 +93,27 @@ internal sealed class NoSupportZoneCommand : CommandBase
                                   .Where(a => a.GetUniqueId() == model.Id)
                                   .ToList();
 
-            if (model.apyk == null)
+            if (model.Overlay == null)
             {
-                model.apyk = new SupportData();
+                model.Overlay = new SupportData();
             }
 
             List<int> masks = notes.Select(n => n.GetIndex())
                                    .ToList();
             // The old mask is disposed before the new plan replaces it.
-            if (model.apyk.GetPlan() != null)
+            if (model.Overlay.GetPlan() != null)
             {
-                model.apyk.GetPlan()
+                model.Overlay.GetPlan()
                    .Dispose();
             }
 
             SupportPlan plan = new SupportPlan(false, ResourceStrings.GetString(1582376679), masks, model);
-            batch.agyh(new SupportPlanChange(current, plan));
+            batch.Add(new SupportPlanChange(current, plan));
         }
 
         // The batch goes to the undo stack only when agyg returns true, so a run that adds nothing
         // leaves no empty undo step.
-        if (batch.agyg())
+        if (batch.HasAny())
         {
             AppSettings.UndoHistory.AddStep(batch, false);
         }

@@ -56,7 +56,7 @@ internal sealed class NodeBinding : BindingBase, IControlHandle
     public string __n49b6bb8ce25f6bb78b0eace3()
     {
         // A null aseg is concatenated as empty, leaving only the resource string.
-        return ResourceStrings.GetString(1582527717) + State().aseg; 
+        return ResourceStrings.GetString(1582527717) + State().ModelName; 
     }
 
     public void Start() => __n6699959ffabbf6f7c2845efa();

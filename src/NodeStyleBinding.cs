@@ -62,7 +62,7 @@ internal sealed class NodeStyleBinding : BindingBase, IControlHandle
 
     public string __n49b6bb8ce25f6bb78b0eace3()
     {
-        return ResourceStrings.GetString(1582525172) + GetStyle().aseg;
+        return ResourceStrings.GetString(1582525172) + GetStyle().ModelName;
     }
 
     public void Start() => __n6699959ffabbf6f7c2845efa();

@@ -40,20 +40,20 @@ internal sealed class OrientToPlaneCommand : ElementBase2
     public void OrientSelection()
     {
         // With no picks, the method returns without any message.
-        if (AppStartup.GetMainWindow().SceneView.grid3D.alla() <= 0)
+        if (AppStartup.GetMainWindow().SceneView.grid3D.Count() <= 0)
         {
             return;
         }
 
         // A plane needs at least three points; one or two picks log an error instead.
-        if (AppStartup.GetMainWindow().SceneView.grid3D.alla() < 3)
+        if (AppStartup.GetMainWindow().SceneView.grid3D.Count() < 3)
         {
             AppStartup.GetErrorLogger().__n640805539cc454057392262f(LocalizedStrings.LocalizedText3012());
             return;
         }
 
         // Only the target of the first pick is oriented.
-        ObjectGroup first = AppStartup.GetMainWindow().SceneView.grid3D.alkz.First<HelperTip>().Target;
+        ObjectGroup first = AppStartup.GetMainWindow().SceneView.grid3D.items.First<HelperTip>().Target;
         // A target with a non-default alignment is not reoriented; the tool is reset instead.
         if (first.GetAlignment() != DisplayLayer.Default)
         {
@@ -61,13 +61,13 @@ internal sealed class OrientToPlaneCommand : ElementBase2
         }
         else if (SelectionHelper.TrySelectItem(first))
         {
-            var source = AppStartup.GetMainWindow().SceneView.grid3D.alkz.Select((HelperTip a) => a.Position).ToList();
+            var source = AppStartup.GetMainWindow().SceneView.grid3D.items.Select((HelperTip a) => a.Position).ToList();
             LightRay? plane = CurveMath.FitPlane(source);
             if (plane.HasValue)
             {
                 Vector33 sum = Vector33.dje_z45KHDVGK_ejd;
                 // The pick alignments are summed to compare against the fitted plane direction.
-                AppStartup.GetMainWindow().SceneView.grid3D.alkz.ForEach((HelperTip a) => sum += a.Alignment);
+                AppStartup.GetMainWindow().SceneView.grid3D.items.ForEach((HelperTip a) => sum += a.Alignment);
                 Vector33 normal = plane.Value.Direction();
                 // When ozy of the sum and the direction exceeds 90, the normal is flipped so it
                 // points to the same side as the picks.

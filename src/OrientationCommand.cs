@@ -4,7 +4,7 @@ using System;
 internal sealed class OrientationCommand : CommandBase
 {
     // Names the registry's callers use (CommandRegistry.adXX).
-    public CommandResult gsk(LogCallback log, NotifyHandler notify, AutoOrientateSettings settings) => ExecuteOrientation(log, notify, settings);
+    public CommandResult RunOrientation(LogCallback log, NotifyHandler notify, AutoOrientateSettings settings) => ExecuteOrientation(log, notify, settings);
 
 	public OrientationCommand()
 		: base(ResourceStrings.GetString(1582521849))
@@ -76,6 +76,6 @@ internal sealed class OrientationCommand : CommandBase
 	public override void Commit()
 	{
 		AutoOrientateSettings settings = new AutoOrientateSettings();
-		AppHost.WriteCommandOutput(__n8489a3e36a4dced3fe05c84d().Replace(ResourceStrings.GetString(1582527902), string.Empty) + ResourceStrings.GetString(1582503020) + settings.kgs());
+		AppHost.WriteCommandOutput(__n8489a3e36a4dced3fe05c84d().Replace(ResourceStrings.GetString(1582527902), string.Empty) + ResourceStrings.GetString(1582503020) + settings.GetUsage());
 	}
 }

@@ -38,7 +38,7 @@ internal sealed class OrientationOptimizer : ComputeTask, IComputeJob, IDisposab
     protected override void __ne04cd95bd36a9583f1adfd33()
     {
         GetContext().Invoke(ResourceStrings2.kzm(), 0, 10, string.Empty);
-        var sourcePart = model.qwm().First();
+        var sourcePart = model.GetMeshList().First();
         var sourceVertices = sourcePart.GetTransformedVertices();
         var vertices = modelVertices;
 

@@ -41,7 +41,7 @@ internal sealed class OrientationOptimizer2 : BackgroundTask, IComputeJob, IDisp
         double radiansToDegrees = 57.29577951308232;
         foreach (var obj in objects)
         {
-            Mesh mesh = obj.qwm().First();
+            Mesh mesh = obj.GetMeshList().First();
             mesh.EnsureNeighbors();
             float[] areas = new float[mesh.GetTriangles().Length];
             if (rotateOptimization == AutoOrientateOptimization.Surface)
@@ -200,7 +200,7 @@ internal sealed class OrientationOptimizer2 : BackgroundTask, IComputeJob, IDisp
                 }
                 else
                 {
-                    preCommands.Add(ResourceStrings2.mgh() + ResourceStrings.GetString(1582503739) + obj.aseg);
+                    preCommands.Add(ResourceStrings2.mgh() + ResourceStrings.GetString(1582503739) + obj.ModelName);
                 }
                 LayerBounds best = null;
                 if (rotateOptimization == AutoOrientateOptimization.MaximumObjects)
@@ -235,7 +235,7 @@ internal sealed class OrientationOptimizer2 : BackgroundTask, IComputeJob, IDisp
                 }
 
                 AppSettings.InTransformBatch = true;
-                Vector3 midPoint = obj.apyz().Center();
+                Vector3 midPoint = obj.GetPrimaryBox().Center();
                 Matrix4 currentInverse = mesh.GetActiveTransform(false).GetInverse();
                 // The current rotation is removed and then reapplied together with the chosen
                 // rotation, so the result matches the rotation the candidate was scored with.
@@ -379,7 +379,7 @@ internal sealed class OrientationOptimizer2 : BackgroundTask, IComputeJob, IDisp
         }
         var result = new LayerBounds();
         result.isSupported = true;
-        result.mesh = MatrixFactory.AlignVectorsRotation(largest.Normal, new Vector3(0f, 0f, -1f), fstl.apyz().Center());
+        result.mesh = MatrixFactory.AlignVectorsRotation(largest.Normal, new Vector3(0f, 0f, -1f), fstl.GetPrimaryBox().Center());
         for (int l = 0; l < mesh.GetVertices().Length; l++)
         {
             var vertex3 = Vector3.Rotate(mesh.GetVertices()[l], matrix * result.mesh);
@@ -503,7 +503,7 @@ internal sealed class OrientationOptimizer2 : BackgroundTask, IComputeJob, IDisp
         // such faces, largest is null.
         var largest = accumulatearray.OrderByDescending((FaceCluster a) => a.TotalArea).FirstOrDefault();
         returnstatement.isSupported = true;
-        returnstatement.mesh = MatrixFactory.AlignVectorsRotation(largest.Normal, new Vector3(0f, 0f, -1f), fstl.apyz().Center());
+        returnstatement.mesh = MatrixFactory.AlignVectorsRotation(largest.Normal, new Vector3(0f, 0f, -1f), fstl.GetPrimaryBox().Center());
 
         for (int l = 0; l < mesh.GetVertices().Length; l++)
         {

@@ -51,7 +51,7 @@ internal sealed class OsfLayer : LayerWriter
 
         // The next block starts at the marker pair just found.
         stream.Position = start;
-        afzk(reader.ReadBytes((int)length));
+        SetEncodedData(reader.ReadBytes((int)length));
     }
 
     public override void WriteData(Stream stream, SliceBase slice)
@@ -62,20 +62,20 @@ internal sealed class OsfLayer : LayerWriter
         writer.Write(SecondByte);
         BinaryHelper.WriteUInt32(writer, Checksum);
         BinaryHelper.WriteUInt16(writer, Flags);
-        writer.Write(afzj());
+        writer.Write(GetEncodedData());
     }
 
     public override byte[] Decode(SliceBase slice, byte[] buffer = null)
     {
         OsfFormat format = (OsfFormat)slice;
-        return PixelRunCodec.DecodeAlternateRuns(format.ResolutionX, format.ResolutionY, afzj());
+        return PixelRunCodec.DecodeAlternateRuns(format.ResolutionX, format.ResolutionY, GetEncodedData());
     }
 
     /// <summary>Encodes the pixels; the checksum is the number of exposed pixels.</summary>
     public override void __nbad5cb3140fbc588415cb5ee(byte[] pixels, SliceBase slice)
     {
         OsfFormat format = (OsfFormat)slice;
-        afzk(PixelRunCodec.EncodeOddFlagRuns(pixels, format.ResolutionX, format.ResolutionY, LayerIndex));
+        SetEncodedData(PixelRunCodec.EncodeOddFlagRuns(pixels, format.ResolutionX, format.ResolutionY, LayerIndex));
         Flags = 0;
         Checksum = (uint)PixelRunCodec.CountNonZero(pixels);
     }

@@ -63,7 +63,7 @@ internal sealed class PackedLayerData : LayerWriter
             throw new InvalidDataException("Layer record count exceeds the available data.");
         }
 
-        afzk(binaryReader.ReadBytes((int)byteCount));
+        SetEncodedData(binaryReader.ReadBytes((int)byteCount));
         SetTerminator(binaryReader.ReadBytes(2));
     }
 
@@ -77,7 +77,7 @@ internal sealed class PackedLayerData : LayerWriter
         BinaryWriter binaryWriter = new BinaryWriter(stream);
         BinaryExtensions.WriteUInt32BigEndian(binaryWriter, GetSectionSize());
         BinaryExtensions.WriteUInt32BigEndian(binaryWriter, GetRecordCount());
-        binaryWriter.Write(afzj());
+        binaryWriter.Write(GetEncodedData());
         binaryWriter.Write(GetTerminator());
     }
 
@@ -89,14 +89,14 @@ internal sealed class PackedLayerData : LayerWriter
         byte value = 0;
         // A trailing partial record is ignored. Columns past the width are skipped, and rows are
         // clipped to the height.
-        for (int i = 0; i + 5 < afzj().Length; i += 6)
+        for (int i = 0; i + 5 < GetEncodedData().Length; i += 6)
         {
-            record[0] = afzj()[i];
-            record[1] = afzj()[i + 1];
-            record[2] = afzj()[i + 2];
-            record[3] = afzj()[i + 3];
-            record[4] = afzj()[i + 4];
-            value = afzj()[i + 5];
+            record[0] = GetEncodedData()[i];
+            record[1] = GetEncodedData()[i + 1];
+            record[2] = GetEncodedData()[i + 2];
+            record[3] = GetEncodedData()[i + 3];
+            record[4] = GetEncodedData()[i + 4];
+            value = GetEncodedData()[i + 5];
             // In C#, + binds before >>, and >> binds before &.
             ushort startRow = (ushort)((record[0] << 8) + record[1] >> 3 & 0x1FFF);
             ushort endRow = (ushort)((record[1] << 16) + (record[2] << 8) + record[3] >> 6 & 0x1FFF);
@@ -158,7 +158,7 @@ internal sealed class PackedLayerData : LayerWriter
             }
         }
 
-        afzk(data.ToArray());
+        SetEncodedData(data.ToArray());
         SetRecordCount(count);
     }
 

@@ -33,9 +33,9 @@ internal sealed class PartListSync : BindingBase, IControlHandle
     public void __n6699959ffabbf6f7c2845efa()
 
     {
-        if (GetTarget().apyk != null)
+        if (GetTarget().Overlay != null)
         {
-            List<IIdentifiedItem> list = GetTarget().apyk.GetSupportItems();
+            List<IIdentifiedItem> list = GetTarget().Overlay.GetSupportItems();
             list.Add(GetItem());
         }
     }
@@ -46,9 +46,9 @@ internal sealed class PartListSync : BindingBase, IControlHandle
     public void Stop()
 
     {
-        if (GetTarget().apyk != null)
+        if (GetTarget().Overlay != null)
         {
-            List<IIdentifiedItem> list = GetTarget().apyk.GetSupportItems();
+            List<IIdentifiedItem> list = GetTarget().Overlay.GetSupportItems();
             list.Remove(GetItem());
         }
     }
@@ -67,7 +67,7 @@ internal sealed class PartListSync : BindingBase, IControlHandle
     public string __n49b6bb8ce25f6bb78b0eace3()
     {
         string text = ResourceStrings.GetString(1582524918);
-        return text + GetTarget().aseg;
+        return text + GetTarget().ModelName;
     }
 
     public void Start() => __n6699959ffabbf6f7c2845efa();

@@ -52,7 +52,7 @@ internal sealed class PickCommand : ElementBase2
         }
         // A helper tip under the pick takes precedence over both the active tool and normal
         // selection.
-        HelperTip tip = AppStartup.GetMainWindow().SceneView.grid3D.allb(id.TargetId);
+        HelperTip tip = AppStartup.GetMainWindow().SceneView.grid3D.FindById(id.TargetId);
         if (tip != null)
         {
             SceneState.undoHistory.RunStep(new ItemSelection(tip), false);
@@ -345,7 +345,7 @@ internal sealed class PickCommand : ElementBase2
                         if (child.HasObjectWithId(pickId))
                         {
                             child.Select(pickId);
-                            ListUtil.epb<AttachedObjectGroup>(selected, child);
+                            ListUtil.AddOnce<AttachedObjectGroup>(selected, child);
                         }
                     }
                 }

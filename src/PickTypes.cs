@@ -112,25 +112,25 @@ internal sealed class bcq
     }
 
     /// <summary>True when the id belongs to this group's model.</summary>
-    public bool xhg(uint id)
+    public bool BelongsToModel(uint id)
     {
         return model != null && model.__n3b66cbc05b995a6a1ce1eb6f(id);
     }
 
     /// <summary>Highlights the id.</summary>
-    public void xhh(uint id)
+    public void Highlight(uint id)
     {
         ids.Add(id);
     }
 
     /// <summary>True when the id is highlighted.</summary>
-    public bool xhi(uint id)
+    public bool IsHighlighted(uint id)
     {
         return ids.Contains(id);
     }
 
     /// <summary>Removes every highlight of the group.</summary>
-    public void xhj()
+    public void ClearHighlights()
     {
         ids.Clear();
     }

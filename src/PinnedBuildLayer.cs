@@ -18,29 +18,29 @@ internal sealed class PinnedBuildLayer : LayerWriter
     {
         if (buffer == null)
         {
-            return afzj();
+            return GetEncodedData();
         }
-        System.Array.Copy(afzj(), buffer, System.Math.Min(buffer.Length, afzj().Length));
+        System.Array.Copy(GetEncodedData(), buffer, System.Math.Min(buffer.Length, GetEncodedData().Length));
         return buffer;
     }
 
     public override void __nbad5cb3140fbc588415cb5ee(byte[] pixels, SliceBase job)
     {
-        afzk((byte[])pixels.Clone());
+        SetEncodedData((byte[])pixels.Clone());
     }
 
     /// <summary>Pins the image and hands it to the job's native service.</summary>
     public void WriteNative(Stream stream, SliceBase job)
     {
-        if (afzj() == null)
+        if (GetEncodedData() == null)
         {
             return;
         }
         if (!Handle.IsAllocated)
         {
-            Handle = GCHandle.Alloc(afzj(), GCHandleType.Pinned);
+            Handle = GCHandle.Alloc(GetEncodedData(), GCHandleType.Pinned);
         }
-        ((PrintJobFile)job).GetNativeExporter().AddLayer(LayerIndex, Handle.AddrOfPinnedObject(), (uint)afzj().Length);
+        ((PrintJobFile)job).GetNativeExporter().AddLayer(LayerIndex, Handle.AddrOfPinnedObject(), (uint)GetEncodedData().Length);
     }
 
     /// <summary>The image stays pinned until the job frees it.</summary>

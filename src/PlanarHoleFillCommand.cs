@@ -46,7 +46,7 @@ internal sealed class PlanarHoleFillCommand : CommandBase
         {
             // Only the first mesh of each component is used, and First throws if qwm() yields
             // none. Meshes other than FaceMesh are skipped without a message.
-            Mesh mesh = Enumerable.First<Mesh>(component.qwm());
+            Mesh mesh = Enumerable.First<Mesh>(component.GetMeshList());
             if (mesh is FaceMesh)
             {
                 FillResult fillResult = MeshSplitter.Split((FaceMesh)mesh);
@@ -55,16 +55,16 @@ internal sealed class PlanarHoleFillCommand : CommandBase
                 {
                     // A flagged result is reported with the component's aseg and gets no job, so
                     // that mesh stays unchanged.
-                    AppHost.GetErrorLogger().__n05bf27b6f58461e8ff7dc360(fillResult.ErrorMessage + ResourceStrings.GetString(1582503029) + component.aseg + ResourceStrings.GetString(1582499342));
+                    AppHost.GetErrorLogger().__n05bf27b6f58461e8ff7dc360(fillResult.ErrorMessage + ResourceStrings.GetString(1582503029) + component.ModelName + ResourceStrings.GetString(1582499342));
                     continue;
                 }
 
-                planarHoleFiller.agyh(new DocumentJob(component, (Mesh)fillResult.Result));
+                planarHoleFiller.Add(new DocumentJob(component, (Mesh)fillResult.Result));
             }
         }
 
         // All jobs reach isr together in one call, and only when agyg() is true.
-        if (planarHoleFiller.agyg())
+        if (planarHoleFiller.HasAny())
         { AppSettings.UndoStack.AddStep(planarHoleFiller, false); }
 
         Profiler.End();

@@ -123,7 +123,7 @@ internal sealed class PlatformChartView : SettingsPanelBase
 
 				foreach( var context in AppSettings.GetActiveModels() )
 				{
-					var other = context.apzb().GetBottomRectangle();
+					var other = context.GetSecondaryBox().GetBottomRectangle();
 
 					if( placement.OverlapsWithMargin( other, 0.001f ) )
 					{
@@ -171,7 +171,7 @@ internal sealed class PlatformChartView : SettingsPanelBase
 
 			// Bottom cap at height zero from the ring 0.5 inside t1, with t3 as its hole when one
 			// exists.
-			var contours1 = HatchBuilder.alnr( countourGroup, 0, true );
+			var contours1 = HatchBuilder.BuildCapTriangles( countourGroup, 0, true );
 
 			contours.AddRange( contours1 );
 
@@ -184,22 +184,22 @@ internal sealed class PlatformChartView : SettingsPanelBase
 			}
 
 			// Top cap at the height input, t5 with t4 as its hole.
-			var contours2 = HatchBuilder.alnr( countourGroup2, ( float )heightInput.Ratio(), false );
+			var contours2 = HatchBuilder.BuildCapTriangles( countourGroup2, ( float )heightInput.Ratio(), false );
 			contours.AddRange( contours2 );
 
 			// Outer walls join t1 to the inset rings; the 0.5 step matches the bottom ring t2 so
 			// the side and cap edges meet.
-			var target = HatchBuilder.alns( t1, t5, 0.5f, ( float )heightInput.Ratio(), false );
+			var target = HatchBuilder.BuildWallTriangles( t1, t5, 0.5f, ( float )heightInput.Ratio(), false );
 			contours.AddRange( target );
 
-			var source = HatchBuilder.alns( t1, t2, 0.5f, 0, true );
+			var source = HatchBuilder.BuildWallTriangles( t1, t2, 0.5f, 0, true );
 			contours.AddRange( source );
 
 			if( t4.Count > 0 )
 			{
 				// Inner wall of the opening, from height zero up to the height input, present only
 				// when the hole exists.
-				var inner = HatchBuilder.alns( t3, t4, 0, ( float )heightInput.Ratio(), true );
+				var inner = HatchBuilder.BuildWallTriangles( t3, t4, 0, ( float )heightInput.Ratio(), true );
 				contours.AddRange( inner );
 			}
 		}
@@ -248,21 +248,21 @@ internal sealed class PlatformChartView : SettingsPanelBase
 			return;
 		}
 
-		stl.qwm().Clear();
-		stl.qwm().Add( go );
-		stl.qwp( go.GetBounds().Size() );
+		stl.GetMeshList().Clear();
+		stl.GetMeshList().Add( go );
+		stl.SetOriginalSize( go.GetBounds().Size() );
 		stl.__n3d7b9b19500470b090de287d();
 		stl.__n5bfcaaee97c8fbb2ebe5b626();
-		stl.apyw( ItemKind3.Layer5 );
+		stl.SetMode( ItemKind3.Layer5 );
 
 		// One batch adds the new base and registers every existing Layer5 item, so a single undo
 		// step replaces the previous base.
 		var groupStlCommand = new SupportBatch();
-		groupStlCommand.agyh( new StlItemHolder( stl ) );
+		groupStlCommand.Add( new StlItemHolder( stl ) );
 
-		foreach( var oldStl in AppSettings.LoadedModels.Where( @in => @in.apyv() == ItemKind3.Layer5 ) )
+		foreach( var oldStl in AppSettings.LoadedModels.Where( @in => @in.GetMode() == ItemKind3.Layer5 ) )
 		{
-			groupStlCommand.agyh( new FStlRegistration( oldStl ) );
+			groupStlCommand.Add( new FStlRegistration( oldStl ) );
 		}
 
 		AppSettings.UndoHistory.AddStep( groupStlCommand, false );

@@ -60,18 +60,18 @@ internal sealed class PngLayerImage : LayerWriter {
         using (MemoryStream buffer = new MemoryStream()) {
             // The whole stream is read to its end and kept as one array.
             stream.CopyTo(buffer);
-            afzk(buffer.ToArray());
+            SetEncodedData(buffer.ToArray());
         }
     }
 
     public override void WriteToStream(Stream stream, SliceBase slice) {
         // Writes the stored encoded bytes unchanged.
-        stream.Write(afzj(), 0, afzj().Length);
+        stream.Write(GetEncodedData(), 0, GetEncodedData().Length);
     }
 
     public override byte[] ReadPixels(SliceBase slice, byte[] pixels = null) {
         PngImage image = (PngImage)slice;
-        using (MemoryStream stream = new MemoryStream(afzj())) {
+        using (MemoryStream stream = new MemoryStream(GetEncodedData())) {
             PngReader reader = new PngReader(stream);
             ImageInfo info = reader.ImgInfo;
             int columns = info.Cols;
@@ -117,14 +117,14 @@ internal sealed class PngLayerImage : LayerWriter {
 
             writer.End();
             // The new encoding replaces the stored bytes.
-            afzk(stream.ToArray());
+            SetEncodedData(stream.ToArray());
         }
     }
 
     public override Tuple<Vector2, IntPair> GetImageSize(SliceBase slice) {
         // The cast throws if the slice isn't a SliceImageExporter; the result is discarded.
         _ = (SliceImageExporter)slice;
-        using (MemoryStream stream = new MemoryStream(afzj())) {
+        using (MemoryStream stream = new MemoryStream(GetEncodedData())) {
             ImageInfo info = new PngReader(stream).ImgInfo;
             IntPair size = new IntPair(info.Cols, info.Rows);
             // Columns and rows come from the PNG header. The first tuple item comes from the

@@ -99,21 +99,21 @@ internal sealed class PreviewPage : ElementBase2
 			foreach (char character in label)
 			{
 				Glyph glyph = new Glyph(character.ToString(), EncodedStringTable.LookupString(-2032516328), glyphSize);
-				glyph.wmw();
-				glyph.wmz(glyphScale, glyphScale, glyphScale);
-				glyph.wnc(thickness - glyphSize / 5f);
+				glyph.Build();
+				glyph.UpdateTransformationValues(glyphScale, glyphScale, glyphScale);
+				glyph.ShiftVertical(thickness - glyphSize / 5f);
 				glyphs.Add(glyph);
 			}
-			float averageHeight = glyphs.Average(glyph => glyph.wmo().dje_zSSQQKY5C_ejd);
+			float averageHeight = glyphs.Average(glyph => glyph.GetSize().dje_zSSQQKY5C_ejd);
 			float left = index * width / 16f + width / 32f;
 			List<Vector2> path = new List<Vector2>();
 			// Each label's path runs from y = 12, three quarters of the depth, to the far edge at
 			// 16.
 			path.Add(new Vector2(left + averageHeight / 2f, 3f * depth / 4f));
 			path.Add(new Vector2(left + averageHeight / 2f, depth));
-			foreach (Glyph placed in Glyph.wnd(path, glyphs))
+			foreach (Glyph placed in Glyph.DistributeAlongPath(path, glyphs))
 			{
-				triangles.AddRange(placed.wmi());
+				triangles.AddRange(placed.GetTriangles());
 			}
 		}
 

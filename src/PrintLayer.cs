@@ -43,7 +43,7 @@ internal sealed class PrintLayer : LayerWriter
     /// </summary>
     public PrintLayer(int layerIndex, float height, float thickness, uint tableLength, float exposure, FCore.pelleria.PrintProfile profile) : base(layerIndex, height, thickness, null)
     {
-        SetPositionZ(atfh);
+        SetPositionZ(TopZ);
         SetExposureTime(exposure);
         SetLightOffDelay(profile.ExposureOffTimeBetweenLayers / 1000f);
         SetReserved1(0u);
@@ -275,7 +275,7 @@ internal sealed class PrintLayer : LayerWriter
         // from elsewhere and the position is then restored.
         long position = stream.Position;
         // Each table entry is 40 bytes, so atfd 3 starts 120 bytes after LayerDefinitionAddress.
-        stream.Position = file.LayerDefinitionAddress + atfd * 40;
+        stream.Position = file.LayerDefinitionAddress + LayerNo * 40;
         SetPositionZ(reader.ReadSingle());
         SetExposureTime(reader.ReadSingle());
         SetLightOffDelay(reader.ReadSingle());
@@ -307,7 +307,7 @@ internal sealed class PrintLayer : LayerWriter
         {
             throw new InvalidDataException("Layer data size is out of range.");
         }
-        afzk(reader.ReadBytes((int)imageLength));
+        SetEncodedData(reader.ReadBytes((int)imageLength));
     }
     public override void WriteData(Stream stream, SliceBase slice)
     {
@@ -316,14 +316,14 @@ internal sealed class PrintLayer : LayerWriter
         // DataSize and DataAddress must be set before the table entry is written, because the
         // entry records where this block starts and how long it is. afzj() must already hold the
         // final encoded bytes.
-        int size = afzj().Length + 44;
+        int size = GetEncodedData().Length + 44;
         SetDataSize((uint)size);
         uint address = (uint)stream.Position;
         SetDataAddress(address);
         long position = stream.Position;
         // The table entry is written at its own slot, and the position is then put back so the
         // block follows where the caller left the stream.
-        stream.Position = file.LayerDefinitionAddress + atfd * 40;
+        stream.Position = file.LayerDefinitionAddress + LayerNo * 40;
         writer.Write(GetPositionZ());
         writer.Write(GetExposureTime());
         writer.Write(GetLightOffDelay());
@@ -346,7 +346,7 @@ internal sealed class PrintLayer : LayerWriter
         writer.Write(GetRestTimeAfterLift());
         writer.Write(GetLayerOffTime());
         writer.Write(GetLightPwm());
-        writer.Write(afzj());
+        writer.Write(GetEncodedData());
     }
     public override byte[] DecodeRleImage(SliceBase slice, byte[] buffer = null)
     {
@@ -359,14 +359,14 @@ internal sealed class PrintLayer : LayerWriter
         {
             // The bytes are unscrambled before decoding, in the reverse order of encoding, where
             // the RLE comes first and the XOR second.
-            CryptData(file.EncryptionKey, (uint)atfd, afzj());
+            CryptData(file.EncryptionKey, (uint)LayerNo, GetEncodedData());
         }
 
         int pixel = 0;
 
-        for (int i = 0; i < afzj().Length; i++)
+        for (int i = 0; i < GetEncodedData().Length; i++)
         {
-            byte value = afzj()[i];
+            byte value = GetEncodedData()[i];
             int length = 1;
             if ((value & 128) == 128)
             {
@@ -375,9 +375,9 @@ internal sealed class PrintLayer : LayerWriter
                 // read next byte
                 ++i;
                 // A truncated run at the end stops decoding, and the remaining pixels stay 0.
-                if (i >= afzj().Length)
+                if (i >= GetEncodedData().Length)
                     break;
-                byte lengthByte = afzj()[i];
+                byte lengthByte = GetEncodedData()[i];
                 if ((lengthByte & 128) == 0)
                 {
                     // 0xxxxxxx is just a single byte, where 0x1111111 is length (max 127)
@@ -386,26 +386,26 @@ internal sealed class PrintLayer : LayerWriter
                 else if ((lengthByte & 192) == 128)
                 {
                     // 10xxxxxx means, that we encode the length as two bytes integer
-                    if (i + 1 >= afzj().Length)
+                    if (i + 1 >= GetEncodedData().Length)
                         break;
                     // Example: bytes 0x81 0x2C give ((0x01) << 8) + 0x2C = 300.
-                    length = ((lengthByte & 63) << 8) + afzj()[i + 1];
+                    length = ((lengthByte & 63) << 8) + GetEncodedData()[i + 1];
                     ++i;
                 }
                 else if ((lengthByte & 224) == 192)
                 {
                     // 110xxxxx means, that we encode the length as 3 bytes integer
-                    if (i + 2 >= afzj().Length)
+                    if (i + 2 >= GetEncodedData().Length)
                         break;
-                    length = ((lengthByte & 31) << 16) + (afzj()[i + 1] << 8) + afzj()[i + 2];
+                    length = ((lengthByte & 31) << 16) + (GetEncodedData()[i + 1] << 8) + GetEncodedData()[i + 2];
                     i = i + 2;
                 }
                 else if ((lengthByte & 240) == 224)
                 {
                     // 1110xxxx means, that we encode the length as 4 bytes integer
-                    if (i + 3 >= afzj().Length)
+                    if (i + 3 >= GetEncodedData().Length)
                         break;
-                    length = ((lengthByte & 15) << 24) + (afzj()[i + 1] << 16) + (afzj()[i + 2] << 8) + afzj()[i + 3];
+                    length = ((lengthByte & 15) << 24) + (GetEncodedData()[i + 1] << 16) + (GetEncodedData()[i + 2] << 8) + GetEncodedData()[i + 3];
                     i = i + 3;
                 }
             }
@@ -437,7 +437,7 @@ internal sealed class PrintLayer : LayerWriter
         if (file.EncryptionKey > 0)
         {
             // The stored bytes are scrambled again so the layer keeps its stored form.
-            CryptData(file.EncryptionKey, (uint)atfd, afzj());
+            CryptData(file.EncryptionKey, (uint)LayerNo, GetEncodedData());
         }
         return image;
     }
@@ -496,9 +496,9 @@ internal sealed class PrintLayer : LayerWriter
         // Scrambling runs after the RLE, the mirror of DecodeRleImage.
         if (file.EncryptionKey > 0)
         {
-            CryptData(file.EncryptionKey, (uint)atfd, data);
+            CryptData(file.EncryptionKey, (uint)LayerNo, data);
         }
-        afzk(data);
+        SetEncodedData(data);
     }
     private struct RleRun
     {

@@ -16,14 +16,14 @@ internal sealed class PrintParametersPage : ToolBase
     public PrintParametersPage() : base(EncodedStringTable.LookupString(-2032410812))
     {
         string fragmentSource = EncodedStringTable.LookupString(-2032410799);
-        this.nrh(EncodedStringTable.LookupString(-2032411310), new string[4]{ EncodedStringTable.LookupString(-2032457959), EncodedStringTable.LookupString(-2032457877), EncodedStringTable.LookupString(-2032457861), EncodedStringTable.LookupString(-2032457905)
+        this.DefineVertexShader(EncodedStringTable.LookupString(-2032411310), new string[4]{ EncodedStringTable.LookupString(-2032457959), EncodedStringTable.LookupString(-2032457877), EncodedStringTable.LookupString(-2032457861), EncodedStringTable.LookupString(-2032457905)
 	});
-        this.nrj(fragmentSource);
+        this.DefineFragmentShader(fragmentSource);
     }
 
     public void Refresh(Matrix42 transform, Vector4 color, uint hoverId, int instanceValue)
     {
-        this.affj(ref transform);
+        this.SetModelTransform(ref transform);
         this.BaseColor.SubmitVertex(ref color);
         // The adjacent selection colour is read from settings on each call, so a settings change
         // shows on the next Refresh.

@@ -21,19 +21,19 @@ internal sealed class ProfileEntry
     private bool active;
 
     /// <summary>The model the mesh belongs to.</summary>
-    public Guid tif;
+    public Guid EntityId;
 
     /// <summary>Layer given to contours that have no layer of their own (-1: none).</summary>
-    public int tiz = -1;
+    public int DefaultLayer = -1;
 
     /// <summary>Keep the part below the first layer (trim start) / above the last (trim end).</summary>
-    public bool tja;
+    public bool TrimStart;
 
-    public bool tjb;
+    public bool TrimEnd;
 
     public ProfileEntry(Guid entityId, Guid profileId, Mesh mesh, bool isChild)
     {
-        tif = entityId;
+        EntityId = entityId;
         this.profileId = profileId;
         this.mesh = mesh;
         this.isChild = isChild;
@@ -41,30 +41,30 @@ internal sealed class ProfileEntry
     }
 
     /// <summary>Bounds of the mesh (or of the contours given by tka).</summary>
-    public BoundingBox tjz() => bounds;
+    public BoundingBox GetBounds() => bounds;
 
-    public void tka(BoundingBox value) => bounds = value;
+    public void SetBounds(BoundingBox value) => bounds = value;
 
     /// <summary>The print profile (or support group) of the mesh.</summary>
-    public Guid tkz() => profileId;
+    public Guid GetProfileId() => profileId;
 
     /// <summary>First layer index the entry spans.</summary>
-    public void tkc(int value) => minIndex = value;
+    public void SetMinIndex(int value) => minIndex = value;
 
     /// <summary>Last layer index the entry spans (-1 when none).</summary>
-    public int tkd() => maxIndex;
+    public int GetMaxIndex() => maxIndex;
 
-    public void tke(int value) => maxIndex = value;
+    public void SetMaxIndex(int value) => maxIndex = value;
 
     /// <summary>Number of layer lists.</summary>
-    public int tkp() => levelCount;
+    public int GetLevelCount() => levelCount;
 
-    public void tkq(int value) => levelCount = value;
+    public void SetLevelCount(int value) => levelCount = value;
 
     /// <summary>Contours per spanned layer (index 0 is layer tkc).</summary>
-    public List<Contour>[] tkt() => levels;
+    public List<Contour>[] GetLevels() => levels;
 
-    public void tku(List<Contour>[] value)
+    public void SetLevels(List<Contour>[] value)
     {
         levels = value;
         if (value == null)
@@ -74,27 +74,27 @@ internal sealed class ProfileEntry
     }
 
     /// <summary>Marks the mesh as an active or pending track.</summary>
-    public void tky(bool value) => active = value;
+    public void SetActive(bool value) => active = value;
 
     public bool IsActive() => active;
 
     public bool IsChild() => isChild;
 
     /// <summary>Group of touching entries.</summary>
-    public void tli(int value) => group = value;
+    public void SetGroup(int value) => group = value;
 
     public int GetGroup() => group;
 
     /// <summary>Layer index of list layer, or -1 outside the lists.</summary>
-    public int tlc(int layer) => layer >= 0 && layer < levelCount ? minIndex + layer : -1;
+    public int ToLayerIndex(int layer) => layer >= 0 && layer < levelCount ? minIndex + layer : -1;
 
     /// <summary>A copy for a linked copy: same contours moved by offset, with the copy's id.</summary>
-    public ProfileEntry tld(Guid id, Point2D offset)
+    public ProfileEntry CreateLinkedCopy(Guid id, Point2D offset)
     {
         ProfileEntry copy = new ProfileEntry(id, profileId, mesh, isChild);
-        copy.tiz = tiz;
-        copy.tja = tja;
-        copy.tjb = tjb;
+        copy.DefaultLayer = DefaultLayer;
+        copy.TrimStart = TrimStart;
+        copy.TrimEnd = TrimEnd;
         copy.minIndex = minIndex;
         copy.maxIndex = maxIndex;
         copy.levelCount = levelCount;
@@ -132,7 +132,7 @@ internal sealed class ProfileEntry
     /// Cuts the mesh at the middle of every sample it spans. samples are the layers (middle Z and
     /// thickness); threshold, when positive, drops outlines with a smaller area (mm²).
     /// </summary>
-    public void tle(bool parallel, bool reportProgress, float resolution, System.Func<bool> cancel, int index, int count, float threshold, List<BatchItem> samples, Point3i[] sampleIndex)
+    public void SliceLayers(bool parallel, bool reportProgress, float resolution, System.Func<bool> cancel, int index, int count, float threshold, List<BatchItem> samples, Point3i[] sampleIndex)
     {
         levels = null;
         levelCount = 0;
@@ -150,7 +150,7 @@ internal sealed class ProfileEntry
             float z = samples[i].Height;
             bool inside = z >= bottom && z <= top;
             // Trim start/end keeps the layers below the mesh's first or above its last layer.
-            if (inside || (tja && z < bottom) || (tjb && z > top))
+            if (inside || (TrimStart && z < bottom) || (TrimEnd && z > top))
             {
                 if (first < 0)
                 {
@@ -199,7 +199,7 @@ internal sealed class ProfileEntry
     }
 
     /// <summary>Links each contour to the touching contours of the layers below and above.</summary>
-    public void tlt(System.Func<bool> cancel, bool parallel)
+    public void LinkContours(System.Func<bool> cancel, bool parallel)
     {
         if (levels == null)
         {
@@ -232,7 +232,7 @@ internal sealed class ProfileEntry
     }
 
     /// <summary>Drops layers at the start and end that have no contour.</summary>
-    public void tlu(System.Func<bool> cancel, bool parallel)
+    public void TrimEmptyLayers(System.Func<bool> cancel, bool parallel)
     {
         if (levels == null || levels.Length == 0)
         {
@@ -268,7 +268,7 @@ internal sealed class ProfileEntry
     }
 
     /// <summary>Ends the slicing: the mesh is no longer needed.</summary>
-    public void tlv() => mesh = null;
+    public void ReleaseMesh() => mesh = null;
 
     private static BoundingBox ComputeBounds(Mesh mesh)
     {
@@ -384,7 +384,7 @@ internal sealed class ProfileEntry
             {
                 continue;
             }
-            Contour contour = new Contour(outline, z, 0, false, layerIndex, active, tif, profileId, thickness);
+            Contour contour = new Contour(outline, z, 0, false, layerIndex, active, EntityId, profileId, thickness);
             double area = contour.SignedArea();
             if (threshold > 0f && System.Math.Abs(area) < threshold)
             {

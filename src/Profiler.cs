@@ -51,16 +51,16 @@ internal static partial class Profiler
         var models = AppSettings.LoadedModels;
         // Returns true at once if a selected model already matches; only otherwise does it try the
         // single unselected candidate.
-        if (models.Where(model => model.qwu() && model.apyv() == ItemKind3.Model && model.aseh).Count() > 0)
+        if (models.Where(model => model.IsMarked() && model.GetMode() == ItemKind3.Model && model.IsShown).Count() > 0)
         {
             return true;
         }
         var candidates = AppSettings.LoadedModels;
         // Single & evaluates both sides; the action needs exactly one candidate and apply set.
-        if (candidates.Where(model => model.apyv() == ItemKind3.Model && model.aseh).Count() == 1 & apply)
+        if (candidates.Where(model => model.GetMode() == ItemKind3.Model && model.IsShown).Count() == 1 & apply)
         {
             var targets = AppSettings.LoadedModels;
-            targets.Where(model => model.apyv() == ItemKind3.Model && model.aseh).First()
+            targets.Where(model => model.GetMode() == ItemKind3.Model && model.IsShown).First()
                 .__n5fed9fd59f0762e0596840d2(0u);
             EventBus.Instance()
                 .__nc98f44f092d2321d17a2adb1<ChangedMessage>(new ChangedMessage(true, true, false, true, false, true));
@@ -109,15 +109,15 @@ internal static partial class Profiler
     {
         var models = AppSettings.LoadedModels;
         // Unlike RegenerateSelectedBase, this needs more than one matching model.
-        if (models.Where(model => model.qwu() && model.apyv() == ItemKind3.Model && model.aseh).Count() > 1)
+        if (models.Where(model => model.IsMarked() && model.GetMode() == ItemKind3.Model && model.IsShown).Count() > 1)
         {
             return true;
         }
         var candidates = AppSettings.LoadedModels;
-        if (candidates.Where(model => model.apyv() == ItemKind3.Model && model.aseh).Count() > 1 & apply)
+        if (candidates.Where(model => model.GetMode() == ItemKind3.Model && model.IsShown).Count() > 1 & apply)
         {
             var targets = AppSettings.LoadedModels;
-            foreach (RenderContext model in targets.Where(model => model.apyv() == ItemKind3.Model && model.aseh))
+            foreach (RenderContext model in targets.Where(model => model.GetMode() == ItemKind3.Model && model.IsShown))
             {
                 model.__n5fed9fd59f0762e0596840d2(0u);
             }
@@ -143,7 +143,7 @@ internal static partial class Profiler
         int supportCount = 0;
         foreach (RenderContext model in models)
         {
-            supportCount += model.apyx().Count;
+            supportCount += model.GetChildren().Count;
         }
 
         // With nothing to clear, returns true and asks nothing.
@@ -159,10 +159,10 @@ internal static partial class Profiler
             var batch = new SupportBatch();
             foreach (RenderContext model in models)
             {
-                batch.agyf.AddRange(model.aqag(true, false).agyf);
-                if (model.apyk != null)
+                batch.Commands.AddRange(model.ExtractChildren(true, false).Commands);
+                if (model.Overlay != null)
                 {
-                    batch.agyf.Add(new kx(model));
+                    batch.Commands.Add(new kx(model));
                 }
             }
             AppSettings.UndoHistory.AddStep(batch, false);
@@ -177,7 +177,7 @@ internal static partial class Profiler
         int baseCount = 0;
         foreach (RenderContext model in models)
         {
-            if (model.apyk != null)
+            if (model.Overlay != null)
             {
                 baseCount++;
             }
@@ -193,9 +193,9 @@ internal static partial class Profiler
             var batch = new SupportBatch();
             foreach (RenderContext model in models)
             {
-                if (model.apyk != null)
+                if (model.Overlay != null)
                 {
-                    batch.agyf.Add(new kx(model));
+                    batch.Commands.Add(new kx(model));
                 }
             }
             AppSettings.UndoHistory.AddStep(batch, false);

@@ -9,11 +9,11 @@ internal sealed class UdpUploadCommand : CommandBase
 {
     public UdpUploadCommand() : base(ResourceStrings.GetString(1582510804))
     {
-        phg(ResourceStrings.GetString(1582452030));
-        phi(ResourceStrings.GetString(1582452007));
-        phm(typeof(ShapeSampleDrawing));
-        pge = (1037);
-        phj(ResourceStrings2.ngt());
+        AssignLabel(ResourceStrings.GetString(1582452030));
+        AssignTooltip(ResourceStrings.GetString(1582452007));
+        AssignItemType(typeof(ShapeSampleDrawing));
+        ToolbarOrder = (1037);
+        AssignCategory(ResourceStrings2.ngt());
     }
 
     public override string Code()
@@ -54,11 +54,11 @@ internal sealed class DiagnoseJobCommand : CommandBase
 {
     public DiagnoseJobCommand() : base(ResourceStrings.GetString(1582493492))
     {
-        phg(ResourceStrings.GetString(1582531749));
-        phi(ResourceStrings.GetString(1582531749));
+        AssignLabel(ResourceStrings.GetString(1582531749));
+        AssignTooltip(ResourceStrings.GetString(1582531749));
         __n58e0553f635037be4d8081c3(true);
-        phm(typeof(GenericItem));
-        phj(ResourceStrings2.lps());
+        AssignItemType(typeof(GenericItem));
+        AssignCategory(ResourceStrings2.lps());
     }
 
     public override string Code()
@@ -79,7 +79,7 @@ internal sealed class DiagnoseJobCommand : CommandBase
         {
             ISceneNode s = AppHost.Locator.__n015a69a70f1aebcacad00a7a(ResourceStrings.GetString(1582531749), false);
             JobDiagnosisPage page = new JobDiagnosisPage(s);
-            pht(page, s);
+            ActivateEntry(page, s);
         }
     }
 }
@@ -89,11 +89,11 @@ internal sealed class IslandsViewCommand : CommandBase2
 {
     public IslandsViewCommand() : base(ResourceStrings.GetString(1582374061))
     {
-        phg(ResourceStrings.GetString(1582534569));
-        phi(ResourceStrings.GetString(1582442730));
-        phm(typeof(bys));
+        AssignLabel(ResourceStrings.GetString(1582534569));
+        AssignTooltip(ResourceStrings.GetString(1582442730));
+        AssignItemType(typeof(bys));
         Reset();
-        pge = (1037);
+        ToolbarOrder = (1037);
     }
 
     public override string Code()
@@ -139,7 +139,7 @@ internal sealed class IslandsViewCommand : CommandBase2
 
         __nd3d37e4de933904bf7866428(img);
         Type t = !AppSettings.GetAppSettings().ShowIslands ? typeof(ahy) : typeof(bys);
-        phm(t);
+        AssignItemType(t);
         __n79c4d23fc99238796477da36(AppSettings.GetAppSettings().ShowIslands);
     }
 }
@@ -285,7 +285,7 @@ internal sealed class SliceSettingsPanel : IPresenter
     {
         // Only selected SLC, CLI or SVG documents (the slice curves, as the split, join and compact
         // commands take them) count; any other kind is left out even when selected.
-        return AppSettings.LoadedModels.Where(s => s.qwu()).Where(s => s.apyv() == ItemKind3.Slc || s.apyv() == ItemKind3.Cli || s.apyv() == ItemKind3.Svg).ToList();
+        return AppSettings.LoadedModels.Where(s => s.IsMarked()).Where(s => s.GetMode() == ItemKind3.Slc || s.GetMode() == ItemKind3.Cli || s.GetMode() == ItemKind3.Svg).ToList();
     }
 
     protected override void __n78dd573e308160cefd5fb3a9()

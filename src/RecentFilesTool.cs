@@ -16,7 +16,7 @@ internal sealed partial class RecentFilesTool : CommandBase
         SetSingleClickPerSelect(false);
         SetMenuItemKind(1);
 
-        pge = 1165;
+        ToolbarOrder = 1165;
 
         SetShowOutSideOnlyInRibbon(false);
 

@@ -34,8 +34,5 @@ namespace FCore.objects
         public void __n3d7b9b19500470b090de287d() => RefreshBoxes();
 
         public void __n5bfcaaee97c8fbb2ebe5b626() => Initialize();
-
-        /// <summary>Redraw after the support check coloured the intersecting beams (ScheduleUpdate).</summary>
-        public void aqaz() => ScheduleUpdate();
     }
 }

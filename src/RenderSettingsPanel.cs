@@ -108,11 +108,11 @@ internal sealed class RenderSettingsPanel : SettingsPanelBase
 			{
 				// For copies, each mirrored axis gets an offset from the model's extent on that
 				// axis so the copy sits beside the original.
-				float offsetX = ((scaleX == -1f) ? model.apzb().Size().dje_zTB2J43P4_ejd : 0f);
-				float offsetY = ((scaleY == -1f) ? model.apzb().Size().dje_z2TBKPFUF_ejd : 0f);
-				float offsetZ = ((scaleZ == -1f) ? model.apzb().Size().Height : 0f);
-				RenderContext copy = model.apzn();
-				copy.__nd2cc6788cdd1c840d1cf075c(scaleX, scaleY, scaleZ, model.apyz().Center());
+				float offsetX = ((scaleX == -1f) ? model.GetSecondaryBox().Size().dje_zTB2J43P4_ejd : 0f);
+				float offsetY = ((scaleY == -1f) ? model.GetSecondaryBox().Size().dje_z2TBKPFUF_ejd : 0f);
+				float offsetZ = ((scaleZ == -1f) ? model.GetSecondaryBox().Size().Height : 0f);
+				RenderContext copy = model.Clone();
+				copy.__nd2cc6788cdd1c840d1cf075c(scaleX, scaleY, scaleZ, model.GetPrimaryBox().Center());
 				// The offset is applied only when Z is not mirrored.
 				if (scaleZ > 0f)
 				{
@@ -122,18 +122,18 @@ internal sealed class RenderSettingsPanel : SettingsPanelBase
 				// product, which flips triangle winding, so aqah is called on the copy.
 				if (scaleX * scaleY * scaleZ < 0f)
 				{
-					copy.aqah();
+					copy.ResetPathStates();
 				}
-				copy.aqab(true);
-				foreach (ChildItem child in copy.apyx())
+				copy.ResetTracer(true);
+				foreach (ChildItem child in copy.GetChildren())
 				{
 					if (child is Bendable)
 					{
 						((Bendable)child).RefreshNodeLoads();
 					}
 				}
-				copy.apyk = null;
-				batch.agyh(new StlItemHolder(copy));
+				copy.Overlay = null;
+				batch.Add(new StlItemHolder(copy));
 			}
 			AppSettings.UndoHistory.AddStep(batch, false);
 		}
@@ -145,29 +145,29 @@ internal sealed class RenderSettingsPanel : SettingsPanelBase
 			AppSettings.SupportEnabled = true;
 			foreach (RenderContext model in AppSettings.GetDisplayModels())
 			{
-				Matrix4 matrix = MatrixFactory.CenterTransform(scaleX, scaleY, scaleZ, model.apyz().Center());
+				Matrix4 matrix = MatrixFactory.CenterTransform(scaleX, scaleY, scaleZ, model.GetPrimaryBox().Center());
 				// The model's height is rotated through the mirror matrix to find how far to shift
 				// it in Z so it rests back at the same level.
-				Vector3 rotated = Vector3.Rotate(new Vector3(0f, 0f, model.apzb().GetMin().Height), matrix);
+				Vector3 rotated = Vector3.Rotate(new Vector3(0f, 0f, model.GetSecondaryBox().GetMin().Height), matrix);
 				float shift = 0f;
 				if (scaleZ < 0f)
 				{
-					shift = model.apzb().GetMax().Height - model.apzb().GetMin().Height;
+					shift = model.GetSecondaryBox().GetMax().Height - model.GetSecondaryBox().GetMin().Height;
 				}
-				model.__nd2cc6788cdd1c840d1cf075c(scaleX, scaleY, scaleZ, model.apyz().Center());
-				foreach (Mesh mesh in model.qwm())
+				model.__nd2cc6788cdd1c840d1cf075c(scaleX, scaleY, scaleZ, model.GetPrimaryBox().Center());
+				foreach (Mesh mesh in model.GetMeshList())
 				{
 					// Each child mesh gets the same Z shift as the model so they stay aligned.
 					mesh.TranslateBy(new Vector3(0f, 0f, 0f - rotated.Height + shift));
 				}
-				foreach (ChildItem child in model.apyx())
+				foreach (ChildItem child in model.GetChildren())
 				{
 					foreach (Mesh childMesh in child.GetChildren())
 					{
 						childMesh.TranslateBy(new Vector3(0f, 0f, 0f - rotated.Height + shift));
 					}
 				}
-				model.apyk = null;
+				model.Overlay = null;
 			}
 			AppSettings.InTransformBatch = false;
 			AppSettings.RunWorkflowUpdate(false);
@@ -175,7 +175,7 @@ internal sealed class RenderSettingsPanel : SettingsPanelBase
 			// Refreshes each model only after the flags are cleared.
 			foreach (RenderContext model in AppSettings.GetDisplayModels())
 			{
-				model.aqab(true);
+				model.ResetTracer(true);
 			}
 		}
 		Profiler.End();

@@ -65,7 +65,7 @@ internal sealed partial class ReportBuilder {
 				bool boolValue = source != null ? (bool)property.GetValue(source) : true;
 				item = new BoolParameter(name, boolValue);
 			} else if (property.PropertyType.BaseType != null && property.PropertyType.BaseType.Name.Equals(EncodedStringTable.LookupString(-2032631812))) {
-				string enumValue = source != null ? ListUtil.epn(property.GetValue(source)) : EncodedStringTable.LookupString(-2032631817);
+				string enumValue = source != null ? ListUtil.TextOf(property.GetValue(source)) : EncodedStringTable.LookupString(-2032631817);
 				item = new TextParameter2(name, enumValue);
 			} else if (property.PropertyType.Name.StartsWith(EncodedStringTable.LookupString(-2032631979))) {
 				Type itemType = property.PropertyType.GenericTypeArguments[0];

@@ -47,10 +47,10 @@ internal sealed class ReportCommand : ElementBase2
             string size = group.__n34a5ee6d5d5298c7a2f55658().ToString(EncodedStringTable.LookupString(-2032524594));
             parts[4] = size;
             parts[5] = EncodedStringTable.LookupString(-2032648342);
-            string first = ListUtil.epe((double) group.GetSecondaryBounds().GetMin().Z, EncodedStringTable.LookupString(-2032524594));
+            string first = ListUtil.FormatInvariant((double) group.GetSecondaryBounds().GetMin().Z, EncodedStringTable.LookupString(-2032524594));
             parts[6] = first;
             parts[7] = EncodedStringTable.LookupString(-2032648327);
-            string second = ListUtil.epe((double) group.GetSecondaryBounds().GetMax().Z, EncodedStringTable.LookupString(-2032524594));
+            string second = ListUtil.FormatInvariant((double) group.GetSecondaryBounds().GetMax().Z, EncodedStringTable.LookupString(-2032524594));
             parts[8] = second;
             AppStartup.LogConsole(string.Concat(parts));
         }

@@ -482,9 +482,9 @@ internal sealed partial class ReportExporter : ChartViewBase
 			{
 				// Two 1024x768 previews are made on the same background, one with supports and one
 				// without.
-				SKBitmap withSupports = CommandRegistry.TopViewRenderer.agrn(1024, 768, true, SKColors.Bisque, true, GroupOf(model));
-				SKBitmap withoutSupports = CommandRegistry.TopViewRenderer.agrn(1024, 768, false, SKColors.Bisque, true, GroupOf(model));
-				SKBitmap overview = CommandRegistry.TopViewRenderer.agrl();
+				SKBitmap withSupports = CommandRegistry.TopViewRenderer.RenderGroupImage(1024, 768, true, SKColors.Bisque, true, GroupOf(model));
+				SKBitmap withoutSupports = CommandRegistry.TopViewRenderer.RenderGroupImage(1024, 768, false, SKColors.Bisque, true, GroupOf(model));
+				SKBitmap overview = CommandRegistry.TopViewRenderer.RenderTopView();
 				BitmapHelpers.SaveAsPng(overview, outputDirectory + FileUtils.GetDirectorySeparator() + ResourceStrings.GetString(1582484305));
 				BitmapHelpers.SaveAsPng(withoutSupports, outputDirectory + FileUtils.GetDirectorySeparator() + ResourceStrings.GetString(1582537890));
 				BitmapHelpers.SaveAsPng(withSupports, outputDirectory + FileUtils.GetDirectorySeparator() + ResourceStrings.GetString(1582413833));
@@ -515,7 +515,7 @@ internal sealed partial class ReportExporter : ChartViewBase
 			}
 			// The screenshot name is built from the file name, sanitized machine name, both
 			// deviations formatted with the same format string, and both counts.
-			BitmapHelpers.SaveAsPng(CommandRegistry.TopViewRenderer.agrn(1024,  768,  false, color,  true, GroupOf(model)), screenshotDirectory + FileUtils.GetDirectorySeparator() + Path.GetFileName(file) + ResourceStrings.GetString(1582508459) + FileUtils.SanitizeFileName(AppSettings.GetSelectedMachine().Name) + ResourceStrings.GetString(1582508459) + deviation1.ToString(ResourceStrings.GetString(1582504100)) + ResourceStrings.GetString(1582414822) + count1.ToString() + ResourceStrings.GetString(1582508459) + deviation2.ToString(ResourceStrings.GetString(1582504100)) + ResourceStrings.GetString(1582414822) + count2.ToString() + ResourceStrings.GetString(1582502960));
+			BitmapHelpers.SaveAsPng(CommandRegistry.TopViewRenderer.RenderGroupImage(1024,  768,  false, color,  true, GroupOf(model)), screenshotDirectory + FileUtils.GetDirectorySeparator() + Path.GetFileName(file) + ResourceStrings.GetString(1582508459) + FileUtils.SanitizeFileName(AppSettings.GetSelectedMachine().Name) + ResourceStrings.GetString(1582508459) + deviation1.ToString(ResourceStrings.GetString(1582504100)) + ResourceStrings.GetString(1582414822) + count1.ToString() + ResourceStrings.GetString(1582508459) + deviation2.ToString(ResourceStrings.GetString(1582504100)) + ResourceStrings.GetString(1582414822) + count2.ToString() + ResourceStrings.GetString(1582502960));
 			// A project file is saved only outside per-machine mode, and only when the colour has
 			// moved off LightCyan.
 			if (color != SKColors.LightCyan && !perMachine)

@@ -84,7 +84,7 @@ internal sealed class ReportPanel : IPresenter
 		settings.StlObjects = list3;
 		__n3e2b1432df9f91725a12a5ac();
 		// If background work did not start, the panel is finished immediately with null.
-		if (CommandRegistry.AutoOrientation.gsk(new LogCallback(__nc7dc5f7556812d8ba8d7cee0), new NotifyHandler(OnAutoOrientateFinished), settings) != CommandResult.BackgroundWorkStarted)
+		if (CommandRegistry.AutoOrientation.RunOrientation(new LogCallback(__nc7dc5f7556812d8ba8d7cee0), new NotifyHandler(OnAutoOrientateFinished), settings) != CommandResult.BackgroundWorkStarted)
 		{
 			__n0a1daff4b4c6cd93407b250c(null);
 		}
@@ -142,11 +142,11 @@ internal sealed class ReportPanel : IPresenter
 		foreach (RenderContext item in AppSettings.GetDisplayModels())
 		{
 			AppSettings.InTransformBatch = true;
-			item.aqak();
+			item.ResetOrientation();
 			AppSettings.InTransformBatch = false;
 			AppSettings.RunWorkflowUpdate(false);
 			AppSettings.InTransformBatch = true;
-			item.aqaj(0f);
+			item.AdjustHeight(0f);
 			AppSettings.InTransformBatch = false;
 			AppSettings.RunWorkflowUpdate(false);
 		}

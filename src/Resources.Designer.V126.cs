@@ -54,8 +54,8 @@ internal sealed class RleLayer : LayerWriter {
     /// </summary>
     public RleLayer(int layerIndex, float position, float thickness, int exposureMs, FCore.pelleria.PrintProfile profile) : base(layerIndex, position, thickness, null) {
         SetFormatTag(0);
-        SetZPosition(atfh);
-        SetZOffset(atfh);
+        SetZPosition(TopZ);
+        SetZOffset(TopZ);
         SetExposureTime(exposureMs / 1000f);
         SetRestTimeBeforeLift(profile.RestTimeBeforeLift / 1000f);
         SetRestTimeAfterLift(profile.RestTimeAfterLift / 1000f);
@@ -337,7 +337,7 @@ internal sealed class RleLayer : LayerWriter {
             throw new System.IO.EndOfStreamException();
         }
 
-        afzk(layerData);
+        SetEncodedData(layerData);
         SetTrailerBytes(reader.ReadBytes(2));
     }
 
@@ -369,7 +369,7 @@ internal sealed class RleLayer : LayerWriter {
         BinaryExtensions.WriteUInt16BigEndian(writer, GetPixelValue());
         writer.Write(GetHeaderBytes());
         BinaryExtensions.WriteUInt32BigEndian(writer, GetDataLength());
-        writer.Write(afzj());
+        writer.Write(GetEncodedData());
         writer.Write(GetTrailerBytes());
     }
 
@@ -403,24 +403,24 @@ internal sealed class RleLayer : LayerWriter {
         GooFormat goo = (GooFormat)format;
         // Pixels not covered by any run stay 0.
         byte[] pixels = new byte[goo.ResolutionX * goo.ResolutionY];
-        if (afzj()[0] != RleMagic()) {
+        if (GetEncodedData()[0] != RleMagic()) {
             throw new System.Exception(EncodedStringTable.LookupString(-2032631661) + RleMagic().ToString());
         }
 
         byte lengthMode;
         // The last byte must equal the checksum of the bytes between the lead byte and itself.
-        byte checksum = ComputeChecksum(afzj());
-        byte[] encoded = afzj();
+        byte checksum = ComputeChecksum(GetEncodedData());
+        byte[] encoded = GetEncodedData();
         if (encoded[encoded.Length - 1] != checksum) {
             throw new System.Exception(EncodedStringTable.LookupString(-2032615621));
         }
 
         pixelIndex = 0;
         value = 0;
-        for (i = 1; i < afzj().Length - 1; i++) {
+        for (i = 1; i < GetEncodedData().Length - 1; i++) {
             // The top two bits of the header pick the run kind. 0 means value 0, 1 carries its
             // value in the next byte, 2 is a delta from the previous value, and 3 means 255.
-            kind = (byte)(afzj()[i] >> 6);
+            kind = (byte)(GetEncodedData()[i] >> 6);
             runLength = 0;
             // The length-byte offsets are fixed here and moved past the value byte for kind 1.
             // This keeps lengths relative to the header even after i advances.
@@ -432,7 +432,7 @@ internal sealed class RleLayer : LayerWriter {
                 value = 0;
             }
             else if (kind == 1) {
-                value = afzj()[++i];
+                value = GetEncodedData()[++i];
                 index1++;
                 index2++;
                 index3++;
@@ -441,15 +441,15 @@ internal sealed class RleLayer : LayerWriter {
                 // For deltas, bits 4-5 choose add or subtract and whether the count is 1 or held
                 // in the next byte. The low nibble is the step. Byte arithmetic wraps, so 3 minus
                 // 5 gives 254.
-                diffMode = (byte)(afzj()[i] >> 4 & 3);
-                delta = (byte)(afzj()[i] & 15);
+                diffMode = (byte)(GetEncodedData()[i] >> 4 & 3);
+                delta = (byte)(GetEncodedData()[i] & 15);
                 if (diffMode == 0) {
                     value += delta;
                     runLength = 1;
                 }
                 else if (diffMode == 1) {
                     value += delta;
-                    runLength = afzj()[++i];
+                    runLength = GetEncodedData()[++i];
                 }
                 else if (diffMode == 2) {
                     value -= delta;
@@ -457,7 +457,7 @@ internal sealed class RleLayer : LayerWriter {
                 }
                 else if (diffMode == 3) {
                     value -= delta;
-                    runLength = afzj()[++i];
+                    runLength = GetEncodedData()[++i];
                 }
                 else {
                     string paramName = EncodedStringTable.LookupString(-2032615569);
@@ -479,21 +479,21 @@ internal sealed class RleLayer : LayerWriter {
                 // the count's lowest four bits, and the extra bytes supply the higher bits, most
                 // significant first. For example, 300 (0x12C) is nibble 0xC plus byte 0x12, since
                 // (0x12 << 4) + 0xC = 300.
-                lengthMode = (byte)(afzj()[headerIndex] >> 4 & 3);
+                lengthMode = (byte)(GetEncodedData()[headerIndex] >> 4 & 3);
                 switch (lengthMode) {
                     case 0:
-                        runLength = afzj()[headerIndex] & 15;
+                        runLength = GetEncodedData()[headerIndex] & 15;
                         break;
                     case 1:
-                        runLength = (afzj()[index1] << 4) + (afzj()[headerIndex] & 15);
+                        runLength = (GetEncodedData()[index1] << 4) + (GetEncodedData()[headerIndex] & 15);
                         i++;
                         break;
                     case 2:
-                        runLength = (afzj()[index1] << 12) + (afzj()[index2] << 4) + (afzj()[headerIndex] & 15);
+                        runLength = (GetEncodedData()[index1] << 12) + (GetEncodedData()[index2] << 4) + (GetEncodedData()[headerIndex] & 15);
                         i += 2;
                         break;
                     case 3:
-                        runLength = (afzj()[index1] << 20) + (afzj()[index2] << 12) + (afzj()[index3] << 4) + (afzj()[headerIndex] & 15);
+                        runLength = (GetEncodedData()[index1] << 20) + (GetEncodedData()[index2] << 12) + (GetEncodedData()[index3] << 4) + (GetEncodedData()[headerIndex] & 15);
                         i += 3;
                         break;
                     default:
@@ -551,9 +551,9 @@ internal sealed class RleLayer : LayerWriter {
         }
 
         run.Bytes.Add((byte)~sum);
-        afzk(run.Bytes.ToArray());
+        SetEncodedData(run.Bytes.ToArray());
         // The stored length includes the lead byte and the checksum.
-        SetDataLength((uint)afzj().Length);
+        SetDataLength((uint)GetEncodedData().Length);
     }
 
     /// <summary>

@@ -57,8 +57,8 @@ internal struct RouteLink
     public ArrowSegment BuildBoundary(double percentage, SkiaSharp.SKColor color, float lineSize)
     {
         // Both ends are lifted to the same height, percentage, so the boundary lies flat.
-        var start = ListUtil.epf(new Point3D2(this.Start.dje_z4YYDLJFR_ejd, this.Start.dje_zSSQQKY5C_ejd, percentage));
-        var end = ListUtil.epf(new Point3D2(this.End.dje_z4YYDLJFR_ejd, this.End.dje_zSSQQKY5C_ejd, percentage));
+        var start = ListUtil.ToFloatVector(new Point3D2(this.Start.dje_z4YYDLJFR_ejd, this.Start.dje_zSSQQKY5C_ejd, percentage));
+        var end = ListUtil.ToFloatVector(new Point3D2(this.End.dje_z4YYDLJFR_ejd, this.End.dje_zSSQQKY5C_ejd, percentage));
         return new ArrowSegment(start, end, color, (string)null, lineSize, true, false);
     }
 }

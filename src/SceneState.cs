@@ -605,9 +605,9 @@ internal static partial class SceneState
 
                 if (buildBounds.ContainsBox(bounds))
                 {
-                    if (bounds.vnl().dje_z4YYDLJFR_ejd < buildBounds.GetMin().dje_z4YYDLJFR_ejd ||
+                    if (bounds.MinCorner().dje_z4YYDLJFR_ejd < buildBounds.GetMin().dje_z4YYDLJFR_ejd ||
                         bounds.GetMax().dje_z4YYDLJFR_ejd > buildBounds.GetMax().dje_z4YYDLJFR_ejd ||
-                        bounds.vnl().dje_zSSQQKY5C_ejd < buildBounds.GetMin().dje_zSSQQKY5C_ejd ||
+                        bounds.MinCorner().dje_zSSQQKY5C_ejd < buildBounds.GetMin().dje_zSSQQKY5C_ejd ||
                         bounds.GetMax().dje_zSSQQKY5C_ejd > buildBounds.GetMax().dje_zSSQQKY5C_ejd)
                     {
                         if (GetSettings().SliceClipping != FCore.pelleria.SliceClippingOption.IgnorePartsPartiallyOutside)

@@ -8,8 +8,8 @@ internal sealed class SceneViewTool : ToolBase
 		: base(EncodedStringTable.LookupString(-2032417619))
 	{
 		string text = EncodedStringTable.LookupString(-2032417612);
-		nrh(EncodedStringTable.LookupString(-2032417973), new string[1] { EncodedStringTable.LookupString(-2032457959) });
-		nrj(text);
+		DefineVertexShader(EncodedStringTable.LookupString(-2032417973), new string[1] { EncodedStringTable.LookupString(-2032457959) });
+		DefineFragmentShader(text);
 	}
 
 	/// <summary>
@@ -19,7 +19,7 @@ internal sealed class SceneViewTool : ToolBase
 	public void ApplyView(Matrix42 matrix, Vector4 vertex, float scale, float zoom)
 	{
 		AppStartup.GetThemeManager().__ne548a2c7f099d44987a8ff28(scale);
-		affj(ref matrix);
+		SetModelTransform(ref matrix);
 		ZoomControl.SetValue(zoom);
 		SelectionTracker.SubmitVertex(ref vertex);
 	}

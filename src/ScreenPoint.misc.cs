@@ -8,7 +8,7 @@ public partial struct ScreenPoint
 
     public int Y => PointRef;
 
-    public int allm => TriangleRef;
+    public int PixelX => TriangleRef;
 
-    public int alln => PointRef;
+    public int PixelY => PointRef;
 }

@@ -313,8 +313,8 @@ internal sealed class ScriptTemplate
         text = text.Replace(ResourceStrings.GetString(1582400325), extraValue.ToString());
         // The file name comes from the first setting entry that matches both conditions; if none
         // matches, the fixed fallback string is used.
-        var material = AppSettings.LoadedModels.Where(model => (int)model.apyv() is 0 && model.aseh).FirstOrDefault();
-        string filename = material is null ? ResourceStrings.GetString(1582403289) : material.aseg;
+        var material = AppSettings.LoadedModels.Where(model => (int)model.GetMode() is 0 && model.IsShown).FirstOrDefault();
+        string filename = material is null ? ResourceStrings.GetString(1582403289) : material.ModelName;
         text = text.Replace(ResourceStrings.GetString(1582403272), filename);
         text = text.Replace(ResourceStrings.GetString(1582403319), extraIndex.ToString());
         // These values are divided by 1000 to turn milliseconds into seconds for placeholders that

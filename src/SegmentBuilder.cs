@@ -310,7 +310,7 @@ internal sealed class SegmentBuilder
         string partNo = string.Empty;
         var model = AppSettings.LoadedModels.FirstOrDefault(w => w.Id.Equals(BLId));
         if (model != null)
-            partNo = model.aseg;
+            partNo = model.ModelName;
         var copy = AppSettings.LinkedCopies.FirstOrDefault(w => w.Id.Equals(BLId));
         if (copy != null)
             partNo = copy.DisplayName;

@@ -30,10 +30,10 @@ internal sealed class SelectionBehavior : ScreenBase
         if (node != null)
         {
             SceneState.objectSelection.SetPivotPoint(node.AnchorPoint);
-            SceneState.objectSelection.VisibleHandles.qir(true);
-            SceneState.objectSelection.VisibleHandles.qiw(false);
-            SceneState.objectSelection.VisibleHandles.qil = false;
-            SceneState.objectSelection.VisibleHandles.qim = false;
+            SceneState.objectSelection.VisibleHandles.SetTranslateFlags(true);
+            SceneState.objectSelection.VisibleHandles.SetRotateFlags(false);
+            SceneState.objectSelection.VisibleHandles.ReversedFlag = false;
+            SceneState.objectSelection.VisibleHandles.HiddenFlag = false;
             SceneState.objectSelection.SetCount(1);
         }
     }
@@ -82,7 +82,7 @@ internal sealed class SelectionBehavior : ScreenBase
         MessageBus.GetInstance().Subscribe<bch>(delegate (bch message)
         {
             SceneState.objectSelection.SetCount(0);
-            SceneState.objectSelection.VisibleHandles.qir(false);
+            SceneState.objectSelection.VisibleHandles.SetTranslateFlags(false);
         }, this.GetId());
     }
 

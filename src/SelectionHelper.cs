@@ -30,7 +30,7 @@ internal sealed class SelectionHelper
     }
 
     public static bool IsOnUiThread() =>
-        System.Threading.Thread.CurrentThread.ManagedThreadId.Equals(AppStartup.ackj);
+        System.Threading.Thread.CurrentThread.ManagedThreadId.Equals(AppStartup.OwnerThreadId);
 
     public static void SetModeThree() =>
         AppStartup.GetMainWindow().ApplyCursorShape(CursorShape.Wait);

@@ -87,7 +87,7 @@ internal sealed class SelectionPresenter : SettingsPanelBase
     {
         if (shellIds == null)
         {
-            Mesh mesh = currentPart.qwm().First();
+            Mesh mesh = currentPart.GetMeshList().First();
             Tuple<int[], int> components = ((FaceMesh)mesh).LabelComponents(null);
             shellIds = components.Item1;
             shellCount = components.Item2;

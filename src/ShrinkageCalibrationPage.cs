@@ -211,9 +211,9 @@ internal sealed class ShrinkageCalibrationPage : PersistentControl
                 float scaleFactorX = (float)Math.Round(scale.dje_z4YYDLJFR_ejd, 4);
                 float scaleFactorY = (float)Math.Round(scale.dje_zSSQQKY5C_ejd, 4);
                 float scaleFactorZ = (float)Math.Round(scale.dje_zQ2HGKRSG_ejd, 4);
-                ListUtil.epb(xxs, scaleFactorX);
-                ListUtil.epb(yys, scaleFactorY);
-                ListUtil.epb(zzs, scaleFactorZ);
+                ListUtil.AddOnce(xxs, scaleFactorX);
+                ListUtil.AddOnce(yys, scaleFactorY);
+                ListUtil.AddOnce(zzs, scaleFactorZ);
             }
             // A common factor is shown only when the three lists hold three entries in total;
             // otherwise 1 is shown.

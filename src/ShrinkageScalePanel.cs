@@ -389,7 +389,7 @@ internal sealed class ShrinkageScalePanel : SettingsPanelBase
             Matrix4 matrix = MatrixFactory.CenterTransform(x, y, z, center);
             Vector3 rotated = Vector3.Rotate(new Vector3(0f, 0f, minZ), matrix);
             model.ScaleAroundPoint(x, y, z, center);
-            foreach (Mesh item in model.qwm())
+            foreach (Mesh item in model.GetMeshList())
             {
                 item.Translate(new Vector3(0f, 0f, minZ - rotated.Height));
             }

@@ -10,19 +10,19 @@ internal sealed class SizeUndoAction : UndoCommand2 {
   /// </summary>
   public SizeUndoAction(BraceElement element) {
     Target = element;
-    UndoWidth = element.admi;
-    RedoWidth = element.admi;
+    UndoWidth = element.StartSize;
+    RedoWidth = element.StartSize;
     UndoHeight = element.Scale;
     RedoHeight = element.Scale;
   }
 
   public override void Undo() {
-    Target.admi = UndoWidth;
+    Target.StartSize = UndoWidth;
     Target.Scale = UndoHeight;
   }
 
   public override void Redo() {
-    Target.admi = RedoWidth;
+    Target.StartSize = RedoWidth;
     Target.Scale = RedoHeight;
   }
 

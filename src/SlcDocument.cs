@@ -17,7 +17,7 @@ internal sealed class SlcDocument : RenderContext, IModelProvider
         SetObjectNames(new());
         SetObjectItems(new());
         SetVertical(AppSettings.GetAppSettings().DisplayObjectNames);
-        apyw(ItemKind3.Slc);
+        SetMode(ItemKind3.Slc);
     }
 
     private System.Collections.Generic.List<string> objectNames;
@@ -77,12 +77,12 @@ internal sealed class SlcDocument : RenderContext, IModelProvider
     /// </summary>
     public override void RefreshBoxes()
     {
-        BoundingBox bounds = new(qwm().First().GetBounds().GetMin(), qwm().First().GetBounds().GetMax());
-        qwm().First().GetActiveTransform(false);
-        bounds.TransformCorners(qwm().First().GetActiveTransform(false));
-        apza(bounds);
+        BoundingBox bounds = new(GetMeshList().First().GetBounds().GetMin(), GetMeshList().First().GetBounds().GetMax());
+        GetMeshList().First().GetActiveTransform(false);
+        bounds.TransformCorners(GetMeshList().First().GetActiveTransform(false));
+        SetPrimaryBox(bounds);
         // The second box is given a copy so that moving one box does not move the other.
-        apzc(bounds.Clone());
+        SetSecondaryBox(bounds.Clone());
     }
 
     /// <summary>
@@ -90,22 +90,22 @@ internal sealed class SlcDocument : RenderContext, IModelProvider
     /// </summary>
     public override void ApplyTransformToBoxes(Matrix4 tool)
     {
-        apyz().TransformCorners(tool);
-        apzb().TransformCorners(tool);
+        GetPrimaryBox().TransformCorners(tool);
+        GetSecondaryBox().TransformCorners(tool);
     }
 
     public override Vector3 GetAverageSize()
     {
-        return apyz().Center();
+        return GetPrimaryBox().Center();
     }
 
     public override void Render()
     {
         // Meshes are only processed when aseh is set, because the geometry is not loaded with the
         // slices.
-        if (aseh)
+        if (IsShown)
         {
-            foreach (Mesh mesh in qwm())
+            foreach (Mesh mesh in GetMeshList())
             {
                 mesh.Render(default(SliceHeader?), null);
             }

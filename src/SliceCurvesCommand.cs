@@ -73,7 +73,7 @@ internal sealed class SliceCurvesCommand : ElementBase2
         // left untouched.
         if (parts.Count == 0)
         {
-            job.qwi?.Invoke(true, null, LocalizedStrings.LocalizedText214());
+            job.FinishCallback?.Invoke(true, null, LocalizedStrings.LocalizedText214());
             return;
         }
         foreach (ObjectGroup part in parts)
@@ -125,6 +125,6 @@ internal sealed class SliceCurvesCommand : ElementBase2
         {
             SceneState.undoHistory.RunStep(group, false);
         }
-        job.qwi?.Invoke(false, null, null);
+        job.FinishCallback?.Invoke(false, null, null);
     }
 }

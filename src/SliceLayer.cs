@@ -57,7 +57,7 @@ internal sealed class SliceLayer : BindingBase, IControlHandle
     /// </summary>
     public void __n6699959ffabbf6f7c2845efa()
     {
-        CurveGroup curveGroup = (CurveGroup)this.GetObject().qwm().First<Mesh>();
+        CurveGroup curveGroup = (CurveGroup)this.GetObject().GetMeshList().First<Mesh>();
         foreach (KeyValuePair<float, List<Vector2[]>> keyValuePair in curveGroup.GetLayers())
         {
             if (keyValuePair.Value.Contains(this.GetFaces()))
@@ -76,7 +76,7 @@ internal sealed class SliceLayer : BindingBase, IControlHandle
     /// </summary>
     public void Stop()
     {
-        CurveGroup curveGroup = (CurveGroup)this.GetObject().qwm().First<Mesh>();
+        CurveGroup curveGroup = (CurveGroup)this.GetObject().GetMeshList().First<Mesh>();
         SortedDictionary<float, List<Vector2[]>> dictionary = curveGroup.GetLayers();
         List<Vector2[]> list = dictionary[this.GetThickness()];
         list.Add(this.GetFaces());
@@ -94,7 +94,7 @@ internal sealed class SliceLayer : BindingBase, IControlHandle
 
     public string __n49b6bb8ce25f6bb78b0eace3()
     {
-        return ResourceStrings.GetString(1582525428) + this.GetObject().aseg;
+        return ResourceStrings.GetString(1582525428) + this.GetObject().ModelName;
     }
 
     public void Start() => __n6699959ffabbf6f7c2845efa();

@@ -106,7 +106,7 @@ internal sealed class SlicePreview : RenderContext, IModelProvider
     public override void Render()
     {
         // Returns without drawing anything while aseh is false.
-        if (!aseh)
+        if (!IsShown)
         {
             return;
         }

@@ -11,7 +11,7 @@ internal sealed partial class SprueRingPage
     /// </summary>
     public void Showsprueringsettings()
     {
-        List<HelperTip> picks = AppStartup.GetMainWindow().SceneView.grid3D.alkz;
+        List<HelperTip> picks = AppStartup.GetMainWindow().SceneView.grid3D.items;
         if (picks == null || picks.Count == 0)
         {
             return;

@@ -47,7 +47,7 @@ internal sealed class SmoothingPanel : SettingsPanelBase
 		}
 		// This assumes the model has at least one mesh; First throws when there are none. The
 		// smoothed copy takes the mesh's place as an undo step.
-		Mesh mesh = model.qwm().First().Duplicate();
+		Mesh mesh = model.GetMeshList().First().Duplicate();
 		mesh.CollectNeighborVertices(message.Crps.Select((Triangle triangle) => triangle.GetIndex()).ToList());
 		mesh.Finish();
 		AppSettings.UndoStack.AddStep(new DocumentJob(model, mesh), false);

@@ -8,8 +8,8 @@ internal sealed partial class StatusPanel : ToolBase
     public StatusPanel() : base(EncodedStringTable.LookupString(-2032409337))
     {
         string caption = EncodedStringTable.LookupString(-2032409238);
-        nrh(EncodedStringTable.LookupString(-2032409365), new string[] { EncodedStringTable.LookupString(-2032457959) });
-        nrj(caption);
+        DefineVertexShader(EncodedStringTable.LookupString(-2032409365), new string[] { EncodedStringTable.LookupString(-2032457959) });
+        DefineFragmentShader(caption);
     }
 
     /// <summary>
@@ -17,7 +17,7 @@ internal sealed partial class StatusPanel : ToolBase
     /// </summary>
     public void ApplyState(Matrix42 transform, RenderLayer layer, uint index, bool picked)
     {
-        affj(ref transform);
+        SetModelTransform(ref transform);
         // The theme call runs only for the Overlay layer.
         if (layer == RenderLayer.Overlay)
         {
@@ -35,7 +35,7 @@ internal sealed partial class StatusPanel : ToolBase
     /// </summary>
     public void ApplyState(Matrix42 transform, RenderLayer layer, IPickable target)
     {
-        affj(ref transform);
+        SetModelTransform(ref transform);
         if (layer == RenderLayer.Overlay)
         {
             AppStartup.GetThemeManager().__ne548a2c7f099d44987a8ff28(20f);

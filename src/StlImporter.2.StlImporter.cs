@@ -482,14 +482,14 @@ class ModelStlImporter : ModelImporter
         {
             // Waits in 50 ms steps until the RenderContext reports that it is no longer busy.
             // There is no timeout.
-            while (mf.apzj())
+            while (mf.IsInverted())
             {
                 Thread.Sleep(50);
                 DebugDrawing.LogDebugMessage(ResourceStrings.GetString(1582410437));
             }
 
             // bin stl only has one mesh ever, so lets get that
-            Mesh first = mf.qwm().FirstOrDefault();
+            Mesh first = mf.GetMeshList().FirstOrDefault();
             if (first == null)
             {
                 this.Log($"could not find a valid base mesh to attach the bin_stl: {Environment.NewLine}");
@@ -505,18 +505,18 @@ class ModelStlImporter : ModelImporter
                 meshData.RecalculateBounds();
                 meshData.SetSafeColor(AppSettings.GetAppSettings().NodeLineColor);
 
-                RenderContext parentmf = AppSettings.LoadedModels.Where(m => m.aseg
+                RenderContext parentmf = AppSettings.LoadedModels.Where(m => m.ModelName
                 .ToLower().Equals(this.attachedID.ToLower())).FirstOrDefault();
 
                 if (parentmf != null)
                 {
 
-                    ChildItem parentCData = new ChildItem(parentmf, new FAttachedObjectSettings(), mf.aseg);
+                    ChildItem parentCData = new ChildItem(parentmf, new FAttachedObjectSettings(), mf.ModelName);
                     parentCData.GetChildren().Add(meshData);
 
                     // Queues the attachment command and returns, so the default unattached path
                     // below is skipped.
-                    commandQueue.agyh(new ModelCommand(parentmf, parentCData));
+                    commandQueue.Add(new ModelCommand(parentmf, parentCData));
                     return;
                 }
                 this.Log($"could not find a parent mesh within the project models to attach the .stl {Environment.NewLine}");
@@ -527,7 +527,7 @@ class ModelStlImporter : ModelImporter
         //DEFAULT
         if (AppHost.RunsInConsole)
         {
-            while (mf.apzj() || mf.apzh())
+            while (mf.IsInverted() || mf.IsTracing())
             {
                 Thread.Sleep(50);
                 AppHost.WriteCommandOutput("importAtt   for vBuffers - FCore");
@@ -536,6 +536,6 @@ class ModelStlImporter : ModelImporter
 
         // for default unattached meshes
         // add the mesh to the ManagerAndHolder
-        commandQueue.agyh(new StlItemHolder(mf));
+        commandQueue.Add(new StlItemHolder(mf));
     }
 }

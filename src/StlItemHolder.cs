@@ -81,7 +81,7 @@ internal sealed class StlItemHolder : BindingBase, IControlHandle {
     }
 
     public string __n49b6bb8ce25f6bb78b0eace3() {
-        return GetStl().aseg + ResourceStrings.GetString(1582524992);
+        return GetStl().ModelName + ResourceStrings.GetString(1582524992);
     }
 
     public void Start() => __n6699959ffabbf6f7c2845efa();

@@ -89,7 +89,7 @@ internal sealed class SupportBasePlate : ChildItem, IModelProvider
         {
             // The contour result also sets contour mode from hasFrenToExclude. If no contour is
             // returned, the outline stays empty.
-            List<List<Vector2>> contour = GetModel().aqap(true, false, out var hasFrenToExclude, out posExtra, 256);
+            List<List<Vector2>> contour = GetModel().GetBaseOutline(true, false, out var hasFrenToExclude, out posExtra, 256);
             if (contour.Count > 0)
             {
                 ret = contour[0];
@@ -169,19 +169,19 @@ internal sealed class SupportBasePlate : ChildItem, IModelProvider
 
     private BoundingBox SimulateOutterWallsOnTheirOwnPlate()
     {
-        BoundingBox boundingBoxOfSelected = this.GetModel().apzb();
+        BoundingBox boundingBoxOfSelected = this.GetModel().GetSecondaryBox();
         // The existing base plate is taken out while the bounds are recomputed, so its footprint
         // does not enlarge the box. It is added back afterwards.
-        if (this.GetModel().apyx().Any((ChildItem g) => g is SupportBasePlate))
+        if (this.GetModel().GetChildren().Any((ChildItem g) => g is SupportBasePlate))
         {
             // don't let the other baseplate join the bounding box by temporarily removing it
-            var baseplate = (SupportBasePlate)this.GetModel().apyx().FirstOrDefault((ChildItem g) => g is SupportBasePlate);
-            this.GetModel().apyx().Remove(baseplate);
+            var baseplate = (SupportBasePlate)this.GetModel().GetChildren().FirstOrDefault((ChildItem g) => g is SupportBasePlate);
+            this.GetModel().GetChildren().Remove(baseplate);
 
             this.GetModel().__nc0778b57ed31562f0fe03bac();
-            boundingBoxOfSelected = this.GetModel().apzb();
+            boundingBoxOfSelected = this.GetModel().GetSecondaryBox();
 
-            this.GetModel().apyx().Add(baseplate);
+            this.GetModel().GetChildren().Add(baseplate);
         }
 
         return boundingBoxOfSelected;
@@ -247,9 +247,9 @@ internal sealed class SupportBasePlate : ChildItem, IModelProvider
         Vector3 max = boundingBoxOfSelected.GetMax();
         // These are three Z levels: the bottom, mid-height and top of the plate. For example, with
         // Height 2 they are base, base+1 and base+2.
-        float num = GetModel().apyt();
-        float num2 = GetModel().apyt() + fSupportBasePlateSetting.Height / 2f;
-        float num3 = GetModel().apyt() + fSupportBasePlateSetting.Height;
+        float num = GetModel().GetBaseHeight();
+        float num2 = GetModel().GetBaseHeight() + fSupportBasePlateSetting.Height / 2f;
+        float num3 = GetModel().GetBaseHeight() + fSupportBasePlateSetting.Height;
         float drainageHoleLength = fSupportBasePlateSetting.DrainageHoleLength;
         pts = pts ?? ComputeBasePoints(fSupportBasePlateSetting, boundingBoxOfSelected);
         // All rings derive from list2, the outline offset by twice Offset. Relative to list2,
@@ -284,18 +284,18 @@ internal sealed class SupportBasePlate : ChildItem, IModelProvider
             List<List<Vector2>> polys2 = new List<List<Vector2>> { list3 };
             polys2.AddRange(list5);
 
-            headBottomInnerLines = HatchBuilder.alnr(polys2, num, root: true);
-            footTopLines = HatchBuilder.alnr(polys, num3, root: false);
-            headBottomLines = HatchBuilder.alns(list2, list3, num3, num, connectOuterPoints: true);
+            headBottomInnerLines = HatchBuilder.BuildCapTriangles(polys2, num, root: true);
+            footTopLines = HatchBuilder.BuildCapTriangles(polys, num3, root: false);
+            headBottomLines = HatchBuilder.BuildWallTriangles(list2, list3, num3, num, connectOuterPoints: true);
             // When hollow, the top face is rebuilt at mid-height from pts2. Separate layers are
             // added for the wall band, and the drainage slots cut through those layers.
             if (fSupportBasePlateSetting.Hollow)
             {
                 List<List<Vector2>> polys3 = new List<List<Vector2>> { pts2 };
                 polys3.AddRange(list5);
-                footTopLines = HatchBuilder.alnr(polys3, num2, root: false);
-                headBottomWithHolesLines = HatchBuilder.alns(list2.ToList(), list3.ToList(), num3, num3, connectOuterPoints: false);
-                footWithHolesTopLines = HatchBuilder.alns(list3.ToList(), pts2.ToList(), num3, num2, connectOuterPoints: false);
+                footTopLines = HatchBuilder.BuildCapTriangles(polys3, num2, root: false);
+                headBottomWithHolesLines = HatchBuilder.BuildWallTriangles(list2.ToList(), list3.ToList(), num3, num3, connectOuterPoints: false);
+                footWithHolesTopLines = HatchBuilder.BuildWallTriangles(list3.ToList(), pts2.ToList(), num3, num2, connectOuterPoints: false);
                 if (fSupportBasePlateSetting.AddDrainageHoles)
                 {
                     ContourBuilder.FlattenToPlaneZ(pts2, num2);
@@ -497,9 +497,9 @@ internal sealed class SupportBasePlate : ChildItem, IModelProvider
             list2 = GeometryUtil.OffsetOutline(pts, 2f * fSupportBasePlateSetting.Offset);
             list3 = GeometryUtil.OffsetOutline(list2, -fSupportBasePlateSetting.Offset);
             pts2 = GeometryUtil.OffsetOutline(list2, -fSupportBasePlateSetting.Offset * 2f + 0.01f);
-            headBottomInnerLines = HatchBuilder.alnr(new List<List<Vector2>> { list3 }, num, root: true);
-            footTopLines = HatchBuilder.alnr(new List<List<Vector2>> { list2 }, num3, root: false);
-            headBottomLines = HatchBuilder.alns(list2, list3, num3, num, connectOuterPoints: true);
+            headBottomInnerLines = HatchBuilder.BuildCapTriangles(new List<List<Vector2>> { list3 }, num, root: true);
+            footTopLines = HatchBuilder.BuildCapTriangles(new List<List<Vector2>> { list2 }, num3, root: false);
+            headBottomLines = HatchBuilder.BuildWallTriangles(list2, list3, num3, num, connectOuterPoints: true);
             list = new List<Triangle>();
             list.AddRange(headBottomLines);
             list.AddRange(headBottomInnerLines);
@@ -519,7 +519,7 @@ internal sealed class SupportBasePlate : ChildItem, IModelProvider
         {
             List<TextOutline> list = new List<TextOutline>();
             // Spaces become '-' so that each character yields its own glyph.
-            string text = GetModel().aseg.Replace(ResourceStrings.GetString(1582503163), string.Empty).Replace(' ', '-');
+            string text = GetModel().ModelName.Replace(ResourceStrings.GetString(1582503163), string.Empty).Replace(' ', '-');
             for (int i = 0; i < text.Length; i++)
             {
                 TextOutline letter = new TextOutline(text[i].ToString(), useableLetters, height * 0.4f);

@@ -8,35 +8,25 @@ using System.Collections.Generic;
 public sealed class SupportBatch : BindingBase, IControlHandle
 {
     /// <summary>The commands of the step, in the order they run.</summary>
-    public List<IControlHandle> agyf = new List<IControlHandle>();
+    public List<IControlHandle> Commands = new List<IControlHandle>();
 
     /// <summary>Same list as agyf.</summary>
     public List<IControlHandle> Items
     {
-        get { return agyf; }
+        get { return Commands; }
     }
 
     public void Add(IControlHandle command)
     {
         if (command != null)
         {
-            agyf.Add(command);
+            Commands.Add(command);
         }
-    }
-
-    public void agyh(IControlHandle command)
-    {
-        Add(command);
     }
 
     public void AddItem(IControlHandle command)
     {
         Add(command);
-    }
-
-    public void agyi(IEnumerable<IControlHandle> commands)
-    {
-        AddRange(commands);
     }
 
     public void AddRange(IEnumerable<IControlHandle> commands)
@@ -52,24 +42,24 @@ public sealed class SupportBatch : BindingBase, IControlHandle
     }
 
     /// <summary>True when the batch holds at least one command.</summary>
-    public bool agyg()
+    public bool HasAny()
     {
-        return agyf.Count > 0;
+        return Commands.Count > 0;
     }
 
     public bool HasItems()
     {
-        return agyg();
+        return HasAny();
     }
 
     public bool HasCommands()
     {
-        return agyg();
+        return HasAny();
     }
 
     public bool CanExec()
     {
-        return agyg();
+        return HasAny();
     }
 
     /// <summary>
@@ -78,27 +68,27 @@ public sealed class SupportBatch : BindingBase, IControlHandle
     /// </summary>
     public bool RemoveAllOfType(System.Type type)
     {
-        for (int i = agyf.Count - 1; i >= 0; i--)
+        for (int i = Commands.Count - 1; i >= 0; i--)
         {
-            IControlHandle command = agyf[i];
+            IControlHandle command = Commands[i];
             if (command is SupportBatch inner)
             {
                 if (inner.RemoveAllOfType(type))
                 {
-                    agyf.RemoveAt(i);
+                    Commands.RemoveAt(i);
                 }
             }
             else if (command.GetType().Equals(type))
             {
-                agyf.RemoveAt(i);
+                Commands.RemoveAt(i);
             }
         }
-        return agyf.Count == 0;
+        return Commands.Count == 0;
     }
 
     public void Start()
     {
-        foreach (IControlHandle command in agyf)
+        foreach (IControlHandle command in Commands)
         {
             command.Start();
         }
@@ -106,15 +96,15 @@ public sealed class SupportBatch : BindingBase, IControlHandle
 
     public void Stop()
     {
-        for (int i = agyf.Count - 1; i >= 0; i--)
+        for (int i = Commands.Count - 1; i >= 0; i--)
         {
-            agyf[i].Stop();
+            Commands[i].Stop();
         }
     }
 
     public void Pause()
     {
-        foreach (IControlHandle command in agyf)
+        foreach (IControlHandle command in Commands)
         {
             command.Pause();
         }
@@ -135,6 +125,6 @@ public sealed class SupportBatch : BindingBase, IControlHandle
     /// <summary>The titles of the commands, joined by commas.</summary>
     public string Title()
     {
-        return string.Join(", ", agyf.Select(c => c.Title()).Where(t => !string.IsNullOrEmpty(t)));
+        return string.Join(", ", Commands.Select(c => c.Title()).Where(t => !string.IsNullOrEmpty(t)));
     }
 }

@@ -73,11 +73,11 @@ internal sealed class InfillSupportGenerator : ComputeTask, IComputeJob, IDispos
             {
                 break;
             }
-            Mesh mesh = selectedObject.qwm().FirstOrDefault();
+            Mesh mesh = selectedObject.GetMeshList().FirstOrDefault();
             if (mesh != null)
             {
-                Vector3 size = selectedObject.apyz().Size();
-                Vector3 center = selectedObject.apyz().Center();
+                Vector3 size = selectedObject.GetPrimaryBox().Size();
+                Vector3 center = selectedObject.GetPrimaryBox().Center();
                 PropertyBlock block = new PropertyBlock(selectedObject, new FAttachedObjectSettings());
                 // The grid is a cube whose edge is the size vector's arue() value, centred on the
                 // model's bounds, so the grid reaches across the model whichever way it is turned.
@@ -92,7 +92,7 @@ internal sealed class InfillSupportGenerator : ComputeTask, IComputeJob, IDispos
                 ProgressReporter.Log(5, 100, ResourceStrings2.kzm());
                 // Face labels are computed from the first mesh only, and volumes are summed per
                 // label. Later lookups index these arrays by face index and by label.
-                Tuple<int[], int> components = ((FaceMesh)selectedObject.qwm().First()).LabelComponents(null);
+                Tuple<int[], int> components = ((FaceMesh)selectedObject.GetMeshList().First()).LabelComponents(null);
                 SetComponentIds(components.Item1);
                 SetComponentCount(components.Item2);
                 SetComponentVolumes(new float[GetComponentCount()]);
@@ -147,11 +147,11 @@ internal sealed class InfillSupportGenerator : ComputeTask, IComputeJob, IDispos
                     FaceMesh merged = FaceMesh.MergeMeshes(block.GetChildren(), new SKColor?(AppSettings.GetAppSettings().NodeLineColor));
                     EmptyPropertyList mergedList = new EmptyPropertyList(selectedObject, new FAttachedObjectSettings());
                     mergedList.GetChildren().Add(merged);
-                    batch.agyh(new ModelCommand(selectedObject, mergedList));
+                    batch.Add(new ModelCommand(selectedObject, mergedList));
                 }
                 else
                 {
-                    batch.agyh(new ModelCommand(selectedObject, block));
+                    batch.Add(new ModelCommand(selectedObject, block));
                 }
 
                 if (Failed)
@@ -173,7 +173,7 @@ internal sealed class InfillSupportGenerator : ComputeTask, IComputeJob, IDispos
     {
         Vector3 dir = (end - start).Normalized();
         Ray ray = new Ray(start, dir);
-        List<Entity> hits = model.apzf().CastRayInto(ray, model.qwm().First());
+        List<Entity> hits = model.GetTracer().CastRayInto(ray, model.GetMeshList().First());
 
         // Hits are sorted by thf() so that pairs (1,2), (3,4), and so on are the exit/entry pairs
         // along the ray.

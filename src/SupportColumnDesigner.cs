@@ -116,12 +116,12 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 		EventBus.Instance().__n2066bdb2a995c9822da51d28<DimensionsEvent>(OnDimensions, GetInstanceId());
 		EventBus.Instance().__n2066bdb2a995c9822da51d28<EditStateEvent>(OnEditState, GetInstanceId());
 		sketchTool = new SketchTool(SketchToolId, OnToolReady);
-		sketchTool.rfl(false);
+		sketchTool.SetAutoSaveEnabled(false);
 		placementTool = new PlacementTool(PlacementToolId, OnToolReady);
-		placementTool.rfl(false);
+		placementTool.SetAutoSaveEnabled(false);
 		placementTool.AssignStartAction(ApplyStoredParams);
 		editTool = new EditTool(EditToolId, OnToolReady);
-		editTool.rfl(false);
+		editTool.SetAutoSaveEnabled(false);
 		__n78dd573e308160cefd5fb3a9();
 	}
 
@@ -415,7 +415,7 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 	{
 		ResetState();
 		this.model = newModel;
-		modelNameItem.__n49bd77805b73deabe7c1d383(newModel.aseg);
+		modelNameItem.__n49bd77805b73deabe7c1d383(newModel.ModelName);
 		AppHost.ajpy().pdd.aagc();
 	}
 
@@ -478,7 +478,7 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 		bridgeToggle.IsActive(columnShapeOption.GetValue() == EyewearColumnShape.CylinderHollow || columnShapeOption.GetValue() == EyewearColumnShape.ConvexHollow);
 		closeHollowEndsToggle.IsActive(columnShapeOption.GetValue() == EyewearColumnShape.CylinderHollow || columnShapeOption.GetValue() == EyewearColumnShape.ConvexHollow);
 		unifyMeshButton.IsActive(false);
-		if (model != null && model.apyx().Count > 0)
+		if (model != null && model.GetChildren().Count > 0)
 		{
 			unifyMeshButton.IsActive(true);
 		}
@@ -725,7 +725,7 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 		string selectionId = ResourceStrings.GetString(1582389398) + e.owner.Id.ToString();
 		ItemModel picked = new ItemModel(e.store, e.position, Vector3.Zero2, selectionId, null, 0.5f);
 		SupportBatch batch = new SupportBatch();
-		batch.agyh(new ParameterBinding(picked));
+		batch.Add(new ParameterBinding(picked));
 		Func<ItemModel, bool> hasSelectionId = m => GeometryExtensions.ToStringOrEmpty(m.GetLabel()).Equals(selectionId);
 		if (((IEnumerable<ItemModel>)AppHost.ajpy().pdd.aabw.alvs).Count(hasSelectionId) == 2)
 		{
@@ -735,11 +735,11 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 			float lastDistance = (last.PointPosition - picked.PointPosition).LengthSquared();
 			if (firstDistance < lastDistance)
 			{
-				batch.agyh(new ContextPublisher(first));
+				batch.Add(new ContextPublisher(first));
 			}
 			else
 			{
-				batch.agyh(new ContextPublisher(last));
+				batch.Add(new ContextPublisher(last));
 			}
 		}
 		AppSettings.UndoHistory.AddStep(batch, false);
@@ -757,7 +757,7 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 		{
 			return parts;
 		}
-		foreach (ChildItem child in model.apyx())
+		foreach (ChildItem child in model.GetChildren())
 		{
 			if (!(child is SupportPart part))
 			{
@@ -796,7 +796,7 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 	/// </summary>
 	private Vector3 DetectPlaneNormal()
 	{
-		BoundingBox bounds = model.apyz();
+		BoundingBox bounds = model.GetPrimaryBox();
 		this.planeSize = bounds.LargestDimension() / 2.0F;
 		if (bounds.Size().dje_zTB2J43P4_ejd > bounds.Size().dje_z2TBKPFUF_ejd)
 		{
@@ -914,27 +914,27 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 	{
 		// The marker that reports ajfj decides which offset is stored. Any label other than the
 		// first three names goes to the end offset.
-		MarkerItem marker = ((IEnumerable<MarkerItem>)AppHost.ajpy().pdd.aabr).FirstOrDefault(m => m.ajfj());
+		MarkerItem marker = ((IEnumerable<MarkerItem>)AppHost.ajpy().pdd.aabr).FirstOrDefault(m => m.GetIsEnabled());
 		if (marker == null)
 		{
 			return;
 		}
-		if (marker.ajfl() == ResourceStrings.GetString(1582389072))
+		if (marker.GetText() == ResourceStrings.GetString(1582389072))
 		{
-			startOffset = marker.ajfc;
+			startOffset = marker.DragOffset;
 			return;
 		}
-		if (marker.ajfl() == ResourceStrings.GetString(1582389067))
+		if (marker.GetText() == ResourceStrings.GetString(1582389067))
 		{
-			secondOffset = marker.ajfc;
+			secondOffset = marker.DragOffset;
 			return;
 		}
-		if (marker.ajfl() == ResourceStrings.GetString(1582389058))
+		if (marker.GetText() == ResourceStrings.GetString(1582389058))
 		{
-			thirdOffset = marker.ajfc;
+			thirdOffset = marker.DragOffset;
 			return;
 		}
-		endOffset = marker.ajfc;
+		endOffset = marker.DragOffset;
 	}
 
 	/// <summary>
@@ -1162,7 +1162,7 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 		{
 			return surfaceHitCache[origin];
 		}
-		List<Entity> hits = model.apzf().CastRay(new Ray(origin, target - origin), model.qwm().First());
+		List<Entity> hits = model.GetTracer().CastRay(new Ray(origin, target - origin), model.GetMeshList().First());
 		if (hits == null || hits.Count == 0)
 		{
 			return null;
@@ -1281,7 +1281,7 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 	/// </summary>
 	private void ApplyOrientation(RenderContext target, float tilt, float turn, float height, bool flip, bool alongX)
 	{
-		Vector3 meshCenter = target.qwm().First().GetTransformedCenter();
+		Vector3 meshCenter = target.GetMeshList().First().GetTransformedCenter();
 		Matrix4 transform = Matrix4.None2;
 		AlignLongestAxis(target, ref transform);
 		// The mesh center is rotated again after the pitch step because AlignRotation and
@@ -1295,7 +1295,7 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 		// The flag is set only around aqal and cleared right after, so the model transform is
 		// applied in that mode alone.
 		AppSettings.InTransformBatch = true;
-		target.aqal(transform);
+		target.ApplyBrushToAll(transform);
 		AppSettings.InTransformBatch = false;
 		AppSettings.RunWorkflowUpdate(false);
 	}
@@ -1307,7 +1307,7 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 	/// </summary>
 	private void AlignLongestAxis(RenderContext target, ref Matrix4 transform)
 	{
-		BoundingBox bounds = target.apyz();
+		BoundingBox bounds = target.GetPrimaryBox();
 		char longest;
 		if (bounds.Size().dje_zTB2J43P4_ejd > bounds.Size().dje_z2TBKPFUF_ejd && bounds.Size().dje_zTB2J43P4_ejd > bounds.Size().Height)
 		{
@@ -1373,7 +1373,7 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 	/// </summary>
 	public void AlignRotation(RenderContext target, Vector3 center, bool flip, ref Matrix4 transform)
 	{
-		BoundingBox bounds = target.apyz().Clone();
+		BoundingBox bounds = target.GetPrimaryBox().Clone();
 		bounds.TransformCorners(transform);
 		float angle = 0f;
 		if (bounds.Size().dje_zTB2J43P4_ejd > bounds.Size().dje_z2TBKPFUF_ejd)
@@ -1413,7 +1413,7 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 	/// </summary>
 	public void AlignPitch(RenderContext target, bool alongX, ref Matrix4 transform)
 	{
-		BoundingBox bounds = target.apyz().Clone();
+		BoundingBox bounds = target.GetPrimaryBox().Clone();
 		bounds.TransformCorners(transform);
 		if ((alongX && bounds.Size().dje_zTB2J43P4_ejd > bounds.Size().dje_z2TBKPFUF_ejd) || (!alongX && bounds.Size().dje_z2TBKPFUF_ejd > bounds.Size().dje_zTB2J43P4_ejd))
 		{
@@ -1428,7 +1428,7 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 	/// </summary>
 	private void ApplyTilt(RenderContext target, float tilt, float turn, Vector3 center, ref Matrix4 transform)
 	{
-		BoundingBox bounds = target.apyz().Clone();
+		BoundingBox bounds = target.GetPrimaryBox().Clone();
 		bounds.TransformCorners(transform);
 		Vector3 boxCenter = bounds.Center();
 		char axis = 'y';
@@ -1491,7 +1491,7 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 	/// </summary>
 	private void ApplyHeight(RenderContext target, float height, ref Matrix4 transform)
 	{
-		BoundingBox bounds = target.apyz().Clone();
+		BoundingBox bounds = target.GetPrimaryBox().Clone();
 		bounds.TransformCorners(transform);
 		float lift = height - bounds.GetMin().Height;
 		if (lift == 0f)
@@ -1648,8 +1648,8 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 		{
 			return ((IEnumerable<ItemModel>)AppHost.ajpy().pdd.aabw.alvs).Where(m => m.GetLabel() == null).ToList();
 		}
-		Vector2 center = this.model.apyz().Center().Xy();
-		float z = this.model.apyz().GetMax().Height * 0.9F;
+		Vector2 center = this.model.GetPrimaryBox().Center().Xy();
+		float z = this.model.GetPrimaryBox().GetMax().Height * 0.9F;
 		float half = size / 2.0F;
 		List<ItemModel> list = new List<ItemModel>();
 		list.Add(new ItemModel(this.model, new Vector3(center.dje_zTB2J43P4_ejd - half, center.dje_z2TBKPFUF_ejd - half, z), -Vector3.dje_zB2SFQDCZ_ejd, null, null, 0.5f));
@@ -1749,7 +1749,7 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 		Vector3 foot = new Vector3(landing.Xy(), 0f);
 		if (center.Height > 50f)
 		{
-			Vector3 modelCenter = model.apyz().Center();
+			Vector3 modelCenter = model.GetPrimaryBox().Center();
 			foot = new Vector3(modelCenter.Xy(), 0f);
 		}
 		Vector3 p0 = startOffset + center + (tipTopOffsetInput.Ratio() - 0.01f) * normal;
@@ -1821,25 +1821,25 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 			AppHost.ajpy().pdd.aaga(this.model, p3, ResourceStrings.GetString(1582389109));
 			return;
 		}
-		MarkerItem marker = ((IEnumerable<MarkerItem>)AppHost.ajpy().pdd.aabr).FirstOrDefault(m => m.ajfl() == ResourceStrings.GetString(1582389072));
+		MarkerItem marker = ((IEnumerable<MarkerItem>)AppHost.ajpy().pdd.aabr).FirstOrDefault(m => m.GetText() == ResourceStrings.GetString(1582389072));
 		if (marker != null)
 		{
-			marker.ajfb = p0;
+			marker.MarkerPosition = p0;
 		}
-		marker = ((IEnumerable<MarkerItem>)AppHost.ajpy().pdd.aabr).FirstOrDefault(m => m.ajfl() == ResourceStrings.GetString(1582389067));
+		marker = ((IEnumerable<MarkerItem>)AppHost.ajpy().pdd.aabr).FirstOrDefault(m => m.GetText() == ResourceStrings.GetString(1582389067));
 		if (marker != null)
 		{
-			marker.ajfb = p1;
+			marker.MarkerPosition = p1;
 		}
-		marker = ((IEnumerable<MarkerItem>)AppHost.ajpy().pdd.aabr).FirstOrDefault(m => m.ajfl() == ResourceStrings.GetString(1582389058));
+		marker = ((IEnumerable<MarkerItem>)AppHost.ajpy().pdd.aabr).FirstOrDefault(m => m.GetText() == ResourceStrings.GetString(1582389058));
 		if (marker != null)
 		{
-			marker.ajfb = p2;
+			marker.MarkerPosition = p2;
 		}
-		marker = ((IEnumerable<MarkerItem>)AppHost.ajpy().pdd.aabr).FirstOrDefault(m => m.ajfl() == ResourceStrings.GetString(1582389109));
+		marker = ((IEnumerable<MarkerItem>)AppHost.ajpy().pdd.aabr).FirstOrDefault(m => m.GetText() == ResourceStrings.GetString(1582389109));
 		if (marker != null)
 		{
-			marker.ajfb = p3;
+			marker.MarkerPosition = p3;
 		}
 	}
 
@@ -2455,7 +2455,7 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 			return new List<Vector2>();
 		}
 		List<Vector2> footprint = new List<Vector2>();
-		foreach (ChildItem child in model.apyx())
+		foreach (ChildItem child in model.GetChildren())
 		{
 			if (!(child is SupportPart) || !child.ItemName.Contains(ResourceStrings.GetString(1582389414)))
 			{
@@ -2525,7 +2525,7 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 		// Every child gets flag value 0 between rdp(false) and pop, so the change is grouped, and
 		// the previews are rebuilt afterwards.
 		CommandRegistry.Deselect.DeselectAll(false);
-		foreach (ChildItem child in this.model.apyx())
+		foreach (ChildItem child in this.model.GetChildren())
 		{
 			child.__n5fed9fd59f0762e0596840d2(0U);
 		}

@@ -8,11 +8,11 @@ internal sealed class SupportCommand2 : CommandBase
 	public SupportCommand2()
 		: base(ResourceStrings.GetString(1582528486))
 	{
-		phg(ResourceStrings.GetString(1582446853));
-		phi(ResourceStrings.GetString(1582446853));
-		phm(typeof(GizmoScene));
+		AssignLabel(ResourceStrings.GetString(1582446853));
+		AssignTooltip(ResourceStrings.GetString(1582446853));
+		AssignItemType(typeof(GizmoScene));
 		__nb705886059e41814b3c05015(true);
-		phj(ResourceStrings2.ljz());
+		AssignCategory(ResourceStrings2.ljz());
 		IsLocked(true);
 	}
 
@@ -60,7 +60,7 @@ internal sealed class SupportCommand2 : CommandBase
 		{
 			ISceneNode node = AppHost.Locator.__n015a69a70f1aebcacad00a7a(ResourceStrings.GetString(1582448616), true);
 			SupportSettingsPanel panel = new SupportSettingsPanel(node);
-			pht(panel, node);
+			ActivateEntry(panel, node);
 		}
 	}
 

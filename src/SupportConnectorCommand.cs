@@ -47,17 +47,17 @@ internal sealed class SupportConnectorCommand : SupportOptionsBase
     /// </summary>
     public void ConnectSelected()
     {
-        if (AppStartup.GetMainWindow().SceneView.grid3D.alla() != 2)
+        if (AppStartup.GetMainWindow().SceneView.grid3D.Count() != 2)
         {
             return;
         }
         SelectionHelper.SetModeThree();
         SupportLattice lattice;
-        FCore.objects.ObjectGroup target = System.Linq.Enumerable.First(AppStartup.GetMainWindow().SceneView.grid3D.alkz).Target;
-        Vector33 firstPosition = System.Linq.Enumerable.First(AppStartup.GetMainWindow().SceneView.grid3D.alkz).Position;
-        System.Nullable<System.Guid> firstGroup = System.Linq.Enumerable.First(AppStartup.GetMainWindow().SceneView.grid3D.alkz).GroupId;
-        Vector33 lastPosition = System.Linq.Enumerable.Last(AppStartup.GetMainWindow().SceneView.grid3D.alkz).Position;
-        System.Nullable<System.Guid> lastGroup = System.Linq.Enumerable.Last(AppStartup.GetMainWindow().SceneView.grid3D.alkz).GroupId;
+        FCore.objects.ObjectGroup target = System.Linq.Enumerable.First(AppStartup.GetMainWindow().SceneView.grid3D.items).Target;
+        Vector33 firstPosition = System.Linq.Enumerable.First(AppStartup.GetMainWindow().SceneView.grid3D.items).Position;
+        System.Nullable<System.Guid> firstGroup = System.Linq.Enumerable.First(AppStartup.GetMainWindow().SceneView.grid3D.items).GroupId;
+        Vector33 lastPosition = System.Linq.Enumerable.Last(AppStartup.GetMainWindow().SceneView.grid3D.items).Position;
+        System.Nullable<System.Guid> lastGroup = System.Linq.Enumerable.Last(AppStartup.GetMainWindow().SceneView.grid3D.items).GroupId;
         // If neither pick has a group id, qby() runs instead of making a connection.
         if (!firstGroup.HasValue && !lastGroup.HasValue)
         {

@@ -94,10 +94,10 @@ internal sealed class SupportExporter : BackgroundTask, IComputeJob, IDisposable
 								 where a.ProfileName == ResourceStrings2.mcg() && a.OrientationMode != AutoOrientateOptimization.None
 								 select a)
 		{
-			SupportBatch supports = job.Model.aqag(true, true);
-			if (supports.agyg())
+			SupportBatch supports = job.Model.ExtractChildren(true, true);
+			if (supports.HasAny())
 			{
-				batch.agyi(supports.agyf);
+				batch.AddRange(supports.Commands);
 			}
 		}
 		CommandRegistry.Deselect.DeselectAll(false);
@@ -126,16 +126,16 @@ internal sealed class SupportExporter : BackgroundTask, IComputeJob, IDisposable
 							linkedCopies = new List<FLinkedCopy>();
 						}
 						FLinkedCopy item = new FLinkedCopy(job.Model, Vector3.Zero2);
-						batch.agyh(new LinkedCopyWrapper(item));
+						batch.Add(new LinkedCopyWrapper(item));
 						linkedCopies.Add(item);
 					}
 					else
 					{
 						// A duplicate gets its own Id, which is added to list so the export below
 						// also nests it beside the originals.
-						RenderContext d = job.Model.apzn();
+						RenderContext d = job.Model.Clone();
 						d.__n5fed9fd59f0762e0596840d2(0U);
-						batch.agyh(new StlItemHolder(d));
+						batch.Add(new StlItemHolder(d));
 						d.__n876dfb36c4e770fb887ae07e(0U);
 						list.Add(d.Id);
 					}
@@ -143,7 +143,7 @@ internal sealed class SupportExporter : BackgroundTask, IComputeJob, IDisposable
 			}
 		}
 		// Copies are added to the scene in one batch call, and only when at least one was queued.
-		if (batch.agyg())
+		if (batch.HasAny())
 		{
 			AppSettings.UndoHistory.AddStep(batch, false);
 		}
@@ -165,23 +165,23 @@ internal sealed class SupportExporter : BackgroundTask, IComputeJob, IDisposable
 				AppSettings.SetCameraState(area);
 			}
 			ExportOptions exportOptions = new ExportOptions();
-			exportOptions.asst = false;
-			exportOptions.assu = this.exportCount;
-			exportOptions.asta = this.nestOrigin;
-			exportOptions.asss = this.exportSpacing;
-			exportOptions.assx = false;
+			exportOptions.OnlyRotationAngles = false;
+			exportOptions.RotationSteps = this.exportCount;
+			exportOptions.Corner = this.nestOrigin;
+			exportOptions.Gap = this.exportSpacing;
+			exportOptions.QuickOutline = false;
 			// The nesting bounds are min/max edges built from the area set just above, as origin
 			// plus extent on each axis.
-			exportOptions.astb = AppSettings.GetCameraState().X;
-			exportOptions.astd = AppSettings.GetCameraState().X + AppSettings.GetCameraState().Width;
-			exportOptions.astc = AppSettings.GetCameraState().Y;
-			exportOptions.aste = AppSettings.GetCameraState().Y + AppSettings.GetCameraState().Height;
+			exportOptions.MinX = AppSettings.GetCameraState().X;
+			exportOptions.MaxX = AppSettings.GetCameraState().X + AppSettings.GetCameraState().Width;
+			exportOptions.MinY = AppSettings.GetCameraState().Y;
+			exportOptions.MaxY = AppSettings.GetCameraState().Y + AppSettings.GetCameraState().Height;
 			exportOptions.assz = this.exportOption;
 			// Linked copies have no model Id, so they are passed to the export separately from the
 			// model list.
 			if (linkedCopies != null && linkedCopies.Count > 0)
 			{
-				exportOptions.xqw.AddRange(linkedCopies);
+				exportOptions.LinkedCopyList.AddRange(linkedCopies);
 			}
 			foreach (Guid guid in list)
 			{
@@ -189,7 +189,7 @@ internal sealed class SupportExporter : BackgroundTask, IComputeJob, IDisposable
 				RenderContext stl = AppSettings.LoadedModels.FirstOrDefault((RenderContext a) => a.Id.Equals(guid));
 				if (stl != null)
 				{
-					exportOptions.xqv.Add(stl);
+					exportOptions.Parts.Add(stl);
 				}
 			}
 			CommandRegistry.Nesting.RunNesting(this.GetContext(), (NotifyHandler)null, exportOptions, true);
@@ -224,11 +224,11 @@ internal sealed class MagicsHelpCommand : CommandBase
 
 	public MagicsHelpCommand() : base(ResourceStrings.GetString(1582520822))
 	{
-		base.phg(ResourceStrings.GetString(1582543103));
-		base.phi(ResourceStrings.GetString(1582543020));
-		base.pge = 1044;
-		base.phm(typeof(DiagramIcon));
-		base.phj(ResourceStrings2.llj());
+		base.AssignLabel(ResourceStrings.GetString(1582543103));
+		base.AssignTooltip(ResourceStrings.GetString(1582543020));
+		base.ToolbarOrder = 1044;
+		base.AssignItemType(typeof(DiagramIcon));
+		base.AssignCategory(ResourceStrings2.llj());
 	}
 
 	public override string Code()
@@ -260,11 +260,11 @@ internal sealed class ImportThinSupportsCommand : CommandBase
 
 	public ImportThinSupportsCommand() : base(ResourceStrings.GetString(1582373402))
 	{
-		base.phg(ResourceStrings.GetString(1582562991));
-		base.phi(ResourceStrings.GetString(1582562991));
-		base.phj(ResourceStrings2.mes());
+		base.AssignLabel(ResourceStrings.GetString(1582562991));
+		base.AssignTooltip(ResourceStrings.GetString(1582562991));
+		base.AssignCategory(ResourceStrings2.mes());
 		base.__n58e0553f635037be4d8081c3(true);
-		base.phm(typeof(ckm));
+		base.AssignItemType(typeof(ckm));
 	}
 
 	public override string Code()

@@ -1030,7 +1030,7 @@ internal sealed class SupportGenerator : BackgroundJob, IProgressReporter, Syste
             node.ApplyTransform(GetMesh());
             node.Initialize(GetTopDiameter(), GetBottomDiameter(), GetProfile());
             node.ValidateBounds(SceneState.GetMachine());
-            if (ListUtil.epk(node.ResolvedPosition)) {
+            if (ListUtil.IsInvalid(node.ResolvedPosition)) {
                 node.SetColorCode(ColorIndex.Invalid);
             }
         }

@@ -295,7 +295,7 @@ public sealed partial class SupportLattice : AttachedObjectGroup, ISerializableS
                 {
                     continue;
                 }
-                ListUtil.epb(clonedNodes[i].Connections, clonedBeams[aIndex]);
+                ListUtil.AddOnce(clonedNodes[i].Connections, clonedBeams[aIndex]);
             }
         }
 
@@ -315,8 +315,8 @@ public sealed partial class SupportLattice : AttachedObjectGroup, ISerializableS
                 {
                     aIndex = GetNodes().IndexOf(GetActiveBeams()[i].StartNode);
                     clonedBeams[i].StartNode = GetNodes()[aIndex].Duplicate();
-                    ListUtil.epb(clonedNodes, clonedBeams[i].StartNode);
-                    ListUtil.epb(clonedBeams[i].StartNode.Connections, clonedBeams[i]);
+                    ListUtil.AddOnce(clonedNodes, clonedBeams[i].StartNode);
+                    ListUtil.AddOnce(clonedBeams[i].StartNode.Connections, clonedBeams[i]);
                 }
             }
             if (clonedBeams[i].EndNode == null)
@@ -330,8 +330,8 @@ public sealed partial class SupportLattice : AttachedObjectGroup, ISerializableS
                 {
                     aIndex = GetNodes().IndexOf(GetActiveBeams()[i].EndNode);
                     clonedBeams[i].EndNode = GetNodes()[aIndex].Duplicate();
-                    ListUtil.epb(clonedNodes, clonedBeams[i].EndNode);
-                    ListUtil.epb(clonedBeams[i].EndNode.Connections, clonedBeams[i]);
+                    ListUtil.AddOnce(clonedNodes, clonedBeams[i].EndNode);
+                    ListUtil.AddOnce(clonedBeams[i].EndNode.Connections, clonedBeams[i]);
                 }
             }
         }
@@ -609,7 +609,7 @@ public sealed partial class SupportLattice : AttachedObjectGroup, ISerializableS
             }
             foreach (BraceElement aPlate in GetActivePlates())
             {
-                aPlate.admo = false;
+                aPlate.Selected = false;
             }
             foreach (StructuralMember aNode in GetActiveNodes())
             {
@@ -621,7 +621,7 @@ public sealed partial class SupportLattice : AttachedObjectGroup, ISerializableS
             }
             foreach (BraceElement aPlate in GetActivePlates())
             {
-                aPlate.admp = false;
+                aPlate.IsHovered = false;
             }
             MarkDirty();
             GetSelectedNodes().Clear();
@@ -819,9 +819,9 @@ public sealed partial class SupportLattice : AttachedObjectGroup, ISerializableS
         for (int i = 0; i < plates.Count; i++)
         {
             aPlateStarts[i].SetXyz(plates[i].ComputeStartPoint());
-            aPlateStarts[i].dje_zSZWYV6P3_ejd = EncodeRadius(plates[i].admi, plates[i].admo, plates[i].admp, false);
+            aPlateStarts[i].dje_zSZWYV6P3_ejd = EncodeRadius(plates[i].StartSize, plates[i].Selected, plates[i].IsHovered, false);
             aPlateEnds[i].SetXyz(plates[i].ComputeEndPoint());
-            aPlateEnds[i].dje_zSZWYV6P3_ejd = EncodeRadius(plates[i].Scale, plates[i].admo, plates[i].admp, false);
+            aPlateEnds[i].dje_zSZWYV6P3_ejd = EncodeRadius(plates[i].Scale, plates[i].Selected, plates[i].IsHovered, false);
         }
 
         InstancedGeometry aNodeGeometry;
@@ -849,19 +849,19 @@ public sealed partial class SupportLattice : AttachedObjectGroup, ISerializableS
 
         // If any beam is Marked, every beam is set to Marked, and beams and bases switch to the
         // other flag set together.
-        ConfigFlags aBeamFlags = Drawing2.aaav;
+        ConfigFlags aBeamFlags = Drawing2.LatticeBeam;
         if (GetBeams().Any(aBeam => aBeam.Kind == ElementKind.Marked))
         {
-            aBeamFlags = Drawing2.aaax;
+            aBeamFlags = Drawing2.MarkedLatticeBeam;
             foreach (NodeLine aBeam in GetBeams())
             {
                 aBeam.Kind = ElementKind.Marked;
             }
         }
-        aNodeGeometry.SetBuffers(aNodePoints, null, Drawing2.aaau);
+        aNodeGeometry.SetBuffers(aNodePoints, null, Drawing2.HelperSphere);
         aBaseGeometry.SetBuffers(aBaseBottoms, aBaseTops, aBeamFlags);
         aBeamGeometry.SetBuffers(aBeamStarts, aBeamEnds, aBeamFlags);
-        aPlateGeometry.SetBuffers(aPlateStarts, aPlateEnds, Drawing2.aaaw);
+        aPlateGeometry.SetBuffers(aPlateStarts, aPlateEnds, Drawing2.LatticePlate);
         // Drops the line renderer so the next line-mode draw rebuilds it from the current tips.
         ReleasePathRenderer();
     }
@@ -1186,7 +1186,7 @@ public sealed partial class SupportLattice : AttachedObjectGroup, ISerializableS
         foreach (BraceElement aPlate in GetSelectedPlates().Count > 0 ? GetSelectedPlates() : plates)
         {
             aPlate.Scale = plateEndSize;
-            aPlate.admi = plateStartSize;
+            aPlate.StartSize = plateStartSize;
         }
         MarkDirty();
     }
@@ -1282,7 +1282,7 @@ public sealed partial class SupportLattice : AttachedObjectGroup, ISerializableS
                     List<float> aScales = new List<float>();
                     foreach (BraceElement aPlate in plates)
                     {
-                        aStartSizes.Add(aPlate.admi);
+                        aStartSizes.Add(aPlate.StartSize);
                         aScales.Add(aPlate.Scale);
                     }
                     float aDefaultScale;
@@ -1419,7 +1419,7 @@ public sealed partial class SupportLattice : AttachedObjectGroup, ISerializableS
     {
         foreach (BraceElement aPlate in plates)
         {
-            aPlate.admi = aPlate.admi * factor;
+            aPlate.StartSize = aPlate.StartSize * factor;
             aPlate.Scale = aPlate.Scale * factor;
         }
     }

@@ -78,16 +78,16 @@ internal sealed class SupportLatticeSplitter : Bendable, IModelProvider
         // With no pillars, the height range is left as it was; it is reset again in step 2 anyway.
         if( pillars.Count > 0 )
         {
-            maximumZ = pillars.Max( pillar => pillar.zvu.Height );
-            minimumZ = pillars.Min( pillar => pillar.zwo.Height );
+            maximumZ = pillars.Max( pillar => pillar.Position.Height );
+            minimumZ = pillars.Min( pillar => pillar.BottomPoint.Height );
         }
 
         foreach( IIdentifiedItem pillar in pillars )
         {
             // Keeps the original lower and upper heights before AssignBeamSegments lowers split
             // points and end points.
-            pillar.zwi = pillar.zwo.Height;
-            pillar.zwh = pillar.zvu.Height;
+            pillar.BottomHeight = pillar.BottomPoint.Height;
+            pillar.TopHeight = pillar.Position.Height;
         }
         // Merging must happen before beam assignment so merged pillars are never used as split
         // partners or neighbours.
@@ -102,14 +102,14 @@ internal sealed class SupportLatticeSplitter : Bendable, IModelProvider
                 // The top point joins the pillar's point set. Below, the bottom point is added
                 // only for pillars that are not split, because split pillars end on their partners
                 // instead.
-                pillar.zwf.Add( pillar.zwm );
+                pillar.PathPoints.Add( pillar.TopPoint );
             }
             // Tip braces are planned here, after the split assignment, because the blocking rules
             // read the split flag and split height.
             PlaceTipBraces( pillars );
-            foreach( IIdentifiedItem pillar in pillars.Where( p => !p.zvy ) )
+            foreach( IIdentifiedItem pillar in pillars.Where( p => !p.IsSplit ) )
             {
-                pillar.zwf.Add( pillar.zwo );
+                pillar.PathPoints.Add( pillar.BottomPoint );
             }
             stepTimer.Stop();
             DebugDrawing.LogDebugMessage( "split lattice 1 elapsed: " + stepTimer.ElapsedMilliseconds + ResourceStrings.GetString( 1582507890 ) );
@@ -122,7 +122,7 @@ internal sealed class SupportLatticeSplitter : Bendable, IModelProvider
             FSupportLatticeSplitSettings settings = (FSupportLatticeSplitSettings)GetSettings(  );
             foreach( IIdentifiedItem pillar in pillars )
             {
-                pillar.zxo(  );
+                pillar.ClearLattice(  );
             }
             // The range is reset to extremes so UpdateHeightRange recomputes it from the stored
             // original heights, not from heights changed during splitting.
@@ -150,16 +150,16 @@ internal sealed class SupportLatticeSplitter : Bendable, IModelProvider
                 foreach( IIdentifiedItem t in pillars )
                 {
                     // The sorted list this builds is thrown away; zwf keeps its own order.
-                    t.zwf.OrderByDescending( point => point.Height ).ToList(  );
+                    t.PathPoints.OrderByDescending( point => point.Height ).ToList(  );
 
                     segmentTimer.Start(  );
                     // Chains the pillar's nodes top to bottom. The segment that ends in a foot
                     // becomes a trunk, which RouteSupportLines later follows to find the foot. All
                     // other segments are braces.
-                    for( int segmentIndex = 0; segmentIndex < t.zwu.Count - 1; segmentIndex++ )
+                    for( int segmentIndex = 0; segmentIndex < t.Joints.Count - 1; segmentIndex++ )
                     {
-                        BeamNode currentNode = t.zwu[segmentIndex];
-                        BeamNode nextNode = t.zwu[segmentIndex + 1];
+                        BeamNode currentNode = t.Joints[segmentIndex];
+                        BeamNode nextNode = t.Joints[segmentIndex + 1];
                         LinkKind kind = LinkKind.Brace;
                         if( nextNode.GetKind(  ) == SegmentKind.Foot )
                         {
@@ -175,13 +175,13 @@ internal sealed class SupportLatticeSplitter : Bendable, IModelProvider
                     canopyTimer.Start(  );
                     // A split pillar links its top joint to the joints nearest its two split end
                     // points on the partner pillars.
-                    if( t.zvy )
+                    if( t.IsSplit )
                     {
-                        BeamNode topJoint = t.zwu.Last(  );
-                        Vector3 firstPoint = MathUtil.FindNearestByZ( t.zwb.zwf.ToList(  ), t.zwp );
-                        Vector3 secondPoint = MathUtil.FindNearestByZ( t.zwc.zwf.ToList(  ), t.zwq );
-                        BeamNode firstJoint = FindClosestNode( t.zwb.zwu, firstPoint );
-                        BeamNode secondJoint = FindClosestNode( t.zwc.zwu, secondPoint );
+                        BeamNode topJoint = t.Joints.Last(  );
+                        Vector3 firstPoint = MathUtil.FindNearestByZ( t.FirstPartner.PathPoints.ToList(  ), t.FirstPartnerPoint );
+                        Vector3 secondPoint = MathUtil.FindNearestByZ( t.SecondPartner.PathPoints.ToList(  ), t.SecondPartnerPoint );
+                        BeamNode firstJoint = FindClosestNode( t.FirstPartner.Joints, firstPoint );
+                        BeamNode secondJoint = FindClosestNode( t.SecondPartner.Joints, secondPoint );
                         if( topJoint != null && firstJoint != null )
                         {
                             Connection firstLink = new Connection( LinkKind.Brace, topJoint, firstJoint, -1, Bendable.GetLinkMode( settings.Type ) );
@@ -199,17 +199,17 @@ internal sealed class SupportLatticeSplitter : Bendable, IModelProvider
                     #region connect top joints with free support rings
 
                     ringTimer.Start(  );
-                    if( t.zwk.Count > 0 )
+                    if( t.Braces.Count > 0 )
                     {
                         // Only braces not yet marked handled are processed, and each is marked
                         // handled on every path so it is never revisited.
-                        foreach( BraceLink brace in t.zwk.Where( b => !b.IsActive(  ) ) )
+                        foreach( BraceLink brace in t.Braces.Where( b => !b.IsActive(  ) ) )
                         {
-                            Vector3 startPoint = MathUtil.FindNearestByZ( brace.SourcePort(  ).zwf.ToList(  ), brace.SourceLink(  ) );
-                            BeamNode startJoint = FindClosestNode( brace.SourcePort(  ).zwu, startPoint );
+                            Vector3 startPoint = MathUtil.FindNearestByZ( brace.SourcePort(  ).PathPoints.ToList(  ), brace.SourceLink(  ) );
+                            BeamNode startJoint = FindClosestNode( brace.SourcePort(  ).Joints, startPoint );
 
-                            Vector3 endPoint = MathUtil.FindNearestByZ( brace.TargetPort(  ).zwf.ToList(  ), brace.TargetLink(  ) );
-                            BeamNode endJoint = FindClosestNode( brace.TargetPort(  ).zwu, endPoint );
+                            Vector3 endPoint = MathUtil.FindNearestByZ( brace.TargetPort(  ).PathPoints.ToList(  ), brace.TargetLink(  ) );
+                            BeamNode endJoint = FindClosestNode( brace.TargetPort(  ).Joints, endPoint );
                             // Braces whose joints sit lower than twice the larger joint diameter
                             // are dropped. For example, joints of 0.8 and 1.0 need both joints at
                             // height 2.0 or more.
@@ -254,11 +254,11 @@ internal sealed class SupportLatticeSplitter : Bendable, IModelProvider
                         // Tips are only joined for pillars with the zvw flag that are not split;
                         // the same rule decides whether tips are created in LayoutNode and
                         // registered in LayoutPillars.
-                        if( t.zvw && t.zvy == false )
+                        if( t.IsActive && t.IsSplit == false )
                         {
-                            foreach( BeamNode tip in t.zwv )
+                            foreach( BeamNode tip in t.Tips )
                             {
-                                BeamNode lastJoint = t.zwu.Last(  );
+                                BeamNode lastJoint = t.Joints.Last(  );
                                 if( lastJoint != null )
                                 {
                                     Connection tipLink = new Connection( LinkKind.Trunk, tip, lastJoint, settings.TipBeamDiameter,
@@ -269,11 +269,11 @@ internal sealed class SupportLatticeSplitter : Bendable, IModelProvider
                         }
                         tipTimer.Stop(  );
                         contactTimer.Start(  );
-                        BeamNode crownJoint = t.zwu[0];
+                        BeamNode crownJoint = t.Joints[0];
                         {
                             // The contact point is pulled back from the surface point by
                             // TipContactDepth along zvv, then linked to the top joint.
-                            Vector3 contactPoint = t.zvu - ( t.zvv * settings.TipContactDepth );
+                            Vector3 contactPoint = t.Position - ( t.Normal * settings.TipContactDepth );
                             BeamNode contactNode = new BeamNode( GetModel(  ), SegmentKind.Contact, contactPoint,
                                 settings.DiameterTop, 0, AnchorKind.None, 1
                             );
@@ -288,9 +288,9 @@ internal sealed class SupportLatticeSplitter : Bendable, IModelProvider
 
                             // Pillars merged into this one get their own contact nodes, but all
                             // share this pillar's top joint.
-                            foreach( IIdentifiedItem merged in t.zws )
+                            foreach( IIdentifiedItem merged in t.MergedPillars )
                             {
-                                Vector3 mergedContactPoint = merged.zvu - ( merged.zvv * settings.TipContactDepth );
+                                Vector3 mergedContactPoint = merged.Position - ( merged.Normal * settings.TipContactDepth );
                                 BeamNode mergedContactNode = new BeamNode( GetModel(  ), SegmentKind.Contact, mergedContactPoint,
                                     settings.DiameterTop, 0, AnchorKind.None, 1
                                 );
@@ -383,30 +383,30 @@ internal sealed class SupportLatticeSplitter : Bendable, IModelProvider
         float mergeDistanceSquared = mergeDistance * mergeDistance;
         foreach( IIdentifiedItem pillar in pillars )
         {
-            if( pillar.zwt )
+            if( pillar.IsMerged )
             {
                 continue;
             }
-            foreach( IIdentifiedItem neighbour in pillar.zwr )
+            foreach( IIdentifiedItem neighbour in pillar.Neighbours )
             {
-                if( neighbour.zwt )
+                if( neighbour.IsMerged )
                 {
                     continue;
                 }
-                if( neighbour.zws.Count > 0 )
+                if( neighbour.MergedPillars.Count > 0 )
                 {
                     continue;
                 }
-                if( ( neighbour.zwm - pillar.zwm ).Length(  ) >= mergeDistanceSquared )
+                if( ( neighbour.TopPoint - pillar.TopPoint ).Length(  ) >= mergeDistanceSquared )
                 {
                     continue;
                 }
 
-                neighbour.zwt = true;
-                pillar.zws.Add( neighbour );
+                neighbour.IsMerged = true;
+                pillar.MergedPillars.Add( neighbour );
             }
         }
-        return pillars.Where( p => !p.zwt ).ToList(  );
+        return pillars.Where( p => !p.IsMerged ).ToList(  );
     }
 
     private void LayoutPillars( List<IIdentifiedItem> pillars, FSupportLatticeSplitSettings settings )
@@ -424,14 +424,14 @@ internal sealed class SupportLatticeSplitter : Bendable, IModelProvider
             ParallelRunner.TimedParallelFor( true, 0, context.Nodes.Count, context.LayoutNode );
             foreach( IIdentifiedItem pillar in context.Nodes )
             {
-                foreach( BeamNode node in pillar.zwu )
+                foreach( BeamNode node in pillar.Joints )
                 {
                     AppendNode( node );
                 }
 
-                if( pillar.zvw && pillar.zvy == false && pillar.zvl )
+                if( pillar.IsActive && pillar.IsSplit == false && pillar.HasTip )
                 {
-                    foreach( BeamNode tip in pillar.zwv )
+                    foreach( BeamNode tip in pillar.Tips )
                     {
                         AppendNode( tip );
                     }
@@ -471,7 +471,7 @@ internal sealed class SupportLatticeSplitter : Bendable, IModelProvider
             {
                 diameter = diameter * ( heightDifference / diameter );
             }
-            if( bottomPoint.Height - GetModel(  ).apyt(  ) < 0.001f )
+            if( bottomPoint.Height - GetModel(  ).GetBaseHeight(  ) < 0.001f )
             {
                 BeamNode contactNode = new BeamNode( GetModel(  ), SegmentKind.Contact, topPoint,
                     diameter, 0, AnchorKind.None, 1
@@ -479,7 +479,7 @@ internal sealed class SupportLatticeSplitter : Bendable, IModelProvider
 
                 // The foot is lifted by a quarter of the gap, capped at half the foot height, so
                 // it never rises above the top point.
-                bottomPoint.Height = GetModel(  ).apyt(  ) + Math.Min( 0.25f * heightDifference, settings.FootHeight / 2f );
+                bottomPoint.Height = GetModel(  ).GetBaseHeight(  ) + Math.Min( 0.25f * heightDifference, settings.FootHeight / 2f );
                 BeamNode footNode = new BeamNode( GetModel(  ), SegmentKind.Foot, bottomPoint,
                     diameter * 1.8f, diameter * 1.8f, AnchorKind.None, diameter * 1.6f
                 );
@@ -633,13 +633,13 @@ internal sealed class SupportLatticeSplitter : Bendable, IModelProvider
     {
         foreach( IIdentifiedItem pillar in pillars )
         {
-            if( pillar.zwh > maximumZ )
+            if( pillar.TopHeight > maximumZ )
             {
-                maximumZ = pillar.zwh;
+                maximumZ = pillar.TopHeight;
             }
-            if( pillar.zwi < minimumZ )
+            if( pillar.BottomHeight < minimumZ )
             {
-                minimumZ = pillar.zwi;
+                minimumZ = pillar.BottomHeight;
             }
         }
     }
@@ -659,13 +659,13 @@ internal sealed class SupportLatticeSplitter : Bendable, IModelProvider
                 DebugDrawing.LogDebugMessage( "error 1482 - maximumZ - minimumZ is 0" );
                 return settings.Diameter * settings.DiameterScaleFactor;
             }
-            if( pillar.zwh - pillar.zwi == 0 )
+            if( pillar.TopHeight - pillar.BottomHeight == 0 )
             {
                 DebugDrawing.LogDebugMessage( "error 1483 - abutment.zMax - abutment.zMin is 0 " );
                 return settings.Diameter * settings.DiameterScaleFactor;
             }
-            float extraDiameter = ( pillar.zwh - pillar.zwi ) / ( maximumZ - minimumZ ) * ( settings.DiameterScaleFactor - 1 ) * settings.Diameter;
-            return settings.Diameter + ( 1f - ( height - pillar.zwi ) / ( pillar.zwh - pillar.zwi ) ) * extraDiameter;
+            float extraDiameter = ( pillar.TopHeight - pillar.BottomHeight ) / ( maximumZ - minimumZ ) * ( settings.DiameterScaleFactor - 1 ) * settings.Diameter;
+            return settings.Diameter + ( 1f - ( height - pillar.BottomHeight ) / ( pillar.TopHeight - pillar.BottomHeight ) ) * extraDiameter;
         }
 
         return settings.Diameter;
@@ -682,37 +682,37 @@ internal sealed class SupportLatticeSplitter : Bendable, IModelProvider
         FSupportLatticeSplitSettings settings = (FSupportLatticeSplitSettings)GetSettings(  );
         foreach( IIdentifiedItem pillar in pillars )
         {
-            pillar.zvx = false;
-            pillar.zvz = false;
+            pillar.Visited = false;
+            pillar.HasBraces = false;
 
             neighborTimer.Start(  );
-            List<IIdentifiedItem> candidates = pillar.zwr.Where( p =>
-                !p.zvy && !p.zwj && p.zvl && !p.zwt ).ToList(  );
+            List<IIdentifiedItem> candidates = pillar.Neighbours.Where( p =>
+                !p.IsSplit && !p.HasBeamSegments && p.HasTip && !p.IsMerged ).ToList(  );
             FindNeighbourBraces( candidates, pillar );
             neighborTimer.Stop(  );
             beamTimer.Start( );
-            List<CurveEdge> edges = BuildBraceList( pillar.zwd, pillar );
-            pillar.zwe = edges;
+            List<CurveEdge> edges = BuildBraceList( pillar.NeighbourBands, pillar );
+            pillar.BraceEdges = edges;
             beamTimer.Stop( );
         }
 
-        if ( pillars.Sum( p => p.zwe.Count ) == 0 )
+        if ( pillars.Sum( p => p.BraceEdges.Count ) == 0 )
         {
             return;
         }
 
         // Higher split points get first choice, since partners are marked and cannot be taken by
         // lower pillars.
-        pillars = pillars.OrderByDescending( p => p.zwn.Height ).ToList(  );
+        pillars = pillars.OrderByDescending( p => p.SplitPoint.Height ).ToList(  );
         orderTimer.Start( );
         foreach ( IIdentifiedItem t in pillars )
         {
-            if ( t.zwe.Count > 0 && 
-            t.zvz == false )
+            if ( t.BraceEdges.Count > 0 && 
+            t.HasBraces == false )
             {
                 /* check that there aren't existing bridges where joints would need to be drilled
                 over if a vertical pillar was added*/
-                CurveEdge edge = t.zwe.FirstOrDefault(  );
+                CurveEdge edge = t.BraceEdges.FirstOrDefault(  );
                 bool searching = true;
                 bool collides = false;
                 int attempts = 0;
@@ -722,7 +722,7 @@ internal sealed class SupportLatticeSplitter : Bendable, IModelProvider
                 {
                     Vector3 fromPoint = new Vector3 ( edge.From.SupportPoint.dje_zTB2J43P4_ejd, edge.From.SupportPoint.dje_z2TBKPFUF_ejd, edge.From.SupportPoint.Height - edge.Thickness );
                     Vector3 toPoint = new Vector3 ( edge.To.SupportPoint.dje_zTB2J43P4_ejd, edge.To.SupportPoint.dje_z2TBKPFUF_ejd, edge.To.SupportPoint.Height - edge.Thickness );
-                    Vector3 splitPoint = new Vector3 ( t.zwn.dje_zTB2J43P4_ejd, t.zwn.dje_z2TBKPFUF_ejd, t.zwn.Height - edge.Thickness );
+                    Vector3 splitPoint = new Vector3 ( t.SplitPoint.dje_zTB2J43P4_ejd, t.SplitPoint.dje_z2TBKPFUF_ejd, t.SplitPoint.Height - edge.Thickness );
                     collides = false;
                     collisionTimer.Start(  );
                     collides = grid.ClipSegment( new PointPair { From = splitPoint, To = fromPoint }, settings.Diameter, null );
@@ -739,10 +739,10 @@ internal sealed class SupportLatticeSplitter : Bendable, IModelProvider
                     }
                     else
                     {
-                        t.zwe.Remove( edge );
-                        if ( t.zwe.Count > 0 )
+                        t.BraceEdges.Remove( edge );
+                        if ( t.BraceEdges.Count > 0 )
                         {
-                            edge = t.zwe.FirstOrDefault(  );
+                            edge = t.BraceEdges.FirstOrDefault(  );
                             searching = true;
                         }
                         else
@@ -754,42 +754,42 @@ internal sealed class SupportLatticeSplitter : Bendable, IModelProvider
 
                 if ( collides )
                 {
-                    t.zwj = true;
+                    t.HasBeamSegments = true;
                 }
-                else if ( !edge.From.Pillar.zvy && !edge.To.Pillar.zvy )
+                else if ( !edge.From.Pillar.IsSplit && !edge.To.Pillar.IsSplit )
                 {
                     // Split point and both end points drop by the beam thickness, and each
                     // partner's split height is clamped so it never sits above its new end point.
-                    t.zwn.Height -= edge.Thickness;
+                    t.SplitPoint.Height -= edge.Thickness;
                     edge.From.SupportPoint.Height -= edge.Thickness;
                     edge.To.SupportPoint.Height -= edge.Thickness;
-                    if ( edge.From.Pillar.zwn.Height > edge.From.SupportPoint.Height )
+                    if ( edge.From.Pillar.SplitPoint.Height > edge.From.SupportPoint.Height )
                     {
-                        edge.From.Pillar.zwn.Height = edge.From.SupportPoint.Height;
+                        edge.From.Pillar.SplitPoint.Height = edge.From.SupportPoint.Height;
                     }
 
-                    if ( edge.To.Pillar.zwn.Height > edge.To.SupportPoint.Height )
+                    if ( edge.To.Pillar.SplitPoint.Height > edge.To.SupportPoint.Height )
                     {
-                        edge.To.Pillar.zwn.Height = edge.To.SupportPoint.Height;
+                        edge.To.Pillar.SplitPoint.Height = edge.To.SupportPoint.Height;
                     }
 
-                    t.zwp = edge.From.SupportPoint;
-                    t.zwq = edge.To.SupportPoint;
-                    t.zwb = edge.From.Pillar;
-                    t.zwc = edge.To.Pillar;
-                    t.zvy = true;
-                    t.zwa = depth;
-                    edge.From.Pillar.zvz = true;
-                    edge.To.Pillar.zvz = true;
-                    t.zwf.Add(t.zwn);
-                    edge.From.Pillar.zwf.Add(edge.From.SupportPoint);
-                    edge.To.Pillar.zwf.Add(edge.To.SupportPoint);
+                    t.FirstPartnerPoint = edge.From.SupportPoint;
+                    t.SecondPartnerPoint = edge.To.SupportPoint;
+                    t.FirstPartner = edge.From.Pillar;
+                    t.SecondPartner = edge.To.Pillar;
+                    t.IsSplit = true;
+                    t.SplitDepth = depth;
+                    edge.From.Pillar.HasBraces = true;
+                    edge.To.Pillar.HasBraces = true;
+                    t.PathPoints.Add(t.SplitPoint);
+                    edge.From.Pillar.PathPoints.Add(edge.From.SupportPoint);
+                    edge.To.Pillar.PathPoints.Add(edge.To.SupportPoint);
                 }
             }
         }
         orderTimer.Stop(  );
         depth++;
-        AssignBeamSegments( pillars.Where( p => !p.zvy && !p.zwj ).ToList(  ), depth, grid );
+        AssignBeamSegments( pillars.Where( p => !p.IsSplit && !p.HasBeamSegments ).ToList(  ), depth, grid );
     }
 
     public void FindNeighbourBraces( List<IIdentifiedItem> candidates, IIdentifiedItem pillar )
@@ -804,7 +804,7 @@ internal sealed class SupportLatticeSplitter : Bendable, IModelProvider
         Vector3 bandPoint;
 
         float searchRangeSquared = searchRange * searchRange;
-        pillar.zwd = new List<ValueBand>();
+        pillar.NeighbourBands = new List<ValueBand>();
 
         foreach( IIdentifiedItem other in candidates )
         {
@@ -814,27 +814,27 @@ internal sealed class SupportLatticeSplitter : Bendable, IModelProvider
             }
             // These quick axis checks only reject neighbours ahead in positive x or y; the squared
             // test below covers every direction.
-            if( other.zwm.dje_zTB2J43P4_ejd - pillar.zwm.dje_zTB2J43P4_ejd > searchRange )
+            if( other.TopPoint.dje_zTB2J43P4_ejd - pillar.TopPoint.dje_zTB2J43P4_ejd > searchRange )
             {
                 continue;
             }
 
-            if( other.zwm.dje_z2TBKPFUF_ejd - pillar.zwm.dje_z2TBKPFUF_ejd > searchRange )
+            if( other.TopPoint.dje_z2TBKPFUF_ejd - pillar.TopPoint.dje_z2TBKPFUF_ejd > searchRange )
             {
                 continue;
             }
 
-            offset = other.zwm.Xy(  ) - pillar.zwm.Xy(  );
+            offset = other.TopPoint.Xy(  ) - pillar.TopPoint.Xy(  );
             distanceSquared = offset.LengthSquared(  );
             if( distanceSquared >= searchRangeSquared )
             {
                 continue;
             }
 
-            bandPoint = new Vector3(other.zwm.dje_zTB2J43P4_ejd, other.zwm.dje_z2TBKPFUF_ejd,
-                pillar.zwn.Height - offset.Length(  ));
-            float upperLimit = other.zwm.Height + settings.Density;
-            float lowerLimit = other.zwo.Height + ( settings.Diameter * settings.DiameterScaleFactor );
+            bandPoint = new Vector3(other.TopPoint.dje_zTB2J43P4_ejd, other.TopPoint.dje_z2TBKPFUF_ejd,
+                pillar.SplitPoint.Height - offset.Length(  ));
+            float upperLimit = other.TopPoint.Height + settings.Density;
+            float lowerLimit = other.BottomPoint.Height + ( settings.Diameter * settings.DiameterScaleFactor );
             if( bandPoint.Height >= upperLimit )
             {
                 continue;
@@ -847,7 +847,7 @@ internal sealed class SupportLatticeSplitter : Bendable, IModelProvider
 
             float angle = (float)Math.Atan2( offset.dje_z2TBKPFUF_ejd, offset.dje_zTB2J43P4_ejd ) * MathUtil.Rad2Deg;
 
-            pillar.zwd.Add( new ValueBand( other, (float)Math.Sqrt( distanceSquared ), bandPoint, angle, settings.Density ) );
+            pillar.NeighbourBands.Add( new ValueBand( other, (float)Math.Sqrt( distanceSquared ), bandPoint, angle, settings.Density ) );
         }
     }
 
@@ -870,11 +870,11 @@ internal sealed class SupportLatticeSplitter : Bendable, IModelProvider
                 foreach( ValueBand other in opposite )
                 {
                     float thickness = Math.Max( other.Thickness, band.Thickness );
-                    if( other.SupportPoint.Height - thickness <= other.Pillar.zwo.Height )
+                    if( other.SupportPoint.Height - thickness <= other.Pillar.BottomPoint.Height )
                     {
                         continue;
                     }
-                    if( band.SupportPoint.Height - thickness <= band.Pillar.zwo.Height )
+                    if( band.SupportPoint.Height - thickness <= band.Pillar.BottomPoint.Height )
                     {
                         continue;
                     }
@@ -914,7 +914,7 @@ internal sealed class SupportLatticeSplitter : Bendable, IModelProvider
             SupportLatticeSplitter.BeamRouteContext context = new SupportLatticeSplitter.BeamRouteContext();
             context.CurrentNode = pillar;
 
-            foreach( PointPair range in context.CurrentNode.zxm( settings ) )
+            foreach( PointPair range in context.CurrentNode.GetBraceRanges( settings ) )
             {
                 Vector3 rangeTop = range.Top;
                 Vector3 rangeBottom = range.Bottom;
@@ -923,14 +923,14 @@ internal sealed class SupportLatticeSplitter : Bendable, IModelProvider
 
                 foreach( IIdentifiedItem other in pillars.Where( context.IsOtherNode ) )
                 {
-                    float distance = ( other.zwm.Xy(  ) - context.CurrentNode.zwm.Xy(  ) ).Length(  );
+                    float distance = ( other.TopPoint.Xy(  ) - context.CurrentNode.TopPoint.Xy(  ) ).Length(  );
                     if( distance >= maximumDistance || distance <= ( 1.5f * settings.Diameter * settings.DiameterScaleFactor) )
                     {
                         continue;
                     }
 
-                    Vector3 otherTop = other.zwm;
-                    Vector3 otherBottom = other.zxn( settings );
+                    Vector3 otherTop = other.TopPoint;
+                    Vector3 otherBottom = other.GetLowerEnd( settings );
                     Vector3 ownPoint = rangeTop;
                     Vector3 otherPoint = otherTop;
                     int hits = 0;
@@ -981,7 +981,7 @@ internal sealed class SupportLatticeSplitter : Bendable, IModelProvider
                     List<BraceCandidate> freeCandidates = new List<BraceCandidate>();
                     foreach( BraceCandidate candidate in candidates.OrderByDescending( c => c.Score ).Skip( 1 ) )
                     {
-                        if( candidate.Pillar.zwk.Count( context.TouchesCurrentNode ) != 0 )
+                        if( candidate.Pillar.Braces.Count( context.TouchesCurrentNode ) != 0 )
                         {
                             continue;
                         }
@@ -997,8 +997,8 @@ internal sealed class SupportLatticeSplitter : Bendable, IModelProvider
 
                 foreach( BraceCandidate selected in chosen )
                 {
-                    Vector3 targetTop = selected.Pillar.zwm;
-                    Vector3 targetBottom = selected.Pillar.zxn(settings);
+                    Vector3 targetTop = selected.Pillar.TopPoint;
+                    Vector3 targetBottom = selected.Pillar.GetLowerEnd(settings);
 
                     Vector3 startPoint = rangeTop;
                     Vector3 endPoint = targetTop;
@@ -1033,7 +1033,7 @@ internal sealed class SupportLatticeSplitter : Bendable, IModelProvider
                         if ( IsWithinRange( endPoint, targetBottom, targetTop) && IsWithinRange( startPoint, rangeBottom, rangeTop ) )
                         {
                             bool blocked = false;
-                            foreach( BraceLink existing in context.CurrentNode.zwk )
+                            foreach( BraceLink existing in context.CurrentNode.Braces )
                             {
                                 if ( Math.Abs( existing.SourceLink(  ).Height - startPoint.Height ) < clearance && 
                                      Math.Abs( existing.TargetLink(  ).Height - endPoint.Height ) < clearance )
@@ -1046,7 +1046,7 @@ internal sealed class SupportLatticeSplitter : Bendable, IModelProvider
                                     blocked = true;
                                 }
                             }
-                            foreach( BraceLink existing in selected.Pillar.zwk )
+                            foreach( BraceLink existing in selected.Pillar.Braces )
                             {
                                 if( Math.Abs( existing.SourceLink(  ).Height - endPoint.Height ) < clearance && 
                                     Math.Abs( existing.TargetLink(  ).Height - startPoint.Height ) < clearance )
@@ -1069,15 +1069,15 @@ internal sealed class SupportLatticeSplitter : Bendable, IModelProvider
 
                             // A brace must not rise toward a split pillar's split point from below
                             // within one diameter, so it does not run into the split beam.
-                            if ( context.CurrentNode.zvy 
-                            && Math.Abs( startPoint.Height - context.CurrentNode.zwn.Height ) < settings.Diameter 
+                            if ( context.CurrentNode.IsSplit 
+                            && Math.Abs( startPoint.Height - context.CurrentNode.SplitPoint.Height ) < settings.Diameter 
                             && startPoint.Height > endPoint.Height )
                             {
                                 blocked = true;
                             }
 
-                            if( selected.Pillar.zvy 
-                            && Math.Abs( endPoint.Height - selected.Pillar.zwn.Height ) < settings.Diameter 
+                            if( selected.Pillar.IsSplit 
+                            && Math.Abs( endPoint.Height - selected.Pillar.SplitPoint.Height ) < settings.Diameter 
                             && endPoint.Height > startPoint.Height )
                             {
                                 blocked = true;
@@ -1086,7 +1086,7 @@ internal sealed class SupportLatticeSplitter : Bendable, IModelProvider
                             if( blocked == false )
                             {
                                 BraceLink brace = new BraceLink( context.CurrentNode, selected.Pillar, startPoint, endPoint );
-                                context.CurrentNode.zwk.Add( brace );
+                                context.CurrentNode.Braces.Add( brace );
                             }
                         }
                     }
@@ -1099,30 +1099,30 @@ internal sealed class SupportLatticeSplitter : Bendable, IModelProvider
     {
         foreach( IIdentifiedItem pillar in pillars )
         {
-            foreach( Vector3 point in pillar.zwf )
+            foreach( Vector3 point in pillar.PathPoints )
             {
                 DebugDrawing.DrawPoint( point, false, SKColors.DarkBlue, 10f, null );
             }
-            DebugDrawing.AddLine( new ArrowLine( pillar.zwm, pillar.zvu, SKColors.Pink, null, 1f, false, false ) );
-            if( pillar.zvy )
+            DebugDrawing.AddLine( new ArrowLine( pillar.TopPoint, pillar.Position, SKColors.Pink, null, 1f, false, false ) );
+            if( pillar.IsSplit )
             {
                 SKColor color = SKColors.LightGreen;
-                if( pillar.zwa == 1 )
+                if( pillar.SplitDepth == 1 )
                 {
                     color = SKColors.Green;
                 }
-                else if( pillar.zwa == 2 )
+                else if( pillar.SplitDepth == 2 )
                 {
                     color = SKColors.DarkGreen;
                 }
 
-                DebugDrawing.AddLine( new ArrowLine( pillar.zwn, pillar.zwp, color, null, 1f, false, false ) );
-                DebugDrawing.AddLine( new ArrowLine( pillar.zwn, pillar.zwq, color, null, 1f, false, false ) );
-                DebugDrawing.AddLine( new ArrowLine( pillar.zwn, pillar.zwm, SKColors.Black, null, 1f, false, false ) );
+                DebugDrawing.AddLine( new ArrowLine( pillar.SplitPoint, pillar.FirstPartnerPoint, color, null, 1f, false, false ) );
+                DebugDrawing.AddLine( new ArrowLine( pillar.SplitPoint, pillar.SecondPartnerPoint, color, null, 1f, false, false ) );
+                DebugDrawing.AddLine( new ArrowLine( pillar.SplitPoint, pillar.TopPoint, SKColors.Black, null, 1f, false, false ) );
                 continue;
             }
 
-            DebugDrawing.AddLine( new ArrowLine( pillar.zwm, pillar.zwo, SKColors.Black, null, 1f, false, false ) );
+            DebugDrawing.AddLine( new ArrowLine( pillar.TopPoint, pillar.BottomPoint, SKColors.Black, null, 1f, false, false ) );
         }
     }
 
@@ -1430,20 +1430,20 @@ internal sealed class SupportLatticeSplitter : Bendable, IModelProvider
         internal void LayoutNode( int index, ParallelLoopState loopState )
         {
             IIdentifiedItem pillar = Nodes[index];
-            List<Vector3> points = MathUtil.RemoveNearDuplicates( pillar.zwf.OrderByDescending( point => point.Height )
+            List<Vector3> points = MathUtil.RemoveNearDuplicates( pillar.PathPoints.OrderByDescending( point => point.Height )
                 .ToList(  ), Settings.Diameter );
 
-            float baseDiameter = Owner.InterpolateDiameter( pillar, Owner.GetModel(  ).apyt(  ), Settings );
+            float baseDiameter = Owner.InterpolateDiameter( pillar, Owner.GetModel(  ).GetBaseHeight(  ), Settings );
             // For example, a base diameter of 1 and a foot height of 2 give a snap height of plate
             // plus 1.
-            float snapHeight = Owner.GetModel(  ).apyt(  ) + Math.Max( 1.1f * baseDiameter * 0.5f, Settings.FootHeight * .5f );
+            float snapHeight = Owner.GetModel(  ).GetBaseHeight(  ) + Math.Max( 1.1f * baseDiameter * 0.5f, Settings.FootHeight * .5f );
 
             for( int pointIndex = 0; pointIndex < points.Count; pointIndex++ )
             {
                 if( points[pointIndex].Height <= snapHeight )
                 {
                     points[pointIndex] = new Vector3( points[pointIndex].dje_zTB2J43P4_ejd, points[pointIndex].dje_z2TBKPFUF_ejd,
-                        Owner.GetModel(  ).apyt(  ) + ( 0.5f * Settings.FootHeight ) );
+                        Owner.GetModel(  ).GetBaseHeight(  ) + ( 0.5f * Settings.FootHeight ) );
                 }
             }
 
@@ -1452,8 +1452,8 @@ internal sealed class SupportLatticeSplitter : Bendable, IModelProvider
             {
                 if( point.Height <= snapHeight )
                 {
-                    float topDiameter = Owner.InterpolateDiameter( pillar, Settings.FootHeight + Owner.GetModel(  ).apyt(  ), Settings );
-                    float bottomDiameter = Owner.InterpolateDiameter( pillar, Owner.GetModel(  ).apyt(  ), Settings ) * 1.4f;
+                    float topDiameter = Owner.InterpolateDiameter( pillar, Settings.FootHeight + Owner.GetModel(  ).GetBaseHeight(  ), Settings );
+                    float bottomDiameter = Owner.InterpolateDiameter( pillar, Owner.GetModel(  ).GetBaseHeight(  ), Settings ) * 1.4f;
 
                     if( Settings.UseAbsoluteFootDiameters )
                     {
@@ -1463,10 +1463,10 @@ internal sealed class SupportLatticeSplitter : Bendable, IModelProvider
                     BeamNode foot = new BeamNode( Owner.GetModel(  ), SegmentKind.Foot, point, topDiameter, bottomDiameter,
                         AnchorKind.None, topDiameter
                     );
-                    foot.SetSize( Owner.InterpolateDiameter( pillar, Settings.FootHeight + Owner.GetModel(  ).apyt(  ), Settings ) );
+                    foot.SetSize( Owner.InterpolateDiameter( pillar, Settings.FootHeight + Owner.GetModel(  ).GetBaseHeight(  ), Settings ) );
 
-                    pillar.zwu.Add( foot );
-                    pillar.zww = foot;
+                    pillar.Joints.Add( foot );
+                    pillar.Foot = foot;
                 }
                 else
                 {
@@ -1480,26 +1480,26 @@ internal sealed class SupportLatticeSplitter : Bendable, IModelProvider
                     BeamNode joint = new BeamNode( Owner.GetModel(  ), SegmentKind.Joint, point, thickness * Owner.InterpolateDiameter( pillar, point.Height, Settings ), 0f,
                         AnchorKind.None, 1f
                     );
-                    pillar.zwu.Add( joint );
+                    pillar.Joints.Add( joint );
                 }
 
                 jointCount++;
             }
-            pillar.zwf = new HashSet<Vector3>(  );
+            pillar.PathPoints = new HashSet<Vector3>(  );
             foreach( Vector3 point in points )
             {
-                pillar.zwf.Add( point );
+                pillar.PathPoints.Add( point );
             }
 
             /* create tip */
-            if( pillar.zvw && pillar.zvy == false && pillar.zvl )
+            if( pillar.IsActive && pillar.IsSplit == false && pillar.HasTip )
             {
-                foreach( Vector3 tipPoint in pillar.zwg )
+                foreach( Vector3 tipPoint in pillar.TipPoints )
                 {
                     BeamNode tip = new BeamNode( Owner.GetModel(  ), SegmentKind.Tip, tipPoint,
                         Settings.DiameterTop, 0, AnchorKind.None, 1
                     );
-                    pillar.zwv.Add( tip );
+                    pillar.Tips.Add( tip );
                 }
             }
         }

@@ -22,7 +22,7 @@ class SupportVolumeFeature : ChildItem, IModelProvider
     public SupportVolumeFeature(RenderContext model, List<Vector2> outline, float height, FAttachedObjectSettings settings)
         : base(model, settings, ResourceStrings.GetString(1582539086))
     {
-        float thickness = height - model.apyt();
+        float thickness = height - model.GetBaseHeight();
         if (thickness > 0f)
         {
             SetLayerThickness(thickness);
@@ -94,7 +94,7 @@ class SupportVolumeFeature : ChildItem, IModelProvider
         // Called before adding the new mesh, so repeated builds do not stack old geometry.
         __na41c499414ba9c9aee938531();
 
-        float basePosition = GetModel().apyt();
+        float basePosition = GetModel().GetBaseHeight();
         // Inset factors for the two inner rings; the smaller factor gives the deeper ring of the
         // middle band.
         const float BaseThickness = 0.95f;
@@ -102,8 +102,8 @@ class SupportVolumeFeature : ChildItem, IModelProvider
 
         List<List<Vector2>> contours = new List<List<Vector2>>() { contour };
 
-        List<Triangle> bottomCap = HatchBuilder.alnr(contours, basePosition, true);
-        List<Triangle> topCap = HatchBuilder.alnr(contours, basePosition + GetLayerThickness(), false);
+        List<Triangle> bottomCap = HatchBuilder.BuildCapTriangles(contours, basePosition, true);
+        List<Triangle> topCap = HatchBuilder.BuildCapTriangles(contours, basePosition + GetLayerThickness(), false);
 
         List<Vector2> bottomcontours = GeometryUtil.ScaleAboutCentroid(contour, BaseThickness);
         List<Vector2> bottomcontourstop = GeometryUtil.ScaleAboutCentroid(contour, BaseTopThickness);

@@ -20,7 +20,7 @@ internal sealed partial class SurfaceTypeDialog : PanelBase
     public SurfaceTypeDialog(string title, string areaGUID)
         : base(AppStartup.dialogFactory.CreateDirectoryStore(EncodedStringTable.LookupString(-2032641278), true), title, true, true, false)
     {
-        aepm(areaGUID);
+        BuildLayout(areaGUID);
 
         // Each handler stores its type before the notification call, so anything reading
         // GetSelectedType during that call sees the new choice.

@@ -4,7 +4,7 @@ internal sealed partial class SurfaceTypeDialog
     /// Lays the dialog out: the message on top, then the four choices in one row (full plate area,
     /// free surface, footprint minimum, footprint maximum).
     /// </summary>
-    private void aepm(string message)
+    private void BuildLayout(string message)
     {
         layout.SetValues(new float[] { 25f, 25f, 25f, 25f });
         layout.ApplyValues(new object[] { message });

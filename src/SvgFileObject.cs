@@ -13,7 +13,7 @@ internal sealed class SvgFileObject : FCore.objects.RenderContext, IModelProvide
     public SvgFileObject(String filename) : base(filename)
     {
         SetVertical(AppSettings.GetAppSettings().DisplayObjectNames);
-        apyw(ItemKind3.Svg);
+        SetMode(ItemKind3.Svg);
 
     }
     public short PropertyCount
@@ -52,7 +52,7 @@ internal sealed class SvgFileObject : FCore.objects.RenderContext, IModelProvide
 
     public Vector3 GetGeometry()
     {
-        return apyz().Center();
+        return GetPrimaryBox().Center();
     }
 
     public override Vector3 GetAverageSize() => GetGeometry();
@@ -63,11 +63,11 @@ internal sealed class SvgFileObject : FCore.objects.RenderContext, IModelProvide
     /// </summary>
     public override void RefreshBoxes()
     {
-        BoundingBox box = new BoundingBox(qwm().First().GetBounds().GetMin(), qwm().First().GetBounds().GetMax());
-        box.TransformCorners(qwm().First().GetActiveTransform(false));
-        apza(box);
+        BoundingBox box = new BoundingBox(GetMeshList().First().GetBounds().GetMin(), GetMeshList().First().GetBounds().GetMax());
+        box.TransformCorners(GetMeshList().First().GetActiveTransform(false));
+        SetPrimaryBox(box);
         // The second box is a clone so that later transforms of one box do not move the other.
-        apzc(box.Clone());
+        SetSecondaryBox(box.Clone());
     }
 
     /// <summary>
@@ -75,19 +75,19 @@ internal sealed class SvgFileObject : FCore.objects.RenderContext, IModelProvide
     /// </summary>
     public override void ApplyTransformToBoxes(Matrix4 matrix)
     {
-        BoundingBox ibb = apyz();
+        BoundingBox ibb = GetPrimaryBox();
         ibb.TransformCorners(matrix);
 
-        apzb().TransformCorners(matrix);
+        GetSecondaryBox().TransformCorners(matrix);
     }
 
     public override void Render()
     {
         // Meshes are processed only when aseh is set, each with no slice header and a null second
         // argument.
-        if (aseh)
+        if (IsShown)
         {
-            foreach (Mesh wsm in qwm())
+            foreach (Mesh wsm in GetMeshList())
 
                 wsm.Render(default(SliceHeader?), null);
         }

@@ -91,7 +91,7 @@ internal sealed class SwapNodeCommand : BindingBase, IControlHandle
             GetPrimaryNode().AppendSegment(item);
         }
         // The secondary node leaves the store's apyx collection. Stop adds it back.
-        GetStore().apyx().Remove(GetSecondaryNode());
+        GetStore().GetChildren().Remove(GetSecondaryNode());
         GetPrimaryNode().ItemName = ResourceStrings2.lxt();
         // isk, isl and ism run after every change so the store is refreshed after both Apply and
         // Stop.
@@ -106,7 +106,7 @@ internal sealed class SwapNodeCommand : BindingBase, IControlHandle
         {
             GetPrimaryNode().RemoveSegment(item);
         }
-        GetStore().apyx().Add(GetSecondaryNode());
+        GetStore().GetChildren().Add(GetSecondaryNode());
         // Restores the primary name saved in the constructor, undoing the rename made in Apply.
         GetPrimaryNode().ItemName = GetPrimaryName();
         AppSettings.UndoHistory.QueueGeometryUpdate(GetStore());
@@ -124,7 +124,7 @@ internal sealed class SwapNodeCommand : BindingBase, IControlHandle
 
     public string GetDescription()
     {
-        return ResourceStrings.GetString(1582525091) + GetSecondaryNode().ItemName + ResourceStrings.GetString(1582525248) + GetPrimaryNode().ItemName + ResourceStrings.GetString(1582525303) + GetStore().aseg;
+        return ResourceStrings.GetString(1582525091) + GetSecondaryNode().ItemName + ResourceStrings.GetString(1582525248) + GetPrimaryNode().ItemName + ResourceStrings.GetString(1582525303) + GetStore().ModelName;
     }
 
     public void Start() => Apply();

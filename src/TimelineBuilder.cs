@@ -166,14 +166,14 @@ internal sealed class TimelineBuilder
             foreach (Mesh activeMesh in provider.ActiveEntries())
             {
                 ProfileEntry activeEntry = new ProfileEntry(provider.__n9302a1c5a07ae72c93755edb(), provider.__n8e7d4b675144ee73361737bf(), activeMesh, false);
-                activeEntry.tky(true);
+                activeEntry.SetActive(true);
                 entries.Add(activeEntry);
             }
 
             foreach (Mesh pendingMesh in provider.PendingEntries())
             {
                 ProfileEntry pendingEntry = new ProfileEntry(provider.__n9302a1c5a07ae72c93755edb(), provider.__n8e7d4b675144ee73361737bf(), pendingMesh, false);
-                pendingEntry.tky(true);
+                pendingEntry.SetActive(true);
                 entries.Add(pendingEntry);
             }
         }
@@ -190,7 +190,7 @@ internal sealed class TimelineBuilder
             if (current != null && current.__n0365f160b514bef6077548a6() > 0)
             {
                 ProfileEntry currentEntry = new ProfileEntry(provider.__n9302a1c5a07ae72c93755edb(), provider.Identifier(), current, false);
-                currentEntry.tky(true);
+                currentEntry.SetActive(true);
                 entries.Add(currentEntry);
             }
         }
@@ -250,7 +250,7 @@ internal sealed class TimelineBuilder
         // carry over.
         foreach (ProfileEntry entry in this.entries)
         {
-            entry.tiz = this.DefaultLayer;
+            entry.DefaultLayer = this.DefaultLayer;
         }
 
         this.IsRunning = true;
@@ -324,7 +324,7 @@ internal sealed class TimelineBuilder
         {
             foreach (ActionHandlerBase processor in this.Processors)
             {
-                if (processor is FilteredProcessor && ((FilteredProcessor)processor).afui())
+                if (processor is FilteredProcessor && ((FilteredProcessor)processor).ChangesOutlines())
                 {
                     title = title + ResourceStrings.GetString(1582503838) + ResourceStrings2.meg();
                 }
@@ -494,7 +494,7 @@ internal sealed class TimelineBuilder
                     // made for it.
                     if (!offset.Equals(Point2D.dje_zVB7MNFX5_ejd))
                     {
-                        ProfileEntry copy = entry.tld(matcher.LinkedCopy.Id, offset);
+                        ProfileEntry copy = entry.CreateLinkedCopy(matcher.LinkedCopy.Id, offset);
                         copies.Add(copy);
                     }
                 }
@@ -532,7 +532,7 @@ internal sealed class TimelineBuilder
 
         foreach (SlcDocument document in this.profileSources)
         {
-            CurveGroup curves = (CurveGroup)System.Linq.Enumerable.First<Mesh>(document.qwm());
+            CurveGroup curves = (CurveGroup)System.Linq.Enumerable.First<Mesh>(document.GetMeshList());
             System.Collections.Generic.List<float> heights = System.Linq.Enumerable.ToList(curves.GetLayers().Keys);
             ProfileEntry entry = new ProfileEntry(document.Id, document.PrintProfileId, curves, false);
 
@@ -553,18 +553,18 @@ internal sealed class TimelineBuilder
                 }
             }
 
-            if (entry.tkt() == null || entry.tkt().Length < heights.Count)
+            if (entry.GetLevels() == null || entry.GetLevels().Length < heights.Count)
             {
-                entry.tku(new System.Collections.Generic.List<Contour>[heights.Count]);
+                entry.SetLevels(new System.Collections.Generic.List<Contour>[heights.Count]);
 
                 for (int index = 0; index < heights.Count; index++)
                 {
-                    entry.tkt()[index] = new System.Collections.Generic.List<Contour>();
+                    entry.GetLevels()[index] = new System.Collections.Generic.List<Contour>();
                 }
 
-                entry.tkq(heights.Count);
-                entry.tkc(0);
-                entry.tke(heights.Count - 1);
+                entry.SetLevelCount(heights.Count);
+                entry.SetMinIndex(0);
+                entry.SetMaxIndex(heights.Count - 1);
             }
 
             int layerIndex = 0;
@@ -600,8 +600,8 @@ internal sealed class TimelineBuilder
                     // Outlines with fewer than three points enclose no area and are dropped.
                     if (points.Count > 2)
                     {
-                        Contour contour = new Contour(points, height, 0, false, layerIndex, false, document.Id, entry.tkz(), thickness);
-                        entry.tkt()[layerIndex].Add(contour);
+                        Contour contour = new Contour(points, height, 0, false, layerIndex, false, document.Id, entry.GetProfileId(), thickness);
+                        entry.GetLevels()[layerIndex].Add(contour);
                         contourCount++;
                     }
                 }
@@ -612,7 +612,7 @@ internal sealed class TimelineBuilder
             // A file that produced no contours adds no entry.
             if (contourCount > 0)
             {
-                entry.tka(new BoundingBox(document.apyz().GetMin(), document.apyz().GetMax()));
+                entry.SetBounds(new BoundingBox(document.GetPrimaryBox().GetMin(), document.GetPrimaryBox().GetMax()));
                 created.Add(entry);
             }
 
@@ -671,7 +671,7 @@ internal sealed class TimelineBuilder
                 {
                     // The queued flag stops an entry from being enqueued twice before it is
                     // dequeued, so visitedCount matches entries.Count exactly.
-                    if (!visited[candidate] && !queued[candidate] && this.entries[candidate].tjz().Intersects(this.entries[current].tjz()))
+                    if (!visited[candidate] && !queued[candidate] && this.entries[candidate].GetBounds().Intersects(this.entries[current].GetBounds()))
                     {
                         queue.Enqueue(candidate);
                         queued[candidate] = true;
@@ -683,7 +683,7 @@ internal sealed class TimelineBuilder
 
             foreach (ProfileEntry member in group)
             {
-                member.tli(groups.Count - 1);
+                member.SetGroup(groups.Count - 1);
             }
         }
     }
@@ -695,7 +695,7 @@ internal sealed class TimelineBuilder
 
         if (selector == null)
         {
-            CachedDelegates.LayerIndexSelector = selector = new System.Func<ProfileEntry, int>((ProfileEntry item) => { return item.tkd(); });
+            CachedDelegates.LayerIndexSelector = selector = new System.Func<ProfileEntry, int>((ProfileEntry item) => { return item.GetMaxIndex(); });
         }
 
         // The layer count is one past the highest layer index of any entry; if every entry reports
@@ -726,22 +726,22 @@ internal sealed class TimelineBuilder
         // themselves, not copies.
         foreach (ProfileEntry entry in this.entries)
         {
-            for (int layer = 0; layer < entry.tkp(); layer++)
+            for (int layer = 0; layer < entry.GetLevelCount(); layer++)
             {
-                int target = entry.tlc(layer);
+                int target = entry.ToLayerIndex(layer);
 
                 if (target >= 0)
                 {
-                    foreach (Contour contour in entry.tkt()[layer])
+                    foreach (Contour contour in entry.GetLevels()[layer])
                     {
                         Channels[target].GetContourList().Add(contour);
                     }
 
-                    entry.tkt()[layer].Clear();
+                    entry.GetLevels()[layer].Clear();
                 }
             }
 
-            entry.tku(null);
+            entry.SetLevels(null);
         }
     }
 
@@ -818,7 +818,7 @@ internal sealed class TimelineBuilder
 
         internal bool MatchesLinkedCopy(ProfileEntry entry)
         {
-            return entry.tif == this.LinkedCopy.GetLinkedId();
+            return entry.EntityId == this.LinkedCopy.GetLinkedId();
         }
     }
 
@@ -884,21 +884,21 @@ internal sealed class TimelineBuilder
 
         internal void ApplyEntryChanges(int index, System.Threading.Tasks.ParallelLoopState loopState)
         {
-            Builder.entries[index].tja = Builder.TrimStartEnabled;
-            Builder.entries[index].tjb = Builder.TrimEndEnabled;
-            Builder.entries[index].tle(InnerParallel, ReportProgress, Resolution, Builder.CancelCheck, index, Builder.entries.Count, Builder.threshold, Builder.sourceSamples, Builder.sampleIndex);
+            Builder.entries[index].TrimStart = Builder.TrimStartEnabled;
+            Builder.entries[index].TrimEnd = Builder.TrimEndEnabled;
+            Builder.entries[index].SliceLayers(InnerParallel, ReportProgress, Resolution, Builder.CancelCheck, index, Builder.entries.Count, Builder.threshold, Builder.sourceSamples, Builder.sampleIndex);
 
             if (Builder.ApplyTrendRemoval)
             {
-                Builder.entries[index].tlt(Builder.CancelCheck, InnerParallel);
+                Builder.entries[index].LinkContours(Builder.CancelCheck, InnerParallel);
             }
 
             if (Builder.ApplyBaselineRemoval)
             {
-                Builder.entries[index].tlu(Builder.CancelCheck, InnerParallel);
+                Builder.entries[index].TrimEmptyLayers(Builder.CancelCheck, InnerParallel);
             }
 
-            Builder.entries[index].tlv();
+            Builder.entries[index].ReleaseMesh();
         }
 
         internal void ApplyProcessors(int index, System.Threading.Tasks.ParallelLoopState loopState)

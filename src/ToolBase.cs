@@ -30,48 +30,48 @@ internal abstract partial class ToolBase : ShaderProgram
     public bool HasTransform() => hasTransform;
 
     /// <summary>The vertex shader source and its attribute names (bound to locations 0, 1, ... in order).</summary>
-    protected void nrh(string option, string[] values)
+    protected void DefineVertexShader(string option, string[] values)
     {
         options[option] = values ?? new string[0];
         AddVertexShader(option, values);
     }
 
     /// <summary>The fragment shader source.</summary>
-    protected void nrj(string line)
+    protected void DefineFragmentShader(string line)
     {
         lines.Add(line ?? string.Empty);
         AddFragmentShader(line);
     }
 
     /// <summary>Sets the model transform used by the next draw.</summary>
-    protected void affj(ref Matrix42 matrix)
+    protected void SetModelTransform(ref Matrix42 matrix)
     {
         transform = matrix;
         hasTransform = true;
     }
 
-    protected void AddOptions(string option, string[] values) => nrh(option, values);
-    protected void RegisterAttributes(string option, string[] values) => nrh(option, values);
-    protected void SetOptions(string option, string[] values) => nrh(option, values);
-    protected void AddAttributes(string option, string[] values) => nrh(option, values);
-    protected void AddParameter(string option, string[] values) => nrh(option, values);
-    protected void RegisterMenu(string option, string[] values) => nrh(option, values);
-    protected void SetKeywords(string option, string[] values) => nrh(option, values);
+    protected void AddOptions(string option, string[] values) => DefineVertexShader(option, values);
+    protected void RegisterAttributes(string option, string[] values) => DefineVertexShader(option, values);
+    protected void SetOptions(string option, string[] values) => DefineVertexShader(option, values);
+    protected void AddAttributes(string option, string[] values) => DefineVertexShader(option, values);
+    protected void AddParameter(string option, string[] values) => DefineVertexShader(option, values);
+    protected void RegisterMenu(string option, string[] values) => DefineVertexShader(option, values);
+    protected void SetKeywords(string option, string[] values) => DefineVertexShader(option, values);
 
-    protected void SetDescription(string line) => nrj(line);
-    protected void SetTitle(string line) => nrj(line);
-    protected void AddOutput(string line) => nrj(line);
-    protected void SetDefaultParameter(string line) => nrj(line);
-    protected void SetSelectedOption(string line) => nrj(line);
-    protected void RegisterSource(string line) => nrj(line);
-    protected void SetHelpText(string line) => nrj(line);
+    protected void SetDescription(string line) => DefineFragmentShader(line);
+    protected void SetTitle(string line) => DefineFragmentShader(line);
+    protected void AddOutput(string line) => DefineFragmentShader(line);
+    protected void SetDefaultParameter(string line) => DefineFragmentShader(line);
+    protected void SetSelectedOption(string line) => DefineFragmentShader(line);
+    protected void RegisterSource(string line) => DefineFragmentShader(line);
+    protected void SetHelpText(string line) => DefineFragmentShader(line);
 
-    protected void SetMatrix(ref Matrix42 matrix) => affj(ref matrix);
-    protected void SetTransform(ref Matrix42 matrix) => affj(ref matrix);
-    protected void ApplyMatrix(ref Matrix42 matrix) => affj(ref matrix);
-    protected void SubmitMatrix(ref Matrix42 matrix) => affj(ref matrix);
-    protected void ApplyPlacement(ref Matrix42 matrix) => affj(ref matrix);
-    protected void ApplyTransform(ref Matrix42 matrix) => affj(ref matrix);
+    protected void SetMatrix(ref Matrix42 matrix) => SetModelTransform(ref matrix);
+    protected void SetTransform(ref Matrix42 matrix) => SetModelTransform(ref matrix);
+    protected void ApplyMatrix(ref Matrix42 matrix) => SetModelTransform(ref matrix);
+    protected void SubmitMatrix(ref Matrix42 matrix) => SetModelTransform(ref matrix);
+    protected void ApplyPlacement(ref Matrix42 matrix) => SetModelTransform(ref matrix);
+    protected void ApplyTransform(ref Matrix42 matrix) => SetModelTransform(ref matrix);
 
     /// <summary>Makes this program current and runs its hook.</summary>
     public void Apply()

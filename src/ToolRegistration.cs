@@ -2,13 +2,13 @@ internal sealed class ToolRegistration : CommandBase
 {
     public ToolRegistration() : base(ResourceStrings.GetString(1582374554))
     {
-        phg(GetDisplayName());
-        phi(__n2f613f4dfeabb1b45565e8fc());
-        phm(typeof(PolygonTestPattern));
+        AssignLabel(GetDisplayName());
+        AssignTooltip(__n2f613f4dfeabb1b45565e8fc());
+        AssignItemType(typeof(PolygonTestPattern));
         __nb705886059e41814b3c05015(true);
-        phj(ResourceStrings2.ljz());
+        AssignCategory(ResourceStrings2.ljz());
         IsLocked(false);
-        pge = 1159;
+        ToolbarOrder = 1159;
     }
 
 	public override string Code()
@@ -30,7 +30,7 @@ internal sealed class ToolRegistration : CommandBase
 		{
 			ISceneNode node = AppHost.Locator.__n015a69a70f1aebcacad00a7a(ResourceStrings.GetString(1582374758), true);
 			SupportColumnDesigner designer = new SupportColumnDesigner(node);
-			pht(designer, node);
+			ActivateEntry(designer, node);
 		}
 	}
 }

@@ -13,9 +13,9 @@ using FCore.fobject;
 internal sealed class TopViewExporter : ElementBase2
 {
     // Names the registry's callers use (CommandRegistry.adXX).
-    public SKBitmap agrn(int width, int height, bool isTransparent, SKColor specColor, bool drawWatermark, ObjectGroup stlObj) => RenderObjects(width, height, isTransparent, specColor, drawWatermark, stlObj);
+    public SKBitmap RenderGroupImage(int width, int height, bool isTransparent, SKColor specColor, bool drawWatermark, ObjectGroup stlObj) => RenderObjects(width, height, isTransparent, specColor, drawWatermark, stlObj);
 
-    public SKBitmap agrl() => RenderFullView();
+    public SKBitmap RenderTopView() => RenderFullView();
 
     // Names the export writers use (AppHost.Renderer: PrintJob's preview and view files, ModelExporter's thumbnails).
     public SKBitmap GetPreview(int width, int height, bool isTransparent, SKColor specColor, bool drawWatermark, ObjectGroup stlObj) => RenderObjects(width, height, isTransparent, specColor, drawWatermark, stlObj);

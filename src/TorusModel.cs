@@ -26,8 +26,8 @@ using SkiaSharp;
                 int triangleCount = segmentCount * (ringCount * 2 - 2);
                 double segmentStep = 6.283185307179586 / segmentCount;
                 double ringStep = 3.141592653589793 / ringCount;
-                amjn = new Vector33[triangleCount * 3];
-                amjo = new Vector33[amjn.Length];
+                TriangleCorners = new Vector33[triangleCount * 3];
+                CornerNormals = new Vector33[TriangleCorners.Length];
                 // Every longitude gets the same fixed shift. This turns the whole mesh and leaves
                 // the triangle count unchanged.
                 double angleOffset = 0.11729999631643295;
@@ -49,9 +49,9 @@ using SkiaSharp;
                             Vector33 first = MathUtil.pad(radius, longitude, latitude);
                             Vector33 second = MathUtil.pad(radius, longitude, nextLatitude);
                             Vector33 third = MathUtil.pad(radius, nextLongitude, nextLatitude);
-                            amjn[index * 3] = first;
-                            amjn[index * 3 + 1] = second;
-                            amjn[index * 3 + 2] = third;
+                            TriangleCorners[index * 3] = first;
+                            TriangleCorners[index * 3 + 1] = second;
+                            TriangleCorners[index * 3 + 2] = third;
                             index++;
                         }
                         else if (j == ringCount - 1)
@@ -61,9 +61,9 @@ using SkiaSharp;
                             Vector33 third = MathUtil.pad(radius, longitude, nextLatitude);
                             // Written as second, first, third so the winding matches the other
                             // rings. The normals below follow this order.
-                            amjn[index * 3] = second;
-                            amjn[index * 3 + 1] = first;
-                            amjn[index * 3 + 2] = third;
+                            TriangleCorners[index * 3] = second;
+                            TriangleCorners[index * 3 + 1] = first;
+                            TriangleCorners[index * 3 + 2] = third;
                             index++;
                         }
                         else
@@ -72,13 +72,13 @@ using SkiaSharp;
                             Vector33 topRight = MathUtil.pad(radius, nextLongitude, latitude);
                             Vector33 bottomLeft = MathUtil.pad(radius, longitude, nextLatitude);
                             Vector33 bottomRight = MathUtil.pad(radius, nextLongitude, nextLatitude);
-                            amjn[index * 3] = topLeft;
-                            amjn[index * 3 + 1] = bottomLeft;
-                            amjn[index * 3 + 2] = topRight;
+                            TriangleCorners[index * 3] = topLeft;
+                            TriangleCorners[index * 3 + 1] = bottomLeft;
+                            TriangleCorners[index * 3 + 2] = topRight;
                             index++;
-                            amjn[index * 3] = topRight;
-                            amjn[index * 3 + 1] = bottomLeft;
-                            amjn[index * 3 + 2] = bottomRight;
+                            TriangleCorners[index * 3] = topRight;
+                            TriangleCorners[index * 3 + 1] = bottomLeft;
+                            TriangleCorners[index * 3 + 2] = bottomRight;
                             index++;
                         }
                     }
@@ -86,29 +86,29 @@ using SkiaSharp;
                 // One normal per triangle, built from its two edges out of the first corner and
                 // copied to all three corners, which gives flat shading. Changing the corner order
                 // above changes the result.
-                for (int k = 0; k < amjn.Length / 3; k++)
+                for (int k = 0; k < TriangleCorners.Length / 3; k++)
                 {
-                    Vector33 edge1 = amjn[k * 3 + 1] - amjn[k * 3];
-                    Vector33 edge2 = amjn[k * 3 + 2] - amjn[k * 3];
+                    Vector33 edge1 = TriangleCorners[k * 3 + 1] - TriangleCorners[k * 3];
+                    Vector33 edge2 = TriangleCorners[k * 3 + 2] - TriangleCorners[k * 3];
                     Vector33 normal = Vector33.Cross(edge1, edge2).Normalized();
-                    amjo[k * 3] = normal;
-                    amjo[k * 3 + 1] = normal;
-                    amjo[k * 3 + 2] = normal;
+                    CornerNormals[k * 3] = normal;
+                    CornerNormals[k * 3 + 1] = normal;
+                    CornerNormals[k * 3 + 2] = normal;
                 }
             }
 
             public void DrawMesh(Vector33 position, float size, SKColor color)
             {
                 // Begin runs first whenever amjr is set, before any drawing state is applied.
-                if (amjr)
+                if (PendingUpload)
                 {
                     Begin();
                 }
 
                 GradientStyle style = ServiceRegistry.GetTools();
                 style.ApplyGradient(position, size, DrawingHelpers.ToNormalizedRgba(color), 0u);
-                AppStartup.GetThemeManager().__n6869afc10bd6ab84e2686aa9(amjm);
-                AppStartup.GetThemeManager().__nd4618c5c956e788b3ef60b0b(DrawMode.Triangles, 0, amjv());
+                AppStartup.GetThemeManager().__n6869afc10bd6ab84e2686aa9(VertexArrayId);
+                AppStartup.GetThemeManager().__nd4618c5c956e788b3ef60b0b(DrawMode.Triangles, 0, CornerCount());
                 // Repeated with 0 after drawing, so amjm is not left in place for later draws.
                 AppStartup.GetThemeManager().__n6869afc10bd6ab84e2686aa9(0);
                 ServiceRegistry.GetMaterials().Refresh();
@@ -116,15 +116,15 @@ using SkiaSharp;
 
             public void DrawMeshWithFlags(Vector33 position, float size, SKColor color, uint flags)
             {
-                if (amjr)
+                if (PendingUpload)
                 {
                     Begin();
                 }
 
                 GradientStyle style = ServiceRegistry.GetTools();
                 style.ApplyGradient(position, size, DrawingHelpers.ToNormalizedRgba(color), flags);
-                AppStartup.GetThemeManager().__n6869afc10bd6ab84e2686aa9(amjm);
-                AppStartup.GetThemeManager().__nd4618c5c956e788b3ef60b0b(DrawMode.Triangles, 0, amjv());
+                AppStartup.GetThemeManager().__n6869afc10bd6ab84e2686aa9(VertexArrayId);
+                AppStartup.GetThemeManager().__nd4618c5c956e788b3ef60b0b(DrawMode.Triangles, 0, CornerCount());
                 AppStartup.GetThemeManager().__n6869afc10bd6ab84e2686aa9(0);
                 ServiceRegistry.GetMaterials().Refresh();
             }
@@ -138,25 +138,25 @@ using SkiaSharp;
             public void AppendGeometry(Triangle2[] triangles, Vector33[] vertices, ref int vertexCount, ref int triangleCount, ref Vector33 offset, float scale)
             {
                 int triangleStart = triangleCount;
-                for (int i = 0; i < amjq.Length; i++)
+                for (int i = 0; i < TemplateTriangles.Length; i++)
                 {
-                    triangles[triangleCount].Vertices.I = amjq[i].Vertices.I + vertexCount;
-                    triangles[triangleCount].Vertices.J = amjq[i].Vertices.J + vertexCount;
-                    triangles[triangleCount].Vertices.K = amjq[i].Vertices.K + vertexCount;
-                    triangles[triangleCount].NeighborIds.I = amjq[i].NeighborIds.I + triangleStart;
-                    triangles[triangleCount].NeighborIds.J = amjq[i].NeighborIds.J + triangleStart;
-                    triangles[triangleCount].NeighborIds.K = amjq[i].NeighborIds.K + triangleStart;
-                    triangles[triangleCount].FaceNormal.dje_z4YYDLJFR_ejd = amjq[i].FaceNormal.dje_z4YYDLJFR_ejd;
-                    triangles[triangleCount].FaceNormal.dje_zSSQQKY5C_ejd = amjq[i].FaceNormal.dje_zSSQQKY5C_ejd;
-                    triangles[triangleCount].FaceNormal.dje_zQ2HGKRSG_ejd = amjq[i].FaceNormal.dje_zQ2HGKRSG_ejd;
+                    triangles[triangleCount].Vertices.I = TemplateTriangles[i].Vertices.I + vertexCount;
+                    triangles[triangleCount].Vertices.J = TemplateTriangles[i].Vertices.J + vertexCount;
+                    triangles[triangleCount].Vertices.K = TemplateTriangles[i].Vertices.K + vertexCount;
+                    triangles[triangleCount].NeighborIds.I = TemplateTriangles[i].NeighborIds.I + triangleStart;
+                    triangles[triangleCount].NeighborIds.J = TemplateTriangles[i].NeighborIds.J + triangleStart;
+                    triangles[triangleCount].NeighborIds.K = TemplateTriangles[i].NeighborIds.K + triangleStart;
+                    triangles[triangleCount].FaceNormal.dje_z4YYDLJFR_ejd = TemplateTriangles[i].FaceNormal.dje_z4YYDLJFR_ejd;
+                    triangles[triangleCount].FaceNormal.dje_zSSQQKY5C_ejd = TemplateTriangles[i].FaceNormal.dje_zSSQQKY5C_ejd;
+                    triangles[triangleCount].FaceNormal.dje_zQ2HGKRSG_ejd = TemplateTriangles[i].FaceNormal.dje_zQ2HGKRSG_ejd;
                     triangleCount++;
                 }
 
-                for (int j = 0; j < amjp.Length; j++)
+                for (int j = 0; j < TemplateVertices.Length; j++)
                 {
-                    vertices[vertexCount].dje_z4YYDLJFR_ejd = amjp[j].dje_z4YYDLJFR_ejd * scale + offset.dje_z4YYDLJFR_ejd;
-                    vertices[vertexCount].dje_zSSQQKY5C_ejd = amjp[j].dje_zSSQQKY5C_ejd * scale + offset.dje_zSSQQKY5C_ejd;
-                    vertices[vertexCount].dje_zQ2HGKRSG_ejd = amjp[j].dje_zQ2HGKRSG_ejd * scale + offset.dje_zQ2HGKRSG_ejd;
+                    vertices[vertexCount].dje_z4YYDLJFR_ejd = TemplateVertices[j].dje_z4YYDLJFR_ejd * scale + offset.dje_z4YYDLJFR_ejd;
+                    vertices[vertexCount].dje_zSSQQKY5C_ejd = TemplateVertices[j].dje_zSSQQKY5C_ejd * scale + offset.dje_zSSQQKY5C_ejd;
+                    vertices[vertexCount].dje_zQ2HGKRSG_ejd = TemplateVertices[j].dje_zQ2HGKRSG_ejd * scale + offset.dje_zQ2HGKRSG_ejd;
                     vertexCount++;
                 }
             }
@@ -164,6 +164,6 @@ using SkiaSharp;
             public override void RenderWithTransform(Matrix42 transform, Vector4 color, uint flags)
             {
                 SelectionStyle style = ServiceRegistry.GetUndoStack();
-                style.ApplyStyle(transform, color, flags, amjv());
+                style.ApplyStyle(transform, color, flags, CornerCount());
             }
         }

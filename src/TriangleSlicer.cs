@@ -93,7 +93,7 @@ internal sealed class TriangleSlicer
                                 // With s = 0.25 the point lies a quarter of the way from VertexB
                                 // to VertexC.
                                 var intersection = face.VertexB + ((face.VertexC - face.VertexB) * s);
-                                var vertex = new EdgePair(ListUtil.epg(intersection), ListUtil.epg(face.VertexA));
+                                var vertex = new EdgePair(ListUtil.ToPoint3D(intersection), ListUtil.ToPoint3D(face.VertexA));
                                 vertex.Index0 = i;
 
                                 vertex.Neighbor0 = 1;
@@ -113,7 +113,7 @@ internal sealed class TriangleSlicer
                             if (s != -1f)
                             {
                                 var intersection = face.VertexA + ((face.VertexC - face.VertexA) * s);
-                                var vertex = new EdgePair(ListUtil.epg(intersection), ListUtil.epg(face.VertexB));
+                                var vertex = new EdgePair(ListUtil.ToPoint3D(intersection), ListUtil.ToPoint3D(face.VertexB));
                                 vertex.Index0 = i;
                                 vertex.Neighbor0 = 2;
                                 vertex.Index1 = transformed.GetTriangles()[i].NeighborIds[vertex.Neighbor0];
@@ -131,7 +131,7 @@ internal sealed class TriangleSlicer
                             if (s != -1f)
                             {
                                 var intersection = face.VertexA + ((face.VertexB - face.VertexA) * s);
-                                var vertex = new EdgePair(ListUtil.epg(intersection), ListUtil.epg(face.VertexC));
+                                var vertex = new EdgePair(ListUtil.ToPoint3D(intersection), ListUtil.ToPoint3D(face.VertexC));
                                 vertex.Index0 = i;
                                 vertex.Neighbor0 = 0;
                                 vertex.Index1 = transformed.GetTriangles()[i].NeighborIds[vertex.Neighbor0];
@@ -201,11 +201,11 @@ internal sealed class TriangleSlicer
 
                             // These pieces expect Start on A–B and End on B–C: the corner piece
                             // around VertexB plus two pieces covering the rest.
-                            coveredByTriangle.Add(new Triangle6(ListUtil.epf(intersection1To2.Start), face.VertexB,
-                                ListUtil.epf(intersection1To2.End)));
-                            coveredByTriangle.Add(new Triangle6(face.VertexA, ListUtil.epf(intersection1To2.Start),
-                                ListUtil.epf(intersection1To2.End)));
-                            coveredByTriangle.Add(new Triangle6(face.VertexA, ListUtil.epf(intersection1To2.End), face.VertexC));
+                            coveredByTriangle.Add(new Triangle6(ListUtil.ToFloatVector(intersection1To2.Start), face.VertexB,
+                                ListUtil.ToFloatVector(intersection1To2.End)));
+                            coveredByTriangle.Add(new Triangle6(face.VertexA, ListUtil.ToFloatVector(intersection1To2.Start),
+                                ListUtil.ToFloatVector(intersection1To2.End)));
+                            coveredByTriangle.Add(new Triangle6(face.VertexA, ListUtil.ToFloatVector(intersection1To2.End), face.VertexC));
                         } else if (intersection1To2.Neighbor0 + intersection1To2.Neighbor1 == 3)
                         {
                             if (intersection1To2.Neighbor0 == 2)
@@ -215,11 +215,11 @@ internal sealed class TriangleSlicer
 
                             // These pieces expect Start on B–C and End on C–A: the corner piece
                             // around VertexC, then the quad A, B, Start, End as two triangles.
-                            coveredByTriangle.Add(new Triangle6(ListUtil.epf(intersection1To2.Start), face.VertexC,
-                                ListUtil.epf(intersection1To2.End)));
-                            coveredByTriangle.Add(new Triangle6(face.VertexA, ListUtil.epf(intersection1To2.Start),
-                                ListUtil.epf(intersection1To2.End)));
-                            coveredByTriangle.Add(new Triangle6(face.VertexA, face.VertexB, ListUtil.epf(intersection1To2.Start)));
+                            coveredByTriangle.Add(new Triangle6(ListUtil.ToFloatVector(intersection1To2.Start), face.VertexC,
+                                ListUtil.ToFloatVector(intersection1To2.End)));
+                            coveredByTriangle.Add(new Triangle6(face.VertexA, ListUtil.ToFloatVector(intersection1To2.Start),
+                                ListUtil.ToFloatVector(intersection1To2.End)));
+                            coveredByTriangle.Add(new Triangle6(face.VertexA, face.VertexB, ListUtil.ToFloatVector(intersection1To2.Start)));
                         }
                         else
                         {
@@ -230,10 +230,10 @@ internal sealed class TriangleSlicer
 
                             // These pieces expect Start on A–B and End on C–A: the corner piece
                             // around VertexA, then the quad Start, B, C, End as two triangles.
-                            coveredByTriangle.Add(new Triangle6(face.VertexA, ListUtil.epf(intersection1To2.Start),
-                                ListUtil.epf(intersection1To2.End)));
-                            coveredByTriangle.Add(new Triangle6(ListUtil.epf(intersection1To2.Start), face.VertexB, face.VertexC));
-                            coveredByTriangle.Add(new Triangle6(ListUtil.epf(intersection1To2.End), ListUtil.epf(intersection1To2.Start),
+                            coveredByTriangle.Add(new Triangle6(face.VertexA, ListUtil.ToFloatVector(intersection1To2.Start),
+                                ListUtil.ToFloatVector(intersection1To2.End)));
+                            coveredByTriangle.Add(new Triangle6(ListUtil.ToFloatVector(intersection1To2.Start), face.VertexB, face.VertexC));
+                            coveredByTriangle.Add(new Triangle6(ListUtil.ToFloatVector(intersection1To2.End), ListUtil.ToFloatVector(intersection1To2.Start),
                                 face.VertexC));
                         }
                     }

@@ -7,13 +7,13 @@ internal sealed class ViewPlaneTool : ToolBase
     public ViewPlaneTool() : base(EncodedStringTable.LookupString(-2032408187))
     {
         string shaderSource = EncodedStringTable.LookupString(-2032408091);
-        nrh(EncodedStringTable.LookupString(-2032408382), new string[]
+        DefineVertexShader(EncodedStringTable.LookupString(-2032408382), new string[]
         {
             EncodedStringTable.LookupString(-2032457959),
             EncodedStringTable.LookupString(-2032457877),
             EncodedStringTable.LookupString(-2032408843)
         });
-        nrj(shaderSource);
+        DefineFragmentShader(shaderSource);
     }
 
     /// <summary>
@@ -21,7 +21,7 @@ internal sealed class ViewPlaneTool : ToolBase
     /// </summary>
     public void ApplyView(Matrix42 transform, Matrix42 projection, Vector4 plane)
     {
-        affj(ref transform);
+        SetModelTransform(ref transform);
         // The projection is passed on as a Matrix32 layer update.
         Matrix32 layer = new Matrix32(projection);
         viewCamera.SendLayerUpdate(ref layer, true);

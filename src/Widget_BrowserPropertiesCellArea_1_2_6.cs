@@ -294,10 +294,10 @@ internal sealed class EditTool : ModeBase {
         // happens, even when a later enabled item is one.
         if (((System.Collections.Generic.IEnumerable<dynamic>)AppHost.ajpy().pdd.aabr).Where(item => item.GetIsEnabled()).FirstOrDefault() is MarkerItem marker) {
             AppSettings.ViewOptions.SetTableCenter(marker.kind);
-            AppSettings.ViewOptions.HandleFlags.fol(true);
-            AppSettings.ViewOptions.HandleFlags.foq(false);
-            AppSettings.ViewOptions.HandleFlags.fof = false;
-            AppSettings.ViewOptions.HandleFlags.fog = false;
+            AppSettings.ViewOptions.HandleFlags.SetTranslateFlags(true);
+            AppSettings.ViewOptions.HandleFlags.SetRotateFlags(false);
+            AppSettings.ViewOptions.HandleFlags.IsReversed = false;
+            AppSettings.ViewOptions.HandleFlags.IsHidden = false;
             AppSettings.ViewOptions.SetHandleCount(1);
         }
     }
@@ -311,7 +311,7 @@ internal sealed class EditTool : ModeBase {
     }
     public void HideView(GumballReset args) {
         AppSettings.ViewOptions.SetHandleCount(0);
-        AppSettings.ViewOptions.HandleFlags.fol(false);
+        AppSettings.ViewOptions.HandleFlags.SetTranslateFlags(false);
     }
     public override void Subscribe() {
         base.Subscribe();

@@ -16,7 +16,5 @@ internal sealed class WorkerJob : BackgroundJob
     /// <summary>Called by the action with its result (failed, data, message).</summary>
     public MessageCallback FinishCallback { get; }
 
-    public MessageCallback qwi => FinishCallback;
-
     protected override void Execute() => work?.Invoke();
 }

@@ -164,10 +164,10 @@ internal sealed class JoinSliceCurvesCommand2 : CommandBase
     foreach (SupportMesh mesh in this.callbacks.PickedCurves)
     {
       SliceLayer element = new SliceLayer(mesh.Model, mesh.Scale, mesh.Facets);
-      batch.agyh(element);
+      batch.Add(element);
     }
     // The undo stack receives the batch only when agyg() returns true.
-    if (!batch.agyg())
+    if (!batch.HasAny())
       return;
     AppSettings.UndoStack.AddStep(batch, false);
   }

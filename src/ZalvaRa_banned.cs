@@ -47,8 +47,8 @@ internal sealed class LayerSettingsView : ToolBase
     public LayerSettingsView() : base(EncodedStringTable.LookupString(-2032404671))
     {
         string cfg = EncodedStringTable.LookupString(-2032404562);
-        nrh(EncodedStringTable.LookupString(-2032407790), new string[] { EncodedStringTable.LookupString(-2032457959), EncodedStringTable.LookupString(-2032457877) });
-        nrj(cfg);
+        DefineVertexShader(EncodedStringTable.LookupString(-2032407790), new string[] { EncodedStringTable.LookupString(-2032457959), EncodedStringTable.LookupString(-2032457877) });
+        DefineFragmentShader(cfg);
     }
 
     /// <summary>
@@ -57,7 +57,7 @@ internal sealed class LayerSettingsView : ToolBase
     /// </summary>
     public void ApplyLayerParameters(Matrix42 gls, Matrix42 selglid, Vector4 c1, CameraModeKind cameraMode, float renderAfterSeconds, bool isSelected, bool isHighlighted, Vector4? threadLayerColor, DrawOptions? gv)
     {
-        affj(ref gls);
+        SetModelTransform(ref gls);
         Matrix32 view = new Matrix32(selglid);
         Viewer.SendLayerUpdate(ref view, true);
         Vector33 moveDelta = SceneState.GetMoveDelta();
@@ -185,7 +185,7 @@ internal sealed partial class MachineProfilePage : PanelBase
     /// </summary>
     public MachineProfilePage(IPrintMachine frm) : base(frm, LocalizedStrings.rhp(), true, true, false)
     {
-        aifm();
+        BuildPage();
         machineSelector.__n91911ee90a2cd20f384fa2cb(new EventHandler(OnMachineChanged));
         profileSelector.__n91911ee90a2cd20f384fa2cb(new EventHandler(OnProfileChanged));
         // Machines are copied into a new list sorted by Name, so the settings collection itself is

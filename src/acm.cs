@@ -567,15 +567,15 @@ public abstract partial class CommandBase : IProfileItem
 
     // The setters under the other names some commands call (same order in their constructors:
     // label, tooltip, item type, category, toolbar order; then checked/shown state).
-    protected void phg(string label) => SetLabel(label);
+    protected void AssignLabel(string label) => SetLabel(label);
 
-    protected void phi(string tooltip) => SetTooltip(tooltip);
+    protected void AssignTooltip(string tooltip) => SetTooltip(tooltip);
 
-    protected void phm(Type itemType) => SetItemType(itemType);
+    protected void AssignItemType(Type itemType) => SetItemType(itemType);
 
-    protected void phj(string category) => SetCategory(category);
+    protected void AssignCategory(string category) => SetCategory(category);
 
-    protected int pge
+    protected int ToolbarOrder
     {
         get => DefaultSize;
         set => DefaultSize = value;
@@ -608,7 +608,7 @@ public abstract partial class CommandBase : IProfileItem
 
     public string __n8489a3e36a4dced3fe05c84d() => Name();
 
-    public void pht(IPreviewProvider preview, ISceneNode node) => AddEntry(preview, node);
+    public void ActivateEntry(IPreviewProvider preview, ISceneNode node) => AddEntry(preview, node);
 }
 
 

@@ -452,7 +452,7 @@ internal sealed class ProfileExporter
             // RefreshPreview runs before previewBuilder.auby is read, so the height reflects the
             // current scene; the value is divided by 1000 and written with three decimals.
             SceneState.RefreshPreview();
-            zLiftSpeed = SceneState.previewBuilder.auby / 1000f;
+            zLiftSpeed = SceneState.previewBuilder.Volume / 1000f;
             t.WriteLine("[supportModelListHeight:" + zLiftSpeed.ToString("F3"));
         }
     }
@@ -484,9 +484,9 @@ internal sealed class RepeatPlaceTool : ScreenBase
     {
         // When the first collected item's Target differs from the clicked object, gmg is called
         // before the new item is added.
-        if (AppStartup.GetMainWindow().SceneView.grid3D.alla() > 0)
+        if (AppStartup.GetMainWindow().SceneView.grid3D.Count() > 0)
         {
-            if (AppStartup.GetMainWindow().SceneView.grid3D.alkz.First().Target != t.Style)
+            if (AppStartup.GetMainWindow().SceneView.grid3D.items.First().Target != t.Style)
             {
                 AppStartup.GetMainWindow().SceneView.ClearGrid3D();
             }
@@ -496,7 +496,7 @@ internal sealed class RepeatPlaceTool : ScreenBase
         // runs and gmg is called once the collected count equals RepeatCount.
         if (RepeatCount > 0)
         {
-            if (AppStartup.GetMainWindow().SceneView.grid3D.alla() == RepeatCount)
+            if (AppStartup.GetMainWindow().SceneView.grid3D.Count() == RepeatCount)
             {
                 GetEnterAction()?.Invoke();
                 AppStartup.GetMainWindow().SceneView.ClearGrid3D();
@@ -505,9 +505,9 @@ internal sealed class RepeatPlaceTool : ScreenBase
     }
     private void OnScreenRequest(ScreenRequest line)
     {
-        if (AppStartup.GetMainWindow().SceneView.grid3D.alla() > 0)
+        if (AppStartup.GetMainWindow().SceneView.grid3D.Count() > 0)
         {
-            if (AppStartup.GetMainWindow().SceneView.grid3D.alkz.First().Target != line.target)
+            if (AppStartup.GetMainWindow().SceneView.grid3D.items.First().Target != line.target)
             {
                 AppStartup.GetMainWindow().SceneView.ClearGrid3D();
             }
@@ -521,7 +521,7 @@ internal sealed class RepeatPlaceTool : ScreenBase
         SceneState.undoHistory.RunStep(new ItemSelection(new HelperTip(line.target, line.deviceId.Value, Vector33.dje_zCC5FJT5C_ejd, null, line.requestId, 0.5f)), false);
         if (RepeatCount > 0)
         {
-            if (AppStartup.GetMainWindow().SceneView.grid3D.alla() == RepeatCount)
+            if (AppStartup.GetMainWindow().SceneView.grid3D.Count() == RepeatCount)
             {
                 GetEnterAction()?.Invoke();
                 AppStartup.GetMainWindow().SceneView.ClearGrid3D();
@@ -530,14 +530,14 @@ internal sealed class RepeatPlaceTool : ScreenBase
     }
     private void OnProfileSaved(ProfileSavedEvent e)
     {
-        if (AppStartup.GetMainWindow().SceneView.grid3D.alla() == 0)
+        if (AppStartup.GetMainWindow().SceneView.grid3D.Count() == 0)
         {
             return;
         }
         // Every collected item is rescaled to mag() before the flags are published; with nothing
         // collected nothing is published.
         float value = AppStartup.GetMainWindow().GetAttachedPreviewScale();
-        foreach (HelperTip info in AppStartup.GetMainWindow().SceneView.grid3D.alkz)
+        foreach (HelperTip info in AppStartup.GetMainWindow().SceneView.grid3D.items)
         {
             info.SetScale(value);
         }
@@ -557,9 +557,9 @@ internal sealed class RepeatPlaceTool : ScreenBase
         {
             MessageBus.GetInstance().Subscribe<ObjectContext>((ObjectContext t) =>
             {
-                if (AppStartup.GetMainWindow().SceneView.grid3D.alla() > 0)
+                if (AppStartup.GetMainWindow().SceneView.grid3D.Count() > 0)
                 {
-                    if (AppStartup.GetMainWindow().SceneView.grid3D.alkz.First().Target != t.Style)
+                    if (AppStartup.GetMainWindow().SceneView.grid3D.items.First().Target != t.Style)
                     {
                         AppStartup.GetMainWindow().SceneView.ClearGrid3D();
                     }
@@ -567,7 +567,7 @@ internal sealed class RepeatPlaceTool : ScreenBase
                 SceneState.undoHistory.RunStep(new ItemSelection(new HelperTip(t.Style, t.Geometry, Vector33.dje_zCC5FJT5C_ejd, null, null, 0.5f)), false);
                 if (RepeatCount > 0)
                 {
-                    if (AppStartup.GetMainWindow().SceneView.grid3D.alla() == RepeatCount)
+                    if (AppStartup.GetMainWindow().SceneView.grid3D.Count() == RepeatCount)
                     {
                         GetEnterAction()?.Invoke();
                         AppStartup.GetMainWindow().SceneView.ClearGrid3D();

@@ -341,8 +341,8 @@ internal sealed class ViewportControl : ToolBase
     {
         string tip = EncodedStringTable.LookupString(-2032409973);
 
-        nrh(EncodedStringTable.LookupString(-2032427221), new string[] { EncodedStringTable.LookupString(-2032457959) });
-        nrj(tip);
+        DefineVertexShader(EncodedStringTable.LookupString(-2032427221), new string[] { EncodedStringTable.LookupString(-2032457959) });
+        DefineFragmentShader(tip);
     }
     #endregion Constructors
 
@@ -357,7 +357,7 @@ internal sealed class ViewportControl : ToolBase
             RenderQueue.End();
         }
 
-        affj(ref matrix);
+        SetModelTransform(ref matrix);
         viewNavigator.SubmitVertex(ref position);
         scaleIndicator.SetValue(scale);
     }

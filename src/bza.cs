@@ -98,7 +98,7 @@ internal sealed class bza : SettingsPanelBase
         }
         RenderContext model = placementTool.GetModel();
         // Only a part with a face mesh can be cut; this is checked before the support check.
-        if (!(model.qwm().FirstOrDefault() is FaceMesh mesh) || !Profiler.ClearSupports(model))
+        if (!(model.GetMeshList().FirstOrDefault() is FaceMesh mesh) || !Profiler.ClearSupports(model))
         {
             return;
         }
@@ -106,7 +106,7 @@ internal sealed class bza : SettingsPanelBase
         PlaneCutResult result = TriangleSlicer2.SliceTriangles(model, placementTool.GetPlanePoint(), placementTool.GetPlaneNormal(), mesh, closeHolesToggle.IsChecked());
         // The part goes out and the parts, numbered from 1, come in, all in one undo step.
         SupportBatch batch = new SupportBatch();
-        batch.agyh(new FStlRegistration(model));
+        batch.Add(new FStlRegistration(model));
         int index = 1;
         foreach (FaceMesh part in result.modelItems)
         {
@@ -124,7 +124,7 @@ internal sealed class bza : SettingsPanelBase
                     piece = fillResult.Result;
                 }
             }
-            batch.agyh(new StlItemHolder(new RenderContext(model.aseg + ResourceStrings.GetString(1582503020) + index.ToString(), piece)));
+            batch.Add(new StlItemHolder(new RenderContext(model.ModelName + ResourceStrings.GetString(1582503020) + index.ToString(), piece)));
             index++;
         }
         AppSettings.UndoStack.AddStep(batch, false);

@@ -575,8 +575,8 @@ internal sealed class SupportRegionCommand : ElementBase2
             {
                 SetHidden(true);
                 SetReadOnly(true);
-                foreach (RenderContext model in AppSettings.GetRegularModels().Where(m => m.apyk?.GetPlan() != null && m.apyk.GetPlan().IsSupport()))
-                    AppHost.ajpy().pdd.aabv.amqy(model.apyk.GetPlan().GetFaceIndices().Select(i => model.qwm().First().CreateFaceTriangle(i, model.Id)).ToList(), false);
+                foreach (RenderContext model in AppSettings.GetRegularModels().Where(m => m.Overlay?.GetPlan() != null && m.Overlay.GetPlan().IsSupport()))
+                    AppHost.ajpy().pdd.aabv.amqy(model.Overlay.GetPlan().GetFaceIndices().Select(i => model.GetMeshList().First().CreateFaceTriangle(i, model.Id)).ToList(), false);
                 AppHost.ajpy().pem();
             }
             return;
@@ -645,14 +645,14 @@ internal sealed class SupportRegionCommand : ElementBase2
         // The window's visible parts (when the scene holds none) each get the window's marks on their faces as their region,
         // as one undo step of the window's history.
         SupportBatch regions = new SupportBatch();
-        foreach (RenderContext model in AppSettings.LoadedModels.Where(m => SceneState.stlObjects.Count == 0 && m.apyv() == (ItemKind3)FObjectType.mesh && m.aseh))
+        foreach (RenderContext model in AppSettings.LoadedModels.Where(m => SceneState.stlObjects.Count == 0 && m.GetMode() == (ItemKind3)FObjectType.mesh && m.IsShown))
         {
-            model.apyk ??= new SupportData();
-            model.apyk.GetPlan()?.Dispose();
+            model.Overlay ??= new SupportData();
+            model.Overlay.GetPlan()?.Dispose();
             List<int> faceIds = ((IEnumerable<Triangle>)AppHost.ajpy().pdd.aabv.amqw()).Where(f => f.GetUniqueId() == model.Id).Select(f => f.GetIndex()).ToList();
-            regions.agyh(new SupportPlanChange(model, new SupportPlan(true, EncodedStringTable.LookupString(-2032650850), faceIds, model)));
+            regions.Add(new SupportPlanChange(model, new SupportPlan(true, EncodedStringTable.LookupString(-2032650850), faceIds, model)));
         }
-        if (regions.agyg())
+        if (regions.HasAny())
         {
             AppSettings.UndoHistory.AddStep(regions, false);
         }

@@ -68,7 +68,7 @@ internal sealed class cyv : IPickable
 
     public int GetPickId()
     {
-        return Drawing2.aaau.amju();
+        return Drawing2.HelperSphere.TriangleCount();
     }
 
     /// <summary>
@@ -77,6 +77,6 @@ internal sealed class cyv : IPickable
     public void ClearPick()
     {
         ((IPickable)this).SetPick();
-        Drawing2.aaau.DrawMeshWithFlags(LabelPoint, 0.5f, SKColors.Gray, GetPickMask());
+        Drawing2.HelperSphere.DrawMeshWithFlags(LabelPoint, 0.5f, SKColors.Gray, GetPickMask());
     }
 }

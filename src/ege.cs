@@ -114,7 +114,7 @@ internal sealed class GaugeConfig
 internal sealed class PanelView : CommandBase
 {
     // Names the registry's callers use (CommandRegistry.adXX).
-    public void ytw(List<RenderContext> items) => ResetItems(items);
+    public void ClearSelectionMasks(List<RenderContext> items) => ResetItems(items);
 
     public PanelView()
       : base(ResourceStrings.GetString(1582375040))

@@ -13,28 +13,28 @@ internal sealed class kx : BindingBase, IControlHandle
     public kx(RenderContext model)
     {
         this.model = model;
-        removedBase = model.apyk;
+        removedBase = model.Overlay;
     }
 
     public RenderContext GetModel() => model;
 
     public void Start()
     {
-        if (model.apyk != null)
+        if (model.Overlay != null)
         {
-            removedBase = model.apyk;
+            removedBase = model.Overlay;
         }
-        model.apyk = null;
+        model.Overlay = null;
     }
 
     public void Stop()
     {
-        model.apyk = removedBase;
+        model.Overlay = removedBase;
     }
 
     public void Pause() => Start();
 
-    public string? Title() => "Remove base: " + model.aseg;
+    public string? Title() => "Remove base: " + model.ModelName;
 
     public string? Subtitle() => null;
 }

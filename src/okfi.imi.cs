@@ -38,7 +38,7 @@ internal sealed class ContextPublisher : BindingBase, IControlHandle
     public string GetTitle()
     {
         // Throws if the context or its olz member is null.
-        return ResourceStrings.GetString(1582524918) + GetContext().Owner.aseg;
+        return ResourceStrings.GetString(1582524918) + GetContext().Owner.ModelName;
     }
 
     public void Start() => Play();

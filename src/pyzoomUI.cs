@@ -390,7 +390,7 @@ internal sealed class CompactSliceCurvesCommand : CommandBase
         // Only models passing qwu() that are SLC, SVG or CLI documents are considered.
         // Every other loaded model is left untouched.
         var models = AppSettings.LoadedModels
-            .Where(ds => ds.qwu())
+            .Where(ds => ds.IsMarked())
             .Where(ds => ds.GetMode() == ItemKind3.Slc || ds.GetMode() == ItemKind3.Svg || ds.GetMode() == ItemKind3.Cli)
             .ToList();
         // The early return comes before Profiler.pxq(), so pxq and pxr stay paired on every path.
@@ -408,19 +408,19 @@ internal sealed class CompactSliceCurvesCommand : CommandBase
         {
             // Only a model whose qwm() holds exactly one item, and that item is a CurveGroup, is
             // compacted. Any other layout is skipped without a message.
-            if (fs.qwm().Count == 1 && fs.qwm().First() is CurveGroup group)
+            if (fs.GetMeshList().Count == 1 && fs.GetMeshList().First() is CurveGroup group)
             {
                 var compacted = CurveGroup.FilterNonEmpty(group.GetLayers(), out var changed);
                 // Models whose layers did not change get no applier, so they do not take part in
                 // the undo step.
                 if (changed)
-                    compactAction.agyh(new StructureApplier(fs, compacted));
+                    compactAction.Add(new StructureApplier(fs, compacted));
             }
         }
 
         // Every compaction goes into one batch, so a single undo entry covers all models changed
         // by this run.
-        if (compactAction.agyg())
+        if (compactAction.HasAny())
             AppSettings.UndoStack.AddStep(compactAction, false);
         Profiler.End();
     }

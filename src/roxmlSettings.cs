@@ -389,7 +389,7 @@ internal static partial class ProgressReporter
 
     public static void Log(int current, int total, string message, RenderContext model)
     {
-        Log(current, total, ResourceStrings.GetString(1582502364) + model.aseg + ResourceStrings.GetString(1582502356) + message);
+        Log(current, total, ResourceStrings.GetString(1582502364) + model.ModelName + ResourceStrings.GetString(1582502356) + message);
     }
 
     public static void Log(int current, int total, string message, string name)
@@ -589,7 +589,7 @@ internal sealed class ScanSettingsPage : IPresenter
 
             // Only BackgroundWorkStarted leaves the rest to OnHollowingFinished. Every other
             // result is handled right here.
-            if (CommandRegistry.Hollowing.gfu(new LogCallback(__nc7dc5f7556812d8ba8d7cee0), new CommandCallback(OnHollowingFinished), settings) != CommandResult.BackgroundWorkStarted)
+            if (CommandRegistry.Hollowing.StartHollowing(new LogCallback(__nc7dc5f7556812d8ba8d7cee0), new CommandCallback(OnHollowingFinished), settings) != CommandResult.BackgroundWorkStarted)
             {
                 __ndd03df2bf453e731755a5c0e(null);
                 return;
@@ -663,7 +663,7 @@ internal sealed class ScanSettingsPage : IPresenter
             {
                 // The resolution maps through integer division. 100 gives 100/3 - 33 = 0, 101 also
                 // gives 0, and 400 gives 133 - 33 = 100.
-                cellSize = CellLookupTables.wdk(model.GetPrimaryBox().Size(), resolution.GetFirstIndex() / 3 - 33);
+                cellSize = CellLookupTables.ComputeThickness(model.GetPrimaryBox().Size(), resolution.GetFirstIndex() / 3 - 33);
                 minDimension = Math.Min(model.GetPrimaryBox().Size().dje_zTB2J43P4_ejd, Math.Min(model.GetPrimaryBox().Size().Height, model.GetPrimaryBox().Size().dje_z2TBKPFUF_ejd));
                 maxCellSize = Math.Max(cellSize, maxCellSize);
 

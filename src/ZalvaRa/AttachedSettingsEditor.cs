@@ -392,7 +392,7 @@ namespace ZalvaRa
 
             foreach (RenderContext context in AppSettings.GetActiveModels())
             {
-                selected.AddRange(context.apyx().Where(item => item.IsMarked()));
+                selected.AddRange(context.GetChildren().Where(item => item.IsMarked()));
             }
 
             if (selected.Count == 0)
@@ -428,7 +428,7 @@ namespace ZalvaRa
 
             foreach (RenderContext context in AppSettings.GetActiveModels())
             {
-                selected.AddRange(context.apyx().Where(item => item.IsMarked()));
+                selected.AddRange(context.GetChildren().Where(item => item.IsMarked()));
             }
 
             if (selected.Count == 0)
@@ -443,7 +443,7 @@ namespace ZalvaRa
 
             Type mostCommonType = selected.GroupBy(item => item.GetType()).OrderByDescending(group => group.Count()).First().Key;
 
-            var counts = AppSettings.LoadedModels.SelectMany(context => context.apyx()).Where(item => item.IsMarked() && item.GetType().Equals(mostCommonType));
+            var counts = AppSettings.LoadedModels.SelectMany(context => context.GetChildren()).Where(item => item.IsMarked() && item.GetType().Equals(mostCommonType));
 
             return counts.Count();
         }
@@ -585,7 +585,7 @@ namespace ZalvaRa
                 SecondaryButton.IsActive(false);
                 SecondaryButton.IsActive(false);
 
-                if (AppSettings.HasCustomTool() && AppSettings.CurrentTool.rey())
+                if (AppSettings.HasCustomTool() && AppSettings.CurrentTool.IsConfirmable())
                 {
                     SecondaryButton.IsActive(true);
                 }
@@ -690,14 +690,14 @@ namespace ZalvaRa
                 SupportBatch batch = new SupportBatch();
                 foreach (RenderContext context in AppSettings.LoadedModels)
                 {
-                    foreach (ChildItem item in context.apyx().Where(child => child.IsMarked()))
+                    foreach (ChildItem item in context.GetChildren().Where(child => child.IsMarked()))
                     {
                         if (settingsType == item.GetSettings().GetType())
                         {
                             FAttachedObjectSettings copy = currentSettings.__nc3075fe77575959dc1704d4d();
                             WriteControlsTo(copy);
                             SettingsTarget target = new SettingsTarget(item, copy, item.GetSettings(), false);
-                            batch.agyh(target);
+                            batch.Add(target);
                         }
                         else
                         {
@@ -717,7 +717,7 @@ namespace ZalvaRa
             }
             else
             {
-                if (AppSettings.HasCustomTool() && AppSettings.CurrentTool.rey())
+                if (AppSettings.HasCustomTool() && AppSettings.CurrentTool.IsConfirmable())
                 {
                     AppSettings.CurrentTool.__n516a4fd5cdeae3fa4d9dbc94();
                 }

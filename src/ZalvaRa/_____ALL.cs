@@ -37,7 +37,7 @@ namespace ZalvaRa
 	{
 		public CommandBase2(string text) : base(text)
 		{
-			phj(ResourceStrings2.lpx());
+			AssignCategory(ResourceStrings2.lpx());
 		}
 	}
 

@@ -25,7 +25,7 @@ public class ColumnDesignerJobTests
         // The edit button starts the column's edit mode, whose refresh builds the column from the top-centre square.
         PrinterJobTests.Click(buttons.Single(b => ((IImageItem)b).Heading() == ResourceStrings.GetString(1582389490)));
         PrinterJobTests.Click(buttons.Single(b => ((IImageItem)b).Heading() == ResourceStrings2.ApplyText()));
-        var column = Assert.IsType<SupportPart>(Assert.Single(cube.apyx()));
+        var column = Assert.IsType<SupportPart>(Assert.Single(cube.GetChildren()));
         Assert.Equal(ResourceStrings.GetString(1582389414), column.ItemName);
         // At the page's defaults (tip top offset 1, size 1, thickness 1, scale 1, cylinder): from 0.99 below 90 % of the
         // height (9) straight down to the plate, round the cube's centre.
@@ -34,7 +34,7 @@ public class ColumnDesignerJobTests
         Assert.Equal(new[] { 0f, 8.01f, 5f, 5f }, new[] { Round(points.Min(p => p.Z)), Round(points.Max(p => p.Z)), Round((points.Min(p => p.X) + points.Max(p => p.X)) / 2f), Round((points.Min(p => p.Y) + points.Max(p => p.Y)) / 2f) });
         Assert.Equal(1, AppSettings.UndoStack.GetCount());
         AppSettings.UndoStack.Undo();
-        Assert.Empty(cube.apyx());
+        Assert.Empty(cube.GetChildren());
         // Escape closes the designer (the tool host's close step).
         AppHost.GetToolHost().CloseActiveContext();
         Assert.Null(AppHost.GetToolHost().PeekActiveTool());

@@ -38,7 +38,7 @@ public class CupCheckJobTests
         // The cup: 20 x 20 x 10 with a 16 x 16 x 8 hollow open at z 0, which the plate closes (the default 100 mm² minimum).
         var parts = new[] { (RenderContext)Checks("Import", Checks("Cup")), (RenderContext)Checks("Import", Checks("Box", new[] { 30f, 0f, 0f }, new[] { 40f, 10f, 10f }, false, false)) };
         RunPage(parts);
-        SliceAnalysisOverlay cup = parts[0].apys;
+        SliceAnalysisOverlay cup = parts[0].AnalysisOverlay;
         Assert.Equal(1, cup.GetCupCount());
         // Drawn as the hollow's outline in each 0.05 mm layer up to its roof.
         var outlines = (List<List<Vector3>>)typeof(SliceAnalysisOverlay).GetField("cups", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(cup);
@@ -47,7 +47,7 @@ public class CupCheckJobTests
         Assert.Equal(new[] { 2f, 18f, 2f, 18f }, new[] { points.Min(p => p.X), points.Max(p => p.X), points.Min(p => p.Y), points.Max(p => p.Y) });
         Assert.Equal(7.975f, points.Max(p => p.Z), 3);
 
-        Assert.Equal(0, parts[1].apys.GetCupCount());
+        Assert.Equal(0, parts[1].AnalysisOverlay.GetCupCount());
     })));
 
     [Fact]

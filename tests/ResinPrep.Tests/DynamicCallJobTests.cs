@@ -25,7 +25,7 @@ public class DynamicCallJobTests
             // Enter with the 3D view focused: the tool host releases the designer, which runs its page while the view has the focus.
             CommandRunJobTests.Press(System.Windows.Forms.Keys.Enter);
             // The page's defaults (no tilt or turn, 5 mm up): the upright cube is lifted 5 mm off the plate, and its undo button takes over.
-            Assert.Equal(new[] { 5f, 15f }, new[] { (float)System.Math.Round(cube.apyz().GetMin().Z, 3), (float)System.Math.Round(cube.apyz().GetMax().Z, 3) });
+            Assert.Equal(new[] { 5f, 15f }, new[] { (float)System.Math.Round(cube.GetPrimaryBox().GetMin().Z, 3), (float)System.Math.Round(cube.GetPrimaryBox().GetMax().Z, 3) });
             var buttons = PrinterJobTests.Controls(controls.OfType<System.Windows.Forms.TabPage>().Single(p => p.Name == PlateFeature.Orientation.ToString())).OfType<ImageButton>().ToList();
             Assert.Equal(new[] { false, true }, new[] { "orientButton", "undoOrientButton" }.Select(n => buttons.Single(b => ((IImageItem)b).Heading() == n).Enabled));
         }
@@ -91,14 +91,14 @@ public class DynamicCallJobTests
     {
         var cup = (RenderContext)Checks("Import", Checks("Cup"));
         typeof(CupCheckJobTests).GetMethod("RunPage", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).Invoke(null, new object[] { new[] { cup } });
-        Assert.Equal(1, cup.apys.GetCupCount());
+        Assert.Equal(1, cup.AnalysisOverlay.GetCupCount());
         AppSettings.LoadedModels.Add(cup);
         try
         {
             // A frame of the view with the program's GL (the surface's paint): the part's overlay draws the cup's outlines over it.
             object surface = view.GetType().GetField("awForm", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(view);
             ((System.EventHandler)surface.GetType().GetField("paintRequested", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(surface))(surface, System.EventArgs.Empty);
-            var renderer = typeof(SliceAnalysisOverlay).GetField("cupRenderer", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(cup.apys);
+            var renderer = typeof(SliceAnalysisOverlay).GetField("cupRenderer", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(cup.AnalysisOverlay);
             Assert.True((bool)renderer.GetType().GetMethod("IsUploaded").Invoke(renderer, null));
         }
         finally { AppSettings.LoadedModels.Remove(cup); }

@@ -58,7 +58,7 @@ public class EditPositionJobTests
         RenderContext model = SceneJobTests.Import(new[] { 0f, 0f, 5f }, new[] { 10f, 10f, 15f });
         model.SetMarked(true);
         ToolbarClickJobTests4.ClickToolbar<ScaleHeightButton>();
-        Assert.Equal((0f, 10f), ((float)System.Math.Round(model.apyz().Min.Z, 3), (float)System.Math.Round(model.apyz().Max.Z, 3)));
+        Assert.Equal((0f, 10f), ((float)System.Math.Round(model.GetPrimaryBox().Min.Z, 3), (float)System.Math.Round(model.GetPrimaryBox().Max.Z, 3)));
         ObjectGroup cube = WindowJobTests.SelectedCube(new[] { 0f, 0f, 20f }, new[] { 10f, 10f, 30f });
         FCore.pelleria.Machine machine = SceneState.GetMachine();
         ToolbarClickJobTests4.ClickToolbar<MoveToHeightButton>();
@@ -76,7 +76,7 @@ public class EditPositionJobTests
         AppSettings.ViewOptions.Invalidate();
         ToolbarClickJobTests4.ClickToolbar<ToolbarCommand>();
         Assert.Equal(new[] { -5f, -5f, 0f, 5f, 5f, 10f },
-            new[] { model.apyz().Min, model.apyz().Max }.SelectMany(v => new[] { v.X, v.Y, v.Z }).Select(v => (float)System.Math.Round(v, 3)));
+            new[] { model.GetPrimaryBox().Min, model.GetPrimaryBox().Max }.SelectMany(v => new[] { v.X, v.Y, v.Z }).Select(v => (float)System.Math.Round(v, 3)));
     });
 
     [Fact]

@@ -26,7 +26,7 @@ public class FileAuditJobTests
             // The open's reader of the project type (FileWorkflow.OpenFile's ProjectFileDocument; its format list is a stand-in without it).
             FileWorkflow.ActivateDocument(new ProjectFileDocument(FileWorkflow.CompleteImport, FileWorkflow.PostImportStatus, path), true);
             Assert.True(System.Threading.SpinWait.SpinUntil(() => AppSettings.LoadedModels.Count > 0 && AppSettings.GetActiveView() == null, 20000));
-            Mesh mesh = Assert.Single(Assert.Single(AppSettings.LoadedModels).qwm());
+            Mesh mesh = Assert.Single(Assert.Single(AppSettings.LoadedModels).GetMeshList());
             Vector3 min = mesh.TransformPoint(mesh.GetBounds().Min), max = mesh.TransformPoint(mesh.GetBounds().Max);
             Assert.Equal(new[] { 12f, 1f, 2f, 3f, 11f, 22f, 33f }, new[] { mesh.GetTriangles().Length, min.X, min.Y, min.Z, max.X, max.Y, max.Z });
         }

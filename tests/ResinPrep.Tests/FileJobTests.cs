@@ -248,7 +248,7 @@ public class FileJobTests
         {
             var importer = new CompressedStlImporter(null, null, path);
             importer.Run(true);
-            Mesh mesh = Assert.Single(Assert.Single(importer.importedObjects).qwm());
+            Mesh mesh = Assert.Single(Assert.Single(importer.importedObjects).GetMeshList());
             Assert.Equal(new[] { 8, 12 }, new[] { mesh.GetVertices().Length, mesh.GetTriangles().Length });
             AssertCubeBounds(mesh.GetBounds().Min, mesh.GetBounds().Max);
         }
@@ -469,7 +469,7 @@ public class FileJobTests
             // The open (FileWorkflow.OpenFile) puts the picked file first before its import starts.
             Assert.Equal(new[] { second, first }, CommandRegistry.RecentFilesTool.Children().Select(i => i.Title).Take(2));
             Assert.True(System.Threading.SpinWait.SpinUntil(() => AppSettings.LoadedModels.Count > models, 20000));
-            var size = Assert.Single(AppSettings.LoadedModels.Last().qwm()).GetBounds();
+            var size = Assert.Single(AppSettings.LoadedModels.Last().GetMeshList()).GetBounds();
             Assert.Equal(new[] { 4f, 5f, 6f }, new[] { size.Max.X - size.Min.X, size.Max.Y - size.Min.Y, size.Max.Z - size.Min.Z });
         }
         finally
@@ -538,7 +538,7 @@ public class FileJobTests
             var drop = new System.Windows.Forms.DragEventArgs(new System.Windows.Forms.DataObject(System.Windows.Forms.DataFormats.FileDrop, new[] { dropped }), 0, 0, 0, System.Windows.Forms.DragDropEffects.Copy, System.Windows.Forms.DragDropEffects.Copy);
             typeof(System.Windows.Forms.Control).GetMethod("OnDragDrop", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(form, new object[] { drop });
             Assert.True(System.Threading.SpinWait.SpinUntil(() => AppSettings.LoadedModels.Count > models, 20000));
-            var size = Assert.Single(AppSettings.LoadedModels.Last().qwm()).GetBounds();
+            var size = Assert.Single(AppSettings.LoadedModels.Last().GetMeshList()).GetBounds();
             Assert.Equal(new[] { 4f, 5f, 6f }, new[] { size.Max.X - size.Min.X, size.Max.Y - size.Min.Y, size.Max.Z - size.Min.Z });
         }
         finally
@@ -706,7 +706,7 @@ public class FileJobTests
             Assert.Equal(new[] { 100f, 80f, 50f, 2000f, 2000f }, new[] { m.SizeX, m.SizeY, m.SizeZ, m.PixelsX, m.PixelsY });
             var part = AppSettings.LoadedModels.Last();
             Assert.Equal(new[] { "part", "prof" }, new[] { part.Name, ActiveWork.GetProfileName() });
-            Assert.Equal(12, Assert.Single(part.qwm()).GetTriangles().Length);
+            Assert.Equal(12, Assert.Single(part.GetMeshList()).GetTriangles().Length);
         }
         finally
         {
@@ -790,7 +790,7 @@ public class FileJobTests
             importer.FinishImport();
 
             Assert.Equal(36, Assert.Single(importer.meshTriangles).Length);
-            Mesh mesh = Assert.Single(Assert.Single(importer.importedObjects).qwm());
+            Mesh mesh = Assert.Single(Assert.Single(importer.importedObjects).GetMeshList());
             Assert.Equal(12, mesh.GetTriangles().Length);
             AssertCubeBounds(mesh.GetBounds().Min, mesh.GetBounds().Max);
         }

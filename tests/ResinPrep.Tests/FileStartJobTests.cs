@@ -59,7 +59,7 @@ public class FileStartJobTests
         // whose local tool stops at the hidden key (MeshRepairJob's encryptionKey), and the cube is placed as it came in.
         ExportDialogJobTests.AdvancedImport(stl, (ticks, part) =>
         {
-            FaceMesh mesh = Assert.IsType<FaceMesh>(Assert.Single(part.qwm()));
+            FaceMesh mesh = Assert.IsType<FaceMesh>(Assert.Single(part.GetMeshList()));
             Assert.Equal(10, mesh.GetTriangles().Length);
             Assert.True(mesh.HasReport());
             Assert.Equal(4, mesh.CreaseEdges.Count);

@@ -179,7 +179,7 @@ public class HandoffJobTests
         var curves = (CurvesDisplay)importer.Objects.Single().GetLayers().Single();
         var other = new CliImporter(null, null, "cube.cli", false, 0.05f, false, false, 80, false);
         other.ParseStream(File(ResourceStrings.GetString(1582409069)));
-        var otherCurves = (CurveGroup)other.importedObjects.Single().qwm().Single();
+        var otherCurves = (CurveGroup)other.importedObjects.Single().GetMeshList().Single();
         // The writer starts with a marker at the bottom, then one per layer top: each layer is keyed between its bottom and top.
         Assert.Equal(Enumerable.Range(0, 20).Select(i => 100f + i * 200f), curves.GetLayers().Keys);
         Assert.Equal(curves.GetLayers().Keys, otherCurves.GetLayers().Keys);
@@ -196,7 +196,7 @@ public class HandoffJobTests
         // As the open does with "import as mesh" (FileWorkflow: autoArrange = !ImportSLC); the grid cell 20 is 0.1 mm in the file's units (200 a mm, see above).
         var importer = new CliImporter(null, null, "cube.cli", true, 20f, false, false, 80, false);
         importer.ParseStream(BinaryCli(layers)(ResourceStrings.GetString(1582409069)));
-        var mesh = (Mesh)importer.importedObjects.Single().qwm().Single();
+        var mesh = (Mesh)importer.importedObjects.Single().GetMeshList().Single();
         Assert.NotEmpty(mesh.GetTriangles());
         // A closed surface: every edge is shared by exactly two triangles.
         var edges = mesh.GetTriangles().SelectMany(t => new[] { (t.VertexIndices[0], t.VertexIndices[1]), (t.VertexIndices[1], t.VertexIndices[2]), (t.VertexIndices[2], t.VertexIndices[0]) })

@@ -27,7 +27,7 @@ public class HostSlipJobTests
         Assert.True(cube.IsMarked());
         ToolbarClickJobTests4.ClickToolbar<ToolbarCommand>();
         Assert.Equal(new[] { -10f, -10f, 0f, 10f, 10f, 10f },
-            new[] { cube.apyz().Min, cube.apyz().Max }.SelectMany(v => new[] { v.X, v.Y, v.Z }).Select(v => (float)Math.Round(v, 3)));
+            new[] { cube.GetPrimaryBox().Min, cube.GetPrimaryBox().Max }.SelectMany(v => new[] { v.X, v.Y, v.Z }).Select(v => (float)Math.Round(v, 3)));
     });
 
     [Fact]

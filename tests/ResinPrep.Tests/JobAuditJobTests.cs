@@ -62,7 +62,7 @@ public class JobAuditJobTests
         foreach (Vector3 step in steps)
             AppSettings.ViewOptions.ApplyTranslation(step);
         AppSettings.ViewOptions.EndDrag(default(Ray));
-        return new[] { part.apyz().Min, part.apyz().Max }.SelectMany(v => new[] { v.X, v.Y, v.Z }).Select(v => (float)Math.Round(v, 3)).ToArray();
+        return new[] { part.GetPrimaryBox().Min, part.GetPrimaryBox().Max }.SelectMany(v => new[] { v.X, v.Y, v.Z }).Select(v => (float)Math.Round(v, 3)).ToArray();
     }
 
     [Fact]

@@ -17,7 +17,7 @@ public class KeyChordJobTests
         try
         {
             CommandRunJobTests.Press(Keys.Shift | Keys.Left);
-            Assert.Equal(new[] { -5f, 5f, 15f, 15f }, Array.ConvertAll(new[] { part.apyz().Min.X, part.apyz().Min.Y, part.apyz().Max.X, part.apyz().Max.Y }, v => (float)Math.Round(v, 3)));
+            Assert.Equal(new[] { -5f, 5f, 15f, 15f }, Array.ConvertAll(new[] { part.GetPrimaryBox().Min.X, part.GetPrimaryBox().Min.Y, part.GetPrimaryBox().Max.X, part.GetPrimaryBox().Max.Y }, v => (float)Math.Round(v, 3)));
         }
         finally
         {

@@ -97,7 +97,7 @@ public class LicenseMenuJobTests
             // faces is put in the view's pick buffer where the pass leaves it.
             object picker = view.GetSelection();
             int width = (int)picker.GetType().GetField("_width", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(picker);
-            ((uint[])picker.GetType().GetField("__fpixels", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(picker))[(view.ViewHeight() - y) * width + x] = cube.qwm().First().GetBaseIndexValue() + 2;
+            ((uint[])picker.GetType().GetField("__fpixels", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(picker))[(view.ViewHeight() - y) * width + x] = cube.GetMeshList().First().GetBaseIndexValue() + 2;
             foreach (string what in new[] { "MouseDown", "MouseUp" })
                 typeof(Control).GetMethod("On" + what, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(surface, new object[] { new MouseEventArgs(MouseButtons.Right, 1, x, y, 0) });
 

@@ -17,7 +17,7 @@ public class LiftedPartCheckJobTests
         {
             PlaneCutJobTests.RunPanel<PrintChecksTool, GenerationSettingsView>();
 
-            Assert.True(cube.apys.HasPreviewData());
+            Assert.True(cube.AnalysisOverlay.HasPreviewData());
             SliceHeader map = ((SupportGenerator2)AppSettings.GetActiveView()).RasterInfoByPart[cube.Id];
             Assert.Equal(5f, map.Reserved * map.Min.Height, 1);
         }

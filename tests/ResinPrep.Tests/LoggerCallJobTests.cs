@@ -173,7 +173,7 @@ public class LoggerCallJobTests
         var apply = System.Windows.Forms.Application.OpenForms.Cast<System.Windows.Forms.Form>().SelectMany(PrinterJobTests.Controls).OfType<ImageButton>().Single(x => x.Text == ResourceStrings2.mel());
         string[] logged = Answered(string.Empty, () => PrinterJobTests.Click(apply));
         Assert.Equal("info: " + ResourceStrings2.InvalidInput() + ResourceStrings.GetString(1582503551) + "1,x", Assert.Single(logged));
-        Assert.Equal(new[] { new Vector3(0f, 0f, 0f), new Vector3(0f, 0f, 0f) }, new[] { a.apyz().Min, b.apyz().Min });
+        Assert.Equal(new[] { new Vector3(0f, 0f, 0f), new Vector3(0f, 0f, 0f) }, new[] { a.GetPrimaryBox().Min, b.GetPrimaryBox().Min });
     });
 
     [Fact]
@@ -205,7 +205,7 @@ public class LoggerCallJobTests
         try
         {
             string[] logged = Answered(string.Empty, () => { importer.Run(true); importer.FinishImport(); });
-            string name = Assert.Single(importer.importedObjects).aseg;
+            string name = Assert.Single(importer.importedObjects).ModelName;
             Assert.Equal("info: " + ResourceStrings2.mgk() + ResourceStrings.GetString(1582503029) + name + ResourceStrings.GetString(1582499342), Assert.Single(logged));
             Assert.Empty(AppSettings.LoadedModels);
         }

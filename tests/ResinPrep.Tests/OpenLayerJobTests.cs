@@ -34,7 +34,7 @@ public class OpenLayerJobTests
             FileWorkflow.OpenFile(path, false, false, false, false, null);
             Assert.True(System.Threading.SpinWait.SpinUntil(() => { System.Windows.Forms.Application.DoEvents(); return AppSettings.LoadedModels.Count > models && AppSettings.GetActiveView() == null; }, 20000),
                 $"vfo {AppSettings.LoadedModels.Count - models}, scene {SceneState.stlObjects.Count - groups}");
-            var box = Assert.Single(Assert.Single(AppSettings.LoadedModels.Skip(models)).qwm()).GetBounds();
+            var box = Assert.Single(Assert.Single(AppSettings.LoadedModels.Skip(models)).GetMeshList()).GetBounds();
             Assert.Equal(new[] { 1f, 2f, 3f, 11f, 22f, 33f }, new[] { box.Min.X, box.Min.Y, box.Min.Z, box.Max.X, box.Max.Y, box.Max.Z });
         }
         finally

@@ -6,7 +6,7 @@ using Xunit;
 [Collection(nameof(PrinterJobTests))]
 public class OrientPanelJobTests
 {
-    private static float[] Box(RenderContext model) => new[] { model.apyz().Min, model.apyz().Max }.SelectMany(v => new[] { v.X, v.Y, v.Z }).Select(v => (float)System.Math.Round(v, 3)).ToArray();
+    private static float[] Box(RenderContext model) => new[] { model.GetPrimaryBox().Min, model.GetPrimaryBox().Max }.SelectMany(v => new[] { v.X, v.Y, v.Z }).Select(v => (float)System.Math.Round(v, 3)).ToArray();
 
     [Fact]
     public void OrientationFromItsToolbarCommandLaysAStandingPlateFlatForSpeedWithThePanelsValues() => SceneJobTests.InShownWindow(view =>

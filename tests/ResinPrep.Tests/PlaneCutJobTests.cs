@@ -45,7 +45,7 @@ public class PlaneCutJobTests
         NestParts();
         // The machine's plate (the panel's offset and size fields) from its centre (the first origin): the first cube on the
         // centre, the second beside it, 1 mm apart.
-        Assert.Equal(new[] { new Vector3(-5f, -5f, 0f), new Vector3(5f, 5f, 10f) }, new[] { a.apyz().Min, a.apyz().Max });
-        Assert.Equal(new[] { new Vector3(-16f, -5f, 0f), new Vector3(-6f, 5f, 10f) }, new[] { b.apyz().Min, b.apyz().Max });
+        Assert.Equal(new[] { new Vector3(-5f, -5f, 0f), new Vector3(5f, 5f, 10f) }, new[] { a.GetPrimaryBox().Min, a.GetPrimaryBox().Max });
+        Assert.Equal(new[] { new Vector3(-16f, -5f, 0f), new Vector3(-6f, 5f, 10f) }, new[] { b.GetPrimaryBox().Min, b.GetPrimaryBox().Max });
     });
 }

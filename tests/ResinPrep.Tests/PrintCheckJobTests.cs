@@ -47,7 +47,7 @@ public class PrintCheckJobTests
         var importer = new ModelStlImporter(null, null, path);
         importer.Run(true);
         File.Delete(path);
-        importer.importedObjects[0].aqaa(importer.meshTriangles[0]);
+        importer.importedObjects[0].TraceSelection(importer.meshTriangles[0]);
         return importer.importedObjects.Single();
     }
 
@@ -133,11 +133,11 @@ public class PrintCheckJobTests
             Assert.Empty(LoggerCallJobTests.AnsweredInBox(System.Windows.Forms.DialogResult.OK, () =>
             {
                 typeof(GenerationSettingsView).GetMethod("OnApply", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(page, new object[] { null, EventArgs.Empty });
-                for (int i = 0; i < 100 && part.apys == null; i++) { System.Windows.Forms.Application.DoEvents(); System.Threading.Thread.Sleep(50); }
+                for (int i = 0; i < 100 && part.AnalysisOverlay == null; i++) { System.Windows.Forms.Application.DoEvents(); System.Threading.Thread.Sleep(50); }
             }));
 
             Assert.Equal(5f, AppSettings.GetAppSettings().IslandMinimumSize);
-            Assert.Equal(1, part.apys.GetIslandCount());
+            Assert.Equal(1, part.AnalysisOverlay.GetIslandCount());
         }
         finally
         {

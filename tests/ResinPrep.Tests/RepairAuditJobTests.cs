@@ -41,7 +41,7 @@ public class RepairAuditJobTests
             importer.skipPlacement = true;
             // The weld must not wait on its own busy mesh.
             Assert.True(System.Threading.Tasks.Task.Run(importer.FinishImport).Wait(20000));
-            FaceMesh mesh = Assert.IsType<FaceMesh>(Assert.Single(Assert.Single(importer.importedObjects).qwm()));
+            FaceMesh mesh = Assert.IsType<FaceMesh>(Assert.Single(Assert.Single(importer.importedObjects).GetMeshList()));
             // The weld drops the point face and its lone corner (the part's report counts it) and keeps the twice standing face,
             // whose three edges now have three faces.
             Assert.Equal(new[] { 13, 8 }, new[] { mesh.GetTriangles().Length, mesh.GetVertices().Length });
@@ -95,7 +95,7 @@ public class RepairAuditJobTests
             importer.Run(true);
             importer.skipPlacement = true;
             importer.FinishImport();
-            Mesh mesh = Assert.Single(Assert.Single(importer.importedObjects).qwm());
+            Mesh mesh = Assert.Single(Assert.Single(importer.importedObjects).GetMeshList());
             // With the setting on the normal is the facet's winding's: down, as its neighbour's.
             Assert.Equal(new[] { -1f, -1f }, mesh.GetTriangles().Take(2).Select(t => t.Normal.Z));
         }

@@ -120,7 +120,7 @@ public class SceneJobTests
             importer.skipPlacement = true;
             importer.FinishImport();
             FCore.objects.RenderContext model = Assert.Single(importer.importedObjects);
-            Mesh before = Assert.Single(model.qwm());
+            Mesh before = Assert.Single(model.GetMeshList());
             bool? failed = null;
             var job = new MeshRepairJob((m, c, t, d) => { }, (f, r, m) => failed = f, new System.Collections.Generic.List<FCore.objects.RenderContext> { model }, true);
             job.Run(true);
@@ -128,12 +128,12 @@ public class SceneJobTests
             Assert.Equal(5, job.Output.GetLines().Count);
 
             job.Output.GetCommands().Start();
-            Mesh after = Assert.Single(model.qwm());
+            Mesh after = Assert.Single(model.GetMeshList());
             Assert.NotSame(before, after);
             Assert.Equal(12, after.GetTriangles().Length);
             Assert.Equal(new[] { 1f, 2f, 3f, 11f, 22f, 33f }, new[] { after.GetBounds().Min.X, after.GetBounds().Min.Y, after.GetBounds().Min.Z, after.GetBounds().Max.X, after.GetBounds().Max.Y, after.GetBounds().Max.Z });
             job.Output.GetCommands().Stop();
-            Assert.Same(before, Assert.Single(model.qwm()));
+            Assert.Same(before, Assert.Single(model.GetMeshList()));
 
             // The scene layer's repair panel hands its task's mesh swap to AddNewMesh, which must do it.
             ObjectGroup open = Cube("open", new[] { 0f, 0f, 0f }, new[] { 10f, 10f, 10f }, faces: BinaryStlBox.Faces.Take(10).ToArray());
@@ -289,7 +289,7 @@ public class SceneJobTests
         return importer.importedObjects[0];
     }
 
-    internal static float[] Box(FCore.objects.RenderContext model) => new[] { model.apyz().Min, model.apyz().Max }.SelectMany(v => new[] { v.X, v.Y, v.Z }).Select(v => (float)Math.Round(v, 3)).ToArray();
+    internal static float[] Box(FCore.objects.RenderContext model) => new[] { model.GetPrimaryBox().Min, model.GetPrimaryBox().Max }.SelectMany(v => new[] { v.X, v.Y, v.Z }).Select(v => (float)Math.Round(v, 3)).ToArray();
 
     /// <summary>Runs a job of the AppHost layer with what the start gives that layer (document, slice engine, undo/redo commands), then puts it back.</summary>
     internal static void AppHostLayer(Action job)
@@ -944,7 +944,7 @@ public class SceneJobTests
 
     /// <summary>Marks faces of the model's first mesh as a pick does (the view's pick step, ItemCollection, on the undo stack).</summary>
     internal static void PickFaces(FCore.objects.RenderContext model, params int[] faces) =>
-        AppSettings.UndoHistory.AddStep(new ItemCollection(faces.Select(i => (Triangle)model.qwm().First().CreateFaceTriangle(i, model.Id)).ToList(), false));
+        AppSettings.UndoHistory.AddStep(new ItemCollection(faces.Select(i => (Triangle)model.GetMeshList().First().CreateFaceTriangle(i, model.Id)).ToList(), false));
 
     [Fact]
     public void RemoveFacesTakesThePickedFacesOutOfThePartAsOneUndoStep() => InShownWindow(view =>
@@ -955,10 +955,10 @@ public class SceneJobTests
         Assert.Equal(4, view.aabv.amqv());
         // The end of the remove-faces mode runs its panel's ProcessUndoRedo (RemoveFacesCommand's completion action): each part loses its own marked faces.
         new XtraFaceChange(AppHost.Locator.OpenSceneFile("faces", false)).ProcessUndoRedo();
-        Assert.Equal(new[] { 9, 11 }, new[] { cube, other }.Select(m => m.qwm().First().GetTriangleCount()));
+        Assert.Equal(new[] { 9, 11 }, new[] { cube, other }.Select(m => m.GetMeshList().First().GetTriangleCount()));
         Assert.Equal(0, view.aabv.amqv());
         AppSettings.UndoStack.Undo();
-        Assert.Equal(new[] { 12, 12 }, new[] { cube, other }.Select(m => m.qwm().First().GetTriangleCount()));
+        Assert.Equal(new[] { 12, 12 }, new[] { cube, other }.Select(m => m.GetMeshList().First().GetTriangleCount()));
     });
 
     [Fact]
@@ -988,7 +988,7 @@ public class SceneJobTests
             AppHost.GetToolHost().PeekActiveTool().Release();
             // Pillars from the platform to half the 80 mm height, inside a margin of 1% of the 100 mm width.
             FCore.objects.RenderContext floor = Assert.Single(AppSettings.LoadedModels);
-            Assert.Equal(ItemKind3.Positive, floor.apyv());
+            Assert.Equal(ItemKind3.Positive, floor.GetMode());
             Assert.Equal(new[] { -49f, -29f, 0f, 49f, 29f, 40f }, Box(floor));
             AppSettings.UndoStack.Undo();
             Assert.Empty(AppSettings.LoadedModels);

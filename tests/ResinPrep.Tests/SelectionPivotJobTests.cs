@@ -14,10 +14,10 @@ public class SelectionPivotJobTests
     public void CentreOnTableAfterAClickOnACubeAwayFromTheCentrePutsItsMiddleOnTheTablesCentreAndItsBottomOnThePlate() => SceneJobTests.InShownWindow(view =>
     {
         RenderContext cube = SceneJobTests.Import(new[] { 40f, -30f, 5f }, new[] { 60f, -10f, 15f });
-        CommandRegistry.SelectCommand.HandleClick(cube.qwm().First().GetBaseIndexValue(), MouseButtonKind.Left, default(Ray), 0, 0, 0, DateTime.Now.Ticks);
+        CommandRegistry.SelectCommand.HandleClick(cube.GetMeshList().First().GetBaseIndexValue(), MouseButtonKind.Left, default(Ray), 0, 0, 0, DateTime.Now.Ticks);
         Assert.True(cube.IsMarked());
         ToolbarClickJobTests4.ClickToolbar<ToolbarCommand>();
         Assert.Equal(new[] { -10f, -10f, 0f, 10f, 10f, 10f },
-            new[] { cube.apyz().Min, cube.apyz().Max }.SelectMany(v => new[] { v.X, v.Y, v.Z }).Select(v => (float)Math.Round(v, 3)));
+            new[] { cube.GetPrimaryBox().Min, cube.GetPrimaryBox().Max }.SelectMany(v => new[] { v.X, v.Y, v.Z }).Select(v => (float)Math.Round(v, 3)));
     });
 }

@@ -107,7 +107,7 @@ public class SupportJobTests : System.IDisposable
         RenderContext cube = ImportBox(new[] { 0f, 0f, 5f }, new[] { 10f, 10f, 10f });
         machine.supportprofiles[0].PointSampling = PointSampling.Grid;
         // The no-support zone command's step (NoSupportZoneCommand.GenerateNoSupportZones) for face 0: the underside's half below y = x (its points on the diagonal are sampled from face 1).
-        cube.apyk = new SupportData();
+        cube.Overlay = new SupportData();
         new SupportPlanChange(cube, new SupportPlan(false, "zone", new List<int> { 0 }, cube)).Start();
         new AutoSupportJob(null, null, new List<RenderContext> { cube }, machine.supportprofiles[0], false).RunSynchronously(true, true, true);
 

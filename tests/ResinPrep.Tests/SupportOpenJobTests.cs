@@ -143,7 +143,7 @@ public class SupportOpenJobTests : System.IDisposable
             Assert.Equal(new[] { ResourceStrings2.kut() + ResourceStrings.GetString(1582503830) },
                 LoggerCallJobTests.AnsweredInBox(answer, () => PrinterJobTests.Click(inputs.OfType<ImageButton>().Single(b => b.Text == ResourceStrings2.mel()))));
             Assert.Equal(answer == System.Windows.Forms.DialogResult.No ? 1 : 0, cube.GetChildren().Count);
-            Assert.Equal(answer == System.Windows.Forms.DialogResult.No ? 15f : 14.5f, (float)System.Math.Round(cube.apyz().Max.Z, 3));
+            Assert.Equal(answer == System.Windows.Forms.DialogResult.No ? 15f : 14.5f, (float)System.Math.Round(cube.GetPrimaryBox().Max.Z, 3));
         }
         Assert.Equal(3, AppSettings.UndoStack.GetCount());
     });

@@ -27,7 +27,7 @@ public class ToolbarClickJobTests4
         ((IFloatItem)inputs.OfType<UnitInputBox>().First()).Ratio(0.5f);
         PrinterJobTests.Click(inputs.OfType<ImageButton>().Single(b => b.Text == ResourceStrings2.mel()));
         // The underside is lifted by the correction and the part moved back down onto its old lowest point: the top drops by it.
-        Assert.Equal(new[] { 5f, 14.5f }, new[] { cube.apyz().Min.Z, cube.apyz().Max.Z }.Select(v => (float)Math.Round(v, 3)));
+        Assert.Equal(new[] { 5f, 14.5f }, new[] { cube.GetPrimaryBox().Min.Z, cube.GetPrimaryBox().Max.Z }.Select(v => (float)Math.Round(v, 3)));
         Assert.Equal(1, AppSettings.UndoStack.GetCount());
     });
 

@@ -14,7 +14,7 @@ public class UndoJoinJobTests
     {
         RenderContext a = SceneJobTests.Import(new[] { 0f, 0f, 0f }, new[] { 10f, 10f, 10f }), b = SceneJobTests.Import(new[] { 0f, 0f, 0f }, new[] { 10f, 10f, 10f });
         PlaneCutJobTests.NestParts();
-        Vector3[] Boxes() => new[] { a.apyz().Min, a.apyz().Max, b.apyz().Min, b.apyz().Max };
+        Vector3[] Boxes() => new[] { a.GetPrimaryBox().Min, a.GetPrimaryBox().Max, b.GetPrimaryBox().Min, b.GetPrimaryBox().Max };
         Vector3[] nested = { new Vector3(-5f, -5f, 0f), new Vector3(5f, 5f, 10f), new Vector3(-16f, -5f, 0f), new Vector3(-6f, 5f, 10f) };
         Assert.Equal(nested, Boxes());
 
@@ -34,11 +34,11 @@ public class UndoJoinJobTests
         // Two gizmo moves, the second merged into the first one's step (GumballTool: the move collects, a workflow update makes the step).
         UndoStateJobTests.Move(cube, 5f, false);
         UndoStateJobTests.Move(cube, 5f, true);
-        Assert.Equal(new Vector3(10f, 0f, 0f), cube.apyz().Min);
+        Assert.Equal(new Vector3(10f, 0f, 0f), cube.GetPrimaryBox().Min);
         int steps = SceneState.undoHistory.GetUndoCount();
 
         new UndoCommand().Run(new string[0]);
-        Assert.Equal(Vector3.Zero2, cube.apyz().Min);
+        Assert.Equal(Vector3.Zero2, cube.GetPrimaryBox().Min);
         Assert.Contains(model, SceneState.stlObjects);
         new UndoCommand().Run(new string[0]);
         Assert.DoesNotContain(model, SceneState.stlObjects);

@@ -60,6 +60,6 @@ public class UndoStateJobTests
         Move(cube, 5f, true);
         ToolbarClickJobTests4.ClickToolbar<RedoCommand>();
         Assert.DoesNotContain(model, SceneState.stlObjects);
-        Assert.Equal(new Vector3(10f, 0f, 0f), cube.apyz().Min);
+        Assert.Equal(new Vector3(10f, 0f, 0f), cube.GetPrimaryBox().Min);
     });
 }

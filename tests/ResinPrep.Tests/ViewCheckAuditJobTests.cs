@@ -48,7 +48,7 @@ public class ViewCheckAuditJobTests
             }));
 
             // The island model's pyramid hangs tip down to z 5 (its vertex normal points down); the cubes' lowest corners sit on flat bottoms.
-            var minima = (List<Vector3>)typeof(SliceAnalysisOverlay).GetField("zMinima", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(part.apys);
+            var minima = (List<Vector3>)typeof(SliceAnalysisOverlay).GetField("zMinima", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(part.AnalysisOverlay);
             Assert.Equal(new Vector3(42f, 2f, 5f), Assert.Single(minima));
         }) });
 }

@@ -46,7 +46,7 @@ public class ViewJobTests
         var importer = new ModelStlImporter(null, null, path);
         importer.Run(true);
         File.Delete(path);
-        importer.importedObjects[0].aqaa(importer.meshTriangles[0]);
+        importer.importedObjects[0].TraceSelection(importer.meshTriangles[0]);
         return importer.importedObjects.Single();
     }
 
@@ -125,10 +125,10 @@ public class ViewJobTests
             Assert.Empty(LoggerCallJobTests.AnsweredInBox(System.Windows.Forms.DialogResult.OK, () =>
             {
                 typeof(GenerationSettingsView).GetMethod("OnApply", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(page, new object[] { null, EventArgs.Empty });
-                for (int i = 0; i < 100 && part.apys == null; i++) { System.Windows.Forms.Application.DoEvents(); System.Threading.Thread.Sleep(50); }
+                for (int i = 0; i < 100 && part.AnalysisOverlay == null; i++) { System.Windows.Forms.Application.DoEvents(); System.Threading.Thread.Sleep(50); }
             }));
 
-            Assert.Equal(1, part.apys.GetIslandCount());
+            Assert.Equal(1, part.AnalysisOverlay.GetIslandCount());
         });
     }
 
@@ -403,13 +403,13 @@ public class ViewJobTests
         CommandRegistry.Current.Confirm();
         Assert.IsType<PlaceholderMode>(AppSettings.ActiveMode);
         Assert.False(command.IsVisible());
-        SupportPlan plan = cube.apyk.GetPlan();
+        SupportPlan plan = cube.Overlay.GetPlan();
         Assert.False(plan.IsSupport());
         Assert.Equal(new[] { 0, 1, 5 }, plan.GetFaceIndices().OrderBy(i => i));
         // The mode's end takes the pick steps off the stack (the view's CloseMenus): the plan is the one step left.
         Assert.Equal(1, AppSettings.UndoStack.GetCount());
         AppSettings.UndoStack.Undo();
-        Assert.Null(cube.apyk.GetPlan());
+        Assert.Null(cube.Overlay.GetPlan());
     });
 
     [Fact]
@@ -424,10 +424,10 @@ public class ViewJobTests
         // The button cancels the mode (CloseActiveContext); its end closes the panel and runs the panel's ProcessUndoRedo.
         Assert.IsType<PlaceholderMode>(AppSettings.ActiveMode);
         Assert.Null(AppHost.GetToolHost().PeekActiveTool());
-        Assert.Equal(9, cube.qwm().First().GetTriangleCount());
+        Assert.Equal(9, cube.GetMeshList().First().GetTriangleCount());
         Assert.Equal(1, AppSettings.UndoStack.GetCount());
         AppSettings.UndoStack.Undo();
-        Assert.Equal(12, cube.qwm().First().GetTriangleCount());
+        Assert.Equal(12, cube.GetMeshList().First().GetTriangleCount());
     });
 
     [Fact]

@@ -47,7 +47,7 @@ public class ViewReadyJobTests
             Assert.All(CommandRegistry.FileCommands.GetCommands(), c => Assert.True(c.IsEnabled()));
             // Ctrl+Left: the first of the tool host's four nudge chords, one unit towards minus X.
             CommandRunJobTests.Press(Keys.Control | Keys.Left);
-            Assert.Equal(new[] { -1f, 0f, 9f, 10f }, new[] { cube.apyz().Min.X, cube.apyz().Min.Y, cube.apyz().Max.X, cube.apyz().Max.Y }.Select(v => (float)Math.Round(v, 3)));
+            Assert.Equal(new[] { -1f, 0f, 9f, 10f }, new[] { cube.GetPrimaryBox().Min.X, cube.GetPrimaryBox().Min.Y, cube.GetPrimaryBox().Max.X, cube.GetPrimaryBox().Max.Y }.Select(v => (float)Math.Round(v, 3)));
             Assert.Equal(1, AppSettings.UndoStack.GetCount());
             Assert.All(CommandRegistry.FileCommands.GetCommands(), c => Assert.True(c.IsEnabled()));
         }

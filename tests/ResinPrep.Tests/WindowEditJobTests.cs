@@ -34,7 +34,7 @@ public class WindowEditJobTests
         System.Windows.Forms.Application.DoEvents();
         Assert.IsType<PlaceholderMode>(AppSettings.ActiveMode);
         // The id the view's pick buffer holds for the underside's first facet, and a ray up through it, as Container hands them.
-        WindowSupportConnectorJobTests.Click(cube.qwm().First().GetBaseIndexValue(), new Ray(new Vector3(-5f, -5f, -10f), new Vector3(0f, 0f, 1f)));
+        WindowSupportConnectorJobTests.Click(cube.GetMeshList().First().GetBaseIndexValue(), new Ray(new Vector3(-5f, -5f, -10f), new Vector3(0f, 0f, 1f)));
         Assert.True(cube.IsMarked());
         Assert.Equal(new[] { cube }, AppSettings.GetRegularModels());
     });

@@ -68,7 +68,7 @@ public class WindowFileJobTests
                 UntilTheJobHasEnded();
                 RenderContext opened = AppSettings.LoadedModels.Last();
                 Assert.NotSame(cube, opened);
-                Assert.Equal(12, Assert.Single(opened.qwm()).GetTriangles().Length);
+                Assert.Equal(12, Assert.Single(opened.GetMeshList()).GetTriangles().Length);
                 Assert.Equal(Centred, SceneJobTests.Box(opened));
                 AppSettings.LoadedModels.Remove(opened);
             }
@@ -93,7 +93,7 @@ public class WindowFileJobTests
             // The open dialog chooses the box; the replacing part's other name is asked about: yes, the part takes it.
             Assert.Equal(new[] { ResourceStrings2.mgi() }, LoggerCallJobTests.AnsweredInBox(DialogResult.Yes, () => { ToolbarClickJobTests4.ClickToolbar<ReplaceFileCommand>(); UntilTheJobHasEnded(); }));
             Assert.Same(cube, Assert.Single(AppSettings.LoadedModels));
-            Assert.Equal(Path.GetFileName(box), cube.aseg);
+            Assert.Equal(Path.GetFileName(box), cube.ModelName);
             Assert.Equal(new[] { -10f, -10f, 0f, 0f, 10f, 30f }, SceneJobTests.Box(cube));
             AppSettings.UndoStack.Undo();
             Assert.Equal(Centred, SceneJobTests.Box(cube));

@@ -13,7 +13,7 @@ public class WindowJoinSliceCurvesJobTests
 
     private static (int Layers, int Loops) Curves(RenderContext part)
     {
-        var layers = Assert.IsType<CurveGroup>(Assert.Single(part.qwm())).GetLayers();
+        var layers = Assert.IsType<CurveGroup>(Assert.Single(part.GetMeshList())).GetLayers();
         return (layers.Count, layers.Values.Sum(l => l.Count));
     }
 

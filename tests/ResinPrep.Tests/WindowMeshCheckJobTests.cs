@@ -31,7 +31,7 @@ public class WindowMeshCheckJobTests
             Assert.Empty(boxes);
             // Four naked edges round one planar hole, in one piece.
             Assert.Equal(new[] { "4", "1", "0", "0", "0", "0", "0", "0", "1" }, Counts());
-            Assert.Equal(10, cube.qwm().Sum(m => m.GetTriangles().Length));
+            Assert.Equal(10, cube.GetMeshList().Sum(m => m.GetTriangles().Length));
         }
         finally { AppHost.GetToolHost().CloseActiveTool(); }
     });

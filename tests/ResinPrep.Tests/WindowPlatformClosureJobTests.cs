@@ -30,7 +30,7 @@ public class WindowPlatformClosureJobTests
             PrinterJobTests.Click(Application.OpenForms.Cast<Form>().SelectMany(PrinterJobTests.Controls).OfType<ImageButton>().Single(b => b.Text == ResourceStrings2.mel()));
             // The panel's defaults, offset 2, wall 2, height 5: a rim on the plate round its outline grown by 2, 5 high.
             RenderContext rim = Assert.Single(AppSettings.LoadedModels, p => p != cube);
-            Assert.Equal(ItemKind3.Layer5, rim.apyv());
+            Assert.Equal(ItemKind3.Layer5, rim.GetMode());
             Assert.Equal(new[] { -22f, -22f, 0f, 22f, 22f, 5f }, SceneJobTests.Box(rim));
             Assert.Equal(40, Assert.Single(rim.GetMeshes()).GetTriangles().Length);
             Assert.Equal(steps + 1, AppSettings.UndoStack.GetCount());

@@ -32,7 +32,7 @@ public class WindowSupportConnectorJobTests
         {
             Click(beam.GetBaseIndexValue(), new Ray(new Vector3(20f, 5f, 4.415f), new Vector3(-1f, 0f, 0f)));
             Assert.Single(PickedSupportPoints.Get());
-            Click(cube.qwm().First().GetBaseIndexValue() + 1, new Ray(new Vector3(-4.3f, 3.7f, -10f), new Vector3(0f, 0f, 1f)));
+            Click(cube.GetMeshList().First().GetBaseIndexValue() + 1, new Ray(new Vector3(-4.3f, 3.7f, -10f), new Vector3(0f, 0f, 1f)));
         }));
         // The column split at a joint on its axis beside the pick, the part's pick a tip joined to the joint by a tip beam.
         Assert.Equal(new[] { "Object 5 5 8.08", "Foot 5 5 0.75", "Tip -4.3 3.7 8", "Joint 5 5 4.415" },

@@ -37,7 +37,7 @@ public class WindowSupportToolsJobTests
     [Fact]
     public void SupportRegionFromItsToolbarButtonMakesTheMarkedFacesOfTheSupportedCubeItsSupportRegion() => WithSupportedCube(cube =>
     {
-        Assert.Null(cube.apyk?.GetPlan());
+        Assert.Null(cube.Overlay?.GetPlan());
         Click<SupportRegionCommand>();
         Assert.IsType<GenerationRequest>(AppSettings.ActiveMode);
         // The two facets of the underside marked, as the view's face pick marks them, and the mode's apply.
@@ -45,12 +45,12 @@ public class WindowSupportToolsJobTests
         CommandRegistry.Current.Confirm();
         Assert.IsType<PlaceholderMode>(AppSettings.ActiveMode);
         // The region the support job takes (AutoSupportJob.ToGroup): supports only under these faces.
-        SupportPlan plan = cube.apyk.GetPlan();
+        SupportPlan plan = cube.Overlay.GetPlan();
         Assert.True(plan.IsSupport());
         Assert.Equal(new[] { 0, 1 }, plan.GetFaceIndices().OrderBy(i => i));
         Assert.Single(cube.GetChildren());
         AppSettings.UndoStack.Undo();
-        Assert.Null(cube.apyk.GetPlan());
+        Assert.Null(cube.Overlay.GetPlan());
     });
 
     [Fact]

@@ -84,8 +84,8 @@ public class WindowToolsAJobTests
         PrinterJobTests.Click(inputs.OfType<ImageButton>().Single(b => b.Text == ResourceStrings2.mel()));
         // The part above z = 10 (its 2 top facets and 12 pieces of the 8 cut side facets) and the one below, each moved half the
         // grid size (2.5 mm) off the plane.
-        string part = box.aseg + ResourceStrings.GetString(1582503020);
-        Assert.Equal(new[] { part + "1", part + "2" }, AppSettings.LoadedModels.Select(p => p.aseg));
+        string part = box.ModelName + ResourceStrings.GetString(1582503020);
+        Assert.Equal(new[] { part + "1", part + "2" }, AppSettings.LoadedModels.Select(p => p.ModelName));
         Assert.Equal(new[] { new[] { -5f, -10f, 12.5f, 5f, 10f, 32.5f }, new[] { -5f, -10f, -2.5f, 5f, 10f, 7.5f } }, AppSettings.LoadedModels.Select(SceneJobTests.Box));
         Assert.Equal(new[] { 14, 14 }, AppSettings.LoadedModels.Select(p => p.GetMeshes()[0].GetTriangleCount()));
         AppSettings.UndoStack.Undo();

@@ -8,7 +8,7 @@ using Xunit;
 [Collection(nameof(PrinterJobTests))]
 public class WindowToolsCJobTests
 {
-    private static int Triangles(RenderContext part) => part.qwm().Sum(m => m.GetTriangles().Length);
+    private static int Triangles(RenderContext part) => part.GetMeshList().Sum(m => m.GetTriangles().Length);
 
     // The STL opened in the shown window as its start argument opens it; the part the window lists.
     private static RenderContext OpenedAtStart(string stl)
@@ -61,7 +61,7 @@ public class WindowToolsCJobTests
         Assert.True(PanelControls().OfType<HoverCheckBox>().Single(c => c.Name == ResourceStrings.GetString(1582389556)).Checked);
         Assert.Empty(LoggerCallJobTests.AnsweredInBox(System.Windows.Forms.DialogResult.OK, Apply));
         // The cube, opened centred on the plate, keeps its 8 corners; every other vertex is the shell's (24296 facets less 20 %), 1 mm inside each face.
-        Mesh hollow = Assert.Single(cube.qwm());
+        Mesh hollow = Assert.Single(cube.GetMeshList());
         Assert.Equal(12 + 19436, Triangles(cube));
         var shell = hollow.GetWorldVertices().Where(p => Math.Abs(p.X) < 9.99f && Math.Abs(p.Y) < 9.99f && p.Z > 0.01f && p.Z < 19.99f).ToList();
         Assert.Equal(hollow.GetVertices().Length - 8, shell.Count);
@@ -80,14 +80,14 @@ public class WindowToolsCJobTests
         Assert.IsType<SmoothingPanel>(AppHost.GetToolHost().PeekActiveTool());
         // The brush over top facet 2 (corners 4, 5, 6), as the brush tool publishes the facets under it: each corner moves to
         // the mean of its neighbours (corner 4, at -10, -10, 20 on the centred cube, to the mean of 0, 3, 5, 6 and 7).
-        EventBus.Instance().Register(new CrpListWrapper(new System.Collections.Generic.List<Triangle> { cube.qwm().First().CreateFaceTriangle(2, cube.Id) }));
-        Vector3[] corners = cube.qwm().First().GetWorldVertices();
+        EventBus.Instance().Register(new CrpListWrapper(new System.Collections.Generic.List<Triangle> { cube.GetMeshList().First().CreateFaceTriangle(2, cube.Id) }));
+        Vector3[] corners = cube.GetMeshList().First().GetWorldVertices();
         Assert.Equal(new[] { -2f, 2f, 12f, 0f, -5f, 10f, 2f, -2f, 12f }, corners.Skip(4).Take(3).SelectMany(c => new[] { c.X, c.Y, c.Z }).Select(v => (float)Math.Round(v, 2)));
         // Corner 7 and the bottom still span the cube: its size and facets stay.
         Assert.Equal(new[] { -10f, -10f, 0f, 10f, 10f, 20f }, SceneJobTests.Box(cube));
         Assert.Equal(12, Triangles(cube));
         AppSettings.UndoStack.Undo();
-        Vector3 corner = cube.qwm().First().GetWorldVertices()[4];
+        Vector3 corner = cube.GetMeshList().First().GetWorldVertices()[4];
         Assert.Equal(new[] { -10f, -10f, 20f }, new[] { corner.X, corner.Y, corner.Z }.Select(v => (float)Math.Round(v, 2)));
     });
 

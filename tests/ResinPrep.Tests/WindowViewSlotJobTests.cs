@@ -8,7 +8,7 @@ using Xunit;
 [Collection(nameof(PrinterJobTests))]
 public class WindowViewSlotJobTests
 {
-    private static int Facets(RenderContext part) => part.qwm().Sum(m => m.GetTriangles().Length);
+    private static int Facets(RenderContext part) => part.GetMeshList().Sum(m => m.GetTriangles().Length);
 
     /// <summary>The file given as the start argument, opened as the window's start opens it, and selected.</summary>
     private static RenderContext OpenedAtStart(string file) => SliceJobTests.SelectedAtStart(file).Single();
@@ -17,7 +17,7 @@ public class WindowViewSlotJobTests
     public void JoinSupportsFromItsToolbarButtonJoinsTheOpenedCubesSelectedSupportsIntoItsMeshAsOneUndoStep() => SceneJobTests.InShownWindow(view =>
     {
         RenderContext cube = OpenedAtStart(BinaryStlBox.Write(new[] { 0f, 0f, 0f }, new[] { 20f, 20f, 20f }));
-        var colour = cube.qwm()[0].GetColor();
+        var colour = cube.GetMeshList()[0].GetColor();
         // Supports from the support panel's Generate (the cube stands on them 8 mm above the plate).
         WindowSupportDeleteJobTests.GenerateSupports(cube);
         AppHost.GetToolHost().CloseActiveTool();
@@ -39,8 +39,8 @@ public class WindowViewSlotJobTests
         int steps = AppSettings.UndoStack.GetCount();
         ToolbarClickJobTests4.ClickToolbar<JoinSupportsCommand2>();
         Assert.Empty(cube.GetChildren());
-        Assert.Equal(12 + supports, Assert.Single(cube.qwm()).GetTriangles().Length);
-        Assert.Equal(colour, cube.qwm()[0].GetColor());
+        Assert.Equal(12 + supports, Assert.Single(cube.GetMeshList()).GetTriangles().Length);
+        Assert.Equal(colour, cube.GetMeshList()[0].GetColor());
         Assert.Equal(new[] { -10.45f, -10.45f, 0f, 14f, 10.45f, 28f }, SceneJobTests.Box(cube));
         Assert.Equal(steps + 1, AppSettings.UndoStack.GetCount());
         AppSettings.UndoStack.Undo();
@@ -63,7 +63,7 @@ public class WindowViewSlotJobTests
             return false;
         });
         Assert.Equal(new[] { ResourceStrings2.LayerThicknessTitle() }, boxes);
-        Assert.IsType<CurveGroup>(Assert.Single(Assert.IsType<SlcDocument>(curves).qwm()));
+        Assert.IsType<CurveGroup>(Assert.Single(Assert.IsType<SlcDocument>(curves).GetMeshList()));
         Assert.Equal(new[] { 0f, 0f, 0f, 20f, 20f, 19.525f }, SceneJobTests.Box(curves));
         // The panel's run with the curves not kept and, for speed, the coarsest resolution (1 mm) and no mesh reduction; it ends with no box.
         ToolbarClickJobTests4.ClickToolbar<SliceCurvesToMeshCommand2>();

@@ -15,46 +15,26 @@ namespace FCore.objects
         private Vector3 originalSize;
 
         /// <summary>The meshes (paths) of the model.</summary>
-        public List<Mesh> qwm() => ((EditableObject)this).GetChildren();
+        public List<Mesh> GetMeshList() => ((EditableObject)this).GetChildren();
 
-        public List<Mesh> GetMeshes() => qwm();
+        public List<Mesh> GetMeshes() => GetMeshList();
 
-        public List<Mesh> Meshes() => qwm();
+        public List<Mesh> Meshes() => GetMeshList();
 
-        public string aseg { get => Name; set => Name = value; }
+        public string ModelName { get => Name; set => Name = value; }
 
         public string PartName => Name;
 
-        public bool aseh { get => Visible; set => Visible = value; }
+        public bool IsShown { get => Visible; set => Visible = value; }
 
-        public SupportData apyk { get => overlay; set => overlay = value; }
-
-        public float apyt() => GetBaseHeight();
-
-        public ItemKind3 apyv() => GetMode();
-
-        public void apyw(ItemKind3 value) => SetMode(value);
+        public SupportData Overlay { get => overlay; set => overlay = value; }
 
         public ItemKind3 GetKind() => GetMode();
-
-        public List<ChildItem> apyx() => GetChildren();
-
-        public BoundingBox apyz() => GetPrimaryBox();
-
-        public void apza(BoundingBox value) => SetPrimaryBox(value);
-
-        public BoundingBox apzb() => GetSecondaryBox();
-
-        public void apzc(BoundingBox value) => SetSecondaryBox(value);
-
-        public OctreeNode apzf() => GetTracer();
-
-        public RenderContext apzn() => Clone();
 
         /// <summary>
         /// Size the model had when it was loaded.
         /// </summary>
-        public void qwp(Vector3 size) => originalSize = size;
+        public void SetOriginalSize(Vector3 size) => originalSize = size;
 
         public Vector3 GetOriginalSize() => originalSize;
 
@@ -78,7 +58,7 @@ namespace FCore.objects
 
         public BoundingBox Bounds() => GetPrimaryBox();
 
-        public List<Mesh> Models() => qwm();
+        public List<Mesh> Models() => GetMeshList();
 
         public bool IsEnable => Visible;
 
@@ -93,7 +73,7 @@ namespace FCore.objects
         /// <summary>Uploads the meshes again on the next draw.</summary>
         public void RebuildBuffers()
         {
-            foreach (Mesh mesh in qwm())
+            foreach (Mesh mesh in GetMeshList())
                 mesh.Finish();
         }
 
@@ -115,43 +95,11 @@ namespace FCore.objects
 
         public void OnFinished() => ResetTracer(true);
 
-        // Obfuscated accessors after the tracer (apzf), in the order of RenderContext's methods.
-        public bool apzh() => IsTracing();
-
-        public bool apzj() => IsInverted();
-
-        public void apzy() => RebuildTracerDefaultAsync();
-
-        public void apzz(Vector3[] points) => RebuildTracerAsync(points);
-
-        public void aqaa(Vector3[] points) => TraceSelection(points);
-
-        public void aqab(bool runAsync) => ResetTracer(runAsync);
-
-        public void aqaf(List<FLinkedCopy> linkedCopies) => RegenerateIds(linkedCopies);
-
-        public SupportBatch aqag(bool history, bool omitConnectors) => ExtractChildren(history, omitConnectors);
-
-        public void aqah() => ResetPathStates();
-
-        public void aqaj(float h) => AdjustHeight(h);
-
-        public void aqak() => ResetOrientation();
-
-        public void aqal(Matrix4 transform) => ApplyBrushToAll(transform);
-
-        public List<List<Vector2>> aqap(bool useSecondaryBox, bool applyRaft, out bool failed, out float pixelSize, int resolution)
+        public List<List<Vector2>> GetBaseOutline(bool useSecondaryBox, bool applyRaft, out bool failed, out float pixelSize, int resolution)
             => BuildContours(useSecondaryBox, applyRaft, out failed, out pixelSize, resolution);
 
-        public Vector3[] aqas(float factor, bool keepBelowThreshold, float threshold) => ResolveCollisions(factor, keepBelowThreshold, threshold);
-
-        public void aqat(Vector3[] points) => ApplyPoints(points);
-
-        /// <summary>Marked (selected) models, as ChildItem.qwu.</summary>
-        public bool qwu() => IsMarked();
-
         /// <summary>The slice analysis overlay of the model.</summary>
-        public SliceAnalysisOverlay apys { get => sliceAnalysis; set => sliceAnalysis = value; }
+        public SliceAnalysisOverlay AnalysisOverlay { get => sliceAnalysis; set => sliceAnalysis = value; }
 
         public SliceAnalysisOverlay Analysis { get => sliceAnalysis; set => sliceAnalysis = value; }
 
@@ -172,7 +120,7 @@ namespace FCore.objects
         public bool Enabled => Visible;
 
         // Base-object names the callers use on models, as ChildItem.Members gives them.
-        public List<Mesh> __na64aab93d5907b41fe034df2() => qwm();
+        public List<Mesh> __na64aab93d5907b41fe034df2() => GetMeshList();
 
         public Vector3 __nafba07bd32e277b56eec890f() => GetAverageSize();
 
@@ -185,9 +133,9 @@ namespace FCore.objects
         public void __n645155cbbbef783e24280429(float margin, bool recenter, int copies, bool useSecondaryBox) => FitToView(margin, recenter, copies, useSecondaryBox);
 
         /// <summary>Vertices of the model's own meshes (PlyExporter adds the children's itself).</summary>
-        public int GetVertexCount() => qwm().Sum(mesh => mesh.GetVertexCount());
+        public int GetVertexCount() => GetMeshList().Sum(mesh => mesh.GetVertexCount());
 
-        public int GetTriangleCount() => qwm().Sum(mesh => mesh.CountTriangles());
+        public int GetTriangleCount() => GetMeshList().Sum(mesh => mesh.CountTriangles());
 
         /// <summary>The ray-hit octree of the model, built if missing.</summary>
         public OctreeNode GetCollider() => GetTracer();
