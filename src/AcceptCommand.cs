@@ -17,7 +17,7 @@ internal sealed class AcceptCommand : ComputeTask, IComputeJob, IDisposable
     /// Every record is paired with every item. Progress runs to records × items, so 3 records and 4
     /// items report 12 steps.
     /// </summary>
-    protected override void __ne04cd95bd36a9583f1adfd33()
+    protected override void DoWork()
     {
         this.GetContext()(ResourceStrings2.kzm(), 0, 10, string.Empty);
         int num = 0;

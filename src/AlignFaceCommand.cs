@@ -17,23 +17,23 @@ internal sealed class AlignFaceCommand : CommandBase
         AssignItemType(typeof(cld));
         AssignCategory(ResourceStrings2.mey());
     }
-    public override string __na0691aff49f81f8ef09e4692()
+    public override string GetCode()
     {
         return ResourceStrings2.kms();
     }
-    public override string __n2f613f4dfeabb1b45565e8fc()
+    public override string GetDescriptionText()
     {
         return ResourceStrings2.kmt();
     }
-    protected override void __n2aedca268e4cb7350a3a5d84(EventArgs a)
+    protected override void OnChangedCore(EventArgs a)
     {
-        base.__n2aedca268e4cb7350a3a5d84(a);
+        base.OnChangedCore(a);
         var areaSelectionDialog = new abo(ResourceStrings2.kmu(), new Action<DocumentLoadedArgs>(ApplyAlign), new Action(CancelAlign), true);
         areaSelectionDialog.SetHoverHandler(new Action<bxj>(DrawPreview));
         if (AppSettings.SetTool(areaSelectionDialog, false))
         {
-            __n3cd63ec957c7d2b9ffecc001(true);
-            __n79c4d23fc99238796477da36(true);
+            SetIsEnabled(true);
+            SetIsVisible(true);
         }
     }
     public void DrawPreview(bxj preview)
@@ -51,7 +51,7 @@ internal sealed class AlignFaceCommand : CommandBase
     }
     public void CancelAlign()
     {
-        __n79c4d23fc99238796477da36(false);
+        SetIsVisible(false);
     }
     public void ApplyAlign(DocumentLoadedArgs selector)
     {

@@ -24,21 +24,21 @@ sealed internal class AlignFacesCommand : CommandBase
     }
     public override string Code() => ResourceStrings2.lwb();
 
-    public override string __n2f613f4dfeabb1b45565e8fc() => ResourceStrings2.lwc();
+    public override string GetDescriptionText() => ResourceStrings2.lwc();
     protected override void OnChanged(EventArgs e)
     {
         base.OnChanged(e);
         // The grid is toggled on for the duration of the command only when the settings hide it.
         if (AppSettings.GetSettings().ShowPixelGrid == false)
         {
-            CommandRegistry.PixelGrid.__n8eedb0eec2ff9e9ac325f17d();
+            CommandRegistry.PixelGrid.PerformClick();
             WasInvisible = true;
         }
         CallbackItem _tFillPolygon = new CallbackItem(ResourceStrings2.lwd(), ApplyAlignment, OnCancel, true);
         _tFillPolygon.SetSelectionHandler(Preview);
         if (AppSettings.SetTool(_tFillPolygon, false))
         {
-            __n3cd63ec957c7d2b9ffecc001(true);
+            SetIsEnabled(true);
             IsVisible(true);
         }
     }
@@ -60,7 +60,7 @@ sealed internal class AlignFacesCommand : CommandBase
         if (WasInvisible)
         {
             WasInvisible = false;
-            CommandRegistry.PixelGrid.__n8eedb0eec2ff9e9ac325f17d();
+            CommandRegistry.PixelGrid.PerformClick();
         }
     }
     /// <summary>
@@ -90,7 +90,7 @@ sealed internal class AlignFacesCommand : CommandBase
         if (WasInvisible)
         {
             WasInvisible = false;
-            CommandRegistry.PixelGrid.__n8eedb0eec2ff9e9ac325f17d();
+            CommandRegistry.PixelGrid.PerformClick();
         }
     }
     /// <summary>
@@ -387,7 +387,7 @@ sealed internal class ToolbarCustomizer : ChartViewBase
     {
         commands = d;
         BuildLayout();
-        a.__n4c16ffcab53be51c17b256c4(a.__na0691aff49f81f8ef09e4692() + ResourceStrings.GetString(1582503029) + AppSettings.currentVersion.ToString() + ResourceStrings.GetString(1582499342));
+        a.SetHeaderText(a.GetHeaderText() + ResourceStrings.GetString(1582503029) + AppSettings.currentVersion.ToString() + ResourceStrings.GetString(1582499342));
         settings = ViewS;
         // Each toggle is inverted individually, so a mixed selection stays mixed rather than
         // becoming all on.
@@ -494,7 +494,7 @@ sealed internal class CheckRequest : BackgroundTask, IComputeJob, IDisposable
     /// Progress restarts at 0 for each model and jumps from 40 to 80 around FindNearbyPairs. Models
     /// without a child mesh, and meshes that are not FaceMesh, are passed over without any report.
     /// </summary>
-    protected override void __ne04cd95bd36a9583f1adfd33()
+    protected override void DoWork()
     {
         foreach (RenderContext model in models)
         {

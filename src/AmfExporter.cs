@@ -21,7 +21,7 @@ internal sealed class AmfExporter : FileScanBase {
 
     private void SetVertexOffset(int value) { vertexOffset = value; }
 
-    protected override void __ne04cd95bd36a9583f1adfd33() {
+    protected override void DoWork() {
         if (string.IsNullOrEmpty(GetSourcePath())) {
             throw new ArgumentNullException(ResourceStrings.GetString(1582406624));
         }

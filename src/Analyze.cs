@@ -533,7 +533,7 @@ internal sealed class MachineViewModel : PersistentControl
 
     protected override void BuildLayout()
     {
-        m_u_board = AppStartup.Controls.__n810bb1237953201fc64a07fe();
+        m_u_board = AppStartup.Controls.CreatePropertyGrid();
         BuildShortLayout();
         Owner.AddItems(new IPersistable[] { m_u_board, tableLayout });
     }

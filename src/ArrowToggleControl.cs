@@ -53,7 +53,7 @@ internal sealed class ArrowToggleControl : LayoutElement
         this.isDirty = false;
     }
 
-    public override void __n3834b1840bbaf66500118dee()
+    public override void DrawContent()
     {
         // Rendering is lazy: the bitmap is rebuilt only when the control is marked dirty.
         if (this.isDirty)
@@ -200,7 +200,7 @@ internal sealed class ArrowToggleControl : LayoutElement
         return false;
     }
 
-    public override bool __nceae7c0d6baae9490795a12a(FCore.fservices.KeyService.FKey key)
+    public override bool ProcessKey(FCore.fservices.KeyService.FKey key)
     {
         return false;
     }

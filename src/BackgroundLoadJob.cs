@@ -23,7 +23,7 @@ internal sealed class BackgroundLoadJob : ComputeTask
 		}
 	}
 
-	protected override void __ne04cd95bd36a9583f1adfd33()
+	protected override void DoWork()
 	{
 		options = DataOptions.CreateFromFile(filePath, isFolder);
 		if (options == null)

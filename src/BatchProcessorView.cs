@@ -20,7 +20,7 @@ internal sealed class BatchProcessorView : CommandBase
         return ResourceStrings2.kqj();
     }
     [System.Runtime.CompilerServices.SpecialName]
-    public override string __n2f613f4dfeabb1b45565e8fc()
+    public override string GetDescriptionText()
     {
         return ResourceStrings2.kqk();
     }

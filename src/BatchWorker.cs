@@ -22,7 +22,7 @@ internal sealed class BatchWorker : ContextBase, IProgressReporter, IDisposable
 	/// </summary>
 	protected override void Execute()
 	{
-		__nebbec013976c680a33b3696c()(LocalizedStrings.LocalizedText2032496387(), 0, 10, string.Empty);
+		GetContext()(LocalizedStrings.LocalizedText2032496387(), 0, 10, string.Empty);
 		ExportBatch batch = new ExportBatch(lattice);
 		int num = layers.Count;
 		int num2 = 0;
@@ -38,7 +38,7 @@ internal sealed class BatchWorker : ContextBase, IProgressReporter, IDisposable
 			// progress still advances.
 			lattice?.SplitLattice(ref layer.Mode, splitOption, batch.Parts, batch.Supports, batch.Bases);
 			num2++;
-			__nebbec013976c680a33b3696c()(LocalizedStrings.LocalizedText2333() + EncodedStringTable.LookupString(-2032513257) + num2 + EncodedStringTable.LookupString(-2032513870) + num, num2, num, string.Empty);
+			GetContext()(LocalizedStrings.LocalizedText2333() + EncodedStringTable.LookupString(-2032513257) + num2 + EncodedStringTable.LookupString(-2032513870) + num, num2, num, string.Empty);
 		}
 		isRunning = false;
 		Context(StopRequested, batch, null);

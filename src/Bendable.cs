@@ -1164,11 +1164,11 @@ internal partial class Bendable : ChildItem, IModelProvider
         float stressValue = 0;
         foreach (var point in Nodes().Where(o => o.IsEnabled()))
         {
-            stressValue += point.GetMesh().__n3d0ace173ceb39903f1bedf1();
+            stressValue += point.GetMesh().ComputeVolume();
         }
         foreach (var line in Segments().Where(o => o.GetActive()))
         {
-            stressValue += line.GetShape().__n3d0ace173ceb39903f1bedf1();
+            stressValue += line.GetShape().ComputeVolume();
         }
         return stressValue;
     }

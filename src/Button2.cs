@@ -41,11 +41,11 @@ public static class Button2Extensions
 
     public static void AddClicked(this Button2 button, EventHandler handler) => button.add_Activated(handler);
 
-    public static void __nbae67104dd7e78dffd5a9ea9(this Button2 button, EventHandler handler) => button.add_Activated(handler);
+    public static void AddActivatedHandler(this Button2 button, EventHandler handler) => button.add_Activated(handler);
 
     /// <summary>Enables or disables the button.</summary>
-    public static void __nb4a11f3bdbaa528e322282c4(this Button2 button, bool enabled) => button.SetActive(enabled);
+    public static void SetButtonEnabled(this Button2 button, bool enabled) => button.SetActive(enabled);
 
     /// <summary>Shows or hides the button.</summary>
-    public static void __n2372f629bb626197b4661359(this Button2 button, bool visible) => button.SetVisible(visible);
+    public static void SetButtonVisible(this Button2 button, bool visible) => button.SetVisible(visible);
 }

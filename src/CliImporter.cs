@@ -48,7 +48,7 @@ internal sealed class CliImporter : ModelImporter
 
     private void SetLayerModel(LayerModel2 value) { _cli = value; }
 
-    protected override void __ne04cd95bd36a9583f1adfd33()
+    protected override void DoWork()
     {
         using (Stream fileStream = File.OpenRead(GetFilePath()))
         {

@@ -13,19 +13,19 @@ using SkiaSharp;
 internal interface Clipboard
 {
     /// <summary>Puts text on the system clipboard.</summary>
-    void __n083e4c6a710b2de6e339f7d6(string text);
+    void CopyToClipboard(string text);
 
     /// <summary>Paths of the files (programs) registered for the given file type.</summary>
     IEnumerable<string> GetFilePaths(string fileType);
 
     /// <summary>The same list as GetFilePaths.</summary>
-    List<string> __n3fb3d19cf4bca011553c2ec6(string fileType);
+    List<string> ListFilePaths(string fileType);
 
     /// <summary>The icon of a file, or null when it has none.</summary>
     SKBitmap GetBitmapFromFile(string path);
 
     /// <summary>The icon of a program file (as GetBitmapFromFile).</summary>
-    SKBitmap __n25dded10b3679c895f63242d(string path);
+    SKBitmap GetProgramIcon(string path);
 
     /// <summary>An image read from a file path, or null.</summary>
     SKBitmap LoadBitmap(string path);
@@ -37,7 +37,7 @@ internal interface Clipboard
     string GetSliceFormatWarning(SliceFormat format);
 
     /// <summary>The same note as GetSliceFormatWarning.</summary>
-    string __n851edcceb99187cf03b7be61(SliceFormat format);
+    string GetSliceFormatNotice(SliceFormat format);
 
     /// <summary>True when the platform's local services (such as the local mesh repair) can run.</summary>
     bool IsAvailable();

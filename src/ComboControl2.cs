@@ -24,7 +24,7 @@ public interface ComboControl2 : IPersistable
 /// </summary>
 public static class ComboControl2Extensions
 {
-    public static int __n1f2b120265942db3a7518696(this ComboControl2 combo) => combo.GetCurrentIndex();
+    public static int GetSelectionIndex(this ComboControl2 combo) => combo.GetCurrentIndex();
 
     public static int GetSelectedIndex(this ComboControl2 combo) => combo.GetCurrentIndex();
 
@@ -38,11 +38,11 @@ public static class ComboControl2Extensions
 
     public static void SetNewIndex(this ComboControl2 combo, int index) => combo.SetCurrentIndex(index);
 
-    public static void __n67076121250795b167f658fc(this ComboControl2 combo, int index) => combo.SetCurrentIndex(index);
+    public static void SetSelectionIndex(this ComboControl2 combo, int index) => combo.SetCurrentIndex(index);
 
-    public static void __n26a28b0d570b30947e11bef0(this ComboControl2 combo, List<string> names) => combo.SetItems(names);
+    public static void SetItemNames(this ComboControl2 combo, List<string> names) => combo.SetItems(names);
 
-    public static void __nf9c1d290eb997857c4a07b28(this ComboControl2 combo, EventHandler handler) => combo.AddSelectedIndexChanged(handler);
+    public static void AddIndexChangedHandler(this ComboControl2 combo, EventHandler handler) => combo.AddSelectedIndexChanged(handler);
 
     public static void AddSelectionChanged(this ComboControl2 combo, EventHandler handler) => combo.AddSelectedIndexChanged(handler);
 

@@ -95,15 +95,11 @@ public abstract partial class CommandBase
 
     public void SetAvailable(bool value) => IsSelected(value);
 
-    public void __n96eddc89df60fbedf7124ad3(bool value) => IsSelected(value);
-
     /// <summary>
     /// Pinned commands go on the normal toolbars (ToolHostController.BuildToolbars); the flag is
     /// the collapsed flag, true by default, that nothing else reads.
     /// </summary>
     public bool IsPinned() => GetIsCollapsed();
-
-    public void __nb705886059e41814b3c05015(bool value) => SetIsCollapsed(value);
 
     /// <summary>Toggle commands: checked is the selected state.</summary>
     public void SetToggleChecked(bool value) => IsSelected(value);
@@ -136,18 +132,18 @@ public abstract partial class CommandBase
 
     /// <summary>RemoveFacesCommand's names for the two states the other mode commands set after opening their mode
     /// (__n3cd63ec957c7d2b9ffecc001, __n79c4d23fc99238796477da36).</summary>
-    protected void SetModelChanging(bool value) => __n3cd63ec957c7d2b9ffecc001(value);
+    protected void SetModelChanging(bool value) => SetIsEnabled(value);
 
     /// <summary>The state the mode commands set after opening their mode (__n3cd63ec957c7d2b9ffecc001), under OrientToFaceTool2's name.</summary>
-    protected void ActivateDuringDraw(bool value) => __n3cd63ec957c7d2b9ffecc001(value);
+    protected void ActivateDuringDraw(bool value) => SetIsEnabled(value);
 
-    protected void SetBusy(bool value) => __n79c4d23fc99238796477da36(value);
+    protected void SetBusy(bool value) => SetIsVisible(value);
 
     /// <summary>MeshSmoothCommand's name for the first of those states (__n3cd63ec957c7d2b9ffecc001).</summary>
-    protected void CanModify(bool value) => __n3cd63ec957c7d2b9ffecc001(value);
+    protected void CanModify(bool value) => SetIsEnabled(value);
 
     /// <summary>PlaneCutCommand2's name for the same state.</summary>
-    protected void SetActive(bool value) => __n3cd63ec957c7d2b9ffecc001(value);
+    protected void SetActive(bool value) => SetIsEnabled(value);
 
     /// <summary>Shows the command's panel on its node (AddEntry), under RemoveFacesCommand's name.</summary>
     protected void UndoRedo(IPreviewProvider panel, ISceneNode node) => AddEntry(panel, node);

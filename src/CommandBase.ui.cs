@@ -26,6 +26,4 @@ public abstract partial class CommandBase
 
 public abstract partial class CommandBase
 {
-    /// <summary>The type of item the command works on (ItemType), as the settings panels ask for it.</summary>
-    public System.Type __nfaafa8794197997235541d8a() => ItemType();
 }

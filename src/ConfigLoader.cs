@@ -442,7 +442,7 @@ internal static class ConfigLoader
             // So does the registry's exit (the toolbar's and the window's close), as FileWorkflow.PostExportResult runs it.
             if (CommandRegistry.Exit.IsSaveConfirmed)
             {
-                CommandRegistry.Exit.__n8eedb0eec2ff9e9ac325f17d(EventArgs.Empty);
+                CommandRegistry.Exit.PerformClick(EventArgs.Empty);
             }
             // An export the Stl link asked for is handed to its program.
             if (AppHost.lse is StlLinkTool link && link.exportReady)

@@ -22,13 +22,13 @@ public static class ConfigurationSessionExtensions
 
     public static bool IsOpen(this ConfigurationSession dialog) => dialog.ShowFolderDialog();
 
-    public static bool __n4c206a22275a16e424d0fcb1(this ConfigurationSession dialog) => dialog.ShowFolderDialog();
+    public static bool PickFolder(this ConfigurationSession dialog) => dialog.ShowFolderDialog();
 
     public static string GetPath(this ConfigurationSession dialog) => dialog.GetSelectedPath();
 
     public static string GetSelectedFolder(this ConfigurationSession dialog) => dialog.GetSelectedPath();
 
-    public static string __nd19d696bd0e97ae5f8bae0b6(this ConfigurationSession dialog) => dialog.GetSelectedPath();
+    public static string GetChosenFolder(this ConfigurationSession dialog) => dialog.GetSelectedPath();
 
     public static void SetInitialFolder(this ConfigurationSession dialog, string path) => dialog.SetSelectedPath(path);
 }

@@ -34,6 +34,4 @@ public abstract class ContextBase : BackgroundJob
     public LogCallback GetProgressCallback() => GetContext();
 
     public LogCallback GetProgressReporter() => GetContext();
-
-    public LogCallback __nebbec013976c680a33b3696c() => GetContext();
 }

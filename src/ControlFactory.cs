@@ -83,14 +83,14 @@ internal static class ControlFactoryExtensions
 
     public static CheckBoxInput CreateBValueToggle(this ControlFactory f, string name, string text, bool isChecked = false, string hint = "") => f.CreateTextItem(name, text, isChecked, hint);
 
-    public static CheckBoxInput __n04a4de75c303f9d2cb522849(this ControlFactory f, string name, string text, bool isChecked = false, string hint = "") => f.CreateTextItem(name, text, isChecked, hint);
+    public static CheckBoxInput CreateCheckBoxInput(this ControlFactory f, string name, string text, bool isChecked = false, string hint = "") => f.CreateTextItem(name, text, isChecked, hint);
 
     // Whole-number boxes.
     public static DecimalBox CreateIntBox(this ControlFactory f, string name, int value = 1, int minimum = 0, int maximum = 5, int step = 1, string unit = "-", string description = "") => f.CreateIntSlider(name, value, minimum, maximum, step, unit, description);
 
     public static DecimalBox CreateIntUValueNumeric(this ControlFactory f, string name, int value = 1, int minimum = 0, int maximum = 5, int step = 1, string unit = "-", string description = "") => f.CreateIntSlider(name, value, minimum, maximum, step, unit, description);
 
-    public static DecimalBox __n1322c1075eb784ddf816ba4f(this ControlFactory f, string name, int value = 1, int minimum = 0, int maximum = 5, int step = 1, string unit = "-", string description = "") => f.CreateIntSlider(name, value, minimum, maximum, step, unit, description);
+    public static DecimalBox CreateDecimalBox(this ControlFactory f, string name, int value = 1, int minimum = 0, int maximum = 5, int step = 1, string unit = "-", string description = "") => f.CreateIntSlider(name, value, minimum, maximum, step, unit, description);
 
     // Sliders with a number field.
     public static ComboControl CreateCombo(this ControlFactory f, string name, int value, int minimum, int maximum, int step, string unit, bool showValue, string description) => f.CreatePercentSlider(name, value, minimum, maximum, step, unit, showValue, description);
@@ -106,7 +106,7 @@ internal static class ControlFactoryExtensions
 
     public static ComboControl2 CreateComboBox(this ControlFactory f, string name, EventHandler onChanged, List<string> items) => f.CreateListSelector(name, onChanged, items);
 
-    public static ComboControl2 __nae187b28eae090922b5cd7d6(this ControlFactory f, string name, EventHandler onChanged, List<string> items) => f.CreateListSelector(name, onChanged, items);
+    public static ComboControl2 CreateDropDownList(this ControlFactory f, string name, EventHandler onChanged, List<string> items) => f.CreateListSelector(name, onChanged, items);
 
     public static ComboControl2 CreateEditorCombobox(this ControlFactory f, string name, EventHandler onChanged, Type enumType) => f.CreateTypeSelector(name, onChanged, enumType);
 
@@ -123,7 +123,7 @@ internal static class ControlFactoryExtensions
 
     public static IFloatSettings FAddFloatBox(this ControlFactory f, string name, float value = 1f, float minimum = 0f, float maximum = 5f, float step = 0.1f, string unit = "-", string description = "") => f.CreateSlider(name, value, minimum, maximum, step, unit, description);
 
-    public static IFloatSettings __n8d7f8d0d6f0c5a6b2802373a(this ControlFactory f, string name, float value = 1f, float minimum = 0f, float maximum = 5f, float step = 0.1f, string unit = "-", string description = "") => f.CreateSlider(name, value, minimum, maximum, step, unit, description);
+    public static IFloatSettings CreateFloatSlider(this ControlFactory f, string name, float value = 1f, float minimum = 0f, float maximum = 5f, float step = 0.1f, string unit = "-", string description = "") => f.CreateSlider(name, value, minimum, maximum, step, unit, description);
 
     // Rows and tables of controls.
     public static IFrameSettings CreateFrame(this ControlFactory f, List<IPersistable> children = null) => f.CreateRuleSet(children);
@@ -140,7 +140,7 @@ internal static class ControlFactoryExtensions
 
     public static IFrameSettings FAddThinListView(this ControlFactory f, List<IPersistable> children = null) => f.CreateRuleSet(children);
 
-    public static IFrameSettings __na1c7044b4a00e0f0ca7b21f4(this ControlFactory f, List<IPersistable> children = null) => f.CreateRuleSet(children);
+    public static IFrameSettings CreateFormRow(this ControlFactory f, List<IPersistable> children = null) => f.CreateRuleSet(children);
 
     // Titled groups.
     public static LabelControl CreateLabel(this ControlFactory f, string name, List<IPersistable> children) => f.CreateGroup(name, children);
@@ -157,7 +157,7 @@ internal static class ControlFactoryExtensions
 
     public static LabelControl FAddDialogPanel(this ControlFactory f, string name, List<IPersistable> children = null) => f.CreateGroup(name, children);
 
-    public static LabelControl __na11ea41e9b8b397e3670c099(this ControlFactory f, string name, List<IPersistable> children = null) => f.CreateGroup(name, children);
+    public static LabelControl CreateGroupPanel(this ControlFactory f, string name, List<IPersistable> children = null) => f.CreateGroup(name, children);
 
     // Text labels.
     public static INamedColorItem CreateTextItem(this ControlFactory f, string text) => f.CreateLabel(text);
@@ -172,7 +172,7 @@ internal static class ControlFactoryExtensions
 
     public static INamedColorItem FAddFTListViewWithLabels(this ControlFactory f, string text) => f.CreateLabel(text);
 
-    public static INamedColorItem __n5354fd647353a2ead26ecbd9(this ControlFactory f, string text) => f.CreateLabel(text);
+    public static INamedColorItem CreateLabelItem(this ControlFactory f, string text) => f.CreateLabel(text);
 
     // Named text options.
     public static IOptionItem CreateOption(this ControlFactory f, string name, string description = "") => f.CreateNamedItem(name, description);
@@ -189,7 +189,7 @@ internal static class ControlFactoryExtensions
 
     public static IOptionItem CreateTextBox(this ControlFactory f, string name, string text = "") => f.CreateNamedItem(name, text);
 
-    public static IOptionItem __nf445431352f0fd657795d378(this ControlFactory f, string name, string description = "") => f.CreateNamedItem(name, description);
+    public static IOptionItem CreateNamedOption(this ControlFactory f, string name, string description = "") => f.CreateNamedItem(name, description);
 
     // Image boxes.
     public static ColorBrush CreateIcon(this ControlFactory f, int width = 16, int height = 16, SKBitmap image = null, EventHandler onClick = null, object tag = null) => f.CreateImageBox(width, height, image, onClick, tag);
@@ -202,25 +202,25 @@ internal static class ControlFactoryExtensions
 
     public static ColorBrush CreateImageElement(this ControlFactory f, int width = 16, int height = 16, SKBitmap image = null, EventHandler onClick = null, object tag = null) => f.CreateImageBox(width, height, image, onClick, tag);
 
-    public static ColorBrush __neeea842b1e790c0e703631fa(this ControlFactory f, int width = 16, int height = 16, SKBitmap image = null, EventHandler onClick = null, object tag = null) => f.CreateImageBox(width, height, image, onClick, tag);
+    public static ColorBrush CreateClickableImage(this ControlFactory f, int width = 16, int height = 16, SKBitmap image = null, EventHandler onClick = null, object tag = null) => f.CreateImageBox(width, height, image, onClick, tag);
 
     // Radio groups.
     public static ExportModeSource CreateOptionSwitch(this ControlFactory f, string name, EventHandler onChanged, List<string> items, List<SKBitmap> images = null) => f.CreateImageList(name, onChanged, items, images);
 
-    public static ExportModeSource __nfa46222017fd249f9527444e(this ControlFactory f, string name, EventHandler onChanged, List<string> items, List<SKBitmap> images = null) => f.CreateImageList(name, onChanged, items, images);
+    public static ExportModeSource CreateRadioGroup(this ControlFactory f, string name, EventHandler onChanged, List<string> items, List<SKBitmap> images = null) => f.CreateImageList(name, onChanged, items, images);
 
     // Other controls.
-    public static Button2 __nae62da8d568eb2908369316a(this ControlFactory f, EventHandler onClick, string text = "", SKBitmap icon = null) => f.CreateButton(onClick, text, icon);
+    public static Button2 CreatePushButton(this ControlFactory f, EventHandler onClick, string text = "", SKBitmap icon = null) => f.CreateButton(onClick, text, icon);
 
     public static IColorTarget CreateColorPicker(this ControlFactory f, string name, SKColor color, bool allowAlpha = false) => f.CreateColorItem(name, color, allowAlpha);
 
     public static ProgressBar CreateProgressBar(this ControlFactory f) => f.CreateSpacer();
 
-    public static ProgressBar __n94f8e339fe8d99b690aa45d2(this ControlFactory f) => f.CreateSpacer();
+    public static ProgressBar CreateProgressSpacer(this ControlFactory f) => f.CreateSpacer();
 
     public static ChartSeries CreateChart(this ControlFactory f) => f.CreateSeparatorItem();
 
-    public static ChartSeries __n7060e314650e15ff529d05de(this ControlFactory f) => f.CreateSeparatorItem();
+    public static ChartSeries CreateContainerPanel(this ControlFactory f) => f.CreateSeparatorItem();
 
     public static ToolbarService CreateSidePanel(this ControlFactory f, int height) => f.CreateScrollPanel(height);
 
@@ -230,13 +230,13 @@ internal static class ControlFactoryExtensions
 
     public static IEventSource CreateItemView(this ControlFactory f) => f.CreateEmptyItem();
 
-    public static IEventSource __n810bb1237953201fc64a07fe(this ControlFactory f) => f.CreateEmptyItem();
+    public static IEventSource CreatePropertyGrid(this ControlFactory f) => f.CreateEmptyItem();
 
     public static IListItemHost CreateListHost(this ControlFactory f, int itemSize) => f.CreateCountItem(itemSize);
 
     public static IListItemHost CreateListView(this ControlFactory f, int itemSize) => f.CreateCountItem(itemSize);
 
-    public static ITreeSelection __ndf4bf1ca9e217b8f74694d9b(this ControlFactory f) => f.CreateStatusItem();
+    public static ITreeSelection CreateFolderTree(this ControlFactory f) => f.CreateStatusItem();
 
-    public static System.Windows.Forms.TextBox __n9cd201d687479652bd7ea5c3(this ControlFactory f, string[] lines) => f.CreateStringList(lines);
+    public static System.Windows.Forms.TextBox CreateStringListBox(this ControlFactory f, string[] lines) => f.CreateStringList(lines);
 }

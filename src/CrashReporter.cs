@@ -39,7 +39,7 @@ internal sealed partial class CrashReporter : PanelBase
 
     public IFrameSettings CancelCommand = (IFrameSettings)AppStartup.notifier.CreateRuleSet(null);
 
-    public ProgressBar ProgressBar = (ProgressBar)AppStartup.notifier.__n94f8e339fe8d99b690aa45d2();
+    public ProgressBar ProgressBar = (ProgressBar)AppStartup.notifier.CreateProgressSpacer();
 
     public INamedColorItem ProgressLabel = (INamedColorItem)AppStartup.notifier.CreateLabel(EncodedStringTable.LookupString(-2032513257));
 
@@ -68,7 +68,7 @@ internal sealed partial class CrashReporter : PanelBase
         {
             CrashReporter.lastException = this.EventArgs.Exception;
             AppStartup.GetProfileStore().StatusLabel.SetTitle(CrashReporter.lastException.Message);
-            AppStartup.GetProfileStore().SaveButton.__n2372f629bb626197b4661359(AppStartup.isStarted);
+            AppStartup.GetProfileStore().SaveButton.SetButtonVisible(AppStartup.isStarted);
             AppStartup.GetProfileStore().__n4c206a22275a16e424d0fcb1();
         }
     }
@@ -111,7 +111,7 @@ internal sealed partial class CrashReporter : PanelBase
         this.InitializeLayout();
         // ClearAndClose runs on every path: nothing to report, no file chosen, a successful write,
         // or a caught failure. So the panel always closes after Save.
-        this.SaveButton.__nbae67104dd7e78dffd5a9ea9(delegate (object sender, EventArgs e)
+        this.SaveButton.AddActivatedHandler(delegate (object sender, EventArgs e)
         {
             if (CrashReporter.lastException != null)
             {
@@ -152,8 +152,8 @@ internal sealed partial class CrashReporter : PanelBase
             }
             this.ClearAndClose();
         });
-        this.DismissButton.__nbae67104dd7e78dffd5a9ea9(new EventHandler(this.OnDismissClick));
-        this.SendButton.__nbae67104dd7e78dffd5a9ea9(new EventHandler(this.OnSendClick));
+        this.DismissButton.AddActivatedHandler(new EventHandler(this.OnDismissClick));
+        this.SendButton.AddActivatedHandler(new EventHandler(this.OnSendClick));
         this.SetButtonsEnabled(true);
     }
 
@@ -179,7 +179,7 @@ internal sealed partial class CrashReporter : PanelBase
                     return;
                 }
                 AppStartup.GetProfileStore().StatusLabel.SetTitle(CrashReporter.lastException.Message);
-                AppStartup.GetProfileStore().SaveButton.__n2372f629bb626197b4661359(AppStartup.isStarted);
+                AppStartup.GetProfileStore().SaveButton.SetButtonVisible(AppStartup.isStarted);
                 AppStartup.GetProfileStore().__n4c206a22275a16e424d0fcb1();
             };
             CrashReporter.ExceptionHandlerHolder.PendingHandler = action;
@@ -263,9 +263,9 @@ internal sealed partial class CrashReporter : PanelBase
     /// </summary>
     public void SetButtonsEnabled(bool enabled)
     {
-        this.DismissButton.__nb4a11f3bdbaa528e322282c4(enabled);
-        this.SaveButton.__nb4a11f3bdbaa528e322282c4(enabled);
-        this.SendButton.__nb4a11f3bdbaa528e322282c4(enabled);
+        this.DismissButton.SetButtonEnabled(enabled);
+        this.SaveButton.SetButtonEnabled(enabled);
+        this.SendButton.SetButtonEnabled(enabled);
         this.ProgressBar.__n2372f629bb626197b4661359(!enabled);
         this.ProgressLabel.__n2372f629bb626197b4661359(!enabled);
     }
@@ -281,7 +281,7 @@ internal sealed partial class CrashReporter : PanelBase
     private void ClearAndClose()
     {
         CrashReporter.lastException = null;
-        LanguageControl.__nf25c88b56e2ef12be5193aed();
+        LanguageControl.CloseWindow();
     }
 
     /// <summary>

@@ -19,14 +19,14 @@ internal sealed partial class CrossSupport2 : CommandBase
 	public override string Code() => ResourceStrings2.kwt();
 
 	[SpecialName]
-	public override string __n2f613f4dfeabb1b45565e8fc() => ResourceStrings2.kwu();
+	public override string GetDescriptionText() => ResourceStrings2.kwu();
 
 	protected override void OnChanged(EventArgs e)
 	{
 		base.OnChanged(e);
 		if (AppSettings.SetTool(new BatchSpawner(ResourceStrings2.kwt(), new Action(BuildCrossSupports), new Action(Cancel), true, 0, false), false))
 		{
-			__n3cd63ec957c7d2b9ffecc001(true);
+			SetIsEnabled(true);
 			IsVisible(true);
 			ISceneNode node = AppHost.Locator.__n015a69a70f1aebcacad00a7a(ResourceStrings.GetString(1582550688), true);
 			var editor = new AttachedSettingsEditor(node, true, AppSettings.GetSupportProfile().SupportCrossSettings, false);

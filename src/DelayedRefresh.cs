@@ -9,7 +9,7 @@ internal sealed class DelayedRefresh : ChartViewBase
 		internal void BringWindowToFront(object sender, global::System.EventArgs e)
 		{
 			window.FBringToFront();
-			window.__n50190e07d43949cdc715bd92(true);
+			window.SetTopMost(true);
 		}
 	}
 

@@ -12,8 +12,8 @@ using System.Linq;
         {
             this.SetCategory(EncodedStringTable.LookupString(-2032478342));
             this.SetDescription(EncodedStringTable.LookupString(-2032478342));
-            this.__n09ccaa8d69285215973080cb(FKey.F3 | FKey.F7 | FKey.OemBackslash | FKey.Control);
-            this.__n96eddc89df60fbedf7124ad3(true);
+            this.AssignShortcut(FKey.F3 | FKey.F7 | FKey.OemBackslash | FKey.Control);
+            this.IsSelected(true);
             this.SetElementType(typeof(SymbolDrawing));
             this.SetHelpText(LocalizedStrings.LocalizedText2032478363());
         }

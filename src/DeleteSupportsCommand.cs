@@ -20,7 +20,7 @@ sealed class DeleteSupportsCommand2 : CommandBase3
         return ResourceStrings2.kyq();
     }
 
-    public override string __n2f613f4dfeabb1b45565e8fc() {
+    public override string GetDescriptionText() {
         return ResourceStrings2.kyq();
     }
 

@@ -40,7 +40,7 @@ internal sealed class DiagnosticsPanel : TreeCommandBase
 		settingsFrame.ApplyValues(LocalizedStrings.LocalizedText293());
 		settingsFrame.ApplyValues(modulesText);
 		// The frame is handed over only after every item has been added.
-		GetResource().__n725c32992e22cf990a197f78(settingsFrame);
+		GetResource().AddControls(settingsFrame);
 	}
 	/// <summary>
 	/// Copies whatever text OnDeactivate last put into the item's title.
@@ -82,8 +82,8 @@ internal sealed class DiagnosticsPanel : TreeCommandBase
 	{
 		// The checkbox is loaded from the stored setting, and IsReady writes it back.
 		logGlErrorsCheckBox.__n0502c28f35d7b616c15d2fc7(SceneState.GetSettings().LogOpenGLErrors);
-		copyInfoButton.__nbae67104dd7e78dffd5a9ea9(OnCopyInfoClick);
-		copyExtensionsButton.__nbae67104dd7e78dffd5a9ea9(OnCopyExtensionsClick);
+		copyInfoButton.AddActivatedHandler(OnCopyInfoClick);
+		copyExtensionsButton.AddActivatedHandler(OnCopyExtensionsClick);
 		// The title is reset from the main window text on every call, so the lines appended below
 		// do not pile up.
 		infoText.SetTitle(AppStartup.GetMainWindow().SceneView.GetStatusText());

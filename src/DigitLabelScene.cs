@@ -10,7 +10,7 @@ internal sealed class DigitLabelScene : CommandBase
     {
         AssignLabel(ResourceStrings.GetString(1582490197));
         AssignTooltip(ResourceStrings.GetString(1582490197));
-        __n58e0553f635037be4d8081c3(true);
+        IsLocked(true);
         ShowOnToolbar = true;
     }
     [System.Runtime.CompilerServices.SpecialName]
@@ -19,7 +19,7 @@ internal sealed class DigitLabelScene : CommandBase
         return ResourceStrings.GetString(1582490197);
     }
     [System.Runtime.CompilerServices.SpecialName]
-    public override string __n2f613f4dfeabb1b45565e8fc()
+    public override string GetDescriptionText()
     {
         return ResourceStrings.GetString(1582490197);
     }

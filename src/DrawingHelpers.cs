@@ -493,7 +493,7 @@ internal static class DrawingHelpers
             List<string> splitWords = new List<string>();
             foreach (var inputstr in input)
             {
-                var str = ColorPalette.FontHandler?.__n940068a9709517c969b89883(inputstr);
+                var str = ColorPalette.FontHandler?.Words(inputstr);
                 splitWords.AddRange(str);
             }
             input = splitWords.ToArray();

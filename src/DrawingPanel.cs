@@ -61,7 +61,7 @@ internal sealed class DrawingPanel : SettingsPanelBase
 
     private void OnDocumentLoaded(DocumentLoadedArgs myEventArgs)
     {
-        CommandRegistry.Deselect.__n8eedb0eec2ff9e9ac325f17d(EventArgs.Empty);
+        CommandRegistry.Deselect.PerformClick(EventArgs.Empty);
         CommandRegistry.PartSelection.ClearSelectionMasks(new List<RenderContext>() { myEventArgs.Model });
         LoadModel(myEventArgs.Model);
         __n78dd573e308160cefd5fb3a9();
@@ -106,7 +106,7 @@ internal sealed class DrawingPanel : SettingsPanelBase
         stlIDs.Clear();
         stl = null;
         names.__n49bd77805b73deabe7c1d383(string.Empty);
-        CommandRegistry.Deselect.__n8eedb0eec2ff9e9ac325f17d();
+        CommandRegistry.Deselect.PerformClick();
         EventBus.Instance().Register(new ChangedMessage(true, false, false, true, false, true));
     }
 

@@ -19,13 +19,13 @@ internal sealed class PixelAlignCommand :
 
   public override string Code() => ResourceStrings2.kpa();
 
-  public override string __n2f613f4dfeabb1b45565e8fc() => ResourceStrings2.kpb();
+  public override string GetDescriptionText() => ResourceStrings2.kpb();
 
   protected override void OnChanged(EventArgs a)
   {
     base.OnChanged(a);
     if (!AppSettings.GetSettings().ShowPixelGrid)
-      CommandRegistry.PixelGrid.__n8eedb0eec2ff9e9ac325f17d();
+      CommandRegistry.PixelGrid.PerformClick();
     if (!AppHost.ajpy().peh<PixelAlignPage>())
       return;
     ISceneNode node = AppHost.Locator.__n015a69a70f1aebcacad00a7a(ResourceStrings.GetString(1582529145), false);
@@ -80,7 +80,7 @@ internal sealed class JobExportCommand : CommandBase
 
   public override string Code() => ResourceStrings2.lep();
 
-  public override string __n2f613f4dfeabb1b45565e8fc() => ResourceStrings2.lep();
+  public override string GetDescriptionText() => ResourceStrings2.lep();
 
   protected override void OnChanged(EventArgs a)
   {

@@ -177,9 +177,9 @@ public abstract partial class ElementContext : DataOptions
 
     // ---- DataOptions steps, passed on to the names the subclasses override ----
 
-    public override void ApplyLayers(List<Layer> layers) => __n25344fafd2d523a18ca5bd28(layers);
+    public override void ApplyLayers(List<Layer> layers) => ConvertLayers(layers);
 
-    public virtual void __n25344fafd2d523a18ca5bd28(List<Layer> slices) => Slices_Convert(slices);
+    public virtual void ConvertLayers(List<Layer> slices) => Slices_Convert(slices);
 
     public virtual void Slices_Convert(List<Layer> slices) => FillLayers(slices);
 
@@ -203,9 +203,9 @@ public abstract partial class ElementContext : DataOptions
     }
 
     public override void RunHandlers(List<HandlerBase> handlers, List<LayerSetting> settings, bool value, System.Func<bool> cancel)
-        => __naccc72b8a5919683f007bc50(handlers, settings, value, cancel);
+        => RenderLayers(handlers, settings, value, cancel);
 
-    public virtual void __naccc72b8a5919683f007bc50(List<HandlerBase> handlers, List<LayerSetting> layerSettings, bool writeOutput, System.Func<bool> isCancelled)
+    public virtual void RenderLayers(List<HandlerBase> handlers, List<LayerSetting> layerSettings, bool writeOutput, System.Func<bool> isCancelled)
         => ExportSlices(handlers, layerSettings, writeOutput, isCancelled);
 
     public virtual void ExportSlices(List<HandlerBase> handlers, List<LayerSetting> layerSettings, bool writeOutput, System.Func<bool> isCancelled)

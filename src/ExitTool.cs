@@ -10,7 +10,7 @@ internal sealed class ExitTool : ElementBase2
     {
         SetCategory(EncodedStringTable.LookupString(-2032478698));
         SetDescription(EncodedStringTable.LookupString(-2032478698));
-        __n09ccaa8d69285215973080cb(KeyService.FKey.Escape | KeyService.FKey.F3 | KeyService.FKey.Alt);
+        AssignShortcut(KeyService.FKey.Escape | KeyService.FKey.F3 | KeyService.FKey.Alt);
         SetPreview(true);
         SetSortOrder(0);
         SetElementType(typeof(CrossPreview));

@@ -133,11 +133,11 @@ public abstract partial class BackgroundTask : IComputeJob, IDisposable
 
     protected virtual void Execute()
     {
-        __ne04cd95bd36a9583f1adfd33();
+        DoWork();
     }
 
     // Execute under the name many tasks override.
-    protected virtual void __ne04cd95bd36a9583f1adfd33()
+    protected virtual void DoWork()
     {
     }
 

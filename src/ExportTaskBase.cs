@@ -46,12 +46,6 @@ public abstract class ExportTaskBase : PrintJob
 
     protected string HeightString() => GetSliceFileName();
 
-    /// <summary>Empties or creates the job folder before writing.</summary>
-    protected void __nf57e1109b3dcde20f59f4f17() => PrepareDirectory();
-
-    /// <summary>Writes the export files and archive after the layers.</summary>
-    protected void __n994380f3e7ac33432bdb7d85() => FinishExport();
-
     // ---- slices ----
 
     public override void ApplySlices(List<BuildLayer> layers) => LoadItems(layers);
@@ -95,10 +89,10 @@ public abstract class ExportTaskBase : PrintJob
 
     // ---- export ----
 
-    public override void Export(System.Func<bool> isCancelled) => __ndde41cd73b8b5e370fb5cd96(isCancelled);
+    public override void Export(System.Func<bool> isCancelled) => ExportJob(isCancelled);
 
     /// <summary>Writes the job; the default writes every slice into the job folder.</summary>
-    public virtual void __ndde41cd73b8b5e370fb5cd96(System.Func<bool> cancel) => base.Export(cancel);
+    public virtual void ExportJob(System.Func<bool> cancel) => base.Export(cancel);
 
     public override bool TryCreateDirectory() => OutputExists();
 
@@ -152,15 +146,15 @@ public abstract class ExportTaskBase : PrintJob
 
     protected int GetCurrentSlice() => currentSlice;
 
-    public override JobDescriptor GetJobDescriptor() => __n072b8fc1736deef7d0ac0649();
+    public override JobDescriptor GetJobDescriptor() => CreateJobDescriptor();
 
     /// <summary>Pixel statistics of the selected layer; these jobs have no raster, so they are empty.</summary>
-    public virtual JobDescriptor __n072b8fc1736deef7d0ac0649() => new JobDescriptor();
+    public virtual JobDescriptor CreateJobDescriptor() => new JobDescriptor();
 
-    public override void Reset() => __n0d77eebadd43114df3d5c2d6();
+    public override void Reset() => OnReset();
 
     /// <summary>Forgets the selected layers and their resolutions.</summary>
-    public virtual void __n0d77eebadd43114df3d5c2d6()
+    public virtual void OnReset()
     {
         selectedLayers.Clear();
         layerResolutions.Clear();

@@ -16,7 +16,7 @@ internal sealed class ExtrudeHolesCommand2 : CommandBase
         return ResourceStrings2.lgj();
     }
 
-    public override string __n2f613f4dfeabb1b45565e8fc()
+    public override string GetDescriptionText()
     {
         return ResourceStrings2.lgk();
     }

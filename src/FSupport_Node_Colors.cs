@@ -231,7 +231,7 @@ sealed partial class ReservoirSettingsPage : CommandBase
     /// <summary>
     /// Returns the same code as Code().
     /// </summary>
-    public override string __n2f613f4dfeabb1b45565e8fc()
+    public override string GetDescriptionText()
     {
         return ResourceStrings2.myc();
     }
@@ -244,7 +244,7 @@ sealed partial class ReservoirSettingsPage : CommandBase
         // callback, and it undoes the IsVisible(true) set here.
         if (AppSettings.SetTool(new BatchSpawner(ResourceStrings2.myc(), StartReservoirEditing, ResetReservoirState, false, 2, false), false))
         {
-            __n3cd63ec957c7d2b9ffecc001(true);
+            SetIsEnabled(true);
             IsVisible(true);
 
             ISceneNode sceneNode_ = AppHost.Locator.__n015a69a70f1aebcacad00a7a(ResourceStrings.GetString(1582550688), true);

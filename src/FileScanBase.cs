@@ -171,14 +171,14 @@ internal abstract class FileScanBase : BackgroundTask
             {
                 if (includeObjects)
                 {
-                    size += stl.__na64aab93d5907b41fe034df2().Sum(mesh => mesh.__n0365f160b514bef6077548a6());
+                    size += stl.__na64aab93d5907b41fe034df2().Sum(mesh => mesh.CountTriangles());
                     count++;
                 }
                 if (includeChildren)
                 {
                     foreach (ChildItem child in stl.GetChildren())
                     {
-                        size += child.__na64aab93d5907b41fe034df2().Sum(mesh => mesh.__n0365f160b514bef6077548a6());
+                        size += child.__na64aab93d5907b41fe034df2().Sum(mesh => mesh.CountTriangles());
                         count++;
                     }
                 }
@@ -193,14 +193,14 @@ internal abstract class FileScanBase : BackgroundTask
                 RenderContext stl = copy.GetLinkedObject();
                 if (includeObjects)
                 {
-                    size += stl.__na64aab93d5907b41fe034df2().Sum(mesh => mesh.__n0365f160b514bef6077548a6());
+                    size += stl.__na64aab93d5907b41fe034df2().Sum(mesh => mesh.CountTriangles());
                     count++;
                 }
                 if (includeChildren)
                 {
                     foreach (ChildItem child in stl.GetChildren())
                     {
-                        size += child.__na64aab93d5907b41fe034df2().Sum(mesh => mesh.__n0365f160b514bef6077548a6());
+                        size += child.__na64aab93d5907b41fe034df2().Sum(mesh => mesh.CountTriangles());
                         count++;
                     }
                 }

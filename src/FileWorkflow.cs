@@ -54,8 +54,8 @@ internal static class FileWorkflow
 			ActiveWork.SetBasePath(args[1]);
 			ActiveWork.SetResourceFolder(args[3]);
 			ActiveWork.SetIsInitialized(args.Length == 5);
-			CommandRegistry.Save.__ne3734057dc1e124996d03783(false);
-			CommandRegistry.SaveAs.__ne3734057dc1e124996d03783(false);
+			CommandRegistry.Save.SetCommandEnabled(false);
+			CommandRegistry.SaveAs.SetCommandEnabled(false);
 			return;
 		}
 		for (int i = 0; i < args.Length; i++)
@@ -130,7 +130,7 @@ internal static class FileWorkflow
 		// down instead of started.
 		if (AppSettings.GetActiveView() == null)
 		{
-			CommandRegistry.Deselect.__n8eedb0eec2ff9e9ac325f17d();
+			CommandRegistry.Deselect.PerformClick();
 		}
 		FileInfo fileInfo = new FileInfo(path);
 		// The extension is lower-cased and its dots removed, so "Model.PLY" gives "ply" for both
@@ -508,7 +508,7 @@ internal static class FileWorkflow
 			}
 			if (CommandRegistry.Exit.IsSaveConfirmed)
 			{
-				CommandRegistry.Exit.__n8eedb0eec2ff9e9ac325f17d(EventArgs.Empty);
+				CommandRegistry.Exit.PerformClick(EventArgs.Empty);
 			}
 			if (CommandRegistry.StlLink.IsExportPending)
 			{

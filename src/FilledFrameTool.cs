@@ -9,7 +9,7 @@ internal sealed class FilledFrameTool : ToolBase2
         SetCategory(EncodedStringTable.LookupString(-2032484730));
         SetDescription(EncodedStringTable.LookupString(-2032484730));
         SetElementType(typeof(CenteredIconOverlay));
-        __n09ccaa8d69285215973080cb(KeyService.FKey.F7);
+        SetToolShortcut(KeyService.FKey.F7);
     }
     
     public override string GetDisplayName()

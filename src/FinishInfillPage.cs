@@ -64,7 +64,7 @@ internal sealed class FinishInfillPage : IPresenter {
                 SupportBatch batch = (SupportBatch)target;
                 AppSettings.UndoStack.Push(batch, false);
                 if (_followUpToggle.IsChecked()) {
-                    CommandRegistry.TransparentMode.__n8eedb0eec2ff9e9ac325f17d();
+                    CommandRegistry.TransparentMode.PerformClick();
                 }
                 if (AppSettings.GetSettings().FinishInfillShowTip) {
                     InfoDialog dialog = new InfoDialog(AppHost.Images.GetImage(ResourceStrings.GetString(1582382765), true), string.Concat(ResourceStrings2.TipText(), ResourceStrings.GetString(1582503739), ResourceStrings2.TipTextDetail()), ResourceStrings2.TipTitle(), TypeHelper.GetIcon(typeof(DialGraphicDrawing), default(System.Nullable<int>)));

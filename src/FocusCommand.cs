@@ -18,7 +18,7 @@ sealed class FocusCommand2 : CommandBase
         return ResourceStrings2.lij();
     }
 
-    public override string __n2f613f4dfeabb1b45565e8fc() {
+    public override string GetDescriptionText() {
         return ResourceStrings2.lij();
     }
 
@@ -33,7 +33,7 @@ sealed class FocusCommand2 : CommandBase
 
     public void ApplyFocus(RenderContext item)
     {
-        CommandRegistry.Deselect.__n8eedb0eec2ff9e9ac325f17d(new FileOpenedEventArgs());
+        CommandRegistry.Deselect.PerformClick(new FileOpenedEventArgs());
         // When item has aseh set and more than one model is active, every other model and linked
         // copy is cleared. When it is the only active one, they are all set again, undoing an
         // earlier focus.

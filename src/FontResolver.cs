@@ -16,7 +16,4 @@ internal abstract class FontResolver
     {
         return SplitStatements(text);
     }
-
-    /// <summary>The pieces of one word (older name of Words).</summary>
-    public List<string> __n940068a9709517c969b89883(string text) => Words(text);
 }

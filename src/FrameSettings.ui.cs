@@ -7,7 +7,7 @@ internal static class FrameSettingsUiNames
     public static void ApplyValues(this IFrameSettings frame, params object[] cells) => frame.ApplyValues(cells);
 
     /// <summary>Puts the controls on the command's page.</summary>
-    public static void __n725c32992e22cf990a197f78(this IToolItem page, List<IPersistable> controls) => page.AddItems(controls);
+    public static void AddControls(this IToolItem page, List<IPersistable> controls) => page.AddItems(controls);
 
-    public static void __n725c32992e22cf990a197f78(this IToolItem page, IPersistable control) => page.AddItems(new IPersistable[] { control });
+    public static void AddControls(this IToolItem page, IPersistable control) => page.AddItems(new IPersistable[] { control });
 }

@@ -70,9 +70,9 @@ internal sealed class GCodeExportPage : PanelBase
         var keywords = GcodeTemplate.ReservedNames.ToList();
         keywords.AddRange(extraKeywords);
         // Each editor gets its own array from ToArray, so no two editors share one keyword array.
-        startGCodeBox = AppStartup.Controls.__n9cd201d687479652bd7ea5c3(keywords.ToArray());
-        layerGCodeBox = AppStartup.Controls.__n9cd201d687479652bd7ea5c3(keywords.ToArray());
-        endGCodeBox = AppStartup.Controls.__n9cd201d687479652bd7ea5c3(keywords.ToArray());
+        startGCodeBox = AppStartup.Controls.CreateStringListBox(keywords.ToArray());
+        layerGCodeBox = AppStartup.Controls.CreateStringListBox(keywords.ToArray());
+        endGCodeBox = AppStartup.Controls.CreateStringListBox(keywords.ToArray());
         // The column shares in each SetValues call add up to 100.
         mainLayout.SetValues(new float[] { 80f, 20.0f });
         fileSettingsLayout.SetValues(new float[] { 30f, 70.0f });

@@ -38,7 +38,7 @@ internal sealed class GcodeExporter : ExportTaskBase
         }
     }
 
-    public override void __ndde41cd73b8b5e370fb5cd96(Func<bool> cancel)
+    public override void ExportJob(Func<bool> cancel)
     {
         // With no layers the export returns before either setup or teardown call runs.
         if (Slices.Count == 0)
@@ -46,11 +46,11 @@ internal sealed class GcodeExporter : ExportTaskBase
             return;
         }
 
-        __nf57e1109b3dcde20f59f4f17();
+        PrepareDirectory();
         // The file name is expanded from the first layer's pattern only.
         string filePath = Path + FileSystemHelper.GetSeparator() + Slices[0].ExpandFilenamePattern(GetSliceFileName(), this) + EncodedStringTable.LookupString(-2032650155);
         new ModelExporter2(null, null, filePath, Slices).StartTimer(true);
-        __n994380f3e7ac33432bdb7d85();
+        FinishExport();
     }
 
     protected override void OnProgress(int progress)

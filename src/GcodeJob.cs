@@ -54,17 +54,17 @@ internal sealed class GcodeJob : ExportTaskBase
 			}
 		}
 
-		public override void __ndde41cd73b8b5e370fb5cd96(Func<bool> cancel)
+		public override void ExportJob(Func<bool> cancel)
 		{
 			// With no segments, nothing is exported.
 			if (Slices.Count == 0)
 				return;
-			__nf57e1109b3dcde20f59f4f17();
+			PrepareDirectory();
 			// Path is base name, separator, then the machine's G-code filename; with "/" as
 			// separator, job and out.gcode give job/out.gcode.
 			string text = Path + FileSystemHelper.GetSeparator() + GetGcodePath();
 			new SlaGCodeExporter(null, null, text, Slices).StartTimer(true);
-			__n994380f3e7ac33432bdb7d85();
+			FinishExport();
 		}
 
 		protected override void SetProgress(int progress)

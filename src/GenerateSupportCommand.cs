@@ -16,28 +16,28 @@ internal sealed class GenerateSupportCommand : CommandBase3
         SetIsDirty(true);
         AssignCategory(ResourceStrings2.klz());
     }
-    public override string __na0691aff49f81f8ef09e4692()
+    public override string GetCode()
     {
         return ResourceStrings2.kmm();
     }
-    public override string __n2f613f4dfeabb1b45565e8fc()
+    public override string GetDescriptionText()
     {
         return ResourceStrings2.kmm();
     }
-    protected override void __n2aedca268e4cb7350a3a5d84(EventArgs a)
+    protected override void OnChangedCore(EventArgs a)
     {
-        base.__n2aedca268e4cb7350a3a5d84(a);
+        base.OnChangedCore(a);
         if (AppSettings.SetTool(new GenerationRequest(GenerationMode.Selecting, new Action(CancelSupport), new Action(GenerateSupport)), false))
         {
-            __n3cd63ec957c7d2b9ffecc001(true);
-            __n79c4d23fc99238796477da36(true);
+            SetIsEnabled(true);
+            SetIsVisible(true);
             AppHost.ajpy().pem();
         }
 
     }
     public void CancelSupport()
     {
-        __n79c4d23fc99238796477da36(false);
+        SetIsVisible(false);
     }
     public void GenerateSupport()
     {

@@ -29,7 +29,7 @@ internal sealed class HelpGenerator : CommandBase
         // Configure the menu item
         AssignLabel(ResourceStrings.GetString(1582553777));
         AssignTooltip(ResourceStrings.GetString(1582553777));
-        __n09ccaa8d69285215973080cb(FKey.F1 | FKey.Control);
+        AssignShortcut(FKey.F1 | FKey.Control);
         AssignItemType(typeof(EditorTool));
         AssignCategory(ResourceStrings2.llj());
     }
@@ -39,7 +39,7 @@ internal sealed class HelpGenerator : CommandBase
         return ResourceStrings2.llk();
     }
 
-    public override string __n2f613f4dfeabb1b45565e8fc()
+    public override string GetDescriptionText()
     {
         return ResourceStrings2.llk();
     }
@@ -297,13 +297,13 @@ internal sealed class HelpGenerator : CommandBase
                     var uiInstance = CommandRegistry.CollectAllCommands().Where(a => a.GetType().Equals(type)).FirstOrDefault();
                     if (uiInstance != null && uiInstance.IsVisible())
                     {
-                        var icon = uiInstance.__nccf2f40c843548150b329749(16);
+                        var icon = uiInstance.GetPreviewImage(16);
                         if (icon is not null)
                             topAttribute.Image = icon;
 
                         topAttribute.Name = uiInstance.Title();
-                        if (uiInstance.__n7d217df9f1cdb17b11b91b83() != FKey.None)
-                            topAttribute.Tag = EnumText.ToDisplayString(uiInstance.__n7d217df9f1cdb17b11b91b83());
+                        if (uiInstance.Shortcut() != FKey.None)
+                            topAttribute.Tag = EnumText.ToDisplayString(uiInstance.Shortcut());
 
                         attributes.Add(topAttribute);
                     }
@@ -415,9 +415,9 @@ internal sealed class HelpGenerator : CommandBase
 
         foreach (var ui in uis)
         {
-            if (ui.__n7d217df9f1cdb17b11b91b83() != FKey.None)
+            if (ui.Shortcut() != FKey.None)
             {
-                descriptions = descriptions + EnumText.ToDisplayString(ui.__n7d217df9f1cdb17b11b91b83()) + ResourceStrings.GetString(1582370086) + ui.Title() + Environment.NewLine;
+                descriptions = descriptions + EnumText.ToDisplayString(ui.Shortcut()) + ResourceStrings.GetString(1582370086) + ui.Title() + Environment.NewLine;
                 oneHadUiName = true;
             }
         }

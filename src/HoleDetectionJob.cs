@@ -113,7 +113,7 @@ internal sealed class HoleDetectionJob : ContextBase, IProgressReporter, IDispos
             Fit(source, grid, triangleHoleIds, normals, weights, angles);
             result.Add(grid);
             done++;
-            __nebbec013976c680a33b3696c()?.Invoke(LocalizedStrings.LocalizedText2032496387(), done, picked.Count, string.Empty);
+            GetContext()?.Invoke(LocalizedStrings.LocalizedText2032496387(), done, picked.Count, string.Empty);
         }
         isRunning = false;
         Context(StopRequested, result, null);

@@ -157,8 +157,8 @@ internal abstract class IPresenter : SettingsPanelBase
     protected virtual void InitializeContent() { }
     protected virtual void UpdateState() { }
     protected virtual void RefreshState() { }
-    protected virtual void __n4dd8aa05b8004472b2074318() { }
-    protected virtual void __n9b295d7ee629a6a7f3852e4b() { }
+    protected virtual void HookEvents() { }
+    protected virtual void CreateControls() { }
     protected virtual void OnSubmit(object sender, EventArgs e) { }
     protected virtual void OnApply(object sender, EventArgs e) { }
     protected virtual void OnConfirm(object sender, EventArgs e) { }
@@ -166,7 +166,7 @@ internal abstract class IPresenter : SettingsPanelBase
     protected virtual void OnSaveRequested(object sender, EventArgs e) { }
     protected virtual void StartSliceJob(object sender, EventArgs e) { }
     protected virtual void HandleAction(object sender, EventArgs e) { }
-    protected virtual void __na4e28ff34e7b47559758dfe3(object sender, EventArgs e) { }
+    protected virtual void OnStartOrStop(object sender, EventArgs e) { }
     protected virtual void SetEnabled(bool enabled) { }
     protected virtual void SetEnabledState(bool enabled) { }
     protected virtual void SetControlsEnabled(bool enabled) { }
@@ -174,5 +174,5 @@ internal abstract class IPresenter : SettingsPanelBase
     protected virtual void ApplyVisibility(bool enabled) { }
     protected virtual void ApplyEnabledState(bool enabled) { }
     protected virtual void OnEnabledChanged(bool enabled) { }
-    protected virtual void __n21cfb6e929753bc7bf75d074(bool enabled) { }
+    protected virtual void SetPanelEnabled(bool enabled) { }
 }

@@ -10,5 +10,5 @@ internal static class PrintMachineUiNames
     public static bool IsClosing(this IPrintMachine window) => window is System.Windows.Forms.Form form && (form.IsDisposed || form.Disposing);
 
     /// <summary>Closes the window once a choice is made (Remove).</summary>
-    public static void __n811fc59a15fb6c8d2f147696(this IPrintMachine window) => window.Remove();
+    public static void RemoveWindow(this IPrintMachine window) => window.Remove();
 }

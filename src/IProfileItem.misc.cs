@@ -4,6 +4,6 @@ public static class IProfileItemDescriptionExtensions
     /// <summary>The command's description (CommandBase's own text); other items give their title.</summary>
     public static string __n2f613f4dfeabb1b45565e8fc(this IProfileItem item)
     {
-        return item is CommandBase command ? command.__n2f613f4dfeabb1b45565e8fc() : item.Title();
+        return item is CommandBase command ? command.GetDescriptionText() : item.Title();
     }
 }

@@ -74,11 +74,6 @@ public partial class ImageHolder : GlTexture, System.IDisposable
         Suspend();
     }
 
-    public void __nc60d3e66b15456faa0e990f5()
-    {
-        Suspend();
-    }
-
     public void Dispose()
     {
         Suspend();

@@ -30,7 +30,7 @@ internal sealed class ImportJob : BackgroundTask, IComputeJob, IDisposable
 		this.repairMeshes = repairMeshes;
 	}
 
-	protected override void __ne04cd95bd36a9583f1adfd33()
+	protected override void DoWork()
 	{
 		SupportBatch batch = new SupportBatch();
 		List<RenderContext> list = new List<RenderContext>();

@@ -48,7 +48,7 @@ internal sealed class ImportMagicsSupportsCommand : ElementBase2
                 this.supportsImported = true;
                 // Hands the values to the thin-support import, which the file import reads, and runs it.
                 (CommandRegistry.ThinSupportImport.SupportsImported, CommandRegistry.ThinSupportImport.SupportFilesSuffix, CommandRegistry.ThinSupportImport.SupportFilesThickness) = (supportsImported, supportFilesSuffix, supportFilesThickness);
-                CommandRegistry.ImportFile.__n8eedb0eec2ff9e9ac325f17d();
+                CommandRegistry.ImportFile.PerformClick();
             }
         }
     }

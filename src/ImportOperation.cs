@@ -82,7 +82,7 @@ internal abstract class ImportOperation : ContextBase {
 
     Timer.Start();
 
-    __nebbec013976c680a33b3696c()?.Invoke(LocalizedStrings.LocalizedText1813(), 0, 100, null);
+    GetContext()?.Invoke(LocalizedStrings.LocalizedText1813(), 0, 100, null);
   }
 
   public override void OnCompleted() {

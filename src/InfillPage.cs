@@ -83,7 +83,7 @@ internal sealed class InfillPage : ProgressPageBase
                 SceneState.undoHistory.Execute(group, false);
                 if (afterFinishCheckBox.GetValue())
                 {
-                    CommandRegistry.TransparentMode.__n8eedb0eec2ff9e9ac325f17d();
+                    CommandRegistry.TransparentMode.PerformClick();
                 }
                 if (SceneState.GetSettings().FinishInfillShowTip)
                 {

@@ -22,7 +22,7 @@ using System;
         }
 
         [System.Runtime.CompilerServices.SpecialName]
-        public override string __n2f613f4dfeabb1b45565e8fc()
+        public override string GetDescriptionText()
         {
             return ResourceStrings2.loi();
         }

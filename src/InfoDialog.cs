@@ -16,7 +16,7 @@ internal sealed class InfoDialog : ChartViewBase
 		BuildLayout(message);
 		if (image != null)
 		{
-			args.__n91b2756a0aff5e9bf7fb51c0(image);
+			args.SetWindowIcon(image);
 		}
 	}
 

@@ -24,7 +24,7 @@ internal sealed partial class InternalPropSupport : CommandBase {
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	public override string __n2f613f4dfeabb1b45565e8fc() {
+	public override string GetDescriptionText() {
 		return ResourceStrings2.naz();
 	}
 
@@ -39,7 +39,7 @@ internal sealed partial class InternalPropSupport : CommandBase {
 		// Visibility and the settings editor change only when SetTool accepts the spawner;
 		// otherwise nothing is shown.
 		if (AppSettings.SetTool(def, false)) {
-			__n3cd63ec957c7d2b9ffecc001(true);
+			SetIsEnabled(true);
 			IsVisible(true);
 
 			var skin = AppHost.Locator.__n015a69a70f1aebcacad00a7a("sp_support_internal_prop", true);

@@ -19,7 +19,7 @@ internal sealed partial class InternalSupportTool2 : CommandBase3
         return ResourceStrings2.kll();
     }
 
-    public override string __n2f613f4dfeabb1b45565e8fc()
+    public override string GetDescriptionText()
     {
         return ResourceStrings2.kll();
     }
@@ -34,7 +34,7 @@ internal sealed partial class InternalSupportTool2 : CommandBase3
         spawner.SetSelectionHandler(HandleSelection);
         if (AppSettings.SetTool(spawner, false))
         {
-            __n3cd63ec957c7d2b9ffecc001(true);
+            SetIsEnabled(true);
             IsVisible(true);
             ISceneNode node = AppHost.Locator.__n015a69a70f1aebcacad00a7a(ResourceStrings.GetString(1582550688), true);
             AttachedSettingsEditor editor = new AttachedSettingsEditor(node, true, AppSettings.GetSupportProfile().SupportInternalSetting, false);

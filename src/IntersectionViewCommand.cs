@@ -14,7 +14,7 @@ internal sealed class IntersectionViewCommand : PluginRegistrationBase
         SetDescription(EncodedStringTable.LookupString(-2032451918));
         SetElementType(typeof(DrawingDemo));
         // The key flags are OR-ed into a single shortcut combination.
-        __n09ccaa8d69285215973080cb(FCore.fservices.KeyService.FKey.F7 | FCore.fservices.KeyService.FKey.A | FCore.fservices.KeyService.FKey.Shift | FCore.fservices.KeyService.FKey.Control);
+        AssignShortcut(FCore.fservices.KeyService.FKey.F7 | FCore.fservices.KeyService.FKey.A | FCore.fservices.KeyService.FKey.Shift | FCore.fservices.KeyService.FKey.Control);
     }
 
     public override string GetTag()

@@ -10,7 +10,7 @@ internal sealed class IsometricViewCommand : SupportOptionsBase
 		SetCategory(EncodedStringTable.LookupString(-2032478986));
 		SetDescription(EncodedStringTable.LookupString(-2032490936));
 		SetElementType(typeof(SegmentedSketch));
-		__n09ccaa8d69285215973080cb(FCore.fservices.KeyService.FKey.F7 | FCore.fservices.KeyService.FKey.A | FCore.fservices.KeyService.FKey.Alt);
+		AssignShortcut(FCore.fservices.KeyService.FKey.F7 | FCore.fservices.KeyService.FKey.A | FCore.fservices.KeyService.FKey.Alt);
 		SetCompressed(value: false);
 	}
 

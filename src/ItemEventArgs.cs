@@ -53,31 +53,31 @@ public interface ItemEventArgs
     void UpdateItem(object item);
 
     /// <summary>Sets the window's header text.</summary>
-    void __n4c16ffcab53be51c17b256c4(string text);
+    void SetHeaderText(string text);
 
     /// <summary>The window's header text.</summary>
-    string __na0691aff49f81f8ef09e4692();
+    string GetHeaderText();
 
     /// <summary>True while the window is closing.</summary>
-    bool __nea174bb0d656b539417d72d9();
+    bool IsClosing();
 
     /// <summary>The check run when the user starts the window's job; false stops it.</summary>
-    void __ne17240e16658cba16678a404(Func<bool> start);
+    void AddStartHandler(Func<bool> start);
 
     /// <summary>The check run when the user cancels; false keeps the window open.</summary>
-    void __n5ee7590037cb8929b6c977d1(Func<bool> cancel);
+    void AddCancelHandler(Func<bool> cancel);
 
     /// <summary>Sets the window's width.</summary>
-    void __n40fb5f0b2856dccb0066e39e(int width);
+    void SetWidth(int width);
 
     /// <summary>Sets the window's minimum height.</summary>
-    void __n9d15fefd6974a24a3f6165a2(int height);
+    void SetMinimumHeight(int height);
 
     /// <summary>Runs the action on the window's UI thread.</summary>
-    void __n32de91e8c16ba7150fe65f31(Action action);
+    void RunOnUiThread(Action action);
 
-    void __n91b2756a0aff5e9bf7fb51c0(SKBitmap image);
+    void SetWindowIcon(SKBitmap image);
 
     /// <summary>Keeps the window above the main window.</summary>
-    void __n50190e07d43949cdc715bd92(bool topMost);
+    void SetTopMost(bool topMost);
 }

@@ -17,7 +17,7 @@ internal sealed class JoinSliceCurvesCommand3 : CommandBase {
         return ResourceStrings2.lrq() + GetHeaderText();
     }
     [System.Runtime.CompilerServices.SpecialName]
-    public override string __n2f613f4dfeabb1b45565e8fc() {
+    public override string GetDescriptionText() {
         return ResourceStrings2.lrr() + GetFormattedHeaderText();
     }
     protected override void OnChanged(EventArgs e) {

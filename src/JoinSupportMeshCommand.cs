@@ -14,7 +14,7 @@ internal sealed class JoinSupportMeshCommand : CommandBase {
         AssignItemType(typeof(aih));
         AssignCategory(ResourceStrings2.lcd());
         this.ToolbarOrder = 1158;
-        __n58e0553f635037be4d8081c3(true);
+        IsLocked(true);
     }
 
     [System.Runtime.CompilerServices.SpecialName]
@@ -23,7 +23,7 @@ internal sealed class JoinSupportMeshCommand : CommandBase {
     }
 
     [System.Runtime.CompilerServices.SpecialName]
-    public override string __n2f613f4dfeabb1b45565e8fc() {
+    public override string GetDescriptionText() {
         return ResourceStrings2.lro();
     }
 

@@ -71,7 +71,7 @@ internal sealed class LanguageSelectionPage : ChartViewBase
         this.profileSection.__n49bd77805b73deabe7c1d383(ResourceStrings2.ljx());
         this.styleSection.__n49bd77805b73deabe7c1d383(ResourceStrings2.ltt());
         this.profileLabel.__n49bd77805b73deabe7c1d383(ResourceStrings2.mry());
-        this.Model.__n4c16ffcab53be51c17b256c4(ResourceStrings2.msb());
+        this.Model.SetHeaderText(ResourceStrings2.msb());
         this.styleChoice.SetEnumType(typeof(UIStyle));
         this.primarySeries.__n49bd77805b73deabe7c1d383(ResourceStrings2.mel());
         this.UpdateStyleDescription();
@@ -188,11 +188,11 @@ internal sealed class LanguageSelectionPage : ChartViewBase
     /// </summary>
     public void PostStatus(string message, int row, int col, string what)
     {
-        if (this.Model.__nea174bb0d656b539417d72d9())
+        if (this.Model.IsClosing())
         {
             return;
         }
-        this.Model.__n32de91e8c16ba7150fe65f31(delegate ()
+        this.Model.RunOnUiThread(delegate ()
         {
             this.statusItem.__n49bd77805b73deabe7c1d383(message);
         });
@@ -200,11 +200,11 @@ internal sealed class LanguageSelectionPage : ChartViewBase
 
     public void ApplyLanguages(bool clearRequested, object payload, string message)
     {
-        if (this.Model.__nea174bb0d656b539417d72d9())
+        if (this.Model.IsClosing())
         {
             return;
         }
-        this.Model.__n32de91e8c16ba7150fe65f31(delegate ()
+        this.Model.RunOnUiThread(delegate ()
         {
             // The status is cleared first so a stale message never survives any of the exits
             // below.

@@ -23,7 +23,7 @@ internal sealed class LargeCrossSectionCheck : CommandBase2
 		return ResourceStrings2.mtf();
 	}
 
-	public override string __n2f613f4dfeabb1b45565e8fc()
+	public override string GetDescriptionText()
 	{
 		return ResourceStrings2.mtf();
 	}
@@ -49,15 +49,15 @@ internal sealed class LargeCrossSectionCheck : CommandBase2
 	{
 		if (AppSettings.GetSettings().ShowLargeCrossSections)
 		{
-			__nd3d37e4de933904bf7866428(TypeHelper.GetIcon(typeof(CurveShape), null));
+			SetPreviewImage(TypeHelper.GetIcon(typeof(CurveShape), null));
 		}
 		else
 		{
-			__nd3d37e4de933904bf7866428(TypeHelper.GetIcon(typeof(DiamondPattern), null));
+			SetPreviewImage(TypeHelper.GetIcon(typeof(DiamondPattern), null));
 		}
 		// Kept in step with the icon chosen above: CurveShape when shown, DiamondPattern
 		// otherwise.
 		AssignItemType(AppSettings.GetSettings().ShowLargeCrossSections ? typeof(CurveShape) : typeof(DiamondPattern));
-		__n79c4d23fc99238796477da36(AppSettings.GetSettings().ShowLargeCrossSections);
+		SetIsVisible(AppSettings.GetSettings().ShowLargeCrossSections);
 	}
 }

@@ -234,7 +234,7 @@ internal sealed class MachinePrintPanel:SettingsPanelBase {
 
 
   private void OnSdcpClicked(object sender, System.EventArgs e) {
-    CommandRegistry.DeviceConnection.__n8eedb0eec2ff9e9ac325f17d();
+    CommandRegistry.DeviceConnection.PerformClick();
   }
 
 

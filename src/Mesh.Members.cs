@@ -35,9 +35,6 @@ public partial class Mesh
     #endregion
 
     #region counts and indices
-
-    public int __n0365f160b514bef6077548a6() => CountTriangles();
-    public int __ncc5aa4f56df594a380339257() => CountTriangles();
     public int GetTriangleCount() => CountTriangles();
     public int GetFaceCount() => CountTriangles();
     public bool MatchesIndex(uint id) => ContainsIndex(id);
@@ -318,6 +315,4 @@ public partial class Mesh
     public bool HasReport() => HasOverlays();
     /// <summary>Lowest vertices facing down (the island seeds OrientationOptimizer2 grows from).</summary>
     public List<int> FindLowestVertices(Vector3[] positions, Vector3[] faceNormals) => FindLowVertices(positions, faceNormals);
-    /// <summary>The enclosed volume, recomputed when stale (Bendable sums it as its total, like GetTotalWidth).</summary>
-    public float __n3d0ace173ceb39903f1bedf1() => ComputeVolume();
 }

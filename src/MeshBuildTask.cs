@@ -48,7 +48,7 @@ internal sealed class MeshBuildTask : ComputeTask, IComputeJob, IDisposable
         base.Abort();
     }
 
-    protected override void __ne04cd95bd36a9583f1adfd33()
+    protected override void DoWork()
     {
         var clock = new Stopwatch();
 

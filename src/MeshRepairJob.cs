@@ -49,7 +49,7 @@ internal sealed class MeshRepairJob : ComputeTask, IComputeJob, IDisposable
 
     public static string RepairToolName = ResourceStrings.GetString(1582504908);
 
-    protected override void __ne04cd95bd36a9583f1adfd33()
+    protected override void DoWork()
     {
         // This pre-check runs before any work starts. Online, a single mesh over 1,000,000
         // triangles fails the whole job before anything is uploaded. Local repair has no limit,

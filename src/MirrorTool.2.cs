@@ -19,7 +19,7 @@ internal sealed class MirrorTool2 : CommandBase
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	public override string __n2f613f4dfeabb1b45565e8fc()
+	public override string GetDescriptionText()
 	{
 		return ResourceStrings2.lyy();
 	}

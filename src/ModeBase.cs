@@ -130,11 +130,11 @@ abstract partial class ModeBase
     /// </summary>
     public virtual void OnDocumentLoaded(DocumentLoadedArgs p_macro)
     {
-        __nb41116bcab13878c70bb28d8(p_macro);
+        HandleDocumentLoaded(p_macro);
     }
 
     // OnDocumentLoaded under the names the tools override, each tool one of them.
-    public virtual void __nb41116bcab13878c70bb28d8(DocumentLoadedArgs args)
+    public virtual void HandleDocumentLoaded(DocumentLoadedArgs args)
     {
         OnExecute(args);
     }
@@ -301,7 +301,7 @@ abstract partial class ModeBase
         }
     }
 
-    public void __n516a4fd5cdeae3fa4d9dbc94() => Confirm();
+    public void ConfirmTool() => Confirm();
 
     public void SetAutoSaveEnabled(bool autoSave) => SetAutoSave(autoSave);
 

@@ -369,7 +369,7 @@ internal sealed class NestingTask : BackgroundTask
     /// engine, so parts on different levels never collide with each other. Leveled parts are placed
     /// first, then anything else on the same level is added as a fixed obstacle.
     /// </summary>
-    protected override void __ne04cd95bd36a9583f1adfd33()
+    protected override void DoWork()
     {
         List<float> levels = this.parts.Where((RenderContext y) => y.GetMode() == ItemKind3.Model && y.IsShown).Select((RenderContext y) => y.GetBaseHeight()).Distinct<float>().ToList<float>();
 

@@ -15,7 +15,7 @@ internal sealed class NoSupportZoneCommand : CommandBase
         AssignLabel(ResourceStrings.GetString(1582562338));
         AssignTooltip(ResourceStrings.GetString(1582562500));
         AssignItemType(typeof(ModelType));
-        __nb705886059e41814b3c05015(false);
+        SetIsCollapsed(false);
         IsLocked(false);
         ToolbarOrder = 1185;
     }
@@ -25,7 +25,7 @@ internal sealed class NoSupportZoneCommand : CommandBase
         return ResourceStrings2.lwg();
     }
 
-    public override string __n2f613f4dfeabb1b45565e8fc()
+    public override string GetDescriptionText()
     {
         return ResourceStrings2.lwh();
     }
@@ -42,8 +42,8 @@ internal sealed class NoSupportZoneCommand : CommandBase
 
         if (AppSettings.SetTool(request, false))
         {
-            __n3cd63ec957c7d2b9ffecc001(true);
-            __n79c4d23fc99238796477da36(true);
+            SetIsEnabled(true);
+            SetIsVisible(true);
 
             foreach (RenderContext model in AppSettings.GetActiveModels())
             {
@@ -74,7 +74,7 @@ internal sealed class NoSupportZoneCommand : CommandBase
 
     public void EndSupportGeneration()
     {
-        __n79c4d23fc99238796477da36(false);
+        SetIsVisible(false);
     }
 
     public void GenerateNoSupportZones()

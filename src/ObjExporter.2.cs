@@ -13,7 +13,7 @@ internal sealed class ObjExporter : FileScanBase
 	{
 		this.meshes = value;
 	}
-	protected override void __ne04cd95bd36a9583f1adfd33()
+	protected override void DoWork()
 	{
 		this.StartOperation();
 		// The file is closed before StopOperation and nur run. If writing throws, neither of them

@@ -46,7 +46,7 @@ internal sealed class OrientToPlaneCommand2 : CommandBase
 	}
 
 	[global::System.Runtime.CompilerServices.SpecialName]
-	public override string __n2f613f4dfeabb1b45565e8fc()
+	public override string GetDescriptionText()
 	{
 		return ResourceStrings2.mfd();
 	}
@@ -56,7 +56,7 @@ internal sealed class OrientToPlaneCommand2 : CommandBase
 		base.OnChanged(e);
 		if (AppSettings.SetTool(new BatchSpawner(ResourceStrings2.lzv(), ApplyOrientationToPlane, CancelSelection, true, 0, false), false))
 		{
-			__n3cd63ec957c7d2b9ffecc001(true);
+			SetIsEnabled(true);
 			IsVisible(true);
 		}
 	}

@@ -24,7 +24,7 @@ internal sealed class OrientationCommand : CommandBase
 	}
 
 	[global::System.Runtime.CompilerServices.SpecialName]
-	public override string __n2f613f4dfeabb1b45565e8fc()
+	public override string GetDescriptionText()
 	{
 		return ResourceStrings2.kpg();
 	}
@@ -76,6 +76,6 @@ internal sealed class OrientationCommand : CommandBase
 	public override void Commit()
 	{
 		AutoOrientateSettings settings = new AutoOrientateSettings();
-		AppHost.WriteCommandOutput(__n8489a3e36a4dced3fe05c84d().Replace(ResourceStrings.GetString(1582527902), string.Empty) + ResourceStrings.GetString(1582503020) + settings.GetUsage());
+		AppHost.WriteCommandOutput(GetCommandIdentifier().Replace(ResourceStrings.GetString(1582527902), string.Empty) + ResourceStrings.GetString(1582503020) + settings.GetUsage());
 	}
 }

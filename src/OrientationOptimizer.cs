@@ -35,15 +35,15 @@ internal sealed class OrientationOptimizer : ComputeTask, IComputeJob, IDisposab
         this.optimizationMethod = optimizationMethod;
     }
 
-    protected override void __ne04cd95bd36a9583f1adfd33()
+    protected override void DoWork()
     {
         GetContext().Invoke(ResourceStrings2.kzm(), 0, 10, string.Empty);
         var sourcePart = model.GetMeshList().First();
         var sourceVertices = sourcePart.GetTransformedVertices();
         var vertices = modelVertices;
 
-        var objectWeights = new float[sourcePart.__n0365f160b514bef6077548a6()];
-        for (var i = 0; i < sourcePart.__n0365f160b514bef6077548a6(); i++)
+        var objectWeights = new float[sourcePart.CountTriangles()];
+        for (var i = 0; i < sourcePart.CountTriangles(); i++)
         {
             objectWeights[i] = sourcePart.GetTriangles()[i].ComputeSolidAngle(vertices, sourceVertices[i]);
         }

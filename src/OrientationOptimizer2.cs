@@ -33,7 +33,7 @@ internal sealed class OrientationOptimizer2 : BackgroundTask, IComputeJob, IDisp
         printVolume = machineSettings.GetUsableSize();
     }
 
-    protected override void __ne04cd95bd36a9583f1adfd33()
+    protected override void DoWork()
     {
         // Integer division: 360 / 7 gives 51, so the grid steps by whole degrees. A zero
         // AmountOfCalculations throws DivideByZeroException here.
@@ -145,7 +145,7 @@ internal sealed class OrientationOptimizer2 : BackgroundTask, IComputeJob, IDisp
                     {
                         // The array is sized by the face count, so it lines up index for index
                         // with the faces.
-                        Vector3[] normals = new Vector3[mesh.__n0365f160b514bef6077548a6()];
+                        Vector3[] normals = new Vector3[mesh.CountTriangles()];
                         for (int f = 0; f < normals.Length; f++)
                         {
                             Vector3.TransformNormalByInverse(ref mesh.GetTriangles()[f].NormalVector, ref inverse, out normals[f]);
@@ -292,7 +292,7 @@ internal sealed class OrientationOptimizer2 : BackgroundTask, IComputeJob, IDisp
     public LayerBounds FindLargestFlatRegion(Mesh mesh, RenderContext fstl)
     {
         Matrix4 matrix = Matrix4.CreateScale(mesh.GetActiveTransform(false).ExtractScale());
-        int num = mesh.__n0365f160b514bef6077548a6();
+        int num = mesh.CountTriangles();
         bool[] array = new bool[num];
         int num2 = 0;
         Queue<int> queue = new Queue<int>();
@@ -397,7 +397,7 @@ internal sealed class OrientationOptimizer2 : BackgroundTask, IComputeJob, IDisp
     public LayerBounds FindDominantNormalOrientation(Mesh mesh, RenderContext fstl)
     {
         Matrix4 matrix = Matrix4.CreateScale(mesh.GetActiveTransform(false).ExtractScale());
-        int numberoftriangle = mesh.__n0365f160b514bef6077548a6();
+        int numberoftriangle = mesh.CountTriangles();
         int resultcache = numberoftriangle / 100;
         int num2 = 0;
         float[] areaSurfacebytriangle = new float[numberoftriangle];
@@ -524,7 +524,7 @@ internal sealed class OrientationOptimizer2 : BackgroundTask, IComputeJob, IDisp
         List<float> islandAreas = new List<float>();
         List<int> unsupportedSeeds = new List<int>();
         List<int>[] neighbours = mesh.GetVertexFaces();
-        byte[] faceState = new byte[mesh.__n0365f160b514bef6077548a6()];
+        byte[] faceState = new byte[mesh.CountTriangles()];
         foreach (int seed in seeds)
         {
             Queue<int> queue = new Queue<int>();

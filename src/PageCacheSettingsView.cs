@@ -143,7 +143,7 @@ internal sealed class PageCacheSettingsView : ProgressPageBase
 				SceneState.undoHistory.AddToHistory(item, false);
 				if (this.afterFinishCheckBox.GetWidth())
 				{
-					CommandRegistry.TransparentMode.__n8eedb0eec2ff9e9ac325f17d();
+					CommandRegistry.TransparentMode.PerformClick();
 				}
 			}
 			// Reached for every completion, including failures and silent runs.

@@ -178,25 +178,25 @@ public sealed class PanelWindow : Form, ItemEventArgs, ISceneNode
         (item as Control)?.Invalidate();
     }
 
-    public void __n4c16ffcab53be51c17b256c4(string text)
+    public void SetHeaderText(string text)
     {
         header.Text = text ?? string.Empty;
         header.Height = string.IsNullOrEmpty(header.Text) ? 0 : 26;
     }
 
-    public string __na0691aff49f81f8ef09e4692() => header.Text;
+    public string GetHeaderText() => header.Text;
 
-    public bool __nea174bb0d656b539417d72d9() => closing || IsDisposed;
+    public bool IsClosing() => closing || IsDisposed;
 
-    public void __ne17240e16658cba16678a404(Func<bool> start) => onStart = start;
+    public void AddStartHandler(Func<bool> start) => onStart = start;
 
-    public void __n5ee7590037cb8929b6c977d1(Func<bool> cancel) => onCancel = cancel;
+    public void AddCancelHandler(Func<bool> cancel) => onCancel = cancel;
 
-    public void __n40fb5f0b2856dccb0066e39e(int width) => ClientSize = new Size(width, ClientSize.Height);
+    public void SetWidth(int width) => ClientSize = new Size(width, ClientSize.Height);
 
-    public void __n9d15fefd6974a24a3f6165a2(int height) => MinimumSize = new Size(MinimumSize.Width, height);
+    public void SetMinimumHeight(int height) => MinimumSize = new Size(MinimumSize.Width, height);
 
-    public void __n32de91e8c16ba7150fe65f31(Action action)
+    public void RunOnUiThread(Action action)
     {
         if (action == null)
         {
@@ -212,7 +212,7 @@ public sealed class PanelWindow : Form, ItemEventArgs, ISceneNode
         }
     }
 
-    public void __n91b2756a0aff5e9bf7fb51c0(SKBitmap image)
+    public void SetWindowIcon(SKBitmap image)
     {
         if (image == null)
         {
@@ -227,7 +227,7 @@ public sealed class PanelWindow : Form, ItemEventArgs, ISceneNode
         }
     }
 
-    public void __n50190e07d43949cdc715bd92(bool topMost) => TopMost = topMost;
+    public void SetTopMost(bool topMost) => TopMost = topMost;
 
     // ISceneNode
 

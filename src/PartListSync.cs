@@ -30,7 +30,7 @@ internal sealed class PartListSync : BindingBase, IControlHandle
     /// Does nothing when the target has no apyk; calling it twice adds the item twice, since
     /// List.Add does not check for duplicates.
     /// </summary>
-    public void __n6699959ffabbf6f7c2845efa()
+    public void Apply()
 
     {
         if (GetTarget().Overlay != null)
@@ -58,18 +58,18 @@ internal sealed class PartListSync : BindingBase, IControlHandle
     /// </summary>
     public void Pause()
     {
-        __n6699959ffabbf6f7c2845efa();
+        Apply();
     }
 
     /// <summary>
     /// The label is a resource string followed by the target's aseg.
     /// </summary>
-    public string __n49b6bb8ce25f6bb78b0eace3()
+    public string GetTitleText()
     {
         string text = ResourceStrings.GetString(1582524918);
         return text + GetTarget().ModelName;
     }
 
-    public void Start() => __n6699959ffabbf6f7c2845efa();
-    public string? Title() => __n49b6bb8ce25f6bb78b0eace3();
+    public void Start() => Apply();
+    public string? Title() => GetTitleText();
 }

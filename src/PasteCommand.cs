@@ -20,8 +20,8 @@ internal sealed class PasteCommand : ElementBase2
 
         SetElementType(typeof(buq));
 
-        __n09ccaa8d69285215973080cb(FKey.Control | FKey.A | FKey.Escape | FKey.F3 | FKey.F15);
-        __n96eddc89df60fbedf7124ad3(true);
+        AssignShortcut(FKey.Control | FKey.A | FKey.Escape | FKey.F3 | FKey.F15);
+        IsSelected(true);
         SetHelpText(LocalizedStrings.rjo());
     }
 

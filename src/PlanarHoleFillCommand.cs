@@ -22,7 +22,7 @@ internal sealed class PlanarHoleFillCommand : CommandBase
     {
         return ResourceStrings2.lho();
     }
-    public override string __n2f613f4dfeabb1b45565e8fc()
+    public override string GetDescriptionText()
     {
         return ResourceStrings2.lhp();
     }

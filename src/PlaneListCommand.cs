@@ -22,7 +22,7 @@ internal sealed class PlaneListCommand : CommandBase
 	/// Returns the same string as Code, whereas the other commands return different values here.
 	/// </summary>
 	[global::System.Runtime.CompilerServices.SpecialName]
-	public override string __n2f613f4dfeabb1b45565e8fc()
+	public override string GetDescriptionText()
 	{
 		return ResourceStrings2.nkv();
 	}

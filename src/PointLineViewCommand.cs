@@ -6,7 +6,7 @@ internal sealed class PointLineViewCommand : PluginRegistrationBase
         SetCategory(EncodedStringTable.LookupString(-2032436491));
         SetDescription(EncodedStringTable.LookupString(-2032436491));
         SetElementType(typeof(PointLineIcon));
-        __n09ccaa8d69285215973080cb(FCore.fservices.KeyService.FKey.F1 | FCore.fservices.KeyService.FKey.F3 | FCore.fservices.KeyService.FKey.F15 | FCore.fservices.KeyService.FKey.A | FCore.fservices.KeyService.FKey.Control);
+        AssignShortcut(FCore.fservices.KeyService.FKey.F1 | FCore.fservices.KeyService.FKey.F3 | FCore.fservices.KeyService.FKey.F15 | FCore.fservices.KeyService.FKey.A | FCore.fservices.KeyService.FKey.Control);
     }
 
     public override string GetTag()

@@ -9,7 +9,7 @@ using FCore.fservices;
                 SetCategory(EncodedStringTable.LookupString(-2032436543));
                 SetDescription(EncodedStringTable.LookupString(-2032436543));
                 SetElementType(typeof(CalloutDrawing));
-                __n09ccaa8d69285215973080cb(KeyService.FKey.F3 | KeyService.FKey.A | KeyService.FKey.Control);
+                AssignShortcut(KeyService.FKey.F3 | KeyService.FKey.A | KeyService.FKey.Control);
             }
 
             public override string GetTag()

@@ -138,9 +138,9 @@ internal sealed partial class PrintSetupPanel : PanelBase
     {
         using (ConfigurationSession session = AppStartup.dialogFactory.CreateReader())
         {
-            if (session.__n4c206a22275a16e424d0fcb1())
+            if (session.PickFolder())
             {
-                folderInput.SetTitle(session.__nd19d696bd0e97ae5f8bae0b6());
+                folderInput.SetTitle(session.GetChosenFolder());
             }
         }
     }
@@ -649,7 +649,7 @@ internal sealed partial class PrintSetupPanel : PanelBase
             // The flag is the session's failed flag (SliceSession.Execute): a slice that did not fail closes the window.
             if (!succeeded)
             {
-                owner.dialogWindow.__n811fc59a15fb6c8d2f147696();
+                owner.dialogWindow.RemoveWindow();
             }
         }
     }

@@ -21,7 +21,7 @@ internal sealed class UdpUploadCommand : CommandBase
         return ResourceStrings2.nfw();
     }
 
-    public override String __n2f613f4dfeabb1b45565e8fc()
+    public override String GetDescriptionText()
     {
         return ResourceStrings2.nfx();
     }
@@ -56,7 +56,7 @@ internal sealed class DiagnoseJobCommand : CommandBase
     {
         AssignLabel(ResourceStrings.GetString(1582531749));
         AssignTooltip(ResourceStrings.GetString(1582531749));
-        __n58e0553f635037be4d8081c3(true);
+        IsLocked(true);
         AssignItemType(typeof(GenericItem));
         AssignCategory(ResourceStrings2.lps());
     }
@@ -66,7 +66,7 @@ internal sealed class DiagnoseJobCommand : CommandBase
         return ResourceStrings2.kzn();
     }
 
-    public override String __n2f613f4dfeabb1b45565e8fc()
+    public override String GetDescriptionText()
     {
         return ResourceStrings2.kzo();
     }
@@ -101,7 +101,7 @@ internal sealed class IslandsViewCommand : CommandBase2
         return ResourceStrings2.mta();
     }
 
-    public override String __n2f613f4dfeabb1b45565e8fc()
+    public override String GetDescriptionText()
     {
         return ResourceStrings2.mtb();
     }
@@ -137,10 +137,10 @@ internal sealed class IslandsViewCommand : CommandBase2
             img = TypeHelper.GetIcon(typeof(bys), null);
         }
 
-        __nd3d37e4de933904bf7866428(img);
+        SetPreviewImage(img);
         Type t = !AppSettings.GetAppSettings().ShowIslands ? typeof(ahy) : typeof(bys);
         AssignItemType(t);
-        __n79c4d23fc99238796477da36(AppSettings.GetAppSettings().ShowIslands);
+        SetIsVisible(AppSettings.GetAppSettings().ShowIslands);
     }
 }
 

@@ -23,7 +23,7 @@ internal sealed class OpenPanelCommand : CommandBase {
     }
 
     [System.Runtime.CompilerServices.SpecialName]
-    public override string __n2f613f4dfeabb1b45565e8fc() {
+    public override string GetDescriptionText() {
       return ResourceStrings2.lcw(
       );
     }

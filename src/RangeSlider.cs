@@ -790,7 +790,7 @@ internal sealed class RangeSlider : LayoutItem {
 			if (upperThumbImage != null)
 			{
 				// The previous image is passed to this call before it is replaced.
-				upperThumbImage.__nc60d3e66b15456faa0e990f5();
+				upperThumbImage.Suspend();
 			}
 			upperThumbImage = image;
 		}
@@ -798,7 +798,7 @@ internal sealed class RangeSlider : LayoutItem {
 		{
 			if (lowerThumbImage != null)
 			{
-				lowerThumbImage.__nc60d3e66b15456faa0e990f5();
+				lowerThumbImage.Suspend();
 			}
 			lowerThumbImage = image;
 		}
@@ -948,19 +948,19 @@ internal sealed class RangeSlider : LayoutItem {
 	{
 		if (lowerThumbImage != null)
 		{
-			lowerThumbImage.__nc60d3e66b15456faa0e990f5();
+			lowerThumbImage.Suspend();
 		}
 		if (upperThumbImage != null)
 		{
-			upperThumbImage.__nc60d3e66b15456faa0e990f5();
+			upperThumbImage.Suspend();
 		}
 		if (lowerLabelImage != null)
 		{
-			lowerLabelImage.__nc60d3e66b15456faa0e990f5();
+			lowerLabelImage.Suspend();
 		}
 		if (upperLabelImage != null)
 		{
-			upperLabelImage.__nc60d3e66b15456faa0e990f5();
+			upperLabelImage.Suspend();
 		}
 		// This pairs with the subscription made in the constructor.
 		MessageBus.GetInstance().Unsubscribe<LayersLoadedEvent>(OnLayersLoaded);

@@ -127,7 +127,7 @@ internal sealed class RavPrintJob : ElementContext {
         System.IO.Directory.CreateDirectory(secondaryPath);
     }
 
-    public override void __naccc72b8a5919683f007bc50(List<HandlerBase> handlers, List<LayerSetting> layerSettings, bool writeOutput, Func<bool> isCancelled) {
+    public override void RenderLayers(List<HandlerBase> handlers, List<LayerSetting> layerSettings, bool writeOutput, Func<bool> isCancelled) {
         bool useMultiThread = true;
 
         // Writing output turns multithreading off when adfg() is false, and the settings flag can
@@ -200,7 +200,7 @@ internal sealed class RavPrintJob : ElementContext {
     /// Each new layer takes the current list count as its index, so indices continue after any
     /// layers already present.
     /// </summary>
-    public override void __n25344fafd2d523a18ca5bd28(List<Layer> sourceLayers) {
+    public override void ConvertLayers(List<Layer> sourceLayers) {
         foreach (Layer sourceLayer in sourceLayers) {
             PngImageFormat layer = new PngImageFormat(Slices.Count, sourceLayer.PositionZMm, sourceLayer.ThicknessMm, null);
             layer.AssignItems(sourceLayer.GetItems());

@@ -53,8 +53,8 @@ internal sealed partial class ReportExporter : ChartViewBase
 		loadMachinesButton.AddClickedHandler(OnLoadMachinesClicked);
 		this.compositor = compositor;
 		categoryAxis.__n49bd77805b73deabe7c1d383(string.Empty);
-		args.__ne17240e16658cba16678a404(OnStart);
-		args.__n5ee7590037cb8929b6c977d1(OnCancel);
+		args.AddStartHandler(OnStart);
+		args.AddCancelHandler(OnCancel);
 	}
 
 	// Zone 4: Methods

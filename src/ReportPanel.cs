@@ -48,14 +48,14 @@ internal sealed class ReportPanel : IPresenter
 		BindingManager.AddChildren(new IPropertyBag[] { autoOrientateItem, ControlRow });
 	}
 
-	protected override void __n4dd8aa05b8004472b2074318()
+	protected override void HookEvents()
 	{
 
 		IImageItem obj = resetOrientationButton;
 		obj.AddClickedHandler(OnResetClicked);
 	}
 
-	protected override void __na4e28ff34e7b47559758dfe3(object sender, EventArgs e)
+	protected override void OnStartOrStop(object sender, EventArgs e)
 	{
 		DebugDrawing.LogDebugMessage(ResourceStrings.GetString(1582393292) + ggg);
 		if (ggg)
@@ -127,7 +127,7 @@ internal sealed class ReportPanel : IPresenter
 			return;
 		}
 		IsFillingControls = true;
-		__n21cfb6e929753bc7bf75d074(AppSettings.CountDisplayModels() > 0);
+		SetPanelEnabled(AppSettings.CountDisplayModels() > 0);
 		IsFillingControls = false;
 	}
 
@@ -157,9 +157,9 @@ internal sealed class ReportPanel : IPresenter
 		base.Dispose();
 	}
 
-	protected override void __n21cfb6e929753bc7bf75d074(bool trr)
+	protected override void SetPanelEnabled(bool trr)
 	{
-		base.__n21cfb6e929753bc7bf75d074(trr);
+		base.SetPanelEnabled(trr);
 		autoOrientateItem.SetEnabled(trr);
 	}
 }

@@ -647,7 +647,7 @@ internal sealed class ImageInfo2 : ElementContext
 		return Path;
 	}
 
-	public override void __n25344fafd2d523a18ca5bd28(List<Layer> layers)
+	public override void ConvertLayers(List<Layer> layers)
 	{
 		foreach (Layer layer in layers)
 		{

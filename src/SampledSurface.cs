@@ -205,7 +205,7 @@ sealed class SampledSurface : ModelItem, ISerializableSettings
         return ((IPickable)visualSelectedVertices).HasPick(aRenderFlags);
     }
 
-    public override void __n0d77eebadd43114df3d5c2d6(MeshModel mesh)
+    public override void RenderSurface(MeshModel mesh)
     {
         if (!GetVisible())
             return;

@@ -145,10 +145,10 @@ internal abstract partial class ScreenBase {
         }
     }
     public virtual void HandleSliceInfo(SliceInfo info) {
-        __nf4cdbe30e9537acffe0f3d07(info);
+        ProcessSliceInfo(info);
     }
     // HandleSliceInfo under the names the tools override, each tool one of them.
-    public virtual void __nf4cdbe30e9537acffe0f3d07(SliceInfo info) {
+    public virtual void ProcessSliceInfo(SliceInfo info) {
         HandleClick(info);
     }
     public virtual void HandleClick(SliceInfo info) {
@@ -164,9 +164,9 @@ internal abstract partial class ScreenBase {
     }
     // The overlay drawing step, under both names the tools override; modes without an overlay draw nothing.
     public virtual void Render() {
-        __n0d77eebadd43114df3d5c2d6();
+        DrawOverlay();
     }
-    public virtual void __n0d77eebadd43114df3d5c2d6() {
+    public virtual void DrawOverlay() {
     }
     public virtual void HandleUpdate(UpdateArgs args) {
         // Update messages reach the update action only while isLocked is true. Otherwise they are

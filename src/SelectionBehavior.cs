@@ -8,7 +8,7 @@ internal sealed class SelectionBehavior : ScreenBase
         this.SetExitAction(exitAction);
     }
 
-    public override void __nf4cdbe30e9537acffe0f3d07(SliceInfo slice)
+    public override void ProcessSliceInfo(SliceInfo slice)
     {
     }
 

@@ -17,7 +17,7 @@ internal sealed class SelectionJob : ComputeTask, IComputeJob, IDisposable
         this.item = item;
     }
 
-    protected override void __ne04cd95bd36a9583f1adfd33()
+    protected override void DoWork()
     {
         if (item == null)
         {

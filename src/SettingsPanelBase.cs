@@ -87,8 +87,8 @@ internal abstract partial class SettingsPanelBase : IPreviewProvider, IDisposabl
         ) {
         node = sceneNode;
         SetName(command.Title());
-        SetType(command.__nfaafa8794197997235541d8a());
-        SetBitmap(command.__nccf2f40c843548150b329749());
+        SetType(command.ItemType());
+        SetBitmap(command.GetPreviewImage());
     }
 
     public SettingsPanelBase(

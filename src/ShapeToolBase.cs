@@ -15,8 +15,8 @@ internal sealed class ShapeToolBase : ScreenBase {
         shapes = new List<Polyline>();
     }
 
-    public override void __nf4cdbe30e9537acffe0f3d07(SliceInfo info) {
-        base.__nf4cdbe30e9537acffe0f3d07(info);
+    public override void ProcessSliceInfo(SliceInfo info) {
+        base.ProcessSliceInfo(info);
     }
 
     private void OnSelection(SelectionEvent selection) {
@@ -75,8 +75,8 @@ internal sealed class ShapeToolBase : ScreenBase {
         GetExitAction()?.Invoke();
     }
 
-    public override void __n0d77eebadd43114df3d5c2d6() {
-        base.__n0d77eebadd43114df3d5c2d6();
+    public override void DrawOverlay() {
+        base.DrawOverlay();
         foreach (Polyline shape in shapes) {
             ShapeRenderer renderer = shape.Renderer;
             // While the scene is busy, renderers only clear their pick state and no mesh is drawn.

@@ -101,14 +101,14 @@ internal sealed class ShrinkageCalibrationPage : PersistentControl
 
     protected override void OnInitializeLayout()
     {
-        resetScaleButton.__nbae67104dd7e78dffd5a9ea9(new EventHandler(ResetScale_Click));
-        applyShrinkageButton.__nbae67104dd7e78dffd5a9ea9(new EventHandler(ApplyShrinkage_Click));
+        resetScaleButton.AddActivatedHandler(new EventHandler(ResetScale_Click));
+        applyShrinkageButton.AddActivatedHandler(new EventHandler(ApplyShrinkage_Click));
         scaleFactorInput.AddChanged(new EventHandler(ScaleFactor_Changed));
-        loadShrinkageButton.__nbae67104dd7e78dffd5a9ea9(new EventHandler(LoadShrinkage_Click));
+        loadShrinkageButton.AddActivatedHandler(new EventHandler(LoadShrinkage_Click));
         sizeXInput.AddChanged(new EventHandler(SizeX_Changed));
         sizeYInput.AddChanged(new EventHandler(SizeY_Changed));
         sizeZInput.AddChanged(new EventHandler(SizeZ_Changed));
-        operationButton.__nbae67104dd7e78dffd5a9ea9(new EventHandler(Operation_Click));
+        operationButton.AddActivatedHandler(new EventHandler(Operation_Click));
         shrinkageXInput.AddChanged(new EventHandler(Shrinkage_Changed));
         shrinkageYInput.AddChanged(new EventHandler(Shrinkage_Changed));
         shrinkageZInput.AddChanged(new EventHandler(Shrinkage_Changed));

@@ -39,16 +39,16 @@ internal sealed class SimpleGcodeJob : ExportTaskBase
 			}
 		}
 
-		public override void __ndde41cd73b8b5e370fb5cd96(Func<bool> cancel)
+		public override void ExportJob(Func<bool> cancel)
 		{
 			if (Slices.Count == 0)
 				return;
-			__nf57e1109b3dcde20f59f4f17();
+			PrepareDirectory();
 			// The first segment expands the name pattern for the whole job, so all segments share
 			// one output name, with a fixed suffix appended.
 			string text = Path + FileSystemHelper.GetSeparator() + Slices[0].ExpandFilenamePattern(GetSliceFileName(), this) + EncodedStringTable.LookupString(-2032505003);
 			new SlcExportTask((ExportContext2)null, (LogCallback)null, text, Slices).StartTimer(true);
-			__n994380f3e7ac33432bdb7d85();
+			FinishExport();
 		}
 
 		protected override void SetProgress(int progress)

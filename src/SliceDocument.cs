@@ -18,7 +18,7 @@ internal class SliceDocument : ElementContext
 
     public override string GetFolderPath() => Path;
 
-    public override void __n25344fafd2d523a18ca5bd28(List<Layer> slices)
+    public override void ConvertLayers(List<Layer> slices)
     {
         SliceDocument document = this;
 

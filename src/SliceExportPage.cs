@@ -38,7 +38,7 @@ internal sealed partial class SliceExportPage : ChartViewBase
         // The chart has to exist before the model and child controls are attached to it.
         BuildChart(true);
 
-        Model.__n40fb5f0b2856dccb0066e39e(1000);
+        Model.SetWidth(1000);
         
         // Editors offer the template's known names plus this page's extra variables; each editor
         // gets its own array copy.

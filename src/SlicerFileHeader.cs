@@ -516,7 +516,7 @@ using System.Drawing.Imaging;
         /// Converts the given layers to bitmap slices.
         /// </summary>
         /// <param name="layers"></param>
-        public override void __n25344fafd2d523a18ca5bd28(List<Layer> layers)
+        public override void ConvertLayers(List<Layer> layers)
         {
             foreach (Layer layer in layers)
             {

@@ -109,7 +109,7 @@ internal sealed class SliderHandleControl : LayoutElement
     /// <summary>
     /// Draw the graphic elements of the handle.
     /// </summary>
-    public override void __n3834b1840bbaf66500118dee()
+    public override void DrawContent()
     {
         if (isDirty)
         {
@@ -231,7 +231,7 @@ internal sealed class SliderHandleControl : LayoutElement
         }
         return false;
     }
-    public override bool __nceae7c0d6baae9490795a12a(FCore.fservices.KeyService.FKey key)
+    public override bool ProcessKey(FCore.fservices.KeyService.FKey key)
     {
         return false;
     }

@@ -17,7 +17,7 @@ internal sealed class AmfModelImporter : ModelImporter
         useImportedMeshes = true;
     }
 
-    protected override void __ne04cd95bd36a9583f1adfd33()
+    protected override void DoWork()
     {
         // An empty or null path is rejected before the archive is opened.
         if (string.IsNullOrEmpty(GetFilePath())) throw new ArgumentNullException(ResourceStrings.GetString(1582406624));

@@ -45,7 +45,7 @@ class ModelStlImporter : ModelImporter
     }
 
 
-    protected override void __ne04cd95bd36a9583f1adfd33()
+    protected override void DoWork()
     {
         StreamReader reader = null;
         if (string.IsNullOrEmpty(GetFilePath())) { throw new ArgumentNullException("The file specified (.stl) is invalid"); }

@@ -27,7 +27,7 @@ internal sealed class StlcExporter : FileScanBase {
 
     private void SetMeshes(List<Mesh> value) { meshes = value; }
 
-    protected override void __ne04cd95bd36a9583f1adfd33() {
+    protected override void DoWork() {
         if (string.IsNullOrEmpty(GetSourcePath())) {
             throw new ArgumentNullException(ResourceStrings.GetString(1582406624));
         }

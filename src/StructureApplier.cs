@@ -50,7 +50,7 @@ internal sealed class StructureApplier : BindingBase, IControlHandle
 	/// Saves the group's current layers before installing the secondary ones, so Stop can restore
 	/// them. Bounds are recomputed before Finish.
 	/// </summary>
-	public void __n6699959ffabbf6f7c2845efa()
+	public void Apply()
 	{
 		CurveGroup group = (CurveGroup)GetStructure().GetMeshes().First();
 		SetPrimarySegments(group.GetLayers());
@@ -76,15 +76,15 @@ internal sealed class StructureApplier : BindingBase, IControlHandle
 	/// </summary>
 	public void Pause()
 	{
-		__n6699959ffabbf6f7c2845efa();
+		Apply();
 	}
 
-	public string __n49b6bb8ce25f6bb78b0eace3()
+	public string GetTitleText()
 	{
 		string text = ResourceStrings.GetString(1582525428);
 		return text + GetStructure().Name;
 	}
 
-	public void Start() => __n6699959ffabbf6f7c2845efa();
-	public string? Title() => __n49b6bb8ce25f6bb78b0eace3();
+	public void Start() => Apply();
+	public string? Title() => GetTitleText();
 }

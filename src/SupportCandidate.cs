@@ -65,7 +65,7 @@ internal sealed class InfillSupportGenerator : ComputeTask, IComputeJob, IDispos
     /// Handles one model at a time, in list order. Setting nuk stops the job; once it is set, any
     /// later model is skipped and the batch gathered so far is reported.
     /// </summary>
-    protected override void __ne04cd95bd36a9583f1adfd33()
+    protected override void DoWork()
     {
         foreach (RenderContext selectedObject in models)
         {

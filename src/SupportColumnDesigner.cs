@@ -1263,7 +1263,7 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 
 	private void OnUndoOrientClicked(object sender, EventArgs e)
 	{
-		CommandRegistry.Undo.__n8eedb0eec2ff9e9ac325f17d();
+		CommandRegistry.Undo.PerformClick();
 		__n78dd573e308160cefd5fb3a9();
 		orientButton.IsActive(true);
 		undoOrientButton.IsActive(false);

@@ -11,7 +11,7 @@ internal sealed class SupportCommand2 : CommandBase
 		AssignLabel(ResourceStrings.GetString(1582446853));
 		AssignTooltip(ResourceStrings.GetString(1582446853));
 		AssignItemType(typeof(GizmoScene));
-		__nb705886059e41814b3c05015(true);
+		SetIsCollapsed(true);
 		AssignCategory(ResourceStrings2.ljz());
 		IsLocked(true);
 	}
@@ -69,7 +69,7 @@ internal sealed class SupportCommand2 : CommandBase
 		return ResourceStrings2.nah();
 	}
 
-	public override string __n2f613f4dfeabb1b45565e8fc()
+	public override string GetDescriptionText()
 	{
 		return ResourceStrings2.nah();
 	}
@@ -77,6 +77,6 @@ internal sealed class SupportCommand2 : CommandBase
 	public override void Commit()
 	{
 		abs arguments = new abs();
-		AppHost.WriteCommandOutput(__n8489a3e36a4dced3fe05c84d().Replace(ResourceStrings.GetString(1582527902), string.Empty) + ResourceStrings.GetString(1582503020) + arguments.DescribeAttributes());
+		AppHost.WriteCommandOutput(GetCommandIdentifier().Replace(ResourceStrings.GetString(1582527902), string.Empty) + ResourceStrings.GetString(1582503020) + arguments.DescribeAttributes());
 	}
 }

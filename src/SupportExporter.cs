@@ -19,7 +19,7 @@ internal sealed class SupportExporter : BackgroundTask, IComputeJob, IDisposable
 		this.exportCount = exportCount;
 	}
 
-	protected override void __ne04cd95bd36a9583f1adfd33()
+	protected override void DoWork()
 	{
 		// Ids of the included models are taken before any copies exist; duplicates made later are
 		// appended to this same list.
@@ -236,7 +236,7 @@ internal sealed class MagicsHelpCommand : CommandBase
 		return ResourceStrings2.ksw();
 	}
 
-	public override string __n2f613f4dfeabb1b45565e8fc()
+	public override string GetDescriptionText()
 	{
 		return ResourceStrings2.ksz();
 	}
@@ -263,7 +263,7 @@ internal sealed class ImportThinSupportsCommand : CommandBase
 		base.AssignLabel(ResourceStrings.GetString(1582562991));
 		base.AssignTooltip(ResourceStrings.GetString(1582562991));
 		base.AssignCategory(ResourceStrings2.mes());
-		base.__n58e0553f635037be4d8081c3(true);
+		base.IsLocked(true);
 		base.AssignItemType(typeof(ckm));
 	}
 
@@ -272,7 +272,7 @@ internal sealed class ImportThinSupportsCommand : CommandBase
 		return ResourceStrings2.lxf();
 	}
 
-	public override string __n2f613f4dfeabb1b45565e8fc()
+	public override string GetDescriptionText()
 	{
 		return ResourceStrings2.lxf();
 	}
@@ -288,7 +288,7 @@ internal sealed class ImportThinSupportsCommand : CommandBase
 			this.SupportThickness = fimportSupportSettings.SupportFilesThickness;
 			this.SupportSuffix = fimportSupportSettings.SupportFilesSuffix;
 			this.ImportRequested = true;
-			CommandRegistry.ImportFile.__n8eedb0eec2ff9e9ac325f17d();
+			CommandRegistry.ImportFile.PerformClick();
 		}
 	}
 
@@ -309,7 +309,7 @@ internal sealed class ActionRunner : ComputeTask
 		this.OnComplete = onComplete;
 	}
 
-	protected override void __ne04cd95bd36a9583f1adfd33()
+	protected override void DoWork()
 	{
 		Action action = this.OnComplete;
 		if (action == null)

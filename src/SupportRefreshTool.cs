@@ -12,7 +12,7 @@ internal sealed class SupportRefreshTool : ModeBase
 		SetBusy(true);
 	}
 
-	public override void __nb41116bcab13878c70bb28d8(DocumentLoadedArgs args)
+	public override void HandleDocumentLoaded(DocumentLoadedArgs args)
 	{
 	}
 

@@ -150,7 +150,7 @@ public sealed class SupportSurface : ModelItem, ISerializableSettings
     /// <summary>
     /// Render the surface.
     /// </summary>
-    public override void __n0d77eebadd43114df3d5c2d6(MeshModel model)
+    public override void RenderSurface(MeshModel model)
     {
         if (!GetVisible()) return;
 

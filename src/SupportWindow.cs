@@ -77,7 +77,7 @@ internal sealed class SupportWindow : ChartViewBase
 		: base(host, ResourceStrings2.lir(), true, true, false)
 	{
 		BuildLayout();
-		host.__ne17240e16658cba16678a404(() =>
+		host.AddStartHandler(() =>
 		{
 			if (string.IsNullOrEmpty(formulaItem.Heading()))
 			{
@@ -95,7 +95,7 @@ internal sealed class SupportWindow : ChartViewBase
 		// The renderer is created after the closing check is registered; the check reads it only
 		// when the window closes.
 		renderer = new TemplateRenderer(types.ToArray());
-		host.__n4c16ffcab53be51c17b256c4(ResourceStrings2.lir() + ResourceStrings.GetString(1582503739) + title);
+		host.SetHeaderText(ResourceStrings2.lir() + ResourceStrings.GetString(1582503739) + title);
 		ObservableCollection<FTreeItem> treeItems = new ObservableCollection<FTreeItem>();
 		foreach (ItemList section in renderer.sections)
 		{
@@ -190,8 +190,8 @@ internal sealed class SupportWindow : ChartViewBase
 	private void BuildLayout()
 	{
 		BuildChart(true);
-		Model.__n40fb5f0b2856dccb0066e39e(900);
-		Model.__n9d15fefd6974a24a3f6165a2(500);
+		Model.SetWidth(900);
+		Model.SetMinimumHeight(500);
 		layoutRow.SetPalette(50f, 50f);
 		layoutRow.SetOptions(ResourceStrings2.lir());
 		layoutRow.SetOptions(formulaItem);

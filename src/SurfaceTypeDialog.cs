@@ -24,11 +24,11 @@ internal sealed partial class SurfaceTypeDialog : PanelBase
 
         // Each handler stores its type before the notification call, so anything reading
         // GetSelectedType during that call sees the new choice.
-        fullAreaButton.__nbae67104dd7e78dffd5a9ea9(
-            delegate (object o, EventArgs t) { SetSelectedType(DialogResult.FFullPlateAreaInput); LanguageControl.__n811fc59a15fb6c8d2f147696(); });
-        freeSurfaceButton.__nbae67104dd7e78dffd5a9ea9(OnFreeSurfaceClicked);
-        maxButton.__nbae67104dd7e78dffd5a9ea9(OnMaxClicked);
-        minButton.__nbae67104dd7e78dffd5a9ea9(OnMinClicked);
+        fullAreaButton.AddActivatedHandler(
+            delegate (object o, EventArgs t) { SetSelectedType(DialogResult.FFullPlateAreaInput); LanguageControl.RemoveWindow(); });
+        freeSurfaceButton.AddActivatedHandler(OnFreeSurfaceClicked);
+        maxButton.AddActivatedHandler(OnMaxClicked);
+        minButton.AddActivatedHandler(OnMinClicked);
     }
 
     public DialogResult GetSelectedType() { return selectedType; }
@@ -37,19 +37,19 @@ internal sealed partial class SurfaceTypeDialog : PanelBase
     private void OnMinClicked(object sender, EventArgs e)
     {
         SetSelectedType(DialogResult.FFootprintMinInput);
-        LanguageControl.__n811fc59a15fb6c8d2f147696();
+        LanguageControl.RemoveWindow();
     }
 
     private void OnMaxClicked(object sender, EventArgs e)
     {
         SetSelectedType(DialogResult.FFootprintMaxInput);
-        LanguageControl.__n811fc59a15fb6c8d2f147696();
+        LanguageControl.RemoveWindow();
     }
 
     private void OnFreeSurfaceClicked(object sender, EventArgs e)
     {
         SetSelectedType(DialogResult.FFSurfaceIncludesOnlyFreeHHC);
-        LanguageControl.__n811fc59a15fb6c8d2f147696();
+        LanguageControl.RemoveWindow();
     }
 
     /// <summary>

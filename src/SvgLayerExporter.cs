@@ -60,7 +60,7 @@ internal sealed class SvgLayerExporter : ExportTaskBase
         {
             return;
         }
-        __nf57e1109b3dcde20f59f4f17();
+        PrepareDirectory();
         FExportSvgSettings svgSettings = SceneState.GetSettings().ExportSvgSettings;
         string filePath = _joinedFileName;
 
@@ -79,7 +79,7 @@ internal sealed class SvgLayerExporter : ExportTaskBase
         // receives their negations.
         SVGExporter svgExporter = new SVGExporter((ExportContext2)null, (LogCallback)null, filePath, _allLayers.Select(ToContourLayer).ToList(), svgSettings.JoinAllSVGLayersInOneFile, !svgSettings.LayerAsSvgPolygons, !svgSettings.SizeInMm, false, svgSettings);
         svgExporter.Run(true);
-        __n994380f3e7ac33432bdb7d85();
+        FinishExport();
     }
     /// <summary>
     /// The layer with its outlines as contours, the form the SVG writer draws.

@@ -141,7 +141,7 @@ internal sealed class SwatchButtonSet
 
     public void ReleaseIcon()
     {
-        this.Icon?.__nc60d3e66b15456faa0e990f5();
+        this.Icon?.Suspend();
     }
 
     private ImageHolder CreateLabelIcon(int nSize, string text)

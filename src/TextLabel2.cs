@@ -59,7 +59,7 @@ internal sealed class TextLabel2 : LayoutItem
         var skbitmap = RenderLabel();
         if (_img != null)
         {
-            _img.__nc60d3e66b15456faa0e990f5();
+            _img.Suspend();
         }
         Guid guid = Guid.NewGuid();
         _img = new ImageHolder(skbitmap, EncodedStringTable.LookupString(-2032574867) + guid);
@@ -129,7 +129,7 @@ internal sealed class TextLabel2 : LayoutItem
             return;
         }
 
-        _img.__nc60d3e66b15456faa0e990f5();
+        _img.Suspend();
     }
 
     /// <summary>

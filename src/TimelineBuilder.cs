@@ -187,7 +187,7 @@ internal sealed class TimelineBuilder
             Mesh current = provider.CurrentEntry();
 
             // A null current mesh, or one with a count of zero, is skipped.
-            if (current != null && current.__n0365f160b514bef6077548a6() > 0)
+            if (current != null && current.CountTriangles() > 0)
             {
                 ProfileEntry currentEntry = new ProfileEntry(provider.__n9302a1c5a07ae72c93755edb(), provider.Identifier(), current, false);
                 currentEntry.SetActive(true);

@@ -168,7 +168,7 @@ internal sealed class ToggleSwitch : LayoutItem
         SKBitmap bitmap = this.RenderBitmap();
         if(this.image != null)
         {
-            this.image.__nc60d3e66b15456faa0e990f5();
+            this.image.Suspend();
         }
         this.image = new ImageHolder(bitmap, EncodedStringTable.LookupString(-2032574851));
         this.IsDirty = false;
@@ -329,7 +329,7 @@ internal sealed class ToggleSwitch : LayoutItem
     {
         if(this.image != null)
         {
-            this.image.__nc60d3e66b15456faa0e990f5();
+            this.image.Suspend();
         }
     }
 }

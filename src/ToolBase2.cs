@@ -24,7 +24,7 @@ internal abstract class ToolBase2 : ElementBase2
 
     protected void SetHotkey(FCore.fservices.KeyService.FKey key) => SetKey(key);
 
-    protected void __n09ccaa8d69285215973080cb(FCore.fservices.KeyService.FKey key) => SetKey(key);
+    protected void SetToolShortcut(FCore.fservices.KeyService.FKey key) => SetKey(key);
 
     protected void setdisplayname(string text) => SetCategory(text);
 

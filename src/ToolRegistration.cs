@@ -3,9 +3,9 @@ internal sealed class ToolRegistration : CommandBase
     public ToolRegistration() : base(ResourceStrings.GetString(1582374554))
     {
         AssignLabel(GetDisplayName());
-        AssignTooltip(__n2f613f4dfeabb1b45565e8fc());
+        AssignTooltip(GetDescriptionText());
         AssignItemType(typeof(PolygonTestPattern));
-        __nb705886059e41814b3c05015(true);
+        SetIsCollapsed(true);
         AssignCategory(ResourceStrings2.ljz());
         IsLocked(false);
         ToolbarOrder = 1159;
@@ -16,7 +16,7 @@ internal sealed class ToolRegistration : CommandBase
 		return ResourceStrings.GetString(1582374591);
 	}
 
-	public override string __n2f613f4dfeabb1b45565e8fc()
+	public override string GetDescriptionText()
 	{
 		return ResourceStrings.GetString(1582374562);
 	}

@@ -175,7 +175,7 @@ internal sealed class ToolSelectorPanel : LayoutElement
 		isDirty = false;
 	}
 
-	public override void __n3834b1840bbaf66500118dee()
+	public override void DrawContent()
 	{
 		if (isDirty)
 		{
@@ -375,7 +375,7 @@ internal sealed class ToolSelectorPanel : LayoutElement
 		return false;
 	}
 
-	public override bool __nceae7c0d6baae9490795a12a(FKey a)
+	public override bool ProcessKey(FKey a)
 	{
 		return false;
 	}

@@ -41,7 +41,7 @@ internal sealed partial class ToolbarSettingsPage : TreeCommandBase
     {
         FillCommandTree();
 
-        addToolbarButton.__nbae67104dd7e78dffd5a9ea9(new System.EventHandler((_, __) =>
+        addToolbarButton.AddActivatedHandler(new System.EventHandler((_, __) =>
         {
             // The new name must be non-empty and must not equal any existing NameKey. The check
             // compares raw keys, not the localized text shown in the combo.
@@ -72,7 +72,7 @@ internal sealed partial class ToolbarSettingsPage : TreeCommandBase
             UpdateCommandState();
         }));
 
-        deleteToolbarButton.__nbae67104dd7e78dffd5a9ea9(new System.EventHandler((_, __) =>
+        deleteToolbarButton.AddActivatedHandler(new System.EventHandler((_, __) =>
         {
             // With no toolbars there is no valid combo index to remove.
             if (toolbars.Count == 0)
@@ -82,7 +82,7 @@ internal sealed partial class ToolbarSettingsPage : TreeCommandBase
             
             if (AppStartup.GetErrorLogger().__ndf528dd69746a75470679093(LocalizedStrings.rcn(), LocalizedStrings.rcl()))
             {
-                var index = toolbarCombo.__n1f2b120265942db3a7518696();
+                var index = toolbarCombo.GetSelectionIndex();
                 toolbars.RemoveAt(index);
                 // FillToolbarCombo moves the selection back to index 0 whenever any toolbar
                 // remains.
@@ -91,12 +91,12 @@ internal sealed partial class ToolbarSettingsPage : TreeCommandBase
             }
         }));
 
-        renameToolbarButton.__nbae67104dd7e78dffd5a9ea9(new System.EventHandler(RenameToolbar));
+        renameToolbarButton.AddActivatedHandler(new System.EventHandler(RenameToolbar));
 
-        moveToolbarUpButton.__nbae67104dd7e78dffd5a9ea9(new System.EventHandler((_, __) =>
+        moveToolbarUpButton.AddActivatedHandler(new System.EventHandler((_, __) =>
         {
             // The first toolbar cannot move further up.
-            if (toolbarCombo.__n1f2b120265942db3a7518696() == 0)
+            if (toolbarCombo.GetSelectionIndex() == 0)
             {
                 return;
             }
@@ -106,7 +106,7 @@ internal sealed partial class ToolbarSettingsPage : TreeCommandBase
                 return;
             }
 
-            var index = toolbarCombo.__n1f2b120265942db3a7518696();
+            var index = toolbarCombo.GetSelectionIndex();
             var fTmpBar= toolbars[index];
             toolbars[index] = toolbars[index - 1];
             toolbars[index - 1] = fTmpBar;
@@ -118,9 +118,9 @@ internal sealed partial class ToolbarSettingsPage : TreeCommandBase
             UpdateCommandState();
         }));
 
-        moveToolbarDownButton.__nbae67104dd7e78dffd5a9ea9(new System.EventHandler(MoveToolbarDown));
+        moveToolbarDownButton.AddActivatedHandler(new System.EventHandler(MoveToolbarDown));
 
-        toolbarCombo.__nf9c1d290eb997857c4a07b28(new System.EventHandler(OnToolbarSelected));
+        toolbarCombo.AddIndexChangedHandler(new System.EventHandler(OnToolbarSelected));
         
         showInMenuCheckBox.__n6f7762d4d2704dc60456b4df(new System.EventHandler(OnShowInMenuChanged));
         showInToolbarCheckBox.__n6f7762d4d2704dc60456b4df(new System.EventHandler(OnShowInToolbarChanged));
@@ -130,16 +130,16 @@ internal sealed partial class ToolbarSettingsPage : TreeCommandBase
             UpdateCommandState();
         }));
 
-        addCommandButton.__nbae67104dd7e78dffd5a9ea9(new System.EventHandler(AddCommand));
-        removeCommandButton.__nbae67104dd7e78dffd5a9ea9(new System.EventHandler(RemoveCommand));
-        moveCommandDownButton.__nbae67104dd7e78dffd5a9ea9(new System.EventHandler(MoveCommandDown));
-        moveCommandUpButton.__nbae67104dd7e78dffd5a9ea9(new System.EventHandler(MoveCommandUp));
+        addCommandButton.AddActivatedHandler(new System.EventHandler(AddCommand));
+        removeCommandButton.AddActivatedHandler(new System.EventHandler(RemoveCommand));
+        moveCommandDownButton.AddActivatedHandler(new System.EventHandler(MoveCommandDown));
+        moveCommandUpButton.AddActivatedHandler(new System.EventHandler(MoveCommandUp));
         toolbarCommandsList.AddStarted(new System.EventHandler((_, __) =>
         {
             UpdateCommandState();
             // Resync both check boxes with the selected toolbar's flags.
-            showInMenuCheckBox.__n0502c28f35d7b616c15d2fc7(toolbars[toolbarCombo.__n1f2b120265942db3a7518696()].ShowInMenu);
-            showInToolbarCheckBox.__n0502c28f35d7b616c15d2fc7(toolbars[toolbarCombo.__n1f2b120265942db3a7518696()].ShowInToolbar);
+            showInMenuCheckBox.__n0502c28f35d7b616c15d2fc7(toolbars[toolbarCombo.GetSelectionIndex()].ShowInMenu);
+            showInToolbarCheckBox.__n0502c28f35d7b616c15d2fc7(toolbars[toolbarCombo.GetSelectionIndex()].ShowInToolbar);
         }));
 
         shortcutItem.AddHovered(new System.EventHandler(OnShortcutKeyChanged));
@@ -211,9 +211,9 @@ internal sealed partial class ToolbarSettingsPage : TreeCommandBase
         ShowSelectedToolbar();
         // Rename and delete are enabled only for toolbars marked DeleteAble.
         renameToolbarButton.SetActive(
-            toolbars[toolbarCombo.__n1f2b120265942db3a7518696()].DeleteAble);
+            toolbars[toolbarCombo.GetSelectionIndex()].DeleteAble);
         deleteToolbarButton.SetActive(
-            toolbars[toolbarCombo.__n1f2b120265942db3a7518696()].DeleteAble);
+            toolbars[toolbarCombo.GetSelectionIndex()].DeleteAble);
         UpdateCommandState();
     }
     public override bool IsReady()
@@ -258,7 +258,7 @@ internal sealed partial class ToolbarSettingsPage : TreeCommandBase
     }
     private void FillToolbarCombo()
     {
-            toolbarCombo.__n26a28b0d570b30947e11bef0(toolbars.Select(toolbar => Localizer.Localize(toolbar.NameKey)).ToList());
+            toolbarCombo.SetItemNames(toolbars.Select(toolbar => Localizer.Localize(toolbar.NameKey)).ToList());
             // Selection is reset to 0 whenever the list is non-empty. Callers that need another
             // selection call SetCount afterwards.
             if (toolbars.Count > 0)
@@ -268,7 +268,7 @@ internal sealed partial class ToolbarSettingsPage : TreeCommandBase
     }
     private void ShowSelectedToolbar() 
     { 
-            FToolbar fTBar = this.toolbars[toolbarCombo.__n1f2b120265942db3a7518696()];
+            FToolbar fTBar = this.toolbars[toolbarCombo.GetSelectionIndex()];
             List<ElementBase2> fCommands = new List<ElementBase2>();
             toolbarCommandsList.Reset();
             foreach (string commandsId in fTBar.CommandsIds)
@@ -297,16 +297,16 @@ internal sealed partial class ToolbarSettingsPage : TreeCommandBase
         // a selection.
         if (num == 1)
         {
-            if (toolbarCombo.__n1f2b120265942db3a7518696() != -1)
+            if (toolbarCombo.GetSelectionIndex() != -1)
             {
                 ElementBase2 at = toolbarCommandsList.GetList().First();
-                FToolbar select = toolbars[toolbarCombo.__n1f2b120265942db3a7518696()];
+                FToolbar select = toolbars[toolbarCombo.GetSelectionIndex()];
                 int index = select.CommandsIds.IndexOf(at.GetName());
                 // The index is -1 when the command is not in CommandsIds. FShortCuts can also be
                 // shorter than CommandsIds. Both cases show FKey.Unknown.
                 if (ListExtensions.IsValidIndex(select.FShortCuts, index))
                 {
-                    shortcutItem.SetTitle(toolbars[toolbarCombo.__n1f2b120265942db3a7518696()].FShortCuts[index]);
+                    shortcutItem.SetTitle(toolbars[toolbarCombo.GetSelectionIndex()].FShortCuts[index]);
                 }
                 else
                 {
@@ -324,7 +324,7 @@ internal sealed partial class ToolbarSettingsPage : TreeCommandBase
     private void MoveToolbarDown(object _, EventArgs __)
     {
         // The last toolbar cannot move further down.
-        if (toolbarCombo.__n1f2b120265942db3a7518696() == toolbars.Count - 1)
+        if (toolbarCombo.GetSelectionIndex() == toolbars.Count - 1)
         {
             return;
         }
@@ -334,7 +334,7 @@ internal sealed partial class ToolbarSettingsPage : TreeCommandBase
             return;
         }
 
-        var index = toolbarCombo.__n1f2b120265942db3a7518696();
+        var index = toolbarCombo.GetSelectionIndex();
         var fTmpBar= toolbars[index];
         toolbars[index] = toolbars[index + 1];
         toolbars[index + 1] = fTmpBar;
@@ -350,7 +350,7 @@ internal sealed partial class ToolbarSettingsPage : TreeCommandBase
             return;
         }
 
-        var index = toolbarCombo.__n1f2b120265942db3a7518696();
+        var index = toolbarCombo.GetSelectionIndex();
         var fInputBox = new OptionRow(LocalizedStrings.LocalizedText0622(),
             toolbars[index].NameKey);
         fInputBox.__n4c206a22275a16e424d0fcb1();
@@ -372,13 +372,13 @@ internal sealed partial class ToolbarSettingsPage : TreeCommandBase
 
     private void OnShowInToolbarChanged(object _, EventArgs __)
     {
-        toolbars[toolbarCombo.__n1f2b120265942db3a7518696()].ShowInToolbar =
+        toolbars[toolbarCombo.GetSelectionIndex()].ShowInToolbar =
             showInToolbarCheckBox.__ndc79fa97a52efe56bfe026c7();
     }
 
     private void OnShowInMenuChanged(object _, EventArgs __)
     {
-        toolbars[toolbarCombo.__n1f2b120265942db3a7518696()].ShowInMenu =
+        toolbars[toolbarCombo.GetSelectionIndex()].ShowInMenu =
             showInMenuCheckBox.__ndc79fa97a52efe56bfe026c7();
     }
 
@@ -391,19 +391,19 @@ internal sealed partial class ToolbarSettingsPage : TreeCommandBase
             string fCommandKey =
                 toolbarCommandsList.GetList().First().GetName();
             var commandIdIndex =
-                toolbars[toolbarCombo.__n1f2b120265942db3a7518696()].CommandsIds.IndexOf(fCommandKey);
-            string fShortCut = toolbars[toolbarCombo.__n1f2b120265942db3a7518696()]
+                toolbars[toolbarCombo.GetSelectionIndex()].CommandsIds.IndexOf(fCommandKey);
+            string fShortCut = toolbars[toolbarCombo.GetSelectionIndex()]
                 .FShortCuts[commandIdIndex];
 
-            toolbars[toolbarCombo.__n1f2b120265942db3a7518696()].CommandsIds.RemoveAt(commandIdIndex);
-            toolbars[toolbarCombo.__n1f2b120265942db3a7518696()].FShortCuts.RemoveAt(commandIdIndex);
+            toolbars[toolbarCombo.GetSelectionIndex()].CommandsIds.RemoveAt(commandIdIndex);
+            toolbars[toolbarCombo.GetSelectionIndex()].FShortCuts.RemoveAt(commandIdIndex);
 
             // Clamped at 0, so moving the first command up reinserts it at 0 and the order stays
             // the same.
             var fToIndex = Math.Max(commandIdIndex - 1, 0);
 
-            toolbars[toolbarCombo.__n1f2b120265942db3a7518696()].CommandsIds.Insert(fToIndex, fCommandKey);
-            toolbars[toolbarCombo.__n1f2b120265942db3a7518696()].FShortCuts.Insert(fToIndex, fShortCut);
+            toolbars[toolbarCombo.GetSelectionIndex()].CommandsIds.Insert(fToIndex, fCommandKey);
+            toolbars[toolbarCombo.GetSelectionIndex()].FShortCuts.Insert(fToIndex, fShortCut);
 
             ShowSelectedToolbar();
             toolbarCommandsList.SetCount(fToIndex);
@@ -417,21 +417,21 @@ internal sealed partial class ToolbarSettingsPage : TreeCommandBase
         {
             string commandKey = toolbarCommandsList.GetList().First().GetName();
             var commandIdIndex =
-                toolbars[toolbarCombo.__n1f2b120265942db3a7518696()].CommandsIds.IndexOf(commandKey);
+                toolbars[toolbarCombo.GetSelectionIndex()].CommandsIds.IndexOf(commandKey);
             
-            string fShortCut = toolbars[toolbarCombo.__n1f2b120265942db3a7518696()]
+            string fShortCut = toolbars[toolbarCombo.GetSelectionIndex()]
                 .FShortCuts[commandIdIndex];
-            toolbars[toolbarCombo.__n1f2b120265942db3a7518696()].CommandsIds.RemoveAt(commandIdIndex);
-            toolbars[toolbarCombo.__n1f2b120265942db3a7518696()].FShortCuts.RemoveAt(commandIdIndex);
+            toolbars[toolbarCombo.GetSelectionIndex()].CommandsIds.RemoveAt(commandIdIndex);
+            toolbars[toolbarCombo.GetSelectionIndex()].FShortCuts.RemoveAt(commandIdIndex);
 
             // Count is taken after the removal, so it is one less. For example, with 3 commands
             // and index 2, Min(3, 2) = 2 reinserts at the end.
             var fToIndex = Math.Min(
                 commandIdIndex + 1, 
-                toolbars[toolbarCombo.__n1f2b120265942db3a7518696()].CommandsIds.Count);
+                toolbars[toolbarCombo.GetSelectionIndex()].CommandsIds.Count);
 
-            toolbars[toolbarCombo.__n1f2b120265942db3a7518696()].CommandsIds.Insert(fToIndex, commandKey);
-            toolbars[toolbarCombo.__n1f2b120265942db3a7518696()].FShortCuts.Insert(fToIndex, fShortCut);
+            toolbars[toolbarCombo.GetSelectionIndex()].CommandsIds.Insert(fToIndex, commandKey);
+            toolbars[toolbarCombo.GetSelectionIndex()].FShortCuts.Insert(fToIndex, fShortCut);
 
             ShowSelectedToolbar();
             toolbarCommandsList.SetCount(fToIndex);
@@ -446,11 +446,11 @@ internal sealed partial class ToolbarSettingsPage : TreeCommandBase
             string fCommandKey =
                 toolbarCommandsList.GetList().First().GetName();
             var commandIdIndex =
-                toolbars[toolbarCombo.__n1f2b120265942db3a7518696()].CommandsIds.IndexOf(fCommandKey);
+                toolbars[toolbarCombo.GetSelectionIndex()].CommandsIds.IndexOf(fCommandKey);
             
             // Both lists drop the same index so they stay parallel.
-            toolbars[toolbarCombo.__n1f2b120265942db3a7518696()].CommandsIds.RemoveAt(commandIdIndex);
-            toolbars[toolbarCombo.__n1f2b120265942db3a7518696()].FShortCuts.RemoveAt(commandIdIndex);
+            toolbars[toolbarCombo.GetSelectionIndex()].CommandsIds.RemoveAt(commandIdIndex);
+            toolbars[toolbarCombo.GetSelectionIndex()].FShortCuts.RemoveAt(commandIdIndex);
 
             ShowSelectedToolbar();
             UpdateCommandState();
@@ -473,14 +473,14 @@ internal sealed partial class ToolbarSettingsPage : TreeCommandBase
             }
 
             // A command appears at most once per toolbar.
-            if (!toolbars[toolbarCombo.__n1f2b120265942db3a7518696()].CommandsIds.Contains(fKey))
+            if (!toolbars[toolbarCombo.GetSelectionIndex()].CommandsIds.Contains(fKey))
             {
-                toolbars[toolbarCombo.__n1f2b120265942db3a7518696()].CommandsIds.Add(fKey);
+                toolbars[toolbarCombo.GetSelectionIndex()].CommandsIds.Add(fKey);
                 ElementBase2 fCommand = AppHost.FindCommand(fKey);
 
                 // The default shortcut is appended together with the id, keeping FShortCuts
                 // parallel to CommandsIds.
-                toolbars[toolbarCombo.__n1f2b120265942db3a7518696()].FShortCuts.Add(fCommand.GetKey().ToKeyString());
+                toolbars[toolbarCombo.GetSelectionIndex()].FShortCuts.Add(fCommand.GetKey().ToKeyString());
 
                 ShowSelectedToolbar();
                 UpdateCommandState();
@@ -536,8 +536,8 @@ internal sealed partial class ToolbarSettingsPage : TreeCommandBase
                 // The new combination goes to the first entry of GetList(), in the selected
                 // toolbar.
                 var fDCmd = toolbarCommandsList.GetList().First();
-                var index = toolbars[toolbarCombo.__n1f2b120265942db3a7518696()].CommandsIds.IndexOf(fDCmd.GetName());
-                toolbars[toolbarCombo.__n1f2b120265942db3a7518696()].FShortCuts[index] = key.ToKeyString();
+                var index = toolbars[toolbarCombo.GetSelectionIndex()].CommandsIds.IndexOf(fDCmd.GetName());
+                toolbars[toolbarCombo.GetSelectionIndex()].FShortCuts[index] = key.ToKeyString();
 
                 return;
             }

@@ -33,7 +33,7 @@ internal sealed class TriangleSlicer
 
         LightRay cutRay = new LightRay(planeNormal, planePoint);
 
-        for (var i = 0; i < transformed.__ncc5aa4f56df594a380339257(); i++)
+        for (var i = 0; i < transformed.CountTriangles(); i++)
         {
             // The face's vertices are overwritten with the positions from points, looked up
             // through the zgx indices of face i.

@@ -10,8 +10,8 @@ internal sealed class UndoCommand : ElementBase2
 		SetCategory(EncodedStringTable.LookupString(-2032483157));
 		SetDescription(EncodedStringTable.LookupString(-2032466812));
 		// The shortcut is one FKey value combining several key values with the Control flag.
-		__n09ccaa8d69285215973080cb(KeyService.FKey.Escape | KeyService.FKey.F7 | KeyService.FKey.F15 | KeyService.FKey.A | KeyService.FKey.Control);
-		__n96eddc89df60fbedf7124ad3(true);
+		AssignShortcut(KeyService.FKey.Escape | KeyService.FKey.F7 | KeyService.FKey.F15 | KeyService.FKey.A | KeyService.FKey.Control);
+		IsSelected(true);
 		SetPreview(true);
 		SetSortOrder(0);
 		SetElementType(typeof(ArcArrowIcon));

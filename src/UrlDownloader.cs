@@ -16,7 +16,7 @@ internal sealed class UrlDownloader : ComputeTask, IComputeJob, IDisposable
 	/// Starts the download and returns. Results arrive in the completion handler, whose callback
 	/// gets true and a message on failure, or false and the decrypted bytes on success.
 	/// </summary>
-	protected override void __ne04cd95bd36a9583f1adfd33 ()
+	protected override void DoWork ()
 	{
 		using (WebClient webClient = new WebClient ())
 		{

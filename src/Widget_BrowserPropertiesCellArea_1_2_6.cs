@@ -21,7 +21,7 @@ internal sealed class MemoryMonitorPanel : IPresenter {
         EventBus.Instance().Subscribe<ChangedEventArgs>(new System.Action<ChangedEventArgs>(OnModelsChanged), GetSubscriberId());
         __n78dd573e308160cefd5fb3a9();
     }
-    protected override void __n9b295d7ee629a6a7f3852e4b() {
+    protected override void CreateControls() {
         LayOutControlRow(true);
         rootItem = AppHost.ControlToolkit.CreateContainer(ResourceStrings2.mtu(), null);
         displaySettings = AppHost.ControlToolkit.CreateSelectableItem(null);
@@ -47,11 +47,11 @@ internal sealed class MemoryMonitorPanel : IPresenter {
         rootItem.AddChild(displaySettings);
         BindingManager.AddChildren(new IPropertyBag[2] { rootItem, ControlRow });
     }
-    protected override void __n4dd8aa05b8004472b2074318() {
+    protected override void HookEvents() {
         resolutionItem.AddChangedHandler(OnResolutionChanged);
         scaleItem.AddScaleChangedHandler(OnScaleChanged);
     }
-    protected override void __na4e28ff34e7b47559758dfe3(object sender, System.EventArgs e) {
+    protected override void OnStartOrStop(object sender, System.EventArgs e) {
         if (!this.ggg) {
             // If this check on the current models fails, no job is created and nothing else
             // happens.
@@ -287,7 +287,7 @@ internal sealed class EditTool : ModeBase {
     public EditTool(string name, Action stopAction) : base(name, true, false, true) {
         SetStopAction(stopAction);
     }
-    public override void __nb41116bcab13878c70bb28d8(DocumentLoadedArgs args) {
+    public override void HandleDocumentLoaded(DocumentLoadedArgs args) {
     }
     public void ShowFirstMatch(ManipulationEnded args) {
         // Only the first enabled item is considered. If that item is not a MarkerItem, nothing

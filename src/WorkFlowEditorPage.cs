@@ -103,19 +103,19 @@ internal sealed class WorkFlowEditorPage : TreeCommandBase {
     /// </summary>
     public override void OnDeactivate() {
         FillCommandsTree();
-        addCommandButton.__nbae67104dd7e78dffd5a9ea9(new EventHandler(OnAddCommandClick));
-        removeCommandButton.__nbae67104dd7e78dffd5a9ea9(new EventHandler(OnRemoveCommandClick));
-        addWorkFlowButton.__nbae67104dd7e78dffd5a9ea9(new EventHandler(OnAddWorkFlowClick));
-        deleteWorkFlowButton.__nbae67104dd7e78dffd5a9ea9(new EventHandler(OnDeleteWorkFlowClick));
-        renameWorkFlowButton.__nbae67104dd7e78dffd5a9ea9(new EventHandler(OnRenameWorkFlowClick));
-        workFlowCombo.__nf9c1d290eb997857c4a07b28(new EventHandler(OnWorkFlowChanged));
-        addStepButton.__nbae67104dd7e78dffd5a9ea9(new EventHandler(OnAddStepClick));
-        deleteStepButton.__nbae67104dd7e78dffd5a9ea9(new EventHandler(OnDeleteStepClick));
-        renameStepButton.__nbae67104dd7e78dffd5a9ea9((EventHandler)delegate {
+        addCommandButton.AddActivatedHandler(new EventHandler(OnAddCommandClick));
+        removeCommandButton.AddActivatedHandler(new EventHandler(OnRemoveCommandClick));
+        addWorkFlowButton.AddActivatedHandler(new EventHandler(OnAddWorkFlowClick));
+        deleteWorkFlowButton.AddActivatedHandler(new EventHandler(OnDeleteWorkFlowClick));
+        renameWorkFlowButton.AddActivatedHandler(new EventHandler(OnRenameWorkFlowClick));
+        workFlowCombo.AddIndexChangedHandler(new EventHandler(OnWorkFlowChanged));
+        addStepButton.AddActivatedHandler(new EventHandler(OnAddStepClick));
+        deleteStepButton.AddActivatedHandler(new EventHandler(OnDeleteStepClick));
+        renameStepButton.AddActivatedHandler((EventHandler)delegate {
             RenameSelectedStep();
         });
-        moveDownButton.__nbae67104dd7e78dffd5a9ea9(new EventHandler(OnMoveDownClick));
-        moveUpButton.__nbae67104dd7e78dffd5a9ea9(new EventHandler(OnMoveUpClick));
+        moveDownButton.AddActivatedHandler(new EventHandler(OnMoveDownClick));
+        moveUpButton.AddActivatedHandler(new EventHandler(OnMoveUpClick));
         loadAtStartupCheckBox.__n6f7762d4d2704dc60456b4df(new EventHandler(OnLoadAtStartupChanged));
         commandsTree.AddSelectionChanged((EventHandler)delegate {
             UpdateButtons();
@@ -143,7 +143,7 @@ internal sealed class WorkFlowEditorPage : TreeCommandBase {
 
         // The combo is filled from workFlows in the same order, so its selected index is the
         // workflow's index.
-        workFlows[workFlowCombo.__n1f2b120265942db3a7518696()].LoadAtStartup = loadAtStartupCheckBox.__ndc79fa97a52efe56bfe026c7();
+        workFlows[workFlowCombo.GetSelectionIndex()].LoadAtStartup = loadAtStartupCheckBox.__ndc79fa97a52efe56bfe026c7();
     }
 
     /// <summary>
@@ -151,9 +151,9 @@ internal sealed class WorkFlowEditorPage : TreeCommandBase {
     /// one reselect it afterwards. An empty list leaves nothing selected.
     /// </summary>
     private void FillWorkFlowCombo() {
-        workFlowCombo.__n26a28b0d570b30947e11bef0(workFlows.Select((FWorkFlow a) => a.Name).ToList());
+        workFlowCombo.SetItemNames(workFlows.Select((FWorkFlow a) => a.Name).ToList());
         if (workFlows.Count > 0) {
-            workFlowCombo.__n67076121250795b167f658fc(0);
+            workFlowCombo.SetSelectionIndex(0);
         }
     }
 
@@ -208,7 +208,7 @@ internal sealed class WorkFlowEditorPage : TreeCommandBase {
             return;
         }
 
-        FWorkFlow workFlow = workFlows[workFlowCombo.__n1f2b120265942db3a7518696()];
+        FWorkFlow workFlow = workFlows[workFlowCombo.GetSelectionIndex()];
         ObservableCollection<FTreeItem> items = new ObservableCollection<FTreeItem>();
 
         foreach (FWorkFlowStep step in workFlow.Steps) {
@@ -261,7 +261,7 @@ internal sealed class WorkFlowEditorPage : TreeCommandBase {
             return;
         }
 
-        int num = workFlowCombo.__n1f2b120265942db3a7518696();
+        int num = workFlowCombo.GetSelectionIndex();
         // Only a cancelled dialog or empty text leaves the name unchanged. Any other text is taken
         // as entered.
         OptionRow dialog = new OptionRow(LocalizedStrings.LocalizedText0622(), workFlows[num].Name);
@@ -279,7 +279,7 @@ internal sealed class WorkFlowEditorPage : TreeCommandBase {
         FillWorkFlowCombo();
         // FillWorkFlowCombo moved the selection to index 0, so the renamed workflow is reselected
         // here.
-        workFlowCombo.__n67076121250795b167f658fc(num);
+        workFlowCombo.SetSelectionIndex(num);
         UpdateButtons();
     }
 
@@ -291,7 +291,7 @@ internal sealed class WorkFlowEditorPage : TreeCommandBase {
         // Deletes only when the confirmation call returns true. Afterwards the first remaining
         // workflow is selected, or none if the list is now empty.
         if (AppStartup.GetErrorLogger().__ndf528dd69746a75470679093(LocalizedStrings.rcn(), LocalizedStrings.rcl())) {
-            int num = workFlowCombo.__n1f2b120265942db3a7518696();
+            int num = workFlowCombo.GetSelectionIndex();
             workFlows.RemoveAt(num);
             FillWorkFlowCombo();
             UpdateButtons();
@@ -323,7 +323,7 @@ internal sealed class WorkFlowEditorPage : TreeCommandBase {
         workFlows.Add(new FWorkFlow(text, true));
         FillWorkFlowCombo();
         // The new workflow is last in workFlows, and so last in the combo.
-        workFlowCombo.__n67076121250795b167f658fc(workFlows.Count - 1);
+        workFlowCombo.SetSelectionIndex(workFlows.Count - 1);
         UpdateButtons();
     }
 
@@ -350,7 +350,7 @@ internal sealed class WorkFlowEditorPage : TreeCommandBase {
             return;
         }
 
-        FWorkFlowStep step = workFlows[workFlowCombo.__n1f2b120265942db3a7518696()].Steps.FirstOrDefault((FWorkFlowStep s) => s.Id.ToString() == selected.FKey);
+        FWorkFlowStep step = workFlows[workFlowCombo.GetSelectionIndex()].Steps.FirstOrDefault((FWorkFlowStep s) => s.Id.ToString() == selected.FKey);
         if (step == null) {
             return;
         }
@@ -386,9 +386,9 @@ internal sealed class WorkFlowEditorPage : TreeCommandBase {
             // The tree item goes first, then the model step. Removing a step drops its commands
             // with it.
             stepsTree.RemoveItem(selected);
-            FWorkFlowStep step = workFlows[workFlowCombo.__n1f2b120265942db3a7518696()].Steps.FirstOrDefault((FWorkFlowStep s) => s.Id.ToString() == selected.FKey);
+            FWorkFlowStep step = workFlows[workFlowCombo.GetSelectionIndex()].Steps.FirstOrDefault((FWorkFlowStep s) => s.Id.ToString() == selected.FKey);
             if (step != null) {
-                workFlows[workFlowCombo.__n1f2b120265942db3a7518696()].Steps.Remove(step);
+                workFlows[workFlowCombo.GetSelectionIndex()].Steps.Remove(step);
             }
 
             UpdateButtons();
@@ -408,7 +408,7 @@ internal sealed class WorkFlowEditorPage : TreeCommandBase {
 
         // The new step is appended after the current workflow's existing steps.
         FWorkFlowStep step = new FWorkFlowStep(dialog.GetLabel());
-        workFlows[workFlowCombo.__n1f2b120265942db3a7518696()].Steps.Add(step);
+        workFlows[workFlowCombo.GetSelectionIndex()].Steps.Add(step);
         stepsTree.MoveItem(CreateStepItem(step), null);
     }
 
@@ -421,7 +421,7 @@ internal sealed class WorkFlowEditorPage : TreeCommandBase {
         // The tree is moved first, and the model below is changed to match it.
         stepsTree.InsertItem(stepsTree.GetSelected());
         if (selected.FTag.Equals(EncodedStringTable.LookupString(-2032609482))) {
-            FWorkFlow workFlow = workFlows[workFlowCombo.__n1f2b120265942db3a7518696()];
+            FWorkFlow workFlow = workFlows[workFlowCombo.GetSelectionIndex()];
             FWorkFlowStep step = workFlow.Steps.FirstOrDefault((FWorkFlowStep s) => s.Id.ToString() == selected.FKey);
             if (step == null) {
                 return;
@@ -438,7 +438,7 @@ internal sealed class WorkFlowEditorPage : TreeCommandBase {
             // Takes the first step holding the id. OnAddCommandClick lets a command appear only
             // once per workflow, so that step is the only one. A command moves only within its own
             // step.
-            FWorkFlowStep step = workFlows[workFlowCombo.__n1f2b120265942db3a7518696()].Steps.FirstOrDefault((FWorkFlowStep s) => s.CommandsIds.Contains(commandId));
+            FWorkFlowStep step = workFlows[workFlowCombo.GetSelectionIndex()].Steps.FirstOrDefault((FWorkFlowStep s) => s.CommandsIds.Contains(commandId));
             if (step == null) {
                 return;
             }
@@ -462,7 +462,7 @@ internal sealed class WorkFlowEditorPage : TreeCommandBase {
         // The tree is moved first, and the model below is changed to match it.
         stepsTree.ClearItems(stepsTree.GetSelected());
         if (selected.FTag.Equals(EncodedStringTable.LookupString(-2032609482))) {
-            FWorkFlow workFlow = workFlows[workFlowCombo.__n1f2b120265942db3a7518696()];
+            FWorkFlow workFlow = workFlows[workFlowCombo.GetSelectionIndex()];
             FWorkFlowStep step = workFlow.Steps.FirstOrDefault((FWorkFlowStep s) => s.Id.ToString() == selected.FKey);
             if (step == null) {
                 return;
@@ -476,7 +476,7 @@ internal sealed class WorkFlowEditorPage : TreeCommandBase {
             workFlow.Steps.Insert(num2, step);
         } else {
             string commandId = selected.FKey;
-            FWorkFlowStep step = workFlows[workFlowCombo.__n1f2b120265942db3a7518696()].Steps.FirstOrDefault((FWorkFlowStep s) => s.CommandsIds.Contains(commandId));
+            FWorkFlowStep step = workFlows[workFlowCombo.GetSelectionIndex()].Steps.FirstOrDefault((FWorkFlowStep s) => s.CommandsIds.Contains(commandId));
             if (step == null) {
                 return;
             }
@@ -502,7 +502,7 @@ internal sealed class WorkFlowEditorPage : TreeCommandBase {
         FTreeItem selected = stepsTree.GetSelected();
         stepsTree.RemoveItem(selected);
         // The key of a command item is its command name, which is the id RemoveCommand is given.
-        workFlows[workFlowCombo.__n1f2b120265942db3a7518696()].RemoveCommand(selected.FKey);
+        workFlows[workFlowCombo.GetSelectionIndex()].RemoveCommand(selected.FKey);
         UpdateButtons();
     }
 
@@ -522,14 +522,14 @@ internal sealed class WorkFlowEditorPage : TreeCommandBase {
         }
 
         // A command may appear only once per workflow, across all its steps.
-        if (workFlows[workFlowCombo.__n1f2b120265942db3a7518696()].HasCommand(text)) {
+        if (workFlows[workFlowCombo.GetSelectionIndex()].HasCommand(text)) {
             AppStartup.GetErrorLogger().__n2e56e955467cebef59fe7d30(EncodedStringTable.LookupString(-2032609527) + text + EncodedStringTable.LookupString(-2032509569));
 
             return;
         }
 
         // A command needs a step to go into, so nothing is added while the workflow has none.
-        if (workFlows[workFlowCombo.__n1f2b120265942db3a7518696()].Steps.Count == 0) {
+        if (workFlows[workFlowCombo.GetSelectionIndex()].Steps.Count == 0) {
             return;
         }
 
@@ -542,7 +542,7 @@ internal sealed class WorkFlowEditorPage : TreeCommandBase {
 
         stepsTree.MoveItem(CreateCommandItem(text), target);
         // The step is found through the target's key, which is the step Id as a string.
-        FWorkFlowStep step = workFlows[workFlowCombo.__n1f2b120265942db3a7518696()].Steps.FirstOrDefault((FWorkFlowStep s) => s.Id.ToString().Equals(target.FKey));
+        FWorkFlowStep step = workFlows[workFlowCombo.GetSelectionIndex()].Steps.FirstOrDefault((FWorkFlowStep s) => s.Id.ToString().Equals(target.FKey));
         if (step != null) {
             step.CommandsIds.Add(text);
         }

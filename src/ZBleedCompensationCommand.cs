@@ -19,7 +19,7 @@ internal sealed class ZBleedCompensationCommand : CommandBase
 		return ResourceStrings2.kof();
 	}
 
-	public override string __n2f613f4dfeabb1b45565e8fc()
+	public override string GetDescriptionText()
 	{
 		return ResourceStrings2.kog();
 	}

@@ -17,7 +17,7 @@ internal sealed class OpenFileCommand : CommandBase
     this.SetLabel(ResourceStrings.GetString(1582531467));
     this.SetTooltip(ResourceStrings.GetString(1582531467));
     this.SetItemType(typeof (PolygonPainter));
-    this.__n09ccaa8d69285215973080cb(FCore.fservices.KeyService.FKey.F1 | FCore.fservices.KeyService.FKey.F3 | FCore.fservices.KeyService.FKey.F7 | FCore.fservices.KeyService.FKey.A | FCore.fservices.KeyService.FKey.Control);
+    this.AssignShortcut(FCore.fservices.KeyService.FKey.F1 | FCore.fservices.KeyService.FKey.F3 | FCore.fservices.KeyService.FKey.F7 | FCore.fservices.KeyService.FKey.A | FCore.fservices.KeyService.FKey.Control);
     this.SetIsLoaded(true);
     this.SetIndex(1);
     this.SetCategory(ResourceStrings2.mes());
@@ -25,7 +25,7 @@ internal sealed class OpenFileCommand : CommandBase
 
   public override string Code() => ResourceStrings2.mes();
 
-  public override string __n2f613f4dfeabb1b45565e8fc() => ResourceStrings2.mes();
+  public override string GetDescriptionText() => ResourceStrings2.mes();
 
   protected override void OnChanged(EventArgs a)
   {
@@ -118,6 +118,6 @@ internal sealed class OpenFileCommand : CommandBase
   public override void Commit()
   {
     PathSettings settings = new PathSettings();
-    AppHost.WriteCommandOutput(this.__n8489a3e36a4dced3fe05c84d().Replace(ResourceStrings.GetString(1582527902), string.Empty) + ResourceStrings.GetString(1582503020) + settings.GetUsage());
+    AppHost.WriteCommandOutput(this.GetCommandIdentifier().Replace(ResourceStrings.GetString(1582527902), string.Empty) + ResourceStrings.GetString(1582503020) + settings.GetUsage());
   }
 }

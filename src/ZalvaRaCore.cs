@@ -144,7 +144,7 @@ internal sealed class JoinSliceCurvesCommand2 : CommandBase
 
   public override string Code() => ResourceStrings2.mmc() + this.GetHeaderText();
 
-  public override string __n2f613f4dfeabb1b45565e8fc() => ResourceStrings2.mmd() + this.GetFormattedHeaderText();
+  public override string GetDescriptionText() => ResourceStrings2.mmd() + this.GetFormattedHeaderText();
 
   protected override void OnChanged(EventArgs a)
   {

@@ -22,7 +22,7 @@ internal sealed class ActionMenuItem : ScreenBase
     /// The handler runs before the main window's lza.gmi(), so that call sees what the handler
     /// changed. The call is skipped when the window or lza is null.
     /// </summary>
-    public override void __nf4cdbe30e9537acffe0f3d07(SliceInfo result)
+    public override void ProcessSliceInfo(SliceInfo result)
     {
         GetActivated()?.Invoke(result);
         AppStartup.GetMainWindow()?.SceneView?.ClearTransientLayers();

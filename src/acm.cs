@@ -129,19 +129,19 @@ public abstract partial class CommandBase : IProfileItem
         Entries(new List<CallbackSet>());
     }
 
-    public virtual string Code() => __na0691aff49f81f8ef09e4692();
+    public virtual string Code() => GetCode();
 
-    public virtual string Description() => __n2f613f4dfeabb1b45565e8fc();
+    public virtual string Description() => GetDescriptionText();
 
     // IProfileItem's name of the description.
     public string Title() => Description();
 
     // Code and Description under the other names the commands override, each command one of them.
-    public virtual string __na0691aff49f81f8ef09e4692() => Identifier();
+    public virtual string GetCode() => Identifier();
 
     public virtual string Identifier() => string.Empty;
 
-    public virtual string __n2f613f4dfeabb1b45565e8fc() => Caption();
+    public virtual string GetDescriptionText() => Caption();
 
     public virtual string Caption() => Get_ScriptMethodHelp();
 
@@ -195,11 +195,11 @@ public abstract partial class CommandBase : IProfileItem
 
     protected virtual void OnChanged(EventArgs e)
     {
-        __n2aedca268e4cb7350a3a5d84(e);
+        OnChangedCore(e);
     }
 
     // OnChanged under the name some commands override; a base call runs the handlers.
-    protected virtual void __n2aedca268e4cb7350a3a5d84(EventArgs e)
+    protected virtual void OnChangedCore(EventArgs e)
     {
         // Reads _changed once, so a handler removed on another thread during the call may still
         // run this time.
@@ -587,26 +587,26 @@ public abstract partial class CommandBase : IProfileItem
 
     public void SetShortcut(KeyService.FKey shortcut) => Shortcut(shortcut);
 
-    public void __n09ccaa8d69285215973080cb(KeyService.FKey shortcut) => Shortcut(shortcut);
+    public void AssignShortcut(KeyService.FKey shortcut) => Shortcut(shortcut);
 
-    public void __n79c4d23fc99238796477da36(bool value) => IsVisible(value);
+    public void SetIsVisible(bool value) => IsVisible(value);
 
-    public void __n3cd63ec957c7d2b9ffecc001(bool value) => IsEnabled(value);
+    public void SetIsEnabled(bool value) => IsEnabled(value);
 
     // Running a command as a click does, and enabling it, under the names the registry's callers use.
-    public void __n8eedb0eec2ff9e9ac325f17d() => RaiseChanged();
+    public void PerformClick() => RaiseChanged();
 
-    public void __n8eedb0eec2ff9e9ac325f17d(EventArgs e) => RaiseChanged(e);
+    public void PerformClick(EventArgs e) => RaiseChanged(e);
 
     public void Execute() => RaiseChanged();
 
     public void Execute(EventArgs e) => RaiseChanged(e);
 
-    public void __ne3734057dc1e124996d03783(bool value) => IsEnabled(value);
+    public void SetCommandEnabled(bool value) => IsEnabled(value);
 
     public void SetEnabled(bool value) => IsEnabled(value);
 
-    public string __n8489a3e36a4dced3fe05c84d() => Name();
+    public string GetCommandIdentifier() => Name();
 
     public void ActivateEntry(IPreviewProvider preview, ISceneNode node) => AddEntry(preview, node);
 }

@@ -39,7 +39,7 @@ internal sealed class OrientToFaceTool : ElementBase2
         SetDescription(EncodedStringTable.LookupString(-2032450767));
         SetElementType(typeof(PolygonIconDrawer));
         SetHelpText(LocalizedStrings.LocalizedText297());
-        __n09ccaa8d69285215973080cb(Key.Escape | Key.F3 | Key.A | Key.Shift | Key.Control);
+        AssignShortcut(Key.Escape | Key.F3 | Key.A | Key.Shift | Key.Control);
     }
     public override string GetTag()
     {
@@ -480,7 +480,7 @@ internal sealed class RepeatPlaceTool : ScreenBase
     {
         _cldelete = value;
     }
-    public override void __nf4cdbe30e9537acffe0f3d07(SliceInfo t)
+    public override void ProcessSliceInfo(SliceInfo t)
     {
         // When the first collected item's Target differs from the clicked object, gmg is called
         // before the new item is added.

@@ -52,7 +52,7 @@ internal sealed partial class AddSingleSupportCommand : ElementBase2
         SetCategory(EncodedStringTable.LookupString(-2032471690));
         SetDescription(EncodedStringTable.LookupString(-2032471690));
         SetElementType(typeof(SinglePoleIcon));
-        __n09ccaa8d69285215973080cb(FCore.fservices.KeyService.FKey.F15 | FCore.fservices.KeyService.FKey.A | FCore.fservices.KeyService.FKey.Control);
+        AssignShortcut(FCore.fservices.KeyService.FKey.F15 | FCore.fservices.KeyService.FKey.A | FCore.fservices.KeyService.FKey.Control);
         SetNotifying(true);
         SetHelpText(LocalizedStrings.rab());
     }

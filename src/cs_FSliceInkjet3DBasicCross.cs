@@ -184,12 +184,12 @@ internal sealed partial class InkjetPrintJob : ExportTaskBase
     {
     }
 
-    public override JobDescriptor __n072b8fc1736deef7d0ac0649()
+    public override JobDescriptor CreateJobDescriptor()
     {
         return new JobDescriptor();
     }
 
-    public override void __n0d77eebadd43114df3d5c2d6()
+    public override void OnReset()
     {
         if (SceneState.sliceActive && SceneState.lowerSliceIndex >= 0)
         {

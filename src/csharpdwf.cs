@@ -199,11 +199,11 @@ public class ModelItem : ISerializableSettings, IDisposable
 
     public virtual void UpdateFromMesh(MeshModel mesh)
     {
-        __n0d77eebadd43114df3d5c2d6(mesh);
+        RenderSurface(mesh);
     }
 
     // UpdateFromMesh under the names the surface items override, each item one of them.
-    public virtual void __n0d77eebadd43114df3d5c2d6(MeshModel mesh)
+    public virtual void RenderSurface(MeshModel mesh)
     {
         Render(mesh);
     }

@@ -246,10 +246,10 @@ internal abstract partial class LayoutElement : ILifecycle
 
     public abstract void Begin();
 
-    public virtual void Draw() => __n3834b1840bbaf66500118dee();
+    public virtual void Draw() => DrawContent();
 
     // Draw under the name the panels override.
-    public virtual void __n3834b1840bbaf66500118dee()
+    public virtual void DrawContent()
     {
     }
 
@@ -267,10 +267,10 @@ internal abstract partial class LayoutElement : ILifecycle
 
     public abstract bool TryResize(int p0, int p1);
 
-    public virtual bool HandleKey(FCore.fservices.KeyService.FKey p0) => __nceae7c0d6baae9490795a12a(p0);
+    public virtual bool HandleKey(FCore.fservices.KeyService.FKey p0) => ProcessKey(p0);
 
     // HandleKey under the name the panels override; unhandled by default.
-    public virtual bool __nceae7c0d6baae9490795a12a(FCore.fservices.KeyService.FKey p0) => false;
+    public virtual bool ProcessKey(FCore.fservices.KeyService.FKey p0) => false;
 
     public abstract void OnGotFocus();
 

@@ -34,7 +34,7 @@ internal sealed partial class SprueBarCommand2 : CommandBase
     /// The getmessage
     /// </summary>
     /// <returns>The result of the operation.</returns>
-    public override string __n2f613f4dfeabb1b45565e8fc()
+    public override string GetDescriptionText()
     {
         return ResourceStrings2.mya();
     }
@@ -52,7 +52,7 @@ internal sealed partial class SprueBarCommand2 : CommandBase
         // callbacks.
         if (AppSettings.SetTool(new BatchSpawner(ResourceStrings2.kkx(), new Action(BuildSprueBar), new Action(OnCancel), true, 0, false), false))
         {
-            __n3cd63ec957c7d2b9ffecc001(true);
+            SetIsEnabled(true);
             IsVisible(true);
 
             var newstate = AppHost.Locator.__n015a69a70f1aebcacad00a7a(ResourceStrings.GetString(1582550688), true);

@@ -372,7 +372,7 @@ internal sealed class CompactSliceCurvesCommand : CommandBase
     /// The getmessage
     /// </summary>
     /// <returns>The result of the operation.</returns>
-    public override string __n2f613f4dfeabb1b45565e8fc()
+    public override string GetDescriptionText()
     {
         string main = ResourceStrings2.kug();
         main += GetFormattedHeaderText();
@@ -458,7 +458,7 @@ internal sealed class GenerateFloorCommand : CommandBase
     /// The getmessage
     /// </summary>
     /// <returns>The result of the operation.</returns>
-    public override string __n2f613f4dfeabb1b45565e8fc()
+    public override string GetDescriptionText()
     {
         return ResourceStrings2.klv();
     }
@@ -544,7 +544,7 @@ internal sealed class OpenDialogCommand : CommandBase
     /// Gets the message text.
     /// </summary>
     /// <returns>The operation result.</returns>
-    public override string __n2f613f4dfeabb1b45565e8fc()
+    public override string GetDescriptionText()
     {
         return ResourceStrings2.lcg();
     }
@@ -562,7 +562,7 @@ internal sealed class OpenDialogCommand : CommandBase
         // The tool is made invisible before SetTool installs it.
         coi.SetVisible(false);
         AppSettings.SetTool(coi, false);
-        CommandRegistry.Delete.__n3cd63ec957c7d2b9ffecc001(true);
+        CommandRegistry.Delete.SetIsEnabled(true);
     }
 }
 /// <summary>
@@ -629,7 +629,7 @@ internal sealed class ViewBottomCommand : CommandBase3
         SetLabel(ResourceStrings.GetString(1582529057));
         SetTooltip(ResourceStrings.GetString(1582529057));
 
-        __n09ccaa8d69285215973080cb(FCore.fservices.KeyService.FKey.Escape | FCore.fservices.KeyService.FKey.A | FCore.fservices.KeyService.FKey.Control);
+        AssignShortcut(FCore.fservices.KeyService.FKey.Escape | FCore.fservices.KeyService.FKey.A | FCore.fservices.KeyService.FKey.Control);
         SetItemType(typeof(ScaleOverlayRenderer));
     }
 
@@ -646,7 +646,7 @@ internal sealed class ViewBottomCommand : CommandBase3
     /// The getmessage
     /// </summary>
     /// <returns>The result of the operation.</returns>
-    public override string __n2f613f4dfeabb1b45565e8fc()
+    public override string GetDescriptionText()
     {
         return ResourceStrings2.kqx();
     }

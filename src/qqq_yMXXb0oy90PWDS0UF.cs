@@ -338,7 +338,7 @@ internal sealed class LayerFileFormat : FileFormatBase
 	/// Each incoming layer becomes a SliceLayer2 indexed by the current list count, so indices
 	/// continue from layers already held.
 	/// </summary>
-	public override void __n25344fafd2d523a18ca5bd28(List<Layer> a)
+	public override void ConvertLayers(List<Layer> a)
 	{
 		foreach (Layer item in a)
 		{

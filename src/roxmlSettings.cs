@@ -617,7 +617,7 @@ internal sealed class ScanSettingsPage : IPresenter
 
                 // The follow-up command runs only after a successful hollowing.
                 if (runAfterToggle.IsChecked())
-                    CommandRegistry.TransparentMode.__n8eedb0eec2ff9e9ac325f17d();
+                    CommandRegistry.TransparentMode.PerformClick();
             }
 
             // This runs for success, cancel and error alike.

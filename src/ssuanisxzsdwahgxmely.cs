@@ -16,7 +16,7 @@ internal sealed class HelpCommand : CommandBase {
         return ResourceStrings.GetString(1582376865);
     }
 
-    public override string __n2f613f4dfeabb1b45565e8fc() {
+    public override string GetDescriptionText() {
         return ResourceStrings.GetString(1582376865);
     }
     protected override void OnChanged(EventArgs e) {
@@ -49,7 +49,7 @@ internal sealed class HelpCommand : CommandBase {
         return CommandResult.Success;
     }
     public override void Commit() {
-        AppHost.WriteCommandOutput(__n8489a3e36a4dced3fe05c84d().Replace(ResourceStrings.GetString(1582527902), string.Empty));
+        AppHost.WriteCommandOutput(GetCommandIdentifier().Replace(ResourceStrings.GetString(1582527902), string.Empty));
     }
 }
 
@@ -66,7 +66,7 @@ internal sealed class VersionCommand : CommandBase {
         return ResourceStrings2.kkm();
     }
 
-    public override string __n2f613f4dfeabb1b45565e8fc() {
+    public override string GetDescriptionText() {
         return ResourceStrings2.kkm();
     }
     protected override void OnChanged(EventArgs e) {

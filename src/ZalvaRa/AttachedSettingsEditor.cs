@@ -719,7 +719,7 @@ namespace ZalvaRa
             {
                 if (AppSettings.HasCustomTool() && AppSettings.CurrentTool.IsConfirmable())
                 {
-                    AppSettings.CurrentTool.__n516a4fd5cdeae3fa4d9dbc94();
+                    AppSettings.CurrentTool.ConfirmTool();
                 }
             }
         }

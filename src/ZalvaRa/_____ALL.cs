@@ -128,7 +128,7 @@ namespace ZalvaRa
 				quest.__n876dfb36c4e770fb887ae07e();
 			}
 			questObj.__n5fed9fd59f0762e0596840d2(0u);
-			CommandRegistry.DiagnoseJob.__n8eedb0eec2ff9e9ac325f17d(EventArgs.Empty);
+			CommandRegistry.DiagnoseJob.PerformClick(EventArgs.Empty);
 		}
 	}
 }
