@@ -114,7 +114,7 @@ internal sealed class LayerThicknessCache : LayerSourceBase, ILayerSource
 		return profile.ExposureTime;
 	}
 
-	public SkiaSharp.SKBitmap __n5a36e9268d21303390cdece7(int width, int height, SkiaSharp.SKColor background)
+	public SkiaSharp.SKBitmap CreateThicknessBitmap(int width, int height, SkiaSharp.SKColor background)
 	{
 		SkiaSharp.SKBitmap bitmap = DrawingHelpers.CreateBlankBitmap(width, height);
 		using (SkiaSharp.SKCanvas canvas = new SkiaSharp.SKCanvas(bitmap))

@@ -331,7 +331,7 @@ sealed internal partial class ExposureDialog : ChartViewBase
 internal abstract class FileFormat
 {
     private string fileName;
-    public abstract void __n4b141bfbf220d0f8babc0578(Stream stream);
+    public abstract void ReadFrom(Stream stream);
     public abstract void WriteTo(Stream stream);
     public FileFormat(string fileName)
     {
@@ -410,14 +410,14 @@ sealed internal class ToolbarCustomizer : ChartViewBase
         SKBitmap u;
         foreach (IProfileItem a in commands)
         {
-            m = AppHost.ControlToolkit.CreateTextItem(a.__n8489a3e36a4dced3fe05c84d(), a.Code(), false);
-            m.Data(a.__n8489a3e36a4dced3fe05c84d());
+            m = AppHost.ControlToolkit.CreateTextItem(a.GetCommandId(), a.Code(), false);
+            m.Data(a.GetCommandId());
             u = a.GetPreviewImage(null);
             if (u != null)
             {
                 m.SetImage(u);
             }
-            m.Tag(a.__n2f613f4dfeabb1b45565e8fc());
+            m.Tag(a.GetDescriptionText());
             toggles.Add(m);
             layoutGroup.SetOptions(new object[] { m });
         }
@@ -456,7 +456,7 @@ sealed internal class ToolbarCustomizer : ChartViewBase
                             // name of any group that contains it.
                             if (toolbar.NameKey == group.GetToolbarName())
                             {
-                                GeometryExtensions.AddIfAbsent<string>(toolbar.CommandsIds, command.__n8489a3e36a4dced3fe05c84d());
+                                GeometryExtensions.AddIfAbsent<string>(toolbar.CommandsIds, command.GetCommandId());
                             }
                         }
                     }
@@ -478,7 +478,7 @@ sealed internal class ToolbarCustomizer : ChartViewBase
         public IImageToggle panel;
         internal bool MatchesName(IProfileItem a)
         {
-            return a.__n8489a3e36a4dced3fe05c84d().Equals(panel.__n7848b5665fa9d19dcea27d48().ToString());
+            return a.GetCommandId().Equals(panel.__n7848b5665fa9d19dcea27d48().ToString());
         }
     }
 }

@@ -118,7 +118,7 @@ internal sealed class AlignToSliceCommand : ElementBase2
                 extreme = triangle.VertexC;
             }
         }
-        List<Segment2> segments = SceneState.GetSlicer().__n3b2685110cdfb1b7e73877b8();
+        List<Segment2> segments = SceneState.GetSlicer().GetLayers();
         float distance = 0f;
         bool found = false;
         if (direction.dje_zQ2HGKRSG_ejd > 0f)

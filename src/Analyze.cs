@@ -210,8 +210,8 @@ internal sealed class GcodeTemplate
 
         l_height_sb += (int)(1000f * fP.ZLiftDistance / (fP.ZLiftSpeedRetract / 60.0));
 
-        float layer_height = GetSlicer().__n0ae8d2eea9510af8062c0dd7(l_height_i).LayerThickness;
-        int e_on_delay_b = GetSlicer().__n4015aa84012b909ba0d79102(l_height_i, fP, fM);
+        float layer_height = GetSlicer().GetLayerAt(l_height_i).LayerThickness;
+        int e_on_delay_b = GetSlicer().GetLayerExposureTime(l_height_i, fP, fM);
         int e_on_delay = -1;
         string text = this.template;
         if (IsValid())

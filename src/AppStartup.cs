@@ -292,7 +292,7 @@ internal static partial class AppStartup
         if (Host != null)
             Host.WaitAndRender();
         if (!string.IsNullOrEmpty(SettingsManager.LoadErrorMessage))
-            GetErrorLogger().__nb9c259b069f3d1d0b3cef8d6(SettingsManager.LoadErrorMessage);
+            GetErrorLogger().ShowError(SettingsManager.LoadErrorMessage);
         AppHost.lsm.__n66fa2e696b8594ff56cdf5af();
         AppHost.ApplyCommandVisibility(SceneState.GetSettings());
         ColorPalette.atmr?.Invoke(GetAppController().__nd841bfa17c221ee00323afb9());
@@ -392,7 +392,7 @@ internal static partial class AppStartup
         if (SceneState.GetSettings().ChooseMachineOnStartup && !consoleMode)
         {
             new MachineProfilePage(dialogFactory.CreateDirectoryStore(
-            "UI_MSG_WELCOME", true)).__n4c206a22275a16e424d0fcb1();
+            "UI_MSG_WELCOME", true)).ShowWindow();
         }
     }
 
@@ -438,7 +438,7 @@ internal static partial class AppStartup
             {
                 // Used when neither GUI nor console mode is set.
                 new LanguageSettingsPage(dialogFactory.CreateDirectoryStore(
-                "UI_MSG_SELECT_UISURFACELANGUAGE", true)).__n4c206a22275a16e424d0fcb1();
+                "UI_MSG_SELECT_UISURFACELANGUAGE", true)).ShowWindow();
             }
         }
         ApplyThreadCulture();
@@ -480,7 +480,7 @@ internal static partial class AppStartup
         }
         catch (Exception ex)
         {
-            GetErrorLogger().__nb9c259b069f3d1d0b3cef8d6("SiApp Init failed:\n" + ex.Message);
+            GetErrorLogger().ShowError("SiApp Init failed:\n" + ex.Message);
         }
     }
 

@@ -120,7 +120,7 @@ internal sealed partial class AxtraErpBridge : ElementBase2
             }
             catch (Exception ex)
             {
-                AppStartup.GetErrorLogger().__nb9c259b069f3d1d0b3cef8d6(LocalizedStrings.rjx() + Environment.NewLine + folder + Environment.NewLine + ex.Message);
+                AppStartup.GetErrorLogger().ShowError(LocalizedStrings.rjx() + Environment.NewLine + folder + Environment.NewLine + ex.Message);
                 return false;
             }
 
@@ -139,7 +139,7 @@ internal sealed partial class AxtraErpBridge : ElementBase2
             }
             catch (Exception ex)
             {
-                AppStartup.GetErrorLogger().__nb9c259b069f3d1d0b3cef8d6(LocalizedStrings.rjy() + Environment.NewLine + folder + Environment.NewLine + ex.Message);
+                AppStartup.GetErrorLogger().ShowError(LocalizedStrings.rjy() + Environment.NewLine + folder + Environment.NewLine + ex.Message);
                 return false;
             }
 
@@ -159,7 +159,7 @@ internal sealed partial class AxtraErpBridge : ElementBase2
 
         if (!JsonFile.TrySaveJson(settings, SettingsFilePath, true))
         {
-            AppStartup.GetErrorLogger().__nb9c259b069f3d1d0b3cef8d6(LocalizedStrings.LocalizedText2032499183() + Environment.NewLine + SettingsFilePath);
+            AppStartup.GetErrorLogger().ShowError(LocalizedStrings.LocalizedText2032499183() + Environment.NewLine + SettingsFilePath);
             // Clearing the path makes the next EnsureSettingsFile build a fresh file instead of
             // reusing one that could not be written.
             SettingsFilePath = null;
@@ -216,7 +216,7 @@ internal sealed partial class AxtraErpBridge : ElementBase2
 
             if (!File.Exists(file.Path))
             {
-                AppStartup.GetErrorLogger().__nb9c259b069f3d1d0b3cef8d6(LocalizedStrings.LocalizedText2032484754() + Environment.NewLine + file.Path);
+                AppStartup.GetErrorLogger().ShowError(LocalizedStrings.LocalizedText2032484754() + Environment.NewLine + file.Path);
                 continue;
             }
 
@@ -311,7 +311,7 @@ internal sealed partial class AxtraErpBridge : ElementBase2
         string helperPath = FileSystemHelper.JoinPaths(new string[] { AppStartup.GetExecutableDirectory(), EncodedStringTable.LookupString(-2032511621), EncodedStringTable.LookupString(-2032632936) }) + EncodedStringTable.LookupString(-2032632942);
         if (!File.Exists(helperPath))
         {
-            AppStartup.GetErrorLogger().__nb9c259b069f3d1d0b3cef8d6(LocalizedStrings.LocalizedText2032484754() + Environment.NewLine + Environment.NewLine + helperPath);
+            AppStartup.GetErrorLogger().ShowError(LocalizedStrings.LocalizedText2032484754() + Environment.NewLine + Environment.NewLine + helperPath);
             // An empty string tells callers the helper is absent, and RunErpHelper then does
             // nothing.
             return string.Empty;

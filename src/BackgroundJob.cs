@@ -36,7 +36,7 @@ public abstract class BackgroundJob : IProgressReporter, IComputeJob, IDisposabl
         SceneState.GetActiveWorkspace();
     }
 
-    public LogCallback __nebbec013976c680a33b3696c() => GetContext();
+    public LogCallback GetStatusCallback() => GetContext();
 
     public LogCallback GetContext()
     {

@@ -175,14 +175,14 @@ public sealed partial class BeamNode : IModelProvider
         // Connections, mesh and the modified flag are not serialized and keep whatever the
         // instance already holds.
         SerializationHelper.ReadDepthMarker(reader);
-        SetId(reader.__nf11d617789736c6baee2d3a4());
-        SetGroupId(reader.__nf11d617789736c6baee2d3a4());
+        SetId(reader.ReadGuidValue());
+        SetGroupId(reader.ReadGuidValue());
         SetKind((SegmentKind)reader.ReadInt());
         SetPosition(reader.ReadProfileValue());
-        SetSize(reader.__naba042aa4640b5ce46f74d5f());
-        SetEnabled(reader.__n0e3bccf5d6670b1add5b4606());
+        SetSize(reader.ReadSingle());
+        SetEnabled(reader.ReadBoolean());
         SetIndex(reader.ReadInt());
-        SetIndices(reader.__nb3edbce53db0b7f56c9d2a9a());
+        SetIndices(reader.ReadInt32List());
     }
 
     public List<Connection> GetConnections()

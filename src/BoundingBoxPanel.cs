@@ -47,7 +47,7 @@ internal sealed class BoundingBoxPanel : PersistentControl
 
 		protected override void OnInitializeLayout()
 		{
-			sideSelector.__n91911ee90a2cd20f384fa2cb(new EventHandler(OnSideChanged));
+			sideSelector.AddSelectionChangedHandler(new EventHandler(OnSideChanged));
 			pixelMultipleBox.AddChanged(new EventHandler(OnPixelMultipleChanged));
 			// Any ChangedMessage2 triggers a full redraw; the subscription is registered under
 			// this panel's instance id.
@@ -79,7 +79,7 @@ internal sealed class BoundingBoxPanel : PersistentControl
 			settings.selectedParts = SceneState.GetSelectionForEdit();
 			settings.linkedCopies = SceneState.GetActiveLinkedCopies();
 			settings.AlignToMultipleOfPixels = pixelMultipleBox.__ndc79fa97a52efe56bfe026c7();
-			settings.BoundingBoxPoint = sideSelector.__n2601c83e5b166b76d3e9ae24();
+			settings.BoundingBoxPoint = sideSelector.GetSelectedOption();
 			((AlignToPixelCommand)AppHost.lqh).Execute(settings);
 			// Redraws after the settings are sent, so the guides are rebuilt from the new state.
 			RefreshView();
@@ -107,7 +107,7 @@ internal sealed class BoundingBoxPanel : PersistentControl
 
 		private void DrawBounds(BoundingBox2 bounds)
 		{
-			Vector33 point = bounds.GetAnchor(sideSelector.__n2601c83e5b166b76d3e9ae24());
+			Vector33 point = bounds.GetAnchor(sideSelector.GetSelectedOption());
 			Vector33 delta = PixelGridTool.SnapDelta(point, pixelMultipleBox.__ndc79fa97a52efe56bfe026c7());
 			// A delta of 0.0001 or less counts as aligned, so float rounding does not show an
 			// aligned box as off-grid. When off-grid, the current outline, the shifted outline and

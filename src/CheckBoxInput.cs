@@ -34,15 +34,15 @@ public static class CheckBoxInputExtensions
 
     public static bool GetWidth(this CheckBoxInput box) => box.IsChecked();
 
-    public static bool __ndc79fa97a52efe56bfe026c7(this CheckBoxInput box) => box.IsChecked();
+    public static bool IsBoxChecked(this CheckBoxInput box) => box.IsChecked();
 
     public static void SetValue(this CheckBoxInput box, bool value) => box.SetChecked(value);
 
     public static void SetWidth(this CheckBoxInput box, bool value) => box.SetChecked(value);
 
-    public static void __n0502c28f35d7b616c15d2fc7(this CheckBoxInput box, bool value) => box.SetChecked(value);
+    public static void SetBoxChecked(this CheckBoxInput box, bool value) => box.SetChecked(value);
 
-    public static void __n6f7762d4d2704dc60456b4df(this CheckBoxInput box, EventHandler handler) => box.AddCheckedChanged(handler);
+    public static void AddCheckedChangedHandler(this CheckBoxInput box, EventHandler handler) => box.AddCheckedChanged(handler);
 
     public static void AddValueChanged(this CheckBoxInput box, EventHandler handler) => box.AddCheckedChanged(handler);
 

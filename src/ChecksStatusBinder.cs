@@ -30,8 +30,6 @@ internal static class ChecksStatusBinder
     /// <summary>Locks the action (false unlocks it).</summary>
     public static void IsLocked(bool value) => SetEnabled(!value);
 
-    public static void __na666b8d8a16163d446789046(bool value) => SetEnabled(value);
-
     public static void SetStatus(string text)
     {
         status = text ?? string.Empty;

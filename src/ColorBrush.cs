@@ -45,7 +45,7 @@ public static class ColorBrushExtensions
 
     public static void SetIcon(this ColorBrush brush, SKBitmap image) => brush.SetImageBitmap(image);
 
-    public static void __n6ee1769aad8ce81741d894d8(this ColorBrush brush, SKBitmap image) => brush.SetImageBitmap(image);
+    public static void SetBitmap(this ColorBrush brush, SKBitmap image) => brush.SetImageBitmap(image);
 
     public static void AddClick(this ColorBrush brush, EventHandler handler) => brush.AddClickHandler(handler);
 
@@ -63,15 +63,15 @@ public static class ColorBrushExtensions
         };
     }
 
-    public static void __n74820784a8449a03cb976863(this ColorBrush brush, bool value) => brush.SetBorder(value);
+    public static void SetBorderVisible(this ColorBrush brush, bool value) => brush.SetBorder(value);
 
-    public static void __nf112c0f5aaa771cf34e22b70(this ColorBrush brush, bool value) => brush.SetStretchToFill(value);
+    public static void SetStretched(this ColorBrush brush, bool value) => brush.SetStretchToFill(value);
 
     public static void SetStretch(this ColorBrush brush, bool value) => brush.SetStretchToFill(value);
 
     public static void SetCompressed(this ColorBrush brush, bool value) => brush.SetStretchToFill(value);
 
-    public static int __ndeb3888c8156331653516782(this ColorBrush brush) => brush.GetWidth();
+    public static int GetBoxWidth(this ColorBrush brush) => brush.GetWidth();
 
     public static int GetImageWidth(this ColorBrush brush) => brush.GetImageBitmap()?.Width ?? 0;
 

@@ -16,9 +16,9 @@ public abstract class CorrectionBase : TimedOperation
     }
 
     /// <summary>Corrects the outlines of one layer.</summary>
-    public virtual void Apply(BuildLayer layer) => __n3c3affa2507a39a0df02728c(layer);
+    public virtual void Apply(BuildLayer layer) => CorrectLayer(layer);
 
-    public virtual void __n3c3affa2507a39a0df02728c(BuildLayer layer) => ProcessLayer(layer);
+    public virtual void CorrectLayer(BuildLayer layer) => ProcessLayer(layer);
 
     public virtual void ProcessLayer(BuildLayer layer)
     {

@@ -69,7 +69,7 @@ internal sealed partial class CrashReporter : PanelBase
             CrashReporter.lastException = this.EventArgs.Exception;
             AppStartup.GetProfileStore().StatusLabel.SetTitle(CrashReporter.lastException.Message);
             AppStartup.GetProfileStore().SaveButton.SetButtonVisible(AppStartup.isStarted);
-            AppStartup.GetProfileStore().__n4c206a22275a16e424d0fcb1();
+            AppStartup.GetProfileStore().ShowWindow();
         }
     }
 
@@ -100,7 +100,7 @@ internal sealed partial class CrashReporter : PanelBase
 
         internal void ShowFailure()
         {
-            AppStartup.GetErrorLogger().__nb9c259b069f3d1d0b3cef8d6(string.Concat(this.ErrorMessage, EncodedStringTable.LookupString(-2032609417)));
+            AppStartup.GetErrorLogger().ShowError(string.Concat(this.ErrorMessage, EncodedStringTable.LookupString(-2032609417)));
             this.Owner.SetButtonsEnabled(true);
             this.Owner.ClearAndClose();
         }
@@ -134,7 +134,7 @@ internal sealed partial class CrashReporter : PanelBase
                             {
                                 this.WriteReportArchive(fileStream, exceptions);
                             }
-                            AppStartup.GetErrorLogger().__n2e56e955467cebef59fe7d30(LocalizedStrings.LocalizedText2322() + EncodedStringTable.LookupString(-2032513939) + Environment.NewLine + writer.GetName());
+                            AppStartup.GetErrorLogger().ShowInfo(LocalizedStrings.LocalizedText2322() + EncodedStringTable.LookupString(-2032513939) + Environment.NewLine + writer.GetName());
                         }
                     }
                     finally
@@ -147,7 +147,7 @@ internal sealed partial class CrashReporter : PanelBase
                 }
                 catch (Exception)
                 {
-                    AppStartup.GetErrorLogger().__nb9c259b069f3d1d0b3cef8d6(LocalizedStrings.LocalizedText2032499183());
+                    AppStartup.GetErrorLogger().ShowError(LocalizedStrings.LocalizedText2032499183());
                 }
             }
             this.ClearAndClose();
@@ -180,7 +180,7 @@ internal sealed partial class CrashReporter : PanelBase
                 }
                 AppStartup.GetProfileStore().StatusLabel.SetTitle(CrashReporter.lastException.Message);
                 AppStartup.GetProfileStore().SaveButton.SetButtonVisible(AppStartup.isStarted);
-                AppStartup.GetProfileStore().__n4c206a22275a16e424d0fcb1();
+                AppStartup.GetProfileStore().ShowWindow();
             };
             CrashReporter.ExceptionHandlerHolder.PendingHandler = action;
         }
@@ -200,12 +200,12 @@ internal sealed partial class CrashReporter : PanelBase
 
     public void RequestClose()
     {
-        this.__n4c206a22275a16e424d0fcb1();
+        this.ShowWindow();
     }
 
-    public override void __n4c206a22275a16e424d0fcb1()
+    public override void ShowWindow()
     {
-        base.__n4c206a22275a16e424d0fcb1();
+        base.ShowWindow();
     }
 
     /// <summary>
@@ -252,7 +252,7 @@ internal sealed partial class CrashReporter : PanelBase
                 // not yet available.
                 if (AppStartup.GetErrorLogger() != null)
                 {
-                    AppStartup.GetErrorLogger().__nb9c259b069f3d1d0b3cef8d6(LocalizedStrings.LocalizedText2032499196());
+                    AppStartup.GetErrorLogger().ShowError(LocalizedStrings.LocalizedText2032499196());
                 }
             }
         }
@@ -407,7 +407,7 @@ internal sealed partial class CrashReporter : PanelBase
     private void OnUploadSucceeded()
     {
         this.SetButtonsEnabled(true);
-        AppStartup.GetErrorLogger().__n2e56e955467cebef59fe7d30(LocalizedStrings.ResourceText0702());
+        AppStartup.GetErrorLogger().ShowInfo(LocalizedStrings.ResourceText0702());
         this.ClearAndClose();
     }
 }

@@ -81,7 +81,7 @@ internal sealed class DiagnosticsPanel : TreeCommandBase
 	public override void OnDeactivate()
 	{
 		// The checkbox is loaded from the stored setting, and IsReady writes it back.
-		logGlErrorsCheckBox.__n0502c28f35d7b616c15d2fc7(SceneState.GetSettings().LogOpenGLErrors);
+		logGlErrorsCheckBox.SetBoxChecked(SceneState.GetSettings().LogOpenGLErrors);
 		copyInfoButton.AddActivatedHandler(OnCopyInfoClick);
 		copyExtensionsButton.AddActivatedHandler(OnCopyExtensionsClick);
 		// The title is reset from the main window text on every call, so the lines appended below
@@ -128,7 +128,7 @@ internal sealed class DiagnosticsPanel : TreeCommandBase
 	public override bool IsReady()
 	{
 		FCore.code.PelleRia pelleRia = SceneState.GetSettings();
-		bool logOpenGLErrors = logGlErrorsCheckBox.__ndc79fa97a52efe56bfe026c7();
+		bool logOpenGLErrors = logGlErrorsCheckBox.IsBoxChecked();
 		pelleRia.LogOpenGLErrors = logOpenGLErrors;
 		// Always returns false, after copying the checkbox state into the settings.
 		return false;

@@ -58,34 +58,34 @@ internal static class DrawCommandSinkExtensions
     /// <summary>Loads the GL entry points for the current context.</summary>
     public static void LoadBindings(this IDrawCommandSink sink) => Api(sink).LoadBindings();
 
-    public static void __n00cfdc58e671025b8b830191(this IDrawCommandSink sink, FrontFaceDirection direction) => Api(sink).SetFrontFace(direction);
+    public static void SetFrontFaceDirection(this IDrawCommandSink sink, FrontFaceDirection direction) => Api(sink).SetFrontFace(direction);
 
-    public static GlError __n0234f1e50c8ad7cadf0545e7(this IDrawCommandSink sink) => Api(sink).GetErrorCode();
+    public static GlError GetGlError(this IDrawCommandSink sink) => Api(sink).GetErrorCode();
 
-    public static void __n26260e6fe4abae5bd0d0b9fd(this IDrawCommandSink sink, TextureTarget target, TextureParameter parameter, int value) => Api(sink).SetTexParameter(target, parameter, value);
+    public static void SetTexParameter(this IDrawCommandSink sink, TextureTarget target, TextureParameter parameter, int value) => Api(sink).SetTexParameter(target, parameter, value);
 
-    public static int __n2e4725321395dff1c59f6ca0(this IDrawCommandSink sink) => Api(sink).GenTexture();
+    public static int GenTexture(this IDrawCommandSink sink) => Api(sink).GenTexture();
 
-    public static void __n56a49dcef27509a0e137e0ac(this IDrawCommandSink sink, int texture) => Api(sink).DeleteTexture(texture);
+    public static void DeleteTexture(this IDrawCommandSink sink, int texture) => Api(sink).DeleteTexture(texture);
 
-    public static void __n57f6f2f49929f1e044f384a0(this IDrawCommandSink sink, TextureTarget target, int texture) => Api(sink).BindTexture(target, texture);
+    public static void BindTexture(this IDrawCommandSink sink, TextureTarget target, int texture) => Api(sink).BindTexture(target, texture);
 
-    public static void __n603f14d353b3ad2797a795d3(this IDrawCommandSink sink, EnableCap cap) => Api(sink).EnableCap(cap);
+    public static void EnableCapability(this IDrawCommandSink sink, EnableCap cap) => Api(sink).EnableCap(cap);
 
-    public static void __nec31de61c2c8e666d8a64dc6(this IDrawCommandSink sink, EnableCap cap) => Api(sink).DisableCap(cap);
+    public static void DisableCapability(this IDrawCommandSink sink, EnableCap cap) => Api(sink).DisableCap(cap);
 
-    public static void __n65cc0feec872bfe8be3436e0<T2>(this IDrawCommandSink sink, BufferTarget target, nint size, T2[] data, BufferUsage usage) where T2 : struct
+    public static void SetBufferData<T2>(this IDrawCommandSink sink, BufferTarget target, nint size, T2[] data, BufferUsage usage) where T2 : struct
         => Api(sink).BufferData(target, size, data, usage);
 
-    public static void __n875e088d3dd175ecaa68cb66(this IDrawCommandSink sink, BlendFactor source, BlendFactor destination) => Api(sink).BlendFunc(source, destination);
+    public static void BlendFunc(this IDrawCommandSink sink, BlendFactor source, BlendFactor destination) => Api(sink).BlendFunc(source, destination);
 
     /// <summary>Line width.</summary>
-    public static void __nb3e434c3cd92312e0dc9b4bd(this IDrawCommandSink sink, float width) => Api(sink).SetLineWidth(width);
+    public static void SetLineWidthF(this IDrawCommandSink sink, float width) => Api(sink).SetLineWidth(width);
 
-    public static void __nb43b73a59a1672fefcc0d38f<T>(this IDrawCommandSink sink, TextureTarget target, int level, PixelInternalFormat internalFormat, int width, int height, int border, BufferFlags format, PixelType type, T[] pixels) where T : struct
+    public static void TexImage2D<T>(this IDrawCommandSink sink, TextureTarget target, int level, PixelInternalFormat internalFormat, int width, int height, int border, BufferFlags format, PixelType type, T[] pixels) where T : struct
         => Api(sink).TexImage2DArray(target, level, internalFormat, width, height, border, format, type, pixels);
 
-    public static void __nbab940eb2e6b9dfb4b415d60(this IDrawCommandSink sink, int vertexArray) => Api(sink).BindVertexArray(vertexArray);
+    public static void BindVertexArrayObject(this IDrawCommandSink sink, int vertexArray) => Api(sink).BindVertexArray(vertexArray);
 
-    public static void __ne464e86c72458588abea0ebf(this IDrawCommandSink sink, MipmapTarget target) => Api(sink).GenerateMipmap(target);
+    public static void GenerateMipmap(this IDrawCommandSink sink, MipmapTarget target) => Api(sink).GenerateMipmap(target);
 }

@@ -58,7 +58,7 @@ internal sealed class PixelAlignCommand :
   public override CommandResult Execute(params string[] a)
   {
     cuu options = new cuu();
-    if (!options.__ndaa998afc9fc027477681189(a))
+    if (!options.CheckArguments(a))
       return CommandResult.InvalidArguments;
     return this.AlignObjects(options);
   }
@@ -191,7 +191,7 @@ internal sealed class SprueBar : Bendable, IModelProvider
   protected override EditableObject CloneCore()
   {
     SprueBar clone = (SprueBar) base.CloneCore();
-    clone.SetSettings(this.GetSettings().__nc3075fe77575959dc1704d4d());
+    clone.SetSettings(this.GetSettings().CreateInstance());
     return clone;
   }
 

@@ -38,7 +38,7 @@ public static class EnumSelectorExtensions
 
     public static T GetSelected<T>(this EnumSelector<T> selector) where T : Enum => selector.GetSelectedEnum();
 
-    public static T __n2601c83e5b166b76d3e9ae24<T>(this EnumSelector<T> selector) where T : Enum => selector.GetSelectedEnum();
+    public static T GetSelectedOption<T>(this EnumSelector<T> selector) where T : Enum => selector.GetSelectedEnum();
 
     public static void SetValue<T>(this EnumSelector<T> selector, T value) where T : Enum => selector.SetSelectedEnum(value);
 
@@ -48,7 +48,7 @@ public static class EnumSelectorExtensions
 
     public static void AddValueChanged<T>(this EnumSelector<T> selector, EventHandler handler) where T : Enum => selector.AddSelectedIndexChanged(handler);
 
-    public static void __n91911ee90a2cd20f384fa2cb<T>(this EnumSelector<T> selector, EventHandler handler) where T : Enum => selector.AddSelectedIndexChanged(handler);
+    public static void AddSelectionChangedHandler<T>(this EnumSelector<T> selector, EventHandler handler) where T : Enum => selector.AddSelectedIndexChanged(handler);
 
     public static void SetHint<T>(this EnumSelector<T> selector, string text) where T : Enum => selector.SetSuffixText(text);
 

@@ -95,16 +95,7 @@ internal abstract partial class ErrorLogger : ILogger
     /// <summary>LogException under the name the Axtra SDK helper (SdkHost) reports its failures by.</summary>
     public void HandleException(Exception exception, string caption, string text) => LogException(exception, caption, text);
 
-    /// <summary>Error message (obfuscated name kept from the callers).</summary>
-    public void __nb9c259b069f3d1d0b3cef8d6(string text) => ShowError(text);
-
     public void __n05bf27b6f58461e8ff7dc360(string text) => ShowError(text);
-
-    /// <summary>Warning message.</summary>
-    public void __n640805539cc454057392262f(string text) => ShowWarning(text);
-
-    /// <summary>Information message.</summary>
-    public void __n2e56e955467cebef59fe7d30(string text) => ShowInfo(text);
 
     public void __n91dda341045a0987de75cd8d(string text) => ShowInfo(text);
 
@@ -112,11 +103,8 @@ internal abstract partial class ErrorLogger : ILogger
 
     public void __nb5fc47af6a99f9a83b0de95c(string text) => ShowInfo(text);
 
-    /// <summary>Exception report.</summary>
-    public void __nbde63206b1692cb4837402e5(Exception exception, string caption, string text) => LogException(exception, caption, text);
-
     /// <summary>Message with a caption and a kind of buttons (only the icon differs here).</summary>
-    public void __n53e7799726d8acada3a39279(string text, string caption, object buttons)
+    public void ShowMessageOfKind(string text, string caption, object buttons)
     {
         string kind = buttons?.ToString() ?? string.Empty;
         MessageBoxIcon icon = kind.Contains("Error") ? MessageBoxIcon.Error : kind.Contains("Warning") ? MessageBoxIcon.Warning : MessageBoxIcon.Information;
@@ -140,11 +128,7 @@ internal abstract partial class ErrorLogger : ILogger
     /// <summary>Yes (true), no (false) or cancel (null).</summary>
     public bool? AskYesNoCancel(string text, string caption) => Question(text, caption, MessageBoxButtons.YesNoCancel);
 
-    public bool? __n0729a75fcfb3635f602547a1(string text, string caption) => AskYesNoCancel(text, caption);
-
     public bool? __n8d05bf96465b23e77b15ecd4(string text, string caption) => AskYesNoCancel(text, caption);
-
-    public bool __ndf528dd69746a75470679093(string text, string caption) => AskYesNo(text, caption);
 
     /// <summary>The confirm the AppHost layer asks before it clears supports (as its scene twins ask with Confirm).</summary>
     public bool __nf5859e0acd80433d6a308163(string text, string caption) => Confirm(text, caption);

@@ -41,7 +41,7 @@ internal sealed class ExitTool : ElementBase2
         // A running workspace always blocks the exit, and only a message is logged.
         if (SceneState.GetActiveWorkspace() != null && SceneState.GetActiveWorkspace().IsRunning())
         {
-            AppStartup.GetErrorLogger().__n640805539cc454057392262f(LocalizedStrings.ResourceText1282());
+            AppStartup.GetErrorLogger().ShowWarning(LocalizedStrings.ResourceText1282());
             return true;
         }
         
@@ -56,7 +56,7 @@ internal sealed class ExitTool : ElementBase2
                 ExitPrompted = true;
 
                 // Prompt the user before leaving...
-                bool? saveDialog = AppStartup.GetErrorLogger().__n0729a75fcfb3635f602547a1(LocalizedStrings.LocalizedText2392(), LocalizedStrings.LocalizedText2212());
+                bool? saveDialog = AppStartup.GetErrorLogger().AskYesNoCancel(LocalizedStrings.LocalizedText2392(), LocalizedStrings.LocalizedText2212());
                 // If the user selects cancel, do nothing...
                 if (!saveDialog.HasValue) {
                     ExitPrompted = false;
@@ -88,7 +88,7 @@ internal sealed class ExitTool : ElementBase2
         catch (Exception e)
         {
             // A failed save is only logged, and the shutdown below still runs.
-            AppStartup.GetErrorLogger().__nb9c259b069f3d1d0b3cef8d6(LocalizedStrings.LocalizedText2032499183() + EncodedStringTable.LookupString(-2032513939) +
+            AppStartup.GetErrorLogger().ShowError(LocalizedStrings.LocalizedText2032499183() + EncodedStringTable.LookupString(-2032513939) +
                                                                  LocalizedStrings.ResourceText051() +
                                                                  Environment.NewLine + e.Message);
         }

@@ -60,7 +60,7 @@ internal sealed class ExportConfigurationCommand : ElementBase2
 		}
 		catch (System.Exception ex)
 		{
-			AppStartup.GetErrorLogger().__nb9c259b069f3d1d0b3cef8d6(LocalizedStrings.LocalizedText2032499183() + EncodedStringTable.LookupString(-2032513939) + ex.Message);
+			AppStartup.GetErrorLogger().ShowError(LocalizedStrings.LocalizedText2032499183() + EncodedStringTable.LookupString(-2032513939) + ex.Message);
 		}
 		return CommandResult.Error;
 	}

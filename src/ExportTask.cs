@@ -73,7 +73,6 @@ internal abstract class ExportTask : FileScanBase
 
     /// <summary>The progress callback (message, current, total, detail).</summary>
     protected LogCallback GetProgressCallback() => GetContext();
-    protected LogCallback __nebbec013976c680a33b3696c() => GetContext();
 
     // ---- start and end ----
 

@@ -39,9 +39,9 @@ public abstract partial class ExposureInfo
     // ---- rows: (buffer, first row, row count) ----
 
     /// <summary>Changes count rows of the buffer starting at row rowIndex.</summary>
-    public void Render(byte[] rows, int rowIndex, int count) => __n30c4025d51a245e2d27c5a32(rows, rowIndex, count);
+    public void Render(byte[] rows, int rowIndex, int count) => ProcessRows(rows, rowIndex, count);
 
-    public virtual void __n30c4025d51a245e2d27c5a32(byte[] row, int rowIndex, int count) => ApplyFade(row, rowIndex, count);
+    public virtual void ProcessRows(byte[] row, int rowIndex, int count) => ApplyFade(row, rowIndex, count);
 
     public virtual void ApplyFade(byte[] source, int width, int frame) => ProcessBufferRange(source, width, frame);
 
@@ -56,7 +56,7 @@ public abstract partial class ExposureInfo
     // ---- whole layers: (buffer, layer index) ----
 
     /// <summary>Changes the pixels of one whole layer image.</summary>
-    public virtual void __n27c412404be1347a7e0bb612(byte[] pixels, int layer) => ApplyFade(pixels, layer);
+    public virtual void ProcessLayer(byte[] pixels, int layer) => ApplyFade(pixels, layer);
 
     public virtual void ApplyFade(byte[] buffer, int frame) => ProcessBuffer(buffer, frame);
 
@@ -82,8 +82,6 @@ public abstract partial class ExposureInfo
 
     protected Stopwatch StartTiming() => Stopwatch.StartNew();
 
-    protected Stopwatch __n861583f76c70c1dd123a4842() => StartTiming();
-
     protected Stopwatch StartStopwatch() => StartTiming();
 
     /// <summary>Stops the watch and adds its time to ElapsedMs.</summary>
@@ -96,8 +94,6 @@ public abstract partial class ExposureInfo
         watch.Stop();
         Interlocked.Add(ref elapsedMs, watch.ElapsedMilliseconds);
     }
-
-    protected void __n4fcb737b2b26f4002a768d9b(Stopwatch watch) => StopTiming(watch);
 
     protected void LogElapsed(Stopwatch watch) => StopTiming(watch);
 }

@@ -171,7 +171,7 @@ public sealed partial class ExtendedTextBox : TextBox, IToggleItem, ICaptionedIt
             bool control = (keys2 & System.Windows.Forms.Keys.Control) > System.Windows.Forms.Keys.None;
             bool alt = (keys2 & System.Windows.Forms.Keys.Alt) > System.Windows.Forms.Keys.None;
             bool shift = (keys2 & System.Windows.Forms.Keys.Shift) > System.Windows.Forms.Keys.None;
-            FKey fKey = AppHost.GetKeyConverter().__n78201a7ac46a78aeeb5a154c((int)keys, control, alt, shift, false);
+            FKey fKey = AppHost.GetKeyConverter().ConvertToFKey((int)keys, control, alt, shift, false);
             keyReleased?.Invoke(fKey, System.EventArgs.Empty);
             base.OnKeyUp(e);
         }

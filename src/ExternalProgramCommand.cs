@@ -38,7 +38,7 @@ internal sealed class ExternalProgramCommand : ElementBase2
 	{
 		if (!SceneState.GetMachine().ExternalProgram)
 		{
-			AppStartup.GetErrorLogger().__n640805539cc454057392262f(LocalizedStrings.LocalizedText2032500713());
+			AppStartup.GetErrorLogger().ShowWarning(LocalizedStrings.LocalizedText2032500713());
 			return;
 		}
 		string programPath = GetProgramPath();
@@ -113,7 +113,7 @@ internal sealed class ExternalProgramCommand : ElementBase2
 				if (!File.Exists(path))
 				{
 					triedPaths = triedPaths + path + Environment.NewLine + Environment.NewLine;
-					AppStartup.GetErrorLogger().__nb9c259b069f3d1d0b3cef8d6(LocalizedStrings.LocalizedText2032478530() + EncodedStringTable.LookupString(-2032513250) + LocalizedStrings.LocalizedText243() + EncodedStringTable.LookupString(-2032509569) + Environment.NewLine + Environment.NewLine + LocalizedStrings.LocalizedText2592() + EncodedStringTable.LookupString(-2032513939) + Environment.NewLine + Environment.NewLine + triedPaths);
+					AppStartup.GetErrorLogger().ShowError(LocalizedStrings.LocalizedText2032478530() + EncodedStringTable.LookupString(-2032513250) + LocalizedStrings.LocalizedText243() + EncodedStringTable.LookupString(-2032509569) + Environment.NewLine + Environment.NewLine + LocalizedStrings.LocalizedText2592() + EncodedStringTable.LookupString(-2032513939) + Environment.NewLine + Environment.NewLine + triedPaths);
 					return string.Empty;
 				}
 			}

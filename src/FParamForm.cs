@@ -405,7 +405,7 @@ sealed class AttachedObjectTab : EditorPage
     AttachedSettingsEditor editor;
     IDisplaySettings layout = AppHost.ControlToolkit.CreateSelectableItem(null);
     FCore.objects.FAttachedObjectSettings settings;
-    public AttachedObjectTab(FCore.objects.FAttachedObjectSettings source) : base(source.__n2b34c7bb2afcd23c2b9cb502(), source.__n2b34c7bb2afcd23c2b9cb502(), source.__n9264d4d38eef93fc159aeef9(), null)
+    public AttachedObjectTab(FCore.objects.FAttachedObjectSettings source) : base(source.GetTitle(), source.GetTitle(), source.GetIconType(), null)
     {
         container = AppHost.Locator.__n015a69a70f1aebcacad00a7a(ResourceStrings.GetString(1582380599), false);
         editor = new AttachedSettingsEditor(container, true, source, true);
@@ -430,7 +430,7 @@ sealed class AttachedObjectTab : EditorPage
             // gets its own value from __nc3075fe77575959dc1704d4d.
             if (p.PropertyType.Equals(type))
             {
-                var val = settings.__nc3075fe77575959dc1704d4d();
+                var val = settings.CreateInstance();
                 editor.WriteControlsTo(val);
                 p.SetValue(AppSettings.GetSettings(), val);
             }

@@ -91,13 +91,13 @@ internal sealed class FilterPanel : ProgressPageBase
 
             settings.XyResolution = resolutionInput.GetWidth();
 
-            settings.KeepSliceCurves = keepSliceCurvesInput.__ndc79fa97a52efe56bfe026c7();
+            settings.KeepSliceCurves = keepSliceCurvesInput.IsBoxChecked();
 
-            settings.ReduceMesh = reduceMeshInput.__ndc79fa97a52efe56bfe026c7();
+            settings.ReduceMesh = reduceMeshInput.IsBoxChecked();
 
             settings.selectedParts = GetSelectedObjects();
 
-            __neca84421e6203681a5b29df3();
+            BeginProcessing();
             // Any result other than BackgroundWorkStarted clears the status set before the call.
             if (AppHost.lrw.lbr(new LogCallback(this.ReportProgress), new MessageCallback(this.OnReduceCompleted), settings) != CommandResult.BackgroundWorkStarted)
             {
@@ -165,6 +165,6 @@ internal sealed class FilterPanel : ProgressPageBase
     [DebuggerHidden]
     private void FinishTask(string message)
     {
-        base.__n216dc4fdec8c1cf6b94c3dfe(message);
+        base.EndProcessing(message);
     }
 }

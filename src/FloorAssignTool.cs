@@ -31,6 +31,6 @@ internal sealed class FloorAssignTool : ElementBase2
 	{
 		base.OnChanged(e);
 
-		new FeatureListPanel(AppStartup.dialogFactory.CreateDirectoryStore("Quick start workshop tutorial-1-Harmonizing-floor-1.profilepackage", true)).__n4c206a22275a16e424d0fcb1();
+		new FeatureListPanel(AppStartup.dialogFactory.CreateDirectoryStore("Quick start workshop tutorial-1-Harmonizing-floor-1.profilepackage", true)).ShowWindow();
 	}
 }

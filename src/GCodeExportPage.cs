@@ -88,8 +88,8 @@ internal sealed class GCodeExportPage : PanelBase
         // buttons in the second.
         mainLayout.ApplyValues(new object[] { fileSettingsGroup, buttonLayout });
         gcodeLayout.SetValues(new float[] { 15f, 85f });
-        startGCodeBox.__n5d849526bf14308face809aa(100);
-        endGCodeBox.__n5d849526bf14308face809aa(100);
+        startGCodeBox.SetBoxHeight(100);
+        endGCodeBox.SetBoxHeight(100);
         gcodeLayout.ApplyValues(new object[] { LocalizedStrings.ResourceText248(), startGCodeBox });
         gcodeLayout.ApplyValues(new object[] { LocalizedStrings.LocalizedText1253(), layerGCodeBox });
         gcodeLayout.ApplyValues(new object[] { LocalizedStrings.ResourceText246(), endGCodeBox });
@@ -120,12 +120,12 @@ internal sealed class GCodeExportPage : PanelBase
     /// </summary>
     private void ApplyToMachine()
     {
-        machine.GCodeStart = XmlAndTextHelper.NormalizeNewLines(startGCodeBox.__n3b5681cee198298061836765());
-        machine.GCodeLayer = XmlAndTextHelper.NormalizeNewLines(layerGCodeBox.__n3b5681cee198298061836765());
-        machine.GCodeEnd = XmlAndTextHelper.NormalizeNewLines(endGCodeBox.__n3b5681cee198298061836765());
+        machine.GCodeStart = XmlAndTextHelper.NormalizeNewLines(startGCodeBox.GetBoxText());
+        machine.GCodeLayer = XmlAndTextHelper.NormalizeNewLines(layerGCodeBox.GetBoxText());
+        machine.GCodeEnd = XmlAndTextHelper.NormalizeNewLines(endGCodeBox.GetBoxText());
         // An empty file-name field stores the default name, never an empty string.
         machine.GcodeFilename = ResolveFileName();
-        machine.GCodeLineEnding = lineEndingSelector.__n2601c83e5b166b76d3e9ae24();
+        machine.GCodeLineEnding = lineEndingSelector.GetSelectedOption();
         machine.GCodeLineFormat = lineFormatItem.GetTitle();
     }
     
@@ -134,9 +134,9 @@ internal sealed class GCodeExportPage : PanelBase
         var templates = new List<GcodeTemplate>();
         // Splitting drops blank lines, so they neither count as errors nor appear in the report.
         // Each remaining line becomes one template.
-        var startLines = startGCodeBox.__n3b5681cee198298061836765().Split(new[] { Environment.NewLine }, StringSplitOptions.RemoveEmptyEntries);
-        var layerLines = layerGCodeBox.__n3b5681cee198298061836765().Split(new[] { Environment.NewLine }, StringSplitOptions.RemoveEmptyEntries);
-        var endLines = endGCodeBox.__n3b5681cee198298061836765().Split(new[] { Environment.NewLine }, StringSplitOptions.RemoveEmptyEntries);
+        var startLines = startGCodeBox.GetBoxText().Split(new[] { Environment.NewLine }, StringSplitOptions.RemoveEmptyEntries);
+        var layerLines = layerGCodeBox.GetBoxText().Split(new[] { Environment.NewLine }, StringSplitOptions.RemoveEmptyEntries);
+        var endLines = endGCodeBox.GetBoxText().Split(new[] { Environment.NewLine }, StringSplitOptions.RemoveEmptyEntries);
         foreach (var line in startLines)
         {
             templates.Add(new GcodeTemplate(line));
@@ -188,7 +188,7 @@ internal sealed class GCodeExportPage : PanelBase
             }
             report += Environment.NewLine;
         }
-        new ProgressPanel(800, 600, LocalizedStrings.ResourceText034(), report, null).__n4c206a22275a16e424d0fcb1();
+        new ProgressPanel(800, 600, LocalizedStrings.ResourceText034(), report, null).ShowWindow();
     }
     
     private void OnTestExportClicked(object sender, EventArgs e)
@@ -197,7 +197,7 @@ internal sealed class GCodeExportPage : PanelBase
         // editors.
         ApplyToMachine();
         var countDialog = new OptionRow(LocalizedStrings.ResourceText119(), EncodedStringTable.LookupString(-2032651944));
-        countDialog.__n4c206a22275a16e424d0fcb1();
+        countDialog.ShowWindow();
         // A cancelled count dialog ends the export silently.
         if (!countDialog.IsChecked())
         {
@@ -206,7 +206,7 @@ internal sealed class GCodeExportPage : PanelBase
         string countText = countDialog.GetLabel();
         if (string.IsNullOrEmpty(countText))
         {
-            AppStartup.GetErrorLogger().__nb9c259b069f3d1d0b3cef8d6(LocalizedStrings.LocalizedText2032498746());
+            AppStartup.GetErrorLogger().ShowError(LocalizedStrings.LocalizedText2032498746());
             return;
         }
         int sliceCount;
@@ -243,23 +243,23 @@ internal sealed class GCodeExportPage : PanelBase
                             profile = SceneState.GetPrintProfile();
                         }
                         writer.WriteGCodeFile(saveDialog.GetName(), job, machine, profile, new SliceBuildConfig(profile, machine));
-                        AppStartup.GetErrorLogger().__n2e56e955467cebef59fe7d30(LocalizedStrings.LocalizedText2322() + EncodedStringTable.LookupString(-2032513939) + saveDialog.GetName() + Environment.NewLine + Environment.NewLine + LocalizedStrings.LocalizedText2032500163() + EncodedStringTable.LookupString(-2032513939) + Environment.NewLine + EncodedStringTable.LookupString(-2032504616) + machine.Name + Environment.NewLine + EncodedStringTable.LookupString(-2032504616) + profile.PName + Environment.NewLine + EncodedStringTable.LookupString(-2032504616) + sliceCount.ToString() + EncodedStringTable.LookupString(-2032513257) + LocalizedStrings.ResourceText312());
+                        AppStartup.GetErrorLogger().ShowInfo(LocalizedStrings.LocalizedText2322() + EncodedStringTable.LookupString(-2032513939) + saveDialog.GetName() + Environment.NewLine + Environment.NewLine + LocalizedStrings.LocalizedText2032500163() + EncodedStringTable.LookupString(-2032513939) + Environment.NewLine + EncodedStringTable.LookupString(-2032504616) + machine.Name + Environment.NewLine + EncodedStringTable.LookupString(-2032504616) + profile.PName + Environment.NewLine + EncodedStringTable.LookupString(-2032504616) + sliceCount.ToString() + EncodedStringTable.LookupString(-2032513257) + LocalizedStrings.ResourceText312());
                     }
                     catch (Exception)
                     {
-                        AppStartup.GetErrorLogger().__nb9c259b069f3d1d0b3cef8d6(LocalizedStrings.ResourceText049());
+                        AppStartup.GetErrorLogger().ShowError(LocalizedStrings.ResourceText049());
                     }
                 }
                 else
                 {
-                    AppStartup.GetErrorLogger().__nb9c259b069f3d1d0b3cef8d6(LocalizedStrings.ResourceText048());
+                    AppStartup.GetErrorLogger().ShowError(LocalizedStrings.ResourceText048());
                     return;
                 }
             }
         }
         else
         {
-            AppStartup.GetErrorLogger().__nb9c259b069f3d1d0b3cef8d6(LocalizedStrings.LocalizedText2032498746());
+            AppStartup.GetErrorLogger().ShowError(LocalizedStrings.LocalizedText2032498746());
         }
     }
     

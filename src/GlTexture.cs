@@ -105,35 +105,35 @@ public class GlTexture : ILifecycle
 	{
 		if (textureId == -1)
 		{
-			textureId = AppHost.GetGlDrawSink().__n2e4725321395dff1c59f6ca0();
+			textureId = AppHost.GetGlDrawSink().GenTexture();
 		}
-		AppHost.GetGlDrawSink().__n57f6f2f49929f1e044f384a0(DrawBatch.Texture2D, textureId);
+		AppHost.GetGlDrawSink().BindTexture(DrawBatch.Texture2D, textureId);
 		// Smoothing takes priority over pixelation; if neither is set, filtering is plain linear
 		// in both directions.
 		if (GetSmoothing())
 		{
-			AppHost.GetGlDrawSink().__n26260e6fe4abae5bd0d0b9fd(DrawBatch.Texture2D, VertexRange.TextureMinFilter, 9987);
-			AppHost.GetGlDrawSink().__n26260e6fe4abae5bd0d0b9fd(DrawBatch.Texture2D, VertexRange.TextureMagFilter, 9729);
+			AppHost.GetGlDrawSink().SetTexParameter(DrawBatch.Texture2D, VertexRange.TextureMinFilter, 9987);
+			AppHost.GetGlDrawSink().SetTexParameter(DrawBatch.Texture2D, VertexRange.TextureMagFilter, 9729);
 		}
 		else if (IsPixelated())
 		{
-			AppHost.GetGlDrawSink().__n26260e6fe4abae5bd0d0b9fd(DrawBatch.Texture2D, VertexRange.TextureMinFilter, 9728);
-			AppHost.GetGlDrawSink().__n26260e6fe4abae5bd0d0b9fd(DrawBatch.Texture2D, VertexRange.TextureMagFilter, 9728);
+			AppHost.GetGlDrawSink().SetTexParameter(DrawBatch.Texture2D, VertexRange.TextureMinFilter, 9728);
+			AppHost.GetGlDrawSink().SetTexParameter(DrawBatch.Texture2D, VertexRange.TextureMagFilter, 9728);
 		}
 		else
 		{
-			AppHost.GetGlDrawSink().__n26260e6fe4abae5bd0d0b9fd(DrawBatch.Texture2D, VertexRange.TextureMinFilter, 9729);
-			AppHost.GetGlDrawSink().__n26260e6fe4abae5bd0d0b9fd(DrawBatch.Texture2D, VertexRange.TextureMagFilter, 9729);
+			AppHost.GetGlDrawSink().SetTexParameter(DrawBatch.Texture2D, VertexRange.TextureMinFilter, 9729);
+			AppHost.GetGlDrawSink().SetTexParameter(DrawBatch.Texture2D, VertexRange.TextureMagFilter, 9729);
 		}
-		AppHost.GetGlDrawSink().__nb43b73a59a1672fefcc0d38f<byte>(DrawBatch.Texture2D, 0, VertexLayout.Rgba, GetWidth(), GetHeight(), 0, format, BufferAccess.UnsignedByte, GetPixels());
-		AppHost.GetGlDrawSink().__n0234f1e50c8ad7cadf0545e7();
+		AppHost.GetGlDrawSink().TexImage2D<byte>(DrawBatch.Texture2D, 0, VertexLayout.Rgba, GetWidth(), GetHeight(), 0, format, BufferAccess.UnsignedByte, GetPixels());
+		AppHost.GetGlDrawSink().GetGlError();
 		// Mipmaps are built only when smoothing is on, because only that branch picks a
 		// minification filter that reads them.
 		if (GetSmoothing())
 		{
-			AppHost.GetGlDrawSink().__ne464e86c72458588abea0ebf(FenceHandle.Texture2D);
+			AppHost.GetGlDrawSink().GenerateMipmap(FenceHandle.Texture2D);
 		}
-		AppHost.GetGlDrawSink().__n57f6f2f49929f1e044f384a0(DrawBatch.Texture2D, 0);
+		AppHost.GetGlDrawSink().BindTexture(DrawBatch.Texture2D, 0);
 		// Pixels are released here, so calling Begin again without new data uploads a null buffer.
 		SetPixels(null);
 		SetDirty(false);
@@ -216,20 +216,20 @@ public class GlTexture : ILifecycle
 		}
 		if (blend)
 		{
-			AppHost.GetGlDrawSink().__n603f14d353b3ad2797a795d3(BufferBinding.Blend);
-			AppHost.GetGlDrawSink().__n875e088d3dd175ecaa68cb66(LinePoint.SrcAlpha, LinePoint.OneMinusSrcAlpha);
+			AppHost.GetGlDrawSink().EnableCapability(BufferBinding.Blend);
+			AppHost.GetGlDrawSink().BlendFunc(LinePoint.SrcAlpha, LinePoint.OneMinusSrcAlpha);
 		}
 		else
 		{
-			AppHost.GetGlDrawSink().__nec31de61c2c8e666d8a64dc6(BufferBinding.Blend);
+			AppHost.GetGlDrawSink().DisableCapability(BufferBinding.Blend);
 		}
-		AppHost.GetGlDrawSink().__n57f6f2f49929f1e044f384a0(DrawBatch.Texture2D, textureId);
+		AppHost.GetGlDrawSink().BindTexture(DrawBatch.Texture2D, textureId);
 	}
 
 	public void Unbind()
 	{
-		AppHost.GetGlDrawSink().__n57f6f2f49929f1e044f384a0(DrawBatch.Texture2D, 0);
-		AppHost.GetGlDrawSink().__nec31de61c2c8e666d8a64dc6(BufferBinding.Blend);
+		AppHost.GetGlDrawSink().BindTexture(DrawBatch.Texture2D, 0);
+		AppHost.GetGlDrawSink().DisableCapability(BufferBinding.Blend);
 	}
 
 	/// <summary>
@@ -248,7 +248,7 @@ public class GlTexture : ILifecycle
 	{
 		if (textureId != -1)
 		{
-			AppHost.GetGlDrawSink().__n56a49dcef27509a0e137e0ac(textureId);
+			AppHost.GetGlDrawSink().DeleteTexture(textureId);
 			textureId = -1;
 		}
 	}

@@ -241,7 +241,7 @@ internal sealed class GraphPanel : PersistentControl
                 .Where(item => item.GetAlignment() == DisplayLayer.Generated)
                 .Count() > 0
             &&
-            AppStartup.GetErrorLogger().__ndf528dd69746a75470679093(
+            AppStartup.GetErrorLogger().AskYesNo(
                 LocalizedStrings.LocalizedText2032495900(),
                 LocalizedStrings.LocalizedText2032478363()))
         {

@@ -116,9 +116,9 @@ internal static class Graphics2ProgramExtensions
     public static void ApplyQuadState(this RepairPanel program, Matrix4 transform, Vector4 color, bool textured)
         => program.ApplyView(transform, color, textured);
 
-    public static void __na870f6c2d00bd201e232da5a(this RepairPanel program) => program.ResetState();
+    public static void Unbind(this RepairPanel program) => program.ResetState();
 
-    public static void __na870f6c2d00bd201e232da5a(this Tessellator program) => program.OnEnter();
+    public static void Unbind(this Tessellator program) => program.OnEnter();
 
     public static void Begin(this Renderer program, Matrix4 transform, Vector4 color, float width)
         => program.ApplyFullState(transform, color, width);

@@ -36,7 +36,7 @@ internal sealed class GroupedItemsPage : PersistentControl
 
     protected override void OnInitializeLayout()
     {
-        keepLandscapeCheckBox.__n6f7762d4d2704dc60456b4df(OnKeepLandscapeChanged);
+        keepLandscapeCheckBox.AddCheckedChangedHandler(OnKeepLandscapeChanged);
     }
 
     protected void ShowItemCount(ChangedMessage message)
@@ -81,11 +81,11 @@ internal sealed class GroupedItemsPage : PersistentControl
             mesh.RemoveTriangles(list);
             mesh.FinishBuild(0, 100, false);
 
-            if (keepLandscapeCheckBox.__ndc79fa97a52efe56bfe026c7())
+            if (keepLandscapeCheckBox.IsBoxChecked())
             {
                 List<MeshModel> meshs = mesh.SplitParts();
                 int num2 = 0;
-                if (arrangeItemsCheckBox.__ndc79fa97a52efe56bfe026c7())
+                if (arrangeItemsCheckBox.IsBoxChecked())
                 {
                     // Keeps only the part with the most triangles. Of parts with 120, 40 and 8
                     // triangles, only the 120 one survives, and a tie goes to the earlier part.
@@ -156,7 +156,7 @@ internal sealed class GroupedItemsPage : PersistentControl
         isCollapsed = true;
         // arrangeItemsCheckBox only matters when keepLandscapeCheckBox is checked, so it is active
         // only then.
-        arrangeItemsCheckBox.SetActive(keepLandscapeCheckBox.__ndc79fa97a52efe56bfe026c7());
+        arrangeItemsCheckBox.SetActive(keepLandscapeCheckBox.IsBoxChecked());
         isCollapsed = false;
     }
 }

@@ -33,14 +33,14 @@ public partial struct GumballFlags : IModelProvider
     public void ReadModel(IValueReader reader)
     {
         SerializationHelper.ReadDepthMarker(reader);
-        Visible = reader.__n0e3bccf5d6670b1add5b4606();
-        Active = reader.__n0e3bccf5d6670b1add5b4606();
-        Locked = reader.__n0e3bccf5d6670b1add5b4606();
-        Snap = reader.__n0e3bccf5d6670b1add5b4606();
-        SnapGrid = reader.__n0e3bccf5d6670b1add5b4606();
-        SnapAngle = reader.__n0e3bccf5d6670b1add5b4606();
-        Hidden = reader.__n0e3bccf5d6670b1add5b4606();
-        Reversed = reader.__n0e3bccf5d6670b1add5b4606();
+        Visible = reader.ReadBoolean();
+        Active = reader.ReadBoolean();
+        Locked = reader.ReadBoolean();
+        Snap = reader.ReadBoolean();
+        SnapGrid = reader.ReadBoolean();
+        SnapAngle = reader.ReadBoolean();
+        Hidden = reader.ReadBoolean();
+        Reversed = reader.ReadBoolean();
         _ = SerializationHelper.DepthCounter;
     }
 

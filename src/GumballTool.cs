@@ -716,7 +716,7 @@ internal sealed partial class GumballTool : IDisposable {
         if (TargetNode != null) {
             return;
         }
-        AppHost.GetGlDrawSink().__nec31de61c2c8e666d8a64dc6(BufferBinding.DepthTest);
+        AppHost.GetGlDrawSink().DisableCapability(BufferBinding.DepthTest);
         bool fullView = AppSettings.CurrentViewMode == ShadingMode.Perspective || AppSettings.CurrentViewMode == ShadingMode.Isometric;
         if (AppSettings.CurrentViewMode == ShadingMode.Perspective) {
             HandleLength = (GetPivot() - AppSettings.EyePosition).Length() / 20f;
@@ -810,9 +810,9 @@ internal sealed partial class GumballTool : IDisposable {
             if (reduceGmb) {
                 PlaneDrawer.DrawPickSprite(GetPivot(), HandleLength * 0.3f, HandleLength * 0.3f, AppSettings.EyeOffsetAbs, viewPlaneId);
             } else {
-                AppHost.GetGlDrawSink().__n603f14d353b3ad2797a795d3(BufferBinding.Blend);
+                AppHost.GetGlDrawSink().EnableCapability(BufferBinding.Blend);
                 PlaneDrawer.DrawColoredSprite(GetPivot(), HandleLength * 0.3f, HandleLength * 0.3f, AppSettings.EyeOffsetAbs, BitmapHelpers.ToNormalizedColor(AppSettings.GetAppSettings().PlaneGumballColor));
-                AppHost.GetGlDrawSink().__nec31de61c2c8e666d8a64dc6(BufferBinding.Blend);
+                AppHost.GetGlDrawSink().DisableCapability(BufferBinding.Blend);
             }
         }
         // From here on, drawing uses the inverse of Rotation, so the labels sit around the pivot
@@ -850,7 +850,7 @@ internal sealed partial class GumballTool : IDisposable {
         }
         // Depth testing, switched off when drawing began, is turned back on here for the rest of
         // the scene.
-        AppHost.GetGlDrawSink().__n603f14d353b3ad2797a795d3(BufferBinding.DepthTest);
+        AppHost.GetGlDrawSink().EnableCapability(BufferBinding.DepthTest);
     }
 
     internal bool IsAnyHandleActive() => ZArrowActive || XArrowActive || YArrowActive || YZPlaneActive || XYPlaneActive || XZPlaneActive;

@@ -4,7 +4,7 @@ using System.Windows.Forms;
 public static class HeadedItemExtensions
 {
     /// <summary>Sets the height of the code box in pixels.</summary>
-    public static void __nd381d0971214c42051cecb61(this IHeadedItem item, int height)
+    public static void SetCodeBoxHeight(this IHeadedItem item, int height)
     {
         if (item is Control control)
         {

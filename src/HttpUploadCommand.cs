@@ -40,7 +40,7 @@ internal sealed class HttpUploadCommand : ElementBase2
 	{
 		if (!SceneState.GetMachine().SectionHttpUpload)
 		{
-			AppStartup.GetErrorLogger().__n640805539cc454057392262f(LocalizedStrings.ResourceText027());
+			AppStartup.GetErrorLogger().ShowWarning(LocalizedStrings.ResourceText027());
 			return;
 		}
 		DialogBase dialog = AppStartup.dialogFactory.CreateBuffer();

@@ -2,7 +2,7 @@
 public static class IProfileItemDescriptionExtensions
 {
     /// <summary>The command's description (CommandBase's own text); other items give their title.</summary>
-    public static string __n2f613f4dfeabb1b45565e8fc(this IProfileItem item)
+    public static string GetDescriptionText(this IProfileItem item)
     {
         return item is CommandBase command ? command.GetDescriptionText() : item.Title();
     }

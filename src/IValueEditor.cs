@@ -14,7 +14,7 @@ public static class IValueEditorExtensions
 
     public static void SetText(this IValueEditor editor, string text) => editor.SetValue(text);
 
-    public static string __na4bc0b89e390326e9c2e38dc(this IValueEditor editor) => editor.GetText();
+    public static string GetEditorText(this IValueEditor editor) => editor.GetText();
 
-    public static void __n7e8109af8df550691c82c415(this IValueEditor editor, string text) => editor.SetValue(text);
+    public static void SetEditorText(this IValueEditor editor, string text) => editor.SetValue(text);
 }

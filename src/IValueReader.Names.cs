@@ -4,13 +4,13 @@
 /// </summary>
 public static class IValueReaderNames
 {
-    public static bool __n0e3bccf5d6670b1add5b4606(this IValueReader reader) => reader.ReadBool();
+    public static bool ReadBoolean(this IValueReader reader) => reader.ReadBool();
 
-    public static System.Guid __nf11d617789736c6baee2d3a4(this IValueReader reader) => reader.ReadGuid();
+    public static System.Guid ReadGuidValue(this IValueReader reader) => reader.ReadGuid();
 
-    public static float __naba042aa4640b5ce46f74d5f(this IValueReader reader) => reader.ReadFloat();
+    public static float ReadSingle(this IValueReader reader) => reader.ReadFloat();
 
-    public static List<int> __nb3edbce53db0b7f56c9d2a9a(this IValueReader reader) => reader.ReadIntList();
+    public static List<int> ReadInt32List(this IValueReader reader) => reader.ReadIntList();
 
-    public static List<System.Guid> __ne4aaea1a34a11ef260add08b(this IValueReader reader) => reader.ReadGuidList();
+    public static List<System.Guid> ReadGuidValues(this IValueReader reader) => reader.ReadGuidList();
 }

@@ -69,6 +69,6 @@ internal sealed class ImageTreeNode : FTreeNode
         var img = res.GetPreviewBitmaps()[ImageIndex];
         // The preview window is disposed as soon as the call after it returns.
         using var bb = new BitmapPreview(AppStartup.dialogFactory.CreateDirectoryStore(EncodedStringTable.LookupString(-2032654511), true), img, FName);
-        bb.__n4c206a22275a16e424d0fcb1();
+        bb.ShowWindow();
     }
 }

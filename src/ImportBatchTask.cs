@@ -80,13 +80,13 @@ internal sealed class ImportBatchTask : BackgroundJob, IProgressReporter, IDispo
                 changes.AddChildren(entry.Host.ActionQueue.Children);
             }
             done++;
-            __nebbec013976c680a33b3696c()?.Invoke(LocalizedStrings.LocalizedText024() + EncodedStringTable.LookupString(-2032513257) + entry.GetName(), done, items.Count, string.Empty);
+            GetStatusCallback()?.Invoke(LocalizedStrings.LocalizedText024() + EncodedStringTable.LookupString(-2032513257) + entry.GetName(), done, items.Count, string.Empty);
         }
         // Repair changes join the same composite, so one undo reverts both the import and the
         // repair.
         if (repairMeshes && toRepair.Count > 0)
         {
-            repairTask = new MeshRepairTask(__nebbec013976c680a33b3696c(), null, toRepair, false);
+            repairTask = new MeshRepairTask(GetStatusCallback(), null, toRepair, false);
             repairTask.Start2(true);
             if (repairTask.Report.GetWorker().HasChildren())
             {

@@ -294,7 +294,7 @@ internal abstract class ImportOperation : ContextBase {
             return true;
           } else {
             var dialog = new SurfaceTypeDialog(LocalizedStrings.LocalizedText147(), LocalizedStrings.LocalizedText2462() + " `" + obj.Label + "` ");
-            dialog.__n4c206a22275a16e424d0fcb1();
+            dialog.ShowWindow();
 
             var r = dialog.GetSelectedType();
 
@@ -446,7 +446,7 @@ internal abstract class ImportOperation : ContextBase {
     }
 
     if (replacer != null) {
-      if (!obj.Label.Equals(replacer.Label) && AppStartup.GetErrorLogger().__ndf528dd69746a75470679093(LocalizedStrings.LocalizedText0092() + " `" + obj.Label + "` ", LocalizedStrings.LocalizedText0082()))
+      if (!obj.Label.Equals(replacer.Label) && AppStartup.GetErrorLogger().AskYesNo(LocalizedStrings.LocalizedText0092() + " `" + obj.Label + "` ", LocalizedStrings.LocalizedText0082()))
       {
         replacer.Label = obj.Label;
       }
@@ -469,7 +469,7 @@ internal abstract class ImportOperation : ContextBase {
 
       ActionQueue.AddChild(c);
     } else {
-      AppStartup.GetErrorLogger().__n640805539cc454057392262f(LocalizedStrings.LocalizedText0102() + " `" + obj.Label + "` ");
+      AppStartup.GetErrorLogger().ShowWarning(LocalizedStrings.LocalizedText0102() + " `" + obj.Label + "` ");
     }
   }
 

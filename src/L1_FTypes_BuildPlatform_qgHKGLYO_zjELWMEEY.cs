@@ -205,8 +205,8 @@ internal sealed class Renderer : ViewportBinder
 
 	public void ApplyFullState(Matrix4 A_0, Vector4 A_1, float A_2)
 	{
-		AppHost.GetGlDrawSink().__nb3e434c3cd92312e0dc9b4bd(1f);
-		AppHost.GetGlDrawSink().__nec31de61c2c8e666d8a64dc6(BufferBinding.CullFace);
+		AppHost.GetGlDrawSink().SetLineWidthF(1f);
+		AppHost.GetGlDrawSink().DisableCapability(BufferBinding.CullFace);
 		Bind(ref A_0);
 		AngleSlider.UpdateValue(AppHost.ajpy().pdd.aadl());
 		OriginSlider.UpdateValue(AppHost.ajpy().pdd.aadj());
@@ -219,8 +219,8 @@ internal sealed class Renderer : ViewportBinder
 
 	public void ApplyValue(Matrix4 A_0, float A_1)
 	{
-		AppHost.GetGlDrawSink().__nb3e434c3cd92312e0dc9b4bd(1f);
-		AppHost.GetGlDrawSink().__nec31de61c2c8e666d8a64dc6(BufferBinding.CullFace);
+		AppHost.GetGlDrawSink().SetLineWidthF(1f);
+		AppHost.GetGlDrawSink().DisableCapability(BufferBinding.CullFace);
 		Bind(ref A_0);
 		AngleSlider.UpdateValue(AppHost.ajpy().pdd.aadl());
 		OriginSlider.UpdateValue(AppHost.ajpy().pdd.aadj());
@@ -231,8 +231,8 @@ internal sealed class Renderer : ViewportBinder
 	public void ApplyIndexed(Matrix4 A_0, uint A_1)
 	{
 		Bind(ref A_0);
-		AppHost.GetGlDrawSink().__nb3e434c3cd92312e0dc9b4bd(1f);
-		AppHost.GetGlDrawSink().__nec31de61c2c8e666d8a64dc6(BufferBinding.CullFace);
+		AppHost.GetGlDrawSink().SetLineWidthF(1f);
+		AppHost.GetGlDrawSink().DisableCapability(BufferBinding.CullFace);
 		Bind(ref A_0);
 		AngleSlider.UpdateValue(AppHost.ajpy().pdd.aadl());
 		OriginSlider.UpdateValue(AppHost.ajpy().pdd.aadj());
@@ -245,7 +245,7 @@ internal sealed class Renderer : ViewportBinder
 	public override void ResetPhase()
 	{
 		base.ResetPhase();
-		AppHost.GetGlDrawSink().__nb3e434c3cd92312e0dc9b4bd(1f);
+		AppHost.GetGlDrawSink().SetLineWidthF(1f);
 		AppHost.ajpy().pdd.aaeh();
 	}
 }

@@ -33,7 +33,7 @@ internal sealed class LaunchCommand : ElementBase2
 			bool isRunning = SceneState.GetActiveWorkspace().IsRunning();
 			if (isRunning)
 			{
-				AppStartup.GetErrorLogger().__n640805539cc454057392262f(LocalizedStrings.ResourceText1282());
+				AppStartup.GetErrorLogger().ShowWarning(LocalizedStrings.ResourceText1282());
 				return;
 			}
 		}

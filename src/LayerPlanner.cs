@@ -12,7 +12,7 @@ internal sealed partial class LayerPlanner : LayerSlicerBase, IProfileManager
     /// the current index and height. An empty formula or a compile error falls back to gtl with the
     /// fixed increment.
     /// </summary>
-    public override void __n50c74f4f5baca2a909ea52c4(List<RenderContext> sliceStls, PrintProfile printProfile)
+    public override void PlanLayers(List<RenderContext> sliceStls, PrintProfile printProfile)
     {
         TemplateRenderer expressionEvaluator;
         float index_incrementValue;

@@ -47,9 +47,9 @@ public abstract class LayerSlicerBase
     /// <summary>Plans the layers for the models with the profile.</summary>
     public virtual void ApplyProfile(List<RenderContext> models, PrintProfile profile) => CalculateLayers(models, profile);
 
-    public virtual void CalculateLayers(List<RenderContext> models, PrintProfile profile) => __n50c74f4f5baca2a909ea52c4(models, profile);
+    public virtual void CalculateLayers(List<RenderContext> models, PrintProfile profile) => PlanLayers(models, profile);
 
-    public virtual void __n50c74f4f5baca2a909ea52c4(List<RenderContext> models, PrintProfile profile) => BuildLayers(models, profile);
+    public virtual void PlanLayers(List<RenderContext> models, PrintProfile profile) => BuildLayers(models, profile);
 
     /// <summary>Uniform layers of the profile's layer height up to the top of the models.</summary>
     public virtual void BuildLayers(List<RenderContext> models, PrintProfile profile)

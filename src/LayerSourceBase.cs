@@ -38,7 +38,7 @@ internal abstract class LayerSourceBase : SliceCollection, ILayerSource
 
     public void Slice(List<ObjectGroup> objects, PrintProfile profile) => CreateZLayers(objects, profile);
 
-    public void __nee80709a9c59fb072a78a4a7(List<ObjectGroup> parts, PrintProfile profile) => CreateZLayers(parts, profile);
+    public void PlanLayers(List<ObjectGroup> parts, PrintProfile profile) => CreateZLayers(parts, profile);
 
     public virtual int GetLayerExposure(int index, PrintProfile profile, Machine machine)
     {
@@ -48,22 +48,22 @@ internal abstract class LayerSourceBase : SliceCollection, ILayerSource
 
     public int GetExposureTime(int index, PrintProfile profile, Machine machine) => Self.GetLayerExposure(index, profile, machine);
 
-    public int __n4015aa84012b909ba0d79102(int index, PrintProfile profile, Machine machine) => Self.GetLayerExposure(index, profile, machine);
+    public int GetLayerExposureTime(int index, PrintProfile profile, Machine machine) => Self.GetLayerExposure(index, profile, machine);
 
     public Segment2 GetLayer(int index) => GetSlice(index);
 
-    public Segment2 __n0ae8d2eea9510af8062c0dd7(int index) => GetSlice(index);
+    public Segment2 GetLayerAt(int index) => GetSlice(index);
 
     public int GetLayerCount() => SliceCount;
 
-    public int __n660f15cd887e9e37158f892d() => SliceCount;
+    public int GetSliceCount() => SliceCount;
 
     public List<Segment2> GetSliceParameters() => GetSlices();
 
-    public List<Segment2> __n3b2685110cdfb1b7e73877b8() => GetSlices();
+    public List<Segment2> GetLayers() => GetSlices();
 
     /// <summary>One bar per layer between 16 px margins; thick layers light, thin layers dark.</summary>
-    public virtual SKBitmap __n5a36e9268d21303390cdece7(int width, int height, SKColor background)
+    public virtual SKBitmap CreateThicknessBitmap(int width, int height, SKColor background)
     {
         SKBitmap bitmap = new SKBitmap(width, height);
         using (SKCanvas canvas = new SKCanvas(bitmap))
@@ -96,11 +96,11 @@ internal abstract class LayerSourceBase : SliceCollection, ILayerSource
 
     public void SetOutdated(bool value) => outdated = value;
 
-    public bool __n9de77debb2277890bcbbfeea() => outdated;
+    public bool GetOutdated() => outdated;
 
-    public bool __nf5dc2b87379857a302841fc3() => SliceCount > 0;
+    public bool HasLayers() => SliceCount > 0;
 
-    public bool __n3447730cbc342f92ecf05bd0()
+    public bool HasUniformLayers()
     {
         List<Segment2> slices = GetSlices();
         return slices.Count == 0 || slices.All(s => System.Math.Abs(s.Width - slices[0].Width) < 1e-6f);

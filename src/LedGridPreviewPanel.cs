@@ -80,7 +80,7 @@ internal sealed class LedGridPreviewPanel : PanelBase
         var width = (int)(machine.SizeX * scale1);
         var height = (int)(machine.SizeY * scale1);
 
-        bool active = nCheckBox.__ndc79fa97a52efe56bfe026c7();
+        bool active = nCheckBox.IsBoxChecked();
         int colpitch = (int)pro3.GetWidth();
         int rowpitch = (int)pro4.GetWidth();
         float margin = pro2.GetWidth();
@@ -132,7 +132,7 @@ internal sealed class LedGridPreviewPanel : PanelBase
 
         // shotbmp is not needed once copied. zoomeer goes to HolesPBox and is not disposed here.
         shotbmp.Dispose();
-        HolesPBox.__n6ee1769aad8ce81741d894d8(zoomeer);
+        HolesPBox.SetBitmap(zoomeer);
     }
 
     protected override void OnInitialized(object? sender, EventArgs e)
@@ -145,7 +145,7 @@ internal sealed class LedGridPreviewPanel : PanelBase
     /// </summary>
     protected override void ApplyChanges(object? sender, EventArgs e)
     {
-        bool active = nCheckBox.__ndc79fa97a52efe56bfe026c7();
+        bool active = nCheckBox.IsBoxChecked();
         int colpitch = (int)pro3.GetWidth();
         int rowpitch = (int)pro4.GetWidth();
         float margin = pro2.GetWidth();
@@ -155,7 +155,7 @@ internal sealed class LedGridPreviewPanel : PanelBase
         var msg = machine.GenerateInkjetSupports(active, dia, colpitch, rowpitch, margin, colp, rowp);
         if (!string.IsNullOrEmpty(msg))
         {
-            AppStartup.GetErrorLogger().__nb9c259b069f3d1d0b3cef8d6(msg);
+            AppStartup.GetErrorLogger().ShowError(msg);
         }
     }
 }

@@ -52,12 +52,12 @@ internal sealed class LightMaskExposure : ExposureInfo
 		}
 	}
 
-	public override void __n27c412404be1347a7e0bb612(byte[] pixels, int layer)
+	public override void ProcessLayer(byte[] pixels, int layer)
 	{
 		// A buffer whose length differs from the mask is left untouched.
 		if (maskPixels != null && maskPixels.Length == pixels.Length)
 		{
-			Stopwatch stopwatch = __n861583f76c70c1dd123a4842();
+			Stopwatch stopwatch = StartTiming();
 			for (int i = 0; i < width; i++)
 			{
 				for (int j = 0; j < height; j++)
@@ -74,16 +74,16 @@ internal sealed class LightMaskExposure : ExposureInfo
 					}
 				}
 			}
-			__n4fcb737b2b26f4002a768d9b(stopwatch);
+			StopTiming(stopwatch);
 		}
 	}
 
-	public override void __n30c4025d51a245e2d27c5a32(byte[] row, int rowIndex, int count)
+	public override void ProcessRows(byte[] row, int rowIndex, int count)
 	{
 		// maskPixels.Length / height is one row's length. Rows of any other length are skipped.
 		if (maskPixels != null && maskPixels.Length / height == row.Length)
 		{
-			Stopwatch stopwatch = __n861583f76c70c1dd123a4842();
+			Stopwatch stopwatch = StartTiming();
 			int num = rowIndex;
 			for (int i = 0; i < width; i++)
 			{
@@ -99,7 +99,7 @@ internal sealed class LightMaskExposure : ExposureInfo
 				}
 				row[i] = (byte)((float)row[i] / 255f * (float)(int)maskPixels[num2]);
 			}
-			__n4fcb737b2b26f4002a768d9b(stopwatch);
+			StopTiming(stopwatch);
 		}
 	}
 }

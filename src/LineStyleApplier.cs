@@ -52,7 +52,7 @@ internal sealed class LineStyleApplier {
             // A mirroring matrix reverses triangle winding, so Cw is set for the draw and Ccw is
             // restored afterwards.
             if (GeometryExtensions.IsMirrored(this.lineStyle)) {
-                AppHost.GetGlDrawSink().__n00cfdc58e671025b8b830191(FrontFaceDirection.Cw);
+                AppHost.GetGlDrawSink().SetFrontFaceDirection(FrontFaceDirection.Cw);
             }
             this.target.ApplyMatrix(this.lineStyle);
         }
@@ -62,7 +62,7 @@ internal sealed class LineStyleApplier {
     private void endPainting() {
         if (this.hasLineStyle) {
             if (GeometryExtensions.IsMirrored(this.lineStyle)) {
-                AppHost.GetGlDrawSink().__n00cfdc58e671025b8b830191(FrontFaceDirection.Ccw);
+                AppHost.GetGlDrawSink().SetFrontFaceDirection(FrontFaceDirection.Ccw);
             }
             // Applies aazz() of the style, the same value that is kept in alternateLineStyle.
             this.target.ApplyMatrix(this.lineStyle.GetInverse());

@@ -300,18 +300,18 @@ public partial class MainForm : Form, IItemCollection
             button.ImageScaling = ToolStripItemImageScaling.SizeToFit;
         }
 
-        if (item.__n2f613f4dfeabb1b45565e8fc() != null) {
-            button.ToolTipText = item.__n2f613f4dfeabb1b45565e8fc();
+        if (item.GetDescriptionText() != null) {
+            button.ToolTipText = item.GetDescriptionText();
         }
 
         button.Enabled = item.IsEnabled();
 
-        button.Click += (sender, e) => item.__n8eedb0eec2ff9e9ac325f17d();
+        button.Click += (sender, e) => item.RunCommand();
 
         button.Checked = item.IsVisible();
         button.Visible = item.IsExpanded();
 
-        button.Tag = item.__n8489a3e36a4dced3fe05c84d();
+        button.Tag = item.GetCommandId();
 
         var callbacks = new CallbackSet {
             OnSelectionChanged = b => button.Checked = b,
@@ -331,18 +331,18 @@ public partial class MainForm : Form, IItemCollection
             menuItem.Image = BitmapConverter.ToDrawingImage(bitmap)!;
         }
 
-        if (item.__n2f613f4dfeabb1b45565e8fc() != null && !item.Code().Equals(item.__n2f613f4dfeabb1b45565e8fc())) {
+        if (item.GetDescriptionText() != null && !item.Code().Equals(item.GetDescriptionText())) {
             menuItem.MouseEnter += (sender, e) => {
                 if (sender is ToolStripMenuItem hovered) {
-                    toolTip.SetToolTip(hovered.Owner, item.__n2f613f4dfeabb1b45565e8fc());
+                    toolTip.SetToolTip(hovered.Owner, item.GetDescriptionText());
                 }
             };
         }
 
-        menuItem.Tag = item.__n8489a3e36a4dced3fe05c84d();
+        menuItem.Tag = item.GetCommandId();
         menuItem.Enabled = item.IsEnabled();
 
-        menuItem.Click += (sender, e) => item.__n8eedb0eec2ff9e9ac325f17d();
+        menuItem.Click += (sender, e) => item.RunCommand();
 
         menuItem.Checked = item.IsVisible();
         if (item.Shortcut() != default) {
@@ -352,7 +352,7 @@ public partial class MainForm : Form, IItemCollection
             }
             else {
                 try {
-                    menuItem.ShortcutKeys = (Keys)AppHost.GetKeyConverter().__nb42fee68961ba92f8057d013(item.Shortcut());
+                    menuItem.ShortcutKeys = (Keys)AppHost.GetKeyConverter().ConvertToKeys(item.Shortcut());
                 }
                 catch (Exception e) {
                     DebugDrawing.LogDebugMessage(ResourceStrings.GetString(1582430626) + e.Message);
@@ -370,7 +370,7 @@ public partial class MainForm : Form, IItemCollection
                 subItem.Click += (sender, e) => {
                     var args = new FileOpenedEventArgs();
                     args.SetValue(child.Description);
-                    item.__n8eedb0eec2ff9e9ac325f17d(args);
+                    item.RunCommand(args);
                 };
 
                 subItem.ToolTipText = child.Description;
@@ -390,7 +390,7 @@ public partial class MainForm : Form, IItemCollection
                     subItem.Click += (sender, e) => {
                         var args = new FileOpenedEventArgs();
                         args.SetValue(child.Description);
-                        item.__n8eedb0eec2ff9e9ac325f17d(args);
+                        item.RunCommand(args);
                     };
                     subItem.ToolTipText = child.Description;
                     menuItem.DropDownItems.Add(subItem);
@@ -647,7 +647,7 @@ public partial class MainForm : Form, IItemCollection
         var ctrl = (modifiers & Keys.Control) == Keys.Control;
         var alt = (modifiers & Keys.Alt) == Keys.Alt;
         var shift = (modifiers & Keys.Shift) == Keys.Shift;
-        var key = AppHost.GetKeyConverter().__n78201a7ac46a78aeeb5a154c((int)keyCode, ctrl, alt, shift, false);
+        var key = AppHost.GetKeyConverter().ConvertToFKey((int)keyCode, ctrl, alt, shift, false);
         keyHandlers!.Invoke(key, EventArgs.Empty);
         var handled = base.ProcessCmdKey(ref msg, keyData);
         return handled;

@@ -49,8 +49,8 @@ internal sealed class MirrorTool : PersistentControl
 
     protected override void OnSaveRequested(object sender, EventArgs e)
     {
-        ApplyMirror(mirrorXBox.__ndc79fa97a52efe56bfe026c7(), mirrorYBox.__ndc79fa97a52efe56bfe026c7(),
-            mirrorZBox.__ndc79fa97a52efe56bfe026c7(), createCopyBox.__ndc79fa97a52efe56bfe026c7());
+        ApplyMirror(mirrorXBox.IsBoxChecked(), mirrorYBox.IsBoxChecked(),
+            mirrorZBox.IsBoxChecked(), createCopyBox.IsBoxChecked());
     }
 
     protected override void RefreshView()

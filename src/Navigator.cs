@@ -12,8 +12,8 @@ public interface Navigator
 /// <summary>The names the window and the text boxes call the conversions by.</summary>
 public static class NavigatorCalls
 {
-    public static FCore.fservices.KeyService.FKey __n78201a7ac46a78aeeb5a154c(this Navigator keys, int keyCode, bool withControl, bool withAlt, bool withShift, bool withMeta) =>
+    public static FCore.fservices.KeyService.FKey ConvertToFKey(this Navigator keys, int keyCode, bool withControl, bool withAlt, bool withShift, bool withMeta) =>
         keys.ToFKey(keyCode, withControl, withAlt, withShift, withMeta);
 
-    public static object __nb42fee68961ba92f8057d013(this Navigator keys, FCore.fservices.KeyService.FKey key) => keys.ToKeys(key);
+    public static object ConvertToKeys(this Navigator keys, FCore.fservices.KeyService.FKey key) => keys.ToKeys(key);
 }

@@ -96,7 +96,7 @@ internal sealed class NestingLayout
 
 				wShape.Add( wCloud );
 				// r is zero-based, so the last report is Count-1 of Count.
-				__nebbec013976c680a33b3696c()?.Invoke( LocalizedStrings.LocalizedText198(), r, rList.Count, string.Empty );
+				GetStatusCallback()?.Invoke( LocalizedStrings.LocalizedText198(), r, rList.Count, string.Empty );
 			}
 		}
 

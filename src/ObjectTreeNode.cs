@@ -109,7 +109,7 @@ internal sealed class ObjectTreeNode : FTreeListObjects.FTreeNode
           }
 
           var selector = new PrintProfileSelector(AppStartup.dialogFactory.CreateDirectoryStore("Choose custom Material Channel Assignment!", true), printprofiles, FPrintProfileId);
-          selector.__n4c206a22275a16e424d0fcb1();
+          selector.ShowWindow();
           // If nothing is selected, the assignment is left as it was, but the bus message is still
           // published.
           if (selector.SelectedProfile != null)

@@ -48,7 +48,7 @@ internal sealed class OrientToPlaneCommand : ElementBase2
         // A plane needs at least three points; one or two picks log an error instead.
         if (AppStartup.GetMainWindow().SceneView.grid3D.Count() < 3)
         {
-            AppStartup.GetErrorLogger().__n640805539cc454057392262f(LocalizedStrings.LocalizedText3012());
+            AppStartup.GetErrorLogger().ShowWarning(LocalizedStrings.LocalizedText3012());
             return;
         }
 

@@ -129,18 +129,18 @@ internal sealed class OutlineBatch : MeshBase
     public override void Begin()
     {
         AppHost.GetGlDrawSink().QueryCount(1, out this.vao);
-        AppHost.GetGlDrawSink().__nbab940eb2e6b9dfb4b415d60(this.vao);
+        AppHost.GetGlDrawSink().BindVertexArrayObject(this.vao);
         this.vbo1 = AppHost.GetGlDrawSink().GetErrorCode();
         this.vbo2 = AppHost.GetGlDrawSink().GetErrorCode();
         AppHost.GetGlDrawSink().DrawBuffer(BufferTarget.ArrayBuffer, this.vbo1);
-        AppHost.GetGlDrawSink().__n65cc0feec872bfe8be3436e0<Vector3>(BufferTarget.ArrayBuffer, new IntPtr(this.positions.Length * Vector3.dje_zTUBPQR2Q5MPAUHQ_ejd), this.positions, BufferUsage.StreamDraw);
+        AppHost.GetGlDrawSink().SetBufferData<Vector3>(BufferTarget.ArrayBuffer, new IntPtr(this.positions.Length * Vector3.dje_zTUBPQR2Q5MPAUHQ_ejd), this.positions, BufferUsage.StreamDraw);
         AppHost.GetGlDrawSink().SetUniformArray(0, 3, ArrayUniform.Float, false, Vector3.dje_zTUBPQR2Q5MPAUHQ_ejd, 0);
         AppHost.GetGlDrawSink().DrawElements(0);
         AppHost.GetGlDrawSink().DrawBuffer(BufferTarget.ArrayBuffer, this.vbo2);
-        AppHost.GetGlDrawSink().__n65cc0feec872bfe8be3436e0<Vector3>(BufferTarget.ArrayBuffer, new IntPtr(this.colors.Length * Vector3.dje_zTUBPQR2Q5MPAUHQ_ejd), this.colors, BufferUsage.StaticDraw);
+        AppHost.GetGlDrawSink().SetBufferData<Vector3>(BufferTarget.ArrayBuffer, new IntPtr(this.colors.Length * Vector3.dje_zTUBPQR2Q5MPAUHQ_ejd), this.colors, BufferUsage.StaticDraw);
         AppHost.GetGlDrawSink().SetUniformArray(1, 3, ArrayUniform.Float, false, Vector3.dje_zTUBPQR2Q5MPAUHQ_ejd, 0);
         AppHost.GetGlDrawSink().DrawElements(1);
-        AppHost.GetGlDrawSink().__nbab940eb2e6b9dfb4b415d60(0);
+        AppHost.GetGlDrawSink().BindVertexArrayObject(0);
         AppHost.GetGlDrawSink().DrawBuffer(BufferTarget.ArrayBuffer, 0);
         // Records the array size now held by the GPU buffers.
         this.AppliedIndex = this.TargetIndex;
@@ -152,9 +152,9 @@ internal sealed class OutlineBatch : MeshBase
     protected override void Refresh()
     {
         AppHost.GetGlDrawSink().DrawBuffer(BufferTarget.ArrayBuffer, this.vbo1);
-        AppHost.GetGlDrawSink().__n65cc0feec872bfe8be3436e0<Vector3>(BufferTarget.ArrayBuffer, new IntPtr(this.positions.Length * Vector3.dje_zTUBPQR2Q5MPAUHQ_ejd), this.positions, BufferUsage.StaticDraw);
+        AppHost.GetGlDrawSink().SetBufferData<Vector3>(BufferTarget.ArrayBuffer, new IntPtr(this.positions.Length * Vector3.dje_zTUBPQR2Q5MPAUHQ_ejd), this.positions, BufferUsage.StaticDraw);
         AppHost.GetGlDrawSink().DrawBuffer(BufferTarget.ArrayBuffer, this.vbo2);
-        AppHost.GetGlDrawSink().__n65cc0feec872bfe8be3436e0<Vector3>(BufferTarget.ArrayBuffer, new IntPtr(this.colors.Length * Vector3.dje_zTUBPQR2Q5MPAUHQ_ejd), this.colors, BufferUsage.StaticDraw);
+        AppHost.GetGlDrawSink().SetBufferData<Vector3>(BufferTarget.ArrayBuffer, new IntPtr(this.colors.Length * Vector3.dje_zTUBPQR2Q5MPAUHQ_ejd), this.colors, BufferUsage.StaticDraw);
         AppHost.GetGlDrawSink().DrawBuffer(BufferTarget.ArrayBuffer, 0);
     }
 
@@ -165,11 +165,11 @@ internal sealed class OutlineBatch : MeshBase
             return;
         }
         Graphics2.GetOutlineShader().Apply(mxp, sizeMultiplier);
-        AppHost.GetGlDrawSink().__nbab940eb2e6b9dfb4b415d60(this.vao);
+        AppHost.GetGlDrawSink().BindVertexArrayObject(this.vao);
         // Only the first Capacity vertices are drawn. Line mode pairs them 0–1, 2–3 and so on,
         // which is why vertices are always added in twos.
         AppHost.GetGlDrawSink().DrawArrays(DrawCall.Lines, 0, this.Capacity);
-        AppHost.GetGlDrawSink().__nbab940eb2e6b9dfb4b415d60(0);
+        AppHost.GetGlDrawSink().BindVertexArrayObject(0);
         Graphics2.GetOutlineShader().OnEnter();
     }
 }

@@ -165,7 +165,7 @@ internal sealed class PageDescriptor : ILayerData
 				{
 					continue;
 				}
-				item.__n30c4025d51a245e2d27c5a32(lineBuffer, currentRow, GetHeight() + 1);
+				item.ProcessRows(lineBuffer, currentRow, GetHeight() + 1);
 			}
 		}
 		if (bitsPerSample == 1)

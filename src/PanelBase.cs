@@ -120,7 +120,7 @@ internal abstract class PanelBase : IDisposable
     }
 
     /// <summary>Shows the panel's window (callers make a panel and show it at once with this).</summary>
-    public virtual void __n4c206a22275a16e424d0fcb1()
+    public virtual void ShowWindow()
     {
         ShowDialog();
     }

@@ -60,7 +60,7 @@ internal sealed class ParameterPage : PersistentControl
 
     protected override void OnInitializeLayout()
     {
-        offsetCheckBox.__n6f7762d4d2704dc60456b4df(OnValueChanged);
+        offsetCheckBox.AddCheckedChangedHandler(OnValueChanged);
         offsetInput.AddChanged(OnValueChanged);
         spacingInput.AddChanged(OnValueChanged);
         triangleSelector.__nfb78a74016666a2393756b48(OnSelectClicked);
@@ -192,7 +192,7 @@ internal sealed class ParameterPage : PersistentControl
                 {
                     list = dictionary[item2.Id];
                 }
-                group.AddChild(new PlacementCommand(item2, firstValueInput.GetWidth(), offsetCheckBox.__ndc79fa97a52efe56bfe026c7(), offsetInput.GetWidth(), spacingInput.GetWidth(), extraValueInput.GetWidth(), list));
+                group.AddChild(new PlacementCommand(item2, firstValueInput.GetWidth(), offsetCheckBox.IsBoxChecked(), offsetInput.GetWidth(), spacingInput.GetWidth(), extraValueInput.GetWidth(), list));
             }
             SceneState.undoHistory.RunStep(group, false);
             SelectionHelper.SetModeOne();
@@ -225,10 +225,10 @@ internal sealed class ParameterPage : PersistentControl
         // The inputs are enabled only when objects or faces are selected and no tool is active.
         bool flag = (SceneState.CountSelectionSize() > 0 || triangleSelector.__n5a7ae1006433c10bbc057c7c().Count > 0) && !SceneState.HasNonDefaultTool();
         __nde7341ae0c3713d7dcde9b00(flag);
-        offsetInput.SetActive(flag && offsetCheckBox.__ndc79fa97a52efe56bfe026c7());
+        offsetInput.SetActive(flag && offsetCheckBox.IsBoxChecked());
         // The offset is written as 0 while the box is unchecked, so the value left in the input
         // has no effect.
-        if (offsetCheckBox.__ndc79fa97a52efe56bfe026c7())
+        if (offsetCheckBox.IsBoxChecked())
         {
             SceneState.shaderOffset = offsetInput.GetWidth();
         }

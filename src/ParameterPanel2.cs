@@ -56,10 +56,10 @@ using System.Linq;
               (object) this.firstNamedItem,
               (object) this.secondNamedItem
             });
-            this.firstBrush.__n74820784a8449a03cb976863(true);
-            this.secondBrush.__n74820784a8449a03cb976863(true);
-            this.firstBrush.__nf112c0f5aaa771cf34e22b70(true);
-            this.secondBrush.__nf112c0f5aaa771cf34e22b70(true);
+            this.firstBrush.SetBorderVisible(true);
+            this.secondBrush.SetBorderVisible(true);
+            this.firstBrush.SetStretched(true);
+            this.secondBrush.SetStretched(true);
             this.titleLabel.__nb02293a91ce4f031a1c8050a(this.frameSettings);
             this.Owner.AddItems(new IPersistable[2]
             {
@@ -79,13 +79,13 @@ using System.Linq;
                 // Clears the shown titles and brushes before the run starts.
                 this.secondNamedItem.SetTitle(string.Empty);
                 this.firstNamedItem.SetTitle(string.Empty);
-                this.secondBrush.__n6ee1769aad8ce81741d894d8(null);
-                this.firstBrush.__n6ee1769aad8ce81741d894d8(null);
+                this.secondBrush.SetBitmap(null);
+                this.firstBrush.SetBitmap(null);
                 this.optionItem.SetTitle(string.Empty);
                 // Takes the first ready print job, or null when none is ready. The workspace is
                 // set before Start2, so RefreshView returns early while it runs.
                 SceneState.SetActiveWorkspace(new SliceLabeler(new LogCallback(this.ReportProgress), new MessageCallback(this.HandleMessage), SceneState.extraObjects.Where<PrintJob>(job => job.IsReady()).FirstOrDefault<PrintJob>()));
-                this.__neca84421e6203681a5b29df3();
+                this.BeginProcessing();
                 SceneState.GetActiveWorkspace().Start2(false);
             }
             else

@@ -20,19 +20,19 @@ internal sealed class PlaneDrawer : MeshBase
     public override void Begin()
     {
         AppHost.GetGlDrawSink().QueryCount(1, out this.vao);
-        AppHost.GetGlDrawSink().__nbab940eb2e6b9dfb4b415d60(this.vao);
+        AppHost.GetGlDrawSink().BindVertexArrayObject(this.vao);
         this.vbo1 = AppHost.GetGlDrawSink().GetErrorCode();
         this.vbo2 = AppHost.GetGlDrawSink().GetErrorCode();
         AppHost.GetGlDrawSink().DrawBuffer(BufferTarget.ArrayBuffer, this.vbo1);
-        AppHost.GetGlDrawSink().__n65cc0feec872bfe8be3436e0<Vector3>(BufferTarget.ArrayBuffer, new IntPtr(this.vertices.Length * Vector3.dje_zTUBPQR2Q5MPAUHQ_ejd), this.vertices, BufferUsage.StaticDraw);
+        AppHost.GetGlDrawSink().SetBufferData<Vector3>(BufferTarget.ArrayBuffer, new IntPtr(this.vertices.Length * Vector3.dje_zTUBPQR2Q5MPAUHQ_ejd), this.vertices, BufferUsage.StaticDraw);
         AppHost.GetGlDrawSink().SetUniformArray(0, 3, ArrayUniform.Float, false, Vector3.dje_zTUBPQR2Q5MPAUHQ_ejd, 0);
         AppHost.GetGlDrawSink().DrawElements(0);
         AppHost.GetGlDrawSink().DrawBuffer(BufferTarget.ArrayBuffer, this.vbo2);
-        AppHost.GetGlDrawSink().__n65cc0feec872bfe8be3436e0<Vector2>(BufferTarget.ArrayBuffer, new IntPtr(this.texCoords.Length * Vector2.dje_zTUBPQR2Q5MPAUHQ_ejd), this.texCoords, BufferUsage.StaticDraw);
+        AppHost.GetGlDrawSink().SetBufferData<Vector2>(BufferTarget.ArrayBuffer, new IntPtr(this.texCoords.Length * Vector2.dje_zTUBPQR2Q5MPAUHQ_ejd), this.texCoords, BufferUsage.StaticDraw);
         AppHost.GetGlDrawSink().SetUniformArray(1, 2, ArrayUniform.Float, true, Vector2.dje_zTUBPQR2Q5MPAUHQ_ejd, 0);
         AppHost.GetGlDrawSink().DrawElements(1);
         // Unbinds the array object and buffer so later buffer calls cannot change this setup.
-        AppHost.GetGlDrawSink().__nbab940eb2e6b9dfb4b415d60(0);
+        AppHost.GetGlDrawSink().BindVertexArrayObject(0);
         AppHost.GetGlDrawSink().DrawBuffer(BufferTarget.ArrayBuffer, 0);
     }
 
@@ -45,11 +45,11 @@ internal sealed class PlaneDrawer : MeshBase
         if (!this.UpdateIfNeeded())
             return;
 
-        AppHost.GetGlDrawSink().__nbab940eb2e6b9dfb4b415d60(this.vao);
+        AppHost.GetGlDrawSink().BindVertexArrayObject(this.vao);
         // Capacity is the vertex count set by SetBuffers. For BuildQuads output it is a multiple
         // of 6.
         AppHost.GetGlDrawSink().DrawArrays(DrawCall.Triangles, 0, this.Capacity);
-        AppHost.GetGlDrawSink().__nbab940eb2e6b9dfb4b415d60(0);
+        AppHost.GetGlDrawSink().BindVertexArrayObject(0);
     }
 
     public void DrawWithTransform(Matrix4 transform)
@@ -61,7 +61,7 @@ internal sealed class PlaneDrawer : MeshBase
         // flag on.
         Graphics2.GetQuadShader().ApplyQuadState(transform, new Vector4(0f, 0f, 0f, 1f), false);
         this.PopTransform();
-        Graphics2.GetQuadShader().__na870f6c2d00bd201e232da5a();
+        Graphics2.GetQuadShader().Unbind();
     }
 
     public void DrawWithColor(Matrix4 transform, Vector4 color)
@@ -71,7 +71,7 @@ internal sealed class PlaneDrawer : MeshBase
 
         Graphics2.GetQuadShader().ApplyQuadState(transform, color, true);
         this.PopTransform();
-        Graphics2.GetQuadShader().__na870f6c2d00bd201e232da5a();
+        Graphics2.GetQuadShader().Unbind();
     }
 
     public void DrawAt(float scaleX, float scaleY, float x, float y, float z)
@@ -102,7 +102,7 @@ internal sealed class PlaneDrawer : MeshBase
         var transform = Matrix4.CreateScale(scaleX, scaleY, 1f) * MatrixFactory.AlignVectorsRotation(Vector3.dje_zB2SFQDCZ_ejd, normal, Vector3.Zero2) * Matrix4.CreateTranslation(position);
         Graphics2.GetQuadShader().ApplyQuadState(transform, new Vector4(1f, 1f, 1f, 1f), false);
         AppHost.ajpy().pdd.SelectionBox.PopTransform();
-        Graphics2.GetQuadShader().__na870f6c2d00bd201e232da5a();
+        Graphics2.GetQuadShader().Unbind();
     }
 
     public static void DrawSpriteWithColor(Vector3 position, float scaleX, float scaleY, Vector3 normal, Vector4 color)
@@ -110,7 +110,7 @@ internal sealed class PlaneDrawer : MeshBase
         var transform = Matrix4.CreateScale(scaleX, scaleY, 1f) * MatrixFactory.AlignVectorsRotation(Vector3.dje_zB2SFQDCZ_ejd, normal, Vector3.Zero2) * Matrix4.CreateTranslation(position);
         Graphics2.GetQuadShader().ApplyQuadState(transform, color, true);
         AppHost.ajpy().pdd.SelectionBox.PopTransform();
-        Graphics2.GetQuadShader().__na870f6c2d00bd201e232da5a();
+        Graphics2.GetQuadShader().Unbind();
     }
 
     public static void DrawSpriteLayer(Vector3 position, float scaleX, float scaleY, Vector3 normal, uint layer)

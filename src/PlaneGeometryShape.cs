@@ -82,11 +82,11 @@ sealed class PlaneGeometryShape : Mesh, IModelProvider {
 	public override void Render(SliceHeader? header = null, GlTexture texture = null) {
 		// Blending is on only for this draw, so the colour's alpha of 150 shows the disc as
 		// semi-transparent.
-		AppHost.GetGlDrawSink().__n603f14d353b3ad2797a795d3(BufferBinding.Blend);
+		AppHost.GetGlDrawSink().EnableCapability(BufferBinding.Blend);
 		Matrix4 center = GetCombinedTransform();
 
 		outline.Draw(center, BitmapHelpers.ToNormalizedColor(new SKColor(125, 125, 0, 150)));
-		AppHost.GetGlDrawSink().__nec31de61c2c8e666d8a64dc6(BufferBinding.Blend);
+		AppHost.GetGlDrawSink().DisableCapability(BufferBinding.Blend);
 	}
 
 	public override void Suspend() {

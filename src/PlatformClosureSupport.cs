@@ -40,7 +40,7 @@ internal sealed class PlatformClosureSupport : SupportOptionsBase
         string platformStlFileName = SceneState.GetMachine().PlatformStlFileName;
         if (string.IsNullOrEmpty(platformStlFileName) || !SceneState.thumbnailCache.ContainsKey(platformStlFileName))
         {
-            AppStartup.GetErrorLogger().__nb9c259b069f3d1d0b3cef8d6(LocalizedStrings.LocalizedText216());
+            AppStartup.GetErrorLogger().ShowError(LocalizedStrings.LocalizedText216());
         }
         else if (AppStartup.GetMainWindow().IsToolClosed<PlatformClosurePanel>())
         {

@@ -39,7 +39,7 @@ internal sealed class PlyExportTask : ExportTask
 
         BeginExport();
 
-		__nebbec013976c680a33b3696c()?.Invoke(LocalizedStrings.ResourceText1562(), 1, 100, string.Empty);
+		GetContext()?.Invoke(LocalizedStrings.ResourceText1562(), 1, 100, string.Empty);
 
         // These totals go into the header's element counts and must equal the number of vertex and
         // face rows written later.

@@ -275,7 +275,7 @@ sealed partial class PreviewBuilder : IExtraVariableProvider
         // and empty.
         if (SceneState.GetSlicer() != null)
         {
-            this.SliceCount = SceneState.GetSlicer().__n660f15cd887e9e37158f892d();
+            this.SliceCount = SceneState.GetSlicer().GetSliceCount();
             this.PrintTime = SceneState.GetPrintProfile().FormatPrintTime(SceneState.GetMachine(), this.SliceCount);
         }
         else
@@ -289,7 +289,7 @@ sealed partial class PreviewBuilder : IExtraVariableProvider
     {
         if (SceneState.GetSlicer() != null)
         {
-            this.SliceCount = SceneState.GetSlicer().__n660f15cd887e9e37158f892d();
+            this.SliceCount = SceneState.GetSlicer().GetSliceCount();
             this.PrintTime = SceneState.GetPrintProfile().FormatPrintTime(SceneState.GetMachine(), this.SliceCount);
         }
         else

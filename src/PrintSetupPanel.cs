@@ -78,7 +78,7 @@ internal sealed partial class PrintSetupPanel : PanelBase
 
             // If the data directory cannot be recreated, this is logged and the next fallback is
             // tried.
-            AppStartup.GetErrorLogger().__nb9c259b069f3d1d0b3cef8d6(EncodedStringTable.LookupString(-2032622677));
+            AppStartup.GetErrorLogger().ShowError(EncodedStringTable.LookupString(-2032622677));
         }
 
         // DefaultSliceFolder is returned without an existence check. LastUsedSliceFolder must
@@ -223,12 +223,12 @@ internal sealed partial class PrintSetupPanel : PanelBase
     {
         if (machineSelector.FSelectedObject != null)
         {
-            machinePreview.__n6ee1769aad8ce81741d894d8(machineSelector.FSelectedObject.RenderImage(machinePreview.__ndeb3888c8156331653516782(), false, false));
+            machinePreview.SetBitmap(machineSelector.FSelectedObject.RenderImage(machinePreview.GetBoxWidth(), false, false));
         }
 
         if (profileSelector.FSelectedObject != null)
         {
-            profilePreview.__n6ee1769aad8ce81741d894d8(profileSelector.FSelectedObject.RenderPreview(profilePreview.__ndeb3888c8156331653516782()));
+            profilePreview.SetBitmap(profileSelector.FSelectedObject.RenderPreview(profilePreview.GetBoxWidth()));
         }
     }
 
@@ -246,7 +246,7 @@ internal sealed partial class PrintSetupPanel : PanelBase
 
     private void UpdateFileName()
     {
-        fileNameInput.SetTitle(PrintJob.BuildJobName(SceneState.GetPrintProfile(), SceneState.GetMachine(), SceneState.GetSlicer().__n660f15cd887e9e37158f892d()));
+        fileNameInput.SetTitle(PrintJob.BuildJobName(SceneState.GetPrintProfile(), SceneState.GetMachine(), SceneState.GetSlicer().GetSliceCount()));
 
         // In the van() case the generated job name is replaced with a random GUID.
         if (ColorPalette.GetShowScale())
@@ -376,14 +376,14 @@ internal sealed partial class PrintSetupPanel : PanelBase
     {
         if (string.IsNullOrEmpty(folderInput.GetTitle()))
         {
-            AppStartup.GetErrorLogger().__nb9c259b069f3d1d0b3cef8d6(LocalizedStrings.LocalizedText315() + EncodedStringTable.LookupString(-2032513257) + LocalizedStrings.LocalizedText2032498679());
+            AppStartup.GetErrorLogger().ShowError(LocalizedStrings.LocalizedText315() + EncodedStringTable.LookupString(-2032513257) + LocalizedStrings.LocalizedText2032498679());
 
             return false;
         }
 
         if (string.IsNullOrEmpty(fileNameInput.GetTitle()))
         {
-            AppStartup.GetErrorLogger().__nb9c259b069f3d1d0b3cef8d6(LocalizedStrings.LocalizedText2032484851() + EncodedStringTable.LookupString(-2032513257) + LocalizedStrings.LocalizedText2032498679());
+            AppStartup.GetErrorLogger().ShowError(LocalizedStrings.LocalizedText2032484851() + EncodedStringTable.LookupString(-2032513257) + LocalizedStrings.LocalizedText2032498679());
 
             return false;
         }
@@ -392,14 +392,14 @@ internal sealed partial class PrintSetupPanel : PanelBase
         // result means the folder passed.
         if (!string.IsNullOrEmpty(FileSystemHelper.ReplaceInvalidPathChars(folderInput.GetTitle())))
         {
-            AppStartup.GetErrorLogger().__nb9c259b069f3d1d0b3cef8d6(LocalizedStrings.LocalizedText315() + EncodedStringTable.LookupString(-2032513257) + LocalizedStrings.rjd() + EncodedStringTable.LookupString(-2032513939) + FileSystemHelper.ReplaceInvalidPathChars(folderInput.GetTitle()));
+            AppStartup.GetErrorLogger().ShowError(LocalizedStrings.LocalizedText315() + EncodedStringTable.LookupString(-2032513257) + LocalizedStrings.rjd() + EncodedStringTable.LookupString(-2032513939) + FileSystemHelper.ReplaceInvalidPathChars(folderInput.GetTitle()));
 
             return false;
         }
 
         if (!string.IsNullOrEmpty(FileSystemHelper.ReplaceInvalidFileChars(fileNameInput.GetTitle())))
         {
-            AppStartup.GetErrorLogger().__nb9c259b069f3d1d0b3cef8d6(LocalizedStrings.LocalizedText2032484851() + EncodedStringTable.LookupString(-2032513257) + LocalizedStrings.rjd() + EncodedStringTable.LookupString(-2032513939) + FileSystemHelper.ReplaceInvalidFileChars(fileNameInput.GetTitle()));
+            AppStartup.GetErrorLogger().ShowError(LocalizedStrings.LocalizedText2032484851() + EncodedStringTable.LookupString(-2032513257) + LocalizedStrings.rjd() + EncodedStringTable.LookupString(-2032513939) + FileSystemHelper.ReplaceInvalidFileChars(fileNameInput.GetTitle()));
 
             return false;
         }
@@ -409,14 +409,14 @@ internal sealed partial class PrintSetupPanel : PanelBase
         {
             if (!System.IO.Directory.Exists(folderInput.GetTitle()))
             {
-                AppStartup.GetErrorLogger().__nb9c259b069f3d1d0b3cef8d6(LocalizedStrings.LocalizedText315() + EncodedStringTable.LookupString(-2032513257) + LocalizedStrings.LocalizedText243() + System.Environment.NewLine + System.Environment.NewLine + folderInput.GetTitle());
+                AppStartup.GetErrorLogger().ShowError(LocalizedStrings.LocalizedText315() + EncodedStringTable.LookupString(-2032513257) + LocalizedStrings.LocalizedText243() + System.Environment.NewLine + System.Environment.NewLine + folderInput.GetTitle());
 
                 return false;
             }
         }
         catch (System.Exception)
         {
-            AppStartup.GetErrorLogger().__nb9c259b069f3d1d0b3cef8d6(LocalizedStrings.LocalizedText315() + EncodedStringTable.LookupString(-2032513257) + LocalizedStrings.LocalizedText243() + System.Environment.NewLine + System.Environment.NewLine + folderInput.GetTitle());
+            AppStartup.GetErrorLogger().ShowError(LocalizedStrings.LocalizedText315() + EncodedStringTable.LookupString(-2032513257) + LocalizedStrings.LocalizedText243() + System.Environment.NewLine + System.Environment.NewLine + folderInput.GetTitle());
 
             return false;
         }
@@ -432,14 +432,14 @@ internal sealed partial class PrintSetupPanel : PanelBase
 
         if (!string.IsNullOrEmpty(notice))
         {
-            AppStartup.GetErrorLogger().__n53e7799726d8acada3a39279(notice, LocalizedStrings.ResourceText1312(), MessageButtons.Warning);
+            AppStartup.GetErrorLogger().ShowMessageOfKind(notice, LocalizedStrings.ResourceText1312(), MessageButtons.Warning);
         }
 
         // The machine's SliceFileName must contain at least one of these three tokens, or slicing
         // is refused.
         if (!SceneState.GetMachine().SliceFileName.Contains(EncodedStringTable.LookupString(-2032622643)) && !SceneState.GetMachine().SliceFileName.Contains(EncodedStringTable.LookupString(-2032622625)) && !SceneState.GetMachine().SliceFileName.Contains(EncodedStringTable.LookupString(-2032623066)))
         {
-            AppStartup.GetErrorLogger().__nb9c259b069f3d1d0b3cef8d6(LocalizedStrings.LocalizedText1073());
+            AppStartup.GetErrorLogger().ShowError(LocalizedStrings.LocalizedText1073());
 
             return false;
         }
@@ -447,14 +447,14 @@ internal sealed partial class PrintSetupPanel : PanelBase
         // Adaptive-on-surface-angle layers cannot be combined with 3D anti-aliasing.
         if (SceneState.GetPrintProfile().LayerMode == FCore.pelleria.FLayerMode.AdaptiveOnSurfaceAngle && SceneState.GetPrintProfile().AntiAliasing3d)
         {
-            AppStartup.GetErrorLogger().__nb9c259b069f3d1d0b3cef8d6(LocalizedStrings.ResourceText223() + System.Environment.NewLine + LocalizedStrings.qyo() + System.Environment.NewLine + LocalizedStrings.rbn());
+            AppStartup.GetErrorLogger().ShowError(LocalizedStrings.ResourceText223() + System.Environment.NewLine + LocalizedStrings.qyo() + System.Environment.NewLine + LocalizedStrings.rbn());
 
             return false;
         }
 
         // With broken models and the warning setting on, the user must confirm. Declining aborts
         // slicing.
-        if (SceneState.brokenModelCount > 0 && SceneState.GetSettings().WarnForBrokenModelsBeforeSlicing && !AppStartup.GetErrorLogger().__ndf528dd69746a75470679093(LocalizedStrings.rfo(), LocalizedStrings.LocalizedText0232()))
+        if (SceneState.brokenModelCount > 0 && SceneState.GetSettings().WarnForBrokenModelsBeforeSlicing && !AppStartup.GetErrorLogger().AskYesNo(LocalizedStrings.rfo(), LocalizedStrings.LocalizedText0232()))
         {
             return false;
         }
@@ -486,7 +486,7 @@ internal sealed partial class PrintSetupPanel : PanelBase
         {
             // The workspace is checked again after the confirmation dialog, because
             // ApplySliceResult can set it to null.
-            if (SceneState.GetActiveWorkspace().IsRunning() && AppStartup.GetErrorLogger().__ndf528dd69746a75470679093(LocalizedStrings.rcq(), LocalizedStrings.rcl()) && SceneState.GetActiveWorkspace() != null)
+            if (SceneState.GetActiveWorkspace().IsRunning() && AppStartup.GetErrorLogger().AskYesNo(LocalizedStrings.rcq(), LocalizedStrings.rcl()) && SceneState.GetActiveWorkspace() != null)
             {
                 SceneState.GetActiveWorkspace().Cancel();
             }

@@ -32,16 +32,16 @@ internal sealed class ProcessingTask2 : BackgroundJob, IProgressReporter, IDispo
 
             if (model is MeshModel mesh)
             {
-                __nebbec013976c680a33b3696c().Invoke(EncodedStringTable.LookupString(-2032476565), 0, 100, group.Label);
-                __nebbec013976c680a33b3696c().Invoke(EncodedStringTable.LookupString(-2032476559), 10, 100, group.Label);
+                GetStatusCallback().Invoke(EncodedStringTable.LookupString(-2032476565), 0, 100, group.Label);
+                GetStatusCallback().Invoke(EncodedStringTable.LookupString(-2032476559), 10, 100, group.Label);
                 mesh.FinishBuild(0, 0, false);
-                __nebbec013976c680a33b3696c().Invoke(EncodedStringTable.LookupString(-2032476577), 20, 100, group.Label);
+                GetStatusCallback().Invoke(EncodedStringTable.LookupString(-2032476577), 20, 100, group.Label);
                 mesh.CheckEdges();
-                __nebbec013976c680a33b3696c().Invoke(EncodedStringTable.LookupString(-2032476507), 30, 100, group.Label);
+                GetStatusCallback().Invoke(EncodedStringTable.LookupString(-2032476507), 30, 100, group.Label);
                 mesh.CheckFaces();
-                __nebbec013976c680a33b3696c().Invoke(EncodedStringTable.LookupString(-2032476532), 40, 100, group.Label);
+                GetStatusCallback().Invoke(EncodedStringTable.LookupString(-2032476532), 40, 100, group.Label);
                 mesh.CheckIntersections();
-                __nebbec013976c680a33b3696c().Invoke(EncodedStringTable.LookupString(-2032476559), 80, 100, group.Label);
+                GetStatusCallback().Invoke(EncodedStringTable.LookupString(-2032476559), 80, 100, group.Label);
                 // Only Item2 is kept, as ActiveIndex. The int array is dropped.
                 Tuple<int[], int> result = mesh.FindHoleIds(null);
                 mesh.ActiveIndex = result.Item2;
@@ -50,7 +50,7 @@ internal sealed class ProcessingTask2 : BackgroundJob, IProgressReporter, IDispo
 
         // isRunning is cleared before the callback so the callback sees the job as finished. An
         // exception in any step skips both.
-        __nebbec013976c680a33b3696c().Invoke(EncodedStringTable.LookupString(-2032476523), 100, 100, string.Empty);
+        GetStatusCallback().Invoke(EncodedStringTable.LookupString(-2032476523), 100, 100, string.Empty);
         isRunning = false;
         completionCallback.Invoke(StopRequested, null);
     }

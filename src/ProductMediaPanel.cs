@@ -46,7 +46,7 @@ internal sealed class ProductMediaPanel : PersistentControl
                 int num2 = (int)((float)num / (float)bitmap.Width * (float)bitmap.Height);
                 SKBitmap sKBitmap = DrawingHelpers.ResizeToSize(bitmap, num, num2);
                 this.imageBrush = AppStartup.Controls.CreateImageBox(sKBitmap.Width, sKBitmap.Height, sKBitmap, this.OnMediaClicked);
-                this.imageBrush.__n74820784a8449a03cb976863(value: true);
+                this.imageBrush.SetBorderVisible(value: true);
                 this.layout.SetLimit(5);
                 this.layout.ApplyValues(this.imageBrush);
             }

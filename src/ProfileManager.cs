@@ -21,7 +21,7 @@ internal sealed class ProfileManager
         }
         catch (Exception ex)
         {
-            if (AppStartup.GetErrorLogger() != null) AppStartup.GetErrorLogger().__nbde63206b1692cb4837402e5(ex, $"VXCByyT0VLSPD75mZHTy6w==", string.Empty);
+            if (AppStartup.GetErrorLogger() != null) AppStartup.GetErrorLogger().LogException(ex, $"VXCByyT0VLSPD75mZHTy6w==", string.Empty);
         }
 
         // Runs whether or not parsing or initialization succeeded. A failing profile query is
@@ -39,7 +39,7 @@ internal sealed class ProfileManager
         }
         catch (Exception ex)
         {
-            if (AppStartup.GetErrorLogger() != null) AppStartup.GetErrorLogger().__nbde63206b1692cb4837402e5(ex, $"suoxMmBzPiwc0SAxoBZJ6Q==", string.Empty);
+            if (AppStartup.GetErrorLogger() != null) AppStartup.GetErrorLogger().LogException(ex, $"suoxMmBzPiwc0SAxoBZJ6Q==", string.Empty);
             return false;
         }
         return ret;
@@ -54,7 +54,7 @@ internal sealed class ProfileManager
         }
         catch (Exception ex)
         {
-            if (AppStartup.GetErrorLogger() != null) AppStartup.GetErrorLogger().__nbde63206b1692cb4837402e5(ex, $"lKv4K+9yEfXe0wiGJQ+DLA==", string.Empty);
+            if (AppStartup.GetErrorLogger() != null) AppStartup.GetErrorLogger().LogException(ex, $"lKv4K+9yEfXe0wiGJQ+DLA==", string.Empty);
 
             return null;
         }
@@ -72,7 +72,7 @@ internal sealed class ProfileManager
         }
         catch (Exception ex)
         {
-            if (AppStartup.GetErrorLogger() != null) AppStartup.GetErrorLogger().__nbde63206b1692cb4837402e5(ex, $"Lmv6dUQc1mxWjLEDrInjJg==", string.Empty);
+            if (AppStartup.GetErrorLogger() != null) AppStartup.GetErrorLogger().LogException(ex, $"Lmv6dUQc1mxWjLEDrInjJg==", string.Empty);
             return;
         }
 
@@ -144,7 +144,7 @@ internal sealed class ProfileManager
         if (log.Count > 0)
         {
             string msg = StringUtils.JoinLines(log, $"PTJG2S5PVIQHviy0EziDMA==");
-            AppStartup.GetErrorLogger().__nb9c259b069f3d1d0b3cef8d6(msg);
+            AppStartup.GetErrorLogger().ShowError(msg);
 
         }
 
@@ -295,7 +295,7 @@ internal sealed class ProfileManager
         }
         catch (Exception ex)
         {
-            if (AppStartup.GetErrorLogger() != null) AppStartup.GetErrorLogger().__nb9c259b069f3d1d0b3cef8d6(ex.Message);
+            if (AppStartup.GetErrorLogger() != null) AppStartup.GetErrorLogger().ShowError(ex.Message);
         }
     }
 
@@ -328,7 +328,7 @@ internal sealed class ProfileManager
         }
         catch (Exception ex)
         {
-            if (AppStartup.GetErrorLogger() != null) AppStartup.GetErrorLogger().__nb9c259b069f3d1d0b3cef8d6(ex.Message);
+            if (AppStartup.GetErrorLogger() != null) AppStartup.GetErrorLogger().ShowError(ex.Message);
         }
     }
 
@@ -364,7 +364,7 @@ internal sealed class ProfileManager
             }
             catch (Exception ex)
             {
-                AppStartup.GetErrorLogger().__nb9c259b069f3d1d0b3cef8d6(ex.Message);
+                AppStartup.GetErrorLogger().ShowError(ex.Message);
                 return null;
             }
 
@@ -377,7 +377,7 @@ internal sealed class ProfileManager
             }
             catch (Exception ex)
             {
-                AppStartup.GetErrorLogger().__nb9c259b069f3d1d0b3cef8d6(ex.Message);
+                AppStartup.GetErrorLogger().ShowError(ex.Message);
                 return null;
             }
         }
@@ -394,7 +394,7 @@ internal sealed class ProfileManager
         }
         catch (Exception ex)
         {
-            if (AppStartup.GetErrorLogger() != null) AppStartup.GetErrorLogger().__nbde63206b1692cb4837402e5(ex, $"mr0XUb8yb2jnuYONGey2XA==", string.Empty);
+            if (AppStartup.GetErrorLogger() != null) AppStartup.GetErrorLogger().LogException(ex, $"mr0XUb8yb2jnuYONGey2XA==", string.Empty);
         }
     }
 

@@ -96,6 +96,6 @@ internal sealed class ProgressDialog : PanelBase
         SceneState.SetActiveWorkspace(newReporter);
         // This reads back through SceneState, so it must follow SetActiveWorkspace.
         SceneState.GetActiveWorkspace().Start2(false);
-        __n4c206a22275a16e424d0fcb1();
+        ShowWindow();
     }
 }

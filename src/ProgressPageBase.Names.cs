@@ -12,7 +12,4 @@ internal abstract partial class ProgressPageBase
 
     /// <summary>Ends the job with an optional status message.</summary>
     protected void CompleteProgress(string a) => EndProcessing(a);
-
-    /// <summary>Ends the job (obfuscated name kept from the caller).</summary>
-    protected void __n216dc4fdec8c1cf6b94c3dfe(string a) => EndProcessing(a);
 }

@@ -9,6 +9,4 @@ internal abstract partial class ProgressPageBase
 
 internal abstract partial class ProgressPageBase
 {
-    /// <summary>The running state before a background job starts (BeginProcessing).</summary>
-    protected void __neca84421e6203681a5b29df3() => BeginProcessing();
 }

@@ -119,7 +119,7 @@ internal sealed class RangeSlider : LayoutItem {
 	private int GetBottomMargin()
 	{
 		int margin = 0;
-		if (SceneState.GetSlicer() != null && !SceneState.GetSlicer().__n9de77debb2277890bcbbfeea())
+		if (SceneState.GetSlicer() != null && !SceneState.GetSlicer().GetOutdated())
 		{
 			// This adds a 16 px hit area below the slider for the status icon. The icon is drawn
 			// there under the same condition.
@@ -611,7 +611,7 @@ internal sealed class RangeSlider : LayoutItem {
 				SetLowerIndexClamped(index, notify: true);
 				result = true;
 			}
-			else if (HitTest(x, y) && HitTest(Row, Column) && SceneState.GetSlicer().__nf5dc2b87379857a302841fc3() && !SceneState.GetSlicer().__n9de77debb2277890bcbbfeea())
+			else if (HitTest(x, y) && HitTest(Row, Column) && SceneState.GetSlicer().HasLayers() && !SceneState.GetSlicer().GetOutdated())
 			{
 				Tapped?.Invoke(this, new EventArgs());
 				result = true;
@@ -688,10 +688,10 @@ internal sealed class RangeSlider : LayoutItem {
 		float trackY = Y + thumbSize / 2f;
 		float trackDrawWidth = trackWidth;
 		float trackHeight = Height - thumbSize;
-		if (SceneState.GetSlicer() != null && !SceneState.GetSlicer().__n9de77debb2277890bcbbfeea())
+		if (SceneState.GetSlicer() != null && !SceneState.GetSlicer().GetOutdated())
 		{
 			float iconSize = GetTitleHeight();
-			if (SceneState.GetSlicer().__nf5dc2b87379857a302841fc3())
+			if (SceneState.GetSlicer().HasLayers())
 			{
 				DrawTexture(X + Width / 2f - iconSize / 2f, Y + Height, iconSize, iconSize, Spacing - 0.8f, SKColors.White, rotateIcon, false);
 			}
@@ -847,7 +847,7 @@ internal sealed class RangeSlider : LayoutItem {
 				string text3 = string.Empty;
 				if (!upper && GetLowerIndex() != int.MinValue && IsValidIndex(GetLowerIndex()))
 				{
-					Segment2 segment = SceneState.GetSlicer().__n0ae8d2eea9510af8062c0dd7(GetLowerIndex());
+					Segment2 segment = SceneState.GetSlicer().GetLayerAt(GetLowerIndex());
 					if (segment != null)
 					{
 						float area = segment.GetTop();
@@ -858,7 +858,7 @@ internal sealed class RangeSlider : LayoutItem {
 				}
 				if (upper && GetUpperIndex() != int.MaxValue && IsValidIndex(GetUpperIndex()))
 				{
-					Segment2 segment2 = SceneState.GetSlicer().__n0ae8d2eea9510af8062c0dd7(GetUpperIndex());
+					Segment2 segment2 = SceneState.GetSlicer().GetLayerAt(GetUpperIndex());
 					if (segment2 != null)
 					{
 						float area = segment2.GetTop();
@@ -888,7 +888,7 @@ internal sealed class RangeSlider : LayoutItem {
 		float trackWidth = 4f * GetScale();
 		// The bitmap is at least 100 px tall. It is stretched to Height − Width when drawn.
 		float trackHeight = Math.Max(100f, Height - thumbSize);
-		SKBitmap image = SceneState.GetSlicer().__n5a36e9268d21303390cdece7((int)trackWidth, (int)trackHeight, SKColors.LightGray);
+		SKBitmap image = SceneState.GetSlicer().CreateThicknessBitmap((int)trackWidth, (int)trackHeight, SKColors.LightGray);
 		if (trackImage != null)
 		{
 			trackImage.LoadBitmap(image);

@@ -16,7 +16,7 @@ internal sealed class RepairPanel : ViewportBinder
     /// </summary>
     public void ApplyView(Matrix4 matrix, Vector4 cameraValue, bool applySecondary)
     {
-        AppHost.GetGlDrawSink().__nb3e434c3cd92312e0dc9b4bd(1f);
+        AppHost.GetGlDrawSink().SetLineWidthF(1f);
         Bind(ref matrix);
         MainCamera.SetUniform(ref cameraValue);
         if (applySecondary)

@@ -17,7 +17,7 @@ internal sealed class ScaleSettingsPage : ViewportBinder
     /// </summary>
     public void ApplyScaleSettings(Matrix4 matrix, Vector4 offset, float zoom, float scale)
     {
-        AppHost.GetGlDrawSink().__nb3e434c3cd92312e0dc9b4bd(zoom);
+        AppHost.GetGlDrawSink().SetLineWidthF(zoom);
         Bind(ref matrix);
         ScaleUpdater.UpdateValue(scale);
         ScaleEditor.SetUniform(ref offset);
@@ -29,6 +29,6 @@ internal sealed class ScaleSettingsPage : ViewportBinder
     public override void ResetScale()
     {
         base.ResetScale();
-        AppHost.GetGlDrawSink().__nb3e434c3cd92312e0dc9b4bd(1f);
+        AppHost.GetGlDrawSink().SetLineWidthF(1f);
     }
 }

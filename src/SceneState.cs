@@ -271,7 +271,7 @@ internal static partial class SceneState
             DateTime now = DateTime.Now;
             if (now > expiry.Value)
             {
-                AppStartup.GetErrorLogger().__nb9c259b069f3d1d0b3cef8d6(EncodedStringTable.LookupString(-2032513514)); // expired
+                AppStartup.GetErrorLogger().ShowError(EncodedStringTable.LookupString(-2032513514)); // expired
                 Environment.Exit(0);
             }
         }
@@ -775,7 +775,7 @@ internal static partial class SceneState
             // Refused when the profile is locked or the machine does not list the Edit command.
             if (!CanEditSupportProfile())
             {
-                AppStartup.GetErrorLogger().__nb9c259b069f3d1d0b3cef8d6(LocalizedStrings.rgx());
+                AppStartup.GetErrorLogger().ShowError(LocalizedStrings.rgx());
                 return;
             }
             // The settings cache is reset before saving. The profile callback runs only after the
@@ -783,11 +783,11 @@ internal static partial class SceneState
             ResetSettingsCache();
             SettingsManager.SaveSettings(GetSettings(), string.Empty);
             ColorPalette.SupportProfileSavedHandler?.Invoke(GetSupportProfile());
-            AppStartup.GetErrorLogger().__n2e56e955467cebef59fe7d30(LocalizedStrings.LocalizedText3242() + EncodedStringTable.LookupString(-2032513257) + GetSupportProfile().SName);
+            AppStartup.GetErrorLogger().ShowInfo(LocalizedStrings.LocalizedText3242() + EncodedStringTable.LookupString(-2032513257) + GetSupportProfile().SName);
         }
         catch (Exception ex)
         {
-            AppStartup.GetErrorLogger().__nb9c259b069f3d1d0b3cef8d6(LocalizedStrings.LocalizedText2032498936() + EncodedStringTable.LookupString(-2032513792) + ex.Message);
+            AppStartup.GetErrorLogger().ShowError(LocalizedStrings.LocalizedText2032498936() + EncodedStringTable.LookupString(-2032513792) + ex.Message);
         }
     }
 
@@ -796,7 +796,7 @@ internal static partial class SceneState
         try
         {
             OptionRow row = new OptionRow(LocalizedStrings.LocalizedText0622(), GetSupportProfile().SName + EncodedStringTable.LookupString(-2032513257) + LocalizedStrings.rjn());
-            row.__n4c206a22275a16e424d0fcb1();
+            row.ShowWindow();
             string name = row.GetLabel();
             // A cancelled dialog returns before the empty-name check, so cancelling never logs an
             // error.
@@ -804,7 +804,7 @@ internal static partial class SceneState
                 return;
             if (string.IsNullOrEmpty(name))
             {
-                AppStartup.GetErrorLogger().__nb9c259b069f3d1d0b3cef8d6(LocalizedStrings.LocalizedText0622());
+                AppStartup.GetErrorLogger().ShowError(LocalizedStrings.LocalizedText0622());
                 return;
             }
             // The copy is unlocked so CanEditSupportProfile accepts it even when the source was
@@ -820,7 +820,7 @@ internal static partial class SceneState
         }
         catch (Exception ex)
         {
-            AppStartup.GetErrorLogger().__nb9c259b069f3d1d0b3cef8d6(LocalizedStrings.LocalizedText2032498936() + EncodedStringTable.LookupString(-2032513792) + ex.Message);
+            AppStartup.GetErrorLogger().ShowError(LocalizedStrings.LocalizedText2032498936() + EncodedStringTable.LookupString(-2032513792) + ex.Message);
         }
     }
 
@@ -1677,8 +1677,8 @@ internal static partial class SceneState
 
         // The slicer is re-run when it reports so itself, or when UpdateSlicerType has just
         // replaced it.
-        if (GetSlicer().__n9de77debb2277890bcbbfeea() | slicerChanged)
-            GetSlicer().__nee80709a9c59fb072a78a4a7(GetSliceableParts(true), GetPrintProfile());
+        if (GetSlicer().GetOutdated() | slicerChanged)
+            GetSlicer().PlanLayers(GetSliceableParts(true), GetPrintProfile());
 
         // Trimmed only after all checks so each list is complete before it is shortened.
         TrimWarnings();
@@ -1702,7 +1702,7 @@ internal static partial class SceneState
                 return;
             if (!AppStartup.GetMainWindow().SceneView.IsActive())
                 return;
-            AppStartup.GetMainWindow().SceneView.SetSliceCount(GetSlicer().__n660f15cd887e9e37158f892d());
+            AppStartup.GetMainWindow().SceneView.SetSliceCount(GetSlicer().GetSliceCount());
             if (AppStartup.GetApplicationTimer() == null)
                 return;
 
@@ -2330,7 +2330,7 @@ internal static partial class SceneState
             // int.MinValue for min and int.MaxValue for max mean no marker on that side.
             if (min != int.MinValue)
             {
-                Segment2 layer = GetSlicer().__n0ae8d2eea9510af8062c0dd7(min);
+                Segment2 layer = GetSlicer().GetLayerAt(min);
 
                 if (layer != null)
                 {
@@ -2345,7 +2345,7 @@ internal static partial class SceneState
             }
             if (max != int.MaxValue)
             {
-                Segment2 layer = GetSlicer().__n0ae8d2eea9510af8062c0dd7(max);
+                Segment2 layer = GetSlicer().GetLayerAt(max);
 
                 if (layer != null)
                 {
@@ -2362,7 +2362,7 @@ internal static partial class SceneState
         {
             if (min != int.MinValue)
             {
-                Segment2 layer = GetSlicer().__n0ae8d2eea9510af8062c0dd7(min);
+                Segment2 layer = GetSlicer().GetLayerAt(min);
 
                 if (layer != null)
                 {

@@ -75,14 +75,14 @@ internal sealed class SelectionHelper
             return true;
         }
 
-        AppStartup.GetErrorLogger().__n2e56e955467cebef59fe7d30(
+        AppStartup.GetErrorLogger().ShowInfo(
             LocalizedStrings.LocalizedText0672(),
             LocalizedStrings.LocalizedText2902());
 
         return false;
     }
 
-    public static void ReportStatus() => AppStartup.GetErrorLogger().__n2e56e955467cebef59fe7d30(
+    public static void ReportStatus() => AppStartup.GetErrorLogger().ShowInfo(
         LocalizedStrings.LocalizedText0672(),
         LocalizedStrings.LocalizedText2902());
 
@@ -156,7 +156,7 @@ internal sealed class SelectionHelper
             return true;
         }
 
-        AppStartup.GetErrorLogger().__n2e56e955467cebef59fe7d30(
+        AppStartup.GetErrorLogger().ShowInfo(
             LocalizedStrings.LocalizedText0672(),
             LocalizedStrings.LocalizedText2902());
 
@@ -190,7 +190,7 @@ internal sealed class SelectionHelper
         if (count == 0) return true;
 
         if (
-            AppStartup.GetErrorLogger().__ndf528dd69746a75470679093(
+            AppStartup.GetErrorLogger().AskYesNo(
                 LocalizedStrings.LocalizedText1682(),
                 LocalizedStrings.rjg() + EncodedStringTable.LookupString(-2032513910)))
         {

@@ -34,7 +34,7 @@ internal sealed class ShapeGroupMembership : BindingBase, IControlHandle
     /// Removes the group from the shape and records commit, delete and finish entries for the shape
     /// on the undo stack.
     /// </summary>
-    public void __n6699959ffabbf6f7c2845efa()
+    public void RemoveGroup()
     {
         GetShape().GetChildren().Remove(GetGroup());
         AppSettings.UndoStack.AddCommitted(GetShape());
@@ -58,17 +58,17 @@ internal sealed class ShapeGroupMembership : BindingBase, IControlHandle
     /// </summary>
     public void Pause()
     {
-        __n6699959ffabbf6f7c2845efa();
+        RemoveGroup();
     }
 
     /// <summary>
     /// Text is the group name, a resource separator, then the shape name.
     /// </summary>
-    public string __n49b6bb8ce25f6bb78b0eace3()
+    public string BuildTitle()
     {
         return GetGroup().Name + ResourceStrings.GetString(1582524943) + GetShape().Name;
     }
 
-    public void Start() => __n6699959ffabbf6f7c2845efa();
-    public string? Title() => __n49b6bb8ce25f6bb78b0eace3();
+    public void Start() => RemoveGroup();
+    public string? Title() => BuildTitle();
 }

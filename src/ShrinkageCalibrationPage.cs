@@ -124,7 +124,7 @@ internal sealed class ShrinkageCalibrationPage : PersistentControl
         // log message is written.
         if (SceneState.GetPrintProfile().ShrinkageScaleCorrection)
         {
-            AppStartup.GetErrorLogger().__n640805539cc454057392262f(LocalizedStrings.LocalizedText0443());
+            AppStartup.GetErrorLogger().ShowWarning(LocalizedStrings.LocalizedText0443());
         }
     }
 
@@ -277,8 +277,8 @@ internal sealed class ShrinkageCalibrationPage : PersistentControl
         // Requested size over current size: 50 requested at 40 gives 1.25. When the link box is
         // checked, the other axes get the same factor; otherwise they stay at 1.
         float scaleFactorZ = sizeZInput.GetWidth() / ShownSize().dje_zQ2HGKRSG_ejd;
-        float scaleFactorX = linkScaleBox.__ndc79fa97a52efe56bfe026c7() ? scaleFactorZ : 1f;
-        float scaleFactorY = linkScaleBox.__ndc79fa97a52efe56bfe026c7() ? scaleFactorZ : 1f;
+        float scaleFactorX = linkScaleBox.IsBoxChecked() ? scaleFactorZ : 1f;
+        float scaleFactorY = linkScaleBox.IsBoxChecked() ? scaleFactorZ : 1f;
         ApplyScale(scaleFactorX, scaleFactorY, scaleFactorZ, false, false);
     }
 
@@ -289,8 +289,8 @@ internal sealed class ShrinkageCalibrationPage : PersistentControl
             return;
         }
         float scaleFactorY = sizeYInput.GetWidth() / ShownSize().dje_zSSQQKY5C_ejd;
-        float scaleFactorX = linkScaleBox.__ndc79fa97a52efe56bfe026c7() ? scaleFactorY : 1f;
-        float scaleFactorZ = linkScaleBox.__ndc79fa97a52efe56bfe026c7() ? scaleFactorY : 1f;
+        float scaleFactorX = linkScaleBox.IsBoxChecked() ? scaleFactorY : 1f;
+        float scaleFactorZ = linkScaleBox.IsBoxChecked() ? scaleFactorY : 1f;
         ApplyScale(scaleFactorX, scaleFactorY, scaleFactorZ, false, false);
     }
 
@@ -301,8 +301,8 @@ internal sealed class ShrinkageCalibrationPage : PersistentControl
             return;
         }
         float scaleFactorX = sizeXInput.GetWidth() / ShownSize().dje_z4YYDLJFR_ejd;
-        float scaleFactorY = linkScaleBox.__ndc79fa97a52efe56bfe026c7() ? scaleFactorX : 1f;
-        float scaleFactorZ = linkScaleBox.__ndc79fa97a52efe56bfe026c7() ? scaleFactorX : 1f;
+        float scaleFactorY = linkScaleBox.IsBoxChecked() ? scaleFactorX : 1f;
+        float scaleFactorZ = linkScaleBox.IsBoxChecked() ? scaleFactorX : 1f;
         ApplyScale(scaleFactorX, scaleFactorY, scaleFactorZ, false, false);
     }
 

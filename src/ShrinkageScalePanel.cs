@@ -39,7 +39,7 @@ internal sealed class ShrinkageScalePanel : SettingsPanelBase
     {
         node.SetVisible(true);
         LoadSettings();
-        ChecksStatusBinder.__na666b8d8a16163d446789046(false);
+        ChecksStatusBinder.SetEnabled(false);
         EventBus.Instance().Subscribe<ChangedEventArgs>(OnModelsChanged, GetInstanceId());
         __n78dd573e308160cefd5fb3a9();
         UpdateShrinkageLabels();

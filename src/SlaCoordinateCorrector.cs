@@ -23,7 +23,7 @@ internal sealed class SlaCoordinateCorrector : CorrectionBase
             correctionY = ParseCorrectionTable(machine.SlaCoordinateCorrectionY);
         }
     }
-    public override void __n3c3affa2507a39a0df02728c(BuildLayer layer)
+    public override void CorrectLayer(BuildLayer layer)
     {
         int i;
         List<Chunk> chunks = layer.GetItems();

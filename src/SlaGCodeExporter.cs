@@ -346,7 +346,7 @@ internal sealed class SlaGCodeExporter : ExportTask
                         {
                             // When this slicer check is true, a fixed normal speed is used.
                             // Otherwise the speed is interpolated from the layer spacing.
-                            if (SceneState.GetSlicer().__n3447730cbc342f92ecf05bd0())
+                            if (SceneState.GetSlicer().HasUniformLayers())
                             {
                                 SceneState.offsetY = GetNormalSpeed();
                             }

@@ -69,8 +69,8 @@ internal sealed partial class SliceExportPage : ChartViewBase
 
         // Only the start and end editors receive this value of 100; the layer editor keeps its
         // default.
-        gcodestart.__nd381d0971214c42051cecb61(100);
-        gcodeend.__nd381d0971214c42051cecb61(100);
+        gcodestart.SetCodeBoxHeight(100);
+        gcodeend.SetCodeBoxHeight(100);
 
         reflect2.SetOptions(new object[] { ResourceStrings2.lrh(), gcodestart });
         reflect2.SetOptions(new object[] { ResourceStrings2.mwv(), gcodelayer });

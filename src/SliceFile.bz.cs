@@ -343,7 +343,7 @@ internal sealed class SliceFileImporter : ImportOperation {
                 0.01f) {
                 string message = string.Format(LocalizedStrings.ResourceText0632(),
                     slice.GetOffset(), SceneState.GetPrintProfile().LayerThickness);
-                if (AppStartup.GetErrorLogger().__ndf528dd69746a75470679093(message,
+                if (AppStartup.GetErrorLogger().AskYesNo(message,
                         LocalizedStrings.ResourceText1312()))
                 {
                     // If the user agrees, the profile takes the slice's value and the settings are

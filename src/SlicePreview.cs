@@ -114,7 +114,7 @@ internal sealed class SlicePreview : RenderContext, IModelProvider
         {
             Graphics2.GetOutlineShader().Apply(Matrix4.None2, layerOffset);
             meshBuffer.Draw();
-            Graphics2.GetOutlineShader().__na870f6c2d00bd201e232da5a();
+            Graphics2.GetOutlineShader().Unbind();
         }
         else
         {

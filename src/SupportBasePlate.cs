@@ -65,7 +65,7 @@ internal sealed class SupportBasePlate : ChildItem, IModelProvider
     protected override EditableObject CloneCore()
     {
         SupportBasePlate fSupportBaseplate = (SupportBasePlate)base.CloneCore();
-        fSupportBaseplate.StoreSettings(GetSettings().__nc3075fe77575959dc1704d4d());
+        fSupportBaseplate.StoreSettings(GetSettings().CreateInstance());
         return fSupportBaseplate;
     }
 

@@ -33,7 +33,7 @@ internal sealed class SupportConnector : ChildItem, IModelProvider
             base.ReadModel(reader);
         }
         SerializationHelper.CaptureDepth(reader);
-        SetConnectedIds(reader.__ne4aaea1a34a11ef260add08b());
+        SetConnectedIds(reader.ReadGuidValues());
     }
 
     public List<Guid> GetConnectedIds() => connectedIds;

@@ -298,7 +298,7 @@ internal sealed class SupportGenerator : BackgroundJob, IProgressReporter, Syste
             Vector33 boundsMin = obj.GetPrimaryBounds().GetMin();
             obj.GetPrimaryBounds().GetMax();
             Vector33 extent = obj.GetPrimaryBounds().GetSize();
-            SetFloorHeight(GetCurrentObject().GetAngle() + SceneState.GetSlicer().__n0ae8d2eea9510af8062c0dd7(0).SliceLevel);
+            SetFloorHeight(GetCurrentObject().GetAngle() + SceneState.GetSlicer().GetLayerAt(0).SliceLevel);
             SetTriangleNormals(GetMesh().GetTransformedNormals());
             SetVertices(GetMesh().GetTransformedVertices());
             SetTileGrid(new TileGrid(GetProfile().StructureSegments, GetProfile().StructureSegmentsX, GetProfile().StructureSegmentsY, ref boundsMin, ref extent));

@@ -42,7 +42,7 @@ internal sealed class SupportGenerator3 : Bendable, IModelProvider {
 
     protected override EditableObject CloneCore() {
         var clone = (SupportGenerator3)base.CloneCore();
-        clone.SetSettings(GetSettings().__nc3075fe77575959dc1704d4d());
+        clone.SetSettings(GetSettings().CreateInstance());
         return clone;
     }
 

@@ -59,7 +59,7 @@ internal sealed class SupportLatticeBuilder : Bendable, IModelProvider
     protected override EditableObject CloneCore()
     {
         var clone = (SupportLatticeBuilder)base.CloneCore();
-        clone.SetSettings(GetSettings().__nc3075fe77575959dc1704d4d());
+        clone.SetSettings(GetSettings().CreateInstance());
         return clone;
     }
 

@@ -60,7 +60,7 @@ internal sealed class SupportLatticeSplitter : Bendable, IModelProvider
 
 
         clone = (SupportLatticeSplitter)( base.CloneCore(  ) );
-        clone.StoreSettings( GetSettings(  ).__nc3075fe77575959dc1704d4d(  ) );
+        clone.StoreSettings( GetSettings(  ).CreateInstance(  ) );
 
         return clone;
     }

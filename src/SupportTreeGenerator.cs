@@ -38,7 +38,7 @@ internal sealed class SupportTreeGenerator : AttachedLineObject, ISerializableSe
     protected override ObjectCopy CopyState()
     {
         SupportTreeGenerator result = (SupportTreeGenerator)base.CopyState();
-        result.SetSettings(this.GetSettings().__nb6090f8fcfff99d36d8486bf());
+        result.SetSettings(this.GetSettings().CreateInstance());
         return result;
     }
 

@@ -61,7 +61,7 @@ class SupportVolumeFeature : ChildItem, IModelProvider
         }
 
         SerializationHelper.ReadDepthMarker(reader);
-        SetLayerThickness(reader.__naba042aa4640b5ce46f74d5f());
+        SetLayerThickness(reader.ReadSingle());
     }
 
     private float GetLayerThickness()

@@ -209,9 +209,9 @@ internal sealed class SupportWindow : ChartViewBase
 		variableTree.Priority(400);
 		variableTree.AddExpandedHandler(delegate
 		{
-			if (variableTree.__nced852408c4b8bcca5e1cf32() != null && variableTree.__nced852408c4b8bcca5e1cf32().FTag != null)
+			if (variableTree.GetSelectedTreeItem() != null && variableTree.GetSelectedTreeItem().FTag != null)
 			{
-				formulaItem.SetSubtitle(GeometryExtensions.ToStringOrEmpty(variableTree.__nced852408c4b8bcca5e1cf32().FTag));
+				formulaItem.SetSubtitle(GeometryExtensions.ToStringOrEmpty(variableTree.GetSelectedTreeItem().FTag));
 			}
 		});
 		secondarySeries.IsLocked(false);
@@ -226,11 +226,11 @@ internal sealed class SupportWindow : ChartViewBase
 	{
 		currentEditor = editor;
 		wasOpened = false;
-		SupportWindow window = new SupportWindow(AppHost.Locator.__n457240f10ed0bc2d6b24bf02(ResourceStrings.GetString(1582482421), true), title, currentEditor.__na4bc0b89e390326e9c2e38dc(), types);
+		SupportWindow window = new SupportWindow(AppHost.Locator.__n457240f10ed0bc2d6b24bf02(ResourceStrings.GetString(1582482421), true), title, currentEditor.GetEditorText(), types);
 		window.Refresh();
 		if (wasOpened)
 		{
-			currentEditor.__n7e8109af8df550691c82c415(window.formulaItem.Heading());
+			currentEditor.SetEditorText(window.formulaItem.Heading());
 		}
 	}
 

@@ -4,8 +4,8 @@
 internal static class TextBoxExtensions
 {
     /// <summary>Sets the box height in pixels (SetHeight of the program's own controls).</summary>
-    public static void __n5d849526bf14308face809aa(this System.Windows.Forms.TextBox box, int value) => box.Height = value;
+    public static void SetBoxHeight(this System.Windows.Forms.TextBox box, int value) => box.Height = value;
 
     /// <summary>The text in the box.</summary>
-    public static string __n3b5681cee198298061836765(this System.Windows.Forms.TextBox box) => box.Text;
+    public static string GetBoxText(this System.Windows.Forms.TextBox box) => box.Text;
 }

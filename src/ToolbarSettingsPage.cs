@@ -46,7 +46,7 @@ internal sealed partial class ToolbarSettingsPage : TreeCommandBase
             // The new name must be non-empty and must not equal any existing NameKey. The check
             // compares raw keys, not the localized text shown in the combo.
             var fInputBox = new OptionRow(LocalizedStrings.LocalizedText0622(), LocalizedStrings.LocalizedText2032495607() + EncodedStringTable.LookupString(-2032609081));
-            fInputBox.__n4c206a22275a16e424d0fcb1();
+            fInputBox.ShowWindow();
             if (!fInputBox.IsChecked())
             {
                 return;
@@ -55,13 +55,13 @@ internal sealed partial class ToolbarSettingsPage : TreeCommandBase
             var fTBarName = fInputBox.GetLabel();
             if (string.IsNullOrEmpty(fTBarName))
             {
-                AppStartup.GetErrorLogger().__n640805539cc454057392262f(LocalizedStrings.LocalizedText0622());
+                AppStartup.GetErrorLogger().ShowWarning(LocalizedStrings.LocalizedText0622());
                 return;
             }
 
             if (toolbars.Select(id => id.NameKey).ToList().Contains(fTBarName))
             {
-                AppStartup.GetErrorLogger().__n640805539cc454057392262f(LocalizedStrings.LocalizedText177());
+                AppStartup.GetErrorLogger().ShowWarning(LocalizedStrings.LocalizedText177());
                 return;
             }
 
@@ -80,7 +80,7 @@ internal sealed partial class ToolbarSettingsPage : TreeCommandBase
                 return;
             }
             
-            if (AppStartup.GetErrorLogger().__ndf528dd69746a75470679093(LocalizedStrings.rcn(), LocalizedStrings.rcl()))
+            if (AppStartup.GetErrorLogger().AskYesNo(LocalizedStrings.rcn(), LocalizedStrings.rcl()))
             {
                 var index = toolbarCombo.GetSelectionIndex();
                 toolbars.RemoveAt(index);
@@ -122,8 +122,8 @@ internal sealed partial class ToolbarSettingsPage : TreeCommandBase
 
         toolbarCombo.AddIndexChangedHandler(new System.EventHandler(OnToolbarSelected));
         
-        showInMenuCheckBox.__n6f7762d4d2704dc60456b4df(new System.EventHandler(OnShowInMenuChanged));
-        showInToolbarCheckBox.__n6f7762d4d2704dc60456b4df(new System.EventHandler(OnShowInToolbarChanged));
+        showInMenuCheckBox.AddCheckedChangedHandler(new System.EventHandler(OnShowInMenuChanged));
+        showInToolbarCheckBox.AddCheckedChangedHandler(new System.EventHandler(OnShowInToolbarChanged));
 
         commandTree.AddSelectionChanged(new System.EventHandler((_, __) =>
         {
@@ -138,8 +138,8 @@ internal sealed partial class ToolbarSettingsPage : TreeCommandBase
         {
             UpdateCommandState();
             // Resync both check boxes with the selected toolbar's flags.
-            showInMenuCheckBox.__n0502c28f35d7b616c15d2fc7(toolbars[toolbarCombo.GetSelectionIndex()].ShowInMenu);
-            showInToolbarCheckBox.__n0502c28f35d7b616c15d2fc7(toolbars[toolbarCombo.GetSelectionIndex()].ShowInToolbar);
+            showInMenuCheckBox.SetBoxChecked(toolbars[toolbarCombo.GetSelectionIndex()].ShowInMenu);
+            showInToolbarCheckBox.SetBoxChecked(toolbars[toolbarCombo.GetSelectionIndex()].ShowInToolbar);
         }));
 
         shortcutItem.AddHovered(new System.EventHandler(OnShortcutKeyChanged));
@@ -283,8 +283,8 @@ internal sealed partial class ToolbarSettingsPage : TreeCommandBase
             }
 
             toolbarNameLabel.SetTitle(Localizer.Localize(fTBar.NameKey));
-            showInMenuCheckBox.__n0502c28f35d7b616c15d2fc7(fTBar.ShowInMenu);
-            showInToolbarCheckBox.__n0502c28f35d7b616c15d2fc7(fTBar.ShowInToolbar);
+            showInMenuCheckBox.SetBoxChecked(fTBar.ShowInMenu);
+            showInToolbarCheckBox.SetBoxChecked(fTBar.ShowInToolbar);
     }
     private void UpdateCommandState()
     {
@@ -353,7 +353,7 @@ internal sealed partial class ToolbarSettingsPage : TreeCommandBase
         var index = toolbarCombo.GetSelectionIndex();
         var fInputBox = new OptionRow(LocalizedStrings.LocalizedText0622(),
             toolbars[index].NameKey);
-        fInputBox.__n4c206a22275a16e424d0fcb1();
+        fInputBox.ShowWindow();
         if (!fInputBox.IsChecked())
         {
             return;
@@ -373,13 +373,13 @@ internal sealed partial class ToolbarSettingsPage : TreeCommandBase
     private void OnShowInToolbarChanged(object _, EventArgs __)
     {
         toolbars[toolbarCombo.GetSelectionIndex()].ShowInToolbar =
-            showInToolbarCheckBox.__ndc79fa97a52efe56bfe026c7();
+            showInToolbarCheckBox.IsBoxChecked();
     }
 
     private void OnShowInMenuChanged(object _, EventArgs __)
     {
         toolbars[toolbarCombo.GetSelectionIndex()].ShowInMenu =
-            showInMenuCheckBox.__ndc79fa97a52efe56bfe026c7();
+            showInMenuCheckBox.IsBoxChecked();
     }
 
     private void MoveCommandUp(object _, EventArgs __)
@@ -503,7 +503,7 @@ internal sealed partial class ToolbarSettingsPage : TreeCommandBase
             {
                 if ((FKey)fShortCutcmd == FKey.None)
                 {
-                    AppStartup.GetErrorLogger().__n2e56e955467cebef59fe7d30(LocalizedStrings.LocalizedText0133());
+                    AppStartup.GetErrorLogger().ShowInfo(LocalizedStrings.LocalizedText0133());
                     return;
                 }
 
@@ -526,7 +526,7 @@ internal sealed partial class ToolbarSettingsPage : TreeCommandBase
                         // slot stays reset either way.
                         if (fCmd != null)
                         {
-                            AppStartup.GetErrorLogger().__n2e56e955467cebef59fe7d30(
+                            AppStartup.GetErrorLogger().ShowInfo(
                                 LocalizedStrings.LocalizedText2032498376() + EncodedStringTable.LookupString(-2032513939) + fCmd.GetTag()
                             );
                         }
@@ -542,11 +542,11 @@ internal sealed partial class ToolbarSettingsPage : TreeCommandBase
                 return;
             }
             
-            AppStartup.GetErrorLogger().__n2e56e955467cebef59fe7d30(LocalizedStrings.LocalizedText0133());
+            AppStartup.GetErrorLogger().ShowInfo(LocalizedStrings.LocalizedText0133());
         }
         catch (Exception ex)
         {
-            AppStartup.GetErrorLogger().__nb9c259b069f3d1d0b3cef8d6(LocalizedStrings.ResourceText0502() + Environment.NewLine +
+            AppStartup.GetErrorLogger().ShowError(LocalizedStrings.ResourceText0502() + Environment.NewLine +
                                       Environment.NewLine +
                                       LocalizedStrings.LocalizedText2032498936() + EncodedStringTable.LookupString(-2032513939) + ex.Message);
             Console.WriteLine(ex);

@@ -6,7 +6,7 @@ public static class TreeItemCollectionNamesExtensions
         return c.SelectedItem();
     }
 
-    public static FTreeListObjects.FTreeItem? __nced852408c4b8bcca5e1cf32(this ITreeItemCollection c)
+    public static FTreeListObjects.FTreeItem? GetSelectedTreeItem(this ITreeItemCollection c)
     {
         return c.SelectedItem();
     }

@@ -33,14 +33,14 @@ internal sealed class UdpUploadTask : ElementBase2
         // On machines without UDP upload an error is logged and no client or panel is created.
         if (!SceneState.GetMachine().SectionUdpUpload)
         {
-            AppStartup.GetErrorLogger().__n640805539cc454057392262f(LocalizedStrings.ResourceText027());
+            AppStartup.GetErrorLogger().ShowWarning(LocalizedStrings.ResourceText027());
             return;
         }
         // The client uses the machine's configured server and client ports. It is disposed as soon
         // as the panel call returns, so nothing may keep using it after that.
         using (UdpDiscoveryClient udpPrinter = new UdpDiscoveryClient(SceneState.GetMachine().UdpServerPort, SceneState.GetMachine().UdpClientPort))
         {
-            new ServicesPanel(AppStartup.dialogFactory.CreateBuffer(), AppStartup.dialogFactory.CreateDirectoryStore(EncodedStringTable.LookupString(-2032651109), true), udpPrinter, fileName).__n4c206a22275a16e424d0fcb1();
+            new ServicesPanel(AppStartup.dialogFactory.CreateBuffer(), AppStartup.dialogFactory.CreateDirectoryStore(EncodedStringTable.LookupString(-2032651109), true), udpPrinter, fileName).ShowWindow();
         }
     }
 }

@@ -116,7 +116,7 @@ internal sealed class WorkFlowEditorPage : TreeCommandBase {
         });
         moveDownButton.AddActivatedHandler(new EventHandler(OnMoveDownClick));
         moveUpButton.AddActivatedHandler(new EventHandler(OnMoveUpClick));
-        loadAtStartupCheckBox.__n6f7762d4d2704dc60456b4df(new EventHandler(OnLoadAtStartupChanged));
+        loadAtStartupCheckBox.AddCheckedChangedHandler(new EventHandler(OnLoadAtStartupChanged));
         commandsTree.AddSelectionChanged((EventHandler)delegate {
             UpdateButtons();
         });
@@ -143,7 +143,7 @@ internal sealed class WorkFlowEditorPage : TreeCommandBase {
 
         // The combo is filled from workFlows in the same order, so its selected index is the
         // workflow's index.
-        workFlows[workFlowCombo.GetSelectionIndex()].LoadAtStartup = loadAtStartupCheckBox.__ndc79fa97a52efe56bfe026c7();
+        workFlows[workFlowCombo.GetSelectionIndex()].LoadAtStartup = loadAtStartupCheckBox.IsBoxChecked();
     }
 
     /// <summary>
@@ -235,7 +235,7 @@ internal sealed class WorkFlowEditorPage : TreeCommandBase {
 
             items.Add(stepItem);
         }
-        loadAtStartupCheckBox.__n0502c28f35d7b616c15d2fc7(workFlow.LoadAtStartup);
+        loadAtStartupCheckBox.SetBoxChecked(workFlow.LoadAtStartup);
         workFlowNameLabel.__na9ba556802f51c7107983559(workFlow.Name);
         stepsTree.__nbeadd3393989009197ab40b1(items);
         isLoading = false;
@@ -265,7 +265,7 @@ internal sealed class WorkFlowEditorPage : TreeCommandBase {
         // Only a cancelled dialog or empty text leaves the name unchanged. Any other text is taken
         // as entered.
         OptionRow dialog = new OptionRow(LocalizedStrings.LocalizedText0622(), workFlows[num].Name);
-        dialog.__n4c206a22275a16e424d0fcb1();
+        dialog.ShowWindow();
         if (!dialog.IsChecked()) {
             return;
         }
@@ -290,7 +290,7 @@ internal sealed class WorkFlowEditorPage : TreeCommandBase {
 
         // Deletes only when the confirmation call returns true. Afterwards the first remaining
         // workflow is selected, or none if the list is now empty.
-        if (AppStartup.GetErrorLogger().__ndf528dd69746a75470679093(LocalizedStrings.rcn(), LocalizedStrings.rcl())) {
+        if (AppStartup.GetErrorLogger().AskYesNo(LocalizedStrings.rcn(), LocalizedStrings.rcl())) {
             int num = workFlowCombo.GetSelectionIndex();
             workFlows.RemoveAt(num);
             FillWorkFlowCombo();
@@ -300,14 +300,14 @@ internal sealed class WorkFlowEditorPage : TreeCommandBase {
 
     private void OnAddWorkFlowClick(object a, EventArgs d) {
         OptionRow dialog = new OptionRow(LocalizedStrings.LocalizedText0622(), LocalizedStrings.LocalizedText2032495607() + EncodedStringTable.LookupString(-2032609081));
-        dialog.__n4c206a22275a16e424d0fcb1();
+        dialog.ShowWindow();
         if (!dialog.IsChecked()) {
             return;
         }
 
         string text = dialog.GetLabel();
         if (string.IsNullOrEmpty(text)) {
-            AppStartup.GetErrorLogger().__n640805539cc454057392262f(LocalizedStrings.LocalizedText0622());
+            AppStartup.GetErrorLogger().ShowWarning(LocalizedStrings.LocalizedText0622());
 
             return;
         }
@@ -315,7 +315,7 @@ internal sealed class WorkFlowEditorPage : TreeCommandBase {
         // Names must be unique. List.Contains on strings compares exactly, so names differing only
         // in case are both allowed.
         if (workFlows.Select((FWorkFlow w) => w.Name).ToList().Contains(text)) {
-            AppStartup.GetErrorLogger().__n640805539cc454057392262f(LocalizedStrings.LocalizedText177());
+            AppStartup.GetErrorLogger().ShowWarning(LocalizedStrings.LocalizedText177());
 
             return;
         }
@@ -356,7 +356,7 @@ internal sealed class WorkFlowEditorPage : TreeCommandBase {
         }
 
         OptionRow dialog = new OptionRow(LocalizedStrings.LocalizedText0622(), step.Name);
-        dialog.__n4c206a22275a16e424d0fcb1();
+        dialog.ShowWindow();
         if (!dialog.IsChecked()) {
             return;
         }
@@ -382,7 +382,7 @@ internal sealed class WorkFlowEditorPage : TreeCommandBase {
             return;
         }
 
-        if (AppStartup.GetErrorLogger().__ndf528dd69746a75470679093(LocalizedStrings.rcn(), LocalizedStrings.rcl())) {
+        if (AppStartup.GetErrorLogger().AskYesNo(LocalizedStrings.rcn(), LocalizedStrings.rcl())) {
             // The tree item goes first, then the model step. Removing a step drops its commands
             // with it.
             stepsTree.RemoveItem(selected);
@@ -401,7 +401,7 @@ internal sealed class WorkFlowEditorPage : TreeCommandBase {
         }
 
         OptionRow dialog = new OptionRow(LocalizedStrings.LocalizedText0622(), string.Empty);
-        dialog.__n4c206a22275a16e424d0fcb1();
+        dialog.ShowWindow();
         if (!dialog.IsChecked() || string.IsNullOrEmpty(dialog.GetLabel())) {
             return;
         }
@@ -523,7 +523,7 @@ internal sealed class WorkFlowEditorPage : TreeCommandBase {
 
         // A command may appear only once per workflow, across all its steps.
         if (workFlows[workFlowCombo.GetSelectionIndex()].HasCommand(text)) {
-            AppStartup.GetErrorLogger().__n2e56e955467cebef59fe7d30(EncodedStringTable.LookupString(-2032609527) + text + EncodedStringTable.LookupString(-2032509569));
+            AppStartup.GetErrorLogger().ShowInfo(EncodedStringTable.LookupString(-2032609527) + text + EncodedStringTable.LookupString(-2032509569));
 
             return;
         }

@@ -115,11 +115,11 @@ internal sealed class WorkPlanePanel : PersistentControl
         // Every path past this point reaches SetModeOne below, on success and on failure.
         SelectionHelper.SetModeThree();
         PageOverlay result = TriangleSlicer.SliceTriangles(group, planeTool.GetPlanePoint(), planeTool.GetPlaneNormal(), mesh,
-            repairPartsBox.__ndc79fa97a52efe56bfe026c7());
+            repairPartsBox.IsBoxChecked());
         // isActive marks a failed cut; its label is logged and the scene is not changed.
         if (result.isActive)
         {
-            AppStartup.GetErrorLogger().__nb9c259b069f3d1d0b3cef8d6(result.label);
+            AppStartup.GetErrorLogger().ShowError(result.label);
         }
         else
         {
@@ -130,13 +130,13 @@ internal sealed class WorkPlanePanel : PersistentControl
             int index = 1;
             foreach (Mesh part in result.sources)
             {
-                if (repairPartsBox.__ndc79fa97a52efe56bfe026c7())
+                if (repairPartsBox.IsBoxChecked())
                 {
                     ProcessingReport report = PathSolver.Solve(part);
                     // A failed repair still adds the unrepaired part, so no part is dropped.
                     if (report.Failed)
                     {
-                        AppStartup.GetErrorLogger().__nb9c259b069f3d1d0b3cef8d6(report.Message);
+                        AppStartup.GetErrorLogger().ShowError(report.Message);
                         ObjectGroup rawPart = new ObjectGroup(group.Label + EncodedStringTable.LookupString(-2032513257) + index.ToString(), part);
                         commands.AddChild(new ModelRegistrar(rawPart));
                     }

@@ -197,7 +197,7 @@ internal sealed partial class MachineProfilePage : PanelBase
 
     void OnMachineChanged(object ao, EventArgs e)
     {
-        machineImage.__n6ee1769aad8ce81741d894d8(machineSelector.FSelectedObject.RenderImage(150, false, false));
+        machineImage.SetBitmap(machineSelector.FSelectedObject.RenderImage(150, false, false));
         // The profile list is rebuilt on every machine change, sorted by PName, from the newly
         // selected machine only.
         profileSelector.FObjects =

@@ -733,7 +733,7 @@ internal sealed class ExportSelectedCommand : ElementBase2
         // When yja(true) returns zero, only the error is reported and no dialog is opened.
         if (ExportTask.CountExportItems(true) == 0)
         {
-            AppStartup.GetErrorLogger().__n2e56e955467cebef59fe7d30(LocalizedStrings.LocalizedText2952(), LocalizedStrings.LocalizedText2902());
+            AppStartup.GetErrorLogger().ShowInfo(LocalizedStrings.LocalizedText2952(), LocalizedStrings.LocalizedText2902());
         }
         else
         {

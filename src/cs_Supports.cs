@@ -106,7 +106,7 @@ internal sealed class SingleSupport2 : AttachedLineObject, ISerializableSettings
     protected override ObjectCopy CopyState()
     {
         SingleSupport2 copy = (SingleSupport2)base.CopyState();
-        copy.SetSettings(GetSettings().__nb6090f8fcfff99d36d8486bf());
+        copy.SetSettings(GetSettings().CreateInstance());
         return copy;
     }
 

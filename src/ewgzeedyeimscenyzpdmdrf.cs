@@ -175,7 +175,7 @@ internal sealed class LayerCalculator : ExposureInfo {
             return;
         }
 
-        var watch = __n861583f76c70c1dd123a4842();
+        var watch = StartTiming();
 
         var addition = _spacing;
         int x = 0;
@@ -238,7 +238,7 @@ internal sealed class LayerCalculator : ExposureInfo {
                 }
             }
         }
-        __n4fcb737b2b26f4002a768d9b(watch);
+        StopTiming(watch);
     }
 
     /// <summary>
@@ -258,7 +258,7 @@ internal sealed class LayerCalculator : ExposureInfo {
             return;
         }
 
-        var watch = __n861583f76c70c1dd123a4842();
+        var watch = StartTiming();
 
         var addition = _spacing;
         int x = 0;
@@ -308,7 +308,7 @@ internal sealed class LayerCalculator : ExposureInfo {
                 copyMap[i] = 0;
             }
         }
-        __n4fcb737b2b26f4002a768d9b(watch);
+        StopTiming(watch);
     }
 
     public SkiaSharp.SKBitmap CreateDotBitmap() {

@@ -54,7 +54,7 @@ internal sealed class FloorSwitchTool : CommandBase
         List<RenderContext> models = AppSettings.LoadedModels;
         Enumerable.ToList<RenderContext>(Enumerable.Where<RenderContext>((IEnumerable<RenderContext>)models, model => model.GetMode() == ItemKind3.FirstFloor));
         // The floor action runs only after base.OnChanged has finished.
-        new FeatureListPanel(AppStartup.dialogFactory.GetMachine(ResourceStrings.GetString(1582376495), true)).__n4c206a22275a16e424d0fcb1();
+        new FeatureListPanel(AppStartup.dialogFactory.GetMachine(ResourceStrings.GetString(1582376495), true)).ShowWindow();
     }
 }
 

@@ -394,7 +394,7 @@ internal static class DebugDrawing
 	public static void LogCurrentState(string s)
 	{
 		// Only a non-NoError GL state is logged, with the caller's tag passed as the stack text.
-		GlError error = AppHost.GetGlDrawSink().__n0234f1e50c8ad7cadf0545e7();
+		GlError error = AppHost.GetGlDrawSink().GetGlError();
 		if (error != GlError.NoError)
 		{
 			LogMessage(error.ToString(), s);

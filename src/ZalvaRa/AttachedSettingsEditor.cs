@@ -49,7 +49,7 @@ namespace ZalvaRa
         /// shown. lockDisplayOptions keeps the option row unlocked.
         /// </summary>
         public AttachedSettingsEditor(ISceneNode node, bool editMode, FAttachedObjectSettings settings, bool lockDisplayOptions)
-            : base(node, settings.__n2b34c7bb2afcd23c2b9cb502(), settings.GetType())
+            : base(node, settings.GetTitle(), settings.GetType())
         {
             this.editMode = editMode;
             this.lockDisplayOptions = lockDisplayOptions;
@@ -88,7 +88,7 @@ namespace ZalvaRa
         private void SetPendingSettings(FAttachedObjectSettings settings)
         {
             // Stores a copy, so later edits to the source object do not change what gets loaded.
-            pendingSettings = settings.__nc3075fe77575959dc1704d4d();
+            pendingSettings = settings.CreateInstance();
         }
 
         protected override void BuildControls()
@@ -456,7 +456,7 @@ namespace ZalvaRa
                 return 0.5f;
             }
 
-            return currentSettings.__n9332111380fbc51eb28b90e1();
+            return currentSettings.GetOpacity();
         }
         private void OnPreviewInputChanged(object? sender, EventArgs e)
         {
@@ -546,7 +546,7 @@ namespace ZalvaRa
 
                     // The editor keeps its own copy, so edits reach the selected objects or the
                     // profile only through the explicit write paths below.
-                    currentSettings = pendingSettings.__nc3075fe77575959dc1704d4d();
+                    currentSettings = pendingSettings.CreateInstance();
 
                     settingsType = pendingSettings.GetType();
 
@@ -564,7 +564,7 @@ namespace ZalvaRa
 
                     RenderPreview();
 
-                    titleSuffix = "" + currentSettings.__n2b34c7bb2afcd23c2b9cb502();
+                    titleSuffix = "" + currentSettings.GetTitle();
                 }
             }
 
@@ -629,7 +629,7 @@ namespace ZalvaRa
                     // Control values are copied into the settings first so the preview shows what
                     // the user has entered, not what was last saved.
                     WriteControlsTo(currentSettings);
-                    currentSettings?.__n355bec6196a4974164b9e931(width, height, canvas, GetSelectedLabel());
+                    currentSettings?.DrawOverlay(width, height, canvas, GetSelectedLabel());
                 }
             }
 
@@ -652,7 +652,7 @@ namespace ZalvaRa
                 {
                     if (prop.PropertyType.Equals(settingsType))
                     {
-                        FAttachedObjectSettings copy = currentSettings.__nc3075fe77575959dc1704d4d();
+                        FAttachedObjectSettings copy = currentSettings.CreateInstance();
                         WriteControlsTo(copy);
                         prop.SetValue(AppSettings.GetAppSettings(), copy);
                     }
@@ -665,7 +665,7 @@ namespace ZalvaRa
                 {
                     if (prop.FieldType.Equals(settingsType))
                     {
-                        FAttachedObjectSettings copy = currentSettings.__nc3075fe77575959dc1704d4d();
+                        FAttachedObjectSettings copy = currentSettings.CreateInstance();
                         WriteControlsTo(copy);
                         prop.SetValue(AppSettings.GetSupportProfile(), copy);
                     }
@@ -694,7 +694,7 @@ namespace ZalvaRa
                     {
                         if (settingsType == item.GetSettings().GetType())
                         {
-                            FAttachedObjectSettings copy = currentSettings.__nc3075fe77575959dc1704d4d();
+                            FAttachedObjectSettings copy = currentSettings.CreateInstance();
                             WriteControlsTo(copy);
                             SettingsTarget target = new SettingsTarget(item, copy, item.GetSettings(), false);
                             batch.Add(target);
@@ -746,7 +746,7 @@ namespace ZalvaRa
             if (settingsType.Equals(typeof(T)))
             {
                 WriteControlsTo(currentSettings);
-                return (T)currentSettings.__nc3075fe77575959dc1704d4d();
+                return (T)currentSettings.CreateInstance();
             }
             return null;
         }

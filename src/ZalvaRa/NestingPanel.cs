@@ -332,14 +332,14 @@ internal sealed class NestingPanel : PersistentControl
         // copies are made.
         if (copyCount.GetWidth() < 2)
         {
-            AppStartup.GetErrorLogger().__nb9c259b069f3d1d0b3cef8d6(LocalizedStrings.rgv());
+            AppStartup.GetErrorLogger().ShowError(LocalizedStrings.rgv());
             return;
         }
 
         // More than one Z layer is refused if any selected item has only a drawable.
         if ((int)countZ.GetWidth() > 1 && SceneState.GetSelectionForEdit().Count(item => item.HasOnlyDrawable()) > 0)
         {
-            AppStartup.GetErrorLogger().__nb9c259b069f3d1d0b3cef8d6(LocalizedStrings.rgw());
+            AppStartup.GetErrorLogger().ShowError(LocalizedStrings.rgw());
             return;
         }
 
@@ -369,7 +369,7 @@ internal sealed class NestingPanel : PersistentControl
 
                 // The checkbox is read for each object. Linked copies hold the source plus an
                 // offset, while plain copies are independent clones moved by the same offset.
-                if (linkedCopyCheckBox.__ndc79fa97a52efe56bfe026c7())
+                if (linkedCopyCheckBox.IsBoxChecked())
                 {
                     var linkedCopy = new FCore.fobject.FLinkedCopy(source,
                         new Vector33(stepX * k, stepY * j, stepZ * i));

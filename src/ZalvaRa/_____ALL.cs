@@ -125,9 +125,9 @@ namespace ZalvaRa
 			// own call.
 			foreach (DataOptions quest in AppSettings.SupportObjects)
 			{
-				quest.__n876dfb36c4e770fb887ae07e();
+				quest.Prepare();
 			}
-			questObj.__n5fed9fd59f0762e0596840d2(0u);
+			questObj.SetLayerIndex(0u);
 			CommandRegistry.DiagnoseJob.PerformClick(EventArgs.Empty);
 		}
 	}

@@ -67,7 +67,7 @@ public class PanelJobTests
         SceneState.cultures = new[] { "en-GB", "fr-FR" }.Select(n => new CultureInfo(n)).ToList();
         try
         {
-            var settings = Run(() => new LanguageSettingsPage(AppStartup.dialogFactory.CreateDirectoryStore("UI_MSG_SELECT_UISURFACELANGUAGE", true)).__n4c206a22275a16e424d0fcb1(), ok, form =>
+            var settings = Run(() => new LanguageSettingsPage(AppStartup.dialogFactory.CreateDirectoryStore("UI_MSG_SELECT_UISURFACELANGUAGE", true)).ShowWindow(), ok, form =>
             {
                 var combos = PrinterJobTests.Controls(form).OfType<ComboBox>().ToList();
                 combos[0].SelectedIndex = 1; // French

@@ -120,7 +120,7 @@ public class WindowExportJobTests
                 EventBus.Instance().Register<ViewportMessage>(new ViewportMessage());
                 // The window's part list lists it; its node's click selects it.
                 Assert.Equal(job.LayerId(), Assert.IsType<LayerTreeNode>(Assert.Single(PrinterJobTests.Controls(form).OfType<TreeListPanel>().Single().Nodes)).FObjectId);
-                job.__n5fed9fd59f0762e0596840d2(0u);
+                job.SetLayerIndex(0u);
                 // No error box: the export asks where to write the job (Mono's save dialog, closed here).
                 var dialogs = new System.Collections.Generic.List<string>();
                 Assert.Empty(LoggerCallJobTests.AnsweredInBox(System.Windows.Forms.DialogResult.OK, () => PrinterJobTests.Modal(() => ClickMenu<JobExportCommand>(), (tick, buttons, dialog) =>

@@ -412,7 +412,7 @@ public class WindowJobTests
         try
         {
             // The job node's click selects the job; each command shows it in its panel in the tool host.
-            job.__n5fed9fd59f0762e0596840d2(0u);
+            job.SetLayerIndex(0u);
             new JobPropertiesCommand().RaiseChanged(EventArgs.Empty);
             var panel = Assert.IsType<SelectedItemPanel>(AppHost.GetToolHost().PeekActiveTool());
             // Run again while its panel is open, the command keeps that panel.
