@@ -17,7 +17,7 @@ internal sealed class LayerFadeRenderer : ByteWriterBase
 		SceneState.SetLicensed(false);
 	}
 
-	public override void __n3c3affa2507a39a0df02728c(byte[] a, int d)
+	public override void ProcessImage(byte[] a, int d)
 	{
 		int i;
 		float z;

@@ -67,7 +67,7 @@ internal sealed class AlignFaceCommand : CommandBase
             return;
         // The flag is set only around the move and cleared right after it.
         AppSettings.InTransformBatch = true;
-        stl.__nd231c1e674d7a8d4d6a97607(zOffsetPosition);
+        stl.MoveBy(zOffsetPosition);
         AppSettings.InTransformBatch = false;
         AppSettings.RunWorkflowUpdate(false);
     }

@@ -70,7 +70,7 @@ internal sealed class AlignToPixelCommand : ElementBase2
 	public override CommandResult Run(params string[] args)
 	{
 		PlacementSettings settings = new PlacementSettings();
-		if (!settings.__ndbace9d0c02850d72a861630(args))
+		if (!settings.ReadArguments(args))
 		{
 			return CommandResult.InvalidArguments;
 		}

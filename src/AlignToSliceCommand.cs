@@ -83,7 +83,7 @@ internal sealed class AlignToSliceCommand : ElementBase2
         }
         // pow is true only for the duration of the move and is reset before ApplyMoveGroup.
         SceneState.BatchUpdateActive = true;
-        group.__n742004b1ab05819f059bdf2f(offset);
+        group.TranslateBy(offset);
         SceneState.BatchUpdateActive = false;
         SceneState.ApplyMoveGroup(false);
     }

@@ -41,10 +41,10 @@ internal partial class AttributeDescriber
 	/// </summary>
 	public bool Parse(params string[] args)
 	{
-		return __ndbace9d0c02850d72a861630(args);
+		return ReadArguments(args);
 	}
 
-	public virtual bool __ndbace9d0c02850d72a861630(params string[] args)
+	public virtual bool ReadArguments(params string[] args)
 	{
 		return ApplyValues(args);
 	}

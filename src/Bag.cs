@@ -150,9 +150,7 @@ public class Bag : ObjectCopy
 
     public void OnSelected(uint pickId) => Select(pickId);
 
-    public void __n8fae29cc7ed3650fd0ad1d80(uint id) => Select(id);
-
-    public void __n7b1392a53dcb3e67b00c92d1(uint id) => Deselect(id);
+    public void DeselectByPickId(uint id) => Deselect(id);
 
     /// <summary>
     /// Ends the work on this object: the selection is cleared.
@@ -182,8 +180,6 @@ public class Bag : ObjectCopy
 
     public bool ContainsId(uint id) => OwnsIndex(id);
 
-    public bool __n86f5592c2fc01f94c2e19102(uint id) => OwnsIndex(id);
-
     // ----- meshes -----
 
     public List<MeshModel> GetMeshes() => meshes;
@@ -206,7 +202,7 @@ public class Bag : ObjectCopy
 
     public List<MeshModel> GetTriangles() => meshes;
 
-    public List<MeshModel> __na9e7f80c8da749e331aa1e7c() => meshes;
+    public List<MeshModel> GetMeshModelList() => meshes;
 
     /// <summary>
     /// True when any mesh's transform is sound (MeshModel.HasTransform: it holds no NaN).
@@ -232,7 +228,7 @@ public class Bag : ObjectCopy
     /// <summary>
     /// Recomputes and caches the enclosed volume (mm3) of all meshes.
     /// </summary>
-    public float __n34a5ee6d5d5298c7a2f55658()
+    public float ComputeVolume()
     {
         volume = meshes.Sum(mesh => mesh.ComputeSignedVolume());
         return volume;
@@ -243,7 +239,7 @@ public class Bag : ObjectCopy
     /// <summary>
     /// Recomputes and caches the surface area (mm2): the sum of all triangle areas.
     /// </summary>
-    public float __n9edf4b0a99f43276558aa7ab()
+    public float ComputeSurfaceArea()
     {
         float area = 0f;
         foreach (MeshModel mesh in meshes)
@@ -337,9 +333,9 @@ public class Bag : ObjectCopy
 
     public void translate(float x, float y, float z) => Translate(x, y, z);
 
-    public void __n742004b1ab05819f059bdf2f(float x, float y, float z) => Translate(x, y, z);
+    public void TranslateBy(float x, float y, float z) => Translate(x, y, z);
 
-    public void __n742004b1ab05819f059bdf2f(Vector33 offset) => Translate(offset.X, offset.Y, offset.Z);
+    public void TranslateBy(Vector33 offset) => Translate(offset.X, offset.Y, offset.Z);
 
     /// <summary>
     /// Moves the object so its centre lands on the given point.
@@ -385,7 +381,7 @@ public class Bag : ObjectCopy
 
     public void ScaleAround(float x, float y, float z, Vector33 center) => Layout(x, y, z, center);
 
-    public void __n5075b1cc32c6b865ae3d539f(float x, float y, float z, Vector33 center) => Layout(x, y, z, center);
+    public void ScaleAbout(float x, float y, float z, Vector33 center) => Layout(x, y, z, center);
 
     /// <summary>
     /// Turns the object so that direction <paramref name="from"/> points along <paramref name="to"/>,
@@ -408,8 +404,6 @@ public class Bag : ObjectCopy
         double pz = r[2, 0] * pivot.X + r[2, 1] * pivot.Y + r[2, 2] * pivot.Z;
         Translate((float)(pivot.X - px), (float)(pivot.Y - py), (float)(pivot.Z - pz));
     }
-
-    public void __nbd44493068ca4b57b6e38ff6(Vector33 from, Vector33 to, Vector33 pivot) => RotateToDirection(from, to, pivot);
 
     private static double[] Normalize(double x, double y, double z)
     {
@@ -563,7 +557,7 @@ public class Bag : ObjectCopy
     /// <summary>
     /// Called when the scene changed: refreshes what depends on the meshes.
     /// </summary>
-    public virtual void __n0d77eebadd43114df3d5c2d6()
+    public virtual void OnObjectsChanged()
     {
         ApplyPendingUpdate();
     }
@@ -571,7 +565,7 @@ public class Bag : ObjectCopy
     /// <summary>
     /// Clears the display flags of every mesh.
     /// </summary>
-    public virtual void __naeab91eb693ca33b8f8adcd0()
+    public virtual void ClearDisplayOptions()
     {
         ResetDisplayOptions();
     }

@@ -52,7 +52,7 @@ internal sealed class BmpLayer : LayerWriter
         return pixels;
     }
 
-    public override void __nbad5cb3140fbc588415cb5ee(byte[] pixels, SliceBase job)
+    public override void EncodeLayer(byte[] pixels, SliceBase job)
     {
         int width = job.GetImageSize().First;
         int height = job.GetImageSize().Second;

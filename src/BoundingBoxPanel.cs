@@ -78,7 +78,7 @@ internal sealed class BoundingBoxPanel : PersistentControl
 			// selected then.
 			settings.selectedParts = SceneState.GetSelectionForEdit();
 			settings.linkedCopies = SceneState.GetActiveLinkedCopies();
-			settings.AlignToMultipleOfPixels = pixelMultipleBox.__ndc79fa97a52efe56bfe026c7();
+			settings.AlignToMultipleOfPixels = pixelMultipleBox.GetNumber();
 			settings.BoundingBoxPoint = sideSelector.GetSelectedOption();
 			((AlignToPixelCommand)AppHost.lqh).Execute(settings);
 			// Redraws after the settings are sent, so the guides are rebuilt from the new state.
@@ -108,7 +108,7 @@ internal sealed class BoundingBoxPanel : PersistentControl
 		private void DrawBounds(BoundingBox2 bounds)
 		{
 			Vector33 point = bounds.GetAnchor(sideSelector.GetSelectedOption());
-			Vector33 delta = PixelGridTool.SnapDelta(point, pixelMultipleBox.__ndc79fa97a52efe56bfe026c7());
+			Vector33 delta = PixelGridTool.SnapDelta(point, pixelMultipleBox.GetNumber());
 			// A delta of 0.0001 or less counts as aligned, so float rounding does not show an
 			// aligned box as off-grid. When off-grid, the current outline, the shifted outline and
 			// a line from corner to snapped corner are drawn.

@@ -9,10 +9,10 @@ public abstract class ByteWriterBase : TimedOperation
 {
     public bool isEnabled;
 
-    public virtual void WriteBytes(byte[] p0, int p1) => __n3c3affa2507a39a0df02728c(p0, p1);
+    public virtual void WriteBytes(byte[] p0, int p1) => ProcessImage(p0, p1);
 
     // WriteBytes under the name some writers override.
-    public virtual void __n3c3affa2507a39a0df02728c(byte[] p0, int p1)
+    public virtual void ProcessImage(byte[] p0, int p1)
     {
     }
 

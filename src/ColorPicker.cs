@@ -19,5 +19,5 @@ public static class ColorPickerExtensions
 {
     public static SKColor ShowDialog(this ColorPicker picker, SKColor color) => picker.PickColor(color);
 
-    public static SKColor __n4c206a22275a16e424d0fcb1(this ColorPicker picker, SKColor color) => picker.PickColor(color);
+    public static SKColor ChooseColor(this ColorPicker picker, SKColor color) => picker.PickColor(color);
 }

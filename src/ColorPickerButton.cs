@@ -29,7 +29,7 @@ public sealed class ColorPickerButton : UserControl, IColorTarget, IBindableCont
         m_Image.Click += (_, _) =>
         {
             // The picker starts from the current colour.
-            SKColor newValue = AppStartup.dialogFactory.CreateStore().__n4c206a22275a16e424d0fcb1(GetColor());
+            SKColor newValue = AppStartup.dialogFactory.CreateStore().ChooseColor(GetColor());
 
             // An Empty result counts as no choice, so the colour and the listeners stay untouched.
             if (newValue != SKColors.Empty)

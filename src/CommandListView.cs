@@ -29,16 +29,16 @@ public static class CommandListViewExtensions
 {
     public static List<T> GetSelectedItems<T>(this CommandListView<T> list) => list.SelectedData();
 
-    public static List<T> __n40db8340220bf36ddd88ff15<T>(this CommandListView<T> list) => list.SelectedData();
+    public static List<T> GetSelectedData<T>(this CommandListView<T> list) => list.SelectedData();
 
-    public static void __ne2684951dd38c489f701ce17<T>(this CommandListView<T> list, int width, string text, bool checkState = false) => list.AddColumn(width, text, checkState);
+    public static void AddListColumn<T>(this CommandListView<T> list, int width, string text, bool checkState = false) => list.AddColumn(width, text, checkState);
 
     /// <summary>Sets the list's height in pixels.</summary>
-    public static void __nd381d0971214c42051cecb61<T>(this CommandListView<T> list, int height) => AsControl(list).Height = height;
+    public static void SetListHeight<T>(this CommandListView<T> list, int height) => AsControl(list).Height = height;
 
-    public static void __n5c9f1904328c01d75a454e5e<T>(this CommandListView<T> list) => list.ClearItems();
+    public static void ClearListItems<T>(this CommandListView<T> list) => list.ClearItems();
 
-    public static void __n3f7e1b8c44b78f59c5ba458b<T>(this CommandListView<T> list, T data, SKBitmap thumbnail, string caption, params string[] badges) => list.AddItem(data, thumbnail, caption, badges);
+    public static void AddListItem<T>(this CommandListView<T> list, T data, SKBitmap thumbnail, string caption, params string[] badges) => list.AddItem(data, thumbnail, caption, badges);
 
     public static void SetOptions<T>(this CommandListView<T> list, T data, SKBitmap thumbnail, string caption, params string[] badges) => list.AddItem(data, thumbnail, caption, badges);
 

@@ -64,9 +64,6 @@ public class CommandRouter
         return result;
     }
 
-    /// <summary>The programs (files) configured in a folder; see GetFilePaths.</summary>
-    public System.Collections.Generic.List<string> __n3fb3d19cf4bca011553c2ec6(string folder) => GetFilePaths(folder);
-
     // The names the image and program picker (FileDialog, AppHost.ajqm) lists the folder and reads each file's bitmap by.
     public System.Collections.Generic.List<string> __nd9326c7e67103a438dad33ba(string folder) => GetFilePaths(folder);
 
@@ -104,7 +101,7 @@ public class CommandRouter
     /// The icon the system shows for a program file, as a bitmap. Throws when the file has none,
     /// so the caller can skip the program.
     /// </summary>
-    public virtual SKBitmap __n25dded10b3679c895f63242d(string program)
+    public virtual SKBitmap GetProgramIcon(string program)
     {
         using (Icon icon = Icon.ExtractAssociatedIcon(program))
         using (Bitmap bitmap = icon.ToBitmap())
@@ -117,7 +114,7 @@ public class CommandRouter
     }
 
     /// <summary>Puts the text on the system clipboard (nothing for empty text).</summary>
-    public virtual void __n083e4c6a710b2de6e339f7d6(string text)
+    public virtual void CopyToClipboard(string text)
     {
         if (string.IsNullOrEmpty(text))
             return;
@@ -142,8 +139,6 @@ public class CommandRouter
             return null;
         return "The slice format " + format + " is not available in this edition; slice files of this machine cannot be written.";
     }
-
-    public string __n851edcceb99187cf03b7be61(FCore.pelleria.SliceFormat format) => GetSliceFormatWarning(format);
 
     public string Validate(FCore.pelleria.SliceFormat format) => GetSliceFormatWarning(format);
 

@@ -13,7 +13,7 @@ public sealed class ContainerPanel : Panel, ChartSeries, IChildrenHolder, IPersi
         // A new GUID gives each panel a unique Name until __na03a320dfaf5e2691a4e3bfb replaces it.
         string name = Guid.NewGuid().ToString();
         this.Name = name;
-        this.__n5c8f1a752bceba642c396e40(1);
+        this.SetTypeIndex(1);
         // The child list starts empty, so GetChildren is not null unless SetChildren is given
         // null.
         this.SetChildren(new List<IPersistable>());
@@ -70,7 +70,7 @@ public sealed class ContainerPanel : Panel, ChartSeries, IChildrenHolder, IPersi
         this.Controls.Add((Control)control);
     }
 
-    public SkiaSharp.SKBitmap __nf0b5beaf8860ebfa3de64d89()
+    public SkiaSharp.SKBitmap GetBackgroundImage()
     {
         return GraphicsExtensions.ImageToSkBitmap(this.BackgroundImage, false);
     }
@@ -120,7 +120,7 @@ public sealed class ContainerPanel : Panel, ChartSeries, IChildrenHolder, IPersi
         return this.Name;
     }
 
-    public void __na03a320dfaf5e2691a4e3bfb(string Designer_Name)
+    public void SetName(string Designer_Name)
     {
         this.Name = Designer_Name;
     }
@@ -145,17 +145,17 @@ public sealed class ContainerPanel : Panel, ChartSeries, IChildrenHolder, IPersi
         this.Enabled = value;
     }
 
-    public int __n0ef51882ccbe86c7e589f3a2()
+    public int GetControlHeight()
     {
         return this.Height;
     }
 
-    public void __n5d849526bf14308face809aa(int value)
+    public void SetControlHeight(int value)
     {
         this.Height = value;
     }
 
-    public int __ndeb3888c8156331653516782()
+    public int GetWidth()
     {
         return this.Width;
     }
@@ -209,7 +209,7 @@ public sealed class ContainerPanel : Panel, ChartSeries, IChildrenHolder, IPersi
         return this._typeIndex;
     }
 
-    public void __n5c8f1a752bceba642c396e40(int value)
+    public void SetTypeIndex(int value)
     {
         this._typeIndex = value;
     }
@@ -238,8 +238,8 @@ public sealed class ContainerPanel : Panel, ChartSeries, IChildrenHolder, IPersi
     }
 
     // IPersistable names for the members above.
-    public void SetLabel(string label) => __na03a320dfaf5e2691a4e3bfb(label);
-    public int GetHeight() => __n0ef51882ccbe86c7e589f3a2();
-    public void SetHeight(int value) => __n5d849526bf14308face809aa(value);
-    public void SetOffset(int value) => __n5c8f1a752bceba642c396e40(value);
+    public void SetLabel(string label) => SetName(label);
+    public int GetHeight() => GetControlHeight();
+    public void SetHeight(int value) => SetControlHeight(value);
+    public void SetOffset(int value) => SetTypeIndex(value);
 }

@@ -88,7 +88,7 @@ internal sealed partial class CrashReporter : PanelBase
         internal void UpdateProgress()
         {
             this.Owner.ProgressLabel.SetTitle(this.ProgressText);
-            this.Owner.ProgressBar.__n0502c28f35d7b616c15d2fc7(this.ProgressArgs.ProgressPercentage);
+            this.Owner.ProgressBar.SetPercent(this.ProgressArgs.ProgressPercentage);
         }
     }
 
@@ -266,7 +266,7 @@ internal sealed partial class CrashReporter : PanelBase
         this.DismissButton.SetButtonEnabled(enabled);
         this.SaveButton.SetButtonEnabled(enabled);
         this.SendButton.SetButtonEnabled(enabled);
-        this.ProgressBar.__n2372f629bb626197b4661359(!enabled);
+        this.ProgressBar.SetBarVisible(!enabled);
         this.ProgressLabel.__n2372f629bb626197b4661359(!enabled);
     }
 

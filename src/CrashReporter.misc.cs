@@ -22,7 +22,7 @@ internal sealed partial class CrashReporter
         CancelCommand.ApplyValues(new object[] { ProgressLabel, ProgressBar, SaveButton, SendButton });
         CancelCommand.ApplyValues(new object[] { string.Empty, string.Empty, string.Empty, DismissButton });
 
-        ProgressBar.__n2372f629bb626197b4661359(false);
+        ProgressBar.SetBarVisible(false);
         ProgressLabel.__n2372f629bb626197b4661359(false);
 
         ((IToolItem)dialogWindow).AddItems(new IPersistable[] { ContentFrame, UploadRequest, CancelCommand });

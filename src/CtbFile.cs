@@ -1147,7 +1147,7 @@ internal sealed class CtbFile : ExporterBase
     /// be the last write. Anything appended afterwards would be uncovered and would fail
     /// verification on load.
     /// </summary>
-    protected override void __n80a379baee49ee7f5bb52471(Stream a)
+    protected override void WriteFooter(Stream a)
     {
         BinaryWriter d = new BinaryWriter(a);
         // With restorePosition false, the stream is left at its end, so the checksum that follows

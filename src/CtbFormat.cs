@@ -418,7 +418,7 @@ internal class CtbFormat : ExporterBase
         SaveLayer((LayerWriter)Slices[index], output);
     }
 
-    protected override void __n80a379baee49ee7f5bb52471(Stream stream)
+    protected override void WriteFooter(Stream stream)
     {
         stream.Flush();
         output = null;

@@ -8,8 +8,5 @@ using System.Collections.Generic;
 internal sealed partial class CurveGroup
 {
 
-	/// <summary>Marks the geometry for upload on the next draw.</summary>
-	public void __nb85e59ef2e548816d70e1889() => Finish();
-
 	public static List<CurveGroup> SplitIntoParts(CurveGroup curves, Func<bool> cancelCallback) => SplitIntoGroups(curves, cancelCallback);
 }

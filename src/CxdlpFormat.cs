@@ -115,7 +115,7 @@ internal sealed class CxdlpFormat : ExporterBase
     }
 
     /// <summary>The header size and text close the file.</summary>
-    protected override void __n80a379baee49ee7f5bb52471(Stream stream)
+    protected override void WriteFooter(Stream stream)
     {
         stream.Seek(0, SeekOrigin.End);
         BinaryWriter writer = new BinaryWriter(stream);

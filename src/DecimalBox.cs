@@ -34,13 +34,13 @@ public static class DecimalBoxExtensions
 
     public static int GetWidth(this DecimalBox box) => box.ReadValue();
 
-    public static int __ndc79fa97a52efe56bfe026c7(this DecimalBox box) => box.ReadValue();
+    public static int GetNumber(this DecimalBox box) => box.ReadValue();
 
     public static void SetValue(this DecimalBox box, int value) => box.WriteValue(value);
 
     public static void SetWidth(this DecimalBox box, int value) => box.WriteValue(value);
 
-    public static void __ne0fddaf972cf17d5da0707a1(this DecimalBox box, int value) => box.WriteValue(value);
+    public static void SetNumber(this DecimalBox box, int value) => box.WriteValue(value);
 
     public static void AddChanged(this DecimalBox box, EventHandler handler) => box.AddValueChangedObserver(handler);
 

@@ -47,11 +47,11 @@ internal sealed class DiagnosticsPanel : TreeCommandBase
 	/// </summary>
 	private void OnCopyExtensionsClick(object sender, EventArgs e)
 	{
-		AppStartup.GetCommandRouter().__n083e4c6a710b2de6e339f7d6(extensionsText.GetTitle());
+		AppStartup.GetCommandRouter().CopyToClipboard(extensionsText.GetTitle());
 	}
 	private void OnCopyInfoClick(object sender, EventArgs e)
 	{
-		AppStartup.GetCommandRouter().__n083e4c6a710b2de6e339f7d6(infoText.GetTitle());
+		AppStartup.GetCommandRouter().CopyToClipboard(infoText.GetTitle());
 	}
 	/// <summary>
 	/// Returns default(DateTime) when the attribute is absent, the marker is not found or the parse

@@ -84,7 +84,7 @@ internal sealed class DlpLayer : LayerWriter
         return pixels;
     }
 
-    public override void __nbad5cb3140fbc588415cb5ee(byte[] pixels, SliceBase job)
+    public override void EncodeLayer(byte[] pixels, SliceBase job)
     {
         TiffSliceWriter tiffJob = (TiffSliceWriter)job;
         int bitsPerSample = tiffJob.GetBitDepth();

@@ -72,7 +72,7 @@ internal sealed class ExportConfigurationCommand : ElementBase2
 	public override CommandResult Run(params System.String[] args)
 	{
 		PathConfig pathConfig = new PathConfig();
-		if (!pathConfig.__ndbace9d0c02850d72a861630(args))
+		if (!pathConfig.ReadArguments(args))
 		{
 			return CommandResult.InvalidArguments;
 		}

@@ -19,9 +19,9 @@ public interface ExportModeSource : IPersistable
 /// </summary>
 public static class ExportModeSourceExtensions
 {
-    public static int __n1f2b120265942db3a7518696(this ExportModeSource group) => group.GetSelectedIndex();
+    public static int GetChosenIndex(this ExportModeSource group) => group.GetSelectedIndex();
 
-    public static void __nf9c1d290eb997857c4a07b28(this ExportModeSource group, EventHandler handler) => group.SelectionChanged += handler;
+    public static void SubscribeSelectionChanged(this ExportModeSource group, EventHandler handler) => group.SelectionChanged += handler;
 
     public static void AddSelectionChangedHandler(this ExportModeSource group, EventHandler handler) => group.SelectionChanged += handler;
 }

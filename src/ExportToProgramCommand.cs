@@ -65,14 +65,14 @@ internal sealed class ExportToProgramCommand : ElementBase2
 	public override List<MenuAction> GetActions()
 	{
 		List<MenuAction> list = new List<MenuAction>();
-		List<string> programs = AppStartup.GetCommandRouter().__n3fb3d19cf4bca011553c2ec6(EncodedStringTable.LookupString(-2032511765));
+		List<string> programs = AppStartup.GetCommandRouter().GetFilePaths(EncodedStringTable.LookupString(-2032511765));
 		foreach (string program in programs)
 		{
 			// A program whose icon or name cannot be read is logged and skipped, so the other
 			// programs still appear.
 			try
 			{
-				SKBitmap icon = AppStartup.GetCommandRouter().__n25dded10b3679c895f63242d(program);
+				SKBitmap icon = AppStartup.GetCommandRouter().GetProgramIcon(program);
 				string fileName = Path.GetFileName(program);
 				MenuAction action = new MenuAction();
 				action.IconImage = icon;

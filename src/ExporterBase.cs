@@ -45,9 +45,9 @@ public abstract class ExporterBase : SliceBase
     }
 
     /// <summary>Writes what comes after the layers (end of archive, checksum).</summary>
-    protected virtual void FinishArchive(Stream stream) => __n80a379baee49ee7f5bb52471(stream);
+    protected virtual void FinishArchive(Stream stream) => WriteFooter(stream);
 
-    protected virtual void __n80a379baee49ee7f5bb52471(Stream stream)
+    protected virtual void WriteFooter(Stream stream)
     {
     }
 

@@ -250,7 +250,7 @@ sealed class SummaryPanel : IPresenter
             if (Profiler.ClearBases(AppSettings.GetDisplayModels().ToList()) == false) return;
             // Mode index 0 reduces by triangles, any other index by vertices; the summary below
             // uses the same split.
-            AppSettings.SetActiveView(new MeshEdgeFlipOptimizer(new LogCallback(__nc7dc5f7556812d8ba8d7cee0), new CommandCallback(OnCommandCompleted), AppSettings.GetDisplayModels().ToList(), percentInput.GetFirstIndex(), modeInput.__n3bf5c5d0d1d5f91f995b4f37().Equals(0)));
+            AppSettings.SetActiveView(new MeshEdgeFlipOptimizer(new LogCallback(__nc7dc5f7556812d8ba8d7cee0), new CommandCallback(OnCommandCompleted), AppSettings.GetDisplayModels().ToList(), percentInput.GetFirstIndex(), modeInput.GetChosenIndex().Equals(0)));
 
             __n3e2b1432df9f91725a12a5ac();
             AppSettings.GetActiveView().Run(false);
@@ -292,7 +292,7 @@ sealed class SummaryPanel : IPresenter
             var vertexCount = AppSettings.GetDisplayModels().Sum(k => k.GetMeshList().First().GetVertexCount());
             var triangleCount = AppSettings.GetDisplayModels().Sum(k => k.GetMeshList().First().GetTriangles().Length);
             float percent = percentInput.GetFirstIndex();
-            if (modeInput.__n3bf5c5d0d1d5f91f995b4f37() == 0)
+            if (modeInput.GetChosenIndex() == 0)
             {
                 // Truncates toward zero, e.g. 10000 triangles at 35 gives (int)(10000 * 0.65) =
                 // 6500.

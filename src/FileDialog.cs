@@ -54,11 +54,11 @@ using SkiaSharp;
                 }
             }
             InitializeItems();
-            imageSelector.__nafcf70fe3839d6721bfe7f94(new EventHandler((sender, e) =>
+            imageSelector.AddSelectionChangedHandler(new EventHandler((sender, e) =>
             {
-                if (imageSelector.__n3bf5c5d0d1d5f91f995b4f37() != -1)
+                if (imageSelector.GetChosenIndex() != -1)
                 {
-                    selectedImage.__n49bd77805b73deabe7c1d383(imagePaths[imageSelector.__n3bf5c5d0d1d5f91f995b4f37()]);
+                    selectedImage.__n49bd77805b73deabe7c1d383(imagePaths[imageSelector.GetChosenIndex()]);
                 }
             }));
         }

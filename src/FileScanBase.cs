@@ -147,7 +147,7 @@ internal abstract class FileScanBase : BackgroundTask
         List<Mesh> blocks = new List<Mesh>();
         foreach (RenderContext stl in FilterObjects(flag))
         {
-            blocks.AddRange(stl.__na64aab93d5907b41fe034df2());
+            blocks.AddRange(stl.GetMeshList());
             // Unlike HasStreamEntries, there is no null check on children here.
             foreach (ChildItem child in stl.GetChildren())
             {
@@ -171,7 +171,7 @@ internal abstract class FileScanBase : BackgroundTask
             {
                 if (includeObjects)
                 {
-                    size += stl.__na64aab93d5907b41fe034df2().Sum(mesh => mesh.CountTriangles());
+                    size += stl.GetMeshList().Sum(mesh => mesh.CountTriangles());
                     count++;
                 }
                 if (includeChildren)
@@ -193,7 +193,7 @@ internal abstract class FileScanBase : BackgroundTask
                 RenderContext stl = copy.GetLinkedObject();
                 if (includeObjects)
                 {
-                    size += stl.__na64aab93d5907b41fe034df2().Sum(mesh => mesh.CountTriangles());
+                    size += stl.GetMeshList().Sum(mesh => mesh.CountTriangles());
                     count++;
                 }
                 if (includeChildren)

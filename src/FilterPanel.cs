@@ -87,7 +87,7 @@ internal sealed class FilterPanel : ProgressPageBase
             // reach the running job.
             ReduceSettings settings = new ReduceSettings();
 
-            settings.ReducePct = reducePctInput.__ndc79fa97a52efe56bfe026c7();
+            settings.ReducePct = reducePctInput.GetNumber();
 
             settings.XyResolution = resolutionInput.GetWidth();
 

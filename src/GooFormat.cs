@@ -226,7 +226,7 @@ internal sealed class GooFormat : ExporterBase
         ((RleLayer)Slices[index]).Serialize(output, this);
     }
 
-    protected override void __n80a379baee49ee7f5bb52471(Stream stream)
+    protected override void WriteFooter(Stream stream)
     {
         stream.Seek(0, SeekOrigin.End);
         stream.Write(TrailerData, 0, TrailerData.Length);

@@ -221,8 +221,8 @@ internal sealed class GraphPanel : PersistentControl
 
         stl.SetOriginalSize(mesh.GetBounds().GetSize());
 
-        stl.__n34a5ee6d5d5298c7a2f55658();
-        stl.__n9edf4b0a99f43276558aa7ab();
+        stl.ComputeVolume();
+        stl.ComputeSurfaceArea();
         // The Generated layer is what later saves look for when offering to replace earlier
         // lattices.
         stl.SetAlignment(DisplayLayer.Generated);

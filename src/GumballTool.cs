@@ -148,11 +148,11 @@ internal sealed partial class GumballTool : IDisposable {
             // top-level node moves. For a node that is not itself selected, its selected children
             // move one by one, and then any selected linked copies move as well.
             if (TargetNode != null) {
-                TargetNode.__nd231c1e674d7a8d4d6a97607(offset);
+                TargetNode.MoveBy(offset);
             } else {
                 foreach (RenderContext node in AppSettings.LoadedModels) {
                     if (node.IsMarked()) {
-                        node.__nd231c1e674d7a8d4d6a97607(offset);
+                        node.MoveBy(offset);
                     } else {
                         IEnumerable<ChildItem> selectedChildren = node.GetChildren().Where(it1 => it1.IsMarked());
                         foreach (ChildItem child in selectedChildren) {
@@ -164,7 +164,7 @@ internal sealed partial class GumballTool : IDisposable {
                                                           where it01.IsMarked()
                                                           select it01;
                 foreach (FLinkedCopy link in selectedLinks) {
-                    link.__nd231c1e674d7a8d4d6a97607(offset);
+                    link.MoveBy(offset);
                 }
             }
         }
@@ -252,7 +252,7 @@ internal sealed partial class GumballTool : IDisposable {
     public void ApplyScale(float factor) {
     	foreach (RenderContext node in AppSettings.LoadedModels) {
             if (node.IsMarked()) {
-                node.__nd2cc6788cdd1c840d1cf075c(factor, factor, factor, node.__nafba07bd32e277b56eec890f());
+                node.Transform(factor, factor, factor, node.GetAverageSize());
     		    continue;
             }
             IEnumerable<ChildItem> selectedChildren = node.GetChildren().Where(it1 => it1.IsMarked());
@@ -308,7 +308,7 @@ internal sealed partial class GumballTool : IDisposable {
                 list2.Add(box);
             }
             list.Add(fLinkedCopy);
-            SetPivot(GetPivot() + fLinkedCopy.__nafba07bd32e277b56eec890f());
+            SetPivot(GetPivot() + fLinkedCopy.GetAverageSize());
             HandleVisibility.IntersectWith(fLinkedCopy.GumballHandles);
         }
         // In this mode the raw sum of points is returned without dividing by the count, and
@@ -553,11 +553,11 @@ internal sealed partial class GumballTool : IDisposable {
             AppSettings.RunWorkflowUpdate(false);
             foreach (RenderContext obj in AppSettings.LoadedModels) {
                 if (obj.IsMarked()) {
-                    obj.__n8d72accd4a86098a7b465d93(Rotation, false);
+                    obj.ApplyMatrix(Rotation, false);
                 } else {
                     IEnumerable<ChildItem> selectedChildren = obj.GetChildren().Where(it1 => it1.IsMarked());
                     if (selectedChildren.Count() > 0) {
-                        obj.__n8d72accd4a86098a7b465d93(Rotation, true);
+                        obj.ApplyMatrix(Rotation, true);
                     }
                 }
             }

@@ -22,7 +22,7 @@ internal sealed class HighlightCollection
 				return;
 			}
 		}
-		RenderContext model = AppSettings.LoadedModels.FirstOrDefault((RenderContext candidate) => candidate.__n3b66cbc05b995a6a1ce1eb6f(id));
+		RenderContext model = AppSettings.LoadedModels.FirstOrDefault((RenderContext candidate) => candidate.ContainsPickId(id));
 		if (model == null)
 		{
 			return;

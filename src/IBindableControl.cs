@@ -40,10 +40,10 @@ public static class IBindableControlExtensions
     }
 
     /// <summary>The value as text, for saving.</summary>
-    public static string __n5c9d78fabfd4eb2f22508fb9(this IBindableControl control) => ControlCalls.Call<string>(control, GetTextNames);
+    public static string GetValueAsText(this IBindableControl control) => ControlCalls.Call<string>(control, GetTextNames);
 
     /// <summary>Restores the value from saved text.</summary>
-    public static void __n4a4a0eb8c314e4ec84d1ebcc(this IBindableControl control, string text) => ControlCalls.Call(control, SetTextNames, text);
+    public static void SetValueAsText(this IBindableControl control, string text) => ControlCalls.Call(control, SetTextNames, text);
 
     public static object GetValue(this IBindableControl control) => ControlCalls.Call(control, GetValueNames);
 

@@ -5,7 +5,7 @@ using System.Windows.Forms;
 internal static class DocumentNodeSupportsExtensions
 {
     /// <summary>Calls the handler whenever another page is selected.</summary>
-    public static void __na89a02f3dcaaf4bffe019556(this IDocumentNode node, EventHandler handler)
+    public static void AddPageChangedHandler(this IDocumentNode node, EventHandler handler)
     {
         if (node is TabControl tabs)
         {

@@ -52,9 +52,9 @@ internal sealed class InkjetSupportGenerator : ScreenProcessor
         LayerWriter first = (LayerWriter)job.Slices[0];
         using (FileStream stream = new FileStream(job.Path + FileSystemHelper.GetSeparator() + first.Filename, FileMode.Open))
         {
-            first.__n57e1e90eba5a6b3df5388857(stream, job);
+            first.ReadLayer(stream, job);
         }
-        byte[] pixels = first.__n4be4397651529b4ae6b538c2(job, null);
+        byte[] pixels = first.DecodeLayer(job, null);
         // In the old first layer, every pixel in the model colour becomes the support colour. All
         // other values are kept.
         for (int j = 0; j < pixels.Length; j++)
@@ -64,7 +64,7 @@ internal sealed class InkjetSupportGenerator : ScreenProcessor
                 pixels[j] = supportColor;
             }
         }
-        first.__nbad5cb3140fbc588415cb5ee(pixels, job);
+        first.EncodeLayer(pixels, job);
         // The new layers take the old first layer's Z and then step up one thickness each, so they
         // fill exactly the gap left by the shift.
         float z = startZ;
@@ -86,7 +86,7 @@ internal sealed class InkjetSupportGenerator : ScreenProcessor
             writer.Filename = writer.ExpandFilenamePattern(job.GetSliceFileName(), job);
             using (FileStream stream = new FileStream(job.Path + FileSystemHelper.GetSeparator() + writer.Filename, FileMode.Create))
             {
-                writer.__n07fcd0029c2e61bb96bab5c8(stream, job);
+                writer.WriteLayer(stream, job);
             }
             // Inserting at k keeps the new layers in ascending order below the shifted ones.
             job.Slices.Insert(k, (BuildLayer)writer);

@@ -226,7 +226,7 @@ internal sealed partial class InkjetSupportPipeline : ScreenProcessor {
             wallMask = new byte[ScreenWidth * ScreenHeight];
         }
         readTimer.Start();
-        frameBuffer = slice.__n4be4397651529b4ae6b538c2(start, frameBuffer);
+        frameBuffer = slice.DecodeLayer(start, frameBuffer);
         readTimer.Stop();
         markTimer.Start();
         MarkSupportUnderMask(frameBuffer);
@@ -245,7 +245,7 @@ internal sealed partial class InkjetSupportPipeline : ScreenProcessor {
         erodeTimer.Stop();
         WriteBucketLayout(frameBuffer);
         writeTimer.Start();
-        slice.__nbad5cb3140fbc588415cb5ee(frameBuffer, start);
+        slice.EncodeLayer(frameBuffer, start);
         writeTimer.Stop();
         processedLayerCount++;
         CleanUpMemoryIfNeeded();
@@ -263,10 +263,10 @@ internal sealed partial class InkjetSupportPipeline : ScreenProcessor {
                 int index = job.LayerCount - loadedCount - 1;
                 LayerWriter slice = (LayerWriter)job.Slices[index];
                 using (FileStream fstream = new FileStream(output_dir_string + FileSystemHelper.GetSeparator() + slice.LayerFileName, FileMode.Open)) {
-                    slice.__n57e1e90eba5a6b3df5388857(fstream, job);
+                    slice.ReadLayer(fstream, job);
                 }
                 // Each layer needs its own buffer, since several are queued or in work at once.
-                byte[] panelGroup = slice.__n4be4397651529b4ae6b538c2(job, null);
+                byte[] panelGroup = slice.DecodeLayer(job, null);
                 lock (loadedLock) {
                     loadedQueue.Enqueue(panelGroup);
                 }
@@ -335,9 +335,9 @@ internal sealed partial class InkjetSupportPipeline : ScreenProcessor {
                 // back to the slice it came from.
                 int index = job.LayerCount - savedCount - 1;
                 LayerWriter slice = (LayerWriter)job.Slices[index];
-                slice.__nbad5cb3140fbc588415cb5ee(panelGroup, job);
+                slice.EncodeLayer(panelGroup, job);
                 using (FileStream fstream = new FileStream(output_dir_string + FileSystemHelper.GetSeparator() + slice.LayerFileName, FileMode.Create)) {
-                    slice.__n07fcd0029c2e61bb96bab5c8(fstream, job);
+                    slice.WriteLayer(fstream, job);
                 }
                 // Called before savedCount is incremented, so the first saved layer reports 0.
                 ProgressReporter.Log(savedCount, job.LayerCount, GetName());

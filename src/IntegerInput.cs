@@ -45,11 +45,11 @@ public static class IntegerInputExtensions
 
     public static int SelectedIndex(this IntegerInput input) => input.GetSelectedIndex();
 
-    public static int __n3bf5c5d0d1d5f91f995b4f37(this IntegerInput input) => input.GetSelectedIndex();
+    public static int GetChosenIndex(this IntegerInput input) => input.GetSelectedIndex();
 
     public static void SetValue(this IntegerInput input, int index) => input.SelectIndex(index);
 
     public static void AddValueChangedHandler(this IntegerInput input, EventHandler handler) => input.AddSelectionChanged(handler);
 
-    public static void __nafcf70fe3839d6721bfe7f94(this IntegerInput input, EventHandler handler) => input.AddSelectionChanged(handler);
+    public static void AddSelectionChangedHandler(this IntegerInput input, EventHandler handler) => input.AddSelectionChanged(handler);
 }

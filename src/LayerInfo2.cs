@@ -258,7 +258,7 @@ internal sealed class LayerInfo2 : ExporterBase
         ((LayerData)Slices[index]).WriteBody(output, this);
     }
 
-    protected override void __n80a379baee49ee7f5bb52471(Stream stream)
+    protected override void WriteFooter(Stream stream)
     {
         stream.Flush();
         output = null;

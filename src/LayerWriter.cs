@@ -82,7 +82,7 @@ public abstract class LayerWriter : BuildLayer
     public void SetBytes(byte[] value) => SetEncodedData(value);
 
     /// <summary>Length of the encoded layer with its level images.</summary>
-    public virtual long __n8cfd5475ba38796883c217c5()
+    public virtual long GetEncodedSize()
     {
         long size = data != null ? data.Length : 0;
         if (levelImages != null)
@@ -95,7 +95,7 @@ public abstract class LayerWriter : BuildLayer
         return size;
     }
 
-    public override long GetEstimatedSize() => __n8cfd5475ba38796883c217c5();
+    public override long GetEstimatedSize() => GetEncodedSize();
 
     /// <summary>Drops the encoded data, after which GetEstimatedSize reports zero.</summary>
     public override void Dispose()
@@ -115,9 +115,9 @@ public abstract class LayerWriter : BuildLayer
     // ---- reading ----
 
     /// <summary>Reads the layer from stream (the job's layer record or file).</summary>
-    public void ReadFrom(Stream stream, SliceBase job) => __n57e1e90eba5a6b3df5388857(stream, job);
+    public void ReadFrom(Stream stream, SliceBase job) => ReadLayer(stream, job);
 
-    public virtual void __n57e1e90eba5a6b3df5388857(Stream stream, SliceBase job) => ReadData(stream, job);
+    public virtual void ReadLayer(Stream stream, SliceBase job) => ReadData(stream, job);
 
     public virtual void ReadData(Stream stream, SliceBase job) => Deserialize(stream, job);
 
@@ -136,9 +136,9 @@ public abstract class LayerWriter : BuildLayer
     // ---- writing ----
 
     /// <summary>Writes the layer to stream (the job's layer record or file).</summary>
-    public void WriteTo(Stream stream, SliceBase job) => __n07fcd0029c2e61bb96bab5c8(stream, job);
+    public void WriteTo(Stream stream, SliceBase job) => WriteLayer(stream, job);
 
-    public virtual void __n07fcd0029c2e61bb96bab5c8(Stream stream, SliceBase job) => WriteData(stream, job);
+    public virtual void WriteLayer(Stream stream, SliceBase job) => WriteData(stream, job);
 
     public virtual void WriteData(Stream stream, SliceBase job) => Serialize(stream, job);
 
@@ -157,9 +157,9 @@ public abstract class LayerWriter : BuildLayer
     // ---- decoding: encoded layer -> one byte per pixel ----
 
     /// <summary>The layer image, one byte per pixel, row-major; buffer is reused when given.</summary>
-    public byte[] RenderBytes(SliceBase job, byte[] buffer) => __n4be4397651529b4ae6b538c2(job, buffer);
+    public byte[] RenderBytes(SliceBase job, byte[] buffer) => DecodeLayer(job, buffer);
 
-    public virtual byte[] __n4be4397651529b4ae6b538c2(SliceBase job, byte[] buffer = null) => DecodeRleImage(job, buffer);
+    public virtual byte[] DecodeLayer(SliceBase job, byte[] buffer = null) => DecodeRleImage(job, buffer);
 
     public virtual byte[] DecodeRleImage(SliceBase job, byte[] buffer = null) => Decode(job, buffer);
 
@@ -186,9 +186,9 @@ public abstract class LayerWriter : BuildLayer
     // ---- encoding: one byte per pixel -> encoded layer ----
 
     /// <summary>Encodes the layer image (one byte per pixel) into the job's encoding.</summary>
-    public void EncodeBytes(byte[] pixels, SliceBase job) => __nbad5cb3140fbc588415cb5ee(pixels, job);
+    public void EncodeBytes(byte[] pixels, SliceBase job) => EncodeLayer(pixels, job);
 
-    public virtual void __nbad5cb3140fbc588415cb5ee(byte[] pixels, SliceBase job) => SetDecodedPixels(pixels, job);
+    public virtual void EncodeLayer(byte[] pixels, SliceBase job) => SetDecodedPixels(pixels, job);
 
     public virtual void SetDecodedPixels(byte[] pixels, SliceBase job) => SaveValuesInPNG(pixels, job);
 

@@ -48,7 +48,7 @@ internal sealed class LayeredImageData : LayerWriter
         // Returning to just past this 32-byte header lets the next layer's header be read in
         // sequence.
         r.BaseStream.Position = r0 + 32;
-        DataLength = (int)__n8cfd5475ba38796883c217c5();
+        DataLength = (int)GetEncodedSize();
     }
 
     public override void Serialize(Stream a, SliceBase k)
@@ -111,7 +111,7 @@ internal sealed class LayeredImageData : LayerWriter
         return g;
     }
 
-    public override void __nbad5cb3140fbc588415cb5ee(byte[] a, SliceBase k)
+    public override void EncodeLayer(byte[] a, SliceBase k)
     {
         var z = (ResinFile)k;
         var baseLevel = 1;
@@ -148,6 +148,6 @@ internal sealed class LayeredImageData : LayerWriter
             }
         }
 
-        DataLength = (int)__n8cfd5475ba38796883c217c5();
+        DataLength = (int)GetEncodedSize();
     }
 }

@@ -34,10 +34,10 @@ internal abstract class LayoutItem : IStepper
     private string label = EncodedStringTable.LookupString(-2032575189);
 
     public abstract void Begin();
-    public virtual void Draw() => __n0d77eebadd43114df3d5c2d6();
+    public virtual void Draw() => DrawContent();
 
     // Draw under the name some items override.
-    public virtual void __n0d77eebadd43114df3d5c2d6()
+    public virtual void DrawContent()
     {
     }
     public abstract bool HitTest(int x, int y);

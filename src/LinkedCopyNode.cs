@@ -48,7 +48,7 @@ internal sealed class LinkedCopyNode : FTreeNode {
 		FLinkedCopy copy = SceneState.linkedCopies.FirstOrDefault(IsSameObject);
 		if (copy != null) {
 			if (copy.IsMarked()) {
-				copy.__n7b1392a53dcb3e67b00c92d1(0U);
+				copy.DeselectByPickId(0U);
 				FSelected = false;
 			} else {
 				copy.OnSelected(0U);
@@ -63,7 +63,7 @@ internal sealed class LinkedCopyNode : FTreeNode {
 		if (copy != null) {
 			// A visible, selected copy is deselected before it is hidden.
 			if (copy.IsVisible && copy.IsMarked()) {
-				copy.__n7b1392a53dcb3e67b00c92d1(0U);
+				copy.DeselectByPickId(0U);
 			}
 
 			copy.IsVisible = !copy.IsVisible;

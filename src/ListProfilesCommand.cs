@@ -63,7 +63,7 @@ internal sealed class ListProfilesCommand : ElementBase2
     {
         MachineIdentity4 arguments = new MachineIdentity4();
         // If parsing fails, the method returns InvalidArguments without running.
-        if (!arguments.__ndbace9d0c02850d72a861630(astrargs))
+        if (!arguments.ReadArguments(astrargs))
         {
             return CommandResult.InvalidArguments;
         }

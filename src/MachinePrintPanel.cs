@@ -155,7 +155,7 @@ internal sealed class MachinePrintPanel:SettingsPanelBase {
     // material. The sdcp button only applies to one connector type.
     if(AppSettings.GetSelectedMachine() != null) {
       materialColor.__na666b8d8a16163d446789046(AppSettings.GetSelectedMachine().MaterialCount > 1);
-      pendingPrintProfileList.__na666b8d8a16163d446789046(AppSettings.GetSelectedMachine().MaterialCount > 1);
+      pendingPrintProfileList.SetControlVisible(AppSettings.GetSelectedMachine().MaterialCount > 1);
       sdcpButton.__na666b8d8a16163d446789046(AppSettings.GetSelectedMachine().DeviceConnectorType == FCore.pelleria.FDeviceConnectorType.Chitubox_SDCP);
     }
     isRefreshing = false;
@@ -172,7 +172,7 @@ internal sealed class MachinePrintPanel:SettingsPanelBase {
     AppSettings.SelectMachineById(machineList.FSelectedObject.Id);
     // Visibility is re-evaluated right away because the new machine's material count may differ.
     materialColor.__na666b8d8a16163d446789046(AppSettings.GetSelectedMachine().MaterialCount > 1);
-    pendingPrintProfileList.__na666b8d8a16163d446789046(AppSettings.GetSelectedMachine().MaterialCount > 1);
+    pendingPrintProfileList.SetControlVisible(AppSettings.GetSelectedMachine().MaterialCount > 1);
     changeSource = null;
   }
 
@@ -253,11 +253,11 @@ internal sealed class MachinePrintPanel:SettingsPanelBase {
   /// pending list and sdcp button keep their state.
   /// </summary>
   protected override void SetSecondaryControlEnabled(bool enabled) {
-    machineList.__n512dab30db33982eaf3c6407(enabled);
-    printProfileList.__n512dab30db33982eaf3c6407(enabled);
-    machinePanelButton.__n512dab30db33982eaf3c6407(enabled);
-    supportPanelButton.__n512dab30db33982eaf3c6407(enabled);
-    printPanelButton.__n512dab30db33982eaf3c6407(enabled);
+    machineList.SetControlEnabled(enabled);
+    printProfileList.SetControlEnabled(enabled);
+    machinePanelButton.SetControlEnabled(enabled);
+    supportPanelButton.SetControlEnabled(enabled);
+    printPanelButton.SetControlEnabled(enabled);
   }
 
 

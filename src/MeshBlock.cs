@@ -148,7 +148,7 @@ internal sealed class MeshBlock : LayerWriter {
         if (zipJob.CompactNames) return new byte[(int)(zipJob.GetSettingsManifest().audt.aued * zipJob.GetSettingsManifest().audt.auee)];
         return PixelRunCodec.DecodeNibbleRuns((int)zipJob.GetSettingsManifest().audt.aued, (int)zipJob.GetSettingsManifest().audt.auee, GetEncodedData());
     }
-    public override void __nbad5cb3140fbc588415cb5ee(byte[] data, SliceBase job) {
+    public override void EncodeLayer(byte[] data, SliceBase job) {
         _ = (AnycubicZipJob)job;
         SetEncodedData(PixelRunCodec.EncodeNibbleRuns(data));
     }

@@ -131,7 +131,7 @@ internal sealed class MirrorTool : PersistentControl
                 // The offset move is applied only when Z is not flipped.
                 if (scaleZ > 0f)
                 {
-                    copy.__n742004b1ab05819f059bdf2f(offsetX, offsetY, offsetZ);
+                    copy.TranslateBy(offsetX, offsetY, offsetZ);
                 }
 
                 // An odd number of flipped axes makes the product negative, e.g. one flip gives -1

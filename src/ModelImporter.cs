@@ -230,7 +230,7 @@ internal abstract class ModelImporter : ComputeTask
             }
             if (item.GetPrimaryBox() == null)
             {
-                item.__nc0778b57ed31562f0fe03bac();
+                item.RefreshBoxes();
             }
             foreach (Mesh item2 in item.GetMeshList())
             {
@@ -336,7 +336,7 @@ internal abstract class ModelImporter : ComputeTask
                 {
                     if (AppSettings.GetAppSettings().AutoScaleOnImport || autoScaleDecided)
                     {
-                        a.__n645155cbbbef783e24280429(1f, true, 1, false);
+                        a.FitToView(1f, true, 1, false);
                         return true;
                     }
                     MessageDialog dialog = new MessageDialog(ResourceStrings2.lzq(), ResourceStrings2.mpa() + ResourceStrings.GetString(1582503029) + a.ModelName + ResourceStrings.GetString(1582499342));
@@ -355,7 +355,7 @@ internal abstract class ModelImporter : ComputeTask
                         {
                             autoScaleDecided = true;
                         }
-                        a.__n645155cbbbef783e24280429(1f, true, 1, false);
+                        a.FitToView(1f, true, 1, false);
                         return true;
                     }
                 }
@@ -449,11 +449,11 @@ internal abstract class ModelImporter : ComputeTask
                 {
                     item.TranslateBy(offset);
                 }
-                fStl.__n767b579aae92bf2c4ac1688f(Matrix4.CreateTranslation(offset));
+                fStl.ApplyTransformToBoxes(Matrix4.CreateTranslation(offset));
             }
             else if (a is FLinkedCopy fLinkedCopy2)
             {
-                fLinkedCopy2.__nd231c1e674d7a8d4d6a97607(offset.dje_zTB2J43P4_ejd, offset.dje_z2TBKPFUF_ejd, offset.Height);
+                fLinkedCopy2.Translate(offset.dje_zTB2J43P4_ejd, offset.dje_z2TBKPFUF_ejd, offset.Height);
             }
         }
         return c;

@@ -308,7 +308,7 @@ internal sealed class NestingTask : BackgroundTask
                 if (linkedCopy == null)
                     continue;
 
-                linkedCopy.__nd231c1e674d7a8d4d6a97607(position);
+                linkedCopy.MoveBy(position);
             }
             else
             {
@@ -324,7 +324,7 @@ internal sealed class NestingTask : BackgroundTask
                 {
                     stl.ApplyTransform(0f, 0f, (float)placed.Rotation, Vector3.Zero2);
                 }
-                stl.__nd231c1e674d7a8d4d6a97607(position);
+                stl.MoveBy(position);
             }
         }
         // Unplaced parts are lined up in a row that starts at the plate's left edge (-SizeX/2) and
@@ -340,7 +340,7 @@ internal sealed class NestingTask : BackgroundTask
 
                 if (linkedCopy != null)
                 {
-                    linkedCopy.__nd231c1e674d7a8d4d6a97607(offset - linkedCopy.GetBoundingShape(true).GetMin());
+                    linkedCopy.MoveBy(offset - linkedCopy.GetBoundingShape(true).GetMin());
 
                     // The cursor moves by the part width plus twice the spacing. For example, a
                     // 20-wide part with spacing 1 moves it 22.
@@ -353,7 +353,7 @@ internal sealed class NestingTask : BackgroundTask
 
                 if (stl != null)
                 {
-                    stl.__nd231c1e674d7a8d4d6a97607(offset - stl.GetSecondaryBox().GetMin());
+                    stl.MoveBy(offset - stl.GetSecondaryBox().GetMin());
 
                     offset += new Vector3(stl.GetSecondaryBox().Size().dje_zTB2J43P4_ejd + this.spacing * 2f, 0f, 0f);
                 }

@@ -31,7 +31,7 @@ internal sealed class NodeBinding : BindingBase, IControlHandle
         item = value;
     }
     
-    public void __n6699959ffabbf6f7c2845efa()
+    public void Apply()
     {
         // Without an overlay the element is neither added nor removed, so the call does nothing.
         if (State().overlay != null)
@@ -50,15 +50,15 @@ internal sealed class NodeBinding : BindingBase, IControlHandle
 
     public void Pause()
     {
-        __n6699959ffabbf6f7c2845efa();
+        Apply();
     }
 
-    public string __n49b6bb8ce25f6bb78b0eace3()
+    public string GetTitle()
     {
         // A null aseg is concatenated as empty, leaving only the resource string.
         return ResourceStrings.GetString(1582527717) + State().ModelName; 
     }
 
-    public void Start() => __n6699959ffabbf6f7c2845efa();
-    public string? Title() => __n49b6bb8ce25f6bb78b0eace3();
+    public void Start() => Apply();
+    public string? Title() => GetTitle();
 }

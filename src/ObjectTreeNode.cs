@@ -469,12 +469,12 @@ internal sealed class ObjectTreeNode : FTreeListObjects.FTreeNode
     {
       if (mm.GetSelected())
       {
-        mm.__n7b1392a53dcb3e67b00c92d1(0u);
+        mm.DeselectByPickId(0u);
         base.FSelected = false;
       }
       else
       {
-        mm.__n8fae29cc7ed3650fd0ad1d80(0u);
+        mm.Select(0u);
         base.FSelected = true;
       }
     }
@@ -496,7 +496,7 @@ internal sealed class ObjectTreeNode : FTreeListObjects.FTreeNode
       // A selected group is deselected before it is hidden, so nothing hidden stays selected.
       if (mm.IsShown && mm.GetSelected())
       {
-        mm.__n7b1392a53dcb3e67b00c92d1(0u);
+        mm.DeselectByPickId(0u);
       }
       mm.IsShown = !mm.IsShown;
       // FVisible is flipped rather than copied from atpr, so the two stay in step only if they
@@ -519,7 +519,7 @@ internal sealed class ObjectTreeNode : FTreeListObjects.FTreeNode
     {
       using (var colorPicker = AppStartup.dialogFactory.CreateStore())
       {
-        var sk = colorPicker.__n4c206a22275a16e424d0fcb1(FColor);
+        var sk = colorPicker.ChooseColor(FColor);
         kc = sk;
         // An empty colour leaves the meshes and FColor unchanged. Otherwise every mesh in the
         // group gets the same colour.

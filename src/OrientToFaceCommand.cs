@@ -79,14 +79,14 @@ using FCore.objects;
                 // pow is true only around each model change and is reset before ApplyMoveGroup,
                 // which runs after each of the two steps.
                 SceneState.BatchUpdateActive = true;
-                model.__nbd44493068ca4b57b6e38ff6(position, new Vector33(0f, 0f, -1f), model.GetPrimaryBounds().GetCenter());
+                model.RotateToDirection(position, new Vector33(0f, 0f, -1f), model.GetPrimaryBounds().GetCenter());
                 SceneState.BatchUpdateActive = false;
                 SceneState.ApplyMoveGroup(false);
                 SceneState.BatchUpdateActive = true;
                 // Read after the first step is applied, so the value comes from the turned model.
                 // First throws if the model has no mesh child.
                 float height = ((IEnumerable<MeshModel>)model.GetAllMeshes()).First().CreateFace(info.Id, model.Id).GetCentroid().dje_zQ2HGKRSG_ejd;
-                model.__n742004b1ab05819f059bdf2f(0f, 0f, -height);
+                model.TranslateBy(0f, 0f, -height);
                 SceneState.BatchUpdateActive = false;
                 SceneState.ApplyMoveGroup(false);
             }

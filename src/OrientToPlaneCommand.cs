@@ -80,7 +80,7 @@ internal sealed class OrientToPlaneCommand : ElementBase2
                 // pow is set only around each change and cleared before ApplyMoveGroup, so the
                 // rotation and ArrangeItems are applied as two separate moves.
                 SceneState.BatchUpdateActive = true;
-                first.__nbd44493068ca4b57b6e38ff6(normal, new Vector33(0f, 0f, -1f), first.GetPrimaryBounds().GetCenter());
+                first.RotateToDirection(normal, new Vector33(0f, 0f, -1f), first.GetPrimaryBounds().GetCenter());
                 SceneState.BatchUpdateActive = false;
                 SceneState.ApplyMoveGroup(false);
                 SceneState.BatchUpdateActive = true;

@@ -63,7 +63,7 @@ internal sealed class OrientationCommand : CommandBase
 	public override CommandResult Execute(params string[] args)
 	{
 		AutoOrientateSettings settings = new AutoOrientateSettings();
-		if (!settings.__ndaa998afc9fc027477681189(args))
+		if (!settings.Parse(args))
 		{
 			return CommandResult.InvalidArguments;
 		}

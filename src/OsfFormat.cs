@@ -274,7 +274,7 @@ internal sealed class OsfFormat : ExporterBase
         ((OsfLayer)Slices[index]).WriteData(output, this);
     }
 
-    protected override void __n80a379baee49ee7f5bb52471(Stream stream)
+    protected override void WriteFooter(Stream stream)
     {
         stream.Flush();
         output = null;

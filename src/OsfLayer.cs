@@ -72,7 +72,7 @@ internal sealed class OsfLayer : LayerWriter
     }
 
     /// <summary>Encodes the pixels; the checksum is the number of exposed pixels.</summary>
-    public override void __nbad5cb3140fbc588415cb5ee(byte[] pixels, SliceBase slice)
+    public override void EncodeLayer(byte[] pixels, SliceBase slice)
     {
         OsfFormat format = (OsfFormat)slice;
         SetEncodedData(PixelRunCodec.EncodeOddFlagRuns(pixels, format.ResolutionX, format.ResolutionY, LayerIndex));

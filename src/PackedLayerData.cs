@@ -121,7 +121,7 @@ internal sealed class PackedLayerData : LayerWriter
     /// run without writing one. A column of 0,5,5,7,0 gives rows 1-2 with value 5 and row 3 with
     /// value 7.
     /// </summary>
-    public override void __nbad5cb3140fbc588415cb5ee(byte[] pixels, SliceBase slice)
+    public override void EncodeLayer(byte[] pixels, SliceBase slice)
     {
         CxdlpFormat format = (CxdlpFormat)slice;
         int width = format.ResolutionX;

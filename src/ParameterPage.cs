@@ -63,10 +63,10 @@ internal sealed class ParameterPage : PersistentControl
         offsetCheckBox.AddCheckedChangedHandler(OnValueChanged);
         offsetInput.AddChanged(OnValueChanged);
         spacingInput.AddChanged(OnValueChanged);
-        triangleSelector.__nfb78a74016666a2393756b48(OnSelectClicked);
-        triangleSelector.__n26010b08e63cab79003a5e1a(OnEnterClicked);
-        triangleSelector.__n13fef1d45a8b69e289adb60f(OnResetToolClicked);
-        triangleSelector.__ndbe2bc840282d34b40efc568(OnRefreshClicked);
+        triangleSelector.AddConfirmedHandler(OnSelectClicked);
+        triangleSelector.AddUnlockedHandler(OnEnterClicked);
+        triangleSelector.AddCancelledHandler(OnResetToolClicked);
+        triangleSelector.AddClearedHandler(OnRefreshClicked);
     }
 
     private void OnResetToolClicked(object a, EventArgs d)
@@ -90,14 +90,14 @@ internal sealed class ParameterPage : PersistentControl
         SelectionTool tool = new SelectionTool(DialogMode.px, OnSelectionCancelled, delegate
         {
             selectionConfirmed = true;
-            triangleSelector.__n4de83bbbe87285b488497751(AppStartup.GetMainWindow().SceneView.scaleLayer.GetTriangles().ToList());
-            if (triangleSelector.__n5a7ae1006433c10bbc057c7c().Count > 0)
+            triangleSelector.SetItems(AppStartup.GetMainWindow().SceneView.scaleLayer.GetTriangles().ToList());
+            if (triangleSelector.GetItems().Count > 0)
             {
                 AppStartup.GetMainWindow().SceneView.SetSliceItems(AppStartup.GetMainWindow().SceneView.scaleLayer.GetTriangles());
             }
             AppStartup.GetMainWindow().SceneView.RegisterPluginTypes();
             SceneState.ResetTool();
-            triangleSelector.__n2195e165d1824eb5db4024c1(a: false);
+            triangleSelector.SetSelectorLocked(a: false);
             RefreshView();
             __nde7341ae0c3713d7dcde9b00(a: true);
         });
@@ -107,7 +107,7 @@ internal sealed class ParameterPage : PersistentControl
         // refreshed.
         if (SceneState.SetTool(tool, false))
         {
-            triangleSelector.__n2195e165d1824eb5db4024c1(a: true);
+            triangleSelector.SetSelectorLocked(a: true);
             // Copied with ToList before the selection is cleared by the next call, so a cancelled
             // pick can put the old selection back.
             previousSelection = AppStartup.GetMainWindow().SceneView.GetSliceItems().ToList();
@@ -133,7 +133,7 @@ internal sealed class ParameterPage : PersistentControl
                 AppStartup.GetMainWindow().SceneView.SetSliceItems(previousSelection);
             }
             AppStartup.GetMainWindow().SceneView.RegisterPluginTypes();
-            triangleSelector.__n2195e165d1824eb5db4024c1(a: false);
+            triangleSelector.SetSelectorLocked(a: false);
             __nde7341ae0c3713d7dcde9b00(a: true);
             RefreshView();
         }
@@ -150,16 +150,16 @@ internal sealed class ParameterPage : PersistentControl
 
     protected override void OnSaveRequested(object a, EventArgs d)
     {
-        if (triangleSelector.__n1e622155d7ac6b289136c127() || SelectionHelper.TryApplySelection(true))
+        if (triangleSelector.HasPickedItems() || SelectionHelper.TryApplySelection(true))
         {
             List<ObjectGroup> nfp = SceneState.GetActiveObjects();
             Dictionary<Guid, List<int>> dictionary = new Dictionary<Guid, List<int>>();
             // Picked faces take precedence. The active objects are replaced by the models that own
             // those faces, and models no longer in stlObjects are skipped.
-            if (triangleSelector.__n1e622155d7ac6b289136c127())
+            if (triangleSelector.HasPickedItems())
             {
                 nfp.Clear();
-                foreach (IGrouping<Guid, Triangle6> item in from ui in triangleSelector.__n5a7ae1006433c10bbc057c7c()
+                foreach (IGrouping<Guid, Triangle6> item in from ui in triangleSelector.GetItems()
                                                             group ui by ui.GetId())
                 {
                     ObjectGroup stl = SceneState.stlObjects.FirstOrDefault((ObjectGroup ka) => ka.Id == item.Key);
@@ -197,7 +197,7 @@ internal sealed class ParameterPage : PersistentControl
             SceneState.undoHistory.RunStep(group, false);
             SelectionHelper.SetModeOne();
             AppStartup.GetMainWindow().SceneView.ClearSliceItems();
-            triangleSelector.__n6a23ac8ab4ce91d9497b4937();
+            triangleSelector.ClearPickedItems();
             MessageBus.GetInstance().Publish(new OptionFlags());
         }
     }
@@ -219,11 +219,11 @@ internal sealed class ParameterPage : PersistentControl
         }
         else
         {
-            SceneState.ppa = triangleSelector.__n5a7ae1006433c10bbc057c7c().Count > 0;
+            SceneState.ppa = triangleSelector.GetItems().Count > 0;
             SceneState.isPickPass = !SceneState.ppa;
         }
         // The inputs are enabled only when objects or faces are selected and no tool is active.
-        bool flag = (SceneState.CountSelectionSize() > 0 || triangleSelector.__n5a7ae1006433c10bbc057c7c().Count > 0) && !SceneState.HasNonDefaultTool();
+        bool flag = (SceneState.CountSelectionSize() > 0 || triangleSelector.GetItems().Count > 0) && !SceneState.HasNonDefaultTool();
         __nde7341ae0c3713d7dcde9b00(flag);
         offsetInput.SetActive(flag && offsetCheckBox.IsBoxChecked());
         // The offset is written as 0 while the box is unchecked, so the value left in the input

@@ -47,9 +47,9 @@ internal class PartSearchFilter : AttributeDescriber
     /// </summary>
     /// <param name="args">arguments</param>
     /// <returns>True = success</returns>
-    public override bool __ndbace9d0c02850d72a861630(params string[] args)
+    public override bool ReadArguments(params string[] args)
     {
-        if (!base.__ndbace9d0c02850d72a861630(args))
+        if (!base.ReadArguments(args))
         {
             return false;
         }

@@ -18,8 +18,8 @@ sealed partial class PartitionBuilder
 	{
 		if (secondary != null && secondaryBuffer != null)
 		{
-			bool hasSecondary = secondary.__neea30aa1bb09be8f7565bffc();
-			bool hasPrimary = primary.__neea30aa1bb09be8f7565bffc();
+			bool hasSecondary = secondary.BeginScan();
+			bool hasPrimary = primary.BeginScan();
 			primaryBuffer.SetRange(primary.GetVertexCount(), primary.GetEdgeCount());
 			secondaryBuffer.SetRange(secondary.GetVertexCount(), secondary.GetEdgeCount());
 			// A value of -1 means that source has no further rows. The loop stops once both
@@ -30,12 +30,12 @@ sealed partial class PartitionBuilder
 			{
 				if (primary.Accepts(primaryBuffer))
 				{
-					primaryRow = primaryBuffer.__ne6f94897a251bceaac404eab();
+					primaryRow = primaryBuffer.GetSpanRow();
 				}
 			}
 			if (hasSecondary && secondary.Accepts(secondaryBuffer))
 			{
-				secondaryRow = secondaryBuffer.__ne6f94897a251bceaac404eab();
+				secondaryRow = secondaryBuffer.GetSpanRow();
 			}
 			for (int row = 0; row < layer.GetWidth(); row++)
 			{
@@ -56,7 +56,7 @@ sealed partial class PartitionBuilder
 					DecodeBlock(secondaryRow, layer, secondaryBuffer, true);
 					if (secondary.Accepts(secondaryBuffer))
 					{
-						secondaryRow = secondaryBuffer.__ne6f94897a251bceaac404eab();
+						secondaryRow = secondaryBuffer.GetSpanRow();
 					}
 					else
 					{
@@ -68,7 +68,7 @@ sealed partial class PartitionBuilder
 					DecodeBlock(primaryRow, layer, primaryBuffer, false);
 					if (primary.Accepts(primaryBuffer))
 					{
-						primaryRow = primaryBuffer.__ne6f94897a251bceaac404eab();
+						primaryRow = primaryBuffer.GetSpanRow();
 					}
 					else
 					{
@@ -78,7 +78,7 @@ sealed partial class PartitionBuilder
 				layer.ResizeHeight(row);
 			}
 		}
-		else if (primary.__neea30aa1bb09be8f7565bffc())
+		else if (primary.BeginScan())
 		{
 			DecodeAll(primary, layer, primaryBuffer);
 		}
@@ -89,7 +89,7 @@ sealed partial class PartitionBuilder
 		buffer.SetRange(operations.GetVertexCount(), operations.GetEdgeCount());
 		while (operations.Accepts(buffer))
 		{
-			int row = buffer.__ne6f94897a251bceaac404eab();
+			int row = buffer.GetSpanRow();
 			layer.ResizeWidth(row);
 			DecodeBlock(row, layer, buffer, false);
 			layer.ResizeHeight(row);
@@ -100,7 +100,7 @@ sealed partial class PartitionBuilder
 	{
 		int remaining = buffer.GetLength();
 		Vector3Int run = buffer.GetOrigin();
-		byte[] data = buffer.__nd082514836738f3deba8e4c2();
+		byte[] data = buffer.GetSpanData();
 		while (true)
 		{
 			int start = run.X;

@@ -61,7 +61,7 @@ internal sealed class PasteCommand : ElementBase2
         foreach (ObjectGroup obj in SceneState.stlObjects.Where(x => x.GetSelected()))
         {
             ObjectGroup clone = obj.CloneGroup();
-            clone.__n7b1392a53dcb3e67b00c92d1(0u);
+            clone.DeselectByPickId(0u);
             clone.Translate(PasteCount * offsetX, PasteCount * offsetY, 0f);
             batch.AddChild(new ModelRegistrar(clone));
         }
@@ -73,7 +73,7 @@ internal sealed class PasteCommand : ElementBase2
             // throws if more than one model matches.
             if (SceneState.stlObjects.SingleOrDefault(x => x.Id.Equals(copy.GetSourceId())) != null)
             {
-                duplicate.__n7b1392a53dcb3e67b00c92d1(0u);
+                duplicate.DeselectByPickId(0u);
                 duplicate.Translate(PasteCount * offsetX, PasteCount * offsetY, 0f);
                 batch.AddChild(new LinkedCopyEntry(duplicate));
             }

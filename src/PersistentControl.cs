@@ -275,13 +275,13 @@ internal abstract class PersistentControl : ControlBase, IDisposable
                 string a = values[i].Key;
                 if (a.Equals(id))
                 {
-                    values[i].Value = handle.__n5c9d78fabfd4eb2f22508fb9();
+                    values[i].Value = handle.GetValueAsText();
                     alreadyFound = true;
                     break;
                 }
             }
 
-            if (!alreadyFound) values.Add(new FCore.pelleria.PelleRiaKeyValue(id, handle.__n5c9d78fabfd4eb2f22508fb9()));
+            if (!alreadyFound) values.Add(new FCore.pelleria.PelleRiaKeyValue(id, handle.GetValueAsText()));
         }
     }
 
@@ -314,7 +314,7 @@ internal abstract class PersistentControl : ControlBase, IDisposable
             {
                 if (values[i].Key.Equals(id))
                 {
-                    handle.__n4a4a0eb8c314e4ec84d1ebcc(values[i].Value);
+                    handle.SetValueAsText(values[i].Value);
                 }
             }
         }

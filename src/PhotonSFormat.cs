@@ -115,7 +115,7 @@ internal sealed class PhotonSFormat : ExporterBase
         ((RunLengthImage)Slices[index]).WriteContent(output, this);
     }
 
-    protected override void __n80a379baee49ee7f5bb52471(Stream stream)
+    protected override void WriteFooter(Stream stream)
     {
         stream.Flush();
         output = null;

@@ -114,7 +114,7 @@ internal sealed class bcq
     /// <summary>True when the id belongs to this group's model.</summary>
     public bool BelongsToModel(uint id)
     {
-        return model != null && model.__n3b66cbc05b995a6a1ce1eb6f(id);
+        return model != null && model.ContainsPickId(id);
     }
 
     /// <summary>Highlights the id.</summary>

@@ -24,7 +24,7 @@ internal sealed class PinnedBuildLayer : LayerWriter
         return buffer;
     }
 
-    public override void __nbad5cb3140fbc588415cb5ee(byte[] pixels, SliceBase job)
+    public override void EncodeLayer(byte[] pixels, SliceBase job)
     {
         SetEncodedData((byte[])pixels.Clone());
     }

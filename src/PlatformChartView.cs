@@ -251,8 +251,8 @@ internal sealed class PlatformChartView : SettingsPanelBase
 		stl.GetMeshList().Clear();
 		stl.GetMeshList().Add( go );
 		stl.SetOriginalSize( go.GetBounds().Size() );
-		stl.__n3d7b9b19500470b090de287d();
-		stl.__n5bfcaaee97c8fbb2ebe5b626();
+		stl.RefreshBoxes();
+		stl.Initialize();
 		stl.SetMode( ItemKind3.Layer5 );
 
 		// One batch adds the new base and registers every existing Layer5 item, so a single undo

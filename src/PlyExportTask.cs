@@ -103,7 +103,7 @@ internal sealed class PlyExportTask : ExportTask
 
 			foreach (AttachedObjectGroup gap in hdl.GetChildren())
 			{
-				foreach (MeshModel @is in gap.__na9e7f80c8da749e331aa1e7c())
+				foreach (MeshModel @is in gap.GetMeshModelList())
 				{
 					WriteVertices(sw, @is);
                 }
@@ -124,7 +124,7 @@ internal sealed class PlyExportTask : ExportTask
 
 			foreach (AttachedObjectGroup pg in hdl.GetChildren())
 			{
-				foreach (MeshModel @at in pg.__na9e7f80c8da749e331aa1e7c())
+				foreach (MeshModel @at in pg.GetMeshModelList())
 				{
 					WriteFaces(sw, @at, GetVertexOffsets()[@where]);
 					@where++;
@@ -201,7 +201,7 @@ internal sealed class PlyExportTask : ExportTask
 
 			foreach (AttachedObjectGroup gap in hdl.GetChildren())
 			{
-				foreach (MeshModel @is in gap.__na9e7f80c8da749e331aa1e7c())
+				foreach (MeshModel @is in gap.GetMeshModelList())
 				{
 					WriteVertices(bw, @is);
 				}
@@ -220,7 +220,7 @@ internal sealed class PlyExportTask : ExportTask
 
 			foreach (AttachedObjectGroup pg in hdl.GetChildren())
 			{
-				foreach (MeshModel @at in pg.__na9e7f80c8da749e331aa1e7c())
+				foreach (MeshModel @at in pg.GetMeshModelList())
 				{
 					WriteFaces(bw, @at, GetVertexOffsets()[@where]);
 					@where++;

@@ -99,7 +99,7 @@ internal sealed class PngLayerImage : LayerWriter {
         }
     }
 
-    public override void __nbad5cb3140fbc588415cb5ee(byte[] pixels, SliceBase slice) {
+    public override void EncodeLayer(byte[] pixels, SliceBase slice) {
         PngImage image = (PngImage)slice;
         int width = image.GetImageSize().First;
         int height = image.GetImageSize().Second;

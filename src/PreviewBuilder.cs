@@ -205,11 +205,11 @@ sealed partial class PreviewBuilder : IExtraVariableProvider
         this.PartName = this.PartName + group.Label + EncodedStringTable.LookupString(-2032509674);
         this.PartCount += 1;
 
-        float newVolumeMM3 = group.__n34a5ee6d5d5298c7a2f55658();
+        float newVolumeMM3 = group.ComputeVolume();
         float current_volume_mm3 = group.GetInkjetHeight();
         // Model volume is the difference of the two group values, not either one alone.
         float addedVolumeMM3 = newVolumeMM3 - current_volume_mm3;
-        this.Surface += group.__n9edf4b0a99f43276558aa7ab();
+        this.Surface += group.ComputeSurfaceArea();
         // Original size and scale are overwritten on each call, so after several parts they
         // describe the last one added.
         this.OriginalSizeX = group.GetLoadedSize().dje_z4YYDLJFR_ejd;
@@ -249,7 +249,7 @@ sealed partial class PreviewBuilder : IExtraVariableProvider
             // With a secondary profile, each child supplies its own support volume and profile id.
             foreach (AttachedObjectGroup model in group.GetChildren())
             {
-                float addedVolumeMM3Support = model.__n34a5ee6d5d5298c7a2f55658();
+                float addedVolumeMM3Support = model.ComputeVolume();
                 AddVolume(addedVolumeMM3Support, model.PrintProfileId, true, count);
             }
         }

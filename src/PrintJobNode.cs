@@ -183,7 +183,7 @@ internal sealed class PrintJobNode : FTreeListObjects.FTreeNode
 		PrintJob d = SceneState.extraObjects.FirstOrDefault(MatchesColorJob);
 		using (ColorPicker o = AppStartup.dialogFactory.CreateStore())
 		{
-			SKColor t = o.__n4c206a22275a16e424d0fcb1(FColor);
+			SKColor t = o.ChooseColor(FColor);
 			// An empty colour means no choice was made, so the job and node keep their colour.
 			if (t != SKColor.Empty)
 			{

@@ -467,7 +467,7 @@ internal sealed class PrintLayer : LayerWriter
             data[y] = (byte)(data[y] ^ keyByte); // xor
         }
     }
-    public override void __nbad5cb3140fbc588415cb5ee(byte[] image, SliceBase slice)
+    public override void EncodeLayer(byte[] image, SliceBase slice)
     {
         CtbFile file = (CtbFile)slice;
         var run = new RleRun();

@@ -428,7 +428,7 @@ internal sealed partial class PrintSetupPanel : PanelBase
             return false;
         }
 
-        string notice = AppStartup.GetCommandRouter().__n851edcceb99187cf03b7be61(SceneState.GetMachine().SliceFormatId);
+        string notice = AppStartup.GetCommandRouter().GetSliceFormatWarning(SceneState.GetMachine().SliceFormatId);
 
         if (!string.IsNullOrEmpty(notice))
         {
@@ -573,7 +573,7 @@ internal sealed partial class PrintSetupPanel : PanelBase
             // Newlines are removed so the progress text stays on one line.
             owner.progressText.SetTitle(message.Replace(System.Environment.NewLine, string.Empty));
 
-            owner.progressBar.__n0502c28f35d7b616c15d2fc7(MathUtil.ToPercentage(percent, total));
+            owner.progressBar.SetPercent(MathUtil.ToPercentage(percent, total));
         }
     }
 
@@ -617,7 +617,7 @@ internal sealed partial class PrintSetupPanel : PanelBase
 
             owner.SetControlsEnabled(true);
 
-            owner.progressBar.__n0502c28f35d7b616c15d2fc7(0);
+            owner.progressBar.SetPercent(0);
 
             owner.progressText.SetTitle(string.Empty);
 

@@ -39,13 +39,13 @@ public static class ProfileFileDialogExtensions
 
     public static string GetPath(this ProfileFileDialog dialog) => dialog.GetFileName();
 
-    public static string __nd69e25cb96d537f7048739c5(this ProfileFileDialog dialog) => dialog.GetFileName();
+    public static string GetChosenFile(this ProfileFileDialog dialog) => dialog.GetFileName();
 
     public static string[] GetPaths(this ProfileFileDialog dialog) => dialog.GetFileNames();
 
     public static string[] FileNames(this ProfileFileDialog dialog) => dialog.GetFileNames();
 
-    public static string[] __n4ae1e1a3da472931d6f69e37(this ProfileFileDialog dialog) => dialog.GetFileNames();
+    public static string[] GetChosenFiles(this ProfileFileDialog dialog) => dialog.GetFileNames();
 
-    public static int __nd699319c777848b4bac13c2d(this ProfileFileDialog dialog) => dialog.GetFilterIndex();
+    public static int GetChosenFilterIndex(this ProfileFileDialog dialog) => dialog.GetFilterIndex();
 }

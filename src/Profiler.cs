@@ -61,7 +61,7 @@ internal static partial class Profiler
         {
             var targets = AppSettings.LoadedModels;
             targets.Where(model => model.GetMode() == ItemKind3.Model && model.IsShown).First()
-                .__n5fed9fd59f0762e0596840d2(0u);
+                .SetSelectionMask(0u);
             EventBus.Instance()
                 .__nc98f44f092d2321d17a2adb1<ChangedMessage>(new ChangedMessage(true, true, false, true, false, true));
             return true;
@@ -119,7 +119,7 @@ internal static partial class Profiler
             var targets = AppSettings.LoadedModels;
             foreach (RenderContext model in targets.Where(model => model.GetMode() == ItemKind3.Model && model.IsShown))
             {
-                model.__n5fed9fd59f0762e0596840d2(0u);
+                model.SetSelectionMask(0u);
             }
 
             EventBus.Instance()

@@ -117,7 +117,7 @@ internal sealed class IslandsViewCommand : CommandBase2
         // the active one.
         foreach (RenderContext stls in AppSettings.LoadedModels)
         {
-            stls.__n6ed9013eb2ddc989508b87a1();
+            stls.RenderShadow();
         }
 
         EventBus.Instance().__nc98f44f092d2321d17a2adb1<ChangedMessage>(new ChangedMessage(true, false, false, false, false, true));

@@ -58,8 +58,8 @@ internal sealed class ProgressDialog : PanelBase
         SelectionHelper.InvokeOnUiThread(delegate
         {
             topicItem.SetTitle(newTopic);
-            progressBar.__ncb24548b119df575bf69547a(newIndex);
-            progressBar.__n0502c28f35d7b616c15d2fc7(newLength);
+            progressBar.SetMaximum(newIndex);
+            progressBar.SetPercent(newLength);
         });
     }
 
@@ -72,7 +72,7 @@ internal sealed class ProgressDialog : PanelBase
             SceneState.GetActiveWorkspace()?.WriteLog(message);
             SceneState.SetActiveWorkspace(null);
             // Passes 0 through the same call that UpdateStatus uses for the length.
-            progressBar.__n0502c28f35d7b616c15d2fc7(0);
+            progressBar.SetPercent(0);
             Result = value;
             dialogWindow.Redraw();
         });
@@ -84,7 +84,7 @@ internal sealed class ProgressDialog : PanelBase
         {
             SceneState.GetActiveWorkspace()?.WriteLog(newTopic);
             SceneState.SetActiveWorkspace(null);
-            progressBar.__n0502c28f35d7b616c15d2fc7(0);
+            progressBar.SetPercent(0);
             dialogWindow.Redraw();
         });
     }

@@ -22,13 +22,13 @@ public sealed partial class ProgressIndicator : IPersistable
     public void SetWidth(int percent) => Spacing(percent);
 
     /// <summary>Sets the percentage shown (the name the crash reporter uses).</summary>
-    public void __n0502c28f35d7b616c15d2fc7(int percent) => Spacing(percent);
+    public void SetPercent(int percent) => Spacing(percent);
 
     /// <summary>Sets the bar's maximum (the progress dialog's run length).</summary>
-    public void __ncb24548b119df575bf69547a(int max) => Width(max);
+    public void SetMaximum(int max) => Width(max);
 
     /// <summary>Shows or hides the bar.</summary>
-    public void __n2372f629bb626197b4661359(bool visible) => Visible = visible;
+    public void SetBarVisible(bool visible) => Visible = visible;
 
     string IPersistable.GetLabel() => Name;
     void IPersistable.SetLabel(string label) => Name = label ?? string.Empty;

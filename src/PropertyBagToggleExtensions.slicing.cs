@@ -5,8 +5,8 @@
 public static class PropertyBagToggleExtensions
 {
     /// <summary>Shows or hides the control.</summary>
-    public static void __na666b8d8a16163d446789046(this IPropertyBag item, bool visible) => item.IsLocked(visible);
+    public static void SetControlVisible(this IPropertyBag item, bool visible) => item.IsLocked(visible);
 
     /// <summary>Enables or disables the control.</summary>
-    public static void __n512dab30db33982eaf3c6407(this IPropertyBag item, bool enabled) => item.IsActive(enabled);
+    public static void SetControlEnabled(this IPropertyBag item, bool enabled) => item.IsActive(enabled);
 }

@@ -657,7 +657,7 @@ internal sealed class RangeSlider : LayoutItem {
 	{
 	}
 
-	public override void __n0d77eebadd43114df3d5c2d6()
+	public override void DrawContent()
 	{
 		if (labelsDirty)
 		{

@@ -28,11 +28,6 @@ namespace FCore.objects
         }
 
         /// <summary>Moves the model by the offset given per axis (TranslateBy).</summary>
-        public void __nd231c1e674d7a8d4d6a97607(float x, float y, float z) => TranslateBy(new Vector3(x, y, z));
-
-        /// <summary>Boxes from the new meshes, then the merged mesh (as the branch panel does after replacing the meshes).</summary>
-        public void __n3d7b9b19500470b090de287d() => RefreshBoxes();
-
-        public void __n5bfcaaee97c8fbb2ebe5b626() => Initialize();
+        public void MoveBy(float x, float y, float z) => TranslateBy(new Vector3(x, y, z));
     }
 }

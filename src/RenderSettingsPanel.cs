@@ -112,11 +112,11 @@ internal sealed class RenderSettingsPanel : SettingsPanelBase
 				float offsetY = ((scaleY == -1f) ? model.GetSecondaryBox().Size().dje_z2TBKPFUF_ejd : 0f);
 				float offsetZ = ((scaleZ == -1f) ? model.GetSecondaryBox().Size().Height : 0f);
 				RenderContext copy = model.Clone();
-				copy.__nd2cc6788cdd1c840d1cf075c(scaleX, scaleY, scaleZ, model.GetPrimaryBox().Center());
+				copy.Transform(scaleX, scaleY, scaleZ, model.GetPrimaryBox().Center());
 				// The offset is applied only when Z is not mirrored.
 				if (scaleZ > 0f)
 				{
-					copy.__nd231c1e674d7a8d4d6a97607(offsetX, offsetY, offsetZ);
+					copy.MoveBy(offsetX, offsetY, offsetZ);
 				}
 				// An odd number of mirrored axes, for example one or three, gives a negative
 				// product, which flips triangle winding, so aqah is called on the copy.
@@ -154,7 +154,7 @@ internal sealed class RenderSettingsPanel : SettingsPanelBase
 				{
 					shift = model.GetSecondaryBox().GetMax().Height - model.GetSecondaryBox().GetMin().Height;
 				}
-				model.__nd2cc6788cdd1c840d1cf075c(scaleX, scaleY, scaleZ, model.GetPrimaryBox().Center());
+				model.Transform(scaleX, scaleY, scaleZ, model.GetPrimaryBox().Center());
 				foreach (Mesh mesh in model.GetMeshList())
 				{
 					// Each child mesh gets the same Z shift as the model so they stay aligned.

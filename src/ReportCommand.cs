@@ -44,7 +44,7 @@ internal sealed class ReportCommand : ElementBase2
             parts[1] = EncodedStringTable.LookupString(-2032500816);
             parts[2] = group.Label;
             parts[3] = EncodedStringTable.LookupString(-2032500816);
-            string size = group.__n34a5ee6d5d5298c7a2f55658().ToString(EncodedStringTable.LookupString(-2032524594));
+            string size = group.ComputeVolume().ToString(EncodedStringTable.LookupString(-2032524594));
             parts[4] = size;
             parts[5] = EncodedStringTable.LookupString(-2032648342);
             string first = ListUtil.FormatInvariant((double) group.GetSecondaryBounds().GetMin().Z, EncodedStringTable.LookupString(-2032524594));

@@ -468,14 +468,14 @@ internal sealed partial class ReportExporter : ChartViewBase
 					float scaleX = Math.Min(Math.Abs(volume.GetMax().dje_zTB2J43P4_ejd / modelBox.GetMax().dje_zTB2J43P4_ejd), Math.Abs(volume.GetMin().dje_zTB2J43P4_ejd / modelBox.GetMin().dje_zTB2J43P4_ejd));
 					float scaleY = Math.Min(Math.Abs(volume.GetMax().dje_z2TBKPFUF_ejd / modelBox.GetMax().dje_z2TBKPFUF_ejd), Math.Abs(volume.GetMin().dje_z2TBKPFUF_ejd / modelBox.GetMin().dje_z2TBKPFUF_ejd));
 					float scale = Math.Min(scaleX, scaleY);
-					model.__n5fed9fd59f0762e0596840d2(0u);
-					Vector3 center = model.__nafba07bd32e277b56eec890f();
+					model.SetSelectionMask(0u);
+					Vector3 center = model.GetAverageSize();
 					// The same factor is used on all three axes, so proportions are kept. The
 					// pivot uses the center's first two components and 0 for the third.
 					model.ScaleAroundPoint(scale,  scale,  scale, new Vector3(center.dje_zTB2J43P4_ejd, center.dje_z2TBKPFUF_ejd, 0f));
 					model.RefreshBoxes();
 					model.ScheduleUpdate();
-					model.__n876dfb36c4e770fb887ae07e(0u);
+					model.Deselect(0u);
 				}
 			}
 			Profiler.RunOnUiThread(delegate

@@ -486,7 +486,7 @@ internal sealed class ResinFile : ExporterBase
         ((LayeredImageData)Slices[index]).Serialize(output, this);
     }
 
-    protected override void __n80a379baee49ee7f5bb52471(System.IO.Stream stream)
+    protected override void WriteFooter(System.IO.Stream stream)
     {
         stream.Flush();
         output = null;

@@ -633,7 +633,7 @@ internal static partial class SceneState
         foreach (ObjectGroup f in GetSliceableParts(true).Concat(GetWindowParts()))
         {
             var icon = DrawingHelpers.CreateShapeIcon(f.GetAllMeshes().First().GetColor(), 15, 15, false);
-            items.Add(new LayerPreview(f.Label, f.__n34a5ee6d5d5298c7a2f55658(), f.GetInkjetHeight(), icon));
+            items.Add(new LayerPreview(f.Label, f.ComputeVolume(), f.GetInkjetHeight(), icon));
         }
 
         foreach (FLinkedCopy c in GetSliceableLinkedCopies())
@@ -1226,7 +1226,7 @@ internal static partial class SceneState
     {
         foreach (ObjectGroup part in stlObjects)
         {
-            part.__n0d77eebadd43114df3d5c2d6();
+            part.OnObjectsChanged();
         }
         foreach (FLinkedCopy copy in linkedCopies)
         {

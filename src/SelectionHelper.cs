@@ -60,7 +60,7 @@ internal sealed class SelectionHelper
             SceneState.stlObjects
                 .Where(item => item.GetAlignment() == DisplayLayer.Default && item.IsShown)
                 .First()
-                .__n8fae29cc7ed3650fd0ad1d80(0);
+                .Select(0);
 
             MessageBus.GetInstance().Publish(
                 new OptionFlags(
@@ -140,7 +140,7 @@ internal sealed class SelectionHelper
                         item.GetAlignment() == DisplayLayer.Default &&
                         item.IsShown))
             {
-                stl.__n8fae29cc7ed3650fd0ad1d80(0);
+                stl.Select(0);
             }
 
             MessageBus.GetInstance().Publish(

@@ -24,7 +24,7 @@ internal sealed class SelectionTracker
                 return;
             }
         }
-        ObjectGroup objectGroup = SceneState.stlObjects.FirstOrDefault((ObjectGroup l) => l.__n86f5592c2fc01f94c2e19102(index));
+        ObjectGroup objectGroup = SceneState.stlObjects.FirstOrDefault((ObjectGroup l) => l.OwnsIndex(index));
         if (objectGroup != null)
         {
             FlagRange item2 = new FlagRange(objectGroup);

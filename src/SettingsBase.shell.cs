@@ -10,6 +10,4 @@ internal partial class SettingsBase
 	public bool TryValidate(params string[] args) => Parse(args);
 
 	public string WriteProperties() => GetUsage();
-
-	public bool __ndaa998afc9fc027477681189(params string[] args) => Parse(args);
 }

@@ -370,7 +370,7 @@ internal sealed class ShrinkageCalibrationPage : PersistentControl
             Vector33 pivot = activeObject.GetPrimaryBounds().GetCenter();
             pivot.dje_zQ2HGKRSG_ejd = activeObject.GetAngle();
             Matrix42.CreateScale(scaleDeltaX, scaleDeltaY, scaleDeltaZ, pivot);
-            activeObject.__n5075b1cc32c6b865ae3d539f(scaleDeltaX, scaleDeltaY, scaleDeltaZ, pivot);
+            activeObject.ScaleAbout(scaleDeltaX, scaleDeltaY, scaleDeltaZ, pivot);
         }
         SceneState.BatchUpdateActive = false;
         SceneState.ApplyMoveGroup(false);

@@ -55,7 +55,7 @@ internal sealed class SliceLayer : BindingBase, IControlHandle
     /// Removes this exact array from every thickness bucket, not only the bucket for this layer's
     /// thickness. An equal but separate array is left in place.
     /// </summary>
-    public void __n6699959ffabbf6f7c2845efa()
+    public void Apply()
     {
         CurveGroup curveGroup = (CurveGroup)this.GetObject().GetMeshList().First<Mesh>();
         foreach (KeyValuePair<float, List<Vector2[]>> keyValuePair in curveGroup.GetLayers())
@@ -67,7 +67,7 @@ internal sealed class SliceLayer : BindingBase, IControlHandle
         }
         // Both calls run after the edit so the curve group rebuilds from the changed buckets.
         curveGroup.ComputeBounds();
-        curveGroup.__nb85e59ef2e548816d70e1889();
+        curveGroup.Finish();
     }
 
     /// <summary>
@@ -81,7 +81,7 @@ internal sealed class SliceLayer : BindingBase, IControlHandle
         List<Vector2[]> list = dictionary[this.GetThickness()];
         list.Add(this.GetFaces());
         curveGroup.ComputeBounds();
-        curveGroup.__nb85e59ef2e548816d70e1889();
+        curveGroup.Finish();
     }
 
     /// <summary>
@@ -89,14 +89,14 @@ internal sealed class SliceLayer : BindingBase, IControlHandle
     /// </summary>
     public void Pause()
     {
-        this.__n6699959ffabbf6f7c2845efa();
+        this.Apply();
     }
 
-    public string __n49b6bb8ce25f6bb78b0eace3()
+    public string GetTitle()
     {
         return ResourceStrings.GetString(1582525428) + this.GetObject().ModelName;
     }
 
-    public void Start() => __n6699959ffabbf6f7c2845efa();
-    public string? Title() => __n49b6bb8ce25f6bb78b0eace3();
+    public void Start() => Apply();
+    public string? Title() => GetTitle();
 }

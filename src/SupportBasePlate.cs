@@ -178,7 +178,7 @@ internal sealed class SupportBasePlate : ChildItem, IModelProvider
             var baseplate = (SupportBasePlate)this.GetModel().GetChildren().FirstOrDefault((ChildItem g) => g is SupportBasePlate);
             this.GetModel().GetChildren().Remove(baseplate);
 
-            this.GetModel().__nc0778b57ed31562f0fe03bac();
+            this.GetModel().RefreshBoxes();
             boundingBoxOfSelected = this.GetModel().GetSecondaryBox();
 
             this.GetModel().GetChildren().Add(baseplate);

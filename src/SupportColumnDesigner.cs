@@ -291,7 +291,7 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 	protected override void OnLoaded()
 	{
 		base.OnLoaded();
-		featureSelector.__na89a02f3dcaaf4bffe019556((sender, e) =>
+		featureSelector.AddPageChangedHandler((sender, e) =>
 		{
 			if (AppSettings.HasCustomTool())
 			{
@@ -1256,7 +1256,7 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 			AppHost.GetErrorLogger().__n05bf27b6f58461e8ff7dc360(ResourceStrings2.mij());
 			return;
 		}
-		ApplyOrientation(model, tiltInput.Ratio(), turnInput.Ratio(), heightInput.Ratio(), flipSideChoice.__n3bf5c5d0d1d5f91f995b4f37() == 0, pitchAxisChoice.__n3bf5c5d0d1d5f91f995b4f37() == 0);
+		ApplyOrientation(model, tiltInput.Ratio(), turnInput.Ratio(), heightInput.Ratio(), flipSideChoice.GetChosenIndex() == 0, pitchAxisChoice.GetChosenIndex() == 0);
 		orientButton.IsActive(false);
 		undoOrientButton.IsActive(true);
 	}

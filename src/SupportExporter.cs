@@ -134,9 +134,9 @@ internal sealed class SupportExporter : BackgroundTask, IComputeJob, IDisposable
 						// A duplicate gets its own Id, which is added to list so the export below
 						// also nests it beside the originals.
 						RenderContext d = job.Model.Clone();
-						d.__n5fed9fd59f0762e0596840d2(0U);
+						d.SetSelectionMask(0U);
 						batch.Add(new StlItemHolder(d));
-						d.__n876dfb36c4e770fb887ae07e(0U);
+						d.Deselect(0U);
 						list.Add(d.Id);
 					}
 				}

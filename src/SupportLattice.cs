@@ -950,7 +950,7 @@ public sealed partial class SupportLattice : AttachedObjectGroup, ISerializableS
     /// Draw pass. Nothing is drawn while the scene is paused, and geometry is rebuilt only when
     /// marked dirty.
     /// </summary>
-    public override void __n0d77eebadd43114df3d5c2d6()
+    public override void OnObjectsChanged()
     {
         if (SceneState.GetPaused())
         {
@@ -1424,9 +1424,9 @@ public sealed partial class SupportLattice : AttachedObjectGroup, ISerializableS
         }
     }
 
-    public override void __naeab91eb693ca33b8f8adcd0()
+    public override void ClearDisplayOptions()
     {
-        base.__naeab91eb693ca33b8f8adcd0();
+        base.ClearDisplayOptions();
     }
 
     public override List<MeshModel> CreateRenderGroups()

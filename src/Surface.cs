@@ -194,7 +194,7 @@ internal sealed class EdgeFadeEffect : ByteWriterBase
     /// pixels must hold exactly imageWidth * imageHeight bytes, because the final loop indexes mask
     /// with every pixel index.
     /// </summary>
-    public override void __n3c3affa2507a39a0df02728c(byte[] pixels, int layer)
+    public override void ProcessImage(byte[] pixels, int layer)
     {
         if (fadeRadius <= 0)
         {
@@ -401,7 +401,7 @@ internal sealed class EdgeFadeEffect : ByteWriterBase
 
         byte[] pixels = DrawingHelpers.GetPixelBytes(bitmap, false);
         // Layer 10000 passes the skipLayers check for any skipLayers below that value.
-        __n3c3affa2507a39a0df02728c(pixels, 10000);
+        ProcessImage(pixels, 10000);
         return DrawingHelpers.CreateBitmapFromPixels(pixels, imageWidth, imageHeight, new System.Nullable<SkiaSharp.SKColorType>(SkiaSharp.SKColorType.Gray8));
     }
 

@@ -69,7 +69,7 @@ internal sealed class TextLabel2 : LayoutItem
     /// <summary>
     /// The bitmap is rebuilt lazily when IsDirty is set.
     /// </summary>
-    public override void __n0d77eebadd43114df3d5c2d6()
+    public override void DrawContent()
     {
         if (IsDirty)
         {

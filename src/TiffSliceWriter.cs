@@ -167,7 +167,7 @@ internal sealed class TiffSliceWriter : SliceBase
         // FileMode.Create overwrites any existing file with the same name.
         using (FileStream fs = new FileStream(Path + FileSystemHelper.GetSeparator() + layer.Filename, FileMode.Create))
         {
-            layer.__n07fcd0029c2e61bb96bab5c8(fs, this);
+            layer.WriteLayer(fs, this);
         }
     }
 
@@ -181,7 +181,7 @@ internal sealed class TiffSliceWriter : SliceBase
             // A parsed layer always starts with index 0, Z position 0 and thickness 0, and keeps
             // layerFile as its file name.
             DlpLayer newVectorLayer = new DlpLayer(0, 0f, 0f, layerFile);
-            newVectorLayer.__n57e1e90eba5a6b3df5388857(stream, this);
+            newVectorLayer.ReadLayer(stream, this);
             Slices.Add(newVectorLayer);
             return true;
         }

@@ -174,7 +174,7 @@ internal sealed class ToggleSwitch : LayoutItem
         this.IsDirty = false;
     }
 
-    public override void __n0d77eebadd43114df3d5c2d6()
+    public override void DrawContent()
     {
         if(this.IsDirty)
         {

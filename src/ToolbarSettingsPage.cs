@@ -204,7 +204,7 @@ internal sealed partial class ToolbarSettingsPage : TreeCommandBase
                 fRootChildren.Add(fTreeItem);
             }
             
-            commandTree.__nbeadd3393989009197ab40b1(fRootChildren);
+            commandTree.ReplaceItems(fRootChildren);
     }
     private void OnToolbarSelected(object _, EventArgs __)
     {

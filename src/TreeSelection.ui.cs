@@ -5,8 +5,8 @@ using FTreeListObjects;
 internal static class TreeSelectionUiNames
 {
     /// <summary>Replaces the tree's items.</summary>
-    public static void __nbeadd3393989009197ab40b1(this ITreeSelection tree, ObservableCollection<FTreeItem> items) => tree.SetItems(items);
+    public static void ReplaceItems(this ITreeSelection tree, ObservableCollection<FTreeItem> items) => tree.SetItems(items);
 
     /// <summary>The tree's items.</summary>
-    public static ObservableCollection<FTreeItem> __ndda6ac0e8286eac743a396ab(this ITreeSelection tree) => tree.GetItems();
+    public static ObservableCollection<FTreeItem> GetTreeItems(this ITreeSelection tree) => tree.GetItems();
 }

@@ -190,7 +190,7 @@ internal sealed class WorkFlowEditorPage : TreeCommandBase {
 
             items.Add(groupItem);
         }
-        commandsTree.__nbeadd3393989009197ab40b1(items);
+        commandsTree.ReplaceItems(items);
     }
 
     /// <summary>
@@ -203,7 +203,7 @@ internal sealed class WorkFlowEditorPage : TreeCommandBase {
         // With no workflows the tree is emptied, while the checkbox and name label keep whatever
         // they showed before.
         if (workFlows.Count == 0) {
-            stepsTree.__nbeadd3393989009197ab40b1(new ObservableCollection<FTreeItem>());
+            stepsTree.ReplaceItems(new ObservableCollection<FTreeItem>());
 
             return;
         }
@@ -237,7 +237,7 @@ internal sealed class WorkFlowEditorPage : TreeCommandBase {
         }
         loadAtStartupCheckBox.SetBoxChecked(workFlow.LoadAtStartup);
         workFlowNameLabel.__na9ba556802f51c7107983559(workFlow.Name);
-        stepsTree.__nbeadd3393989009197ab40b1(items);
+        stepsTree.ReplaceItems(items);
         isLoading = false;
     }
 
@@ -535,7 +535,7 @@ internal sealed class WorkFlowEditorPage : TreeCommandBase {
 
         // If nothing or a command is selected, the command goes into the first item of the steps
         // tree. A selected step is used instead.
-        FTreeItem target = stepsTree.__ndda6ac0e8286eac743a396ab()[0];
+        FTreeItem target = stepsTree.GetTreeItems()[0];
         if (stepsTree.GetSelected() != null && stepsTree.GetSelected().FTag.Equals(EncodedStringTable.LookupString(-2032609482))) {
             target = stepsTree.GetSelected();
         }

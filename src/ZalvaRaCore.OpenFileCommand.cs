@@ -61,12 +61,12 @@ internal sealed class OpenFileCommand : CommandBase
       if (!dialog.__na237b08343d77cf55d1a1ba0(AppHost.ModelFileFilters(), true, true, a ? ResourceStrings2.lno() : ResourceStrings2.mes(), AppSettings.GetSettings().OpenDialogFilterIndex))
         return;
       // Saves the chosen filter index so the next dialog starts on it.
-      AppSettings.GetSettings().OpenDialogFilterIndex = dialog.__nd699319c777848b4bac13c2d();
+      AppSettings.GetSettings().OpenDialogFilterIndex = dialog.GetChosenFilterIndex();
       // The workspace is cleared only when replacing work and at least one file was chosen. It is
       // cleared before any file loads.
-      if (!a && dialog.__n4ae1e1a3da472931d6f69e37().Length != 0)
+      if (!a && dialog.GetChosenFiles().Length != 0)
         FileWorkflow.ResetWorkspace();
-      string[] files = dialog.__n4ae1e1a3da472931d6f69e37();
+      string[] files = dialog.GetChosenFiles();
       // While afjg is set, paths without afji open first and paths with it open after. The a and d
       // flags are not passed on here. Clearing afjg afterwards limits this ordering to a single
       // open.

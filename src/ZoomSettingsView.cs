@@ -54,19 +54,19 @@ internal sealed class ZoomSettingsView : PanelBase
     private void OnZoomSelected(object sender, EventArgs e)
     {
         // Enables the custom field only while the last entry is selected.
-        customZoom.SetActive(zoomSelector.__n1f2b120265942db3a7518696() == zoomLevels.Count - 1);
+        customZoom.SetActive(zoomSelector.GetChosenIndex() == zoomLevels.Count - 1);
         AppHost.lpj.FitPerspectiveCamera(GetZoom());
     }
 
     private int GetZoom()
     {
-        if (zoomSelector.__n1f2b120265942db3a7518696() == zoomLevels.Count - 1)
+        if (zoomSelector.GetChosenIndex() == zoomLevels.Count - 1)
         {
             // The custom value is truncated, e.g. 150.7 becomes 150.
             return (int)customZoom.GetWidth();
         }
         // Otherwise the level comes straight from the list, e.g. index 2 gives 100.
-        return zoomLevels[zoomSelector.__n1f2b120265942db3a7518696()];
+        return zoomLevels[zoomSelector.GetChosenIndex()];
     }
 
     protected override void OnEnter(object sender, EventArgs e)

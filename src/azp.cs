@@ -98,7 +98,7 @@ internal sealed class OrientToFaceTool : ElementBase2
         // call; keep that pairing when adding steps.
         SceneState.BatchUpdateActive = true;
         // The picked point is passed with the downward direction (0, 0, -1).
-        target.__nbd44493068ca4b57b6e38ff6(point, new Vector33(0f, 0f, -1f), target.GetPrimaryBounds().GetCenter());
+        target.RotateToDirection(point, new Vector33(0f, 0f, -1f), target.GetPrimaryBounds().GetCenter());
         SceneState.BatchUpdateActive = false;
         SceneState.ApplyMoveGroup(false);
         SceneState.BatchUpdateActive = true;

@@ -43,7 +43,7 @@ internal sealed partial class BasicMeshHoleSupport : AttachedObjectGroup, ISeria
     /// Unlike InkjetSupport, the primary and secondary display flags are switched back on after
     /// everything is cleared.
     /// </summary>
-    public override void __naeab91eb693ca33b8f8adcd0()
+    public override void ClearDisplayOptions()
     {
         foreach (MeshModel model in GetAllMeshes())
         {

@@ -170,7 +170,7 @@ internal sealed class NestingPanel : PersistentControl
         // Only the total count spreads out into the grid. Every grid field and the mode selector
         // feed back through OnGridChanged instead.
         copyCount.AddChanged(OnCopyCountChanged);
-        modeSelector.__nf9c1d290eb997857c4a07b28(OnGridChanged);
+        modeSelector.SubscribeSelectionChanged(OnGridChanged);
         countX.AddChanged(OnGridChanged);
         countY.AddChanged(OnGridChanged);
         countZ.AddChanged(OnGridChanged);
@@ -256,7 +256,7 @@ internal sealed class NestingPanel : PersistentControl
         __nde7341ae0c3713d7dcde9b00(SceneState.CountSelectionSize() > 0);
         // This must follow the call above, which activates gridGroup whenever anything is
         // selected. Only mode index 1 leaves the grid group active.
-        gridGroup.SetActive(modeSelector.__n1f2b120265942db3a7518696() == 1);
+        gridGroup.SetActive(modeSelector.GetChosenIndex() == 1);
         UpdatePreview();
         isCollapsed = false;
         MessageBus.GetInstance().Publish(new OptionFlags());

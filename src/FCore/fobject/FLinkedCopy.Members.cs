@@ -24,9 +24,8 @@ public sealed partial class FLinkedCopy
   public GumballFlags GumballHandles { get => GumballState; set => GumballState = value; }
   public BoundingBox GetBounds(Boolean secondary) => GetBoundingShape(secondary);
 
-  public void __nd231c1e674d7a8d4d6a97607(Vector3 offset) => TranslateBy(offset);
-  public void __nd231c1e674d7a8d4d6a97607(Single x, Single y, Single z) => Translate(x, y, z);
-  public void __n7b1392a53dcb3e67b00c92d1(UInt32 oldId) => OnDeselected(oldId);
+  public void MoveBy(Vector3 offset) => TranslateBy(offset);
+  public void DeselectByPickId(UInt32 oldId) => OnDeselected(oldId);
 
   public void SetScale(Single value) => SetWeight(value);
   public Boolean ResolveSourceModel() => EnsureLinkedObject();
@@ -36,7 +35,6 @@ public sealed partial class FLinkedCopy
   public Boolean OwnsIndex(UInt32 index) => MatchesPenIndex(index);
   public void Reset() => Render();
   public void AppendDescription(List<String> lines) => AppendInfo(lines);
-  public Vector3 __nafba07bd32e277b56eec890f() => GetAverageSize();
 
   /// <summary>The pick id is this copy's own id.</summary>
   public Boolean MatchesLayerIndex(UInt32 id) => MatchesPenIndex(id);

@@ -52,7 +52,7 @@ namespace FCore.objects
         public bool IsHighlighted { get; set; }
 
         /// <summary>Moves the model by an offset.</summary>
-        public void __nd231c1e674d7a8d4d6a97607(Vector3 offset) => TranslateBy(offset);
+        public void MoveBy(Vector3 offset) => TranslateBy(offset);
 
         public BoundingBox GetBoundingBox() => GetSecondaryBox();
 
@@ -119,19 +119,6 @@ namespace FCore.objects
 
         public bool Enabled => Visible;
 
-        // Base-object names the callers use on models, as ChildItem.Members gives them.
-        public List<Mesh> __na64aab93d5907b41fe034df2() => GetMeshList();
-
-        public Vector3 __nafba07bd32e277b56eec890f() => GetAverageSize();
-
-        public void __n5fed9fd59f0762e0596840d2(uint mask) => SetSelectionMask(mask);
-
-        public Vector3 __nd2cc6788cdd1c840d1cf075c(float x, float y, float z, Vector3 pivot) => Transform(x, y, z, pivot);
-
-        public void __n8d72accd4a86098a7b465d93(Matrix4 matrix, bool inLocalSpace) => ApplyMatrix(matrix, inLocalSpace);
-
-        public void __n645155cbbbef783e24280429(float margin, bool recenter, int copies, bool useSecondaryBox) => FitToView(margin, recenter, copies, useSecondaryBox);
-
         /// <summary>Vertices of the model's own meshes (PlyExporter adds the children's itself).</summary>
         public int GetVertexCount() => GetMeshList().Sum(mesh => mesh.GetVertexCount());
 
@@ -182,13 +169,7 @@ namespace FCore.objects
         public void RotateToDirection(Vector3 source, Vector3 target, Vector3 center) => ApplyTransform(source, target, center);
 
         /// <summary>The pick id belongs to one of the model's meshes (HighlightCollection, PickTypes).</summary>
-        public bool __n3b66cbc05b995a6a1ce1eb6f(uint id) => ContainsMask(id);
-
-        /// <summary>Computes both boxes again (callers run it when the primary box is missing, or before reading the secondary box).</summary>
-        public void __nc0778b57ed31562f0fe03bac() => RefreshBoxes();
-
-        /// <summary>Moves the stored boxes along with meshes that were just moved (ModelImporter).</summary>
-        public void __n767b579aae92bf2c4ac1688f(Matrix4 transform) => ApplyTransformToBoxes(transform);
+        public bool ContainsPickId(uint id) => ContainsMask(id);
 
         /// <summary>A mesh of the model holds the hit id (SupportTool then asks FindHandleById for it).</summary>
         public bool HasLayer(uint id) => ContainsMask(id);
