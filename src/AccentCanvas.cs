@@ -3,7 +3,7 @@
 /// </summary>
 internal sealed class AccentCanvas : CanvasBase
 {
-	protected override void __n48766b38cd5f3c43dec8519c()
+	protected override void DrawCanvas()
 	{
 		this.DrawNumber(6, ThemeConfig.GetAccentFillColor());
 	}

@@ -96,7 +96,7 @@ internal sealed class AlignFaceCommand : CommandBase
         }
         float lastPosition = 0;
         bool found = false;
-        var Heights = AppSettings.GetSliceEngine().__n3d4390fdf88c27b834984009();
+        var Heights = AppSettings.GetSliceEngine().GetLayers();
         if (normal.Height > 0)
             for (int i = 0; i < Heights.Count; i++)
             {

@@ -206,7 +206,7 @@ sealed internal class AlignFacesCommand : CommandBase
 }
 sealed internal class AlignFacesIcon : CanvasBase
 {
-    protected override void __n48766b38cd5f3c43dec8519c()
+    protected override void DrawCanvas()
     {
         DrawDot(new SKPoint(0.5f, 0.5f), 0.9f, ThemeConfig.GetAccentFillColor(), false);
         DrawArc(ForegroundColor(), 0.05f, 0.05f, 0.9f, 0.9f, 110, 320, OutlineStrokeWidth);
@@ -478,7 +478,7 @@ sealed internal class ToolbarCustomizer : ChartViewBase
         public IImageToggle panel;
         internal bool MatchesName(IProfileItem a)
         {
-            return a.GetCommandId().Equals(panel.__n7848b5665fa9d19dcea27d48().ToString());
+            return a.GetCommandId().Equals(panel.GetGroupKey().ToString());
         }
     }
 }

@@ -490,7 +490,7 @@ internal sealed class IntSettingItem : Expression
         return GetSource() + " - " + Format("0", CultureInfo.InvariantCulture) + " " + GetLabel() + EncodedStringTable.LookupString(-2032504274);
     }
 
-    public override void __nabcc867ce9e89701c6444bc1(List<string> ids, List<double> vals)
+    public override void AddVariables(List<string> ids, List<double> vals)
     {
         ids.Add(GetSource());
         vals.Add(GetValue());

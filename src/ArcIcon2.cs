@@ -2,7 +2,7 @@ using SkiaSharp;
 
 internal sealed class ArcIcon2 : CanvasBase
 {
-    protected override void __n48766b38cd5f3c43dec8519c()
+    protected override void DrawCanvas()
     {
         // A 270-degree arc from the top leaves a quarter gap. The triangle sits at the gap and
         // deliberately reaches past the left edge (x=-0.1).

@@ -7,7 +7,7 @@ internal sealed class ArcMarkersSample : CanvasBase
     /// <summary>
     /// Coordinates are fractions of the canvas, so the drawing scales with the icon size.
     /// </summary>
-    protected override void __n48766b38cd5f3c43dec8519c()
+    protected override void DrawCanvas()
     {
         float markerSize = 0.25f;
         // The arc spans 0 to 180 degrees inside the 0.1 to 0.9 box.

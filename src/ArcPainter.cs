@@ -3,7 +3,7 @@ using SkiaSharp;
 
 internal sealed class ArcPainter : CanvasBase
 {
-	protected override void __n48766b38cd5f3c43dec8519c()
+	protected override void DrawCanvas()
 	{
 		// A 360-degree sweep closes the arc into a full ring.
 		DrawArc(ThemeConfig.GetAccentColor(), 0.3f, 0.1f, 0.4f, 0.8f, 0f, 360f, 2f);

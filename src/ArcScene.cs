@@ -3,7 +3,7 @@ using SkiaSharp;
 
 internal sealed class ArcScene : CanvasBase
 {
-    protected override void __n48766b38cd5f3c43dec8519c()
+    protected override void DrawCanvas()
     {
         // Points and lengths are fractions of the canvas, so 0.5, 0.5 is its centre.
         DrawRing(new SKPoint(0.5f, 0.5f), 0.8f, ForegroundColor(), 2.0f);

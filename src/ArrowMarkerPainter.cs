@@ -3,7 +3,7 @@ using SkiaSharp;
 
 internal sealed class ArrowMarkerPainter : CanvasBase
 {
-	protected override void __n48766b38cd5f3c43dec8519c()
+	protected override void DrawCanvas()
 	{
 		// Two uprights joined by a bar at y 0.45 form an open bracket.
 		DrawLine(0.05f, 0.45f, 0.05f, 0.95f, ForegroundColor(), 2f);

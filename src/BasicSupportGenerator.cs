@@ -3,7 +3,7 @@
 /// </summary>
 internal sealed class BasicSupportGenerator : CanvasBase
 {
-    protected override void __n48766b38cd5f3c43dec8519c()
+    protected override void DrawCanvas()
     {
         DrawLine(0.5f, 0.3f, 0.5f, 1f, ThemeConfig.GetBorderFillColor(), 3.0f);
         DrawRectangle(0.1f, 0f, 0.8f, 0.4f, ThemeConfig.GetAccentFillColor(), false, 1.0f);

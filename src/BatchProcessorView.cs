@@ -35,6 +35,6 @@ internal sealed class BatchProcessorView : CommandBase
 
         new NestingJobPage(AppStartup.dialogFactory.CreateOwner(ResourceStrings.GetString(1582490024), true)).IsOpen();
 
-        EventBus.Instance().__nc98f44f092d2321d17a2adb1<ChangedMessage>(new ChangedMessage());
+        EventBus.Instance().Send<ChangedMessage>(new ChangedMessage());
     }
 }

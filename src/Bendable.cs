@@ -521,7 +521,7 @@ internal partial class Bendable : ChildItem, IModelProvider
     /// drawn through their mesh, and so is any node that touches one. ReleaseResources mirrors
     /// these branches, so the two methods must change together.
     /// </summary>
-    public override void __n3834b1840bbaf66500118dee()
+    public override void RenderItem()
     {
         if (AppSettings.Selection == SelectionMode.Default)
         {

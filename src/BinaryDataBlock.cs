@@ -18,7 +18,7 @@ internal sealed class BinaryDataBlock:RasterLayer {
   }
 
 
-  public override void __n4b141bfbf220d0f8babc0578(System.IO.Stream stream,ElementContext context) {
+  public override void ReadRecord(System.IO.Stream stream,ElementContext context) {
     var reader = new System.IO.BinaryReader(stream);
     BaseHeight = reader.ReadSingle();
     TopOffset = reader.ReadSingle();
@@ -67,7 +67,7 @@ internal sealed class BinaryDataBlock:RasterLayer {
   }
 
 
-  public override void __n3c4c415c721bcf92795abbe7(byte[] data,ElementContext context) {
+  public override void EncodePixels(byte[] data,ElementContext context) {
     var file = (LayerImageFile)context;
     // For example, layer 3 with a LayerHeight of 0.05 gives 0.15.
     BaseHeight = SliceIndex * file.LayerHeight;

@@ -27,7 +27,7 @@ internal sealed class BitmapSlice : RasterLayer
     /// <summary>
     /// Reads one 32-byte layer table entry (4+4+4×4+8 bytes), then the layer data it points to.
     /// </summary>
-    public override void __n4b141bfbf220d0f8babc0578(Stream stream, ElementContext context)
+    public override void ReadRecord(Stream stream, ElementContext context)
     {
         var fileHeader = (SlicerFileHeader)context;
         var reader = new BinaryReader(stream);

@@ -29,7 +29,7 @@ internal sealed class BoolParameter : Expression
         return this.IsEnabled().ToString();
     }
 
-    public override void __nabcc867ce9e89701c6444bc1(List<string> names, List<double> values)
+    public override void AddVariables(List<string> names, List<double> values)
     {
         names.Add(this.GetSource());
         // Adds the value as 1 or 0, so numeric evaluation can use the flag.

@@ -41,7 +41,7 @@ internal sealed class BoundingBoxPanel : PersistentControl
 			frameSettings.SetValues(new float[] { 100f });
 			frameSettings.ApplyValues(new object[] { sideSelector });
 			frameSettings.ApplyValues(new object[] { pixelMultipleBox });
-			titleLabel.__nb02293a91ce4f031a1c8050a(frameSettings);
+			titleLabel.SetGroupContent(frameSettings);
 			Owner.AddItems(new IPersistable[] { titleLabel, tableLayout });
 		}
 
@@ -91,7 +91,7 @@ internal sealed class BoundingBoxPanel : PersistentControl
 				return;
 			isCollapsed = true;
 			int selectionSize = SceneState.CountSelectionSize();
-			__nde7341ae0c3713d7dcde9b00(selectionSize > 0);
+			SetSecondaryEnabled(selectionSize > 0);
 			AppStartup.GetMainWindow().SceneView.ClearPreviewLayers(true);
 			foreach (ObjectGroup part in SceneState.GetSelectionForEdit())
 			{
@@ -140,9 +140,9 @@ internal sealed class BoundingBoxPanel : PersistentControl
 			AppStartup.GetMainWindow().SceneView.ClearPreviewLayers(true);
 		}
 
-		protected override void __nde7341ae0c3713d7dcde9b00(bool enabled)
+		protected override void SetSecondaryEnabled(bool enabled)
 		{
-			base.__nde7341ae0c3713d7dcde9b00(enabled);
+			base.SetSecondaryEnabled(enabled);
 			// Both inputs stay active whatever enabled is, so they can be changed with nothing
 			// selected.
 			sideSelector.SetActive(true);

@@ -2,7 +2,7 @@ using SkiaSharp;
 
 sealed class BracketIcon : CanvasBase
 {
-    protected override void __n48766b38cd5f3c43dec8519c()
+    protected override void DrawCanvas()
     {
         // Page outline with the top-right corner cut off; the two lines draw the fold.
         SKPoint[] outline = new SKPoint[]

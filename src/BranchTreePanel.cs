@@ -44,8 +44,8 @@ internal sealed class BranchTreePanel : SettingsPanelBase
 		countXInput.Ratio((int)(bounds.Size().dje_zTB2J43P4_ejd / heightInput.Ratio()) + 2);
 		countYInput.Ratio((int)(bounds.Size().dje_z2TBKPFUF_ejd / heightInput.Ratio()) + 2);
 		angleInput.Ratio(AppSettings.GetOverhangAngle() + 5f);
-		EventBus.Instance().__n2066bdb2a995c9822da51d28<amt>(OnPrinterChanged, GetInstanceId());
-		__n78dd573e308160cefd5fb3a9();
+		EventBus.Instance().AddSubscription<amt>(OnPrinterChanged, GetInstanceId());
+		RefreshPanel();
 	}
 
 	protected override void BuildControls()
@@ -88,7 +88,7 @@ internal sealed class BranchTreePanel : SettingsPanelBase
 
 	private void OnInputChanged(object sender, System.EventArgs e)
 	{
-		__n78dd573e308160cefd5fb3a9();
+		RefreshPanel();
 	}
 
 	/// <summary>
@@ -98,7 +98,7 @@ internal sealed class BranchTreePanel : SettingsPanelBase
 	{
 		heightInput.Ratio(AppSettings.GetSelectedMachine().SizeZ / 2f);
 		angleInput.Ratio(AppSettings.GetOverhangAngle() + 5f);
-		__n78dd573e308160cefd5fb3a9();
+		RefreshPanel();
 	}
 
 	/// <summary>
@@ -135,14 +135,14 @@ internal sealed class BranchTreePanel : SettingsPanelBase
 
 	private void OnChanged(ChangedEventArgs args)
 	{
-		__n78dd573e308160cefd5fb3a9();
+		RefreshPanel();
 	}
 
 	/// <summary>
 	/// ampa stays true for the whole rebuild. Old test warnings are cleared first so BuildMesh can
 	/// raise a fresh one.
 	/// </summary>
-	protected override void __n78dd573e308160cefd5fb3a9()
+	protected override void RefreshPanel()
 	{
 		IsFillingControls = true;
 		ClearValidation();
@@ -150,7 +150,7 @@ internal sealed class BranchTreePanel : SettingsPanelBase
 		FaceMesh mesh = BuildMesh(false);
 		AppHost.ajpy().pdd.aafr(mesh);
 		IsFillingControls = false;
-		EventBus.Instance().__nc98f44f092d2321d17a2adb1(new ChangedMessage());
+		EventBus.Instance().Send(new ChangedMessage());
 	}
 
 	/// <summary>
@@ -162,7 +162,7 @@ internal sealed class BranchTreePanel : SettingsPanelBase
 		base.Dispose();
 		ClearValidation();
 		AppHost.ajpy().pdd.aagf(value: true);
-		EventBus.Instance().__nc98f44f092d2321d17a2adb1(new ChangedMessage());
+		EventBus.Instance().Send(new ChangedMessage());
 	}
 
 	private void ClearValidation()

@@ -149,7 +149,7 @@ internal partial class CanvasBase
 	}
 	protected virtual void OnDraw()
 	{
-		__n48766b38cd5f3c43dec8519c();
+		DrawCanvas();
 		Draw();
 		Render();
 		DrawContent();
@@ -174,7 +174,7 @@ internal partial class CanvasBase
 		createView();
 	}
 	// The drawing step under the other names the subclasses override; each subclass overrides one.
-	protected virtual void __n48766b38cd5f3c43dec8519c()
+	protected virtual void DrawCanvas()
 	{
 	}
 	protected virtual void Draw()

@@ -3,7 +3,7 @@ using SkiaSharp;
 #nullable disable
 internal sealed class CheckerboardSample : CanvasBase
 {
-  protected override void __n48766b38cd5f3c43dec8519c()
+  protected override void DrawCanvas()
   {
     // Four by four grid; each cell is 0.25 of the canvas, so column 2 starts at x 0.5.
     for (int column = 0; column < 4; ++column)

@@ -10,7 +10,6 @@ public partial class ChildItem
 {
     /// <summary>The meshes this item draws and exports (its live child list).</summary>
     public List<Mesh> GetMeshes() => GetChildren();
-    public List<Mesh> __na64aab93d5907b41fe034df2() => GetChildren();
     public List<Mesh> GetSupportMeshes() => GetChildren();
 
     /// <summary>The item's name.</summary>
@@ -56,31 +55,26 @@ public partial class ChildItem
 
     /// <summary>Total triangle count of the item's meshes.</summary>
     public int GetTriangleCount() => GetChildren().Sum(mesh => mesh.CountTriangles());
-
-    /// <summary>Centre of the item (the average of its meshes' centres; see GetAverageSize).</summary>
-    public Vector3 __nafba07bd32e277b56eec890f() => GetAverageSize();
-
-    public void __n5fed9fd59f0762e0596840d2(uint mask) => SetSelectionMask(mask);
-    public void __nd231c1e674d7a8d4d6a97607(Vector3 offset) => TranslateBy(offset);
-    public Vector3 __nd2cc6788cdd1c840d1cf075c(float x, float y, float z, Vector3 origin) { Transform(x, y, z, origin); return origin; }
+    public void ShiftBy(Vector3 offset) => TranslateBy(offset);
+    public Vector3 ScaleAbout(float x, float y, float z, Vector3 origin) { Transform(x, y, z, origin); return origin; }
 
     /// <summary>
     /// Draws the item; by default each of its meshes. Items that draw their own parts override it.
     /// <see cref="EditableObject.Render"/> comes here.
     /// </summary>
-    public virtual void __n3834b1840bbaf66500118dee() => base.Render();
-    public override void Render() => __n3834b1840bbaf66500118dee();
+    public virtual void RenderItem() => base.Render();
+    public override void Render() => RenderItem();
 
     /// <summary>
     /// Rotates the item by the given angles about <paramref name="origin"/>; items with their own
     /// parts override it. <see cref="EditableObject.ApplyTransform(float, float, float, Vector3)"/> comes here.
     /// </summary>
-    public virtual void __na614ba209cdea206692f8977(float x, float y, float z, Vector3 origin) => base.ApplyTransform(x, y, z, origin);
-    public override void ApplyTransform(float x, float y, float z, Vector3 origin) => __na614ba209cdea206692f8977(x, y, z, origin);
+    public virtual void ApplyItemTransform(float x, float y, float z, Vector3 origin) => base.ApplyTransform(x, y, z, origin);
+    public override void ApplyTransform(float x, float y, float z, Vector3 origin) => ApplyItemTransform(x, y, z, origin);
 
     /// <summary>Aligns the item by the three vectors; <see cref="EditableObject.ApplyTransform(Vector3, Vector3, Vector3)"/> comes here.</summary>
-    public virtual void __na614ba209cdea206692f8977(Vector3 first, Vector3 second, Vector3 third) => base.ApplyTransform(first, second, third);
-    public override void ApplyTransform(Vector3 first, Vector3 second, Vector3 third) => __na614ba209cdea206692f8977(first, second, third);
+    public virtual void ApplyItemTransform(Vector3 first, Vector3 second, Vector3 third) => base.ApplyTransform(first, second, third);
+    public override void ApplyTransform(Vector3 first, Vector3 second, Vector3 third) => ApplyItemTransform(first, second, third);
 
 }
 

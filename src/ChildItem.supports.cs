@@ -23,7 +23,4 @@ public partial class ChildItem
             }
         }
     }
-
-    /// <summary>Drops all meshes of the item (ClearChildren) before they are rebuilt.</summary>
-    public void __na41c499414ba9c9aee938531() => ClearChildren();
 }

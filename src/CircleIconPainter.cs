@@ -3,7 +3,7 @@ using SkiaSharp;
 
 internal sealed class CircleIconPainter : CanvasBase
 {
-    protected sealed override void __n48766b38cd5f3c43dec8519c()
+    protected sealed override void DrawCanvas()
     {
         SKColor color = ForegroundColor();
         // A ring is drawn with a lighter clock hand that points up and another that points to the

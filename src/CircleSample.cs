@@ -3,7 +3,7 @@ using SkiaSharp;
 #nullable disable
 internal sealed class CircleSample : CanvasBase
 {
-  protected override void __n48766b38cd5f3c43dec8519c()
+  protected override void DrawCanvas()
   {
     // Centre of the canvas with size 0.9 in canvas fractions.
     this.DrawDot(new SKPoint(0.5f, 0.5f), 0.9f, ThemeConfig.GetAccentFillColor(), false);

@@ -1,6 +1,6 @@
 internal sealed class ColorBlockPreview : CanvasBase
 {
-	protected override void __n48766b38cd5f3c43dec8519c()
+	protected override void DrawCanvas()
 	{
 		// All three colors derive from the accent fill, with offsets 60 and 30 on the outer
 		// arguments.

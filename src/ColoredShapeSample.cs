@@ -4,7 +4,7 @@ using static System.Linq.Enumerable;
 internal sealed class ColoredShapeSample : CanvasBase
 {
     #region Methods
-    protected override void __n48766b38cd5f3c43dec8519c()
+    protected override void DrawCanvas()
     {
         SKColor shapeColor = SKColors.Red;
         // Red is used so the shape stands out from the accent colour used by the other samples.

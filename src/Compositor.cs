@@ -28,7 +28,7 @@ public static class CompositorExtensions
 
     public static string SelectedPath(this Compositor dialog) => dialog.GetSelectedFolder();
 
-    public static string __n9ebee750723ef7858b4e1409(this Compositor dialog) => dialog.GetSelectedFolder();
+    public static string GetPickedFolder(this Compositor dialog) => dialog.GetSelectedFolder();
 
     public static void SetInitialFolder(this Compositor dialog, string path) => dialog.SetSelectedFolder(path);
 }

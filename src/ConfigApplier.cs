@@ -7,6 +7,6 @@ internal sealed class ConfigApplier
 	public static void ApplyConfiguration(int location, bool transpose, ref Matrix42 matrix)
 	{
 		GlApi api = AppStartup.GetThemeManager();
-		api.__n499c6f794e10ed236eb89229(location, transpose, matrix.Row0X(), matrix.Row0Y(), matrix.Row0Z(), matrix.Row0W(), matrix.Row1X(), matrix.Row1Y(), matrix.Row1Z(), matrix.Row1W(), matrix.Row2X(), matrix.Row2Y(), matrix.Row2Z(), matrix.Row2W(), matrix.Row3X(), matrix.Row3Y(), matrix.Row3Z(), matrix.Row3W());
+		api.SetUniformMatrix4(location, transpose, matrix.Row0X(), matrix.Row0Y(), matrix.Row0Z(), matrix.Row0W(), matrix.Row1X(), matrix.Row1Y(), matrix.Row1Z(), matrix.Row1W(), matrix.Row2X(), matrix.Row2Y(), matrix.Row2Z(), matrix.Row2W(), matrix.Row3X(), matrix.Row3Y(), matrix.Row3Z(), matrix.Row3W());
 	}
 }

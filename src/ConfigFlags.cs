@@ -138,8 +138,6 @@ internal abstract class ConfigFlags
 
     public void CreateBuffers() => UploadBuffers();
 
-    public void __n3e114ccdf04583211ee7077e() => UploadBuffers();
-
     public void Begin() => UploadBuffers();
 
     /// <summary>Deletes the GL objects; the next draw uploads again.</summary>

@@ -153,13 +153,13 @@ internal sealed class ConfigGroup : Expression
     /// </summary>
     /// <param name="pTagsToMakeWith">De tags die met deze tag mee gemaakt moeten worden.</param>
     /// <param name="pValuesToMakeWith">De waarden die met deze tag mee gemaakt moeten worden.</param>
-    public override void __nabcc867ce9e89701c6444bc1(List<string> pTagsToMakeWith, List<double> pValuesToMakeWith)
+    public override void AddVariables(List<string> pTagsToMakeWith, List<double> pValuesToMakeWith)
     {
         // The group adds no tag or value of its own. Each child adds its entries, so the leaves
         // fill both lists at the same positions.
         foreach (var prop in GetChildren())
         {
-            prop.__nabcc867ce9e89701c6444bc1(pTagsToMakeWith, pValuesToMakeWith);
+            prop.AddVariables(pTagsToMakeWith, pValuesToMakeWith);
         }
     }
 

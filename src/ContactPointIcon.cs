@@ -2,7 +2,7 @@ using SkiaSharp;
 
 internal sealed class ContactPointIcon : CanvasBase
 {
-	protected override void __n48766b38cd5f3c43dec8519c()
+	protected override void DrawCanvas()
 	{
 		for (int i = 0; i < 5; i++)
 		{

@@ -63,7 +63,7 @@ internal sealed class TimedSurfaceRenderer : ElapsedTracker {
 		}
 		timer.Stop();
 	}
-	public override void __n08af5a37b1fadc77ea33ada0(RenderContext context) {
+	public override void ApplyTo(RenderContext context) {
 		// Must match the guard in LoadFrom, so nothing is cached that would never be loaded.
 		if (offset <= 0) {
 			return;
@@ -263,7 +263,7 @@ internal struct BoxVertices {
 	}
 }
 internal sealed class SampleCanvas : CanvasBase {
-	protected override void __n48766b38cd5f3c43dec8519c() {
+	protected override void DrawCanvas() {
 		SkiaSharp.SKColor color = ThemeConfig.GetAccentColor();
 		DrawLine(0.4f, 0.4f, 0.9f, 0.9f, color, 3f);
 		DrawLine(0.6f, 0.6f, 0.4f, 0.8f, color, 3f);

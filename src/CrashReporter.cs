@@ -267,7 +267,7 @@ internal sealed partial class CrashReporter : PanelBase
         this.SaveButton.SetButtonEnabled(enabled);
         this.SendButton.SetButtonEnabled(enabled);
         this.ProgressBar.SetBarVisible(!enabled);
-        this.ProgressLabel.__n2372f629bb626197b4661359(!enabled);
+        this.ProgressLabel.SetVisibility(!enabled);
     }
 
     private void OnDismissClick(object sender, EventArgs e)

@@ -23,7 +23,7 @@ internal sealed partial class CrashReporter
         CancelCommand.ApplyValues(new object[] { string.Empty, string.Empty, string.Empty, DismissButton });
 
         ProgressBar.SetBarVisible(false);
-        ProgressLabel.__n2372f629bb626197b4661359(false);
+        ProgressLabel.SetVisibility(false);
 
         ((IToolItem)dialogWindow).AddItems(new IPersistable[] { ContentFrame, UploadRequest, CancelCommand });
     }

@@ -6,7 +6,7 @@ using SkiaSharp;
 /// </summary>
 internal sealed class CrossIcon : CanvasBase
 {
-    protected override void __n48766b38cd5f3c43dec8519c()
+    protected override void DrawCanvas()
     {
         SKColor color = this.ForegroundColor();
 

@@ -3,7 +3,7 @@
 /// crossing strokes.
 /// </summary>
 internal sealed class CrosshairSample : CanvasBase {
-    protected override void __n48766b38cd5f3c43dec8519c() {
+    protected override void DrawCanvas() {
         SkiaSharp.SKColor c = InverseColor();
         DrawDot(new SkiaSharp.SKPoint(
                 0.5f,

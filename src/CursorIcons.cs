@@ -3,7 +3,7 @@ using SkiaSharp;
 /// <summary>Cursor drawing for sliding along X: a horizontal double arrow.</summary>
 internal sealed class bmj : CanvasBase
 {
-    protected override void __n48766b38cd5f3c43dec8519c()
+    protected override void DrawCanvas()
     {
         SKColor color = ForegroundColor();
         DrawLine(0.1f, 0.5f, 0.9f, 0.5f, color, 2f);
@@ -17,7 +17,7 @@ internal sealed class bmj : CanvasBase
 /// <summary>Cursor drawing for dropping a part onto the plate: an arrow down onto a line.</summary>
 internal sealed class ana : CanvasBase
 {
-    protected override void __n48766b38cd5f3c43dec8519c()
+    protected override void DrawCanvas()
     {
         SKColor color = ForegroundColor();
         DrawLine(0.5f, 0.1f, 0.5f, 0.75f, color, 2f);
@@ -30,7 +30,7 @@ internal sealed class ana : CanvasBase
 /// <summary>Cursor drawing for moving: arrows to all four sides.</summary>
 internal sealed class rz : CanvasBase
 {
-    protected override void __n48766b38cd5f3c43dec8519c()
+    protected override void DrawCanvas()
     {
         SKColor color = ForegroundColor();
         DrawLine(0.1f, 0.5f, 0.9f, 0.5f, color, 2f);

@@ -6,7 +6,7 @@ internal sealed class CurveShape : CanvasBase
 	/// Draws a diamond in unit coordinates, so 0.5 is the centre, then two horizontal lines at 40%
 	/// and 60% of the height.
 	/// </summary>
-	protected override void __n48766b38cd5f3c43dec8519c()
+	protected override void DrawCanvas()
 	{
 		DrawPolygon(new SKPoint[4]
 		{

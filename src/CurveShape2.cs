@@ -2,7 +2,7 @@ using SkiaSharp;
 
 internal sealed class CurveShape2 : CanvasBase
 {
-	protected override void __n48766b38cd5f3c43dec8519c()
+	protected override void DrawCanvas()
 	{
 		// The drawing is made of two outlines and two circles, all using the same colour.
 		SKPoint[] points = new SKPoint[3]

@@ -2,7 +2,7 @@ using SkiaSharp;
 
 internal sealed class CurveSketch : CanvasBase
 {
-    protected override void __n48766b38cd5f3c43dec8519c()
+    protected override void DrawCanvas()
     {
         DrawDotGrid(ForegroundColor(), OutlineStrokeWidth);
         SKPoint[] src = new SKPoint[3]

@@ -2,7 +2,7 @@ using SkiaSharp;
 
 internal sealed class CurveStyleSetup : CanvasBase
 {
-    protected override void __n48766b38cd5f3c43dec8519c()
+    protected override void DrawCanvas()
     {
         // The third connector joins (0.3,0.3) and (0.7,0.7), the end points of the first two. The
         // fourth ends at (0.6,0.4), beside its middle.

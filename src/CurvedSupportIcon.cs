@@ -2,7 +2,7 @@ using SkiaSharp;
 
 internal sealed class CurvedSupportIcon : CanvasBase
 {
-	protected override void __n48766b38cd5f3c43dec8519c()
+	protected override void DrawCanvas()
 	{
 		// A slanted band from (0.2, 0) to (1, 0.9), 0.15 thick vertically. It is overlaid by a
 		// triangle in the header colour.

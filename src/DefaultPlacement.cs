@@ -1,6 +1,6 @@
 internal sealed class DefaultPlacement : CanvasBase
 {
-	protected override void __n48766b38cd5f3c43dec8519c()
+	protected override void DrawCanvas()
 	{
 		// Draws one dot at (0.5, 0.5) with size 0.9. Its fill is the accent fill colour offset by
 		// 30.

@@ -23,7 +23,7 @@ internal sealed class DiagnosticsPanel : TreeCommandBase
 		settingsFrame.SetValues(new float[2] { 70f, 30f });
 		settingsFrame.ApplyValues(LocalizedStrings.LocalizedText2032496455(), copyInfoButton);
 		infoText.SetFlag(true);
-		infoText.__n5d849526bf14308face809aa(150);
+		infoText.SetItemHeight(150);
 		infoText.SetVisible3(true);
 		// Items go to settingsFrame one call at a time in this sequence. The modules header goes
 		// in before modulesText, even though modulesText is configured earlier.
@@ -32,11 +32,11 @@ internal sealed class DiagnosticsPanel : TreeCommandBase
 		settingsFrame.ApplyValues(logGlErrorsCheckBox, copyExtensionsButton);
 		extensionsText.SetFlag(true);
 		extensionsText.SetVisible3(true);
-		extensionsText.__n5d849526bf14308face809aa(150);
+		extensionsText.SetItemHeight(150);
 		settingsFrame.ApplyValues(extensionsText);
 		modulesText.SetFlag(true);
 		modulesText.SetVisible3(true);
-		modulesText.__n5d849526bf14308face809aa(150);
+		modulesText.SetItemHeight(150);
 		settingsFrame.ApplyValues(LocalizedStrings.LocalizedText293());
 		settingsFrame.ApplyValues(modulesText);
 		// The frame is handed over only after every item has been added.

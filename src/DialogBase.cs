@@ -40,7 +40,7 @@ public static class DialogBaseExtensions
     public static bool Show(this DialogBase dialog, List<TemplateEntry> formats, bool saveOption, bool multiSelect, string title, int filterIndex = -1)
         => dialog.ShowDialog2(formats, saveOption, multiSelect, title, filterIndex);
 
-    public static bool __n4c206a22275a16e424d0fcb1(this DialogBase dialog, List<TemplateEntry> formats, bool saveOption, bool multiSelect, string title, int filterIndex = -1)
+    public static bool PickFile(this DialogBase dialog, List<TemplateEntry> formats, bool saveOption, bool multiSelect, string title, int filterIndex = -1)
         => dialog.ShowDialog2(formats, saveOption, multiSelect, title, filterIndex);
 
     /// <summary>Shows the dialog for any file.</summary>
@@ -54,5 +54,5 @@ public static class DialogBaseExtensions
 
     public static string GetSelectedPath(this DialogBase dialog) => dialog.SelectedFileName();
 
-    public static string __n553fbe29ae9b3100a7092e4a(this DialogBase dialog) => dialog.SelectedFileName();
+    public static string GetPickedFile(this DialogBase dialog) => dialog.SelectedFileName();
 }

@@ -2,7 +2,7 @@ using SkiaSharp;
 
 internal sealed class DiamondPattern : CanvasBase
 {
-    protected override void __n48766b38cd5f3c43dec8519c()
+    protected override void DrawCanvas()
     {
         // The diamond spans 0.1–0.9 across and 0–1 down. The two lines are drawn after it, so they
         // lie on top.

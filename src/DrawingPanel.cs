@@ -28,7 +28,7 @@ internal sealed class DrawingPanel : SettingsPanelBase
         LoadSettings();
         AppSettings.IsPreviewing = true;
         AppSettings.IsSnapping = true;
-        names.__n49bd77805b73deabe7c1d383(string.Empty);
+        names.SetDisplayedText(string.Empty);
         EventBus.Instance().Subscribe<DocumentLoadedArgs>(OnDocumentLoaded, GetInstanceId());
         EventBus.Instance().Subscribe<EditStartEvent>(OnEditStart, GetInstanceId());
         // A model loads on its own only when exactly one regular model exists, or else exactly one
@@ -42,7 +42,7 @@ internal sealed class DrawingPanel : SettingsPanelBase
             LoadModel(AppSettings.GetDisplayModels().First());
         }
 
-        __n78dd573e308160cefd5fb3a9();
+        RefreshPanel();
     }
 
     protected override void BuildControls()
@@ -64,14 +64,14 @@ internal sealed class DrawingPanel : SettingsPanelBase
         CommandRegistry.Deselect.PerformClick(EventArgs.Empty);
         CommandRegistry.PartSelection.ClearSelectionMasks(new List<RenderContext>() { myEventArgs.Model });
         LoadModel(myEventArgs.Model);
-        __n78dd573e308160cefd5fb3a9();
+        RefreshPanel();
     }
 
     private void OnEditStart(EditStartEvent myEventArgs)
     {
         // With no regular model this passes null, and LoadModel then leaves stl as it was.
         LoadModel(AppSettings.GetRegularModels().FirstOrDefault());
-        __n78dd573e308160cefd5fb3a9();
+        RefreshPanel();
     }
 
     /// <summary>
@@ -105,17 +105,17 @@ internal sealed class DrawingPanel : SettingsPanelBase
         // Clearing the id set means the next load of the same model rebuilds its edge loops.
         stlIDs.Clear();
         stl = null;
-        names.__n49bd77805b73deabe7c1d383(string.Empty);
+        names.SetDisplayedText(string.Empty);
         CommandRegistry.Deselect.PerformClick();
         EventBus.Instance().Register(new ChangedMessage(true, false, false, true, false, true));
     }
 
     private void OnModelChanged(ChangedEventArgs e)
     {
-        this.__n78dd573e308160cefd5fb3a9();
+        this.RefreshPanel();
     }
 
-    protected override void __n78dd573e308160cefd5fb3a9()
+    protected override void RefreshPanel()
     {
         Profiler.RunOnUiThread(delegate
         {
@@ -134,7 +134,7 @@ internal sealed class DrawingPanel : SettingsPanelBase
         }
 
         stl = value;
-        names.__n49bd77805b73deabe7c1d383(value.ModelName);
+        names.SetDisplayedText(value.ModelName);
 
         Profiler.Begin();
         FaceMesh ctbFile = (FaceMesh)value.GetMeshList().First();
@@ -240,6 +240,6 @@ internal sealed class DrawingPanel : SettingsPanelBase
     protected override void SetSecondaryControlEnabled(bool value)
     {
         base.SetSecondaryControlEnabled(value);
-        messenger.__n512dab30db33982eaf3c6407(value);
+        messenger.SetSectionEnabled(value);
     }
 }

@@ -2,7 +2,7 @@ using SkiaSharp;
 
 internal sealed class DualCircleSketch : CanvasBase
 {
-    protected override void __n48766b38cd5f3c43dec8519c()
+    protected override void DrawCanvas()
     {
         // The second dot is drawn after the first and overlaps it. The check mark goes last so it
         // stays on top.

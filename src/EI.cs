@@ -137,7 +137,7 @@ internal sealed class JobExportCommand : CommandBase
         {
           if (!dialog.__na237b08343d77cf55d1a1ba0())
             return;
-          selected.Path = dialog.__n9ebee750723ef7858b4e1409();
+          selected.Path = dialog.GetPickedFolder();
           selected.ZipExtension = string.Empty;
         }
         finally

@@ -1,6 +1,6 @@
 internal sealed class EditorTool : CanvasBase
 {
-    protected override void __n48766b38cd5f3c43dec8519c() 
+    protected override void DrawCanvas() 
     {
         // The dot is drawn before the label, so the label is painted after it.
         DrawDot( new SkiaSharp.SKPoint(.5f, .5f),.9f, SkiaSharp.SKColors.DodgerBlue, true);

@@ -7,10 +7,10 @@ internal abstract class ElapsedTracker
     public long totalElapsedMs;
     private bool enabled;
 
-    public virtual void Apply(RenderContext context) => __n08af5a37b1fadc77ea33ada0(context);
+    public virtual void Apply(RenderContext context) => ApplyTo(context);
 
     // Apply under the name some trackers override.
-    public virtual void __n08af5a37b1fadc77ea33ada0(RenderContext context)
+    public virtual void ApplyTo(RenderContext context)
     {
     }
 

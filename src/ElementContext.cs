@@ -229,11 +229,11 @@ public abstract partial class ElementContext : DataOptions
             // An image the rendering encoded (PNG, TIFF) is kept as it is; raw pixels are encoded by the layer (the PrintJob copy's loop: precomputed or EncodeBytes).
             if (image.IsLoaded())
             {
-                layer.SetImageData(image.__n5caed46f5e195050899b1489());
+                layer.SetImageData(image.GetPixels());
             }
             else
             {
-                layer.LoadBytes(image.__n5caed46f5e195050899b1489(), this);
+                layer.LoadBytes(image.GetPixels(), this);
             }
             if (writeOutput)
             {

@@ -22,18 +22,18 @@ internal sealed class EulaDialog : ChartViewBase
 		secondarySeries.IsLocked(!viewOnly);
 		if (viewOnly)
 		{
-			primarySeries.__n49bd77805b73deabe7c1d383(ResourceStrings2.ktx());
+			primarySeries.SetDisplayedText(ResourceStrings2.ktx());
 		}
 		else
 		{
-			primarySeries.__n49bd77805b73deabe7c1d383(ResourceStrings2.lmv());
+			primarySeries.SetDisplayedText(ResourceStrings2.lmv());
 		}
 		// The format string gets the close label as its first argument.
-		eulaText.__n49bd77805b73deabe7c1d383(string.Format(ResourceStrings2.ldq(), ThemeConfig.GetCloseLabel()));
-		eulaText.__necd4ff94860648fe7264fa24(true);
+		eulaText.SetDisplayedText(string.Format(ResourceStrings2.ldq(), ThemeConfig.GetCloseLabel()));
+		eulaText.SetMultilineMode(true);
 		eulaText.IsPinned(true);
 		eulaText.Order(600);
-		eulaText.__nd381d0971214c42051cecb61(300);
+		eulaText.SetControlHeight(300);
 	}
 
 	private void BuildLayout()

@@ -11,13 +11,13 @@ internal sealed partial class ExposureSettingsPanel
         inputFrame.SetValues(new float[] { 100f });
         inputFrame.ApplyValues(new object[] { cureDepthInput });
         inputFrame.ApplyValues(new object[] { lightIntensityInput });
-        inputLabel.__nb02293a91ce4f031a1c8050a(inputFrame);
+        inputLabel.SetGroupContent(inputFrame);
 
         materialFrame.SetValues(new float[] { 100f });
         materialFrame.ApplyValues(new object[] { criticalDoseInput });
         materialFrame.ApplyValues(new object[] { penetrationDepthInput });
         materialFrame.ApplyValues(new object[] { correctionInput });
-        materialLabel.__nb02293a91ce4f031a1c8050a(materialFrame);
+        materialLabel.SetGroupContent(materialFrame);
 
         criticalEnergyOutput.SetActive(false);
         exposureTimeOutput.SetActive(false);

@@ -10,10 +10,10 @@ public abstract class Expression
 
 	public abstract string Format(string mySimpleType, CultureInfo culture);
 
-	public abstract void __nabcc867ce9e89701c6444bc1(List<string> names, List<double> defaultValues);
+	public abstract void AddVariables(List<string> names, List<double> defaultValues);
 
 	// The name some callers use for the step above.
-	public void CollectValues(List<string> names, List<double> defaultValues) => __nabcc867ce9e89701c6444bc1(names, defaultValues);
+	public void CollectValues(List<string> names, List<double> defaultValues) => AddVariables(names, defaultValues);
 
 	public abstract bool MatchesExpression(Expression other);
 

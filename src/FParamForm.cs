@@ -216,7 +216,7 @@ sealed class SummaryPanel : IPresenter
     {
         LoadSettings();
         EventBus.Instance().Subscribe<ChangedEventArgs>(OnModelsChanged, GetSubscriberId());
-        __n78dd573e308160cefd5fb3a9();
+        RefreshPanel();
     }
 
     protected override void Build()
@@ -250,14 +250,14 @@ sealed class SummaryPanel : IPresenter
             if (Profiler.ClearBases(AppSettings.GetDisplayModels().ToList()) == false) return;
             // Mode index 0 reduces by triangles, any other index by vertices; the summary below
             // uses the same split.
-            AppSettings.SetActiveView(new MeshEdgeFlipOptimizer(new LogCallback(__nc7dc5f7556812d8ba8d7cee0), new CommandCallback(OnCommandCompleted), AppSettings.GetDisplayModels().ToList(), percentInput.GetFirstIndex(), modeInput.GetChosenIndex().Equals(0)));
+            AppSettings.SetActiveView(new MeshEdgeFlipOptimizer(new LogCallback(ReportJobProgress), new CommandCallback(OnCommandCompleted), AppSettings.GetDisplayModels().ToList(), percentInput.GetFirstIndex(), modeInput.GetChosenIndex().Equals(0)));
 
-            __n3e2b1432df9f91725a12a5ac();
+            BeginJob();
             AppSettings.GetActiveView().Run(false);
         }
         else
         {
-            __n5bcbc444fea8b56fb0f0887a();
+            CancelJob();
         }
     }
 
@@ -267,19 +267,19 @@ sealed class SummaryPanel : IPresenter
         // The result is pushed to the undo stack only when the run was not cancelled and no
         // message came back.
         if (!cancelled && string.IsNullOrEmpty(message)) AppSettings.UndoStack.AddStep((SupportBatch)result, false);
-        base.__n0a1daff4b4c6cd93407b250c(null);
+        base.FinishJob(null);
     });
 
     void OnInputChanged(object sender, EventArgs e)
     {
         // ampa is set while the summary refreshes, so changes raised by that refresh do not start
         // another one.
-        if (!IsFillingControls) __n78dd573e308160cefd5fb3a9();
+        if (!IsFillingControls) RefreshPanel();
     }
 
-    void OnModelsChanged(ChangedEventArgs args) => __n78dd573e308160cefd5fb3a9();
+    void OnModelsChanged(ChangedEventArgs args) => RefreshPanel();
 
-    protected override void __n78dd573e308160cefd5fb3a9()
+    protected override void RefreshPanel()
     {
         // The summary is left as it is while an active view exists.
         if (AppSettings.GetActiveView() != null) return;
@@ -297,17 +297,17 @@ sealed class SummaryPanel : IPresenter
                 // Truncates toward zero, e.g. 10000 triangles at 35 gives (int)(10000 * 0.65) =
                 // 6500.
                 var remaining = (int)(triangleCount*((100-percent)/100));
-                summaryLabel.__n49bd77805b73deabe7c1d383(string.Format(ResourceStrings2.nft(), triangleCount, percent.ToString(ResourceStrings.GetString(1582531355)), remaining));
+                summaryLabel.SetDisplayedText(string.Format(ResourceStrings2.nft(), triangleCount, percent.ToString(ResourceStrings.GetString(1582531355)), remaining));
             }
             else
             {
                 var remaining = (int)(vertexCount*((100-percent)/100));
-                summaryLabel.__n49bd77805b73deabe7c1d383(string.Format(ResourceStrings2.nih(), vertexCount, percent.ToString(ResourceStrings.GetString(1582531355)), remaining));
+                summaryLabel.SetDisplayedText(string.Format(ResourceStrings2.nih(), vertexCount, percent.ToString(ResourceStrings.GetString(1582531355)), remaining));
             }
         }
         else
         {
-            summaryLabel.__n49bd77805b73deabe7c1d383(string.Empty);
+            summaryLabel.SetDisplayedText(string.Empty);
         }
         IsFillingControls = false;
     }

@@ -58,7 +58,7 @@ using SkiaSharp;
             {
                 if (imageSelector.GetChosenIndex() != -1)
                 {
-                    selectedImage.__n49bd77805b73deabe7c1d383(imagePaths[imageSelector.GetChosenIndex()]);
+                    selectedImage.SetDisplayedText(imagePaths[imageSelector.GetChosenIndex()]);
                 }
             }));
         }
@@ -99,7 +99,7 @@ using SkiaSharp;
 
         protected override void OnSecondaryChanged(object sender, EventArgs e)
         {
-            this.selectedImage.__n49bd77805b73deabe7c1d383(string.Empty);
+            this.selectedImage.SetDisplayedText(string.Empty);
             this.PrimaryChanged = false;
         }
 

@@ -151,7 +151,7 @@ internal abstract class FileScanBase : BackgroundTask
             // Unlike HasStreamEntries, there is no null check on children here.
             foreach (ChildItem child in stl.GetChildren())
             {
-                blocks.AddRange(child.__na64aab93d5907b41fe034df2());
+                blocks.AddRange(child.GetChildren());
             }
         }
         return blocks;
@@ -178,7 +178,7 @@ internal abstract class FileScanBase : BackgroundTask
                 {
                     foreach (ChildItem child in stl.GetChildren())
                     {
-                        size += child.__na64aab93d5907b41fe034df2().Sum(mesh => mesh.CountTriangles());
+                        size += child.GetChildren().Sum(mesh => mesh.CountTriangles());
                         count++;
                     }
                 }
@@ -200,7 +200,7 @@ internal abstract class FileScanBase : BackgroundTask
                 {
                     foreach (ChildItem child in stl.GetChildren())
                     {
-                        size += child.__na64aab93d5907b41fe034df2().Sum(mesh => mesh.CountTriangles());
+                        size += child.GetChildren().Sum(mesh => mesh.CountTriangles());
                         count++;
                     }
                 }

@@ -105,7 +105,7 @@ internal static class FileWorkflow
 		AppSettings.UndoHistory.ResetTransactionDepth();
 		AppSettings.ComputeModelTotals();
 		AppSettings.RefreshPrintState();
-		EventBus.Instance().__nc98f44f092d2321d17a2adb1<ChangedMessage>(new ChangedMessage(true, true, false, true, false, true));
+		EventBus.Instance().Send<ChangedMessage>(new ChangedMessage(true, true, false, true, false, true));
 	}
 
 	/// <summary>

@@ -56,7 +56,7 @@ internal sealed class FilterPanel : ProgressPageBase
 
         this.frameSettings.ApplyValues(new object[] { LocalizedStrings.LocalizedText1502(), this.reducePctInput });
         this.frameSettings.ApplyValues(new object[] { this.keepSliceCurvesInput });
-        this.panel.__nb02293a91ce4f031a1c8050a(this.frameSettings);
+        this.panel.SetGroupContent(this.frameSettings);
         this.Owner.AddItems(new IPersistable[] { this.panel, this.tableLayout });
     }
 
@@ -144,7 +144,7 @@ internal sealed class FilterPanel : ProgressPageBase
 
         int count = GetSelectedObjects().Count;
 
-        this.__nde7341ae0c3713d7dcde9b00(count > 0);
+        this.SetSecondaryEnabled(count > 0);
 
         isCollapsed = false;
 
@@ -155,9 +155,9 @@ internal sealed class FilterPanel : ProgressPageBase
         base.Dispose();
     }
 
-    protected override void __nde7341ae0c3713d7dcde9b00(bool v)
+    protected override void SetSecondaryEnabled(bool v)
     {
-        base.__nde7341ae0c3713d7dcde9b00(v);
+        base.SetSecondaryEnabled(v);
         // The panel's active state follows the base enable state.
         this.panel.SetActive(v);
     }

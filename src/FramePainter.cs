@@ -3,7 +3,7 @@ using SkiaSharp;
 
 internal sealed class FramePainter : CanvasBase
 {
-	protected override void __n48766b38cd5f3c43dec8519c()
+	protected override void DrawCanvas()
 	{
 		// A 180-degree sweep gives a half disc, and the red line lies along its diameter.
 		DrawSector(ThemeConfig.GetAccentFillColor(), 0f, 0f, 1f, 1f, 180f, 180f, false, 1f);

@@ -79,7 +79,7 @@ internal sealed class GCodeExportPage : PanelBase
         fileSettingsLayout.ApplyValues(new object[] { LocalizedStrings.ResourceText034(), fileNameItem });
         fileSettingsLayout.ApplyValues(new object[] { LocalizedStrings.LocalizedText2032498598(), lineEndingSelector });
         // The file-settings rows are filled before the layout is handed to its group.
-        fileSettingsGroup.__nb02293a91ce4f031a1c8050a(fileSettingsLayout);
+        fileSettingsGroup.SetGroupContent(fileSettingsLayout);
         buttonLayout.SetValues(new float[] { 100.0f });
         buttonLayout.ApplyValues(new object[] { firstButton });
         buttonLayout.ApplyValues(new object[] { secondButton });

@@ -2,7 +2,7 @@ using SkiaSharp;
 
 internal sealed class GaugeView : CanvasBase
 {
-    protected override void __n48766b38cd5f3c43dec8519c()
+    protected override void DrawCanvas()
     {
         DrawSector(ThemeConfig.GetAccentFillColor(), 0.1f, 0.1f, 0.8f, 0.8f, 0f, 180f, false, 1f);
         // Drawn second so the oval covers the sector's middle band, 0.35 to 0.65.

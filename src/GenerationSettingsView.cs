@@ -14,9 +14,9 @@ internal sealed class GenerationSettingsView : IPresenter
         LoadSettings();
         // Subscribes to settings changes so visibility can follow the part count while no
         // generator is active.
-        EventBus.Instance().__n2066bdb2a995c9822da51d28<ChangedEventArgs>(new Action<ChangedEventArgs>(OnSettingsChanged), GetSubscriberId());
+        EventBus.Instance().AddSubscription<ChangedEventArgs>(new Action<ChangedEventArgs>(OnSettingsChanged), GetSubscriberId());
         // Sets the initial visible state before any change event arrives.
-        __n78dd573e308160cefd5fb3a9();
+        RefreshPanel();
         return;
     }
     protected override void BuildControls()
@@ -92,15 +92,15 @@ internal sealed class GenerationSettingsView : IPresenter
             AppSettings.GetAppSettings().IslandMinimumSize = islandMinimumSize.Ratio();
             // The settings are written first so the new generator is built from the current
             // minimum sizes.
-            AppSettings.SetActiveView(new SupportGenerator2(new LogCallback(__nc7dc5f7556812d8ba8d7cee0), new NotifyHandler(OnGenerationFinished), AppSettings.GetDisplayModels(), true, true, true, true, true, true, true));
-            __n3e2b1432df9f91725a12a5ac();
+            AppSettings.SetActiveView(new SupportGenerator2(new LogCallback(ReportJobProgress), new NotifyHandler(OnGenerationFinished), AppSettings.GetDisplayModels(), true, true, true, true, true, true, true));
+            BeginJob();
             // The generator is registered before Run so the completion callback can read it back
             // through vkh().
             AppSettings.GetActiveView().Run(false);
         }
         else
         {
-            __n5bcbc444fea8b56fb0f0887a();
+            CancelJob();
         }
         return;
     }
@@ -154,17 +154,17 @@ internal sealed class GenerationSettingsView : IPresenter
             supportsStatus.Image(supportedParts > 0 ? TypeHelper.GetIcon(typeof(ToggleSwitch), null) : TypeHelper.GetIcon(typeof(PreviewPolylinePainter), null));
             partsStatus.Image(includedParts > 0 ? TypeHelper.GetIcon(typeof(ToggleSwitch), null) : TypeHelper.GetIcon(typeof(PreviewPolylinePainter), null));
             crossSectionsStatus.Image(crossSectionParts > 0 ? TypeHelper.GetIcon(typeof(ToggleSwitch), null) : TypeHelper.GetIcon(typeof(PreviewPolylinePainter), null));
-            partsLabel.__n49bd77805b73deabe7c1d383(includedParts.ToString() + StringUtils.SelectSuffix(includedParts));
+            partsLabel.SetDisplayedText(includedParts.ToString() + StringUtils.SelectSuffix(includedParts));
             // Cups, islands and cross-sections show hit totals, while parts and supports show part
             // counts with a suffix chosen by the number.
-            cupsLabel.__n49bd77805b73deabe7c1d383(cupTotal.ToString() + ResourceStrings.GetString(1582503020) + ResourceStrings2.kxa());
-            islandsLabel.__n49bd77805b73deabe7c1d383(islandTotal.ToString() + ResourceStrings.GetString(1582503020) + ResourceStrings2.lqw());
-            supportsLabel.__n49bd77805b73deabe7c1d383(supportedParts.ToString() + StringUtils.SelectSuffix(supportedParts));
-            crossSectionsLabel.__n49bd77805b73deabe7c1d383(crossSectionTotal.ToString() + ResourceStrings.GetString(1582503020) + ResourceStrings2.lsh());
-            base.__n0a1daff4b4c6cd93407b250c(null);
+            cupsLabel.SetDisplayedText(cupTotal.ToString() + ResourceStrings.GetString(1582503020) + ResourceStrings2.kxa());
+            islandsLabel.SetDisplayedText(islandTotal.ToString() + ResourceStrings.GetString(1582503020) + ResourceStrings2.lqw());
+            supportsLabel.SetDisplayedText(supportedParts.ToString() + StringUtils.SelectSuffix(supportedParts));
+            crossSectionsLabel.SetDisplayedText(crossSectionTotal.ToString() + ResourceStrings.GetString(1582503020) + ResourceStrings2.lsh());
+            base.FinishJob(null);
             // A ChangedMessage is published after the labels are set, so listeners see the final
             // state.
-            EventBus.Instance().__nc98f44f092d2321d17a2adb1<ChangedMessage>(new ChangedMessage());
+            EventBus.Instance().Send<ChangedMessage>(new ChangedMessage());
         });
         return;
     }
@@ -173,9 +173,9 @@ internal sealed class GenerationSettingsView : IPresenter
         // Changes are ignored while a generator is registered, so the panel does not switch state
         // during a run.
         if (AppSettings.GetActiveView() != null) { return; }
-        __n78dd573e308160cefd5fb3a9();
+        RefreshPanel();
     }
-    protected override void __n78dd573e308160cefd5fb3a9()
+    protected override void RefreshPanel()
     {
         if (AppSettings.GetActiveView() != null) { return; }
         // ampa stays set only while the visibility is being changed and is cleared right after.

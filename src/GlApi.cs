@@ -180,36 +180,36 @@ public static class GlApiExtensions
         }
     }
 
-    public static void __n0ac879c0f3a99184bd3cc315(this GlApi gl, int buffer) => gl.DeleteBuffer(buffer);
+    public static void DeleteBuffers(this GlApi gl, int buffer) => gl.DeleteBuffer(buffer);
 
-    public static int __n1d6053b8bc9b43f0e8d89bf6(this GlApi gl) => gl.GenBuffer();
+    public static int GenBuffers(this GlApi gl) => gl.GenBuffer();
 
-    public static void __n218282c69ad4459acd1b31d5(this GlApi gl, EnableCap cap) => gl.EnableCap(cap);
+    public static void EnableCapability(this GlApi gl, EnableCap cap) => gl.EnableCap(cap);
 
-    public static void __n9d20ba72db725b447e896e4d(this GlApi gl, EnableCap cap) => gl.DisableCap(cap);
+    public static void DisableCapability(this GlApi gl, EnableCap cap) => gl.DisableCap(cap);
 
-    public static void __n499c6f794e10ed236eb89229(this GlApi gl, int location, bool transpose, float m11, float m12, float m13, float m14, float m21, float m22, float m23, float m24, float m31, float m32, float m33, float m34, float m41, float m42, float m43, float m44)
+    public static void SetUniformMatrix4(this GlApi gl, int location, bool transpose, float m11, float m12, float m13, float m14, float m21, float m22, float m23, float m24, float m31, float m32, float m33, float m34, float m41, float m42, float m43, float m44)
         => gl.UniformMatrix4(location, transpose, m11, m12, m13, m14, m21, m22, m23, m24, m31, m32, m33, m34, m41, m42, m43, m44);
 
-    public static void __nde923f70ba894af38c561e7e(this GlApi gl, int location, bool transpose, float m11, float m12, float m13, float m21, float m22, float m23, float m31, float m32, float m33)
+    public static void SetUniformMatrix3(this GlApi gl, int location, bool transpose, float m11, float m12, float m13, float m21, float m22, float m23, float m31, float m32, float m33)
         => gl.UniformMatrix3(location, transpose, m11, m12, m13, m21, m22, m23, m31, m32, m33);
 
-    public static void __n50ead04d3352ff015283913f(this GlApi gl, int index, int size, VertexAttribType type, bool normalized, int stride, int offset) => gl.SetVertexAttribPointer(index, size, type, normalized, stride, offset);
+    public static void SetAttributePointer(this GlApi gl, int index, int size, VertexAttribType type, bool normalized, int stride, int offset) => gl.SetVertexAttribPointer(index, size, type, normalized, stride, offset);
 
-    public static void __n5b459374502a4063d5958503(this GlApi gl, int location, float x, float y, float z) => gl.Uniform3(location, x, y, z);
+    public static void SetUniform3(this GlApi gl, int location, float x, float y, float z) => gl.Uniform3(location, x, y, z);
 
-    public static void __n6869afc10bd6ab84e2686aa9(this GlApi gl, int vertexArray) => gl.BindVertexArray(vertexArray);
+    public static void BindVertexArrayObject(this GlApi gl, int vertexArray) => gl.BindVertexArray(vertexArray);
 
-    public static void __n7572c4dbc52825df2374f713(this GlApi gl, int count, out int vertexArray) => gl.GenVertexArrays(count, out vertexArray);
+    public static void GenVertexArrayObjects(this GlApi gl, int count, out int vertexArray) => gl.GenVertexArrays(count, out vertexArray);
 
-    public static void __nac11e4d0ee32280dbf54668c(this GlApi gl, BufferTarget target, int buffer) => gl.BindBuffer(target, buffer);
+    public static void BindBufferObject(this GlApi gl, BufferTarget target, int buffer) => gl.BindBuffer(target, buffer);
 
-    public static void __nd0dc647dfb441404abc4f433(this GlApi gl, int index) => gl.EnableVertexAttribArray(index);
+    public static void EnableVertexAttribute(this GlApi gl, int index) => gl.EnableVertexAttribArray(index);
 
-    public static void __nd4618c5c956e788b3ef60b0b(this GlApi gl, DrawMode mode, int first, int count) => gl.DrawArrays(mode, first, count);
+    public static void DrawPrimitives(this GlApi gl, DrawMode mode, int first, int count) => gl.DrawArrays(mode, first, count);
 
-    public static void __nd9948128d7ac8bbde5e7143b<T2>(this GlApi gl, BufferTarget target, nint size, T2[] data, BufferUsage usage) where T2 : struct => gl.BufferData(target, size, data, usage);
+    public static void SetBufferData<T2>(this GlApi gl, BufferTarget target, nint size, T2[] data, BufferUsage usage) where T2 : struct => gl.BufferData(target, size, data, usage);
 
     /// <summary>Point size (the status overlay uses 20 for its markers and 1 otherwise).</summary>
-    public static void __ne548a2c7f099d44987a8ff28(this GlApi gl, float size) => gl.SetPointSize(size);
+    public static void PointSize(this GlApi gl, float size) => gl.SetPointSize(size);
 }

@@ -2,7 +2,7 @@ using SkiaSharp;
 
 internal sealed class GrabHandleIcon : CanvasBase
 {
-	protected override void __n48766b38cd5f3c43dec8519c()
+	protected override void DrawCanvas()
 	{
 		SKPoint[] pts = new SKPoint[3]
 		{

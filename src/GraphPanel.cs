@@ -169,7 +169,7 @@ internal sealed class GraphPanel : PersistentControl
         frameSettings.ApplyValues(
             new object[] { angleLabel, angleInput });
 
-        groupControl.__nb02293a91ce4f031a1c8050a(frameSettings);
+        groupControl.SetGroupContent(frameSettings);
 
         Owner.AddItems(new IPersistable[] { groupControl, tableLayout });
     }
@@ -304,9 +304,9 @@ internal sealed class GraphPanel : PersistentControl
         AppStartup.GetApplicationTimer().AddEntity(SceneEntity.Preview);
     }
 
-    protected override void __nde7341ae0c3713d7dcde9b00(bool active)
+    protected override void SetSecondaryEnabled(bool active)
     {
-        base.__nde7341ae0c3713d7dcde9b00(active);
+        base.SetSecondaryEnabled(active);
 
         groupControl.SetActive(active);
     }

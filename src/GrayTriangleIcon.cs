@@ -1,7 +1,7 @@
 using Skia = SkiaSharp;
 internal sealed class GrayTriangleIcon : CanvasBase
 {
-    protected override void __n48766b38cd5f3c43dec8519c()
+    protected override void DrawCanvas()
     {
         // 绘制像素边框背景
         this.DrawDotGrid(Skia.SKColors.Gray, this.OutlineStrokeWidth);

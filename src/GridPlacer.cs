@@ -2,7 +2,7 @@ using System.Windows.Forms;
 
 internal sealed class GridPlacer : CanvasBase
 {
-    protected override void __n48766b38cd5f3c43dec8519c()
+    protected override void DrawCanvas()
     {
         // Steps 0, 0.33 and 0.66 stay below 0.9 (a fourth, about 0.99, does not), giving three per
         // axis and nine 0.27-wide squares.

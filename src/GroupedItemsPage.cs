@@ -30,7 +30,7 @@ internal sealed class GroupedItemsPage : PersistentControl
         frameSettings.ApplyValues([arrangeItemsCheckBox]);
         autoOrienterItem.Reset();
         frameSettings.ApplyValues([LocalizedStrings.LocalizedText2032500489(), autoOrienterItem]);
-        titleLabel.__nb02293a91ce4f031a1c8050a(frameSettings);
+        titleLabel.SetGroupContent(frameSettings);
         Owner.AddItems(new IPersistable[] { titleLabel, tableLayout });
     }
 
@@ -140,9 +140,9 @@ internal sealed class GroupedItemsPage : PersistentControl
         MessageBus.GetInstance().Publish<OptionFlags>(new());
     }
 
-    protected override void __nde7341ae0c3713d7dcde9b00(bool active)
+    protected override void SetSecondaryEnabled(bool active)
     {
-        base.__nde7341ae0c3713d7dcde9b00(active);
+        base.SetSecondaryEnabled(active);
         titleLabel.SetActive(active);
     }
 

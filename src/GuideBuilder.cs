@@ -6,7 +6,7 @@ internal sealed class GuideBuilder : CanvasBase
     /// <summary>
     /// Draws the guide icon as two gray arcs and two triangles in unit coordinates.
     /// </summary>
-    protected override void __n48766b38cd5f3c43dec8519c()
+    protected override void DrawCanvas()
     {
         SkiaSharp.SKColor color = SkiaSharp.SKColors.Gray;
 

@@ -2,7 +2,7 @@ using SkiaSharp;
 
 sealed class GuideLines : CanvasBase
 {
-    protected override void __n48766b38cd5f3c43dec8519c()
+    protected override void DrawCanvas()
     {
         DrawRectangle(0.25f, 0f, 0.5f, 0.3f, ThemeConfig.GetAccentFillColor(), false, 1f);
         DrawLine(0.3f, 0.3f, 0.15f, 0.5f, SKColors.Gray, 3f);

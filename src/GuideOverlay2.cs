@@ -2,7 +2,7 @@ using ast = SkiaSharp;
 
 internal sealed class GuideOverlay2 : CanvasBase
 {
-    protected override void __n48766b38cd5f3c43dec8519c()
+    protected override void DrawCanvas()
     {
         // Five accent lines step down by 0.18: y = 1, 0.82, 0.64, 0.46, 0.28.
         for (int line = 0; line < 5; line++)

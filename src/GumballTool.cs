@@ -120,7 +120,7 @@ internal sealed partial class GumballTool : IDisposable {
         // drag either way.
         if (AppSettings.HasCustomTool()) {
             VectorHolder value = new(offset);
-            EventBus.Instance().__nc98f44f092d2321d17a2adb1(value);
+            EventBus.Instance().Send(value);
         } else {
             // The offset is clamped against limits taken as the room left between the selection's
             // box and the platform's box when the drag began. Rotation.abae() gives the movement
@@ -156,7 +156,7 @@ internal sealed partial class GumballTool : IDisposable {
                     } else {
                         IEnumerable<ChildItem> selectedChildren = node.GetChildren().Where(it1 => it1.IsMarked());
                         foreach (ChildItem child in selectedChildren) {
-                            child.__nd231c1e674d7a8d4d6a97607(offset);
+                            child.ShiftBy(offset);
                         }
                     }
                 }
@@ -204,7 +204,7 @@ internal sealed partial class GumballTool : IDisposable {
         // nor totalRotation change.
         if (!a.IsZero()) {
             if (AppSettings.HasCustomTool()) {
-                EventBus.Instance().__nc98f44f092d2321d17a2adb1(new SupportCandidate(a.AngleX, a.AngleY, a.AngleZ, GetPivot()));
+                EventBus.Instance().Send(new SupportCandidate(a.AngleX, a.AngleY, a.AngleZ, GetPivot()));
             } else {
                 foreach (RenderContext obj in AppSettings.LoadedModels) {
                     if (obj.IsMarked()) {
@@ -257,7 +257,7 @@ internal sealed partial class GumballTool : IDisposable {
             }
             IEnumerable<ChildItem> selectedChildren = node.GetChildren().Where(it1 => it1.IsMarked());
             foreach (ChildItem child in selectedChildren) {
-                child.__nd2cc6788cdd1c840d1cf075c(factor, factor, factor, GetPivot());
+                child.ScaleAbout(factor, factor, factor, GetPivot());
             }
     	}
     }
@@ -292,7 +292,7 @@ internal sealed partial class GumballTool : IDisposable {
             foreach (ChildItem child in children) {
                 if (child.IsMarked()) {
                     list.Add(child);
-                    SetPivot(GetPivot() + child.__nafba07bd32e277b56eec890f());
+                    SetPivot(GetPivot() + child.GetAverageSize());
                     IEnumerable<Mesh> meshes = child.GetChildren().Where(it1 => it1.IsHighlighted());
                     foreach (Mesh mesh in meshes) {
                         HandleVisibility.IntersectWith(mesh.GumballStyle);
@@ -314,7 +314,7 @@ internal sealed partial class GumballTool : IDisposable {
         // In this mode the raw sum of points is returned without dividing by the count, and
         // placedCount is left as it was.
         if (AppSettings.HasCustomTool()) {
-            EventBus.Instance().__nc98f44f092d2321d17a2adb1(new ManipulationEnded());
+            EventBus.Instance().Send(new ManipulationEnded());
             return GetPivot();
         }
         // When every selected item gave a bounding box, the pivot is the centre of their combined
@@ -523,7 +523,7 @@ internal sealed partial class GumballTool : IDisposable {
             }
         }
         EditStateEvent value = new();
-        EventBus.Instance().__nc98f44f092d2321d17a2adb1(value);
+        EventBus.Instance().Send(value);
     }
 
     /// <summary>
@@ -584,7 +584,7 @@ internal sealed partial class GumballTool : IDisposable {
             AppSettings.RefreshPrintState();
         }
         EditStartEvent value = new();
-        EventBus.Instance().__nc98f44f092d2321d17a2adb1(value);
+        EventBus.Instance().Send(value);
         // The per-drag state is cleared only after the event is published, so anything handling
         // EditStartEvent still sees TargetNode and the limits.
         TargetNode = null;
@@ -599,7 +599,7 @@ internal sealed partial class GumballTool : IDisposable {
             placedCount = 0;
             HandleVisibility.SetAll(false);
         }
-        EventBus.Instance().__nc98f44f092d2321d17a2adb1(new GumballReset());
+        EventBus.Instance().Send(new GumballReset());
     }
     public int GetPlacedCount() => placedCount;
     public void SetPlacedCount(int a) => placedCount = a;

@@ -2,7 +2,7 @@ using SkiaSharp;
 
 internal sealed class HatchedFrameDrawer : CanvasBase
 {
-	protected override void __n48766b38cd5f3c43dec8519c()
+	protected override void DrawCanvas()
 	{
 		DrawLine(0.05f, 0.05f, 0.05f, 0.95f, ForegroundColor(), 2);
 		DrawLine(0.95f, 0.05f, 0.95f, 0.95f, ForegroundColor(), 2);

@@ -30,7 +30,7 @@ internal static class ComputeJobExtensions
 
     public static void SetSuspended(this IComputeJob job, bool thread) => job.Run(thread);
 
-    public static void __n861583f76c70c1dd123a4842(this IComputeJob job, bool thread) => job.Run(thread);
+    public static void Launch(this IComputeJob job, bool thread) => job.Run(thread);
 
     public static bool IsBusy(this IComputeJob job) => job.IsRunning();
 

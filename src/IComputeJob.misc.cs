@@ -2,5 +2,5 @@
 internal static class ComputeJobMiscExtensions
 {
     /// <summary>Shows the job's final message with its collected messages.</summary>
-    public static void __n0894a74fbec41119833b1a6f(this IComputeJob job, string message) => job.PublishCommands(message);
+    public static void ShowResultMessage(this IComputeJob job, string message) => job.PublishCommands(message);
 }

@@ -51,7 +51,7 @@ internal abstract class IPresenter : SettingsPanelBase
         GetSteps().Created?.Invoke(this, null);
     }
 
-    protected override void __n78dd573e308160cefd5fb3a9()
+    protected override void RefreshPanel()
     {
         GetSteps().Refresh?.Invoke(this, null);
     }
@@ -112,7 +112,7 @@ internal abstract class IPresenter : SettingsPanelBase
                 }
             }
             bool buildNamed = Overrides(type, nameof(BuildControls));
-            bool refreshNamed = Overrides(type, nameof(__n78dd573e308160cefd5fb3a9));
+            bool refreshNamed = Overrides(type, nameof(RefreshPanel));
             Queue<MethodInfo> queue = new Queue<MethodInfo>(before);
             if (!buildNamed && queue.Count > 0)
             {

@@ -7,17 +7,17 @@ using FCore.pelleria;
 /// </summary>
 internal static class ProfileManagerNameExtensions
 {
-    public static List<BatchItem> __n3d4390fdf88c27b834984009(this IProfileManager manager)
+    public static List<BatchItem> GetLayers(this IProfileManager manager)
     {
         return manager.GetProfiles();
     }
 
-    public static BatchItem __naa24f878171088a83398ca10(this IProfileManager manager, int layer)
+    public static BatchItem GetLayer(this IProfileManager manager, int layer)
     {
         return manager.GetProfile(layer);
     }
 
-    public static int __n59f42b2e5382c278e636252a(this IProfileManager manager, int layer, PrintProfile profile, Machine machine)
+    public static int GetLayerExposure(this IProfileManager manager, int layer, PrintProfile profile, Machine machine)
     {
         return manager.GetLayerLimit(layer, profile, machine);
     }

@@ -50,7 +50,7 @@ internal sealed class ImageLayer : RasterLayer
         stream.Position = next;
     }
 
-    public override void __n4b141bfbf220d0f8babc0578(Stream stream, ElementContext context) => ReadLayerFromFileLW(stream, (ResinPrintFile2)context);
+    public override void ReadRecord(Stream stream, ElementContext context) => ReadLayerFromFileLW(stream, (ResinPrintFile2)context);
 
     /// <summary>
     /// Writes the run data at the current position and fills in this layer's table entry to
@@ -100,7 +100,7 @@ internal sealed class ImageLayer : RasterLayer
     /// Encodes one byte per pixel, row by row, into runs; a pixel of 128 or more is lit. Runs
     /// longer than 125 pixels are split.
     /// </summary>
-    public override void __n3c4c415c721bcf92795abbe7(byte[] pixels, ElementContext context)
+    public override void EncodePixels(byte[] pixels, ElementContext context)
     {
         List<byte> runs = new List<byte>();
         int index = 0;

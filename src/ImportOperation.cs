@@ -290,7 +290,7 @@ internal abstract class ImportOperation : ContextBase {
       if (obj.GetAlignment() == DisplayLayer.flr_1) {
         if (max.dje_z4YYDLJFR_ejd > mex.dje_z4YYDLJFR_ejd || max.dje_zSSQQKY5C_ejd > mex.dje_zSSQQKY5C_ejd || max.dje_zQ2HGKRSG_ejd > mex.dje_zQ2HGKRSG_ejd) {
           if (SceneState.GetSettings().AutoScaleOnImport || ScalePromptAccepted) {
-            obj.__ne4d5d38f65caf47504e8a241(1.0f, true, 1, false);
+            obj.ScaleToFit(1.0f, true, 1, false);
             return true;
           } else {
             var dialog = new SurfaceTypeDialog(LocalizedStrings.LocalizedText147(), LocalizedStrings.LocalizedText2462() + " `" + obj.Label + "` ");
@@ -313,7 +313,7 @@ internal abstract class ImportOperation : ContextBase {
                 ScalePromptAccepted = true;
               }
 
-              obj.__ne4d5d38f65caf47504e8a241(1.0f, true, 1, false);
+              obj.ScaleToFit(1.0f, true, 1, false);
               return true;
             }
           }

@@ -38,10 +38,10 @@ internal sealed class ImportSliceJob : ElementBase2
             using DialogBase fileDialog = AppStartup.dialogFactory.CreateBuffer();
             // ColorPalette.uth is passed to the file dialog, and nothing happens unless the dialog
             // returns true.
-            if (fileDialog.__n4c206a22275a16e424d0fcb1(ColorPalette.FileTypeTemplates, true, false, LocalizedStrings.ResourceText159(), -1))
+            if (fileDialog.PickFile(ColorPalette.FileTypeTemplates, true, false, LocalizedStrings.ResourceText159(), -1))
             {
                 using ProgressDialog progress = new ProgressDialog(AppStartup.dialogFactory.CreateDirectoryStore(EncodedStringTable.LookupString(-2032662938), true), LocalizedStrings.ResourceText159());
-                IProgressReporter loadTask = new DataLoadTask(new MessageCallback(progress.ShowResult), new LogCallback(progress.UpdateStatus), fileDialog.__n553fbe29ae9b3100a7092e4a(), false);
+                IProgressReporter loadTask = new DataLoadTask(new MessageCallback(progress.ShowResult), new LogCallback(progress.UpdateStatus), fileDialog.GetPickedFile(), false);
                 progress.Attach(loadTask);
                 // On a null result the job list and the scene are left untouched.
                 if (progress.Result != null)

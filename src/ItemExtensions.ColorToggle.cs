@@ -7,7 +7,7 @@ using SkiaSharp;
 /// </summary>
 public static class ColorItemExtensions
 {
-    public static void __n49bd77805b73deabe7c1d383(this IColorItem item, string text) => item.Heading(text);
+    public static void SetDisplayedText(this IColorItem item, string text) => item.Heading(text);
 
     public static void SetText(this IColorItem item, string text) => item.Heading(text);
 
@@ -19,7 +19,7 @@ public static class ColorItemExtensions
 
     public static void SetVisible(this IColorItem item, bool visible) => item.IsLocked(visible);
 
-    public static void __na666b8d8a16163d446789046(this IColorItem item, bool visible) => item.IsLocked(visible);
+    public static void SetVisibility(this IColorItem item, bool visible) => item.IsLocked(visible);
 }
 
 /// <summary>
@@ -28,7 +28,7 @@ public static class ColorItemExtensions
 /// </summary>
 public static class ToggleItemExtensions
 {
-    public static void __n49bd77805b73deabe7c1d383(this IToggleItem item, string text) => item.Heading(text);
+    public static void SetDisplayedText(this IToggleItem item, string text) => item.Heading(text);
 
     public static void SetText(this IToggleItem item, string text) => item.Heading(text);
 
@@ -40,7 +40,7 @@ public static class ToggleItemExtensions
 
     public static void SetMultiline(this IToggleItem item, bool multiline) => item.IsOn(multiline);
 
-    public static void __necd4ff94860648fe7264fa24(this IToggleItem item, bool multiline) => item.IsOn(multiline);
+    public static void SetMultilineMode(this IToggleItem item, bool multiline) => item.IsOn(multiline);
 
     public static void SetRowAutosize(this IToggleItem item, bool multiline) => item.IsOn(multiline);
 
@@ -67,13 +67,13 @@ public static class ImageItemExtensions
 {
     public static void SetText(this IImageItem item, string text) => item.Heading(text);
 
-    public static void __n49bd77805b73deabe7c1d383(this IImageItem item, string text) => item.Heading(text);
+    public static void SetDisplayedText(this IImageItem item, string text) => item.Heading(text);
 
     public static void SetEnabled(this IImageItem item, bool enabled) => item.IsActive(enabled);
 
     public static void Caption(this IImageItem item, string text) => item.Heading(text);
 
-    public static void __na666b8d8a16163d446789046(this IImageItem item, bool visible) => item.IsLocked(visible);
+    public static void SetVisible(this IImageItem item, bool visible) => item.IsLocked(visible);
 }
 
 /// <summary>
@@ -95,7 +95,7 @@ public static class NamedItemExtensions
 {
     public static void SetText(this INamedItem item, string text) => item.SetName(text);
 
-    public static void __n49bd77805b73deabe7c1d383(this INamedItem item, string text) => item.SetName(text);
+    public static void SetDisplayedText(this INamedItem item, string text) => item.SetName(text);
 
     public static void SetEnabled(this INamedItem item, bool enabled) => item.IsActive(enabled);
 
@@ -109,7 +109,7 @@ public static class NamedColorItemExtensions
 {
     public static void SetText(this INamedColorItem item, string text) => item.SetTitle(text);
 
-    public static void __n2372f629bb626197b4661359(this INamedColorItem item, bool visible) => item.SetVisible(visible);
+    public static void SetVisibility(this INamedColorItem item, bool visible) => item.SetVisible(visible);
 }
 
 /// <summary>
@@ -120,5 +120,5 @@ public static class OptionItemExtensions
 {
     public static void SetChecked(this IOptionItem item, bool value) => item.SetFlag(value);
 
-    public static void __n5d849526bf14308face809aa(this IOptionItem item, int height) => item.SetHeight(height);
+    public static void SetItemHeight(this IOptionItem item, int height) => item.SetHeight(height);
 }

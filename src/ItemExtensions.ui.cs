@@ -12,14 +12,14 @@ public static class UiItemExtensions
     public static void SetEnabled(this IImageToggle item, bool enabled) => item.IsEnabled(enabled);
 
     /// <summary>Sets the height of the text box in pixels.</summary>
-    public static void __nd381d0971214c42051cecb61(this IToggleItem item, int height)
+    public static void SetControlHeight(this IToggleItem item, int height)
     {
         if (item is Control control)
             control.Height = height;
     }
 
     /// <summary>Enables or disables a section with all its controls (its active state).</summary>
-    public static void __n512dab30db33982eaf3c6407(this INamedItem section, bool enabled) => section.IsActive(enabled);
+    public static void SetSectionEnabled(this INamedItem section, bool enabled) => section.IsActive(enabled);
 
     /// <summary>Lays the page's window out again after its contents changed.</summary>
     public static void Invalidate(this ItemEventArgs window) => window.Reload();

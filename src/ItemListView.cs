@@ -13,7 +13,7 @@ internal sealed class ItemListView : SettingsPanelBase
         // them.
         LoadSettings();
         EventBus.Instance().Subscribe<ChangedEventArgs>(OnChanged, GetInstanceId());
-        __n78dd573e308160cefd5fb3a9();
+        RefreshPanel();
     }
 
     protected override void BuildControls()
@@ -31,10 +31,10 @@ internal sealed class ItemListView : SettingsPanelBase
 
     private void OnChanged(ChangedEventArgs args)
     {
-        __n78dd573e308160cefd5fb3a9();
+        RefreshPanel();
     }
 
-    protected override void __n78dd573e308160cefd5fb3a9()
+    protected override void RefreshPanel()
     {
         // ampa is raised only while the attach runs. If no support object is loaded, the first
         // ready job of the scene's job list (the one ImportSliceJob opens into) is shown; with

@@ -17,7 +17,7 @@ internal sealed class JsonMachineReader : MachineLocator
     /// Only a null deserialization result sets result to false; an unreadable file or malformed
     /// JSON throws out of this method instead.
     /// </summary>
-    public override Machine __n4b141bfbf220d0f8babc0578(string filename, out bool result, out string errormesage)
+    public override Machine ReadMachine(string filename, out bool result, out string errormesage)
     {
         result = true;
         errormesage = string.Empty;

@@ -135,7 +135,7 @@ internal sealed partial class Layer2 : RenderContext, IModelProvider
 
 internal sealed class LayerSetup : CanvasBase
 {
-	protected override void __n48766b38cd5f3c43dec8519c()
+	protected override void DrawCanvas()
 	{
 		DrawRectangle(0.25f, 0f, 0.5f, 0.8f, BitmapHelpers.OffsetColor(ThemeConfig.GetAccentFillColor(), 30), false, 1f);
 		DrawRectangle(0.15f, 0.6f, 0.7f, 0.3f, ForegroundColor(), false, 1f);

@@ -15,7 +15,7 @@ public interface LabelControl : IChildrenHolder, IPersistable
 /// </summary>
 public static class LabelControlExtensions
 {
-    public static void __nb02293a91ce4f031a1c8050a(this LabelControl group, IPersistable content) => group.SetContent(content);
+    public static void SetGroupContent(this LabelControl group, IPersistable content) => group.SetContent(content);
 
     public static void FAddControl(this LabelControl group, IPersistable content) => group.SetContent(content);
 
@@ -26,5 +26,5 @@ public static class LabelControlExtensions
 
     public static void SetTitle(this LabelControl group, string text) => group.SetLabel(text);
 
-    public static void __na9ba556802f51c7107983559(this LabelControl group, string text) => group.SetLabel(text);
+    public static void SetCaption(this LabelControl group, string text) => group.SetLabel(text);
 }

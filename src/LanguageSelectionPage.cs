@@ -67,13 +67,13 @@ internal sealed class LanguageSelectionPage : ChartViewBase
 
     private void ApplyTexts()
     {
-        this.languageSection.__n49bd77805b73deabe7c1d383(ResourceStrings2.lpy());
-        this.profileSection.__n49bd77805b73deabe7c1d383(ResourceStrings2.ljx());
-        this.styleSection.__n49bd77805b73deabe7c1d383(ResourceStrings2.ltt());
-        this.profileLabel.__n49bd77805b73deabe7c1d383(ResourceStrings2.mry());
+        this.languageSection.SetDisplayedText(ResourceStrings2.lpy());
+        this.profileSection.SetDisplayedText(ResourceStrings2.ljx());
+        this.styleSection.SetDisplayedText(ResourceStrings2.ltt());
+        this.profileLabel.SetDisplayedText(ResourceStrings2.mry());
         this.Model.SetHeaderText(ResourceStrings2.msb());
         this.styleChoice.SetEnumType(typeof(UIStyle));
-        this.primarySeries.__n49bd77805b73deabe7c1d383(ResourceStrings2.mel());
+        this.primarySeries.SetDisplayedText(ResourceStrings2.mel());
         this.UpdateStyleDescription();
     }
 
@@ -139,10 +139,10 @@ internal sealed class LanguageSelectionPage : ChartViewBase
     {
         if (this.styleChoice.GetValue() == UIStyle.Advanced)
         {
-            this.styleDescription.__n49bd77805b73deabe7c1d383(ResourceStrings2.kqh());
+            this.styleDescription.SetDisplayedText(ResourceStrings2.kqh());
             return;
         }
-        this.styleDescription.__n49bd77805b73deabe7c1d383(ResourceStrings2.kmo());
+        this.styleDescription.SetDisplayedText(ResourceStrings2.kmo());
     }
 
     private void OnLanguageChanged(object sender, EventArgs e)
@@ -194,7 +194,7 @@ internal sealed class LanguageSelectionPage : ChartViewBase
         }
         this.Model.RunOnUiThread(delegate ()
         {
-            this.statusItem.__n49bd77805b73deabe7c1d383(message);
+            this.statusItem.SetDisplayedText(message);
         });
     }
 
@@ -208,7 +208,7 @@ internal sealed class LanguageSelectionPage : ChartViewBase
         {
             // The status is cleared first so a stale message never survives any of the exits
             // below.
-            this.statusItem.__n49bd77805b73deabe7c1d383(string.Empty);
+            this.statusItem.SetDisplayedText(string.Empty);
             if (clearRequested)
             {
                 return;

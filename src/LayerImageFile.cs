@@ -51,7 +51,7 @@ internal sealed class LayerImageFile : ShapeDataContext
     protected override void WriteItem(Stream stream, int layerIndex)
     {
         BinaryDataBlock block = new BinaryDataBlock(layerIndex, 0.5f * LayerHeightMm + layerIndex * LayerHeightMm, LayerHeightMm, 0f, 0f);
-        block.__n4b141bfbf220d0f8babc0578(stream, this);
+        block.ReadRecord(stream, this);
         Layers.Add(block);
     }
 }

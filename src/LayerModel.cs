@@ -73,7 +73,7 @@ internal sealed class LayerModel : RasterLayer
     /// </summary>
     /// <param name="stream">The stream to read from.</param>
     /// <param name="context">Not used by this implementation.</param>
-    public override void __n4b141bfbf220d0f8babc0578(System.IO.Stream stream, ElementContext context)
+    public override void ReadRecord(System.IO.Stream stream, ElementContext context)
     {
         // The reader is not disposed, so the caller's stream stays open.
         var reader = new System.IO.BinaryReader(stream);
@@ -163,7 +163,7 @@ internal sealed class LayerModel : RasterLayer
     /// </summary>
     /// <param name="pixels">The series of 8-bit grayscale layer data to copy into the binary.</param>
     /// <param name="context">The print file that gives the image size.</param>
-    public override void __n3c4c415c721bcf92795abbe7(byte[] pixels, ElementContext context)
+    public override void EncodePixels(byte[] pixels, ElementContext context)
     {
         // Read the image size from the print file.
         ResinPrintFile file = (ResinPrintFile)context;

@@ -60,7 +60,7 @@ internal sealed partial class LayerPlanner : LayerSlicerBase, IProfileManager
             index++;
         }
 
-        EventBus.Instance().__nc98f44f092d2321d17a2adb1<LayerEvent>(new LayerEvent());
+        EventBus.Instance().Send<LayerEvent>(new LayerEvent());
     }
 
     /// <summary>

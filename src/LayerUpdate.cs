@@ -15,6 +15,6 @@ internal sealed class LayerUpdate : ProgramFeature
         }
 
         GlApi gl = AppStartup.GetThemeManager();
-        gl.__nde923f70ba894af38c561e7e(UniformLocation, transpose, matrix.M11(), matrix.M12(), matrix.M13(), matrix.M21(), matrix.M22(), matrix.M23(), matrix.M31(), matrix.M32(), matrix.M33());
+        gl.SetUniformMatrix3(UniformLocation, transpose, matrix.M11(), matrix.M12(), matrix.M13(), matrix.M21(), matrix.M22(), matrix.M23(), matrix.M31(), matrix.M32(), matrix.M33());
     }
 }

@@ -55,7 +55,7 @@ internal sealed class LedGridPreviewPanel : PanelBase
         pro3.SetLayer(0);
         pro4.SetLayer(0);
 
-        raster.__nb02293a91ce4f031a1c8050a(tlayout);
+        raster.SetGroupContent(tlayout);
         flayout.SetValues(new float[] { 60, 40 });
         flayout.ApplyValues(new object[] { raster, HolesPBox });
 

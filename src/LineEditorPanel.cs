@@ -47,7 +47,7 @@ internal sealed class LineEditorPanel : PersistentControl
     this.frameSettings.SetValues(new float[] { 100f });
     this.frameSettings.ApplyValues(new object[] { this.nameItem });
     this.frameSettings.ApplyValues(new object[] { this.checkBox });
-    this.titleLabel.__nb02293a91ce4f031a1c8050a(this.frameSettings);
+    this.titleLabel.SetGroupContent(this.frameSettings);
     this.Owner.AddItems(new IPersistable[] { this.titleLabel, this.tableLayout });
   }
 

@@ -2,7 +2,7 @@ using SkiaSharp;
 
 internal sealed class LineSketchIcon : CanvasBase
 {
-    protected override void __n48766b38cd5f3c43dec8519c()
+    protected override void DrawCanvas()
     {
         var border_line_width = 2f;
         var color = ForegroundColor();

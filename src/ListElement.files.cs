@@ -39,7 +39,7 @@ internal sealed class ListElementExpression : Expression
         return element.FormatValue(format, culture);
     }
 
-    public override void __nabcc867ce9e89701c6444bc1(List<string> names, List<double> defaultValues)
+    public override void AddVariables(List<string> names, List<double> defaultValues)
     {
         element.AppendValues(names, defaultValues);
     }

@@ -13,7 +13,7 @@ class MachineFileImporter : MachineLocator
     /// Reports success unconditionally; a missing or unreadable file surfaces as an exception from
     /// File.ReadAllLines, not through success or error.
     /// </summary>
-    public override Machine __n4b141bfbf220d0f8babc0578(string path, out bool success, out string error)
+    public override Machine ReadMachine(string path, out bool success, out string error)
     {
         success = true;
         error = string.Empty;

@@ -154,9 +154,9 @@ internal sealed class MachinePrintPanel:SettingsPanelBase {
     // The material colour and the pending print profile only apply to machines with more than one
     // material. The sdcp button only applies to one connector type.
     if(AppSettings.GetSelectedMachine() != null) {
-      materialColor.__na666b8d8a16163d446789046(AppSettings.GetSelectedMachine().MaterialCount > 1);
+      materialColor.SetVisibility(AppSettings.GetSelectedMachine().MaterialCount > 1);
       pendingPrintProfileList.SetControlVisible(AppSettings.GetSelectedMachine().MaterialCount > 1);
-      sdcpButton.__na666b8d8a16163d446789046(AppSettings.GetSelectedMachine().DeviceConnectorType == FCore.pelleria.FDeviceConnectorType.Chitubox_SDCP);
+      sdcpButton.SetVisible(AppSettings.GetSelectedMachine().DeviceConnectorType == FCore.pelleria.FDeviceConnectorType.Chitubox_SDCP);
     }
     isRefreshing = false;
   }
@@ -171,7 +171,7 @@ internal sealed class MachinePrintPanel:SettingsPanelBase {
     DebugDrawing.LogDebugMessage(ResourceStrings.GetString(1582394550));
     AppSettings.SelectMachineById(machineList.FSelectedObject.Id);
     // Visibility is re-evaluated right away because the new machine's material count may differ.
-    materialColor.__na666b8d8a16163d446789046(AppSettings.GetSelectedMachine().MaterialCount > 1);
+    materialColor.SetVisibility(AppSettings.GetSelectedMachine().MaterialCount > 1);
     pendingPrintProfileList.SetControlVisible(AppSettings.GetSelectedMachine().MaterialCount > 1);
     changeSource = null;
   }
@@ -266,7 +266,7 @@ internal sealed class MachinePrintPanel:SettingsPanelBase {
   }
 
 
-  protected override void __n78dd573e308160cefd5fb3a9() {
+  protected override void RefreshPanel() {
     IsFillingControls = true;
     IsFillingControls = false;
   }

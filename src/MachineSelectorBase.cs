@@ -23,7 +23,7 @@ public interface MachineSelectorBase<T> : IPersistable
 /// </summary>
 public static class MachineSelectorBaseExtensions
 {
-    public static void __n91911ee90a2cd20f384fa2cb<T>(this MachineSelectorBase<T> selector, EventHandler handler) => selector.AddSelectionChanged(handler);
+    public static void AddSelectionHandler<T>(this MachineSelectorBase<T> selector, EventHandler handler) => selector.AddSelectionChanged(handler);
 
     public static void AddStarted<T>(this MachineSelectorBase<T> selector, EventHandler handler) => selector.AddSelectionChanged(handler);
 }

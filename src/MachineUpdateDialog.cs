@@ -45,8 +45,8 @@ internal sealed partial class MachineUpdateDialog : PanelBase {
                     this.primaryMergeSetting});
         this.secondaryFrame.ApplyValues(new object[] {
                     this.secondaryMergeSetting});
-        this.primaryLabel.__nb02293a91ce4f031a1c8050a(this.primaryFrame);
-        this.secondaryLabel.__nb02293a91ce4f031a1c8050a(this.secondaryFrame);
+        this.primaryLabel.SetGroupContent(this.primaryFrame);
+        this.secondaryLabel.SetGroupContent(this.secondaryFrame);
         // Primary is added to the main frame before secondary, and the two ApplyValues calls keep
         // that order.
         this.mainFrame.ApplyValues(new object[] {

@@ -783,5 +783,5 @@ public partial class MainForm : Form, IItemCollection
     private DataGridViewButtonColumn buttonColumn;
     private ToolStripContainer toolStripContainer;
     void IItemCollection.Refresh() => SuspendLayout();
-    void IItemCollection.__n02edbb9229bf84cb8f9603b5() => ResumeLayout();
+    void IItemCollection.EndRefresh() => ResumeLayout();
 }

@@ -10,8 +10,8 @@ internal sealed class MeshCheckPanel : IPresenter {
     LoadSettings();
     // The panel subscribes to change events so the counts are redone whenever meshes or highlights
     // change. It then refreshes once so the counts show straight away.
-    EventBus.Instance().__n2066bdb2a995c9822da51d28<ChangedEventArgs>(OnChanged, GetSubscriberId());
-    __n78dd573e308160cefd5fb3a9();
+    EventBus.Instance().AddSubscription<ChangedEventArgs>(OnChanged, GetSubscriberId());
+    RefreshPanel();
   }
 
   protected override void BuildCheckItems() {
@@ -83,14 +83,14 @@ internal sealed class MeshCheckPanel : IPresenter {
     else q.Image(TypeHelper.GetIcon(typeof(TargetGlyph), null));
     // A ChangedMessage is published after every toggle so the view redraws with the new highlight
     // set. This panel also subscribes to the same event and recounts.
-    EventBus.Instance().__nc98f44f092d2321d17a2adb1(new ChangedMessage());
+    EventBus.Instance().Send(new ChangedMessage());
   }
 
   protected override void OnRunClicked(object a, EventArgs d) {
     // The same button starts or stops a run, depending on ggg. A new run receives the current mesh
     // set from AppSettings.vla(), a log callback and OnCheckFinished.
-    if (!ggg) { AppSettings.SetActiveView(new CheckRequest(new LogCallback(__nc7dc5f7556812d8ba8d7cee0), new NotifyHandler(OnCheckFinished), AppSettings.GetDisplayModels())); __n3e2b1432df9f91725a12a5ac(); AppSettings.GetActiveView().__n861583f76c70c1dd123a4842(false); }
-    else __n5bcbc444fea8b56fb0f0887a();
+    if (!ggg) { AppSettings.SetActiveView(new CheckRequest(new LogCallback(ReportJobProgress), new NotifyHandler(OnCheckFinished), AppSettings.GetDisplayModels())); BeginJob(); AppSettings.GetActiveView().Launch(false); }
+    else CancelJob();
   }
 
   /// <summary>
@@ -98,11 +98,11 @@ internal sealed class MeshCheckPanel : IPresenter {
   /// the bool is not used here. The run is cleared before the finish step, whose refresh counts
   /// only while no run is set.
   /// </summary>
-  private void OnCheckFinished(bool a, string d) { Profiler.RunOnUiThread(() => { AppSettings.GetActiveView().PublishCommands(d); AppSettings.SetActiveView(null); base.__n0a1daff4b4c6cd93407b250c(null); }); }
+  private void OnCheckFinished(bool a, string d) { Profiler.RunOnUiThread(() => { AppSettings.GetActiveView().PublishCommands(d); AppSettings.SetActiveView(null); base.FinishJob(null); }); }
 
-  private void OnChanged(ChangedEventArgs a) { __n78dd573e308160cefd5fb3a9(); }
+  private void OnChanged(ChangedEventArgs a) { RefreshPanel(); }
 
-  protected override void __n78dd573e308160cefd5fb3a9() {
+  protected override void RefreshPanel() {
     // Counts are only refreshed when AppSettings.vkh() returns null; while it returns an object
     // the previous counts stay on screen, and the run's completion path is what brings the panel
     // back here.
@@ -121,15 +121,15 @@ internal sealed class MeshCheckPanel : IPresenter {
       // the value itself is added, not a list count. Two meshes with 3 and 0 naked edges and one
       // null list show "3".
       foreach (var q in p) { if (q.NakedEdges != null) nakedEdges += q.NakedEdges.Count; if (q.PlanarHoles != null) planarHoles += q.PlanarHoles.Count; if (q.NonPlanarHoles != null) nonPlanarHoles += q.NonPlanarHoles.Count; if (q.NonManifoldEdges != null) nonManifoldEdges += q.NonManifoldEdges.Count; if (q.IntersectingFaces != null) intersectingFaces += q.IntersectingFaces.Count; if (q.InvertedNormals != null) invertedNormals += q.InvertedNormals.Count; if (q.DegenerateFaces != null) degenerateFaces += q.DegenerateFaces.Count; if (q.DuplicateFaces != null) duplicateFaces += q.DuplicateFaces.Count; if (q.DisjointPartCount != null) disjointParts += q.DisjointPartCount.Value; }
-      nakedEdgesItem.__n49bd77805b73deabe7c1d383(nakedEdges.ToString());
-      planarHolesItem.__n49bd77805b73deabe7c1d383(planarHoles.ToString());
-      nonPlanarHolesItem.__n49bd77805b73deabe7c1d383(nonPlanarHoles.ToString());
-      nonManifoldEdgesItem.__n49bd77805b73deabe7c1d383(nonManifoldEdges.ToString());
-      intersectingFacesItem.__n49bd77805b73deabe7c1d383(intersectingFaces.ToString());
-      invertedNormalsItem.__n49bd77805b73deabe7c1d383(invertedNormals.ToString());
-      degenerateFacesItem.__n49bd77805b73deabe7c1d383(degenerateFaces.ToString());
-      duplicateFacesItem.__n49bd77805b73deabe7c1d383(duplicateFaces.ToString());
-      disjointPartsItem.__n49bd77805b73deabe7c1d383(disjointParts.ToString());
+      nakedEdgesItem.SetDisplayedText(nakedEdges.ToString());
+      planarHolesItem.SetDisplayedText(planarHoles.ToString());
+      nonPlanarHolesItem.SetDisplayedText(nonPlanarHoles.ToString());
+      nonManifoldEdgesItem.SetDisplayedText(nonManifoldEdges.ToString());
+      intersectingFacesItem.SetDisplayedText(intersectingFaces.ToString());
+      invertedNormalsItem.SetDisplayedText(invertedNormals.ToString());
+      degenerateFacesItem.SetDisplayedText(degenerateFaces.ToString());
+      duplicateFacesItem.SetDisplayedText(duplicateFaces.ToString());
+      disjointPartsItem.SetDisplayedText(disjointParts.ToString());
     }
     IsFillingControls = false;
   }

@@ -2,7 +2,7 @@ using SkiaSharp;
 
 
 internal sealed class MeshCheckSettings : CanvasBase {
-	protected override void __n48766b38cd5f3c43dec8519c() {
+	protected override void DrawCanvas() {
 		DrawDot(new SKPoint(0.5f, 0.5f), 0.9f, ThemeConfig.GetAccentFillColor(), false);
 		DrawArc(ForegroundColor(), 0.05f, 0.05f, 0.9f, 0.9f, 110f, 320f, OutlineStrokeWidth);
 		// The wide inverse-colour strokes go first so the narrower red ones drawn on top keep a

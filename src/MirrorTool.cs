@@ -42,7 +42,7 @@ internal sealed class MirrorTool : PersistentControl
         optionsFrame.ApplyValues(new object[]{mirrorYBox});
         optionsFrame.ApplyValues(new object[]{mirrorZBox});
         optionsFrame.ApplyValues(new object[]{createCopyBox});
-        groupLabel.__nb02293a91ce4f031a1c8050a(optionsFrame);
+        groupLabel.SetGroupContent(optionsFrame);
 
         Owner.AddItems(new IPersistable[]{groupLabel, tableLayout});
     }
@@ -64,7 +64,7 @@ internal sealed class MirrorTool : PersistentControl
         // isCollapsed is held true while the enabled state is set; WorkPlanePanel's change
         // handlers return while it is set, so programmatic updates are not taken as edits.
         isCollapsed = true;
-        __nde7341ae0c3713d7dcde9b00(SceneState.CountSelectionSize() > 0);
+        SetSecondaryEnabled(SceneState.CountSelectionSize() > 0);
         isCollapsed = false;
     }
 
@@ -73,9 +73,9 @@ internal sealed class MirrorTool : PersistentControl
         base.Dispose();
     }
 
-    protected override void __nde7341ae0c3713d7dcde9b00(bool a)
+    protected override void SetSecondaryEnabled(bool a)
     {
-        base.__nde7341ae0c3713d7dcde9b00(a);
+        base.SetSecondaryEnabled(a);
         groupLabel.SetActive(a);
     }
 

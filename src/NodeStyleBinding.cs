@@ -35,7 +35,7 @@ internal sealed class NodeStyleBinding : BindingBase, IControlHandle
     /// Removes the node from the overlay list. Stop adds it back. Both do nothing when overlay is
     /// null.
     /// </summary>
-    public void __n6699959ffabbf6f7c2845efa()
+    public void Apply()
     {
         if (GetStyle().overlay != null)
         {
@@ -57,14 +57,14 @@ internal sealed class NodeStyleBinding : BindingBase, IControlHandle
 
     public void Pause()
     {
-        __n6699959ffabbf6f7c2845efa();
+        Apply();
     }
 
-    public string __n49b6bb8ce25f6bb78b0eace3()
+    public string GetTitle()
     {
         return ResourceStrings.GetString(1582525172) + GetStyle().ModelName;
     }
 
-    public void Start() => __n6699959ffabbf6f7c2845efa();
-    public string? Title() => __n49b6bb8ce25f6bb78b0eace3();
+    public void Start() => Apply();
+    public string? Title() => GetTitle();
 }

@@ -54,7 +54,7 @@ internal sealed class ParameterPage : PersistentControl
         headerFrame.ApplyValues(new object[] { offsetInput });
         headerFrame.ApplyValues(new object[] { spacingInput });
         headerFrame.ApplyValues(new object[] { extraValueInput });
-        headerLabel.__nb02293a91ce4f031a1c8050a(headerFrame);
+        headerLabel.SetGroupContent(headerFrame);
         Owner.AddItems(new IPersistable[] { headerLabel, tableLayout });
     }
 
@@ -99,7 +99,7 @@ internal sealed class ParameterPage : PersistentControl
             SceneState.ResetTool();
             triangleSelector.SetSelectorLocked(a: false);
             RefreshView();
-            __nde7341ae0c3713d7dcde9b00(a: true);
+            SetSecondaryEnabled(a: true);
         });
         tool.SetIsPersistent(false);
         tool.SetKeepSelection(false);
@@ -113,7 +113,7 @@ internal sealed class ParameterPage : PersistentControl
             previousSelection = AppStartup.GetMainWindow().SceneView.GetSliceItems().ToList();
             AppStartup.GetMainWindow().SceneView.ClearSliceItems();
             AppStartup.GetMainWindow().SceneView.scaleLayer.SetTriangles(previousSelection, replace: true);
-            __nde7341ae0c3713d7dcde9b00(a: false);
+            SetSecondaryEnabled(a: false);
         }
         RefreshView();
     }
@@ -134,7 +134,7 @@ internal sealed class ParameterPage : PersistentControl
             }
             AppStartup.GetMainWindow().SceneView.RegisterPluginTypes();
             triangleSelector.SetSelectorLocked(a: false);
-            __nde7341ae0c3713d7dcde9b00(a: true);
+            SetSecondaryEnabled(a: true);
             RefreshView();
         }
     }
@@ -224,7 +224,7 @@ internal sealed class ParameterPage : PersistentControl
         }
         // The inputs are enabled only when objects or faces are selected and no tool is active.
         bool flag = (SceneState.CountSelectionSize() > 0 || triangleSelector.GetItems().Count > 0) && !SceneState.HasNonDefaultTool();
-        __nde7341ae0c3713d7dcde9b00(flag);
+        SetSecondaryEnabled(flag);
         offsetInput.SetActive(flag && offsetCheckBox.IsBoxChecked());
         // The offset is written as 0 while the box is unchecked, so the value left in the input
         // has no effect.
@@ -251,8 +251,8 @@ internal sealed class ParameterPage : PersistentControl
         base.Dispose();
     }
 
-    protected override void __nde7341ae0c3713d7dcde9b00(bool a)
+    protected override void SetSecondaryEnabled(bool a)
     {
-        base.__nde7341ae0c3713d7dcde9b00(a);
+        base.SetSecondaryEnabled(a);
     }
 }

@@ -60,7 +60,7 @@ using System.Linq;
             this.secondBrush.SetBorderVisible(true);
             this.firstBrush.SetStretched(true);
             this.secondBrush.SetStretched(true);
-            this.titleLabel.__nb02293a91ce4f031a1c8050a(this.frameSettings);
+            this.titleLabel.SetGroupContent(this.frameSettings);
             this.Owner.AddItems(new IPersistable[2]
             {
               this.titleLabel,
@@ -116,7 +116,7 @@ using System.Linq;
             this.isCollapsed = true;
             // Passes true only when exactly one print job is ready, which is the same job the
             // start action picks up. isCollapsed is true only during this call.
-            this.__nde7341ae0c3713d7dcde9b00(SceneState.extraObjects.Count<PrintJob>(job => job.IsReady()) == 1);
+            this.SetSecondaryEnabled(SceneState.extraObjects.Count<PrintJob>(job => job.IsReady()) == 1);
             this.isCollapsed = false;
         }
 

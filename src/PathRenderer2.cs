@@ -25,18 +25,18 @@ internal sealed class PathRenderer2 : ProcessTaskBase
 		// Nothing is created until vertices are set.
 		if (vertices != null)
 		{
-			AppStartup.GetThemeManager().__n7572c4dbc52825df2374f713(1, out MainHandle);
-			AppStartup.GetThemeManager().__n6869afc10bd6ab84e2686aa9(MainHandle);
-			FirstHandle = AppStartup.GetThemeManager().__n1d6053b8bc9b43f0e8d89bf6();
-			SecondHandle = AppStartup.GetThemeManager().__n1d6053b8bc9b43f0e8d89bf6();
-			AppStartup.GetThemeManager().__nac11e4d0ee32280dbf54668c(BufferTarget.ArrayBuffer, FirstHandle);
+			AppStartup.GetThemeManager().GenVertexArrayObjects(1, out MainHandle);
+			AppStartup.GetThemeManager().BindVertexArrayObject(MainHandle);
+			FirstHandle = AppStartup.GetThemeManager().GenBuffers();
+			SecondHandle = AppStartup.GetThemeManager().GenBuffers();
+			AppStartup.GetThemeManager().BindBufferObject(BufferTarget.ArrayBuffer, FirstHandle);
 			// The byte count is vertices.Length times the same Vector33 constant that the next
 			// call uses per vertex.
-			AppStartup.GetThemeManager().__nd9948128d7ac8bbde5e7143b<Vector33>(BufferTarget.ArrayBuffer, new IntPtr(vertices.Length * Vector33.dje_zLJUAAX54QD4VWVA_ejd), vertices, BufferUsage.StaticDraw);
-			AppStartup.GetThemeManager().__n50ead04d3352ff015283913f(0, 3, VertexAttribType.Float, false, Vector33.dje_zLJUAAX54QD4VWVA_ejd, 0);
-			AppStartup.GetThemeManager().__nd0dc647dfb441404abc4f433(0);
-			AppStartup.GetThemeManager().__n6869afc10bd6ab84e2686aa9(0);
-			AppStartup.GetThemeManager().__nac11e4d0ee32280dbf54668c(BufferTarget.ArrayBuffer, 0);
+			AppStartup.GetThemeManager().SetBufferData<Vector33>(BufferTarget.ArrayBuffer, new IntPtr(vertices.Length * Vector33.dje_zLJUAAX54QD4VWVA_ejd), vertices, BufferUsage.StaticDraw);
+			AppStartup.GetThemeManager().SetAttributePointer(0, 3, VertexAttribType.Float, false, Vector33.dje_zLJUAAX54QD4VWVA_ejd, 0);
+			AppStartup.GetThemeManager().EnableVertexAttribute(0);
+			AppStartup.GetThemeManager().BindVertexArrayObject(0);
+			AppStartup.GetThemeManager().BindBufferObject(BufferTarget.ArrayBuffer, 0);
 		}
 	}
 
@@ -44,10 +44,10 @@ internal sealed class PathRenderer2 : ProcessTaskBase
 	{
 		if (vertices != null)
 		{
-			AppStartup.GetThemeManager().__nac11e4d0ee32280dbf54668c(BufferTarget.ArrayBuffer, FirstHandle);
+			AppStartup.GetThemeManager().BindBufferObject(BufferTarget.ArrayBuffer, FirstHandle);
 			// The whole array is re-sent, so a changed vertex count is picked up.
-			AppStartup.GetThemeManager().__nd9948128d7ac8bbde5e7143b<Vector33>(BufferTarget.ArrayBuffer, new IntPtr(vertices.Length * Vector33.dje_zLJUAAX54QD4VWVA_ejd), vertices, BufferUsage.StaticDraw);
-			AppStartup.GetThemeManager().__nac11e4d0ee32280dbf54668c(BufferTarget.ArrayBuffer, 0);
+			AppStartup.GetThemeManager().SetBufferData<Vector33>(BufferTarget.ArrayBuffer, new IntPtr(vertices.Length * Vector33.dje_zLJUAAX54QD4VWVA_ejd), vertices, BufferUsage.StaticDraw);
+			AppStartup.GetThemeManager().BindBufferObject(BufferTarget.ArrayBuffer, 0);
 		}
 	}
 
@@ -55,10 +55,10 @@ internal sealed class PathRenderer2 : ProcessTaskBase
 	{
 		if (TryRefresh())
 		{
-			AppStartup.GetThemeManager().__n6869afc10bd6ab84e2686aa9(MainHandle);
+			AppStartup.GetThemeManager().BindVertexArrayObject(MainHandle);
 			// In Lines mode an odd StepCount leaves the last vertex unused.
-			AppStartup.GetThemeManager().__nd4618c5c956e788b3ef60b0b(DrawMode.Lines, 0, StepCount);
-			AppStartup.GetThemeManager().__n6869afc10bd6ab84e2686aa9(0);
+			AppStartup.GetThemeManager().DrawPrimitives(DrawMode.Lines, 0, StepCount);
+			AppStartup.GetThemeManager().BindVertexArrayObject(0);
 		}
 	}
 
@@ -67,9 +67,9 @@ internal sealed class PathRenderer2 : ProcessTaskBase
 		if (TryRefresh())
 		{
 			ServiceRegistry.GetCamera().ApplyMove(transform, color, false);
-			AppStartup.GetThemeManager().__n6869afc10bd6ab84e2686aa9(MainHandle);
-			AppStartup.GetThemeManager().__nd4618c5c956e788b3ef60b0b(DrawMode.Lines, 0, StepCount);
-			AppStartup.GetThemeManager().__n6869afc10bd6ab84e2686aa9(0);
+			AppStartup.GetThemeManager().BindVertexArrayObject(MainHandle);
+			AppStartup.GetThemeManager().DrawPrimitives(DrawMode.Lines, 0, StepCount);
+			AppStartup.GetThemeManager().BindVertexArrayObject(0);
 			ServiceRegistry.GetCamera().Reset();
 		}
 	}

@@ -3,7 +3,7 @@ sealed class PathShapePainter : CanvasBase {
         /// Fills four triangles in unit coordinates that together form one outline. Its corners run
         /// (0,0), (0.8,0), (0.8,0.3), (0.3,0.6), (0.3,1) and (0,1).
         /// </summary>
-        protected override void __n48766b38cd5f3c43dec8519c() {
+        protected override void DrawCanvas() {
             {
                 // The first three triangles fan out from (0,0), and each reuses the previous
                 // triangle's far vertex so no gap is left.

@@ -203,10 +203,10 @@ internal abstract class PersistentControl : ControlBase, IDisposable
     // base call goes down the chain to the last one, which sets the button.
     protected virtual void ActivedUI(bool a)
     {
-        __nde7341ae0c3713d7dcde9b00(a);
+        SetSecondaryEnabled(a);
     }
 
-    protected virtual void __nde7341ae0c3713d7dcde9b00(bool a)
+    protected virtual void SetSecondaryEnabled(bool a)
     {
         SetControlsEnabled(a);
     }

@@ -17,7 +17,7 @@ internal sealed class PinnedImageBuffer : RasterLayer
     {
     }
 
-    public override void __n4b141bfbf220d0f8babc0578(Stream stream, ElementContext context)
+    public override void ReadRecord(Stream stream, ElementContext context)
     {
         throw new NotSupportedException();
     }
@@ -55,7 +55,7 @@ internal sealed class PinnedImageBuffer : RasterLayer
         throw new NotSupportedException();
     }
 
-    public override void __n3c4c415c721bcf92795abbe7(byte[] data, ElementContext context)
+    public override void EncodePixels(byte[] data, ElementContext context)
     {
         // Expands each grey byte into R, G and B at full alpha, so 4 bytes per pixel. Example:
         // 1000 input bytes give 4000 bytes.

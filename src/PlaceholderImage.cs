@@ -5,7 +5,7 @@ using SkiaSharp;
 /// </summary>
 internal sealed class PlaceholderImage : CanvasBase
 {
-    protected override void __n48766b38cd5f3c43dec8519c()
+    protected override void DrawCanvas()
     {
         // The line tops go from 0.2 down the icon by 0.1 per line. The second loop steps them back
         // from 0.6, so the outline rises and then falls.

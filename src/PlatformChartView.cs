@@ -21,10 +21,10 @@ internal sealed class PlatformChartView : SettingsPanelBase
 		LoadSettings();
 		// Both bus message types trigger a redraw, so the preview follows scene changes while the
 		// panel is open.
-		EventBus.Instance().__n2066bdb2a995c9822da51d28<amt>( OnBusMessage, GetInstanceId() );
-		EventBus.Instance().__n2066bdb2a995c9822da51d28<aue>( OnBusMessage, GetInstanceId() );
+		EventBus.Instance().AddSubscription<amt>( OnBusMessage, GetInstanceId() );
+		EventBus.Instance().AddSubscription<aue>( OnBusMessage, GetInstanceId() );
 
-		__n78dd573e308160cefd5fb3a9();
+		RefreshPanel();
 	}
 
 	#region Protected methods
@@ -79,23 +79,23 @@ internal sealed class PlatformChartView : SettingsPanelBase
 
 	private void OnValueChanged( object sender, EventArgs e )
 	{
-		__n78dd573e308160cefd5fb3a9();
+		RefreshPanel();
 	}
 
 	private void OnBusMessage( aue e )
 	{
-		__n78dd573e308160cefd5fb3a9();
+		RefreshPanel();
 	}
 
 	private void OnBusMessage( amt e )
 	{
-		__n78dd573e308160cefd5fb3a9();
+		RefreshPanel();
 	}
 
 	/// <summary>
 	/// Draws the preview.
 	/// </summary>
-	protected override void __n78dd573e308160cefd5fb3a9()
+	protected override void RefreshPanel()
 	{
 		Profiler.RunOnUiThread( DrawPreview );
 	}
@@ -220,7 +220,7 @@ internal sealed class PlatformChartView : SettingsPanelBase
 	{
 		base.Dispose();
 		AppHost.ajpy().pdd.aagf( true );
-		EventBus.Instance().__nc98f44f092d2321d17a2adb1( new ChangedMessage() );
+		EventBus.Instance().Send( new ChangedMessage() );
 	}
 
 	protected override void OnSecondaryChanged( object sender, EventArgs e )
@@ -230,7 +230,7 @@ internal sealed class PlatformChartView : SettingsPanelBase
 
 		if( string.IsNullOrEmpty( previewId ) || !AppSettings.PreviewCache.ContainsKey( previewId ) )
 		{
-			ValueLabel.__n49bd77805b73deabe7c1d383( ResourceStrings2.mbz() );
+			ValueLabel.SetDisplayedText( ResourceStrings2.mbz() );
 			return;
 		}
 
@@ -281,7 +281,7 @@ internal sealed class PlatformChartView : SettingsPanelBase
 
 		if( string.IsNullOrEmpty( previewId ) || !AppSettings.PreviewCache.ContainsKey( previewId ) )
 		{
-			ValueLabel.__n49bd77805b73deabe7c1d383( ResourceStrings2.mbz() );
+			ValueLabel.SetDisplayedText( ResourceStrings2.mbz() );
 			return;
 		}
 
@@ -294,17 +294,17 @@ internal sealed class PlatformChartView : SettingsPanelBase
 			if( go != null )
 			{
 				AppHost.ajpy().pdd.aafr( go, null, null, 0.5f );
-				ValueLabel.__n49bd77805b73deabe7c1d383( string.Empty );
+				ValueLabel.SetDisplayedText( string.Empty );
 			}
 			else
 			{
-				ValueLabel.__n49bd77805b73deabe7c1d383( ResourceStrings2.mcs() );
+				ValueLabel.SetDisplayedText( ResourceStrings2.mcs() );
 			}
 		}
 
 		IsFillingControls = false;
 
-		EventBus.Instance().__nc98f44f092d2321d17a2adb1( new ChangedMessage() );
+		EventBus.Instance().Send( new ChangedMessage() );
 	}
 
 	#endregion

@@ -24,7 +24,7 @@ internal sealed class PngImageCodec : RasterLayer
         return new PngImageWriter(a.GetImageSize(), a.GetPixelPitch(), document.GetBitDepth(), document.IsMirrorX());
     }
 
-    public override void __n4b141bfbf220d0f8babc0578(Stream a, ElementContext d)
+    public override void ReadRecord(Stream a, ElementContext d)
     {
         using (MemoryStream memoryStream = new MemoryStream())
         {

@@ -2,7 +2,7 @@ using SkiaSharp;
 
 internal sealed class PointSupportDrawer : CanvasBase
 {
-	protected override void __n48766b38cd5f3c43dec8519c()
+	protected override void DrawCanvas()
 	{
 		DrawDot(new SKPoint(1, 1), 1.8f, ThemeConfig.GetAccentFillColor(), false);
 		DrawLine(0.6f, 0.1f, 1, 0.1f, SKColors.DarkRed, 2);

@@ -2,7 +2,7 @@ using SkiaSharp;
 
 internal sealed class PolygonPreviewPainter : CanvasBase
 {
-	protected override void __n48766b38cd5f3c43dec8519c()
+	protected override void DrawCanvas()
 	{
 		// These are unit coordinates. The second polygon shares the front rectangle's bottom edge,
 		// (0,1) to (0.8,1), and is drawn over it.

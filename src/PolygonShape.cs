@@ -3,7 +3,7 @@ using SkiaSharp;
 
 internal sealed class PolygonShape : CanvasBase
 {
-	protected override void __n48766b38cd5f3c43dec8519c()
+	protected override void DrawCanvas()
 	{
 		// Draws a U-shaped outline with a filled bar across its opening; all coordinates lie in
 		// the unit square.

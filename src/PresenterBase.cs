@@ -6,7 +6,7 @@ internal sealed class PresenterBase : CanvasBase
     /// Two posts, each with a dot at 0.2 and a split bar at 0.95. The left set uses theme colours,
     /// the right set grey.
     /// </summary>
-    protected override void __n48766b38cd5f3c43dec8519c()
+    protected override void DrawCanvas()
     {
         DrawLine(0.2f, 0.2f, 0.2f, 1f, ThemeConfig.GetBorderFillColor(), 2f);
         DrawLine(0.8f, 0.2f, 0.8f, 1f, SKColors.Gray, 2f);

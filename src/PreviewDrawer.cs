@@ -6,7 +6,7 @@ using SkiaSharp;
 /// </summary>
 internal sealed class PreviewDrawer : CanvasBase
 {
-    protected override void __n48766b38cd5f3c43dec8519c()
+    protected override void DrawCanvas()
     {
         DrawDashedLine(0.1f, 0.1f, 0.8f, 0.1f, ForegroundColor(), OutlineStrokeWidth);
         DrawDashedLine(0.1f, 0.1f, 0.1f, 0.7f, ForegroundColor(), OutlineStrokeWidth);

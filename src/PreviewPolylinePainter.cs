@@ -6,7 +6,7 @@ using SkiaSharp;
 /// </summary>
 internal sealed class PreviewPolylinePainter : CanvasBase
 {
-    protected override void __n48766b38cd5f3c43dec8519c()
+    protected override void DrawCanvas()
     {
         // This branch draws a six-point outline and returns, so the four-point LawnGreen variant
         // below is never also drawn.

@@ -49,12 +49,12 @@ internal sealed partial class PrintSetupPanel
         profileFrame.ApplyValues(new object[] { geometryCorrectionLabel, geometryCorrectionInput });
         profileFrame.ApplyValues(new object[] { pixelCorrectionLabel, pixelCorrectionInput });
         profileFrame.ApplyValues(new object[] { materialLabel, materialInput });
-        machineLabel.__nb02293a91ce4f031a1c8050a(machineFrame);
+        machineLabel.SetGroupContent(machineFrame);
 
         outputFrame.SetValues(new float[] { 20f, 60f, 20f });
         outputFrame.ApplyValues(new object[] { null, folderInput, browseButton });
         outputFrame.ApplyValues(new object[] { fileNameLabel, fileNameInput, extensionLabel });
-        outputLabel.__nb02293a91ce4f031a1c8050a(outputFrame);
+        outputLabel.SetGroupContent(outputFrame);
 
         // The preview list's columns: picture, name, then the layer thickness and ratio each item carries.
         layerPreviewList.Configure(labelWidth, string.Empty, false);
@@ -66,7 +66,7 @@ internal sealed partial class PrintSetupPanel
         progressFrame.ApplyValues(new object[] { warningItem });
         progressFrame.ApplyValues(new object[] { progressText });
         progressFrame.ApplyValues(new object[] { progressBar });
-        progressLabel.__nb02293a91ce4f031a1c8050a(progressFrame);
+        progressLabel.SetGroupContent(progressFrame);
 
         ((IToolItem)LanguageControl).AddItems(new IPersistable[] { machineLabel, profileFrame, outputLabel, progressLabel, PreviewControl });
 

@@ -7,7 +7,7 @@ internal sealed class ProfileShape : CanvasBase {
     public ProfileShape(int index) : base(index, ResourceStrings.GetString(1582534340)) {
         Antialias = true;
     }
-    protected override void __n48766b38cd5f3c43dec8519c() {
+    protected override void DrawCanvas() {
         // Outline in unit coordinates: a square whose top right corner is cut at 0.8 and 0.2, with
         // a notch from 0.2 to 0.8 that reaches up to 0.35.
         SKPoint[] points = new SKPoint[] { new(0, 0), new(0, 1), new(1, 1), new(1, (float)0.2), new((float)0.8, 0), new((float)0.8, (float)0.35), new((float)0.2, (float)0.35), new((float)0.2, 0) };

@@ -63,7 +63,7 @@ internal static partial class Profiler
             targets.Where(model => model.GetMode() == ItemKind3.Model && model.IsShown).First()
                 .SetSelectionMask(0u);
             EventBus.Instance()
-                .__nc98f44f092d2321d17a2adb1<ChangedMessage>(new ChangedMessage(true, true, false, true, false, true));
+                .Send<ChangedMessage>(new ChangedMessage(true, true, false, true, false, true));
             return true;
         }
         AppHost.GetErrorLogger().__n91dda341045a0987de75cd8d(ResourceStrings2.mil(), ResourceStrings2.mqs());
@@ -123,7 +123,7 @@ internal static partial class Profiler
             }
 
             EventBus.Instance()
-                .__nc98f44f092d2321d17a2adb1<ChangedMessage>(new ChangedMessage(true, true, false, true, false, true));
+                .Send<ChangedMessage>(new ChangedMessage(true, true, false, true, false, true));
             return true;
         }
 

@@ -120,7 +120,7 @@ internal sealed class IslandsViewCommand : CommandBase2
             stls.RenderShadow();
         }
 
-        EventBus.Instance().__nc98f44f092d2321d17a2adb1<ChangedMessage>(new ChangedMessage(true, false, false, false, false, true));
+        EventBus.Instance().Send<ChangedMessage>(new ChangedMessage(true, false, false, false, false, true));
     }
 
     public override void Reset()
@@ -193,10 +193,10 @@ internal sealed class SliceSettingsPanel : IPresenter
     {
         LoadSettings();
         // Both subscriptions refresh the enabled state when the scene or a binding changes.
-        EventBus.Instance().__n2066bdb2a995c9822da51d28<ChangedEventArgs>(new Action<ChangedEventArgs>(OnChanged), GetSubscriberId());
-        EventBus.Instance().__n2066bdb2a995c9822da51d28<ObjectBinding>(new Action<ObjectBinding>(OnBindingChanged), GetSubscriberId());
+        EventBus.Instance().AddSubscription<ChangedEventArgs>(new Action<ChangedEventArgs>(OnChanged), GetSubscriberId());
+        EventBus.Instance().AddSubscription<ObjectBinding>(new Action<ObjectBinding>(OnBindingChanged), GetSubscriberId());
         // Sets the initial enabled state from the current selection.
-        __n78dd573e308160cefd5fb3a9();
+        RefreshPanel();
     }
 
     protected override void BuildControls()
@@ -229,7 +229,7 @@ internal sealed class SliceSettingsPanel : IPresenter
 
     private void OnChanged(ChangedEventArgs e)
     {
-        __n78dd573e308160cefd5fb3a9();
+        RefreshPanel();
     }
 
     private void OnBindingChanged(ObjectBinding binding)
@@ -241,7 +241,7 @@ internal sealed class SliceSettingsPanel : IPresenter
             return;
         }
 
-        __n78dd573e308160cefd5fb3a9();
+        RefreshPanel();
     }
 
     protected override void StartSliceJob(object sender, EventArgs e)
@@ -256,18 +256,18 @@ internal sealed class SliceSettingsPanel : IPresenter
             c.ReduceMesh = reduceMesh.IsChecked();
             c.TargetModels = GetSelectedModels();
             // Called after the settings are captured and before the job starts.
-            __n3e2b1432df9f91725a12a5ac();
+            BeginJob();
             // Anything other than BackgroundWorkStarted means no job runs, so the panel is reset
             // here and OnJobFinished will not follow.
-            if (CommandRegistry.SliceCurvesToMesh.StartConversion(new LogCallback(__nc7dc5f7556812d8ba8d7cee0), new CommandCallback(OnJobFinished), c) != CommandResult.BackgroundWorkStarted)
+            if (CommandRegistry.SliceCurvesToMesh.StartConversion(new LogCallback(ReportJobProgress), new CommandCallback(OnJobFinished), c) != CommandResult.BackgroundWorkStarted)
             {
-                __ndd03df2bf453e731755a5c0e(null);
+                FinishJob(null);
                 return;
             }
         }
         else
         {
-            __n5bcbc444fea8b56fb0f0887a();
+            CancelJob();
         }
     }
 
@@ -276,8 +276,8 @@ internal sealed class SliceSettingsPanel : IPresenter
         // The result message is handed on and the base reset runs inside the same delegate.
         Profiler.RunOnUiThread(() =>
         {
-            AppSettings.GetActiveView().__n0894a74fbec41119833b1a6f(message);
-            base.__n0a1daff4b4c6cd93407b250c(null);
+            AppSettings.GetActiveView().ShowResultMessage(message);
+            base.FinishJob(null);
         });
     }
 
@@ -288,7 +288,7 @@ internal sealed class SliceSettingsPanel : IPresenter
         return AppSettings.LoadedModels.Where(s => s.IsMarked()).Where(s => s.GetMode() == ItemKind3.Slc || s.GetMode() == ItemKind3.Cli || s.GetMode() == ItemKind3.Svg).ToList();
     }
 
-    protected override void __n78dd573e308160cefd5fb3a9()
+    protected override void RefreshPanel()
     {
         // The refresh is skipped entirely whenever vkh() returns a non-null value.
         if (AppSettings.GetActiveView() != null)

@@ -41,7 +41,7 @@ internal abstract partial class ProgressPageBase : PersistentControl
     {
         // The same step as SetSecondaryActionEnabled, so panels overriding it under its
         // obfuscated name follow the processing state too.
-        __nde7341ae0c3713d7dcde9b00(a);
+        SetSecondaryEnabled(a);
     }
 
     protected virtual void BeginProcessing()

@@ -16,7 +16,7 @@ internal sealed class ProgressPanel : PanelBase
     {
         BuildLayout(historyname, groupheadertext);
         // For example, an initial value of 150 sets the option to 50.
-        optionItem.__n5d849526bf14308face809aa(sliderinitialvalue - 100);
+        optionItem.SetItemHeight(sliderinitialvalue - 100);
         dialogWindow.SetPriority(slidertottallength);
         dialogWindow.SetOrder(sliderinitialvalue);
     }

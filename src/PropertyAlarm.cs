@@ -3,7 +3,7 @@ using System.Text.Json.Serialization;
 
 internal sealed class SkiaOverlay : CanvasBase
 {
-    protected override void __n48766b38cd5f3c43dec8519c()
+    protected override void DrawCanvas()
     {
         SkiaSharp.SKColor skColor = ForegroundColor();
         // Draws two strokes of width 2 in the same colour, the second with its first two arguments

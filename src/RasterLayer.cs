@@ -14,19 +14,19 @@ public abstract class RasterLayer : Layer
     
     private System.Collections.Generic.List<byte[]> auxiliaryBuffers = new System.Collections.Generic.List<byte[]>();
     
-    public virtual void Serialize(System.IO.Stream stream, ElementContext context) => __n4b141bfbf220d0f8babc0578(stream, context);
+    public virtual void Serialize(System.IO.Stream stream, ElementContext context) => ReadRecord(stream, context);
 
     // Serialize (reads the layer record) under the name most layer types override.
-    public virtual void __n4b141bfbf220d0f8babc0578(System.IO.Stream stream, ElementContext context) => throw new System.NotSupportedException(GetType().Name + " does not read layer records");
+    public virtual void ReadRecord(System.IO.Stream stream, ElementContext context) => throw new System.NotSupportedException(GetType().Name + " does not read layer records");
     
     public abstract void Deserialize(System.IO.Stream stream, ElementContext context);
     
     public abstract byte[] ProcessBytes(ElementContext context, byte[] data);
     
-    public virtual void LoadBytes(byte[] data, ElementContext context) => __n3c4c415c721bcf92795abbe7(data, context);
+    public virtual void LoadBytes(byte[] data, ElementContext context) => EncodePixels(data, context);
 
     // LoadBytes under the name most layer types override.
-    public virtual void __n3c4c415c721bcf92795abbe7(byte[] data, ElementContext context) => throw new System.NotSupportedException(GetType().Name + " does not load layer bytes");
+    public virtual void EncodePixels(byte[] data, ElementContext context) => throw new System.NotSupportedException(GetType().Name + " does not load layer bytes");
     
     public RasterLayer(int index, float height, float thickness, string name = null) : 
             base(index, height, thickness, name)

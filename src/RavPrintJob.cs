@@ -171,7 +171,7 @@ internal sealed class RavPrintJob : ElementContext {
             // ImageData is one slot reused for both images. The first result is kept in DataBytes
             // and the second in AuxBytes. The slot is then cleared so WriteLayer refills it from
             // those stores.
-            layer.SetImageData(leftSide.__n5caed46f5e195050899b1489());
+            layer.SetImageData(leftSide.GetPixels());
             ApplyRemainingSteps(layer);
             layer.SetDataBytes(layer.GetImageData());
 
@@ -179,7 +179,7 @@ internal sealed class RavPrintJob : ElementContext {
             var rightSID = layer.ProcessLayer(buffer, rightSide, this, GetColorType(), exposureSteps);
             sw.Stop();
             System.Threading.Interlocked.Add(ref renderMilliseconds, sw.ElapsedMilliseconds);
-            layer.SetImageData(rightSID.__n5caed46f5e195050899b1489());
+            layer.SetImageData(rightSID.GetPixels());
             ApplyRemainingSteps(layer);
             layer.SetAuxBytes(layer.GetImageData());
             layer.SetImageData(null);
@@ -265,7 +265,7 @@ internal sealed class RavPrintJob : ElementContext {
         // excluded fragment. The stream is read only on a match.
         if(FileUtils.GetLowerExtension(fileName).Equals(ResourceStrings.GetString(1582500438)) && !fileName.ToLower().Contains(ResourceStrings.GetString(1582402523))){
             var codec = new PngImageFormat(0, 0f, 0f, fileName);
-            codec.__n4b141bfbf220d0f8babc0578(stream, this);
+            codec.ReadRecord(stream, this);
 
             Slices.Add(codec);
             return true;

@@ -22,8 +22,8 @@ internal sealed class RenderSettingsPanel : SettingsPanelBase
 		: base(node, CommandRegistry.Mirror)
 	{
 		LoadSettings();
-		EventBus.Instance().__n2066bdb2a995c9822da51d28<ChangedEventArgs>(new Action<ChangedEventArgs>(OnSettingsChanged), GetInstanceId());
-		__n78dd573e308160cefd5fb3a9();
+		EventBus.Instance().AddSubscription<ChangedEventArgs>(new Action<ChangedEventArgs>(OnSettingsChanged), GetInstanceId());
+		RefreshPanel();
 	}
 
 	protected override void BuildControls()
@@ -53,14 +53,14 @@ internal sealed class RenderSettingsPanel : SettingsPanelBase
 
 	private void OnSettingsChanged(ChangedEventArgs args)
 	{
-		__n78dd573e308160cefd5fb3a9();
+		RefreshPanel();
 	}
 
 	/// <summary>
 	/// The ampa flag is set around the enable change so handlers can tell the change came from
 	/// code; controls are enabled only when the count is above zero.
 	/// </summary>
-	protected override void __n78dd573e308160cefd5fb3a9()
+	protected override void RefreshPanel()
 	{
 		if (AppSettings.GetActiveView() == null)
 		{

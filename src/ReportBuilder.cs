@@ -144,7 +144,7 @@ internal sealed partial class ReportBuilder {
 		List<double> values = new List<double>();
 		foreach (OptionGroup group in Groups) {
 			foreach (Expression item in group.Items) {
-				item.__nabcc867ce9e89701c6444bc1(names, values);
+				item.AddVariables(names, values);
 			}
 		}
 		// The two arrays are parallel, with name k belonging to value k, and expressions are

@@ -46,13 +46,13 @@ internal sealed partial class ReportExporter : ChartViewBase
 		: base(args, ResourceStrings.GetString(1582378921),  true,  true,  false)
 	{
 		InitializeLayout();
-		inputFolderBox.__n49bd77805b73deabe7c1d383((Environment.GetFolderPath(Environment.SpecialFolder.Desktop) + FileUtils.GetDirectorySeparator()) + ResourceStrings.GetString(1582414181));
-		outputFolderBox.__n49bd77805b73deabe7c1d383((Environment.GetFolderPath(Environment.SpecialFolder.Desktop) + FileUtils.GetDirectorySeparator()) + ResourceStrings.GetString(1582414110));
+		inputFolderBox.SetDisplayedText((Environment.GetFolderPath(Environment.SpecialFolder.Desktop) + FileUtils.GetDirectorySeparator()) + ResourceStrings.GetString(1582414181));
+		outputFolderBox.SetDisplayedText((Environment.GetFolderPath(Environment.SpecialFolder.Desktop) + FileUtils.GetDirectorySeparator()) + ResourceStrings.GetString(1582414110));
 		browseOutputButton.AddClickedHandler(OnBrowseOutputClicked);
 		browseInputButton.AddClickedHandler(OnBrowseInputClicked);
 		loadMachinesButton.AddClickedHandler(OnLoadMachinesClicked);
 		this.compositor = compositor;
-		categoryAxis.__n49bd77805b73deabe7c1d383(string.Empty);
+		categoryAxis.SetDisplayedText(string.Empty);
 		args.AddStartHandler(OnStart);
 		args.AddCancelHandler(OnCancel);
 	}
@@ -94,7 +94,7 @@ internal sealed partial class ReportExporter : ChartViewBase
 		using Compositor dialog = AppHost.Locator.__n96b7f4fee0d805829dea732a();
 		if (dialog.__na237b08343d77cf55d1a1ba0())
 		{
-			inputFolderBox.__n49bd77805b73deabe7c1d383(dialog.__n9ebee750723ef7858b4e1409());
+			inputFolderBox.SetDisplayedText(dialog.GetPickedFolder());
 			UpdateFileTypeSummary();
 		}
 	}
@@ -104,7 +104,7 @@ internal sealed partial class ReportExporter : ChartViewBase
 		using Compositor dialog = AppHost.Locator.__n96b7f4fee0d805829dea732a();
 		if (dialog.__na237b08343d77cf55d1a1ba0())
 		{
-			outputFolderBox.__n49bd77805b73deabe7c1d383(dialog.__n9ebee750723ef7858b4e1409());
+			outputFolderBox.SetDisplayedText(dialog.GetPickedFolder());
 		}
 	}
 
@@ -134,10 +134,10 @@ internal sealed partial class ReportExporter : ChartViewBase
 		}
 
 		// The summary is rebuilt from empty on each browse rather than appended to.
-		fileTypesBox.__n49bd77805b73deabe7c1d383(string.Empty);
+		fileTypesBox.SetDisplayedText(string.Empty);
 		foreach (KeyValuePair<string, int> item in counts)
 		{
-			fileTypesBox.__n49bd77805b73deabe7c1d383(fileTypesBox.Heading() + ResourceStrings.GetString(1582499358) + item
+			fileTypesBox.SetDisplayedText(fileTypesBox.Heading() + ResourceStrings.GetString(1582499358) + item
 				.Key + ResourceStrings.GetString(1582414217) + item.Value.ToString()
 				+ Environment.NewLine);
 		}
@@ -161,7 +161,7 @@ internal sealed partial class ReportExporter : ChartViewBase
 	{
 		Profiler.RunOnUiThread(delegate
 		{
-			categoryAxis.__n49bd77805b73deabe7c1d383(string.Empty);
+			categoryAxis.SetDisplayedText(string.Empty);
 			progressBar.Spacing(0);
 			if (failed)
 			{
@@ -180,10 +180,10 @@ internal sealed partial class ReportExporter : ChartViewBase
 				// This adds to the running total on each successful load, so after the all-labels
 				// pass it holds the sum over every label.
 				totalMachineCount += list.Count;
-				machineListBox.__n49bd77805b73deabe7c1d383(string.Empty);
+				machineListBox.SetDisplayedText(string.Empty);
 				foreach (FMachineListDto item in list)
 				{
-					machineListBox.__n49bd77805b73deabe7c1d383(machineListBox.Heading() + item.Name + Environment.NewLine);
+					machineListBox.SetDisplayedText(machineListBox.Heading() + item.Name + Environment.NewLine);
 				}
 				// A later load for the same white label replaces its list. OnStart clears the
 				// dictionary before it reloads every label.
@@ -197,7 +197,7 @@ internal sealed partial class ReportExporter : ChartViewBase
 	{
 		Profiler.RunOnUiThread(delegate
 		{
-			categoryAxis.__n49bd77805b73deabe7c1d383(message);
+			categoryAxis.SetDisplayedText(message);
 			progressBar.Spacing(MathUtil.ToPercent(current, total));
 		});
 	}
@@ -220,7 +220,7 @@ internal sealed partial class ReportExporter : ChartViewBase
 		Profiler.RunOnUiThread(delegate
 		{
 			progressBar.Spacing(MathUtil.ToPercent(current, total));
-			categoryAxis.__n49bd77805b73deabe7c1d383(message + ResourceStrings.GetString(1582499350) + current.ToString() + ResourceStrings.GetString(1582503838) + total.ToString() + ResourceStrings.GetString(1582499342));
+			categoryAxis.SetDisplayedText(message + ResourceStrings.GetString(1582499350) + current.ToString() + ResourceStrings.GetString(1582503838) + total.ToString() + ResourceStrings.GetString(1582499342));
 		});
 	}
 
@@ -230,7 +230,7 @@ internal sealed partial class ReportExporter : ChartViewBase
 		{
 			overallProgressBar.Width(total);
 			overallProgressBar.Spacing(current);
-			categoryAxis.__n49bd77805b73deabe7c1d383(string.Format(ResourceStrings.GetString(1582413896), current, total));
+			categoryAxis.SetDisplayedText(string.Format(ResourceStrings.GetString(1582413896), current, total));
 		});
 	}
 
@@ -238,7 +238,7 @@ internal sealed partial class ReportExporter : ChartViewBase
 	{
 		Profiler.RunOnUiThread(delegate
 		{
-			logBox.__n49bd77805b73deabe7c1d383(logBox.Heading() + line + Environment.NewLine);
+			logBox.SetDisplayedText(logBox.Heading() + line + Environment.NewLine);
 		});
 	}
 
@@ -251,9 +251,9 @@ internal sealed partial class ReportExporter : ChartViewBase
 			// which then becomes "a\r\nnew\r\n". With only one line, index is -1 and Remove throws
 			// ArgumentOutOfRangeException.
 			int index = logBox.Heading().Substring(0, logBox.Heading().Length - Environment.NewLine.Length).LastIndexOf(Environment.NewLine);
-			logBox.__n49bd77805b73deabe7c1d383(logBox.Heading().Remove(index));
+			logBox.SetDisplayedText(logBox.Heading().Remove(index));
 			IToggleItem box = logBox;
-			box.__n49bd77805b73deabe7c1d383(box.Heading() + Environment.NewLine + line + Environment.NewLine);
+			box.SetDisplayedText(box.Heading() + Environment.NewLine + line + Environment.NewLine);
 		});
 	}
 
@@ -498,7 +498,7 @@ internal sealed partial class ReportExporter : ChartViewBase
 				});
 			}, AppSettings.GetSelectedMachine(), AppSettings.GetPrintProfile());
 			AppSettings.SetActiveView(sliceJob);
-			sliceJob.__n861583f76c70c1dd123a4842(true);
+			sliceJob.Launch(true);
 			AppendLog(ResourceStrings.GetString(1582414841));
 			SKColor color = SKColors.LightCyan;
 			int count1 = 0;
@@ -520,7 +520,7 @@ internal sealed partial class ReportExporter : ChartViewBase
 			// moved off LightCyan.
 			if (color != SKColors.LightCyan && !perMachine)
 			{
-				new ProjectFileSaver(null, null, outputDirectory + FileUtils.GetDirectorySeparator() + ResourceStrings.GetString(1582414745), false).__n861583f76c70c1dd123a4842(true);
+				new ProjectFileSaver(null, null, outputDirectory + FileUtils.GetDirectorySeparator() + ResourceStrings.GetString(1582414745), false).Launch(true);
 			}
 			Profiler.RunOnUiThread(delegate
 			{
@@ -575,7 +575,7 @@ internal sealed partial class ReportExporter : ChartViewBase
 			Profiler.RunOnUiThread(delegate
 			{
 				progressBar.Spacing(MathUtil.ToPercent(current, total));
-				categoryAxis.__n49bd77805b73deabe7c1d383(message);
+				categoryAxis.SetDisplayedText(message);
 			});
 		}
 
@@ -584,7 +584,7 @@ internal sealed partial class ReportExporter : ChartViewBase
 			Profiler.RunOnUiThread(delegate
 			{
 				progressBar.Spacing(0);
-				categoryAxis.__n49bd77805b73deabe7c1d383(string.Empty);
+				categoryAxis.SetDisplayedText(string.Empty);
 				// A null result leaves the previously selected machine in place. On success,
 				// Machines2 is emptied first so it holds only the downloaded machine.
 				if (result != null)
@@ -602,11 +602,11 @@ internal sealed partial class ReportExporter : ChartViewBase
 	void ResetProgress()
 	{
 		progressBar.Spacing( 0);
-		categoryAxis.__n49bd77805b73deabe7c1d383(string.Empty);
+		categoryAxis.SetDisplayedText(string.Empty);
 	}
 
 	void ClearLogNow()
 	{
-		logBox.__n49bd77805b73deabe7c1d383(string.Empty);
+		logBox.SetDisplayedText(string.Empty);
 	}
 }

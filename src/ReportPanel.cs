@@ -20,8 +20,8 @@ internal sealed class ReportPanel : IPresenter
 		: base(form, ResourceStrings2.kpf(), typeof(SamplePreview))
 	{
 		LoadSettings();
-		EventBus.Instance().__n2066bdb2a995c9822da51d28<ChangedEventArgs>(OnChanged, GetSubscriberId());
-		__n78dd573e308160cefd5fb3a9();
+		EventBus.Instance().AddSubscription<ChangedEventArgs>(OnChanged, GetSubscriberId());
+		RefreshPanel();
 	}
 
 	/// <summary>
@@ -60,7 +60,7 @@ internal sealed class ReportPanel : IPresenter
 		DebugDrawing.LogDebugMessage(ResourceStrings.GetString(1582393292) + ggg);
 		if (ggg)
 		{
-			__n5bcbc444fea8b56fb0f0887a();
+			CancelJob();
 			return;
 		}
 		// Uses the list from vla, falling back to vkr when it is empty; with both empty nothing
@@ -82,11 +82,11 @@ internal sealed class ReportPanel : IPresenter
 		settings.MoveToHeightAbovePlatform = heightAbovePlatformSetting.Ratio();
 		settings.OptimizeOrientationFor = optimizationSetting.GetValue();
 		settings.StlObjects = list3;
-		__n3e2b1432df9f91725a12a5ac();
+		BeginJob();
 		// If background work did not start, the panel is finished immediately with null.
-		if (CommandRegistry.AutoOrientation.RunOrientation(new LogCallback(__nc7dc5f7556812d8ba8d7cee0), new NotifyHandler(OnAutoOrientateFinished), settings) != CommandResult.BackgroundWorkStarted)
+		if (CommandRegistry.AutoOrientation.RunOrientation(new LogCallback(ReportJobProgress), new NotifyHandler(OnAutoOrientateFinished), settings) != CommandResult.BackgroundWorkStarted)
 		{
-			__n0a1daff4b4c6cd93407b250c(null);
+			FinishJob(null);
 		}
 	}
 
@@ -98,7 +98,7 @@ internal sealed class ReportPanel : IPresenter
 		Profiler.RunOnUiThread(() =>
 		{
 			AppSettings.GetActiveView().PublishCommands(message);
-			base.__n0a1daff4b4c6cd93407b250c(null);
+			base.FinishJob(null);
 		});
 	}
 
@@ -112,15 +112,15 @@ internal sealed class ReportPanel : IPresenter
 		{
 			return;
 		}
-		__n78dd573e308160cefd5fb3a9();
+		RefreshPanel();
 	}
 
 	private void OnChanged(ChangedEventArgs a)
 	{
-		__n78dd573e308160cefd5fb3a9();
+		RefreshPanel();
 	}
 
-	protected override void __n78dd573e308160cefd5fb3a9()
+	protected override void RefreshPanel()
 	{
 		if (AppSettings.GetActiveView() != null)
 		{

@@ -111,7 +111,7 @@ internal sealed class ResinPrintFile : FileFormatBase
     protected override void WriteItem(Stream stream, int layerIndex)
     {
         LayerModel model = new LayerModel(layerIndex, 0.5f * LayerHeight + layerIndex * LayerHeight, LayerHeight, 0u);
-        model.__n4b141bfbf220d0f8babc0578(stream, this);
+        model.ReadRecord(stream, this);
         Layers.Add(model);
     }
 }

@@ -156,7 +156,7 @@ internal sealed class ItemsEvent : IModelItem
 }
 internal sealed class TriangleOverlayRenderer : CanvasBase
 {
-	protected override void __n48766b38cd5f3c43dec8519c()
+	protected override void DrawCanvas()
 	{
 		// The label covers the whole 0 to 1 area and is drawn first, so the rectangle and triangle
 		// land on top of it.
@@ -555,7 +555,7 @@ internal sealed class MiddleShapeSettings
 }
 internal sealed class GridOverlayRenderer : CanvasBase
 {
-	protected override void __n48766b38cd5f3c43dec8519c()
+	protected override void DrawCanvas()
 	{
 		// Every line below uses this width of 2. There are three short lines on the left and four
 		// on the right.
@@ -583,7 +583,7 @@ internal sealed class GridOverlayRenderer : CanvasBase
 }
 internal sealed class ScaleOverlayRenderer : CanvasBase
 {
-	protected override void __n48766b38cd5f3c43dec8519c()
+	protected override void DrawCanvas()
 	{
 		DrawCubeBottom(BaseColor(), ThemeConfig.GetAccentFillColor(), BitmapHelpers.OffsetColor(ThemeConfig.GetAccentFillColor(), 30));
 	}
@@ -690,7 +690,7 @@ internal sealed class ImageInfo2 : ElementContext
 			// Loaded codecs start with index 0 and zero position and thickness. Only the file name
 			// is set here.
 			TiffCodec codec = new TiffCodec(0, 0f, 0f, fileName);
-			codec.__n4b141bfbf220d0f8babc0578(stream, this);
+			codec.ReadRecord(stream, this);
 			Slices.Add(codec);
 			return true;
 		}
@@ -700,7 +700,7 @@ internal sealed class ImageInfo2 : ElementContext
 }
 internal sealed class PolygonOverlayRenderer : CanvasBase
 {
-	protected override void __n48766b38cd5f3c43dec8519c()
+	protected override void DrawCanvas()
 	{
 		SkiaSharp.SKColor sKColor = ForegroundColor();
 		DrawRectangle(0.1f, 0.2f, 0.5f, 0.6f, sKColor, false, 1f);

@@ -4,7 +4,7 @@
 internal sealed class SamplePreview : CanvasBase
 {
     // build gui
-    protected override void __n48766b38cd5f3c43dec8519c()
+    protected override void DrawCanvas()
     {
         DrawRectangle(0.5f, 0.5f, 0.5f, 0.5f, ThemeConfig.GetHeaderFillColor(), false, 1f);
         

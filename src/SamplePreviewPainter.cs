@@ -6,7 +6,7 @@ using SkiaSharp;
 /// </summary>
 internal sealed class SamplePreviewPainter : CanvasBase
 {
-    protected override void __n48766b38cd5f3c43dec8519c()
+    protected override void DrawCanvas()
     {
         this.DrawRectangle(0.1f, 0.5f, 0.8f, 0.4f, SKColors.Orange, false, 1f);
         // An eight-point outline using fractions of the canvas: two posts of width 0.2 joined by a

@@ -5,7 +5,7 @@
 class SampleShapeLayout : CanvasBase
 {
 
-    protected override void __n48766b38cd5f3c43dec8519c()
+    protected override void DrawCanvas()
     {
         DrawDot(new SkiaSharp.SKPoint(0.2f, 0.3f), 0.35f, ThemeConfig.GetAccentFillColor(), true);
         DrawDot(new SkiaSharp.SKPoint(0.2f, 0.7f), 0.35f, ThemeConfig.GetTableBorderColor(), true);

@@ -18,7 +18,7 @@ internal sealed class SceneViewTool : ToolBase
 	/// </summary>
 	public void ApplyView(Matrix42 matrix, Vector4 vertex, float scale, float zoom)
 	{
-		AppStartup.GetThemeManager().__ne548a2c7f099d44987a8ff28(scale);
+		AppStartup.GetThemeManager().PointSize(scale);
 		SetModelTransform(ref matrix);
 		ZoomControl.SetValue(zoom);
 		SelectionTracker.SubmitVertex(ref vertex);
@@ -30,6 +30,6 @@ internal sealed class SceneViewTool : ToolBase
 	public override void ResetScale()
 	{
 		base.ResetScale();
-		AppStartup.GetThemeManager().__ne548a2c7f099d44987a8ff28(1f);
+		AppStartup.GetThemeManager().PointSize(1f);
 	}
 }

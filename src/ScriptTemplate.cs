@@ -224,8 +224,8 @@ internal sealed class ScriptTemplate
         // travel.
         liftTime += (int)(1000f * profile.ZLiftDistance / (profile.ZLiftSpeedRetract / 60.0));
 
-        var layerHeight = AppSettings.GetSliceEngine().__naa24f878171088a83398ca10(layer).Thickness;
-        var layerExposure = AppSettings.GetSliceEngine().__n59f42b2e5382c278e636252a(layer, profile, machine);
+        var layerHeight = AppSettings.GetSliceEngine().GetLayer(layer).Thickness;
+        var layerExposure = AppSettings.GetSliceEngine().GetLayerExposure(layer, profile, machine);
 
         // This stays at -1 in all cases; it is passed to formulas and to its placeholder as that
         // value.

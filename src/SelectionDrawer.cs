@@ -2,7 +2,7 @@ using SkiaSharp;
 
 internal sealed class SelectionDrawer : CanvasBase
 {
-	protected override void __n48766b38cd5f3c43dec8519c()
+	protected override void DrawCanvas()
 	{
 		Canvas.Clear(InverseColor());
 		DrawLine(0.2f, 0.2f, 0.2f, 0.8f, SKColors.Purple, 2);

@@ -116,7 +116,7 @@ internal sealed partial class JobDiagnosisPage : IPresenter
         public void Report()
         {
             Owner.statusItem.SetText(Message ?? string.Empty);
-            Owner.__n0a1daff4b4c6cd93407b250c(Payload);
+            Owner.FinishJob(Payload);
         }
     }
 }

@@ -29,7 +29,7 @@ internal sealed class SelectionPage : PersistentControl
 		{
 			LocalizedStrings.LocalizedText1373()
 		});
-		titleLabel.__nb02293a91ce4f031a1c8050a(columnSettings);
+		titleLabel.SetGroupContent(columnSettings);
 		Owner.AddItems(new IPersistable[]
 		{
 			titleLabel, tableLayout
@@ -80,9 +80,9 @@ internal sealed class SelectionPage : PersistentControl
 		MessageBus.GetInstance().Publish<OptionFlags>(new OptionFlags());
 	}
 
-	protected override void __nde7341ae0c3713d7dcde9b00(bool active)
+	protected override void SetSecondaryEnabled(bool active)
 	{
-		base.__nde7341ae0c3713d7dcde9b00(active);
+		base.SetSecondaryEnabled(active);
 		titleLabel.SetActive(active);
 	}
 

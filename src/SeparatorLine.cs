@@ -31,13 +31,13 @@ public sealed partial class SeparatorLine : Control, ILineElement, IPersistable
 	/// </summary>
 	public SeparatorLine(SKColor color, int offset = 1)
 	{
-		__na03a320dfaf5e2691a4e3bfb(Guid.NewGuid().ToString());
-		__n5c8f1a752bceba642c396e40(offset);
+		SetName(Guid.NewGuid().ToString());
+		StoreOffset(offset);
 		SetSkColor(color);
 		Anchor = AnchorStyles.Left | AnchorStyles.Right;
 		Height = 10;
 		base.Width = 100;
-		__n5d849526bf14308face809aa(15);
+		SetControlHeight(15);
 		SetStyle(ControlStyles.SupportsTransparentBackColor, value: true);
 	}
 
@@ -92,7 +92,7 @@ public sealed partial class SeparatorLine : Control, ILineElement, IPersistable
 		return base.Name;
 	}
 
-	public void __na03a320dfaf5e2691a4e3bfb(string value)
+	public void SetName(string value)
 	{
 		base.Name = value;
 	}
@@ -117,17 +117,17 @@ public sealed partial class SeparatorLine : Control, ILineElement, IPersistable
 		base.Enabled = value;
 	}
 
-	public int __n0ef51882ccbe86c7e589f3a2()
+	public int GetControlHeight()
 	{
 		return base.Height;
 	}
 
-	public void __n5d849526bf14308face809aa(int value)
+	public void SetControlHeight(int value)
 	{
 		base.Height = value;
 	}
 
-	public int __ndeb3888c8156331653516782()
+	public int GetControlWidth()
 	{
 		return base.Width;
 	}
@@ -181,7 +181,7 @@ public sealed partial class SeparatorLine : Control, ILineElement, IPersistable
 		return offset;
 	}
 
-	public void __n5c8f1a752bceba642c396e40(int value)
+	public void StoreOffset(int value)
 	{
 		offset = value;
 	}
@@ -207,8 +207,8 @@ public sealed partial class SeparatorLine : Control, ILineElement, IPersistable
 	}
 
 	// IPersistable names for the members above.
-	public void SetLabel(string label) => __na03a320dfaf5e2691a4e3bfb(label);
-	public int GetHeight() => __n0ef51882ccbe86c7e589f3a2();
-	public void SetHeight(int value) => __n5d849526bf14308face809aa(value);
-	public void SetOffset(int value) => __n5c8f1a752bceba642c396e40(value);
+	public void SetLabel(string label) => SetName(label);
+	public int GetHeight() => GetControlHeight();
+	public void SetHeight(int value) => SetControlHeight(value);
+	public void SetOffset(int value) => StoreOffset(value);
 }

@@ -6,7 +6,7 @@
 internal abstract partial class SettingsPanelBase
 {
     /// <summary>The job has been registered and is about to run.</summary>
-    protected void __n3e2b1432df9f91725a12a5ac()
+    protected void BeginJob()
     {
         ggg = true;
         mainItem?.Heading(ResourceStrings2.CancelText());
@@ -14,23 +14,23 @@ internal abstract partial class SettingsPanelBase
     }
 
     /// <summary>Stops the running job; its finish callback then ends the run.</summary>
-    protected void __n5bcbc444fea8b56fb0f0887a()
+    protected void CancelJob()
     {
         AppSettings.GetActiveView()?.Abort();
     }
 
     /// <summary>The job has finished: the main button starts a run again and the panel is refreshed.</summary>
-    protected void __n0a1daff4b4c6cd93407b250c(object result)
+    protected void FinishJob(object result)
     {
         ggg = false;
         mainItem?.Heading(ResourceStrings2.ApplyText());
         SetSecondaryControlEnabled(true);
-        __n78dd573e308160cefd5fb3a9();
+        RefreshPanel();
     }
 
     /// <summary>The job's progress, shown on the view's progress bar (as SliceCurvesCommand's): the job's own
     /// ProgressReporter.Log calls hand it here, so it isn't passed back there.</summary>
-    protected void __nc7dc5f7556812d8ba8d7cee0(string message, int current, int total, string detail)
+    protected void ReportJobProgress(string message, int current, int total, string detail)
     {
         SelectionHelper.InvokeOnUiThread(() => AppStartup.GetMainWindow()?.SceneView?.UpdateProgress(current, total, message));
     }

@@ -41,7 +41,7 @@ internal abstract partial class SettingsPanelBase : IPreviewProvider, IDisposabl
     }
 
     // The refresh step, under the other names the panels override; each panel overrides one.
-    protected virtual void __n78dd573e308160cefd5fb3a9() {
+    protected virtual void RefreshPanel() {
         ApplyDefaults();
         RefreshControls();
         RefreshParameters();
@@ -256,21 +256,21 @@ internal abstract partial class SettingsPanelBase : IPreviewProvider, IDisposabl
         OnSecondaryChanged(secondaryItem, EventArgs.Empty);
     }
 
-    public void __nc378a1e6f68a34da731dfad0() {
-        node.__nc378a1e6f68a34da731dfad0();
+    public void InvalidateNode() {
+        node.Redraw();
     }
 
     //saves the array in the uiserialization of the program
     public void SaveUiSettings(List<PelleRiaKeyValue> settings) {
         // Nothing is saved when the node's flag is set; the same flag skips individual items.
-        if (node.__n19e6584ff7883adbd37cc59f()) {
+        if (node.IsCaptionLocked()) {
             return;
         }
 
         ICaptionedItem current = default;
 
-        foreach (ICaptionedItem item in node.__ne9e9caea5e135f3914d6bb6e()) {
-            if (item.__n19e6584ff7883adbd37cc59f()) {
+        foreach (ICaptionedItem item in node.GetControls()) {
+            if (item.IsCaptionLocked()) {
                 continue;
             }
 
@@ -319,14 +319,14 @@ internal abstract partial class SettingsPanelBase : IPreviewProvider, IDisposabl
 
     //sets the captions from the uiserialization list
     public void ApplyUiSettings(List<PelleRiaKeyValue> settings) {
-        if (node.__n19e6584ff7883adbd37cc59f()) {
+        if (node.IsCaptionLocked()) {
             return;
         }
 
         ICaptionedItem current = default;
 
-        foreach (ICaptionedItem item in node.__ne9e9caea5e135f3914d6bb6e()) {
-            if (item.__n19e6584ff7883adbd37cc59f()) {
+        foreach (ICaptionedItem item in node.GetControls()) {
+            if (item.IsCaptionLocked()) {
                 continue;
             }
 
@@ -358,11 +358,11 @@ internal abstract partial class SettingsPanelBase : IPreviewProvider, IDisposabl
         SaveUiSettings(AppSettings.GetAppSettings().UISerialization);
 
         // Event registrations for this instance are cleared only when its count is positive.
-        if (EventBus.Instance().__n68a069ab3ae56d5cf87caaa6(GetInstanceId()) > 0) {
+        if (EventBus.Instance().CountSubscriptions(GetInstanceId()) > 0) {
             EventBus.Instance()
-                .__nd773111b5fe20f67afedc5d5(GetInstanceId());
+                .RemoveSubscriptions(GetInstanceId());
         }
     }
 
-    public void Invalidate() => __nc378a1e6f68a34da731dfad0();
+    public void Invalidate() => InvalidateNode();
 }

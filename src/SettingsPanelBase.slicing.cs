@@ -9,13 +9,13 @@ internal abstract partial class SettingsPanelBase
 
     protected System.Guid GetLevel() => GetSubscriberId();
 
-    protected void BeginWork() => __n3e2b1432df9f91725a12a5ac();
+    protected void BeginWork() => BeginJob();
 
-    protected void ThreadCanceled() => __n5bcbc444fea8b56fb0f0887a();
+    protected void ThreadCanceled() => CancelJob();
 
-    protected void ImportThread_RunWorkerCompleted(object result) => __n0a1daff4b4c6cd93407b250c(result);
+    protected void ImportThread_RunWorkerCompleted(object result) => FinishJob(result);
 
-    protected void ExceptionMessageErr(object result) => __n0a1daff4b4c6cd93407b250c(result);
+    protected void ExceptionMessageErr(object result) => FinishJob(result);
 
     /// <summary>Builds the controls and applies the saved UI settings.</summary>
     protected void InitializeComponent() => LoadSettings();

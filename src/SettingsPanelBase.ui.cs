@@ -7,7 +7,7 @@ internal abstract partial class SettingsPanelBase
     protected IImageItem ApplyButton { get => mainItem; set => mainItem = value; }
 
     /// <summary>Sets the panel's title.</summary>
-    protected void __n4c16ffcab53be51c17b256c4(string title) => SetName(title);
+    protected void SetTitle(string title) => SetName(title);
 
     /// <summary>The panel's control row (grid), as the selected-item panel adds it under its source.</summary>
     protected IDisplaySettings ContentBag => grid;
@@ -28,13 +28,13 @@ internal abstract partial class SettingsPanelBase
     protected void SetCompact(bool compact) => LayOutControlRow(compact);
 
     /// <summary>The job is about to run: the main button turns into Cancel.</summary>
-    protected void ShowProgress() => __n3e2b1432df9f91725a12a5ac();
+    protected void ShowProgress() => BeginJob();
 
     /// <summary>Stops the running job.</summary>
-    protected void Cancel() => __n5bcbc444fea8b56fb0f0887a();
+    protected void Cancel() => CancelJob();
 
     /// <summary>The job's progress.</summary>
-    protected void WriteLog(string message, int current, int total, string detail) => __nc7dc5f7556812d8ba8d7cee0(message, current, total, detail);
+    protected void WriteLog(string message, int current, int total, string detail) => ReportJobProgress(message, current, total, detail);
 
     // The same steps under the names the infill page uses.
     protected void InitializePage() => LoadSettings();
@@ -51,11 +51,11 @@ internal abstract partial class SettingsPanelBase
     /// <summary>True while the panel's job runs.</summary>
     protected bool IsBusy => ggg;
 
-    protected void ReportProgress(string message, int current, int total, string detail) => __nc7dc5f7556812d8ba8d7cee0(message, current, total, detail);
+    protected void ReportProgress(string message, int current, int total, string detail) => ReportJobProgress(message, current, total, detail);
 
-    protected void BeginOperation() => __n3e2b1432df9f91725a12a5ac();
+    protected void BeginOperation() => BeginJob();
 
-    protected void CancelOperation() => __n5bcbc444fea8b56fb0f0887a();
+    protected void CancelOperation() => CancelJob();
 
-    protected void EndOperation(object result) => __n0a1daff4b4c6cd93407b250c(result);
+    protected void EndOperation(object result) => FinishJob(result);
 }

@@ -2,7 +2,7 @@ using SkiaSharp;
 
 internal sealed class ShadedFramePattern : CanvasBase
 {
-    protected override void __n48766b38cd5f3c43dec8519c()
+    protected override void DrawCanvas()
     {
         SKColor fill = SKColors.Gray;
         // Same-size rectangles offset diagonally by 0.2, with the second drawn over the first.

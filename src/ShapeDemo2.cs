@@ -3,7 +3,7 @@
 /// </summary>
 internal sealed class ShapeDemo2 : CanvasBase
 {
-	protected override void __n48766b38cd5f3c43dec8519c()
+	protected override void DrawCanvas()
 	{
 		DrawDot(new SkiaSharp.SKPoint(0.2f, 0.8f), 1.1f, ThemeConfig.GetHeaderFillColor(), true);
 		DrawLine(0f, 0.1f, 1f, 0.1f, SkiaSharp.SKColors.Red, 1f);

@@ -3,7 +3,7 @@ using SkiaSharp;
 #nullable disable
 internal sealed class ShapeLinesSample : CanvasBase
 {
-  protected override void __n48766b38cd5f3c43dec8519c()
+  protected override void DrawCanvas()
   {
     // Canvas fractions: x 0.5, y 0 to 0.4 marks the top half-centre.
     this.DrawRectangle(0.5f, 0.0f, 0.5f, 0.4f, ThemeConfig.GetAccentFillColor(), false, 1f);

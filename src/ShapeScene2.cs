@@ -3,7 +3,7 @@ using SkiaSharp;
 
 internal sealed class ShapeScene2 : CanvasBase
 {
-    protected override void __n48766b38cd5f3c43dec8519c()
+    protected override void DrawCanvas()
     {
         // Points are fractions of the canvas. The four-point shape is drawn first, so the triangle
         // drawn after it covers it where they overlap.

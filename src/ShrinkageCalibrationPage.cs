@@ -249,7 +249,7 @@ internal sealed class ShrinkageCalibrationPage : PersistentControl
         }
         SceneState.BatchUpdateActive = true;
         // The count is cut to an int and floored at 1, so 0 gives 1 and 2.7 gives 2.
-        target.__ne4d5d38f65caf47504e8a241(operationValueInput.GetWidth(), true, Math.Max(1, (int)operationCountInput.GetWidth()), true);
+        target.ScaleToFit(operationValueInput.GetWidth(), true, Math.Max(1, (int)operationCountInput.GetWidth()), true);
         // Same bracket as ApplyScale: pow is set during the change and cleared before
         // ApplyMoveGroup.
         SceneState.BatchUpdateActive = false;
@@ -328,9 +328,9 @@ internal sealed class ShrinkageCalibrationPage : PersistentControl
         base.Dispose();
     }
 
-    protected override void __nde7341ae0c3713d7dcde9b00(bool enabled)
+    protected override void SetSecondaryEnabled(bool enabled)
     {
-        base.__nde7341ae0c3713d7dcde9b00(enabled);
+        base.SetSecondaryEnabled(enabled);
         sizeSectionLabel.SetActive(enabled);
         scaleSectionLabel.SetActive(enabled);
         operationSectionLabel.SetActive(enabled);

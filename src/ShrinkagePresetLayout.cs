@@ -1,6 +1,6 @@
 internal sealed class ShrinkagePresetLayout : CanvasBase
 {
-    protected override void __n48766b38cd5f3c43dec8519c()
+    protected override void DrawCanvas()
     {
         // Coordinates are fractions of the canvas. The first box covers the middle half, and the
         // second leaves a 10% margin.

@@ -41,7 +41,7 @@ internal sealed class ShrinkageScalePanel : SettingsPanelBase
         LoadSettings();
         ChecksStatusBinder.SetEnabled(false);
         EventBus.Instance().Subscribe<ChangedEventArgs>(OnModelsChanged, GetInstanceId());
-        __n78dd573e308160cefd5fb3a9();
+        RefreshPanel();
         UpdateShrinkageLabels();
     }
 
@@ -142,11 +142,11 @@ internal sealed class ShrinkageScalePanel : SettingsPanelBase
     private void UpdateShrinkageLabels()
     {
         float num = shrinkageXItem.Ratio();
-        shrinkageXLabel.__n49bd77805b73deabe7c1d383(ResourceStrings.GetString(1582502364) + num.ToString(ResourceStrings.GetString(1582507410)) + ResourceStrings.GetString(1582503700));
+        shrinkageXLabel.SetDisplayedText(ResourceStrings.GetString(1582502364) + num.ToString(ResourceStrings.GetString(1582507410)) + ResourceStrings.GetString(1582503700));
         num = shrinkageYItem.Ratio();
-        shrinkageYLabel.__n49bd77805b73deabe7c1d383(ResourceStrings.GetString(1582502364) + num.ToString(ResourceStrings.GetString(1582507410)) + ResourceStrings.GetString(1582503700));
+        shrinkageYLabel.SetDisplayedText(ResourceStrings.GetString(1582502364) + num.ToString(ResourceStrings.GetString(1582507410)) + ResourceStrings.GetString(1582503700));
         num = shrinkageZItem.Ratio();
-        shrinkageZLabel.__n49bd77805b73deabe7c1d383(ResourceStrings.GetString(1582502364) + num.ToString(ResourceStrings.GetString(1582507410)) + ResourceStrings.GetString(1582503700));
+        shrinkageZLabel.SetDisplayedText(ResourceStrings.GetString(1582502364) + num.ToString(ResourceStrings.GetString(1582507410)) + ResourceStrings.GetString(1582503700));
     }
 
     /// <summary>
@@ -176,16 +176,16 @@ internal sealed class ShrinkageScalePanel : SettingsPanelBase
     /// values does not fire the change handlers, which would rescale the models. It must end false,
     /// or every edit is ignored.
     /// </summary>
-    protected override void __n78dd573e308160cefd5fb3a9()
+    protected override void RefreshPanel()
     {
         IsFillingControls = true;
-        modelSection.__n512dab30db33982eaf3c6407(false);
+        modelSection.SetSectionEnabled(false);
         switch (AppSettings.CountDisplayModels())
         {
             // With no models, both sections are disabled and every field shows 1.
             case 0:
-                scaleSection.__n512dab30db33982eaf3c6407(false);
-                sizeSection.__n512dab30db33982eaf3c6407(false);
+                scaleSection.SetSectionEnabled(false);
+                sizeSection.SetSectionEnabled(false);
                 uniformScaleItem.Ratio(1f);
                 sizeXItem.Ratio(1f);
                 sizeYItem.Ratio(1f);
@@ -195,9 +195,9 @@ internal sealed class ShrinkageScalePanel : SettingsPanelBase
             // because the size handlers read only the first model.
             case 1:
                 {
-                    scaleSection.__n512dab30db33982eaf3c6407(true);
-                    sizeSection.__n512dab30db33982eaf3c6407(true);
-                    modelSection.__n512dab30db33982eaf3c6407(true);
+                    scaleSection.SetSectionEnabled(true);
+                    sizeSection.SetSectionEnabled(true);
+                    modelSection.SetSectionEnabled(true);
                     RenderContext model = AppSettings.GetDisplayModels().First();
                     Vector3 origin = model.GetMeshes().First().GetActiveTransform(false).ExtractScale();
                     uniformScaleItem.Ratio(origin.dje_zTB2J43P4_ejd);
@@ -241,12 +241,12 @@ internal sealed class ShrinkageScalePanel : SettingsPanelBase
                     sizeXItem.Ratio(bounds.Size().dje_zTB2J43P4_ejd);
                     sizeYItem.Ratio(bounds.Size().dje_z2TBKPFUF_ejd);
                     sizeZItem.Ratio(bounds.Size().Height);
-                    scaleSection.__n512dab30db33982eaf3c6407(true);
-                    sizeSection.__n512dab30db33982eaf3c6407(false);
+                    scaleSection.SetSectionEnabled(true);
+                    sizeSection.SetSectionEnabled(false);
                     break;
                 }
         }
-        scaleFactorLabel.__n49bd77805b73deabe7c1d383(ResourceStrings.GetString(1582502364) + uniformScaleItem.Ratio().ToString(ResourceStrings.GetString(1582507410)) + ResourceStrings.GetString(1582503700));
+        scaleFactorLabel.SetDisplayedText(ResourceStrings.GetString(1582502364) + uniformScaleItem.Ratio().ToString(ResourceStrings.GetString(1582507410)) + ResourceStrings.GetString(1582503700));
         IsFillingControls = false;
     }
 
@@ -265,14 +265,14 @@ internal sealed class ShrinkageScalePanel : SettingsPanelBase
         model.FitToView(fitSizeItem.Ratio(), true, Math.Max(1, (int)fitCountItem.Ratio()), true);
         AppSettings.IsSliceEnabled = false;
         AppSettings.RunWorkflowUpdate(false);
-        __n78dd573e308160cefd5fb3a9();
+        RefreshPanel();
         AppSettings.ComputeModelTotals();
         EventBus.Instance().Register(new ChangedMessage(true, false, false, true, false, true));
     }
 
     private void OnModelsChanged(ChangedEventArgs args)
     {
-        __n78dd573e308160cefd5fb3a9();
+        RefreshPanel();
     }
 
     /// <summary>
@@ -346,9 +346,9 @@ internal sealed class ShrinkageScalePanel : SettingsPanelBase
     protected override void SetSecondaryControlEnabled(bool enabled)
     {
         base.SetSecondaryControlEnabled(enabled);
-        scaleSection.__n512dab30db33982eaf3c6407(enabled);
-        sizeSection.__n512dab30db33982eaf3c6407(enabled);
-        modelSection.__n512dab30db33982eaf3c6407(enabled);
+        scaleSection.SetSectionEnabled(enabled);
+        sizeSection.SetSectionEnabled(enabled);
+        modelSection.SetSectionEnabled(enabled);
     }
 
     /// <summary>
@@ -407,7 +407,7 @@ internal sealed class ShrinkageScalePanel : SettingsPanelBase
         // fields show the final sizes.
         AppSettings.IsSliceEnabled = false;
         AppSettings.RunWorkflowUpdate(false);
-        __n78dd573e308160cefd5fb3a9();
+        RefreshPanel();
         AppSettings.ComputeModelTotals();
         EventBus.Instance().Register(new ChangedMessage(true, false, false, true, false, true));
     }

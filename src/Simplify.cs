@@ -2,7 +2,7 @@ using SkiaSharp;
 
 internal sealed class ArrowSketch2 : CanvasBase
 {
-    protected override void __n48766b38cd5f3c43dec8519c()
+    protected override void DrawCanvas()
     {
         DrawLine(0.1f, 0.9f, 0.9f, 0.9f, SKColors.Red, 1f);
 
@@ -30,7 +30,7 @@ internal sealed class ArrowSketch2 : CanvasBase
 
 internal sealed class GridSketch : CanvasBase
 {
-    protected override void __n48766b38cd5f3c43dec8519c()
+    protected override void DrawCanvas()
     {
         SKColor akp = ForegroundColor();
 
@@ -61,7 +61,7 @@ internal sealed class GridSketch : CanvasBase
 
 internal sealed class TileSketch : CanvasBase
 {
-    protected override void __n48766b38cd5f3c43dec8519c()
+    protected override void DrawCanvas()
     {
         // The filled tile is drawn first so the outlined tile, offset by 0.2 on both axes, is
         // painted over it.

@@ -66,7 +66,7 @@ internal class SliceDocument : ElementContext
             !itemName.ToLower().Contains(ResourceStrings.GetString(1582402523)))
         {
             PngImageCodec codec = new PngImageCodec(0, 0.0f, 0.0f, itemName);
-            codec.__n4b141bfbf220d0f8babc0578(stream, this);
+            codec.ReadRecord(stream, this);
             Slices.Add(codec);
             return true;
         }

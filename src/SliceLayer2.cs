@@ -50,7 +50,7 @@ using SkiaSharp;
         }
 
 
-        public override void __n4b141bfbf220d0f8babc0578(Stream stream0, ElementContext context)
+        public override void ReadRecord(Stream stream0, ElementContext context)
         {
             _ = (LayerFileFormat)(object)context;
             BinaryReader binaryReader = new BinaryReader(stream0);
@@ -91,7 +91,7 @@ using SkiaSharp;
         }
 
 
-        public override void __n3c4c415c721bcf92795abbe7(byte[] input, ElementContext context)
+        public override void EncodePixels(byte[] input, ElementContext context)
         {
             LayerFileFormat loLayer = (LayerFileFormat)(object)context;
             this.resolutionY = (uint)loLayer.GetImageSize().Height;

@@ -733,7 +733,7 @@ using System.Drawing.Imaging;
         protected override void WriteItem(Stream loStream, int loLayer)
         {
             BitmapSlice slice = new BitmapSlice(loLayer, 0.5f * ZThickness + loLayer * ZThickness, ZThickness, 0f, 0f, 0f);
-            slice.__n4b141bfbf220d0f8babc0578(loStream, this);
+            slice.ReadRecord(loStream, this);
             Slices.Add((Layer)slice);
         }
     }

@@ -64,7 +64,7 @@ internal sealed class SplashScreen : PanelBase
         _layout_show.ApplyValues(new object[] { EncodedStringTable.LookupString(-2032513257) });
 
         _tbx_info.SetTitle(ColorPalette.GetNextLabel());
-        _tbx_info.__n5d849526bf14308face809aa(100);
+        _tbx_info.SetItemHeight(100);
         _tbx_info.SetFlag(true);
         _tbx_info.SetOrder(200);
         _layout_show.ApplyValues(new object[] { _tbx_info });

@@ -2,7 +2,7 @@ using SkiaSharp;
 
 internal sealed class StaticCircleSketch : CanvasBase
 {
-    protected override void __n48766b38cd5f3c43dec8519c()
+    protected override void DrawCanvas()
     {
         // All coordinates lie in 0..1. The filled dot is drawn first so the outline and the lines
         // paint over it.

@@ -12,8 +12,8 @@ internal sealed class SmoothingPanel : SettingsPanelBase
 		: base(parent, CommandRegistry.Smoothing)
 	{
 		LoadSettings();
-		EventBus.Instance().__n2066bdb2a995c9822da51d28<CrpListWrapper>(OnTrianglesSelected, GetInstanceId());
-		__n78dd573e308160cefd5fb3a9();
+		EventBus.Instance().AddSubscription<CrpListWrapper>(OnTrianglesSelected, GetInstanceId());
+		RefreshPanel();
 		SecondaryButton.IsLocked(false);
 	}
 
@@ -57,7 +57,7 @@ internal sealed class SmoothingPanel : SettingsPanelBase
 	{
 	}
 
-	protected override void __n78dd573e308160cefd5fb3a9()
+	protected override void RefreshPanel()
 	{
 		Profiler.RunOnUiThread(delegate
 		{
@@ -76,7 +76,7 @@ internal sealed class SmoothingPanel : SettingsPanelBase
 		AppHost.ajpy().pdd.aagb();
 		AppHost.ajpy().pex(null);
 		AppHost.ajpy().pdd.aadn(CursorKind.Default);
-		EventBus.Instance().__nc98f44f092d2321d17a2adb1(new ChangedMessage());
+		EventBus.Instance().Send(new ChangedMessage());
 	}
 
 	protected override void SetSecondaryControlEnabled(bool enabled)

@@ -21,7 +21,7 @@ internal sealed partial class StatusPanel : ToolBase
         // The theme call runs only for the Overlay layer.
         if (layer == RenderLayer.Overlay)
         {
-            AppStartup.GetThemeManager().__ne548a2c7f099d44987a8ff28(20f);
+            AppStartup.GetThemeManager().PointSize(20f);
         }
         SelectedIndex.SetInt((int) index);
         IsPicked.SetBool(picked);
@@ -38,7 +38,7 @@ internal sealed partial class StatusPanel : ToolBase
         SetModelTransform(ref transform);
         if (layer == RenderLayer.Overlay)
         {
-            AppStartup.GetThemeManager().__ne548a2c7f099d44987a8ff28(20f);
+            AppStartup.GetThemeManager().PointSize(20f);
         }
         // SetPick runs before GetPickMask is read.
         target.SetPick();
@@ -51,7 +51,7 @@ internal sealed partial class StatusPanel : ToolBase
     public override void OnLoad()
     {
         // This runs with 1f before base.OnLoad, where ApplyState uses 20f.
-        AppStartup.GetThemeManager().__ne548a2c7f099d44987a8ff28(1f);
+        AppStartup.GetThemeManager().PointSize(1f);
         base.OnLoad();
     }
 }

@@ -207,7 +207,7 @@ internal struct EdgeCut
 
 internal sealed class SceneBuilder : CanvasBase
 {
-    protected override void __n48766b38cd5f3c43dec8519c()
+    protected override void DrawCanvas()
     {
         // The two ovals, 0.6 wide at x 0 and x 0.4, overlap between 0.4 and 0.6. The rectangle
         // from 0.3 to 0.7 covers that overlap.

@@ -25,7 +25,7 @@ internal sealed class StlItemHolder : BindingBase, IControlHandle {
     /// <summary>
     /// Adds the held item to vfo and records it as committed, deleted and finished in vft.
     /// </summary>
-    public void __n6699959ffabbf6f7c2845efa() {
+    public void Apply() {
         AppSettings.MakeNamesUnique(
             GetStl()
             );
@@ -77,13 +77,13 @@ internal sealed class StlItemHolder : BindingBase, IControlHandle {
     /// Pausing reruns the registration path, not Stop.
     /// </summary>
     public void Pause() {
-        __n6699959ffabbf6f7c2845efa();
+        Apply();
     }
 
-    public string __n49b6bb8ce25f6bb78b0eace3() {
+    public string GetTitle() {
         return GetStl().ModelName + ResourceStrings.GetString(1582524992);
     }
 
-    public void Start() => __n6699959ffabbf6f7c2845efa();
-    public string? Title() => __n49b6bb8ce25f6bb78b0eace3();
+    public void Start() => Apply();
+    public string? Title() => GetTitle();
 }

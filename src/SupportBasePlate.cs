@@ -507,7 +507,7 @@ internal sealed class SupportBasePlate : ChildItem, IModelProvider
         }
         // The mesh is rebuilt from the collected triangles and added once generation has finished.
         FaceMesh faceMesh = new FaceMesh(AppSettings.GetAppSettings().NodeColor, list);
-        __na41c499414ba9c9aee938531();
+        ClearChildren();
 
         GetChildren().Add(faceMesh);
     }
@@ -566,10 +566,10 @@ internal sealed class SupportBasePlate : ChildItem, IModelProvider
 
         // Segment flags are reset after regeneration because the mesh list was replaced.
         ResetStyles();
-        __n5fed9fd59f0762e0596840d2(0u);
+        SetSelectionMask(0u);
     }
 
-    public override void __n3834b1840bbaf66500118dee()
+    public override void RenderItem()
     {
         if (AppSettings.OverlayShown)
         {
@@ -593,7 +593,7 @@ internal sealed class SupportBasePlate : ChildItem, IModelProvider
             this.GetChildren().First().SetOpacity(1f);
         }
 
-        base.__n3834b1840bbaf66500118dee();
+        base.RenderItem();
     }
 
     public override void ReleaseResources()

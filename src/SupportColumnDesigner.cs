@@ -107,14 +107,14 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 	{
 		LoadSettings();
 		SetReady(true);
-		EventBus.Instance().__n2066bdb2a995c9822da51d28<ChangedEventArgs>(OnChanged, GetInstanceId());
-		EventBus.Instance().__n2066bdb2a995c9822da51d28<DocumentLoadedArgs>(OnDocumentLoaded, GetInstanceId());
-		EventBus.Instance().__n2066bdb2a995c9822da51d28<PointPickedEvent>(OnPointPicked, GetInstanceId());
-		EventBus.Instance().__n2066bdb2a995c9822da51d28<ContextEvent>(OnContext, GetInstanceId());
-		EventBus.Instance().__n2066bdb2a995c9822da51d28<RefreshEvent>(OnRefresh, GetInstanceId());
-		EventBus.Instance().__n2066bdb2a995c9822da51d28<EditStartEvent>(OnEditStart, GetInstanceId());
-		EventBus.Instance().__n2066bdb2a995c9822da51d28<DimensionsEvent>(OnDimensions, GetInstanceId());
-		EventBus.Instance().__n2066bdb2a995c9822da51d28<EditStateEvent>(OnEditState, GetInstanceId());
+		EventBus.Instance().AddSubscription<ChangedEventArgs>(OnChanged, GetInstanceId());
+		EventBus.Instance().AddSubscription<DocumentLoadedArgs>(OnDocumentLoaded, GetInstanceId());
+		EventBus.Instance().AddSubscription<PointPickedEvent>(OnPointPicked, GetInstanceId());
+		EventBus.Instance().AddSubscription<ContextEvent>(OnContext, GetInstanceId());
+		EventBus.Instance().AddSubscription<RefreshEvent>(OnRefresh, GetInstanceId());
+		EventBus.Instance().AddSubscription<EditStartEvent>(OnEditStart, GetInstanceId());
+		EventBus.Instance().AddSubscription<DimensionsEvent>(OnDimensions, GetInstanceId());
+		EventBus.Instance().AddSubscription<EditStateEvent>(OnEditState, GetInstanceId());
 		sketchTool = new SketchTool(SketchToolId, OnToolReady);
 		sketchTool.SetAutoSaveEnabled(false);
 		placementTool = new PlacementTool(PlacementToolId, OnToolReady);
@@ -122,7 +122,7 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 		placementTool.AssignStartAction(ApplyStoredParams);
 		editTool = new EditTool(EditToolId, OnToolReady);
 		editTool.SetAutoSaveEnabled(false);
-		__n78dd573e308160cefd5fb3a9();
+		RefreshPanel();
 	}
 
 	/// <summary>
@@ -298,15 +298,15 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 				AppSettings.ResetTool();
 				return;
 			}
-			__n78dd573e308160cefd5fb3a9();
+			RefreshPanel();
 		});
-		showProfileToggle.AddLoadedHandler((sender, e) => __n78dd573e308160cefd5fb3a9());
-		rimInnerOffsetInput.AddScaleChangedHandler((sender, e) => __n78dd573e308160cefd5fb3a9());
-		rimWidthInput.AddScaleChangedHandler((sender, e) => __n78dd573e308160cefd5fb3a9());
-		rimOuterOffsetInput.AddScaleChangedHandler((sender, e) => __n78dd573e308160cefd5fb3a9());
-		lipDepthInput.AddScaleChangedHandler((sender, e) => __n78dd573e308160cefd5fb3a9());
-		lipWidthInput.AddScaleChangedHandler((sender, e) => __n78dd573e308160cefd5fb3a9());
-		capOffsetInput.AddScaleChangedHandler((sender, e) => __n78dd573e308160cefd5fb3a9());
+		showProfileToggle.AddLoadedHandler((sender, e) => RefreshPanel());
+		rimInnerOffsetInput.AddScaleChangedHandler((sender, e) => RefreshPanel());
+		rimWidthInput.AddScaleChangedHandler((sender, e) => RefreshPanel());
+		rimOuterOffsetInput.AddScaleChangedHandler((sender, e) => RefreshPanel());
+		lipDepthInput.AddScaleChangedHandler((sender, e) => RefreshPanel());
+		lipWidthInput.AddScaleChangedHandler((sender, e) => RefreshPanel());
+		capOffsetInput.AddScaleChangedHandler((sender, e) => RefreshPanel());
 		rimInnerOffsetInput.AddFocusHandler((sender, e) => DrawProfilePreview());
 		rimWidthInput.AddFocusHandler((sender, e) => DrawProfilePreview());
 		rimOuterOffsetInput.AddFocusHandler((sender, e) => DrawProfilePreview());
@@ -331,36 +331,36 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 		tipWidthInput.AddFocusHandler((sender, e) => DrawColumnPreview());
 		columnScaleInput.AddFocusHandler((sender, e) => DrawColumnPreview());
 		columnThicknessInput.AddFocusHandler((sender, e) => DrawColumnPreview());
-		columnSizeInput.AddFocusHandler((sender, e) => __n78dd573e308160cefd5fb3a9());
+		columnSizeInput.AddFocusHandler((sender, e) => RefreshPanel());
 		tipBottomOffsetInput.AddBlurHandler((sender, e) => DrawColumnPreview());
 		tipTopOffsetInput.AddBlurHandler((sender, e) => DrawColumnPreview());
 		tipWidthInput.AddBlurHandler((sender, e) => DrawColumnPreview());
 		columnScaleInput.AddBlurHandler((sender, e) => DrawColumnPreview());
 		columnThicknessInput.AddBlurHandler((sender, e) => DrawColumnPreview());
-		columnSizeInput.AddBlurHandler((sender, e) => __n78dd573e308160cefd5fb3a9());
-		columnStartOption.AddChangedHandler((sender, e) => __n78dd573e308160cefd5fb3a9());
-		tipBottomOffsetInput.AddScaleChangedHandler((sender, e) => __n78dd573e308160cefd5fb3a9());
-		tipTopOffsetInput.AddScaleChangedHandler((sender, e) => __n78dd573e308160cefd5fb3a9());
-		tipWidthInput.AddScaleChangedHandler((sender, e) => __n78dd573e308160cefd5fb3a9());
-		columnScaleInput.AddScaleChangedHandler((sender, e) => __n78dd573e308160cefd5fb3a9());
-		columnSizeInput.AddScaleChangedHandler((sender, e) => __n78dd573e308160cefd5fb3a9());
-		columnThicknessInput.AddScaleChangedHandler((sender, e) => __n78dd573e308160cefd5fb3a9());
-		braceAngleInput.AddScaleChangedHandler((sender, e) => __n78dd573e308160cefd5fb3a9());
-		braceWidthInput.AddScaleChangedHandler((sender, e) => __n78dd573e308160cefd5fb3a9());
-		braceOffsetInput.AddScaleChangedHandler((sender, e) => __n78dd573e308160cefd5fb3a9());
-		braceDepthInput.AddScaleChangedHandler((sender, e) => __n78dd573e308160cefd5fb3a9());
-		bridgeToggle.AddLoadedHandler((sender, e) => __n78dd573e308160cefd5fb3a9());
-		bridgeWidthInput.AddScaleChangedHandler((sender, e) => __n78dd573e308160cefd5fb3a9());
-		closeHollowEndsToggle.AddLoadedHandler((sender, e) => __n78dd573e308160cefd5fb3a9());
-		autoBracePointsToggle.AddLoadedHandler((sender, e) => __n78dd573e308160cefd5fb3a9());
-		columnShapeOption.AddChangedHandler((sender, e) => __n78dd573e308160cefd5fb3a9());
-		showColumnToggle.AddLoadedHandler((sender, e) => __n78dd573e308160cefd5fb3a9());
+		columnSizeInput.AddBlurHandler((sender, e) => RefreshPanel());
+		columnStartOption.AddChangedHandler((sender, e) => RefreshPanel());
+		tipBottomOffsetInput.AddScaleChangedHandler((sender, e) => RefreshPanel());
+		tipTopOffsetInput.AddScaleChangedHandler((sender, e) => RefreshPanel());
+		tipWidthInput.AddScaleChangedHandler((sender, e) => RefreshPanel());
+		columnScaleInput.AddScaleChangedHandler((sender, e) => RefreshPanel());
+		columnSizeInput.AddScaleChangedHandler((sender, e) => RefreshPanel());
+		columnThicknessInput.AddScaleChangedHandler((sender, e) => RefreshPanel());
+		braceAngleInput.AddScaleChangedHandler((sender, e) => RefreshPanel());
+		braceWidthInput.AddScaleChangedHandler((sender, e) => RefreshPanel());
+		braceOffsetInput.AddScaleChangedHandler((sender, e) => RefreshPanel());
+		braceDepthInput.AddScaleChangedHandler((sender, e) => RefreshPanel());
+		bridgeToggle.AddLoadedHandler((sender, e) => RefreshPanel());
+		bridgeWidthInput.AddScaleChangedHandler((sender, e) => RefreshPanel());
+		closeHollowEndsToggle.AddLoadedHandler((sender, e) => RefreshPanel());
+		autoBracePointsToggle.AddLoadedHandler((sender, e) => RefreshPanel());
+		columnShapeOption.AddChangedHandler((sender, e) => RefreshPanel());
+		showColumnToggle.AddLoadedHandler((sender, e) => RefreshPanel());
 		columnPreviewImage.AddReleasedHandler((sender, e) => DrawColumnPreview());
 		columnEditButton.AddClickedHandler(OnColumnEditClicked);
 		applyColumnButton.AddClickedHandler(OnApplyColumnClicked);
-		basePlateOffsetInput.AddScaleChangedHandler((sender, e) => __n78dd573e308160cefd5fb3a9());
-		basePlateOutlineOffsetInput.AddScaleChangedHandler((sender, e) => __n78dd573e308160cefd5fb3a9());
-		basePlateHeightInput.AddScaleChangedHandler((sender, e) => __n78dd573e308160cefd5fb3a9());
+		basePlateOffsetInput.AddScaleChangedHandler((sender, e) => RefreshPanel());
+		basePlateOutlineOffsetInput.AddScaleChangedHandler((sender, e) => RefreshPanel());
+		basePlateHeightInput.AddScaleChangedHandler((sender, e) => RefreshPanel());
 		basePlateButton.AddClickedHandler(OnBasePlateClicked);
 		unifyMeshButton.AddClickedHandler((sender, e) => UnifyMesh());
 	}
@@ -415,7 +415,7 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 	{
 		ResetState();
 		this.model = newModel;
-		modelNameItem.__n49bd77805b73deabe7c1d383(newModel.ModelName);
+		modelNameItem.SetDisplayedText(newModel.ModelName);
 		AppHost.ajpy().pdd.aagc();
 	}
 
@@ -427,7 +427,7 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 	{
 		this.model = null;
 		surfaceHitCache.Clear();
-		modelNameItem.__n49bd77805b73deabe7c1d383(string.Empty);
+		modelNameItem.SetDisplayedText(string.Empty);
 		columnMesh = null;
 		tipMesh = null;
 		columnMesh = null;
@@ -449,7 +449,7 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 	/// the active tool, and sets which buttons are enabled. It does nothing while vkh returns a
 	/// value. ampa stays true only for the length of the pass.
 	/// </summary>
-	protected override void __n78dd573e308160cefd5fb3a9()
+	protected override void RefreshPanel()
 	{
 		if (AppSettings.GetActiveView() != null)
 		{
@@ -462,8 +462,8 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 		SKColor previewColor = SKColors.LightGray;
 		IsFillingControls = true;
 		applyProfileButton.IsActive(false);
-		sketchButton.__n49bd77805b73deabe7c1d383(ResourceStrings.GetString(1582387203));
-		placementButton.__n49bd77805b73deabe7c1d383(ResourceStrings2.mrr());
+		sketchButton.SetDisplayedText(ResourceStrings.GetString(1582387203));
+		placementButton.SetDisplayedText(ResourceStrings2.mrr());
 		if (featureSelector.GetPath() == PlateFeature.Profile.ToString())
 		{
 			DrawProfilePreview();
@@ -484,7 +484,7 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 		}
 		if (AppSettings.IsSameTool(sketchTool))
 		{
-			sketchButton.__n49bd77805b73deabe7c1d383(ResourceStrings2.ksf());
+			sketchButton.SetDisplayedText(ResourceStrings2.ksf());
 			List<OutlineNode> outline = BuildProfileOutline();
 			if (outline != null)
 			{
@@ -504,7 +504,7 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 			placementButton.IsActive(true);
 			if (AppSettings.IsSameTool((ModeBase)placementTool))
 			{
-				placementButton.__n49bd77805b73deabe7c1d383(ResourceStrings2.ksf());
+				placementButton.SetDisplayedText(ResourceStrings2.ksf());
 				applyPlacementButton.IsActive(true);
 				// The placement plane is created once from the stored normal, origin and size,
 				// then reused, so a plane the user moved is not reset.
@@ -519,7 +519,7 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 				AppHost.ajpy().pdd.aafr(markerParts[0].GetChildren().First(), placement, previewColor, lineWidth);
 			}
 		}
-		columnEditButton.__n49bd77805b73deabe7c1d383(ResourceStrings.GetString(1582389490));
+		columnEditButton.SetDisplayedText(ResourceStrings.GetString(1582389490));
 		applyColumnButton.IsActive(false);
 		columnSizeInput.IsActive(columnStartOption.GetValue() == EyewearColumnStart.TopCenter);
 		tipBottomOffsetInput.IsActive(columnStartOption.GetValue() == EyewearColumnStart.FromTip);
@@ -542,7 +542,7 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 				thirdOffset = Vector3.Zero2;
 				endOffset = Vector3.Zero2;
 			}
-			columnEditButton.__n49bd77805b73deabe7c1d383(ResourceStrings2.ksf());
+			columnEditButton.SetDisplayedText(ResourceStrings2.ksf());
 			List<OutlineNode> nodes = ToOutlineNodes(startPoints);
 			if (nodes != null && nodes.Count > 2)
 			{
@@ -652,12 +652,12 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 			}
 		}
 		IsFillingControls = false;
-		EventBus.Instance().__nc98f44f092d2321d17a2adb1<ChangedMessage>(new ChangedMessage());
+		EventBus.Instance().Send<ChangedMessage>(new ChangedMessage());
 	}
 
 	private void OnRefresh(RefreshEvent e)
 	{
-		__n78dd573e308160cefd5fb3a9();
+		RefreshPanel();
 	}
 
 	private void OnContext(ContextEvent e)
@@ -666,7 +666,7 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 		{
 			SetModel(e.Target.Owner);
 		}
-		__n78dd573e308160cefd5fb3a9();
+		RefreshPanel();
 	}
 
 	/// <summary>
@@ -700,7 +700,7 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 		{
 			AppSettings.UndoHistory.AddStep(new ParameterBinding(new ItemModel(e.Model, e.HitPoint, e.HitNormal, null, null, 0.5f)), false);
 		}
-		__n78dd573e308160cefd5fb3a9();
+		RefreshPanel();
 	}
 
 	/// <summary>
@@ -743,7 +743,7 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 			}
 		}
 		AppSettings.UndoHistory.AddStep(batch, false);
-		__n78dd573e308160cefd5fb3a9();
+		RefreshPanel();
 	}
 
 	private void OnChanged(ChangedEventArgs e)
@@ -782,7 +782,7 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 		{
 			AppSettings.ResetTool();
 			AppHost.ajpy().pdd.aagf(true);
-			__n78dd573e308160cefd5fb3a9();
+			RefreshPanel();
 			return;
 		}
 		placementTool.SetModel(model, null);
@@ -890,7 +890,7 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 			planeOrigin = plane.ToWorldPoint(plane.StartPoint);
 			planeNormal = plane.TransformDirection(plane.PlaneNormal);
 		}
-		__n78dd573e308160cefd5fb3a9();
+		RefreshPanel();
 	}
 
 	private void OnEditStart(EditStartEvent e)
@@ -898,7 +898,7 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 		if (AppSettings.IsSameTool(editTool))
 		{
 			UpdateCurveOffsets();
-			__n78dd573e308160cefd5fb3a9();
+			RefreshPanel();
 		}
 	}
 
@@ -1264,7 +1264,7 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 	private void OnUndoOrientClicked(object sender, EventArgs e)
 	{
 		CommandRegistry.Undo.PerformClick();
-		__n78dd573e308160cefd5fb3a9();
+		RefreshPanel();
 		orientButton.IsActive(true);
 		undoOrientButton.IsActive(false);
 	}
@@ -2527,10 +2527,10 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 		CommandRegistry.Deselect.DeselectAll(false);
 		foreach (ChildItem child in this.model.GetChildren())
 		{
-			child.__n5fed9fd59f0762e0596840d2(0U);
+			child.SetSelectionMask(0U);
 		}
 		CommandRegistry.JoinSupports.JoinSupportsToMesh();
-		__n78dd573e308160cefd5fb3a9();
+		RefreshPanel();
 	}
 
 	/// <summary>
@@ -2543,6 +2543,6 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 		AppHost.ajpy().pdd.aagf(true);
 		AppHost.ajpy().pdd.aagc();
 		AppHost.ajpy().pdd.aagd();
-		EventBus.Instance().__nc98f44f092d2321d17a2adb1<ChangedMessage>(new ChangedMessage());
+		EventBus.Instance().Send<ChangedMessage>(new ChangedMessage());
 	}
 }

@@ -46,7 +46,7 @@ internal sealed class SupportCommand2 : CommandBase
 	{
 		abs arguments = new abs();
 		// Arguments that cannot be parsed stop the command before any profile or job is touched.
-		if (!arguments.__ndaa998afc9fc027477681189(args))
+		if (!arguments.CheckArguments(args))
 		{
 			return CommandResult.InvalidArguments;
 		}

@@ -161,7 +161,7 @@ internal sealed class SupportConnector : ChildItem, IModelProvider
     /// A negative drag component shrinks the first child to 0.3 and, with drain enabled, skips the
     /// base call. Otherwise the scale goes back to 1.
     /// </summary>
-    public override void __n3834b1840bbaf66500118dee()
+    public override void RenderItem()
     {
         if (AppSettings.IsOverlayShown)
         {
@@ -185,7 +185,7 @@ internal sealed class SupportConnector : ChildItem, IModelProvider
                 GetChildren().First().SetScale(1);
             }
         }
-        base.__n3834b1840bbaf66500118dee();
+        base.RenderItem();
     }
 
     /// <summary>

@@ -57,7 +57,7 @@ internal sealed class SupportExporter : BackgroundTask, IComputeJob, IDisposable
 			((IDisposable)optimizer).Dispose();
 			// A change message after each model lets listeners refresh while the job is still
 			// running.
-			EventBus.Instance().__nc98f44f092d2321d17a2adb1<ChangedMessage>(new ChangedMessage());
+			EventBus.Instance().Send<ChangedMessage>(new ChangedMessage());
 		}
 		// Jobs whose profile name equals the mcg resource string get no profile applied; any other
 		// name must match an existing support profile, and names with no match are skipped.
@@ -83,7 +83,7 @@ internal sealed class SupportExporter : BackgroundTask, IComputeJob, IDisposable
 					}, supportProfile, false);
 					supportJob.RunSynchronously(true, true, true);
 					supportJob.Dispose();
-					EventBus.Instance().__nc98f44f092d2321d17a2adb1<ChangedMessage>(new ChangedMessage(true, false, true, true, true, true));
+					EventBus.Instance().Send<ChangedMessage>(new ChangedMessage(true, false, true, true, true, true));
 				}
 			}
 		}
@@ -328,7 +328,7 @@ internal sealed class ActionRunner : ComputeTask
 /// </summary>
 internal sealed class ArrowSketch : CanvasBase
 {
-	protected override void __n48766b38cd5f3c43dec8519c()
+	protected override void DrawCanvas()
 	{
 		float num = 2f;
 		this.DrawLine(0f, 0.1f, 0.3f, 0.1f, ThemeConfig.GetAccentFillColor(), num);
@@ -359,7 +359,7 @@ internal sealed class ArrowSketch : CanvasBase
 /// </summary>
 internal sealed class TargetSketch : CanvasBase
 {
-	protected override void __n48766b38cd5f3c43dec8519c()
+	protected override void DrawCanvas()
 	{
 		this.DrawLine(0.2f, 0.4f, 0.2f, 1f, ThemeConfig.GetBorderFillColor(), 2f);
 		this.DrawLine(0.4f, 0.4f, 0.4f, 1f, ThemeConfig.GetBorderFillColor(), 2f);

@@ -432,7 +432,7 @@ internal sealed class SupportFeetConnector2 : ChildItem, IModelProvider
         Select(0u);
     }
 
-    public override void __n3834b1840bbaf66500118dee()
+    public override void RenderItem()
     {
         if (AppSettings.IsOverlayShown)
         {
@@ -455,7 +455,7 @@ internal sealed class SupportFeetConnector2 : ChildItem, IModelProvider
         {
             GetChildren().First().SetScale(1f);
         }
-        base.__n3834b1840bbaf66500118dee();
+        base.RenderItem();
     }
 
     public override void ApplyTransform(float x, float y, float z, Vector3 center)

@@ -344,7 +344,7 @@ internal sealed class SupportGenerator : BackgroundJob, IProgressReporter, Syste
         }
         SceneState.SetPaused(false);
         foreach (FCore.objects.ObjectGroup obj in GetObjects()) {
-            obj.__na06a0fd69218b8fe6f7eb98f();
+            obj.OnSupportsGenerated();
         }
         // The callback receives amfo. isRunning is cleared only after the callback returns.
         completionCallback?.Invoke(StopRequested, null);

@@ -2,7 +2,7 @@ using SkiaSharp;
 
 internal sealed class SupportIconPainter : CanvasBase
 {
-    protected override void __n48766b38cd5f3c43dec8519c()
+    protected override void DrawCanvas()
     {
         // Coordinates are fractions of the icon size. Shapes are drawn in order, so later ones
         // cover earlier ones.

@@ -577,7 +577,7 @@ public sealed partial class SupportLattice : AttachedObjectGroup, ISerializableS
         ElementBase aElement = FindElement(id);
         if (aElement != null)
         {
-            aElement.__n8fae29cc7ed3650fd0ad1d80(this);
+            aElement.SelectIn(this);
             SetPartlySelected(true);
             MarkDirty();
         }
@@ -710,12 +710,12 @@ public sealed partial class SupportLattice : AttachedObjectGroup, ISerializableS
         {
             return null;
         }
-        hitId = aElement.__nf6c5e57e0e1abd2a4f72e4ec();
-        Vector33[] aVertices = new Vector33[aElement.__nf82b42ddb3b829e4a240d7f8()];
-        Triangle2[] aTriangles = new Triangle2[aElement.__ncc5aa4f56df594a380339257()];
+        hitId = aElement.GetElementId();
+        Vector33[] aVertices = new Vector33[aElement.GetMeshVertexCount()];
+        Triangle2[] aTriangles = new Triangle2[aElement.GetMeshTriangleCount()];
         int aTriangleOffset = 0;
         int aVertexOffset = 0;
-        aElement.__nac0564f0a4c4838039c18f04(aTriangles, aVertices, ref aTriangleOffset, ref aVertexOffset);
+        aElement.WriteMesh(aTriangles, aVertices, ref aTriangleOffset, ref aVertexOffset);
 
         List<float> aHits = new List<float>();
         for (int i = 0; i < aTriangles.Length; i++)

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 internal abstract partial class SupportProcessor
 {
     /// <summary>Runs once with all layers before Process is called per layer; nothing unless overridden.</summary>
-    public virtual void __n08af5a37b1fadc77ea33ada0(List<Layer> layers)
+    public virtual void PrepareLayers(List<Layer> layers)
     {
     }
 }

@@ -178,11 +178,11 @@ public sealed class SupportSurface : ModelItem, ISerializableSettings
         // stays visible through the surface.
         if (!SceneState.isBusyFlag)
         {
-            AppStartup.GetThemeManager().__n218282c69ad4459acd1b31d5(EnableCap.Blend);
+            AppStartup.GetThemeManager().EnableCapability(EnableCap.Blend);
             ServiceRegistry.GetMaterials().ApplyParameters(model.GetRenderTransform(false), DrawingHelpers.ToNormalizedRgba(GetSurfaceColor(), 0.5f), true, false);
             mesh.Draw();
             ServiceRegistry.GetMaterials().ResetState();
-            AppStartup.GetThemeManager().__n9d20ba72db725b447e896e4d(EnableCap.Blend);
+            AppStartup.GetThemeManager().DisableCapability(EnableCap.Blend);
         }
     }
 

@@ -92,7 +92,7 @@ class SupportVolumeFeature : ChildItem, IModelProvider
     public void BuildSupportLayers(List<Vector2> contour)
     {
         // Called before adding the new mesh, so repeated builds do not stack old geometry.
-        __na41c499414ba9c9aee938531();
+        ClearChildren();
 
         float basePosition = GetModel().GetBaseHeight();
         // Inset factors for the two inner rings; the smaller factor gives the deeper ring of the

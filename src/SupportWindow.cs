@@ -91,7 +91,7 @@ internal sealed class SupportWindow : ChartViewBase
 			AppHost.GetErrorLogger().__n05bf27b6f58461e8ff7dc360(error);
 			return false;
 		});
-		formulaItem.__n49bd77805b73deabe7c1d383(initialFormula);
+		formulaItem.SetDisplayedText(initialFormula);
 		// The renderer is created after the closing check is registered; the check reads it only
 		// when the window closes.
 		renderer = new TemplateRenderer(types.ToArray());

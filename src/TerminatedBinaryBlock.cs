@@ -26,7 +26,7 @@ internal sealed class TerminatedBinaryBlock : RasterLayer
         this.SecondByte = 11;
     }
 
-    public override void __n4b141bfbf220d0f8babc0578(Stream stream, ElementContext context)
+    public override void ReadRecord(Stream stream, ElementContext context)
     {
         _ = (SliceFile)context;
         BinaryReader binaryReader = new BinaryReader(stream);
@@ -81,7 +81,7 @@ internal sealed class TerminatedBinaryBlock : RasterLayer
         return PixelRunCodec.DecodeAlternateRuns(sliceFile.GetImageSize().Width, sliceFile.GetImageSize().Height, this.GetImageData());
     }
 
-    public override void __n3c4c415c721bcf92795abbe7(byte[] data, ElementContext context)
+    public override void EncodePixels(byte[] data, ElementContext context)
     {
         SliceFile sliceFile = (SliceFile)context;
         int width = sliceFile.GetImageSize().Width;

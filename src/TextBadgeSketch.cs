@@ -2,7 +2,7 @@ using SkiaSharp;
 
 internal sealed class TextBadgeSketch : CanvasBase
 {
-    protected override void __n48766b38cd5f3c43dec8519c()
+    protected override void DrawCanvas()
     {
         // The label is drawn first, so the bar and the triangle paint over it.
         DrawLabel(ForegroundColor(), ResourceStrings.GetString(1582531355), 0f, 0f, 1f, false);

@@ -3,7 +3,7 @@ using SkiaSharp;
 
 internal sealed class TickIconPainter : CanvasBase
 {
-    protected sealed override void __n48766b38cd5f3c43dec8519c()
+    protected sealed override void DrawCanvas()
     {
         float thickness = 2.0f;
         SKColor color = ForegroundColor();

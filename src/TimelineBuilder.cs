@@ -158,21 +158,21 @@ internal sealed class TimelineBuilder
 
         foreach (Mesh mesh in provider.Entries())
         {
-            entries.Add(new ProfileEntry(provider.__n9302a1c5a07ae72c93755edb(), provider.__n8e7d4b675144ee73361737bf(), mesh, false));
+            entries.Add(new ProfileEntry(provider.GetObjectId(), provider.GetPrintProfileId(), mesh, false));
         }
 
         if (UseSeparateTracks)
         {
             foreach (Mesh activeMesh in provider.ActiveEntries())
             {
-                ProfileEntry activeEntry = new ProfileEntry(provider.__n9302a1c5a07ae72c93755edb(), provider.__n8e7d4b675144ee73361737bf(), activeMesh, false);
+                ProfileEntry activeEntry = new ProfileEntry(provider.GetObjectId(), provider.GetPrintProfileId(), activeMesh, false);
                 activeEntry.SetActive(true);
                 entries.Add(activeEntry);
             }
 
             foreach (Mesh pendingMesh in provider.PendingEntries())
             {
-                ProfileEntry pendingEntry = new ProfileEntry(provider.__n9302a1c5a07ae72c93755edb(), provider.__n8e7d4b675144ee73361737bf(), pendingMesh, false);
+                ProfileEntry pendingEntry = new ProfileEntry(provider.GetObjectId(), provider.GetPrintProfileId(), pendingMesh, false);
                 pendingEntry.SetActive(true);
                 entries.Add(pendingEntry);
             }
@@ -189,7 +189,7 @@ internal sealed class TimelineBuilder
             // A null current mesh, or one with a count of zero, is skipped.
             if (current != null && current.CountTriangles() > 0)
             {
-                ProfileEntry currentEntry = new ProfileEntry(provider.__n9302a1c5a07ae72c93755edb(), provider.Identifier(), current, false);
+                ProfileEntry currentEntry = new ProfileEntry(provider.GetObjectId(), provider.Identifier(), current, false);
                 currentEntry.SetActive(true);
                 entries.Add(currentEntry);
             }
@@ -197,7 +197,7 @@ internal sealed class TimelineBuilder
 
         foreach (ChildItem child in provider.ValueEntries())
         {
-            entries.Add(new ProfileEntry(provider.__n9302a1c5a07ae72c93755edb(), child.PrintProfileId, System.Linq.Enumerable.First<Mesh>(child.GetChildren()), true));
+            entries.Add(new ProfileEntry(provider.GetObjectId(), child.PrintProfileId, System.Linq.Enumerable.First<Mesh>(child.GetChildren()), true));
         }
     }
 
@@ -236,7 +236,7 @@ internal sealed class TimelineBuilder
         // the build before IsRunning is set.
         if (sourceSamples == null)
         {
-            this.CopySourceSamples(AppSettings.GetSliceEngine().__n3d4390fdf88c27b834984009());
+            this.CopySourceSamples(AppSettings.GetSliceEngine().GetLayers());
         }
 
         if (sourceSamples == null || sourceSamples.Count == 0)
@@ -351,7 +351,7 @@ internal sealed class TimelineBuilder
                     TimelineBuilder.ChannelTransformRunner runner = new TimelineBuilder.ChannelTransformRunner();
                     runner.Owner = state;
                     runner.Transform = enumerator.Current;
-                    runner.Transform.__n08af5a37b1fadc77ea33ada0(this.Channels);
+                    runner.Transform.PrepareLayers(this.Channels);
 
                     // Transforms that allow it run in parallel per layer; the rest run in order,
                     // going top-down when IsProcessed is set, because each call receives the whole

@@ -6,7 +6,7 @@ internal sealed class ToggledMarkerDrawing : CanvasBase {
 		IsHighlighted2 = false;
 	}
 
-	protected override void __n48766b38cd5f3c43dec8519c() {
+	protected override void DrawCanvas() {
 		// Highlighted gives a dark red ring with only the horizontal bar; otherwise a green ring
 		// with a plus.
 		var color = SKColors.DarkRed;

@@ -12,7 +12,7 @@ using SkiaSharp;
             {
                 this.Segments = segments;
                 BuildGeometry();
-                __n3e114ccdf04583211ee7077e();
+                UploadBuffers();
             }
 
             public override void BuildGeometry()
@@ -107,10 +107,10 @@ using SkiaSharp;
 
                 GradientStyle style = ServiceRegistry.GetTools();
                 style.ApplyGradient(position, size, DrawingHelpers.ToNormalizedRgba(color), 0u);
-                AppStartup.GetThemeManager().__n6869afc10bd6ab84e2686aa9(VertexArrayId);
-                AppStartup.GetThemeManager().__nd4618c5c956e788b3ef60b0b(DrawMode.Triangles, 0, CornerCount());
+                AppStartup.GetThemeManager().BindVertexArrayObject(VertexArrayId);
+                AppStartup.GetThemeManager().DrawPrimitives(DrawMode.Triangles, 0, CornerCount());
                 // Repeated with 0 after drawing, so amjm is not left in place for later draws.
-                AppStartup.GetThemeManager().__n6869afc10bd6ab84e2686aa9(0);
+                AppStartup.GetThemeManager().BindVertexArrayObject(0);
                 ServiceRegistry.GetMaterials().Refresh();
             }
 
@@ -123,9 +123,9 @@ using SkiaSharp;
 
                 GradientStyle style = ServiceRegistry.GetTools();
                 style.ApplyGradient(position, size, DrawingHelpers.ToNormalizedRgba(color), flags);
-                AppStartup.GetThemeManager().__n6869afc10bd6ab84e2686aa9(VertexArrayId);
-                AppStartup.GetThemeManager().__nd4618c5c956e788b3ef60b0b(DrawMode.Triangles, 0, CornerCount());
-                AppStartup.GetThemeManager().__n6869afc10bd6ab84e2686aa9(0);
+                AppStartup.GetThemeManager().BindVertexArrayObject(VertexArrayId);
+                AppStartup.GetThemeManager().DrawPrimitives(DrawMode.Triangles, 0, CornerCount());
+                AppStartup.GetThemeManager().BindVertexArrayObject(0);
                 ServiceRegistry.GetMaterials().Refresh();
             }
 

@@ -1,6 +1,6 @@
 internal sealed class TreeSupportGenerator : CanvasBase
 {
-    protected override void __n48766b38cd5f3c43dec8519c()
+    protected override void DrawCanvas()
     {
         // Coordinates are fractions of the icon. The trunk runs from 0.2 to 1, and both branches
         // meet it at 0.65.

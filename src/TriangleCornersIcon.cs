@@ -2,7 +2,7 @@ using SkiaSharp;
 
 internal sealed class TriangleCornersIcon : CanvasBase
 {
-    protected override void __n48766b38cd5f3c43dec8519c()
+    protected override void DrawCanvas()
     {
         // Four accent triangles, one in each corner, each with legs 0.45 long and ending 0.1 short
         // of the midpoint of its edges.

@@ -3,7 +3,7 @@
 /// </summary>
 internal sealed class TriangleCurveLayout : CanvasBase
 {
-    protected override void __n48766b38cd5f3c43dec8519c()
+    protected override void DrawCanvas()
     {
         // Lines are drawn before the dots so the dots cover the line ends.
         DrawLine(0.2f, 0.15f, 0.5f, 0.6f, ThemeConfig.GetBorderFillColor(), 4f);

@@ -5,7 +5,7 @@ using SkiaSharp;
 /// </summary>
 internal sealed class TriangleIcon2 : CanvasBase
 {
-    protected override void __n48766b38cd5f3c43dec8519c()
+    protected override void DrawCanvas()
     {
         SKPoint[] points = new SKPoint[] {
             new SKPoint(0.5f, 0.1f),

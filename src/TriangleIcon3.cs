@@ -6,7 +6,7 @@ internal sealed class TriangleIcon3 : CanvasBase
     /// Draws the icon in unit coordinates from 0 to 1: a half arc, a short line, and a small
     /// triangle arrowhead at the lower left.
     /// </summary>
-    protected override void __n48766b38cd5f3c43dec8519c()
+    protected override void DrawCanvas()
     {
         SKColor color = SecondaryColor();
         DrawArc(color, 0.2f, 0.2f, 0.6f, 0.6f, 180f, 180f, 3f);

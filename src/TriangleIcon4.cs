@@ -2,7 +2,7 @@ using SkiaSharp;
 
 sealed class TriangleIcon4 : CanvasBase
 {
-    protected override void __n48766b38cd5f3c43dec8519c()
+    protected override void DrawCanvas()
     {
         // Apex y 0.3 lies above the 0.65 base because Skia y grows downward.
         DrawPolygon([ 

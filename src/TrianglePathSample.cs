@@ -7,7 +7,7 @@ internal sealed class TrianglePathSample : CanvasBase
   /// Coordinates are fractions of the canvas, 0 to 1, so 0.5 is the middle whatever the canvas
   /// size.
   /// </summary>
-  protected override void __n48766b38cd5f3c43dec8519c()
+  protected override void DrawCanvas()
   {
     SKPoint[] points = new SKPoint[3]
     {

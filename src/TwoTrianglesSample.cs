@@ -3,7 +3,7 @@ using System.Linq;
 internal sealed class TwoTrianglesSample : CanvasBase
 {
     #region Methods
-    protected override void __n48766b38cd5f3c43dec8519c()
+    protected override void DrawCanvas()
     {
         // Both triangles use the same accent colour, offset by -60 and +30 so they overlap as
         // darker and lighter shapes.

@@ -851,7 +851,7 @@ internal partial struct LongVector
 
 internal sealed class ReadyHandler : CanvasBase
 {
-	protected override void __n48766b38cd5f3c43dec8519c()
+	protected override void DrawCanvas()
 	{
 		this.DrawNumber(3, ThemeConfig.GetAccentFillColor());
 	}

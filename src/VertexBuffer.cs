@@ -36,12 +36,12 @@ internal sealed class VertexBuffer<T> : IStepper where T : struct
             this.End();
         }
 
-        this.bufferId = AppStartup.GetThemeManager().__n1d6053b8bc9b43f0e8d89bf6();
-        AppStartup.GetThemeManager().__nac11e4d0ee32280dbf54668c(BufferTarget.ArrayBuffer, this.bufferId);
+        this.bufferId = AppStartup.GetThemeManager().GenBuffers();
+        AppStartup.GetThemeManager().BindBufferObject(BufferTarget.ArrayBuffer, this.bufferId);
         // Byte size is element count times unmanaged element size, e.g. 300 × 12 = 3600 bytes.
-        AppStartup.GetThemeManager().__nd9948128d7ac8bbde5e7143b(BufferTarget.ArrayBuffer, new IntPtr(this.data.Length * this.ElementSize), this.data, BufferUsage.StaticDraw);
+        AppStartup.GetThemeManager().SetBufferData(BufferTarget.ArrayBuffer, new IntPtr(this.data.Length * this.ElementSize), this.data, BufferUsage.StaticDraw);
         // Unbinding after the upload leaves binding to Bind alone.
-        AppStartup.GetThemeManager().__nac11e4d0ee32280dbf54668c(BufferTarget.ArrayBuffer, 0);
+        AppStartup.GetThemeManager().BindBufferObject(BufferTarget.ArrayBuffer, 0);
         this.IsDirty = false;
     }
 
@@ -52,7 +52,7 @@ internal sealed class VertexBuffer<T> : IStepper where T : struct
             this.Begin();
         }
 
-        AppStartup.GetThemeManager().__nac11e4d0ee32280dbf54668c(BufferTarget.ArrayBuffer, this.bufferId);
+        AppStartup.GetThemeManager().BindBufferObject(BufferTarget.ArrayBuffer, this.bufferId);
     }
 
     public void Process()
@@ -66,7 +66,7 @@ internal sealed class VertexBuffer<T> : IStepper where T : struct
         this.Process();
         if (this.bufferId != -1)
         {
-            AppStartup.GetThemeManager().__n0ac879c0f3a99184bd3cc315(this.bufferId);
+            AppStartup.GetThemeManager().DeleteBuffers(this.bufferId);
             this.bufferId = -1;
         }
     }

@@ -19,7 +19,7 @@ internal sealed class MemoryMonitorPanel : IPresenter {
         // Subscribes before the first refresh, so a model change arriving from now on also
         // triggers a refresh.
         EventBus.Instance().Subscribe<ChangedEventArgs>(new System.Action<ChangedEventArgs>(OnModelsChanged), GetSubscriberId());
-        __n78dd573e308160cefd5fb3a9();
+        RefreshPanel();
     }
     protected override void CreateControls() {
         LayOutControlRow(true);
@@ -60,12 +60,12 @@ internal sealed class MemoryMonitorPanel : IPresenter {
             }
             // The job gets its own list of the models plus the scale and offset ratios as they are
             // at this moment. Later edits do not reach a running job.
-            AppSettings.SetActiveView(new ModelProcessingTask(new LogCallback(__nc7dc5f7556812d8ba8d7cee0), new CommandCallback(OnProcessingFinished), AppSettings.GetDisplayModels().ToList(), scaleItem.Ratio(), offsetItem.Ratio()));
-            __n3e2b1432df9f91725a12a5ac();
+            AppSettings.SetActiveView(new ModelProcessingTask(new LogCallback(ReportJobProgress), new CommandCallback(OnProcessingFinished), AppSettings.GetDisplayModels().ToList(), scaleItem.Ratio(), offsetItem.Ratio()));
+            BeginJob();
             AppSettings.GetActiveView().Run(false);
             return;
         }
-        __n5bcbc444fea8b56fb0f0887a();
+        CancelJob();
     }
     private void OnProcessingFinished(bool silent, object target, string message) {
         Profiler.RunOnUiThread(() => {
@@ -76,29 +76,29 @@ internal sealed class MemoryMonitorPanel : IPresenter {
                 var batch = (SupportBatch)target;
                 AppSettings.UndoStack.AddStep(batch, false);
             }
-            base.__n0a1daff4b4c6cd93407b250c(null);
+            base.FinishJob(null);
         });
     }
     private void OnResolutionChanged(object sender, System.EventArgs e) {
         if (IsFillingControls) {
             return;
         }
-        __n78dd573e308160cefd5fb3a9();
+        RefreshPanel();
     }
     private void OnScaleChanged(object sender, System.EventArgs e) {
         if (IsFillingControls) {
             return;
         }
-        __n78dd573e308160cefd5fb3a9();
+        RefreshPanel();
     }
     private void OnModelsChanged(ChangedEventArgs args) {
-        __n78dd573e308160cefd5fb3a9();
+        RefreshPanel();
     }
     /// <summary>
     /// Does nothing while an active view exists. The ampa flag is raised for the whole refresh, so
     /// the resolution and scale handlers ignore changes made during it.
     /// </summary>
-    protected override void __n78dd573e308160cefd5fb3a9() {
+    protected override void RefreshPanel() {
         if (AppSettings.GetActiveView() != null) {
             return;
         }
@@ -124,7 +124,7 @@ internal sealed class MemoryMonitorPanel : IPresenter {
                 // Example: a box of 100×50×20 at ratio 0.1 becomes 1000×500×200, and 6·1e8/1e9
                 // gives 0.6. That is under the limit of 4, so the category is Normal.
                 float num4 = 6f * (num * num2 * num3) / 1E+09f;
-                volumeItem.__n49bd77805b73deabe7c1d383(ResourceStrings2.ksb() + ResourceStrings.GetString(1582503020) + num4.ToString(ResourceStrings.GetString(1582506660)) + ResourceStrings.GetString(1582391552));
+                volumeItem.SetDisplayedText(ResourceStrings2.ksb() + ResourceStrings.GetString(1582503020) + num4.ToString(ResourceStrings.GetString(1582506660)) + ResourceStrings.GetString(1582391552));
                 // Only a value strictly above volumeWarningLimit switches to Warning. A value of
                 // exactly 4 stays Normal.
                 if (num4 > volumeWarningLimit) {
@@ -135,7 +135,7 @@ internal sealed class MemoryMonitorPanel : IPresenter {
             }
         } else {
             // With no models, only the prefix string is shown and the category is left as it was.
-            volumeItem.__n49bd77805b73deabe7c1d383(ResourceStrings.GetString(1582503020));
+            volumeItem.SetDisplayedText(ResourceStrings.GetString(1582503020));
         }
         IsFillingControls = false;
     }
@@ -275,7 +275,7 @@ internal struct VertexQuadric {
     }
 }
 internal sealed class CrossSymbol : CanvasBase {
-    protected override void __n48766b38cd5f3c43dec8519c() {
+    protected override void DrawCanvas() {
         DrawDot(new SkiaSharp.SKPoint(0.5f, 0.5f), 0.8f, SkiaSharp.SKColors.Gray, false);
         // The full-width line is drawn first and the left half is then painted over in the
         // foreground colour, so the order of these two calls matters.
@@ -356,7 +356,7 @@ internal sealed class CommandArguments : PartBase {
     }
 }
 internal sealed class AutoArrangeBottomLeftPlacement : CanvasBase {
-    protected override void __n48766b38cd5f3c43dec8519c() {
+    protected override void DrawCanvas() {
         DrawRectangle(0f, 0f, 0.9f, 0.9f, ForegroundColor(), true, 1f);
         // The dot is drawn after the rectangle so it sits on top.
         DrawDot(new SkiaSharp.SKPoint(0.2f, 0.7f), 0.2f, SkiaSharp.SKColors.Red, false);
@@ -378,7 +378,7 @@ internal sealed class ObscureToggle {
     public bool enable { get; set; }
 }
 internal sealed class ArrowBadge : CanvasBase {
-    protected override void __n48766b38cd5f3c43dec8519c() {
+    protected override void DrawCanvas() {
         DrawPolygon([new SkiaSharp.SKPoint(0f, 0f), new SkiaSharp.SKPoint(1f, 0f), new SkiaSharp.SKPoint(0.75f, 0.8f), new SkiaSharp.SKPoint(0.5f, 0.3f), new SkiaSharp.SKPoint(0.25f, 0.8f)], ThemeConfig.GetAccentFillColor(), false, ResourceStrings.GetString(1582508818), 1f);
         DrawRectangle(0.15f, 0.7f, 0.2f, 0.2f, SkiaSharp.SKColors.GreenYellow, false, 1f);
         DrawRectangle(0.65f, 0.7f, 0.2f, 0.2f, SkiaSharp.SKColors.GreenYellow, false, 1f);
@@ -389,7 +389,7 @@ internal sealed class ArrowBadge : CanvasBase {
     }
 }
 internal sealed class TranslatedIcon : CanvasBase {
-    protected override void __n48766b38cd5f3c43dec8519c() {
+    protected override void DrawCanvas() {
         this.DrawCubeTop(ThemeConfig.GetSelectionColor(), ThemeConfig.GetAccentFillColor(), ThemeConfig.GetAccentFillColor());
         this.DrawCheckMark(0f, -0.2f);
     }

@@ -236,7 +236,7 @@ internal sealed class WorkFlowEditorPage : TreeCommandBase {
             items.Add(stepItem);
         }
         loadAtStartupCheckBox.SetBoxChecked(workFlow.LoadAtStartup);
-        workFlowNameLabel.__na9ba556802f51c7107983559(workFlow.Name);
+        workFlowNameLabel.SetCaption(workFlow.Name);
         stepsTree.ReplaceItems(items);
         isLoading = false;
     }

@@ -62,7 +62,7 @@ internal sealed class WorkPlanePanel : PersistentControl
         settingsFrame.ApplyValues(new object[]{customY});
         settingsFrame.ApplyValues(new object[]{customZ});
         settingsFrame.ApplyValues(new object[]{repairPartsBox});
-        titleLabel.__nb02293a91ce4f031a1c8050a(settingsFrame);
+        titleLabel.SetGroupContent(settingsFrame);
 
         Owner.AddItems(new IPersistable[]{titleLabel, tableLayout});
     }
@@ -209,9 +209,9 @@ internal sealed class WorkPlanePanel : PersistentControl
         MessageBus.GetInstance().Publish<OptionFlags>(new OptionFlags());
     }
 
-    protected override void __nde7341ae0c3713d7dcde9b00(bool a)
+    protected override void SetSecondaryEnabled(bool a)
     {
-        base.__nde7341ae0c3713d7dcde9b00(a);
+        base.SetSecondaryEnabled(a);
         titleLabel.SetActive(a);
     }
 
@@ -232,11 +232,11 @@ internal sealed class WorkPlanePanel : PersistentControl
         customZ.SetActive(planeDirection.GetOption() == PlaneDirection.Custom);
         if (planeTool != null && planeTool.GetModel() != null)
         {
-            __nde7341ae0c3713d7dcde9b00(true);
+            SetSecondaryEnabled(true);
         }
         else
         {
-            __nde7341ae0c3713d7dcde9b00(false);
+            SetSecondaryEnabled(false);
         }
 
         isCollapsed = false;

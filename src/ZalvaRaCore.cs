@@ -45,7 +45,7 @@ internal sealed partial class PngImageFormat : RasterLayer
   /// <summary>
   /// Stores the stream's bytes unchanged as the encoded image.
   /// </summary>
-  public override void __n4b141bfbf220d0f8babc0578(Stream a, ElementContext d)
+  public override void ReadRecord(Stream a, ElementContext d)
   {
     using (MemoryStream memoryStream = new MemoryStream())
     {
@@ -91,7 +91,7 @@ internal sealed partial class PngImageFormat : RasterLayer
   /// Encodes the layer as 8-bit grayscale PNG with no alpha and no palette. The input must hold
   /// width × height bytes row by row, or Array.Copy throws. Example: 100 × 50 needs 5000 bytes.
   /// </summary>
-  public override void __n3c4c415c721bcf92795abbe7(byte[] a, ElementContext d)
+  public override void EncodePixels(byte[] a, ElementContext d)
   {
     RavPrintJob writer = (RavPrintJob) d;
     int width = writer.GetImageSize().Width;

@@ -186,8 +186,8 @@ internal sealed partial class MachineProfilePage : PanelBase
     public MachineProfilePage(IPrintMachine frm) : base(frm, LocalizedStrings.rhp(), true, true, false)
     {
         BuildPage();
-        machineSelector.__n91911ee90a2cd20f384fa2cb(new EventHandler(OnMachineChanged));
-        profileSelector.__n91911ee90a2cd20f384fa2cb(new EventHandler(OnProfileChanged));
+        machineSelector.AddSelectionHandler(new EventHandler(OnMachineChanged));
+        profileSelector.AddSelectionHandler(new EventHandler(OnProfileChanged));
         // Machines are copied into a new list sorted by Name, so the settings collection itself is
         // not reordered.
         machineSelector.FObjects = System.Linq.Enumerable.ToList<FCore.pelleria.Machine>(System.Linq.Enumerable.OrderBy(SceneState.GetSettings().Machines2, (FCore.pelleria.Machine a) => a.Name));

@@ -42,7 +42,7 @@ internal sealed class ZoomSettingsView : PanelBase
         customZoom.AddChanged(new EventHandler(OnCustomZoomChanged));
         frame.ApplyValues(new object[] { zoomSelector });
         frame.ApplyValues(new object[] { customZoom });
-        label.__nb02293a91ce4f031a1c8050a(frame);
+        label.SetGroupContent(frame);
         ((IToolItem)LanguageControl).AddItems(new IPersistable[] { label, PreviewControl });
     }
 

@@ -22,7 +22,7 @@ internal sealed class abs : PartBase
     }
 
     /// <summary>Parses and checks the arguments; false stops the command.</summary>
-    public bool __ndaa998afc9fc027477681189(params string[] args)
+    public bool CheckArguments(params string[] args)
     {
         return ValidateAttributes(args);
     }

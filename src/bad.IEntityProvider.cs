@@ -8,7 +8,7 @@ internal interface IEntityProvider
 	System.Collections.Generic.IEnumerable<ChildItem> ValueEntries();
 	System.Guid Identifier();
 	/// <summary>Id of the provider's object.</summary>
-	System.Guid __n9302a1c5a07ae72c93755edb();
+	System.Guid GetObjectId();
 	/// <summary>Print profile id of the provider's object.</summary>
-	System.Guid __n8e7d4b675144ee73361737bf();
+	System.Guid GetPrintProfileId();
 }

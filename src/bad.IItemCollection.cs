@@ -47,7 +47,7 @@ public interface IItemCollection
 	void InvokeAction( System.Action? action );
 	void Refresh();
 	/// <summary>Ends the layout pause Refresh began.</summary>
-	void __n02edbb9229bf84cb8f9603b5();
+	void EndRefresh();
 	void Invalidate();
 	void Close();
 }

@@ -38,7 +38,7 @@ internal sealed class bza : SettingsPanelBase
         }
         placementTool.UpdatePlane(null, GetPlaneNormal());
         EventBus.Instance().Subscribe<DocumentLoadedArgs>(OnDocumentLoaded, GetInstanceId());
-        __n78dd573e308160cefd5fb3a9();
+        RefreshPanel();
     }
 
     protected override void BuildControls()
@@ -80,14 +80,14 @@ internal sealed class bza : SettingsPanelBase
             return;
         }
         placementTool.UpdatePlane(null, GetPlaneNormal());
-        __n78dd573e308160cefd5fb3a9();
+        RefreshPanel();
     }
 
     /// <summary>A click on a part puts the plane through the clicked point.</summary>
     private void OnDocumentLoaded(DocumentLoadedArgs e)
     {
         placementTool.SetModel(e.Model, e.HitPoint);
-        __n78dd573e308160cefd5fb3a9();
+        RefreshPanel();
     }
 
     protected override void OnSecondaryChanged(object sender, EventArgs e)
@@ -134,7 +134,7 @@ internal sealed class bza : SettingsPanelBase
     }
 
     /// <summary>The custom fields are enabled only for Custom, apply only while the tool has a part.</summary>
-    protected override void __n78dd573e308160cefd5fb3a9()
+    protected override void RefreshPanel()
     {
         IsFillingControls = true;
         customX.IsEnabled(planeDirection.GetValue() == PlaneDirection.Custom);

@@ -26,7 +26,7 @@ internal sealed class TextParameter2 : Expression
     {
         return GetText();
     }
-    public override void __nabcc867ce9e89701c6444bc1(List<string> names, List<double> values)
+    public override void AddVariables(List<string> names, List<double> values)
     {
     }
     /// <summary>

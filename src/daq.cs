@@ -47,7 +47,7 @@ internal sealed class daq : PersistentControl
         planeDirection = AppStartup.Controls.CreateEnumRadioGroup<PlaneDirection>(nameof(planeDirection), null);
         settingsFrame.SetValues(new float[]{100f});
         settingsFrame.ApplyValues(new object[]{planeDirection});
-        titleLabel.__nb02293a91ce4f031a1c8050a(settingsFrame);
+        titleLabel.SetGroupContent(settingsFrame);
 
         Owner.AddItems(new IPersistable[]{titleLabel, tableLayout});
     }
@@ -120,6 +120,6 @@ internal sealed class daq : PersistentControl
     /// <summary>The apply button is enabled only while the plane tool has a model.</summary>
     private void UpdateControls()
     {
-        __nde7341ae0c3713d7dcde9b00(planeTool != null && planeTool.GetModel() != null);
+        SetSecondaryEnabled(planeTool != null && planeTool.GetModel() != null);
     }
 }

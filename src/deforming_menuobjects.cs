@@ -274,7 +274,7 @@ internal sealed class ChoiceAttribute2 : ListItemBase {
 internal sealed class NonManifoldRow : CanvasBase {
 
 	#region Drawing
-	protected override void __n48766b38cd5f3c43dec8519c() {
+	protected override void DrawCanvas() {
 
 
 		// All three triangles share the edge from (0.1, 0.9) to (0.9, 0.1).
@@ -320,7 +320,7 @@ internal sealed class SettingsTarget : BindingBase, IControlHandle {
 		this.item = item;
 	}
 
-	public void __n6699959ffabbf6f7c2845efa() {
+	public void Apply() {
 		this.item.OnSettingsChanged(this.settings);
 		if (this.item.GetModel() != null) {
 			AppSettings.UndoStack.QueueGeometryUpdate(this.item.GetModel());
@@ -343,10 +343,10 @@ internal sealed class SettingsTarget : BindingBase, IControlHandle {
 	/// Pause applies the same settings as the first method.
 	/// </summary>
 	public void Pause() {
-		__n6699959ffabbf6f7c2845efa();
+		Apply();
 	}
 
-	public string __n49b6bb8ce25f6bb78b0eace3() {
+	public string GetTitle() {
 		return string.Concat(new string[] {
 			ResourceStrings.GetString(1582525035),
 			this.item.Name,
@@ -356,6 +356,6 @@ internal sealed class SettingsTarget : BindingBase, IControlHandle {
 		});
 	}
 
-	public void Start() => __n6699959ffabbf6f7c2845efa();
-	public string? Title() => __n49b6bb8ce25f6bb78b0eace3();
+	public void Start() => Apply();
+	public string? Title() => GetTitle();
 }	//SettingsTarget

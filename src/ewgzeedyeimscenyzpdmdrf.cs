@@ -344,7 +344,7 @@ internal sealed class LayerCalculator : ExposureInfo {
 }
 
 internal sealed class CircleShape : CanvasBase {
-    protected override void __n48766b38cd5f3c43dec8519c()
+    protected override void DrawCanvas()
     {
         base.DrawDot(new SkiaSharp.SKPoint(0.5f, 0.5f), 0.8f, SkiaSharp.SKColors.LightGray, false);
         base.DrawSector(SkiaSharp.SKColors.Gray, 0.1f, 0.1f, 0.8f, 0.8f, 0f, 180f, false, 1f);
@@ -353,7 +353,7 @@ internal sealed class CircleShape : CanvasBase {
 }
 
 internal sealed class PrintHandler : CanvasBase {
-    protected override void __n48766b38cd5f3c43dec8519c()
+    protected override void DrawCanvas()
     {
         // The outline follows the unit square, with a notch from x 0.2 to 0.8 cut down to 0.35
         // from the y = 0 edge, and one corner cut off.

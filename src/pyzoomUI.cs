@@ -11,7 +11,7 @@ internal sealed class SupportType : CanvasBase
     /// <summary>
     /// Draws the two strokes.
     /// </summary>
-    protected override void __n48766b38cd5f3c43dec8519c()
+    protected override void DrawCanvas()
     {
         // All points lie within 0 to 1 on both axes. The first stroke has three points and the
         // second has four.

@@ -3,7 +3,7 @@ using System.IO;
 
 internal sealed class SupportPatternLayer : CanvasBase
 {
-	protected override void __n48766b38cd5f3c43dec8519c()
+	protected override void DrawCanvas()
 	{
 		DrawPolygon(new SkiaSharp.SKPoint[3]
 		{
@@ -429,7 +429,7 @@ internal sealed class LayerFileFormat : FileFormatBase
 		// Each layer's Z is its centre: half a thickness plus d thicknesses. With 0.05 thickness,
 		// layer 2 sits at 0.125.
 		SliceLayer2 obj = new SliceLayer2(d, (float)(0.5 * LayerThickness + d * LayerThickness), (float)LayerThickness);
-		obj.__n4b141bfbf220d0f8babc0578(a, this);
+		obj.ReadRecord(a, this);
 		// Only the first layer sets the pixel size and the physical build area. That area is
 		// pixels times XyResolution, so 1440 pixels at 0.05 gives 72.
 		if (d == 0)
@@ -442,7 +442,7 @@ internal sealed class LayerFileFormat : FileFormatBase
 }
 internal sealed class FrameSupportLayer : CanvasBase
 {
-	protected override void __n48766b38cd5f3c43dec8519c()
+	protected override void DrawCanvas()
 	{
 		DrawLine(0.1f, 0.1f, 0.9f, 0.1f, ThemeConfig.GetHeaderFillColor(), 2f);
 		DrawRectangle(0.25f, 0.25f, 0.5f, 0.5f, ThemeConfig.GetAccentFillColor(), false, 2f);

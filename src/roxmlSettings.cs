@@ -86,7 +86,7 @@ internal sealed class AxisJogPanel : SettingsPanelBase
         LoadSettings();
         ChecksStatusBinder.IsLocked(false);
         EventBus.Instance().Subscribe<ChangedEventArgs>(OnModelsChanged, GetInstanceId());
-        __n78dd573e308160cefd5fb3a9();
+        RefreshPanel();
     }
 
     /// <summary>
@@ -162,14 +162,14 @@ internal sealed class AxisJogPanel : SettingsPanelBase
 
     private void OnModelsChanged(ChangedEventArgs e)
     {
-        __n78dd573e308160cefd5fb3a9();
+        RefreshPanel();
     }
 
     /// <summary>
     /// Refreshes the panel from the current models. ampa stays true while values are written, so
     /// OnPositionChanged and OnOriginChanged ignore these writes and do not move anything.
     /// </summary>
-    protected override void __n78dd573e308160cefd5fb3a9()
+    protected override void RefreshPanel()
     {
         IsFillingControls = true;
         int count = AppSettings.CountDisplayModels();
@@ -343,7 +343,7 @@ internal sealed class PolygonPainter : CanvasBase
     /// <summary>
     /// The top face is drawn after the front, so it overlaps their shared edge at y = 1.
     /// </summary>
-    protected override void __n48766b38cd5f3c43dec8519c()
+    protected override void DrawCanvas()
     {
         SKPoint[] front = new SKPoint[]
         {
@@ -471,7 +471,7 @@ internal sealed class AccessRightsHelper
 
 internal sealed class GaugeArcPainter : CanvasBase
 {
-    protected override void __n48766b38cd5f3c43dec8519c()
+    protected override void DrawCanvas()
     {
         // A 180-degree sector starting at 0 degrees. The oval drawn next sits on top of it.
         DrawSector(SKColors.Gray, 0.1f, 0.1f, 0.8f, 0.8f, 0f, 180f, false, 1f);
@@ -481,7 +481,7 @@ internal sealed class GaugeArcPainter : CanvasBase
 
 internal sealed class LatticeSupportGenerator : CanvasBase
 {
-    protected override void __n48766b38cd5f3c43dec8519c()
+    protected override void DrawCanvas()
     {
         // Two uprights and two crossing diagonals, then a base line and a top bar.
         DrawLine(0.2f, 0.2f, 0.2f, 1f, ThemeConfig.GetBorderFillColor(), 2f);
@@ -516,7 +516,7 @@ internal sealed class ScanSettingsPage : IPresenter
     {
         LoadSettings();
         EventBus.Instance().Subscribe<ChangedEventArgs>(OnModelsChanged, GetInstanceId());
-        __n78dd573e308160cefd5fb3a9();
+        RefreshPanel();
     }
 
     protected override void BuildControls()
@@ -585,19 +585,19 @@ internal sealed class ScanSettingsPage : IPresenter
             // running.
             settings.StlObjects = AppSettings.GetDisplayModels().ToList();
 
-            __n3e2b1432df9f91725a12a5ac();
+            BeginJob();
 
             // Only BackgroundWorkStarted leaves the rest to OnHollowingFinished. Every other
             // result is handled right here.
-            if (CommandRegistry.Hollowing.StartHollowing(new LogCallback(__nc7dc5f7556812d8ba8d7cee0), new CommandCallback(OnHollowingFinished), settings) != CommandResult.BackgroundWorkStarted)
+            if (CommandRegistry.Hollowing.StartHollowing(new LogCallback(ReportJobProgress), new CommandCallback(OnHollowingFinished), settings) != CommandResult.BackgroundWorkStarted)
             {
-                __ndd03df2bf453e731755a5c0e(null);
+                FinishJob(null);
                 return;
             }
         }
         else
         {
-            __n5bcbc444fea8b56fb0f0887a();
+            CancelJob();
         }
     }
 
@@ -621,7 +621,7 @@ internal sealed class ScanSettingsPage : IPresenter
             }
 
             // This runs for success, cancel and error alike.
-            base.__n0a1daff4b4c6cd93407b250c(null);
+            base.FinishJob(null);
         });
     }
 
@@ -631,15 +631,15 @@ internal sealed class ScanSettingsPage : IPresenter
         if (IsFillingControls)
             return;
 
-        __n78dd573e308160cefd5fb3a9();
+        RefreshPanel();
     }
 
     private void OnModelsChanged(ChangedEventArgs e)
     {
-        __n78dd573e308160cefd5fb3a9();
+        RefreshPanel();
     }
 
-    protected override void __n78dd573e308160cefd5fb3a9()
+    protected override void RefreshPanel()
     {
         // The refresh runs only while there is no active view.
         if (AppSettings.GetActiveView() != null)
@@ -672,20 +672,20 @@ internal sealed class ScanSettingsPage : IPresenter
                 if (minDimension / cellSize < 4f)
                 {
                     warningLabel.IsLocked(true);
-                    warningLabel.__n49bd77805b73deabe7c1d383(ResourceStrings2.msn());
+                    warningLabel.SetDisplayedText(ResourceStrings2.msn());
                 }
                 else if (wallThickness.Ratio() > minDimension / 3f)
                 {
-                    warningLabel.__n49bd77805b73deabe7c1d383(ResourceStrings2.lmf());
+                    warningLabel.SetDisplayedText(ResourceStrings2.lmf());
                     warningLabel.IsLocked(true);
                 }
             }
 
-            cellSizeLabel.__n49bd77805b73deabe7c1d383(ResourceStrings2.meh() + ResourceStrings.GetString(1582503020) + maxCellSize.ToString(ResourceStrings.GetString(1582456484)) + ResourceStrings.GetString(1582389723));
+            cellSizeLabel.SetDisplayedText(ResourceStrings2.meh() + ResourceStrings.GetString(1582503020) + maxCellSize.ToString(ResourceStrings.GetString(1582456484)) + ResourceStrings.GetString(1582389723));
         }
         else
         {
-            cellSizeLabel.__n49bd77805b73deabe7c1d383(string.Empty);
+            cellSizeLabel.SetDisplayedText(string.Empty);
         }
 
         IsFillingControls = false;

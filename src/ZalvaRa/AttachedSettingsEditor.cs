@@ -59,10 +59,10 @@ namespace ZalvaRa
             reloadOption = AppHost.ControlToolkit.CreateImageButton(null);
             SetPendingSettings(settings);
             LoadSettings();
-            EventBus.Instance().__n2066bdb2a995c9822da51d28<ChangedEventArgs>(OnSelectionChanged, GetSubscriberId());
-            EventBus.Instance().__n2066bdb2a995c9822da51d28<RefreshEvent>(OnRefresh, GetSubscriberId());
-            EventBus.Instance().__n2066bdb2a995c9822da51d28<ProfileLoadedEvent>(OnProfileLoaded, GetSubscriberId());
-            __n78dd573e308160cefd5fb3a9();
+            EventBus.Instance().AddSubscription<ChangedEventArgs>(OnSelectionChanged, GetSubscriberId());
+            EventBus.Instance().AddSubscription<RefreshEvent>(OnRefresh, GetSubscriberId());
+            EventBus.Instance().AddSubscription<ProfileLoadedEvent>(OnProfileLoaded, GetSubscriberId());
+            RefreshPanel();
         }
 
         public static void OnSaveSettings(object sender, EventArgs e)
@@ -81,7 +81,7 @@ namespace ZalvaRa
             suppressEvents = true;
 
             DebugDrawing.LogDebugMessage("Callback");
-            EventBus.Instance().__nc98f44f092d2321d17a2adb1(new ProfileLoadedEvent());
+            EventBus.Instance().Send(new ProfileLoadedEvent());
 
             suppressEvents = false;
         }
@@ -117,7 +117,7 @@ namespace ZalvaRa
 
             ControlRow.SetPalette([31, 13, 13, 13, 30]);
             ControlRow.SetOptions(new object[] { ApplyButton, profileOption, secondOption, reloadOption, SecondaryButton });
-            RootNode.__n371d2796c128d75f338f04c1(new IPropertyBag[] { contentNode, ControlRow });
+            RootNode.AddControls(new IPropertyBag[] { contentNode, ControlRow });
 
             if (lockDisplayOptions)
             {
@@ -268,11 +268,11 @@ namespace ZalvaRa
             // Category pages are used only with more than one category and more than ten visible
             // controls; for example 12 controls in 3 categories give 3 pages, while 8 controls
             // stay in one table with header rows.
-            if (visibleControls.GroupBy(item => item.__n7848b5665fa9d19dcea27d48()).Count() > 1 && visibleControls.Count > 10)
+            if (visibleControls.GroupBy(item => item.GetGroupKey()).Count() > 1 && visibleControls.Count > 10)
             {
                 IDocumentNode scrollPanels = AppHost.ControlToolkit.CreateDefaultStyle();
                 int panelIndex = 0;
-                foreach (var group in visibleControls.GroupBy(item => item.__n7848b5665fa9d19dcea27d48()))
+                foreach (var group in visibleControls.GroupBy(item => item.GetGroupKey()))
                 {
                     IDisplaySettings groupTable = AppHost.ControlToolkit.CreateSelectableItem(null);
                     groupTable.SetPalette([60, 40]);
@@ -299,7 +299,7 @@ namespace ZalvaRa
             }
             else
             {
-                foreach (var group in visibleControls.GroupBy(item => item.__n7848b5665fa9d19dcea27d48()))
+                foreach (var group in visibleControls.GroupBy(item => item.GetGroupKey()))
                 {
                     string caption = GeometryExtensions.ToStringOrEmpty(group.Key);
 
@@ -379,7 +379,7 @@ namespace ZalvaRa
             // listeners read the new values.
             WriteControlsTo(currentSettings);
 
-            EventBus.Instance().__nc98f44f092d2321d17a2adb1(new SettingsChangedEvent());
+            EventBus.Instance().Send(new SettingsChangedEvent());
         }
         /// <summary>
         /// Returns the settings of the first selected item of the most frequent selected type, or
@@ -504,11 +504,11 @@ namespace ZalvaRa
                 }
             }
 
-            __n78dd573e308160cefd5fb3a9();
+            RefreshPanel();
         }
         private void OnRefresh(RefreshEvent e)
         {
-            __n78dd573e308160cefd5fb3a9();
+            RefreshPanel();
         }
 
         /// <summary>
@@ -524,9 +524,9 @@ namespace ZalvaRa
                 SetPendingSettings(found);
             }
 
-            __n78dd573e308160cefd5fb3a9();
+            RefreshPanel();
         }
-        protected override void __n78dd573e308160cefd5fb3a9()
+        protected override void RefreshPanel()
         {
             DebugDrawing.LogDebugMessage("LoadSettings");
 
@@ -570,17 +570,17 @@ namespace ZalvaRa
 
             if (editMode)
             {
-                __n4c16ffcab53be51c17b256c4(ResourceStrings2.lcd() + titleSuffix);
+                SetTitle(ResourceStrings2.lcd() + titleSuffix);
 
                 int affected = CountAttachedSettings();
 
                 SecondaryButton.IsActive(true);
                 SecondaryButton.IsActive(affected > 0);
-                SecondaryButton.__n49bd77805b73deabe7c1d383(ResourceStrings2.koe() + ", Color affected =" + affected.ToString() + " vertex colors");
+                SecondaryButton.SetDisplayedText(ResourceStrings2.koe() + ", Color affected =" + affected.ToString() + " vertex colors");
             }
             else
             {
-                __n4c16ffcab53be51c17b256c4(ResourceStrings2.kkw() + titleSuffix);
+                SetTitle(ResourceStrings2.kkw() + titleSuffix);
 
                 SecondaryButton.IsActive(false);
                 SecondaryButton.IsActive(false);

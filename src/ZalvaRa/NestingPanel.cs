@@ -157,8 +157,8 @@ internal sealed class NestingPanel : PersistentControl
         gridFrame.ApplyValues([AppStartup.Controls.CreateLabel(string.Empty), countX, spacingX]);
         gridFrame.ApplyValues([AppStartup.Controls.CreateLabel(string.Empty), countY, spacingY]);
         gridFrame.ApplyValues([AppStartup.Controls.CreateLabel(string.Empty), countZ, spacingZ]);
-        countGroup.__nb02293a91ce4f031a1c8050a(countFrame);
-        gridGroup.__nb02293a91ce4f031a1c8050a(gridFrame);
+        countGroup.SetGroupContent(countFrame);
+        gridGroup.SetGroupContent(gridFrame);
         Owner.AddItems(new IPersistable[] { countGroup, gridGroup, tableLayout });
     }
 
@@ -253,7 +253,7 @@ internal sealed class NestingPanel : PersistentControl
     protected override void RefreshView()
     {
         isCollapsed = true;
-        __nde7341ae0c3713d7dcde9b00(SceneState.CountSelectionSize() > 0);
+        SetSecondaryEnabled(SceneState.CountSelectionSize() > 0);
         // This must follow the call above, which activates gridGroup whenever anything is
         // selected. Only mode index 1 leaves the grid group active.
         gridGroup.SetActive(modeSelector.GetChosenIndex() == 1);
@@ -408,11 +408,11 @@ internal sealed class NestingPanel : PersistentControl
     /// Enables or disables the groups.
     /// </summary>
     /// <param name="enabled">if set to <c>true</c> the groups are enabled.</param>
-    protected override void __nde7341ae0c3713d7dcde9b00(bool enabled)
+    protected override void SetSecondaryEnabled(bool enabled)
     {
         // RefreshView runs this before applying the mode rule, so the grid group's final state
         // depends on the mode as well.
-        base.__nde7341ae0c3713d7dcde9b00(enabled);
+        base.SetSecondaryEnabled(enabled);
         countGroup.SetActive(enabled);
         gridGroup.SetActive(enabled);
     }

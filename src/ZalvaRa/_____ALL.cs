@@ -23,7 +23,7 @@ namespace ZalvaRa
 
 	sealed class LinesIcon : CanvasBase
 	{
-		protected override void __n48766b38cd5f3c43dec8519c()
+		protected override void DrawCanvas()
 		{
 			// Five lines with a vertical step of 0.18, from 1 down to 0.28.
 			for (int i = 0; i < 5; i++)

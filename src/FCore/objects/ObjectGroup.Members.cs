@@ -60,16 +60,13 @@ namespace FCore.objects
         /// </summary>
         public void TransformAllShapes(Matrix42 transform) => SetAllShapesPosition(transform);
 
-        public void __ne4d5d38f65caf47504e8a241(float margin, bool moveToOrigin, int copies, bool useSecondary)
-            => ScaleToFit(margin, moveToOrigin, copies, useSecondary);
-
         /// <summary>Selects the part (the select all's OnSelected) under the name the import's selection calls (ClearSupportsCommand).</summary>
         public void SetSupportFlags(uint flags) => OnSelected(flags);
 
         /// <summary>
         /// Runs after supports were generated: pending updates are applied and the overlay rebuilt.
         /// </summary>
-        public void __na06a0fd69218b8fe6f7eb98f()
+        public void OnSupportsGenerated()
         {
             ApplyPendingUpdate();
             UpdateOverlay();

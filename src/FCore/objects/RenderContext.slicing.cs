@@ -5,9 +5,9 @@ namespace FCore.objects
     /// <summary>The ids a timeline builder reads from an entity provider, and the attached meshes the rasterizer draws.</summary>
     public partial class RenderContext
     {
-        System.Guid IEntityProvider.__n9302a1c5a07ae72c93755edb() => Id;
+        System.Guid IEntityProvider.GetObjectId() => Id;
 
-        System.Guid IEntityProvider.__n8e7d4b675144ee73361737bf() => PrintProfileId;
+        System.Guid IEntityProvider.GetPrintProfileId() => PrintProfileId;
 
         /// <summary>
         /// Meshes of the objects attached to the part (the FileItem children, such as drainage
