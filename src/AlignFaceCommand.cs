@@ -28,15 +28,15 @@ internal sealed class AlignFaceCommand : CommandBase
     protected override void OnChangedCore(EventArgs a)
     {
         base.OnChangedCore(a);
-        var areaSelectionDialog = new abo(ResourceStrings2.kmu(), new Action<DocumentLoadedArgs>(ApplyAlign), new Action(CancelAlign), true);
-        areaSelectionDialog.SetHoverHandler(new Action<bxj>(DrawPreview));
+        var areaSelectionDialog = new FacePickTool(ResourceStrings2.kmu(), new Action<DocumentLoadedArgs>(ApplyAlign), new Action(CancelAlign), true);
+        areaSelectionDialog.SetHoverHandler(new Action<FaceHoverPreview>(DrawPreview));
         if (AppSettings.SetTool(areaSelectionDialog, false))
         {
             SetIsEnabled(true);
             SetIsVisible(true);
         }
     }
-    public void DrawPreview(bxj preview)
+    public void DrawPreview(FaceHoverPreview preview)
     {
         Triangle triangle = preview.Face;
         Vector3 normal = preview.Normal;

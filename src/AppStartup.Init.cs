@@ -83,7 +83,7 @@ internal static partial class AppStartup
         ApplyPlatform(false);
         ownerThreadId = Thread.CurrentThread.ManagedThreadId;
         AppHost.UiThreadId = ownerThreadId;
-        SetErrorLogger(new bct());
+        SetErrorLogger(new DefaultErrorLogger());
         SetCommandRouter(new CommandRouter());
         AppDomain.CurrentDomain.AssemblyResolve += ResolveAssembly;
         InitializeCulture();

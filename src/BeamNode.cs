@@ -38,12 +38,12 @@ public sealed partial class BeamNode : IModelProvider
         // bbh mesh, any other anchor gets a HollowCylinderShape built from both sizes and the length.
         if (segmentKind != SegmentKind.CUBE && segmentKind != SegmentKind.BOX && segmentKind != SegmentKind.ON_TOP_OR_BOTTOM)
         {
-            if (anchorKind == AnchorKind.SPHERE) SetMesh(new bbh(nodeSize, origin, AppSettings.GetAppSettings().NodeColor, true, true));
+            if (anchorKind == AnchorKind.SPHERE) SetMesh(new SupportSphereMesh(nodeSize, origin, AppSettings.GetAppSettings().NodeColor, true, true));
             else SetMesh(new HollowCylinderShape(AppSettings.GetAppSettings().NodeColor, origin, nodeSize, secondSize, length, true, true));
         }
         else if (segmentKind == SegmentKind.CUBE)
         {
-            SetMesh(new bbh(nodeSize, origin, AppSettings.GetAppSettings().NodeColor, true, true));
+            SetMesh(new SupportSphereMesh(nodeSize, origin, AppSettings.GetAppSettings().NodeColor, true, true));
         }
         else if (segmentKind == SegmentKind.BOX)
         {
@@ -61,7 +61,7 @@ public sealed partial class BeamNode : IModelProvider
         }
         else if (segmentKind == SegmentKind.ON_TOP_OR_BOTTOM)
         {
-            SetMesh(new bbh(nodeSize, origin, AppSettings.GetAppSettings().NodeColor, true, true));
+            SetMesh(new SupportSphereMesh(nodeSize, origin, AppSettings.GetAppSettings().NodeColor, true, true));
         }
 
         GetMesh().GumballStyle.ApplyTool(segmentKind);
@@ -265,7 +265,7 @@ public sealed partial class BeamNode : IModelProvider
         // Only a bbh mesh changes the stored size; other meshes keep their size but still update
         // their connections.
         if (factor == 1) return;
-        if (GetMesh() is bbh sphere)
+        if (GetMesh() is SupportSphereMesh sphere)
         {
             if (scaleMesh) sphere.ScaleAbout(factor, factor, factor, GetPosition());
             SetSize(GetSize() * factor);

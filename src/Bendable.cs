@@ -1065,7 +1065,7 @@ internal partial class Bendable : ChildItem, IModelProvider
         {
             return false;
         }
-        cll sgu = new cll(this);
+        BeamEditUndoStep sgu = new BeamEditUndoStep(this);
         BeamNode startnode = CreateNodeAt(sgu, startpoint, startelement);
         BeamNode endnode = CreateNodeAt(sgu, endpoint, endelement);
         Connection item = new Connection(LinkKind.Beam, startnode, endnode);
@@ -1075,7 +1075,7 @@ internal partial class Bendable : ChildItem, IModelProvider
     }
     internal void AddBeamSegment(Vector3 startpoint, Vector3 endpoint, Mesh startelement)
     {
-        cll sgu = new cll(this);
+        BeamEditUndoStep sgu = new BeamEditUndoStep(this);
         BeamNode startnode = CreateNodeAt(sgu, startpoint, GetModel().GetMeshes().FirstOrDefault());
         BeamNode endnode = CreateNodeAt(sgu, endpoint, startelement);
         Connection item = new Connection(LinkKind.Tip, startnode, endnode, AppSettings.GetSupportProfile().TipBeamDiameter);
@@ -1087,7 +1087,7 @@ internal partial class Bendable : ChildItem, IModelProvider
     /// by exactly one node reuses that node. Any other mesh is taken as a segment mesh, which is
     /// split into a new Joint plus two Branch segments, with the old segment queued in ajmi.
     /// </summary>
-    protected BeamNode CreateNodeAt(cll sgu, Vector3 point, Mesh element)
+    protected BeamNode CreateNodeAt(BeamEditUndoStep sgu, Vector3 point, Mesh element)
     {
         if (GetModel().GetMeshes().First().GetId() == element.GetId())
         {

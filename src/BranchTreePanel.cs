@@ -44,7 +44,7 @@ internal sealed class BranchTreePanel : SettingsPanelBase
 		countXInput.Ratio((int)(bounds.Size().dje_zTB2J43P4_ejd / heightInput.Ratio()) + 2);
 		countYInput.Ratio((int)(bounds.Size().dje_z2TBKPFUF_ejd / heightInput.Ratio()) + 2);
 		angleInput.Ratio(AppSettings.GetOverhangAngle() + 5f);
-		EventBus.Instance().AddSubscription<amt>(OnPrinterChanged, GetInstanceId());
+		EventBus.Instance().AddSubscription<MachineChangedMessage>(OnPrinterChanged, GetInstanceId());
 		RefreshPanel();
 	}
 
@@ -94,7 +94,7 @@ internal sealed class BranchTreePanel : SettingsPanelBase
 	/// <summary>
 	/// A printer change resets only height and angle. The counts keep their values.
 	/// </summary>
-	private void OnPrinterChanged(amt message)
+	private void OnPrinterChanged(MachineChangedMessage message)
 	{
 		heightInput.Ratio(AppSettings.GetSelectedMachine().SizeZ / 2f);
 		angleInput.Ratio(AppSettings.GetOverhangAngle() + 5f);
@@ -224,22 +224,22 @@ internal sealed class BranchTreePanel : SettingsPanelBase
 					// a thickness.
 					if (i < countX)
 					{
-						pr branchRight = new pr(AppSettings.GetAppSettings().NodeLineColor, new Vector3(x, y, height - drop), new Vector3(x + cellX + thickness / 2f, y, height), new Vector3(x, y, height), thickness / 2f);
+						BranchMesh branchRight = new BranchMesh(AppSettings.GetAppSettings().NodeLineColor, new Vector3(x, y, height - drop), new Vector3(x + cellX + thickness / 2f, y, height), new Vector3(x, y, height), thickness / 2f);
 						list.Add(branchRight);
 					}
 					if (i > 0)
 					{
-						pr branchLeft = new pr(AppSettings.GetAppSettings().NodeLineColor, new Vector3(x, y, height - drop), new Vector3(x - cellX - thickness / 2f, y, height), new Vector3(x, y, height), thickness / 2f);
+						BranchMesh branchLeft = new BranchMesh(AppSettings.GetAppSettings().NodeLineColor, new Vector3(x, y, height - drop), new Vector3(x - cellX - thickness / 2f, y, height), new Vector3(x, y, height), thickness / 2f);
 						list.Add(branchLeft);
 					}
 					if (j < countY)
 					{
-						pr branchUp = new pr(AppSettings.GetAppSettings().NodeLineColor, new Vector3(x, y, height - drop), new Vector3(x, y + cellY + thickness / 2f, height), new Vector3(x, y, height), thickness / 2f);
+						BranchMesh branchUp = new BranchMesh(AppSettings.GetAppSettings().NodeLineColor, new Vector3(x, y, height - drop), new Vector3(x, y + cellY + thickness / 2f, height), new Vector3(x, y, height), thickness / 2f);
 						list.Add(branchUp);
 					}
 					if (j > 0)
 					{
-						pr branchDown = new pr(AppSettings.GetAppSettings().NodeLineColor, new Vector3(x, y, height - drop), new Vector3(x, y - cellY - thickness / 2f, height), new Vector3(x, y, height), thickness / 2f);
+						BranchMesh branchDown = new BranchMesh(AppSettings.GetAppSettings().NodeLineColor, new Vector3(x, y, height - drop), new Vector3(x, y - cellY - thickness / 2f, height), new Vector3(x, y, height), thickness / 2f);
 						list.Add(branchDown);
 					}
 				}
@@ -281,13 +281,13 @@ internal sealed class BranchTreePanel : SettingsPanelBase
 		float offset = cellX / 12f;
 		// Thickness halves at every level but never goes below the minimum size.
 		thickness = System.Math.Max(minThickness, thickness);
-		pr first = new pr(AppSettings.GetAppSettings().NodeLineColor, new Vector3(x + cellX / 2f, y, height - drop), new Vector3(x + cellX / 2f, y + cellY / 2f + offset, height), new Vector3(x + cellX / 2f, y, height), thickness);
+		BranchMesh first = new BranchMesh(AppSettings.GetAppSettings().NodeLineColor, new Vector3(x + cellX / 2f, y, height - drop), new Vector3(x + cellX / 2f, y + cellY / 2f + offset, height), new Vector3(x + cellX / 2f, y, height), thickness);
 		list.Add(first);
-		pr second = new pr(AppSettings.GetAppSettings().NodeLineColor, new Vector3(x + cellX / 2f, y + cellY, height - drop), new Vector3(x + cellX / 2f, y + cellY / 2f - offset, height), new Vector3(x + cellX / 2f, y + cellY, height), thickness);
+		BranchMesh second = new BranchMesh(AppSettings.GetAppSettings().NodeLineColor, new Vector3(x + cellX / 2f, y + cellY, height - drop), new Vector3(x + cellX / 2f, y + cellY / 2f - offset, height), new Vector3(x + cellX / 2f, y + cellY, height), thickness);
 		list.Add(second);
-		pr third = new pr(AppSettings.GetAppSettings().NodeLineColor, new Vector3(x, y + cellY / 2f, height - drop), new Vector3(x + cellX / 2f + offset, y + cellY / 2f, height), new Vector3(x, y + cellY / 2f, height), thickness);
+		BranchMesh third = new BranchMesh(AppSettings.GetAppSettings().NodeLineColor, new Vector3(x, y + cellY / 2f, height - drop), new Vector3(x + cellX / 2f + offset, y + cellY / 2f, height), new Vector3(x, y + cellY / 2f, height), thickness);
 		list.Add(third);
-		pr fourth = new pr(AppSettings.GetAppSettings().NodeLineColor, new Vector3(x + cellX, y + cellY / 2f, height - drop), new Vector3(x + cellX / 2f - offset, y + cellY / 2f, height), new Vector3(x + cellX, y + cellY / 2f, height), thickness);
+		BranchMesh fourth = new BranchMesh(AppSettings.GetAppSettings().NodeLineColor, new Vector3(x + cellX, y + cellY / 2f, height - drop), new Vector3(x + cellX / 2f - offset, y + cellY / 2f, height), new Vector3(x + cellX, y + cellY / 2f, height), thickness);
 		list.Add(fourth);
 		float halfX = cellX / 2f;
 		float halfY = cellY / 2f;

@@ -2,11 +2,11 @@
 // BusMessages.UI.cs.
 
 /// <summary>The platform view changed; panels that preview the platform draw their preview again.</summary>
-internal sealed class aue : IModelItem
+internal sealed class PlatformViewChangedMessage : IModelItem
 {
 }
 
 /// <summary>The status shown in the tool selector changed; it updates its status labels.</summary>
-internal sealed class cot : IModelItem
+internal sealed class ToolStatusChangedMessage : IModelItem
 {
 }

@@ -2,12 +2,12 @@
 // is the news.
 
 /// <summary>The current machine or its settings changed.</summary>
-internal sealed class amt : IModelItem
+internal sealed class MachineChangedMessage : IModelItem
 {
 }
 
 /// <summary>The selection of machine, print profile or support profile changed.</summary>
-internal sealed class sp : IModelItem
+internal sealed class ProfileSelectionChangedMessage : IModelItem
 {
 }
 

@@ -26,7 +26,7 @@ internal sealed partial class Container
     private long oldTime;
     private long deltaTime = 41L;
     private RenderBuffer bufferClass;
-    private bbh helpPointHTStyle;
+    private SupportSphereMesh helpPointHTStyle;
     private bool activeMouseRotating;
     private bool activeMousePanning;
     private OutlineBatch linesToVisualize;
@@ -283,12 +283,12 @@ internal sealed partial class Container
         bufferClass = value;
     }
 
-    private bbh HelpPointHTStyle()
+    private SupportSphereMesh HelpPointHTStyle()
     {
         return helpPointHTStyle;
     }
 
-    private void SetHelpPointHTStyle(bbh value)
+    private void SetHelpPointHTStyle(SupportSphereMesh value)
     {
         helpPointHTStyle = value;
     }
@@ -1061,7 +1061,7 @@ internal sealed partial class Container
         }
         if (HelpPointHTStyle() == null)
         {
-            SetHelpPointHTStyle(new bbh(1f, Vector3.Zero2, AppSettings.GetSettings().HelperTipColor, false, false));
+            SetHelpPointHTStyle(new SupportSphereMesh(1f, Vector3.Zero2, AppSettings.GetSettings().HelperTipColor, false, false));
         }
         int previousMode = CommandRegistry.ShaderState.GetMode();
         CommandRegistry.ShaderState.SetMode(0);

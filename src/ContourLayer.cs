@@ -208,7 +208,7 @@ internal sealed class ContourLayer {
     /// height slot to level indices. Working triangle lists are sized per segment; contour lists
     /// only span the levels actually crossed.
     /// </summary>
-    public void Generate(System.Boolean threshold, System.Boolean progress, System.Single tolerance, System.Func<System.Boolean> cancel, System.Int32 from, System.Int32 to, System.Single step, List<Segment2> levels, chf[] levelTable) {
+    public void Generate(System.Boolean threshold, System.Boolean progress, System.Single tolerance, System.Func<System.Boolean> cancel, System.Int32 from, System.Int32 to, System.Single step, List<Segment2> levels, LevelSlot[] levelTable) {
         uniformLevels = false;
         segments = levels;
         // The snap distance is a thousandth of the narrowest level width; a narrowest width of 0.2
@@ -245,7 +245,7 @@ internal sealed class ContourLayer {
         watch.Start();
         DebugDraw.LogMessage("DEBUG: BuildFaceLabelGeometries() Joining took: " + watch.ElapsedMilliseconds + " milliseconds!");
     }
-    private void ComputeVertices(chf[] levelTable) {
+    private void ComputeVertices(LevelSlot[] levelTable) {
         SetSnappedVertices(new Point3D2[GetMesh().GetVertices().Length]);
         Point3D2 vertex;
         System.Int32 vertexIndex;
@@ -311,7 +311,7 @@ internal sealed class ContourLayer {
         DebugDraw.LogMessage("DEBUG: Number of Invalid Normals Noted:  " + invalidNormalCount);
         SetExtent(new BoundingBox2(ListUtil.ToFloatVector(GetMaxBounds()), ListUtil.ToFloatVector(GetMinBounds())));
     }
-    private void AssignTrianglesToLevels(chf[] levelTable) {
+    private void AssignTrianglesToLevels(LevelSlot[] levelTable) {
         SetMinIndex(System.Int32.MaxValue);
         SetMaxIndex(System.Int32.MinValue);
         System.Int32 segmentIndex;

@@ -1,7 +1,7 @@
 using SkiaSharp;
 
 /// <summary>Cursor drawing for sliding along X: a horizontal double arrow.</summary>
-internal sealed class bmj : CanvasBase
+internal sealed class SlideXCursorIcon : CanvasBase
 {
     protected override void DrawCanvas()
     {
@@ -15,7 +15,7 @@ internal sealed class bmj : CanvasBase
 }
 
 /// <summary>Cursor drawing for dropping a part onto the plate: an arrow down onto a line.</summary>
-internal sealed class ana : CanvasBase
+internal sealed class FallCursorIcon : CanvasBase
 {
     protected override void DrawCanvas()
     {
@@ -28,7 +28,7 @@ internal sealed class ana : CanvasBase
 }
 
 /// <summary>Cursor drawing for moving: arrows to all four sides.</summary>
-internal sealed class rz : CanvasBase
+internal sealed class MoveCursorIcon : CanvasBase
 {
     protected override void DrawCanvas()
     {

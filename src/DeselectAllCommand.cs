@@ -91,7 +91,7 @@ internal sealed class DeselectAllCommand : ElementBase2
             // The main window can be null here, and then the note pins are left unchanged.
             if (AppStartup.GetMainWindow() != null)
             {
-                foreach (cyv item in AppStartup.GetMainWindow().SceneView.pickableItems)
+                foreach (NotePin item in AppStartup.GetMainWindow().SceneView.pickableItems)
                 {
                     item.SetActive(false);
                 }

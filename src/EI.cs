@@ -32,7 +32,7 @@ internal sealed class PixelAlignCommand :
     this.AddEntry(new PixelAlignPage(node), node);
   }
 
-  public CommandResult AlignObjects(cuu options)
+  public CommandResult AlignObjects(PixelAlignOptions options)
   {
     // The flag stays set for every move in both loops. It is cleared before the single workflow
     // update at the end.
@@ -57,7 +57,7 @@ internal sealed class PixelAlignCommand :
 
   public override CommandResult Execute(params string[] a)
   {
-    cuu options = new cuu();
+    PixelAlignOptions options = new PixelAlignOptions();
     if (!options.CheckArguments(a))
       return CommandResult.InvalidArguments;
     return this.AlignObjects(options);

@@ -2,20 +2,20 @@ using System;
 
 internal sealed class EventBinding : CreationTimestamp, ICommandTarget
 {
-    private cyv target;
+    private NotePin target;
     private Vector33 handler;
 	public Boolean IsFirstApply = true;
 
-    public EventBinding(cyv tt, Vector33 puv) {
+    public EventBinding(NotePin tt, Vector33 puv) {
 		SetTarget(tt);
 		SetHandler(puv);
     }
 
-    public cyv GetTarget() {
+    public NotePin GetTarget() {
         return target;
     }
 
-    public void SetTarget(cyv value) {
+    public void SetTarget(NotePin value) {
         target = value;
     }
 

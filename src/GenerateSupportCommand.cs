@@ -12,7 +12,7 @@ internal sealed class GenerateSupportCommand : CommandBase3
     {
         AssignLabel(ResourceStrings.GetString(1582539086));
         AssignTooltip(ResourceStrings.GetString(1582539086));
-        AssignItemType(typeof(atz));
+        AssignItemType(typeof(VolumeSupportIcon));
         SetIsDirty(true);
         AssignCategory(ResourceStrings2.klz());
     }

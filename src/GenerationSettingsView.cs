@@ -41,7 +41,7 @@ internal sealed class GenerationSettingsView : IPresenter
         checksTable.ConfigureLight(4, true, 24);
 
         supportsIcon = AppHost.ControlToolkit.CreatePictureBox(16, 16, TypeHelper.GetIcon(typeof(MarkerPainter), null), null, null);
-        islandsIcon = AppHost.ControlToolkit.CreatePictureBox(16, 16, TypeHelper.GetIcon(typeof(bys), null), null, null);
+        islandsIcon = AppHost.ControlToolkit.CreatePictureBox(16, 16, TypeHelper.GetIcon(typeof(IslandsIcon), null), null, null);
         partsIcon = AppHost.ControlToolkit.CreatePictureBox(16, 16, TypeHelper.GetIcon(typeof(SketchLayer), null), null, null);
         cupsIcon = AppHost.ControlToolkit.CreatePictureBox(16, 16, TypeHelper.GetIcon(typeof(SamplePreviewPainter), null), null, null);
         crossSectionsIcon = AppHost.ControlToolkit.CreatePictureBox(16, 16, TypeHelper.GetIcon(typeof(CurveShape), null), null, null);

@@ -7,14 +7,14 @@ using OpenTK.Mathematics;
 /// </summary>
 internal sealed class HighlightCollection
 {
-	public List<bcq> Groups = new List<bcq>();
+	public List<HighlightGroup> Groups = new List<HighlightGroup>();
 
 	/// <summary>
 	/// An id owned by no known model is ignored without any message.
 	/// </summary>
 	public void Add(uint id)
 	{
-		foreach (bcq group in Groups)
+		foreach (HighlightGroup group in Groups)
 		{
 			if (group.BelongsToModel(id))
 			{
@@ -27,14 +27,14 @@ internal sealed class HighlightCollection
 		{
 			return;
 		}
-		bcq newGroup = new bcq(model);
+		HighlightGroup newGroup = new HighlightGroup(model);
 		Groups.Add(newGroup);
 		newGroup.Highlight(id);
 	}
 
 	public bool Contains(uint id)
 	{
-		foreach (bcq group in Groups)
+		foreach (HighlightGroup group in Groups)
 		{
 			if (group.BelongsToModel(id))
 			{
@@ -49,7 +49,7 @@ internal sealed class HighlightCollection
 	/// </summary>
 	public void Reset()
 	{
-		foreach (bcq item in Groups)
+		foreach (HighlightGroup item in Groups)
 		{
 			item.ClearHighlights();
 		}

@@ -1,7 +1,7 @@
 /// <summary>
 /// Adds a typed GetValue on top of biv and byy.
 /// </summary>
-internal interface IValueSource<T0> : biv, byy
+internal interface IValueSource<T0> : IValueSourceBase, IValueSourceBase2
 {
     T0 GetValue();
 }

@@ -1,7 +1,7 @@
 using SkiaSharp;
 
 /// <summary>Icon of the paste command: a clipboard board with a sheet laid over it.</summary>
-internal sealed class buq : IconDrawer
+internal sealed class PasteIcon : IconDrawer
 {
     protected override void OnPaintContent()
     {
@@ -13,7 +13,7 @@ internal sealed class buq : IconDrawer
 }
 
 /// <summary>Icon of the support dimensions command: a support seen from the side (tip, trunk, base).</summary>
-internal sealed class sb : IconDrawer
+internal sealed class SupportDimensionsIcon : IconDrawer
 {
     protected override void OnPaintContent()
     {

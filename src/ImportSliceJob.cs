@@ -56,7 +56,7 @@ internal sealed class ImportSliceJob : ElementBase2
 
                     SceneState.extraObjects.Add(job);
                     SceneState.RefreshSlicing();
-                    MessageBus.GetInstance().Publish(new cff());
+                    MessageBus.GetInstance().Publish(new SliceJobImportedMessage());
                 }
             }
         }

@@ -3,9 +3,9 @@ using SkiaSharp;
 /// <summary>
 /// Icon of the islands view (shown while islands are displayed): a part over three loose islands.
 /// </summary>
-internal sealed class bys : CanvasBase
+internal sealed class IslandsIcon : CanvasBase
 {
-    public bys(int size) : base(size, null)
+    public IslandsIcon(int size) : base(size, null)
     {
     }
 
@@ -24,9 +24,9 @@ internal sealed class bys : CanvasBase
 /// Icon of the islands view while islands are hidden: the islands icon, its islands greyed and
 /// struck through.
 /// </summary>
-internal sealed class ahy : CanvasBase
+internal sealed class IslandsHiddenIcon : CanvasBase
 {
-    public ahy(int size) : base(size, null)
+    public IslandsHiddenIcon(int size) : base(size, null)
     {
     }
 

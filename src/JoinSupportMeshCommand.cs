@@ -11,7 +11,7 @@ internal sealed class JoinSupportMeshCommand : CommandBase {
     public JoinSupportMeshCommand() : base(ResourceStrings.GetString(1582522104)) {
         AssignLabel(ResourceStrings.GetString(1582526943));
         AssignTooltip(ResourceStrings.GetString(1582526919));
-        AssignItemType(typeof(aih));
+        AssignItemType(typeof(JoinSupportMeshIcon));
         AssignCategory(ResourceStrings2.lcd());
         this.ToolbarOrder = 1158;
         IsLocked(true);

@@ -34,8 +34,8 @@ internal sealed class MachinePrintPanel:SettingsPanelBase {
   /// </summary>
   public MachinePrintPanel(ISceneNode node):base(node,ResourceStrings2.msb(),typeof(LayerSetup)) {
     LoadSettings();
-    EventBus.Instance().Subscribe<amt>(OnSettingsEvent,GetInstanceId());
-    EventBus.Instance().Subscribe<sp>(OnSelectionEvent,GetInstanceId());
+    EventBus.Instance().Subscribe<MachineChangedMessage>(OnSettingsEvent,GetInstanceId());
+    EventBus.Instance().Subscribe<ProfileSelectionChangedMessage>(OnSelectionEvent,GetInstanceId());
     EventBus.Instance().Subscribe<RefreshRequest>(OnRefreshRequest,GetInstanceId());
     EventBus.Instance().Subscribe<ProfileLoadedEvent>(OnProfileLoaded,GetInstanceId());
     EventBus.Instance().Subscribe<ms>(
@@ -98,12 +98,12 @@ internal sealed class MachinePrintPanel:SettingsPanelBase {
   }
 
 
-  private void OnSettingsEvent(amt message) {
+  private void OnSettingsEvent(MachineChangedMessage message) {
     RefreshView(ResourceStrings.GetString(1582394449));
   }
 
 
-  private void OnSelectionEvent(sp message) {
+  private void OnSelectionEvent(ProfileSelectionChangedMessage message) {
     RefreshView(ResourceStrings.GetString(1582394481));
   }
 

@@ -60,7 +60,7 @@ public partial class MainForm : Form, IItemCollection
             viewportPanel = panelToolbeltSplitContainer.Panel1;
         }
 
-        Icon = pu.ToIcon(ThemeConfig.GetLogoBitmap());
+        Icon = WindowIconHelper.ToIcon(ThemeConfig.GetLogoBitmap());
         Name = ThemeConfig.GetTitleLabel();
         Text = ThemeConfig.GetTitleLabel();
         toolPanelsLayout = new TableLayoutPanel();
@@ -477,9 +477,9 @@ public partial class MainForm : Form, IItemCollection
         onCursor = Cursors.Hand;
         try {
             handPanCursor = (Cursor)AppHost.GetPlatformServices().__n9f16e6d78880b03eb1a26e8b(TypeHelper.GetIcon(typeof(CornerMarkIcon), 24), 0, 0);
-            slideXCursor = (Cursor)AppHost.GetPlatformServices().__n9f16e6d78880b03eb1a26e8b(TypeHelper.GetIcon(typeof(bmj), 24), 0, 0);
-            fallCursor = (Cursor)AppHost.GetPlatformServices().__n9f16e6d78880b03eb1a26e8b(TypeHelper.GetIcon(typeof(ana), 24), 0, 0);
-            moveCursor = (Cursor)AppHost.GetPlatformServices().__n9f16e6d78880b03eb1a26e8b(TypeHelper.GetIcon(typeof(rz), 24), 0, 0);
+            slideXCursor = (Cursor)AppHost.GetPlatformServices().__n9f16e6d78880b03eb1a26e8b(TypeHelper.GetIcon(typeof(SlideXCursorIcon), 24), 0, 0);
+            fallCursor = (Cursor)AppHost.GetPlatformServices().__n9f16e6d78880b03eb1a26e8b(TypeHelper.GetIcon(typeof(FallCursorIcon), 24), 0, 0);
+            moveCursor = (Cursor)AppHost.GetPlatformServices().__n9f16e6d78880b03eb1a26e8b(TypeHelper.GetIcon(typeof(MoveCursorIcon), 24), 0, 0);
         } catch (Exception) {
             handPanCursor = Cursors.SizeAll;
             moveCursor = Cursors.NoMove2D;

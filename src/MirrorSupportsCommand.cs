@@ -10,7 +10,7 @@ internal sealed class MirrorSupportsCommand : ElementBase2
         SetCategory(EncodedStringTable.LookupString(-2032446924));
         SetDescription(EncodedStringTable.LookupString(-2032446975));
         Priority = 1038;
-        SetElementType(typeof(bro));
+        SetElementType(typeof(MirrorSupportsIcon));
         SetHelpText(LocalizedStrings.LocalizedText2032523580());
     }
     public override string GetTag() { return LocalizedStrings.LocalizedText134(); }
@@ -39,18 +39,18 @@ internal sealed class MirrorSupportsCommand : ElementBase2
             }
             return;
         }
-        awn Dlg = new awn(LocalizedStrings.LocalizedText136(), new Action(ClearBusy));
+        CutPlaneMode Dlg = new CutPlaneMode(LocalizedStrings.LocalizedText136(), new Action(ClearBusy));
         Dlg.SetIsPaused(true);
         Dlg.SetIsBusy(true);
         if (SceneState.SetTool(Dlg, false))
         {
             SetHidden(true);
             SetReadOnly(true);
-            if (AppStartup.GetMainWindow().IsToolClosed<daq>())
+            if (AppStartup.GetMainWindow().IsToolClosed<MirrorSupportsPlanePanel>())
             {
                 IToolItem plane_Params = AppStartup.dialogFactory.
                     CreateFileStore(EncodedStringTable.LookupString(-2032650881), false);
-                daq Edit = new daq(plane_Params);
+                MirrorSupportsPlanePanel Edit = new MirrorSupportsPlanePanel(plane_Params);
                 // Pressing Enter on the tool runs the editor's secondary action.
                 Dlg.SetEnterAction(new Action(Edit.TriggerSecondaryAction));
                 PlaceElement(Edit, plane_Params);

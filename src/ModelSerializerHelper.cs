@@ -18,7 +18,7 @@ internal sealed class ModelSerializerHelper
     private readonly List<Segment2> segments;
 
     /// <summary>Level table in thousandths of a millimetre (see chf), built from segments.</summary>
-    private readonly chf[] levelTable;
+    private readonly LevelSlot[] levelTable;
 
     private readonly bool useParallel;
 
@@ -219,7 +219,7 @@ internal sealed class ModelSerializerHelper
     /// Level table over thousandth-millimetre slots up to just above the highest band: each slot
     /// holds the band whose middle falls in it and the nearest bands above and below it.
     /// </summary>
-    private static chf[] BuildLevelTable(List<Segment2> segments)
+    private static LevelSlot[] BuildLevelTable(List<Segment2> segments)
     {
         float top = segments.Count == 0 ? 0f : segments.Max(segment => segment.Center);
         int length = Math.Max((int)(top * 1000f), 0) + 2;
@@ -237,7 +237,7 @@ internal sealed class ModelSerializerHelper
                 slotLevel[slot] = i;
             }
         }
-        chf[] table = new chf[length];
+        LevelSlot[] table = new LevelSlot[length];
         int above = -1;
         for (int slot = length - 1; slot >= 0; slot--)
         {

@@ -10,7 +10,7 @@ internal sealed partial class ModelView
     public uint HoveredId => hoveredId;
 
     /// <summary>Note pins placed in the view; picking one makes it the active pin.</summary>
-    public System.Collections.Generic.List<cyv> pickableItems = new System.Collections.Generic.List<cyv>();
+    public System.Collections.Generic.List<NotePin> pickableItems = new System.Collections.Generic.List<NotePin>();
     public TriangleBatch quadBatch => canvasLayer;
     public TriangleBatch Batch => canvasLayer;
 

@@ -11,7 +11,7 @@ internal sealed partial class ModelView
 
     public List<NoteLabel> labels => notes;
 
-    public List<cyv> pickables => pickableItems;
+    public List<NotePin> pickables => pickableItems;
 
     public ViewCubeRenderer GetPickRenderer() => GetDragger();
 

@@ -9,26 +9,26 @@ public sealed class NativeWindowStyle
     /// <summary>
     /// Reads the current style, adds the bits and writes it back, keeping every other bit.
     /// </summary>
-    public static void AddStyleFlags(Control control, bxm flags)
+    public static void AddStyleFlags(Control control, ListViewExtendedStyles flags)
     {
-        bxm num = (bxm)SendMessage(control.Handle, 4151, 0, 0);
+        ListViewExtendedStyles num = (ListViewExtendedStyles)SendMessage(control.Handle, 4151, 0, 0);
         num |= flags;
         SendMessage(control.Handle, 4150, 0, (int)num);
     }
 
     public static void SetFlagsPreset(Control control)
     {
-        bxm num = (bxm)SendMessage(control.Handle, 4151, 0, 0);
-        num |= bxm.DoubleBuffer | bxm.BorderSelect;
+        ListViewExtendedStyles num = (ListViewExtendedStyles)SendMessage(control.Handle, 4151, 0, 0);
+        num |= ListViewExtendedStyles.DoubleBuffer | ListViewExtendedStyles.BorderSelect;
         SendMessage(control.Handle, 4150, 0, (int)num);
     }
 
     public static void ClearFlagsPreset(Control control)
     {
-        bxm num = (bxm)SendMessage(control.Handle, 4151, 0, 0);
+        ListViewExtendedStyles num = (ListViewExtendedStyles)SendMessage(control.Handle, 4151, 0, 0);
         // Masking with the value's own bits clears just those flags and leaves the rest unchanged.
-        num &= ~(num & bxm.DoubleBuffer);
-        num &= ~(num & bxm.BorderSelect);
+        num &= ~(num & ListViewExtendedStyles.DoubleBuffer);
+        num &= ~(num & ListViewExtendedStyles.BorderSelect);
         SendMessage(control.Handle, 4150, 0, (int)num);
     }
 }

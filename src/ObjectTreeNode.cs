@@ -257,7 +257,7 @@ internal sealed class ObjectTreeNode : FTreeListObjects.FTreeNode
         {
           parentNode = drainageHolesNode;
         }
-        else if (item is aqs || item is SnapshotBuffer)
+        else if (item is AttachedSupportGroup || item is SnapshotBuffer)
         {
           parentNode = supportsNode;
         }

@@ -18,7 +18,7 @@ internal sealed class PasteCommand : ElementBase2
         SetCategory(EncodedStringTable.LookupString(-2032480485));
         SetDescription(EncodedStringTable.LookupString(-2032480485));
 
-        SetElementType(typeof(buq));
+        SetElementType(typeof(PasteIcon));
 
         AssignShortcut(FKey.Control | FKey.A | FKey.Escape | FKey.F3 | FKey.F15);
         IsSelected(true);

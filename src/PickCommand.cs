@@ -181,8 +181,8 @@ internal sealed class PickCommand : ElementBase2
             }
             else if (AppStartup.GetMainWindow().SceneView.pickableItems.Count > 0)
             {
-                cyv picked = null;
-                foreach (cyv item in AppStartup.GetMainWindow().SceneView.pickableItems)
+                NotePin picked = null;
+                foreach (NotePin item in AppStartup.GetMainWindow().SceneView.pickableItems)
                 {
                     // The loop does not stop, so the last matching entry wins.
                     if (((IPickable)item).HasPick(id.TargetId))
@@ -194,7 +194,7 @@ internal sealed class PickCommand : ElementBase2
                 {
                     // Every entry gets anpq(false) before the pick gets anpq(true), so the true
                     // call always comes last.
-                    AppStartup.GetMainWindow().SceneView.pickableItems.ForEach(delegate (cyv other)
+                    AppStartup.GetMainWindow().SceneView.pickableItems.ForEach(delegate (NotePin other)
                     {
                         other.SetActive(false);
                     });

@@ -96,12 +96,12 @@ internal sealed class PointPickRequest : ModeBase
 /// <summary>
 /// Highlighted pick ids of one model (HighlightCollection keeps one group per model).
 /// </summary>
-internal sealed class bcq
+internal sealed class HighlightGroup
 {
     private readonly RenderContext model;
     private readonly HashSet<uint> ids = new HashSet<uint>();
 
-    public bcq(RenderContext model)
+    public HighlightGroup(RenderContext model)
     {
         this.model = model;
     }

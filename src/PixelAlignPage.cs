@@ -26,7 +26,7 @@ internal sealed class PixelAlignPage : IPresenter
     protected override void BuildLayout()
     {
         EnableActionButton(false);
-        cuu defaults = new cuu();
+        PixelAlignOptions defaults = new PixelAlignOptions();
         group = AppHost.ControlToolkit.CreateContainer(ResourceStrings.GetString(1582529145), null);
         table = AppHost.ControlToolkit.CreateSelectableItem(null);
         pointLabel = AppHost.ControlToolkit.CreateThemedLabel(ResourceStrings.GetString(1582542805));
@@ -44,7 +44,7 @@ internal sealed class PixelAlignPage : IPresenter
     /// <summary>Snaps the parts with the chosen point and pixel multiple.</summary>
     protected override void HandleAction(object sender, EventArgs e)
     {
-        cuu options = new cuu();
+        PixelAlignOptions options = new PixelAlignOptions();
         options.BoundingBoxPoint = (BoundingBoxSideLocation)pointMenu.GetValue2();
         options.PixelMultiple = Math.Max(1, multipleInput.Level());
         options.StlObjects = AppSettings.CountRegularModels() > 0

@@ -34,11 +34,11 @@ internal class PlaneCutCommand2 : CommandBase
         {
             SetActive(true);
             IsVisible(true);
-            if (AppHost.ajpy().peh<bza>())
+            if (AppHost.ajpy().peh<PlaneCutPanel>())
             {
                 ISceneNode t = AppHost.Locator.CreateNode(ResourceStrings.GetString(1582533869), false);
 
-                var cutter = new bza(t);
+                var cutter = new PlaneCutPanel(t);
                 // The cutter activates when the placement tool starts, not here.
                 f.SetStartAction(cutter.Activate);
                 AddEntry(cutter, t);

@@ -26,7 +26,7 @@ internal sealed class PlaneCutCommand : ElementBase2
     protected override void OnChanged(System.EventArgs e)
     {
         base.OnChanged(e);
-        awn tool = new awn(LocalizedStrings.LocalizedText2722(), new System.Action(ReleaseLock));
+        CutPlaneMode tool = new CutPlaneMode(LocalizedStrings.LocalizedText2722(), new System.Action(ReleaseLock));
         tool.SetIsPaused(true);
         if (SceneState.SetTool(tool, false))
         {

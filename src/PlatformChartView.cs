@@ -21,8 +21,8 @@ internal sealed class PlatformChartView : SettingsPanelBase
 		LoadSettings();
 		// Both bus message types trigger a redraw, so the preview follows scene changes while the
 		// panel is open.
-		EventBus.Instance().AddSubscription<amt>( OnBusMessage, GetInstanceId() );
-		EventBus.Instance().AddSubscription<aue>( OnBusMessage, GetInstanceId() );
+		EventBus.Instance().AddSubscription<MachineChangedMessage>( OnBusMessage, GetInstanceId() );
+		EventBus.Instance().AddSubscription<PlatformViewChangedMessage>( OnBusMessage, GetInstanceId() );
 
 		RefreshPanel();
 	}
@@ -82,12 +82,12 @@ internal sealed class PlatformChartView : SettingsPanelBase
 		RefreshPanel();
 	}
 
-	private void OnBusMessage( aue e )
+	private void OnBusMessage( PlatformViewChangedMessage e )
 	{
 		RefreshPanel();
 	}
 
-	private void OnBusMessage( amt e )
+	private void OnBusMessage( MachineChangedMessage e )
 	{
 		RefreshPanel();
 	}

@@ -162,7 +162,7 @@ internal static partial class Profiler
                 batch.Commands.AddRange(model.ExtractChildren(true, false).Commands);
                 if (model.Overlay != null)
                 {
-                    batch.Commands.Add(new kx(model));
+                    batch.Commands.Add(new RemoveBaseStep(model));
                 }
             }
             AppSettings.UndoHistory.AddStep(batch, false);
@@ -195,7 +195,7 @@ internal static partial class Profiler
             {
                 if (model.Overlay != null)
                 {
-                    batch.Commands.Add(new kx(model));
+                    batch.Commands.Add(new RemoveBaseStep(model));
                 }
             }
             AppSettings.UndoHistory.AddStep(batch, false);

@@ -91,7 +91,7 @@ internal sealed class IslandsViewCommand : CommandBase2
     {
         AssignLabel(ResourceStrings.GetString(1582534569));
         AssignTooltip(ResourceStrings.GetString(1582442730));
-        AssignItemType(typeof(bys));
+        AssignItemType(typeof(IslandsIcon));
         Reset();
         ToolbarOrder = (1037);
     }
@@ -130,15 +130,15 @@ internal sealed class IslandsViewCommand : CommandBase2
         // current state.
         if (!AppSettings.GetAppSettings().ShowIslands)
         {
-            img = TypeHelper.GetIcon(typeof(ahy), null);
+            img = TypeHelper.GetIcon(typeof(IslandsHiddenIcon), null);
         }
         else
         {
-            img = TypeHelper.GetIcon(typeof(bys), null);
+            img = TypeHelper.GetIcon(typeof(IslandsIcon), null);
         }
 
         SetPreviewImage(img);
-        Type t = !AppSettings.GetAppSettings().ShowIslands ? typeof(ahy) : typeof(bys);
+        Type t = !AppSettings.GetAppSettings().ShowIslands ? typeof(IslandsHiddenIcon) : typeof(IslandsIcon);
         AssignItemType(t);
         SetIsVisible(AppSettings.GetAppSettings().ShowIslands);
     }

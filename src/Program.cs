@@ -28,7 +28,7 @@ public static class Program
         ControlFactory controlFactory = new ElementFactory();
         GlApi glApi = new GlCallRecorder();
         IStlSplitter splitter = new ItemPairCollector();
-        ErrorLogger logger = new bct();
+        ErrorLogger logger = new DefaultErrorLogger();
 
         // These settings, like the exception mode, must come before the first window is created.
         // SetCompatibleTextRenderingDefault throws if called later.

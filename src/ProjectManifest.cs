@@ -7,7 +7,7 @@ internal sealed class ProjectManifest
     #region - Properties -
     public string Id { get; set; }
     public string version { get; set; }
-    public bqh materialParameters { get; set; }
+    public MaterialParameters materialParameters { get; set; }
     public ScreenGeometry printParameters { get; set; }
     public SupportOptions placementParameters { get; set; }
     public List<ChangeLogEntry> modifications { get; set; }
@@ -39,7 +39,7 @@ internal sealed class ProjectManifest
                 if (!entry.Key.Equals(EncodedStringTable.LookupString(-2032617999)))
                     continue;
 
-                aqb projectInfo = JsonSerializer.Deserialize<aqb>(entry.Value, JsonFile.CreateJsonOptions(false));
+                ProjectIdEntry projectInfo = JsonSerializer.Deserialize<ProjectIdEntry>(entry.Value, JsonFile.CreateJsonOptions(false));
                 // A JSON null deserializes to null and leaves the selected model name unchanged.
                 if (projectInfo != null)
                     PrintSessionLoader.SetSelectedModelName(projectInfo.projectId);

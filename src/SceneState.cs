@@ -417,7 +417,7 @@ internal static partial class SceneState
                                 thumbnailCache.TryAdd(uniquekey, texture);
                                 pendingThumbnails.Remove(uniquekey);
 
-                                MessageBus.GetInstance().Publish(new acp());
+                                MessageBus.GetInstance().Publish(new ThumbnailReadyMessage());
 
                                 #endregion
                             }
@@ -508,7 +508,7 @@ internal static partial class SceneState
                                     thumbnailCache.TryAdd(uniquekey, texture);
                                     pendingThumbnails.Remove(uniquekey);
 
-                                    MessageBus.GetInstance().Publish(new acp());
+                                    MessageBus.GetInstance().Publish(new ThumbnailReadyMessage());
                                 }
                             }
                         }
@@ -1835,7 +1835,7 @@ internal static partial class SceneState
                 part.GetAllMeshes().First().SetVisibleColor(GetPrintProfile().GetBackgroundColor());
             }
         }
-        MessageBus.GetInstance().Publish(new aww());
+        MessageBus.GetInstance().Publish(new PrintProfileChangedMessage());
 
         FCore.pelleria.SupportProfile preferred = null;
         // The preferred support profile is looked up by id first, then by unique key. If neither
@@ -1857,7 +1857,7 @@ internal static partial class SceneState
         SecondaryPrintProfile = profile;
         EnsureMaterialSets();
         RefreshPreview();
-        MessageBus.GetInstance().Publish(new bsr());
+        MessageBus.GetInstance().Publish(new SecondaryPrintProfileChangedMessage());
     }
 
     public static void SelectSupportProfileByIndex(int index)

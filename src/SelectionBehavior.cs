@@ -17,16 +17,16 @@ internal sealed class SelectionBehavior : ScreenBase
     /// selection is left unchanged. All three filters call anpp(), so every handler picks the same
     /// node.
     /// </summary>
-    public void SelectMatchingItem(bho message)
+    public void SelectMatchingItem(SelectMatchingNodeMessage message)
     {
-        Func<cyv, bool> filter = SelectionBehavior.SelectionPredicates.SelectedNodeFilter;
+        Func<NotePin, bool> filter = SelectionBehavior.SelectionPredicates.SelectedNodeFilter;
         // The delegate is created once and cached in a static field shared by all instances.
         if (filter == null)
         {
-            filter = new Func<cyv, bool>(SelectionBehavior.SelectionPredicates.Instance.IsFirstFilterMatch);
+            filter = new Func<NotePin, bool>(SelectionBehavior.SelectionPredicates.Instance.IsFirstFilterMatch);
             SelectionBehavior.SelectionPredicates.SelectedNodeFilter = filter;
         }
-        cyv node = AppStartup.GetMainWindow().SceneView.pickableItems.Where(filter).FirstOrDefault<cyv>();
+        NotePin node = AppStartup.GetMainWindow().SceneView.pickableItems.Where(filter).FirstOrDefault<NotePin>();
         if (node != null)
         {
             SceneState.objectSelection.SetPivotPoint(node.AnchorPoint);
@@ -40,13 +40,13 @@ internal sealed class SelectionBehavior : ScreenBase
 
     private void OnStationRefresh(StationRefreshEvent message)
     {
-        Func<cyv, bool> filter = SelectionBehavior.SelectionPredicates.AlternateNodeFilter;
+        Func<NotePin, bool> filter = SelectionBehavior.SelectionPredicates.AlternateNodeFilter;
         if (filter == null)
         {
-            filter = new Func<cyv, bool>(SelectionBehavior.SelectionPredicates.Instance.IsAlternateFilterMatch);
+            filter = new Func<NotePin, bool>(SelectionBehavior.SelectionPredicates.Instance.IsAlternateFilterMatch);
             SelectionBehavior.SelectionPredicates.AlternateNodeFilter = filter;
         }
-        cyv node = AppStartup.GetMainWindow().SceneView.pickableItems.FirstOrDefault<cyv>(filter);
+        NotePin node = AppStartup.GetMainWindow().SceneView.pickableItems.FirstOrDefault<NotePin>(filter);
         if (node != null)
         {
             SceneState.objectSelection.SetPivotPoint(node.AnchorPoint);
@@ -63,23 +63,23 @@ internal sealed class SelectionBehavior : ScreenBase
         // Adds the same Offset to both anpg and anph, so the two values keep their difference.
         MessageBus.GetInstance().Subscribe<OffsetState>(delegate (OffsetState offsetState)
         {
-            Func<cyv, bool> filter = SelectionBehavior.SelectionPredicates.TargetNodeFilter;
+            Func<NotePin, bool> filter = SelectionBehavior.SelectionPredicates.TargetNodeFilter;
             if (filter == null)
             {
-                filter = new Func<cyv, bool>(SelectionBehavior.SelectionPredicates.Instance.IsTargetFilterMatch);
+                filter = new Func<NotePin, bool>(SelectionBehavior.SelectionPredicates.Instance.IsTargetFilterMatch);
                 SelectionBehavior.SelectionPredicates.TargetNodeFilter = filter;
             }
-            cyv node = AppStartup.GetMainWindow().SceneView.pickableItems.FirstOrDefault<cyv>(filter);
+            NotePin node = AppStartup.GetMainWindow().SceneView.pickableItems.FirstOrDefault<NotePin>(filter);
             if (node != null)
             {
                 node.AnchorPoint += offsetState.Offset;
                 node.LabelPoint += offsetState.Offset;
             }
         }, this.GetId());
-        MessageBus.GetInstance().Subscribe<bho>(new Action<bho>(this.SelectMatchingItem), this.GetId());
+        MessageBus.GetInstance().Subscribe<SelectMatchingNodeMessage>(new Action<SelectMatchingNodeMessage>(this.SelectMatchingItem), this.GetId());
         MessageBus.GetInstance().Subscribe<StationRefreshEvent>(new Action<StationRefreshEvent>(this.OnStationRefresh), this.GetId());
         // Resets adqe to 0 and qir to false, the reverse of what SelectMatchingItem sets.
-        MessageBus.GetInstance().Subscribe<bch>(delegate (bch message)
+        MessageBus.GetInstance().Subscribe<SelectionResetMessage>(delegate (SelectionResetMessage message)
         {
             SceneState.objectSelection.SetCount(0);
             SceneState.objectSelection.VisibleHandles.SetTranslateFlags(false);
@@ -100,23 +100,23 @@ internal sealed class SelectionBehavior : ScreenBase
     {
         public static readonly SelectionBehavior.SelectionPredicates Instance = new SelectionBehavior.SelectionPredicates();
 
-        public static Func<cyv, bool> SelectedNodeFilter;
+        public static Func<NotePin, bool> SelectedNodeFilter;
 
-        public static Func<cyv, bool> TargetNodeFilter;
+        public static Func<NotePin, bool> TargetNodeFilter;
 
-        public static Func<cyv, bool> AlternateNodeFilter;
+        public static Func<NotePin, bool> AlternateNodeFilter;
 
-        internal bool IsFirstFilterMatch(cyv node)
+        internal bool IsFirstFilterMatch(NotePin node)
         {
             return node.IsActive();
         }
 
-        internal bool IsTargetFilterMatch(cyv node)
+        internal bool IsTargetFilterMatch(NotePin node)
         {
             return node.IsActive();
         }
 
-        internal bool IsAlternateFilterMatch(cyv node)
+        internal bool IsAlternateFilterMatch(NotePin node)
         {
             return node.IsActive();
         }

@@ -14,6 +14,6 @@ internal sealed class JobsChangedMessage : ObjectBase, IModelItem
 }
 
 /// <summary>Message published after an imported slice job was added to the job list.</summary>
-internal sealed class cff : ObjectBase, IModelItem
+internal sealed class SliceJobImportedMessage : ObjectBase, IModelItem
 {
 }

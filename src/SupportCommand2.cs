@@ -20,7 +20,7 @@ internal sealed class SupportCommand2 : CommandBase
 	/// An empty profile id keeps the current profile; an id that is not known fails before any job
 	/// starts.
 	/// </summary>
-	public CommandResult ExecuteWithProfile(LogCallback log, NotifyHandler notify, abs arguments)
+	public CommandResult ExecuteWithProfile(LogCallback log, NotifyHandler notify, SupportCommandArgs arguments)
 	{
 		if (arguments.SupportProfileId != Guid.Empty)
 		{
@@ -44,7 +44,7 @@ internal sealed class SupportCommand2 : CommandBase
 
 	public override CommandResult Execute(params string[] args)
 	{
-		abs arguments = new abs();
+		SupportCommandArgs arguments = new SupportCommandArgs();
 		// Arguments that cannot be parsed stop the command before any profile or job is touched.
 		if (!arguments.CheckArguments(args))
 		{
@@ -76,7 +76,7 @@ internal sealed class SupportCommand2 : CommandBase
 
 	public override void Commit()
 	{
-		abs arguments = new abs();
+		SupportCommandArgs arguments = new SupportCommandArgs();
 		AppHost.WriteCommandOutput(GetCommandIdentifier().Replace(ResourceStrings.GetString(1582527902), string.Empty) + ResourceStrings.GetString(1582503020) + arguments.DescribeAttributes());
 	}
 }

@@ -264,7 +264,7 @@ internal sealed class ImportThinSupportsCommand : CommandBase
 		base.AssignTooltip(ResourceStrings.GetString(1582562991));
 		base.AssignCategory(ResourceStrings2.mes());
 		base.IsLocked(true);
-		base.AssignItemType(typeof(ckm));
+		base.AssignItemType(typeof(ThinSupportImportIcon));
 	}
 
 	public override string Code()

@@ -418,7 +418,7 @@ internal sealed class SupportLatticeSplitter : Bendable, IModelProvider
         {
             Stopwatch layoutTimer = new Stopwatch();
             layoutTimer.Start();
-            bbh.EnsureUnitSphere(  );
+            SupportSphereMesh.EnsureUnitSphere(  );
             // Each LayoutNode call touches only its own pillar, so nodes are registered with the
             // owner afterwards, on this thread.
             ParallelRunner.TimedParallelFor( true, 0, context.Nodes.Count, context.LayoutNode );

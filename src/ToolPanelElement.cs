@@ -6,7 +6,7 @@ internal sealed class ToolPanelElement : ElementBase2
     {
         SetCategory(GetTag());
         SetDescription(GetDescription());
-        SetElementType(typeof(sb));
+        SetElementType(typeof(SupportDimensionsIcon));
         SetCompressed(true);
         SetHelpText(LocalizedStrings.ResourceText053());
         SetPreview(false);

@@ -65,7 +65,7 @@ internal sealed class ToolSelectorPanel : LayoutElement
 		panelTexture = new GlTexture(textureName);
 		RefreshSize();
 		EventBus.Instance().Subscribe<ShaderParameter>(OnParameterChanged, default(Guid));
-		EventBus.Instance().Subscribe<cot>(OnStatusChanged, default(Guid));
+		EventBus.Instance().Subscribe<ToolStatusChangedMessage>(OnStatusChanged, default(Guid));
 	}
 
 	private float GetSpacing()
@@ -105,7 +105,7 @@ internal sealed class ToolSelectorPanel : LayoutElement
 		Profiler.RunOnUiThread(a2);
 	}
 
-	private void OnStatusChanged(cot args)
+	private void OnStatusChanged(ToolStatusChangedMessage args)
 	{
 		Profiler.RunOnUiThread(UpdateStatusLabels);
 	}

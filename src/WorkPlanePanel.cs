@@ -18,15 +18,15 @@ internal sealed class WorkPlanePanel : PersistentControl
     private IFloatSettings customY;
     private IFloatSettings customZ;
     private CheckBoxInput repairPartsBox;
-    private awn planeTool;
+    private CutPlaneMode planeTool;
 
     public WorkPlanePanel(IToolItem parent) : base(parent, AppHost.ltq)
     {
         InitializeUI();
         // planeTool is assigned only when the active mode is awn.
-        if (SceneState.IsToolOfType(typeof(awn)))
+        if (SceneState.IsToolOfType(typeof(CutPlaneMode)))
         {
-            planeTool = (awn) SceneState.activeMode;
+            planeTool = (CutPlaneMode) SceneState.activeMode;
         }
 
         // Exactly one active object takes precedence; otherwise exactly one selected item is used.

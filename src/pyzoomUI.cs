@@ -354,7 +354,7 @@ internal sealed class CompactSliceCurvesCommand : CommandBase
 
         DefaultSize = 1190;
         SetCategory(ResourceStrings2.mvt());
-        SetItemType(typeof(ank));
+        SetItemType(typeof(CompactSliceCurvesIcon));
     }
 
     /// <summary>

@@ -406,7 +406,7 @@ public class ConsoleViewJobTests
         // Layer images are told by their extension, a hidden string: the stand-in's text is no extension, so no file is of a job kind.
         for (int i = 0; i < 5; i++) System.IO.File.WriteAllText(System.IO.Path.Combine(dir, i + ".png"), "x");
         Environment.SetEnvironmentVariable("XDG_DESKTOP_DIR", dir);
-        var logger = (bct)AppStartup.GetErrorLogger();
+        var logger = (DefaultErrorLogger)AppStartup.GetErrorLogger();
         int jobs = SceneState.extraObjects.Count, logged = logger.GetEntries().Count();
         try
         {

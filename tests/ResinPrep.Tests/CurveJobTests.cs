@@ -19,7 +19,7 @@ public class CurveJobTests : System.IDisposable
             SceneState.SetSettings(settings);
         }
         if (AppStartup.GetErrorLogger() == null)
-            AppStartup.SetErrorLogger(new bct());
+            AppStartup.SetErrorLogger(new DefaultErrorLogger());
         if (SceneState.GetMachine() == null)
             SceneState.SetMachine(new FCore.pelleria.Machine());
         SceneState.undoHistory ??= new ProfileRegistry();

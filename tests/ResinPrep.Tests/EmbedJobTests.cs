@@ -43,7 +43,7 @@ public class EmbedJobTests
         if (SceneState.GetSettings() == null) SceneState.SetSettings(new FCore.code.PelleRia());
         SceneState.undoHistory ??= new ProfileRegistry();
         if (AppStartup.GetDeviceMonitor() == null) AppStartup.SetDeviceMonitor(new ItemPairCollector());
-        if (AppStartup.GetErrorLogger() == null) AppStartup.SetErrorLogger(new bct());
+        if (AppStartup.GetErrorLogger() == null) AppStartup.SetErrorLogger(new DefaultErrorLogger());
         var (machine, console, scene) = (SceneState.GetMachine(), AppStartup.consoleMode, SceneState.stlObjects.ToList());
         var pending = FileWorkflow.PendingFiles.ToList();
         string dir = WriteJobFolder();
@@ -216,7 +216,7 @@ public class EmbedJobTests
         ErrorLogger logger = AppStartup.GetErrorLogger();
         var selected = typeof(AppSettings).GetField("selectedMachine", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
         object machine = selected.GetValue(null);
-        AppStartup.SetErrorLogger(new bct());
+        AppStartup.SetErrorLogger(new DefaultErrorLogger());
         AppSettings.SetSelectedMachine(new Machine(MachineType.DLP, "m") { ExternalProgram = true, ExternalProgramPath = "no-such-prog.sh" });
         try
         {
@@ -271,7 +271,7 @@ public class EmbedJobTests
     public void AutoSaveStartClearsTheBackupsWhenTheUserDeclinesTheirRecovery()
     {
         if (SceneState.GetSettings() == null) SceneState.SetSettings(new FCore.code.PelleRia());
-        if (AppStartup.GetErrorLogger() == null) AppStartup.SetErrorLogger(new bct());
+        if (AppStartup.GetErrorLogger() == null) AppStartup.SetErrorLogger(new DefaultErrorLogger());
         var settings = SceneState.GetSettings();
         var (autoSave, folder, input, console, extension) = (settings.AutoSave, settings.AutoSaveFolder, System.Console.In, AppStartup.consoleMode, ThemeConfig.GetMissingText());
         ThemeConfig.SetMissingText(".rpj");

@@ -51,7 +51,7 @@ public class FileGapJobTests
         try
         {
             SceneState.stlObjects.Clear();
-            AppStartup.SetErrorLogger(new bct());
+            AppStartup.SetErrorLogger(new DefaultErrorLogger());
             AppStartup.dialogFactory = new FileExportJobTests.ChosenPath(path);
             AppHost.FindCommand("SaveAsCommand").RaiseChanged();
             // The error, before any dialog: the chosen file is never written.

@@ -17,7 +17,7 @@ public class FileJobTests
             SceneState.SetSettings(settings);
         }
         if (AppStartup.GetErrorLogger() == null)
-            AppStartup.SetErrorLogger(new bct());
+            AppStartup.SetErrorLogger(new DefaultErrorLogger());
         if (ThemeConfig.GetTitleLabel() == null)
             ThemeConfig.ApplyDefaults();
         if (SceneState.GetMachine() == null)

@@ -81,7 +81,7 @@ public class HandoffJobTests
         SceneState.stlObjects.Clear();
         SceneState.SetMachine(new Machine(MachineType.DLP, "m"));
         AppStartup.SetCommandRouter(new CommandRouter());
-        if (AppStartup.GetErrorLogger() == null) AppStartup.SetErrorLogger(new bct());
+        if (AppStartup.GetErrorLogger() == null) AppStartup.SetErrorLogger(new DefaultErrorLogger());
         AppStartup.consoleMode = true;
         try
         {

@@ -22,7 +22,7 @@ public class JobAuditJobTests
         VendorWebService.BaseUrl = server.Address;
         CrashReporter store = AppStartup.GetProfileStore();
         ErrorLogger logger = AppStartup.GetErrorLogger();
-        var entries = new bct();
+        var entries = new DefaultErrorLogger();
         AppStartup.SetErrorLogger(entries);
         try
         {

@@ -15,7 +15,7 @@ public class LoggerCallJobTests
     internal static string[] Answered(string answer, Action job)
     {
         var (console, input, previous) = (AppStartup.consoleMode, Console.In, AppStartup.GetErrorLogger());
-        var logger = new bct();
+        var logger = new DefaultErrorLogger();
         AppStartup.consoleMode = true;
         Console.SetIn(new StringReader(answer));
         AppStartup.SetErrorLogger(logger);
@@ -49,7 +49,7 @@ public class LoggerCallJobTests
         string stl = BinaryStlBox.Write(new[] { 0f, 0f, 0f }, new[] { 4f, 4f, 4f });
         var (console, previous) = (AppStartup.consoleMode, AppStartup.GetErrorLogger());
         AppStartup.consoleMode = false; // with windows
-        AppStartup.SetErrorLogger(new bct());
+        AppStartup.SetErrorLogger(new DefaultErrorLogger());
         try
         {
             // The import's end notifies no item to select: that is no message for the user.
@@ -67,7 +67,7 @@ public class LoggerCallJobTests
         var (input, previous, typed, console) = (Console.In, AppStartup.GetErrorLogger(), new StringReader("n\n"), AppStartup.consoleMode);
         Console.SetIn(typed);
         AppStartup.consoleMode = false; // with windows
-        AppStartup.SetErrorLogger(new bct());
+        AppStartup.SetErrorLogger(new DefaultErrorLogger());
         try
         {
             // The slice's output check (PrintSetupPanel.StartSlicing) over an existing job file, with windows: yes in the box replaces it, the typed no stays unread.

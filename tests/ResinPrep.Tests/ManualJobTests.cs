@@ -28,7 +28,7 @@ public class ManualJobTests
         if (ThemeConfig.GetTitleLabel() == null) ThemeConfig.ApplyDefaults();
         var controller = AppStartup.GetAppController();
         AppStartup.SetAppController(new LicenseManager((int)ThemeConfig.GetWhiteLabel(), 0));
-        if (AppStartup.GetErrorLogger() == null) AppStartup.SetErrorLogger(new bct());
+        if (AppStartup.GetErrorLogger() == null) AppStartup.SetErrorLogger(new DefaultErrorLogger());
         command.GetType().GetField(field, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(command, template);
         try
         {

@@ -24,7 +24,7 @@ public class MirrorEditorJobTests
         int steps = SceneState.undoHistory.GetCount();
 
         AppHost.FindCommand(nameof(MirrorSupportsCommand)).RaiseChanged();
-        var editor = Assert.IsType<daq>(window.GetActiveTool());
+        var editor = Assert.IsType<MirrorSupportsPlanePanel>(window.GetActiveTool());
         // The X button of the editor's direction buttons (X, Y, Z, Custom), then Enter on the tool.
         PrinterJobTests.Controls((System.Windows.Forms.Control)editor.Owner).OfType<System.Windows.Forms.RadioButton>().First().PerformClick();
         SceneState.activeMode.RunEnterAction();

@@ -661,7 +661,7 @@ public class SceneJobTests
             // The box's X max / Y min corner onto a multiple of 5 pixels (0.5 mm).
             cube.OffsetBy(0.2f, 0.3f, 0f);
             cube.RefreshBoxes();
-            var options = new cuu { BoundingBoxPoint = FCore.pelleria.BoundingBoxSideLocation.XMaxYMinZMin, PixelMultiple = 5 };
+            var options = new PixelAlignOptions { BoundingBoxPoint = FCore.pelleria.BoundingBoxSideLocation.XMaxYMinZMin, PixelMultiple = 5 };
             options.StlObjects.Add(cube);
             Assert.Equal(CommandResult.Success, new PixelAlignCommand().AlignObjects(options));
             Assert.Equal(new[] { 0f, 0.5f, 0f, 10f, 10.5f, 10f }, Box(cube));

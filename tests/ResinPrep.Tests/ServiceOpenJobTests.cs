@@ -81,7 +81,7 @@ public class ServiceOpenJobTests
     internal static string[] Logged(Action click)
     {
         var (console, input, previous) = (AppStartup.consoleMode, Console.In, AppStartup.GetErrorLogger());
-        var logger = new bct();
+        var logger = new DefaultErrorLogger();
         AppStartup.consoleMode = true;
         Console.SetIn(new StringReader(string.Empty));
         AppStartup.SetErrorLogger(logger);
@@ -107,7 +107,7 @@ public class ServiceOpenJobTests
                 new NanoDlpUploadTool().Upload(null);
                 // The OK close starts the upload; its end is posted to the window's thread, whose posts Modal's timer runs: the
                 // messages run until it has logged the end.
-                System.Threading.SpinWait.SpinUntil(() => { Application.DoEvents(); return ((bct)AppStartup.GetErrorLogger()).GetEntries().Contains(sent); }, 10000);
+                System.Threading.SpinWait.SpinUntil(() => { Application.DoEvents(); return ((DefaultErrorLogger)AppStartup.GetErrorLogger()).GetEntries().Contains(sent); }, 10000);
             }, (tick, buttons, form) =>
             {
                 var profiles = PrinterJobTests.Controls(form).OfType<ComboBox>().First();
@@ -206,7 +206,7 @@ public class ServiceOpenJobTests
         Directory.CreateDirectory(folder);
         CrashReporter store = AppStartup.GetProfileStore();
         ErrorLogger logger = AppStartup.GetErrorLogger();
-        var entries = new bct();
+        var entries = new DefaultErrorLogger();
         AppStartup.SetErrorLogger(entries);
         bool console = AppStartup.consoleMode;
         AppStartup.consoleMode = false; // with windows

@@ -97,7 +97,7 @@ public class SettingsCommandTests
         var profileBefore = AppSettings.GetPrintProfile();
         System.Environment.SetEnvironmentVariable("XDG_DATA_HOME", home);
         if (AppStartup.GetErrorLogger() == null)
-            AppStartup.SetErrorLogger(new bct());
+            AppStartup.SetErrorLogger(new DefaultErrorLogger());
         var settings = new FCore.code.PelleRia();
         settings.ApplyWhiteLabelDefaults();
         var machine = new FCore.pelleria.Machine(FCore.pelleria.MachineType.DLP, "Exported machine");
@@ -148,7 +148,7 @@ public class SettingsCommandTests
         var current = new FCore.code.PelleRia();
         SceneState.SetSettings(current);
         if (AppStartup.GetErrorLogger() == null)
-            AppStartup.SetErrorLogger(new bct());
+            AppStartup.SetErrorLogger(new DefaultErrorLogger());
         try
         {
             Assert.Equal(CommandResult.Success, new ExportConfigurationCommand().Export(new PathConfig { Path = path }));

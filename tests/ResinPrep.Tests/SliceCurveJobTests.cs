@@ -188,7 +188,7 @@ public class SliceCurveJobTests
     public void ExportJobToolWithNoJobSelectedSaysSoAndWritesNothing() => WithCubeJob((job, written) =>
     {
         // The job is in view, but its node was not clicked.
-        var (console, previous, logger) = (AppStartup.consoleMode, AppStartup.GetErrorLogger(), new bct());
+        var (console, previous, logger) = (AppStartup.consoleMode, AppStartup.GetErrorLogger(), new DefaultErrorLogger());
         (AppStartup.consoleMode, AppStartup.dialogFactory) = (true, new Chosen(written + "-copy", AppStartup.dialogFactory));
         AppStartup.SetErrorLogger(logger);
         try { AppHost.FindCommand(nameof(ExportJobTool)).RaiseChanged(); }
@@ -205,7 +205,7 @@ public class SliceCurveJobTests
         if (ThemeConfig.GetTitleLabel() == null) ThemeConfig.ApplyDefaults();
         string notes = Path.Combine(Path.GetTempPath(), "notes-" + System.Guid.NewGuid().ToString("N") + ".txt");
         File.WriteAllText(notes, "no job");
-        var (previous, logger) = (AppStartup.GetErrorLogger(), new bct());
+        var (previous, logger) = (AppStartup.GetErrorLogger(), new DefaultErrorLogger());
         AppStartup.SetErrorLogger(logger);
         try
         {

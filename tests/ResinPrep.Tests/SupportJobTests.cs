@@ -39,7 +39,7 @@ public class SupportJobTests : System.IDisposable
             SceneState.SetSettings(settings);
         }
         if (AppStartup.GetErrorLogger() == null)
-            AppStartup.SetErrorLogger(new bct());
+            AppStartup.SetErrorLogger(new DefaultErrorLogger());
         if (ThemeConfig.GetTitleLabel() == null)
             ThemeConfig.ApplyDefaults();
         SceneState.undoHistory = new ProfileRegistry();

@@ -24,8 +24,8 @@ public class SupportMirrorJobTests
         WindowJobTests.SelectedCube(new[] { 0f, 0f, 0f }, new[] { 10f, 20f, 30f });
         ElementBase2 command = AppHost.FindCommand(nameof(MirrorSupportsCommand));
         command.RaiseChanged();
-        Assert.IsType<awn>(SceneState.activeMode);
-        Assert.IsType<daq>(window.GetActiveTool());
+        Assert.IsType<CutPlaneMode>(SceneState.activeMode);
+        Assert.IsType<MirrorSupportsPlanePanel>(window.GetActiveTool());
         Assert.True(command.IsReadOnly());
         AppHost.FindCommand(nameof(ShadedViewCommand)).RaiseChanged();
         Assert.IsType<EmptyCommand>(SceneState.activeMode);

@@ -13,7 +13,7 @@ public class ToolbarClickJobTests3
     {
         bool console = AppStartup.consoleMode;
         TextReader input = Console.In;
-        ErrorLogger previous = AppStartup.GetErrorLogger(), logger = new bct();
+        ErrorLogger previous = AppStartup.GetErrorLogger(), logger = new DefaultErrorLogger();
         AppStartup.consoleMode = true;
         Console.SetIn(new StringReader(string.Empty));
         AppStartup.SetErrorLogger(logger);

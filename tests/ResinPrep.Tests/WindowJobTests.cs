@@ -39,7 +39,7 @@ public class WindowJobTests
         AppStartup.notifier = new ElementFactory();
         AppStartup.ownerThreadId = AppHost.UiThreadId = Environment.CurrentManagedThreadId;
         AppStartup.SetDeviceMonitor(new ItemPairCollector());
-        AppStartup.SetErrorLogger(new bct());
+        AppStartup.SetErrorLogger(new DefaultErrorLogger());
         AppStartup.SetNavigator(new KeyConverter());
         // The platform services the start hands on (Program.RunApplication -> AppStartup.acly): the File menu lists the programs to export to through them.
         AppStartup.SetCommandRouter(new CommandRouter());

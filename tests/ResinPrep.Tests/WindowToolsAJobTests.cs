@@ -76,7 +76,7 @@ public class WindowToolsAJobTests
     {
         RenderContext box = OpenedBox();
         ToolbarClickJobTests4.ClickToolbar<PlaneCutCommand2>();
-        Assert.IsType<bza>(AppHost.GetToolHost().PeekActiveTool());
+        Assert.IsType<PlaneCutPanel>(AppHost.GetToolHost().PeekActiveTool());
         var inputs = System.Windows.Forms.Application.OpenForms.Cast<System.Windows.Forms.Form>().SelectMany(PrinterJobTests.Controls).ToArray();
         // The Z button of the panel's direction buttons (X, Y, Z, Custom), a click on the box's side at z = 10, apply.
         inputs.OfType<EnumChoiceRadioGroup<FCore.pelleria.PlaneDirection>>().Single().Controls.OfType<System.Windows.Forms.RadioButton>().ElementAt(2).PerformClick();

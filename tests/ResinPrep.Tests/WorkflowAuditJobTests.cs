@@ -42,7 +42,7 @@ public class WorkflowAuditJobTests
         foreach (string name in services.Keys) AppHost.Register(name, (object)null);
         AppHost.Register("Document", (object)null);
         AppStartup.consoleMode = true;
-        AppStartup.SetErrorLogger(new bct());
+        AppStartup.SetErrorLogger(new DefaultErrorLogger());
         AppStartup.SetDeviceMonitor(null);
         AppStartup.SetThemeManager(null);
         foreach (var primitive in primitives) primitive.Key.SetValue(null, null);

@@ -1,0 +1,6 @@
+/// <summary>
+/// Message without data; it can travel on both buses (MessageBus and EventBus).
+/// </summary>
+public sealed class SelectMatchingNodeMessage : ObjectBase, IModelItem
+{
+}

@@ -1,9 +1,0 @@
-/// <summary>
-/// Result codes of the printer SDK calls. 0 is success; a code the enum does not define is
-/// reported as UnknownError.
-/// </summary>
-public enum bbc
-{
-    Success = 0,
-    UnknownError = -1,
-}

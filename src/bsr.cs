@@ -1,6 +1,0 @@
-/// <summary>
-/// Message without data; it can travel on both buses (MessageBus and EventBus).
-/// </summary>
-public sealed class bsr : ObjectBase, IModelItem
-{
-}
