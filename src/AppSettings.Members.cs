@@ -404,5 +404,4 @@ internal static partial class AppSettings
     private static IUvSelection uvSelection;
 
     public static IUvSelection GetUvSelection() => uvSelection;
-
 }

@@ -25,7 +25,6 @@ internal partial class CanvasBase
     /// <summary>A polygon with its outline drawn 1 wide.</summary>
     protected void FillPolygon(SKPoint[] points, SKColor color, bool outline, string outlineColor) => DrawPolygon(points, color, outline, outlineColor, 1f);
 
-
     protected void DrawDisc(SKPoint center, float diameter, SKColor color, bool outline) => DrawDot(center, diameter, color, outline);
 
     /// <summary>A filled rectangle without outline, colour first.</summary>

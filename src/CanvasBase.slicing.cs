@@ -6,7 +6,6 @@ using SkiaSharp;
 /// </summary>
 internal partial class CanvasBase
 {
-
     protected SKColor PrimaryColor() => HighlightColor();
 
     protected SKColor GetForeColor() => ForegroundColor();

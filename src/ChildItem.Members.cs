@@ -75,7 +75,6 @@ public partial class ChildItem
     /// <summary>Aligns the item by the three vectors; <see cref="EditableObject.ApplyTransform(Vector3, Vector3, Vector3)"/> comes here.</summary>
     public virtual void ApplyItemTransform(Vector3 first, Vector3 second, Vector3 third) => base.ApplyTransform(first, second, third);
     public override void ApplyTransform(Vector3 first, Vector3 second, Vector3 third) => ApplyItemTransform(first, second, third);
-
 }
 
 public partial class ChildItem

@@ -7,7 +7,6 @@ using System.Collections.Generic;
 /// </summary>
 public sealed partial class Connection
 {
-
     public Mesh GetMesh() => GetShape();
 
     /// <summary>Active links are the linked ones.</summary>

@@ -7,6 +7,5 @@ using System.Collections.Generic;
 /// </summary>
 internal sealed partial class CurveGroup
 {
-
 	public static List<CurveGroup> SplitIntoParts(CurveGroup curves, Func<bool> cancelCallback) => SplitIntoGroups(curves, cancelCallback);
 }

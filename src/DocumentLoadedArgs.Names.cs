@@ -3,7 +3,6 @@
 /// </summary>
 internal sealed partial class DocumentLoadedArgs
 {
-
     public RenderContext InteractionObject => Model;
 
     /// <summary>The hit point (PrimarySettings).</summary>

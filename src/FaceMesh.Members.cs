@@ -35,5 +35,4 @@ public partial class FaceMesh
         BuildAdjacency();
         LinkTriangles();
     }
-
 }

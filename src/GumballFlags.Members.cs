@@ -4,7 +4,6 @@
 /// </summary>
 public partial struct GumballFlags
 {
-
     public bool IsReversed { get => Reversed; set => Reversed = value; }
 
     public bool IsHidden { get => Hidden; set => Hidden = value; }

@@ -5,7 +5,6 @@
 /// </summary>
 public abstract partial class HandlerBase
 {
-
     /// <summary>Marks whether the step may run on several layers in parallel.</summary>
     public void EnableToolStatisticsPanel(bool value) => SetEnabled(value);
 }

@@ -1,7 +1,6 @@
 /// <summary>Names callers use for members that exist under other names.</summary>
 internal sealed partial class ItemModel
 {
-
 	/// <summary>The point's position (the start vector).</summary>
 	public Vector3 PointPosition
 	{

@@ -3,7 +3,6 @@ using System;
 /// <summary>MatrixFactory under the names its callers use, each forwarding to the builder that does the same.</summary>
 internal sealed partial class MatrixFactory
 {
-
     public static Matrix4 RotationFromTo(Vector3 source, Vector3 target, Vector3 center) => AlignVectorsRotation(source, target, center);
 
     public static Matrix4 CreateRotation(float x, float y, float z, Vector3 center) => RotateAroundAxis(x, y, z, center);

@@ -248,7 +248,6 @@ public partial class Mesh
 
     #region drawing
 
-
     /// <summary>Sets how opaque the mesh is drawn (0 transparent .. 1 opaque) through its colour's alpha.</summary>
     public void SetOpacity(float opacity)
     {
@@ -271,7 +270,6 @@ public partial class Mesh
         pendingTransform = Matrix4.None2;
         pendingInverseTransform = Matrix4.None2;
     }
-
 
     /// <summary>Stored bounds taken from a min/max box.</summary>
     public void SetBoundsFromBox(BoundingBox2 box) => SetBounds(new BoundingBox(box.GetMin(), box.GetMax()));

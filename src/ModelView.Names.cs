@@ -5,7 +5,6 @@
 /// </summary>
 internal sealed partial class ModelView
 {
-
     /// <summary>Pick id under the mouse.</summary>
     public uint HoveredId => hoveredId;
 

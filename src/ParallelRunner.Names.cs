@@ -6,7 +6,6 @@ using System.Threading.Tasks;
 /// </summary>
 internal static partial class ParallelRunner
 {
-
     public static long For(bool multiThreaded, int from, int to, Action<int, ParallelLoopState> body)
     {
         return TimedParallelFor(multiThreaded, from, to, body);

@@ -6,7 +6,6 @@ using FCore.objects;
 /// <summary>Profiler members under the names their callers use.</summary>
 internal static partial class Profiler
 {
-
     public static void RunOnUi(Action action) => RunOnUiThread(action);
 
     /// <summary>The shared preview renderer.</summary>

@@ -5,7 +5,6 @@
 /// </summary>
 internal static partial class Profiler
 {
-
     public static void BeginOperation() => Begin();
 
     public static void EndOperation() => End();

@@ -1,7 +1,6 @@
 /// <summary>Names callers use for members that exist under other names.</summary>
 internal sealed partial class ReportBuilder
 {
-
 	/// <summary>Adds a value source whose variables the template and expressions can use.</summary>
 	public void SetItem(IExtraVariableProvider provider) => AddProvider(provider);
 

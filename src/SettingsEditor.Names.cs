@@ -3,7 +3,6 @@
 /// </summary>
 internal sealed partial class SettingsEditor
 {
-
     /// <summary>The chosen settings of the editor ShowEditor last opened (ApplySettings).</summary>
     public FCore.pelleria.FSubSettings abbx() => ApplySettings();
 }

@@ -7,6 +7,5 @@ using System.Collections.Generic;
 /// </summary>
 public sealed partial class SupportObjectSet
 {
-
    public List<Node> GetNodes() => GetObjects();
 }

@@ -4,7 +4,6 @@ using SkiaSharp;
 /// <summary>TypeHelper's icon lookup under the names its callers use (all draw the icon type).</summary>
 internal sealed partial class TypeHelper
 {
-
     public static SKBitmap LoadIcon(Type type, int? size) => GetIcon(type, size);
 
     public static SKBitmap GetBitmap(Type type, int? size) => GetIcon(type, size);

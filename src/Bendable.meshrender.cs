@@ -1,4 +1,0 @@
-/// <summary>The obfuscated names callers use on a support tree.</summary>
-internal partial class Bendable
-{
-}

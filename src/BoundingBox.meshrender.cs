@@ -1,4 +1,0 @@
-/// <summary>The name the platform panel uses for the box's footprint.</summary>
-public sealed partial class BoundingBox
-{
-}

@@ -1,5 +1,0 @@
-using SkiaSharp;
-
-public abstract partial class CommandBase
-{
-}

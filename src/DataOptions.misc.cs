@@ -1,4 +1,0 @@
-/// <summary>Names the job tree node (ZalvaRa/_____ALL.cs) uses on a print job.</summary>
-public abstract partial class DataOptions
-{
-}

@@ -1,6 +1,0 @@
-namespace FCore.objects
-{
-    public partial class RenderContext
-    {
-    }
-}

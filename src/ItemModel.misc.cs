@@ -1,3 +1,0 @@
-internal sealed partial class ItemModel
-{
-}
