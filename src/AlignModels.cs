@@ -95,7 +95,7 @@ sealed internal class AlignFacesCommand : CommandBase
     }
     /// <summary>
     /// Returns the snap offset of whichever of the four bottom corners needs the smallest move,
-    /// compared by arue(). It returns the offset, not the corner itself. Ties keep the earlier
+    /// compared by Length(). It returns the offset, not the corner itself. Ties keep the earlier
     /// corner in the order lower, right, back, left.
     /// </summary>
     public static Vector3 FindNearestVertex(BoundingBox a)
@@ -152,7 +152,7 @@ sealed internal class AlignFacesCommand : CommandBase
     }
     /// <summary>
     /// Only X and Y are snapped and Z is passed through unchanged. When point is given it replaces
-    /// ViewRefresher.jqr as the number of pixels per grid step.
+    /// ViewRefresher.PixelGridStep as the number of pixels per grid step.
     /// </summary>
     public static Vector3 SnapToGrid(Vector3 a, int? point)
     {

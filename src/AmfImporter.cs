@@ -114,7 +114,7 @@ internal sealed class AmfImporter : ImportOperation
         else
         {
             // This branch adds nothing to MeshTriangles, because each mesh receives its vertices
-            // through yln.
+            // through BuildFromTriangleSoup.
             HasMeshData = false;
             foreach (var o in root.Objects)
             {

@@ -32,7 +32,7 @@ internal static partial class AppHost
         { "leftViewCommand", "ViewLeftCommand" },
         { "frontViewCommand", "FrontViewCommand" },
         // The camera commands a camera command frees before it locks itself (SupportOptionsBase.ResetOptions),
-        // in CommandRegistry's order (adls..adly): top first (lou, which the slice start also frees: aeeo = ResetOptions).
+        // in CommandRegistry's order (TopView..PerspectiveView): top first (lou, which the slice start also frees: ResetOptions = ResetOptions).
         { "lou", "SwitchToTopView" },
         { "lov", "SwitchToBottomViewCommand" },
         { "low", "ViewLeftCommand" },
@@ -41,7 +41,7 @@ internal static partial class AppHost
         { "loz", "IsometricViewCommand" },
         { "lpa", "PerspectiveViewCommand" },
         // After the cameras the view commands follow in CommandRegistry's order, with the zoom settings (lpj) after the eight
-        // draw modes: lpo (14 on) is the critical surface preview as admm is, lpu the pixel grid. The eighth, the support
+        // draw modes: lpo (14 on) is the critical surface preview as CriticalSurfaceView is, lpu the pixel grid. The eighth, the support
         // intersection mode, is the one the support connector runs first.
         { "lpi", "IntersectionViewCommand" },
         // The zoom settings: the perspective zoom command whose dialog (ZoomSettingsView) fits the camera (FitPerspectiveCamera).
@@ -56,9 +56,9 @@ internal static partial class AppHost
         // The save the exit runs when the user wants the work saved first (ExitTool.TryPrepareExit).
         { "lno", "SaveCommand" },
         // The save the new document runs when the user wants the work saved first (NewDocumentCommand: Initialize is SetSaveFlags,
-        // whose primary flag loads the default job once the save has ended, ConfigLoader.abjj).
+        // whose primary flag loads the default job once the save has ended, ConfigLoader.CompleteExport).
         { "Scene", "SaveCommand" },
-        // The selection of the parts an import added (ImportOperation: nee = ClearSupports, the twin of the registry's adli.ytw).
+        // The selection of the parts an import added (ImportOperation: nee = ClearSupports, the twin of the registry's PartSelection.ClearSelectionMasks).
         { "lok", "ClearSupportsCommand" },
         // The support dimensions command (its panel ChartRenderer2 edits the selected supports), which a left click on a support runs
         // when no tool is open (PickCommand), as the registry's edit support command shows its box on a support selected with no tool.

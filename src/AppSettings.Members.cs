@@ -277,7 +277,7 @@ internal static partial class AppSettings
 
     // ---- Viewport (the 3D view the host registers) ----
 
-    /// <summary>The gumball under the name the view's picks commit the selection by (SelectionController: RenderView.Invalidate, as PickCommand's adpx).</summary>
+    /// <summary>The gumball under the name the view's picks commit the selection by (SelectionController: RenderView.Invalidate, as PickCommand's CommitSelection).</summary>
     public static GumballTool RenderView => ViewOptions;
     /// <summary>The gumball too where the tool host recalculates before its view's redraw (ToolHostController: ViewState.Invalidate, then workspace.Redraw),
     /// so a selection made elsewhere (the object tree's click, a shortcut) moves its pivot.</summary>
@@ -329,14 +329,14 @@ internal static partial class AppSettings
 
     // ---- Support placement run ----
 
-    /// <summary>Set while the support placer runs: its moves collect as pending transforms (vfz).</summary>
+    /// <summary>Set while the support placer runs: its moves collect as pending transforms (InTransformBatch).</summary>
     public static bool IsBusy
     {
         get => IsSliceEnabled;
         set => IsSliceEnabled = value;
     }
 
-    /// <summary>The placer's moves become one undo step (vlv).</summary>
+    /// <summary>The placer's moves become one undo step (RunWorkflowUpdate).</summary>
     public static void SetGroundProduced(bool a) => RunWorkflowUpdate(a);
 
     // ---- Exposure calibration (a pending request adds a calibration filter to the next export) ----

@@ -198,7 +198,7 @@ internal sealed class NestingPlanner {
         System.Collections.Generic.List<LongPoint[]> free = Geometry.Subtract(containerPair.fitPolygons, merged);
         StopTimer(PerfStage.MultipleSubtraction);
         position = PickBestPoint(free, container);
-        // An anoe still at either extreme means PickBestPoint kept the start sentinel, which
+        // An RefX still at either extreme means PickBestPoint kept the start sentinel, which
         // happens when no free point was found, for example when free is empty.
         if (position.RefX == long.MaxValue || position.RefX == long.MinValue) {
             return false;
@@ -249,7 +249,7 @@ internal sealed class NestingPlanner {
         if (strategy != PackStrategy.Logical) {
             foreach (LongPoint[] path in paths) {
                 foreach (LongPoint point in path) {
-                    // The lowest anoe wins, and ties go to the lowest anof.
+                    // The lowest RefX wins, and ties go to the lowest RefY.
                     if (strategy == PackStrategy.BottomLeft) {
                         if (point.RefX < best.RefX) {
                             best = point;
@@ -257,21 +257,21 @@ internal sealed class NestingPlanner {
                             best = point;
                         }
                     } else if (strategy == PackStrategy.TopLeft) {
-                        // The highest anoe wins, and ties go to the highest anof.
+                        // The highest RefX wins, and ties go to the highest RefY.
                         if (point.RefX > best.RefX) {
                             best = point;
                         } else if (point.RefX == best.RefX && point.RefY > best.RefY) {
                             best = point;
                         }
                     } else if (strategy == PackStrategy.TopRight) {
-                        // The highest anof wins, and ties go to the lowest anoe.
+                        // The highest RefY wins, and ties go to the lowest RefX.
                         if (point.RefY > best.RefY) {
                             best = point;
                         } else if (point.RefY == best.RefY && point.RefX < best.RefX) {
                             best = point;
                         }
                     } else if (strategy == PackStrategy.BottomRight) {
-                        // The lowest anof wins, and ties go to the highest anoe.
+                        // The lowest RefY wins, and ties go to the highest RefX.
                         if (point.RefY < best.RefY) {
                             best = point;
                         } else if (point.RefY == best.RefY && point.RefX > best.RefX) {
@@ -283,7 +283,7 @@ internal sealed class NestingPlanner {
             return best;
         } else {
             // This branch applies only while no part is placed on any container. The centre is
-            // returned only when a path whose zkt check held reports the centre as Inside and no
+            // returned only when a path whose IsCounterClockwise check held reports the centre as Inside and no
             // other path reports it as Inside.
             if (PlacedParts.Count == 0) {
                 LongPoint center = container.GetCenter();

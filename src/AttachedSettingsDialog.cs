@@ -3,7 +3,7 @@ using FCore.pelleria;
 
 /// <summary>
 /// Editor for one attached-object settings block of a support profile (support profile panel);
-/// hca shows it modally and writes the edited values into the settings on OK.
+/// ShowEditor shows it modally and writes the edited values into the settings on OK.
 /// </summary>
 internal sealed class AttachedSettingsDialog
 {

@@ -232,7 +232,7 @@ static class AutoSave
         // cleared.
         if (ExportTask.GetObjects(false).Count > 0)
         {
-            // Im Hintergrund speichern lassen, pfad ist schon gesetzt
+            // Im Hintergrund speichern lassen, pfad RevertAll schon gesetzt
             mwaw.Start2(true);
         }
     }

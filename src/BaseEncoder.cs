@@ -34,7 +34,7 @@ public abstract class BaseEncoder
     public abstract void ReturnToPool(ItemPool pool, int key);
 
     /// <summary>
-    /// The row-by-row writers (ByteWriterBase.ageb) the encoder applies to each finished row, and
+    /// The row-by-row writers (ByteWriterBase.WorksRowByRow) the encoder applies to each finished row, and
     /// the 0-based layer they are applied for.
     /// </summary>
     public virtual void SetRowFilters(System.Collections.Generic.List<ByteWriterBase> filters, int layerIndex)

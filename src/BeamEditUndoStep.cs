@@ -3,7 +3,7 @@ using System.Collections.Generic;
 /// <summary>
 /// Undo step of a beam edit on a support structure (Bendable): the nodes and connections the edit
 /// adds and the connections it replaces. Start applies the edit, Stop takes it back, Pause applies
-/// it again. ajmk() holds the new nodes, ajmg() the new connections, ajmi() the replaced ones.
+/// it again. GetAddedNodes() holds the new nodes, GetAddedConnections() the new connections, GetRemovedConnections() the replaced ones.
 /// </summary>
 internal sealed class BeamEditUndoStep : BindingBase, IControlHandle
 {

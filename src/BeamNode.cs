@@ -35,7 +35,7 @@ public sealed partial class BeamNode : IModelProvider
 
         // Every kind but cube, box and on-top-or-bottom (vertical cylinder, sphere, cylinder and the
         // support roles: tip, joint, base, contact, foot...) shares one branch: a sphere anchor gets a
-        // bbh mesh, any other anchor gets a HollowCylinderShape built from both sizes and the length.
+        // SupportSphereMesh mesh, any other anchor gets a HollowCylinderShape built from both sizes and the length.
         if (segmentKind != SegmentKind.CUBE && segmentKind != SegmentKind.BOX && segmentKind != SegmentKind.ON_TOP_OR_BOTTOM)
         {
             if (anchorKind == AnchorKind.SPHERE) SetMesh(new SupportSphereMesh(nodeSize, origin, AppSettings.GetAppSettings().NodeColor, true, true));
@@ -51,8 +51,8 @@ public sealed partial class BeamNode : IModelProvider
             // secondSize go to the mesh instead.
             SetSize(length);
             var height = origin.dje_zTFK5YCCZ_ejd - context.GetBaseHeight();
-            // The box spans from context.apyt() up to twice the origin's height above it; for
-            // example origin height 12 over apyt 2 gives a height of 10 and a top at 22.
+            // The box spans from context.GetBaseHeight() up to twice the origin's height above it; for
+            // example origin height 12 over GetBaseHeight 2 gives a height of 10 and a top at 22.
             float zOffset = height * 2;
             SetMesh(new CylinderMesh(AppSettings.GetAppSettings().NodeColor,
                 new Vector3(origin.dje_zTB2J43P4_ejd, origin.dje_z2TBKPFUF_ejd, context.GetBaseHeight()),
@@ -238,7 +238,7 @@ public sealed partial class BeamNode : IModelProvider
         // A zero offset returns before the modified flag is set.
         if (offset.Length() == 0) return;
         GetMesh().Translate(offset.dje_zTB2J43P4_ejd, offset.dje_z2TBKPFUF_ejd, offset.dje_zTFK5YCCZ_ejd);
-        // With onlyUnselected, connections whose aiik() mesh is selected are skipped; otherwise
+        // With onlyUnselected, connections whose GetShape() mesh is selected are skipped; otherwise
         // only the connection identified by sourceId is skipped.
         if (onlyUnselected)
         {
@@ -262,7 +262,7 @@ public sealed partial class BeamNode : IModelProvider
 
     public void Scale(float factor, bool scaleMesh, bool updateConnections)
     {
-        // Only a bbh mesh changes the stored size; other meshes keep their size but still update
+        // Only a SupportSphereMesh mesh changes the stored size; other meshes keep their size but still update
         // their connections.
         if (factor == 1) return;
         if (GetMesh() is SupportSphereMesh sphere)
@@ -305,7 +305,7 @@ public sealed partial class BeamNode : IModelProvider
     public void DrawPickPoint()
     {
         var offset = Vector3.Zero2;
-        // Top/bottom and cube nodes lift their marker by a tenth of AppSettings.vhh, the same as
+        // Top/bottom and cube nodes lift their marker by a tenth of AppSettings.EyeOffsetAbs, the same as
         // in Draw, so picking and drawing line up.
         if (GetKind() == SegmentKind.ON_TOP_OR_BOTTOM || GetKind() == SegmentKind.CUBE) offset += AppSettings.EyeOffsetAbs * 0.1f;
         PointRenderer.RenderStaticIndices(GetPosition() + offset, GetMesh().GetBaseIndexValue());

@@ -129,7 +129,7 @@ internal partial class Bendable : ChildItem, IModelProvider
     /// <summary>
     /// The base clone copies the child meshes. The node and segment copies still point at the
     /// source object's meshes and nodes, so the passes below re-link them. Meshes are matched by
-    /// GetSourceId, segment endpoints by pwg(), and each node's segment list is then rebuilt. Any
+    /// GetSourceId, segment endpoints by GetGroupId(), and each node's segment list is then rebuilt. Any
     /// reference with no match becomes null through FirstOrDefault.
     /// </summary>
     protected override EditableObject CloneCore()
@@ -150,7 +150,7 @@ internal partial class Bendable : ChildItem, IModelProvider
             List<BeamNode> points = new List<BeamNode>();
             foreach (BeamNode point in line.GetPoints())
             {
-                // If two source nodes share a pwg() value, every endpoint maps to the first copy.
+                // If two source nodes share a GetGroupId() value, every endpoint maps to the first copy.
                 BeamNode copiedPoint = copy.Nodes().Where(a => a.GetGroupId() == point.GetGroupId()).FirstOrDefault();
                 points.Add(copiedPoint);
             }
@@ -180,7 +180,7 @@ internal partial class Bendable : ChildItem, IModelProvider
         if (GetSelectionMask() == 0)
         {
             // With showAll set, a purely horizontal move shifts only Tip and Sphere nodes through
-            // pxb and then returns. The meshes and the other nodes stay where they are.
+            // Move and then returns. The meshes and the other nodes stay where they are.
             if (deltaZ == 0 && (deltaX != 0 || deltaY != 0))
             {
                 if (GetShowAll())
@@ -219,7 +219,7 @@ internal partial class Bendable : ChildItem, IModelProvider
             }
             foreach (var point in points)
             {
-                // This is read before pxb is called, so the column match below compares against
+                // This is read before Move is called, so the column match below compares against
                 // the value from before the move.
                 Vector3 oldPosition = point.GetPosition();
                 if (point.GetKind() == SegmentKind.Node)
@@ -329,8 +329,8 @@ internal partial class Bendable : ChildItem, IModelProvider
             }
             foreach (BeamNode point in Nodes())
             {
-                // pwk() + (R·pwk() − pwk()) equals R·pwk(). It is written as an offset to match
-                // the pxb calls below.
+                // GetPosition() + (R·GetPosition() − GetPosition()) equals R·GetPosition(). It is written as an offset to match
+                // the Move calls below.
                 point.SetPosition(point.GetPosition() + (Vector3.Rotate(point.GetPosition(), modelVector) - point.GetPosition()));
             }
         }
@@ -675,7 +675,7 @@ internal partial class Bendable : ChildItem, IModelProvider
     }
     /// <summary>
     /// A null type means any kind. Returns null when there are no candidates, and the first node
-    /// wins a tie on arue().
+    /// wins a tie on Length().
     /// </summary>
     public BeamNode FindNearestNode(Vector3 point, SegmentKind? type)
     {
@@ -700,7 +700,7 @@ internal partial class Bendable : ChildItem, IModelProvider
     }
     /// <summary>
     /// Picks nodes within 0.01 on both dje_ components that have a smaller Height. They are ordered
-    /// by descending Height, so the nearest comes first. The node itself is excluded by pwe().
+    /// by descending Height, so the nearest comes first. The node itself is excluded by GetId().
     /// </summary>
     public List<BeamNode> FindNodesAbove(BeamNode node)
     {
@@ -831,7 +831,7 @@ internal partial class Bendable : ChildItem, IModelProvider
         }
     }
     /// <summary>
-    /// Does not add endpoint nodes to Nodes(). Endpoints whose pwu() is null are skipped.
+    /// Does not add endpoint nodes to Nodes(). Endpoints whose GetConnections() is null are skipped.
     /// </summary>
     public void AddSegmentLinks(Connection line)
     {
@@ -882,7 +882,7 @@ internal partial class Bendable : ChildItem, IModelProvider
     }
     /// <summary>
     /// Also removes both endpoint nodes and their meshes, even if other segments still use them.
-    /// The endpoints' pwu() lists are not touched. Use RemoveSegmentLinks to keep the nodes.
+    /// The endpoints' GetConnections() lists are not touched. Use RemoveSegmentLinks to keep the nodes.
     /// </summary>
     public void RemoveSegment(Connection line)
     {
@@ -1056,8 +1056,8 @@ internal partial class Bendable : ChildItem, IModelProvider
     }
 
     /// <summary>
-    /// Returns false when both ends are on the same mesh. Changes are collected in cll and pushed
-    /// through UndoStack.isr; nothing is added to Nodes() or Segments() here.
+    /// Returns false when both ends are on the same mesh. Changes are collected in BeamEditUndoStep and pushed
+    /// through UndoStack.AddStep; nothing is added to Nodes() or Segments() here.
     /// </summary>
     public bool AddSegmentBetween(Vector3 startpoint, Vector3 endpoint, Mesh startelement, Mesh endelement)
     {
@@ -1085,7 +1085,7 @@ internal partial class Bendable : ChildItem, IModelProvider
     /// <summary>
     /// There are three cases. A point on the model's first child gets a new Tip node. A mesh owned
     /// by exactly one node reuses that node. Any other mesh is taken as a segment mesh, which is
-    /// split into a new Joint plus two Branch segments, with the old segment queued in ajmi.
+    /// split into a new Joint plus two Branch segments, with the old segment queued in GetRemovedConnections.
     /// </summary>
     protected BeamNode CreateNodeAt(BeamEditUndoStep sgu, Vector3 point, Mesh element)
     {
@@ -1142,7 +1142,7 @@ internal partial class Bendable : ChildItem, IModelProvider
             endDiameter = support.GetSideLengthY() * 2;
         }
         Vector3 lineintersection = GeometryIntersection.SegmentTangentPoint(point, startPoint, endPoint);
-        // Two endpoints with the same pwk() make this a division by zero.
+        // Two endpoints with the same GetPosition() make this a division by zero.
         float deltaToStart = (startPoint - lineintersection).Length() / (startPoint - endPoint).Length();
         float diameter = endDiameter * deltaToStart + startDiameter * (1 - deltaToStart);
         return new Tuple<Vector3, float>(lineintersection, diameter);

@@ -41,7 +41,7 @@ internal sealed class BinaryDataBlock:RasterLayer {
 
   public override void Deserialize(System.IO.Stream stream,ElementContext context) {
     var file = (LayerImageFile)context;
-    // Image bytes go at the current stream position. The header goes in table slot aiop + asdw *
+    // Image bytes go at the current stream position. The header goes in table slot LayerTableOffset + SliceIndex *
     // 36. Afterwards the stream is left at the end of the image data.
     DataOffset = (int)stream.Position;
     stream.Position = file.LayerTableOffset + SliceIndex * 36;

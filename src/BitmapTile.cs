@@ -69,7 +69,7 @@ internal sealed class BitmapTile : ImageHolder, IPickable, IStepper
         Index = index;
         Color = color;
         Mirrored = mirrored;
-        // Reuses the size from construction, so data must hold adip() by adir() pixels in BGRA.
+        // Reuses the size from construction, so data must hold GetTextureWidth() by GetTextureHeight() pixels in BGRA.
         LoadRaw(data, GetTextureWidth(), GetTextureHeight(), BufferFlags.Bgra);
     }
 
@@ -175,7 +175,7 @@ internal sealed class BitmapTile : ImageHolder, IPickable, IStepper
     }
 
     /// <summary>
-    /// Counts zero bytes into attb and non-zero bytes into atsz, and lists the distinct byte values
+    /// Counts zero bytes into DarkPixelCount and non-zero bytes into LitPixelCount, and lists the distinct byte values
     /// in ascending order.
     /// </summary>
     public JobDescriptor BuildStats(byte[] data, float width, float height)

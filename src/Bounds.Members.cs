@@ -3,8 +3,8 @@ using System.Collections.Generic;
 
 /// <summary>
 /// Caller names of the mesh-edge struct Bounds (SB_ZERO_DECISION_SLICE_SBL_V1.aircondition.cs),
-/// in the order they are declared there (FirstIndex = ghh ... FourthValue = gho,
-/// ResolveValues = ghp ... ComputeDeltaNegated = ghs).
+/// in the order they are declared there (FirstIndex = StartVertex ... FourthValue = gho,
+/// ResolveValues = ghp ... ComputeDeltaNegated = ComputeDeltaNegated).
 /// </summary>
 public partial struct Bounds
 {

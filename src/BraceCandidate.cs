@@ -1,6 +1,6 @@
 /// <summary>
-/// A neighbour pillar a lattice split pillar could be braced to: ajta is the neighbour, ajsz the
-/// number of zig-zag brace steps that fit both pillars (the score), ajtb the horizontal distance
+/// A neighbour pillar a lattice split pillar could be braced to: Pillar is the neighbour, Score the
+/// number of zig-zag brace steps that fit both pillars (the score), Distance the horizontal distance
 /// between them (each brace step drops by it, giving 45 degrees).
 /// </summary>
 internal sealed class BraceCandidate

@@ -9,7 +9,7 @@ public sealed partial class BraceLink
     private bool active;
     
     /// <summary>
-    /// Registers each connection point with its item's zwf list, so both items must be non-null or
+    /// Registers each connection point with its item's PathPoints list, so both items must be non-null or
     /// construction throws.
     /// </summary>
     public BraceLink(IIdentifiedItem fromNode, IIdentifiedItem toNode, Vector3 infiberset, Vector3 outfiberset)

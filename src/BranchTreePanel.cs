@@ -139,7 +139,7 @@ internal sealed class BranchTreePanel : SettingsPanelBase
 	}
 
 	/// <summary>
-	/// ampa stays true for the whole rebuild. Old test warnings are cleared first so BuildMesh can
+	/// IsFillingControls stays true for the whole rebuild. Old test warnings are cleared first so BuildMesh can
 	/// raise a fresh one.
 	/// </summary>
 	protected override void RefreshPanel()

@@ -17,7 +17,7 @@ internal sealed class BufferSizeCalculator : BuildLayer
     {
         var list = GetItems();
 
-        // Counts 16 bytes per ahpz entry, so 1,000 entries estimate 16,000.
+        // Counts 16 bytes per PointList entry, so 1,000 entries estimate 16,000.
         return list.Sum(x => x.PointList.Count) * 8 * 2;
     }
 }

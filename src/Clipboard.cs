@@ -6,8 +6,8 @@ using SkiaSharp;
 /// The platform services AppStartup routes to (its command router, set from the platform object
 /// the start chain is given): the system clipboard, the programs and files registered for a file
 /// type with their icons, and the platform's notes on slice formats. The obfuscated names are the
-/// ones the panels call: __n083e4c6a710b2de6e339f7d6 copies text, __n3fb3d19cf4bca011553c2ec6 and
-/// __n25dded10b3679c895f63242d are the list and icon calls under other names,
+/// ones the panels call: CopyToClipboard copies text, __n3fb3d19cf4bca011553c2ec6 and
+/// GetProgramIcon are the list and icon calls under other names,
 /// __n851edcceb99187cf03b7be61 is the slice-format note under another name.
 /// </summary>
 internal interface Clipboard

@@ -101,7 +101,7 @@ internal sealed partial class ColorPalette
     public static List<string> ExcludedKeys => ThemeConfig.RecentFiles;
     /// <summary>
     /// File-type entries (name, extension) a white label adds for exports. ThemeConfig.DefaultLabels
-    /// holds the default pairs (as ExportFileName); Templates and uth read both.
+    /// holds the default pairs (as ExportFileName); Templates and FileTypeTemplates read both.
     /// </summary>
     public static List<TemplateEntry> configContext = new List<TemplateEntry>();
     /// <summary>The default file-type entries followed by those the white label added (a copy).</summary>
@@ -206,7 +206,7 @@ internal sealed partial class ColorPalette
     public static SKColor GetGroundColor() => ThemeConfig.GetHeaderFillColor();
     public static SKColor GetIconColor() => ThemeConfig.GetHeaderFillColor();
     public static SKColor GetShadowColor() => ThemeConfig.GetHeaderFillColor();
-    /// <summary>Label text colour on the focus colour (as vcc).</summary>
+    /// <summary>Label text colour on the focus colour (as GetContrastTextColor).</summary>
     public static SKColor GetShadowColor(float a) => GetContrastTextColor(a);
     public static SKColor GetShadeColor(float a) => GetContrastTextColor(a);
     public static SKColor SecondaryColor() => ThemeConfig.GetTableBorderColor();
@@ -220,7 +220,7 @@ internal sealed partial class ColorPalette
     public static SKColor OutlineColor() => ThemeConfig.GetAccentColor();
     public static SKColor GetAccent() => ThemeConfig.GetAccentColor();
     public static SKColor MutedColor() => ThemeConfig.GetAccentColor();
-    /// <summary>Same as vcc (the contrast text colour).</summary>
+    /// <summary>Same as GetContrastTextColor (the contrast text colour).</summary>
     public static SKColor WithOpacity(float a) => GetContrastTextColor(a);
     /// <summary>The accent colour as #RRGGBB, for HTML text.</summary>
     public static string GetAccentColorHex()

@@ -6,7 +6,7 @@ public abstract partial class CommandBase
 
 public abstract partial class CommandBase
 {
-    /// <summary>The shown-on-toolbar flag (the field after the priority, pge), as a debug command sets it.</summary>
+    /// <summary>The shown-on-toolbar flag (the field after the priority, ToolbarOrder), as a debug command sets it.</summary>
     protected bool ShowOnToolbar
     {
         get => _isExpanded;

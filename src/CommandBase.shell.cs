@@ -70,7 +70,7 @@ public abstract partial class CommandBase
 
     public void SetToolTipDescription(string text) => SetTooltip(text);
 
-    /// <summary>Toolbar order value (the same store as pge and ElementBase2.Priority).</summary>
+    /// <summary>Toolbar order value (the same store as ToolbarOrder and ElementBase2.Priority).</summary>
     protected int CommandId
     {
         get => DefaultSize;
@@ -131,15 +131,15 @@ public abstract partial class CommandBase
     public string GetDisplayName() => GetLabel() ?? Code();
 
     /// <summary>RemoveFacesCommand's names for the two states the other mode commands set after opening their mode
-    /// (__n3cd63ec957c7d2b9ffecc001, __n79c4d23fc99238796477da36).</summary>
+    /// (SetIsEnabled, SetIsVisible).</summary>
     protected void SetModelChanging(bool value) => SetIsEnabled(value);
 
-    /// <summary>The state the mode commands set after opening their mode (__n3cd63ec957c7d2b9ffecc001), under OrientToFaceTool2's name.</summary>
+    /// <summary>The state the mode commands set after opening their mode (SetIsEnabled), under OrientToFaceTool2's name.</summary>
     protected void ActivateDuringDraw(bool value) => SetIsEnabled(value);
 
     protected void SetBusy(bool value) => SetIsVisible(value);
 
-    /// <summary>MeshSmoothCommand's name for the first of those states (__n3cd63ec957c7d2b9ffecc001).</summary>
+    /// <summary>MeshSmoothCommand's name for the first of those states (SetIsEnabled).</summary>
     protected void CanModify(bool value) => SetIsEnabled(value);
 
     /// <summary>PlaneCutCommand2's name for the same state.</summary>

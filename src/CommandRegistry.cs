@@ -284,7 +284,7 @@ internal static partial class CommandRegistry
         AppHost.Register(FileCommand10, "Renderer", "ImageUtils");
         FileCommand11 = new ExitCommand();
         ConfigurationPanelCommand = new ConfigurationPanelCommand();
-        // The configuration panel the scene layer's print setup, machine pages and update notice open at a tab (ShowConfigurationPanel, ndp).
+        // The configuration panel the scene layer's print setup, machine pages and update notice open at a tab (ShowConfigurationPanel, ShowConfigurationPanel).
         AppHost.Register(ConfigurationPanelCommand, "lns", "PanelCommand");
         FileCommand12 = new ExportConfigurationCommand();
         FileCommand13 = new ImportConfigurationCommand();
@@ -369,7 +369,7 @@ internal static partial class CommandRegistry
         ViewCommand29 = new LiveIntersectionCommand();
         PixelGridCommand = new PixelGridCommand();
         // The pixel grid the scene layer's pixel alignment shows while it runs (AppHost.lpu), and the
-        // critical surface preview state its part drawing reads as shading (AppHost.lpo.qmf).
+        // critical surface preview state its part drawing reads as shading (AppHost.lpo.GetState).
         AppHost.SetElementSlot("lpu", PixelGridCommand);
         AppHost.Register(ViewCommand27, "lpo");
         ViewCommand30 = new ShallowSliceCommand();
@@ -587,7 +587,7 @@ internal static partial class CommandRegistry
             AppHost.AddElement(element);
         // The scene layer reaches its deselect-all command (the one of its Edit group) as the service "log" (SceneState.SetTool, PickCommand, its own OnChanged).
         AppHost.Register(AppHost.FindCommand(nameof(DeselectAllCommand)), "log");
-        // The focus the object tree's focus icon runs on its part (AppHost.loj.yoo = ToggleFocus; the icon's menu text is the command's tag).
+        // The focus the object tree's focus icon runs on its part (AppHost.loj.ToggleFocus = ToggleFocus; the icon's menu text is the command's tag).
         AppHost.Register(AppHost.FindCommand(nameof(FocusCommand)), "loj");
         // AuxiliaryCommand is created but put in no group, so FindCommandById never returns it.
         AuxiliaryCommand = new AuxiliaryCommand();
@@ -699,7 +699,7 @@ internal static partial class CommandRegistry
         // anything.
         bool fullAccess = Debugger.IsAttached || AppHost.GetLicense().HasFullLicense() || AppHost.GetLicense().HasFeature(LicenseType.Industrial) || AppHost.GetLicense().HasFeature(LicenseType.ServerLicense);
         // For every label other than Bratelor, and without a debugger, the power lattice and
-        // FileCommand4 are removed whatever the licence.
+        // ImportCommand are removed whatever the licence.
         if (ThemeConfig.GetWhiteLabel() == FCore.WhiteLabel.Bratelor || Debugger.IsAttached)
         {
             if (!fullAccess)
@@ -775,7 +775,7 @@ internal static partial class CommandRegistry
             {
                 HelpCommand4.IsExpanded(false);
             }
-            // This runs for every label and overrides any earlier setting, so HelpCommand1 shows
+            // This runs for every label and overrides any earlier setting, so OpenLinkCommand shows
             // only for Renvatix3D even if it is not in ExcludedItems.
             HelpCommand1.IsExpanded(ThemeConfig.GetWhiteLabel().Equals(FCore.WhiteLabel.Renvatix3D));
         }

@@ -64,14 +64,14 @@ public class CommandRouter
         return result;
     }
 
-    // The names the image and program picker (FileDialog, AppHost.ajqm) lists the folder and reads each file's bitmap by.
+    // The names the image and program picker (FileDialog, AppHost.GetPlatformServices) lists the folder and reads each file's bitmap by.
     public System.Collections.Generic.List<string> __nd9326c7e67103a438dad33ba(string folder) => GetFilePaths(folder);
 
     public SKBitmap __nfa6f63c422b3e71f1d732675(string path) => GetBitmapFromFile(path);
 
     /// <summary>
     /// A mouse cursor showing the bitmap with its hot spot at (x, y) (the main window's cursors, MainForm.SetImage through
-    /// AppHost.ajqm): the bitmap is written as a one-image 32-bit cursor file, which the cursor class reads.
+    /// AppHost.GetPlatformServices): the bitmap is written as a one-image 32-bit cursor file, which the cursor class reads.
     /// </summary>
     public virtual System.Windows.Forms.Cursor __n9f16e6d78880b03eb1a26e8b(SKBitmap bitmap, int x, int y)
     {

@@ -43,7 +43,7 @@ internal static class ConeMath
     public static bool IsBelowLimit(ref Vector33 first, ref Vector33 second)
     {
         Vector33 sum = first + second;
-        // asyj runs on sum before the test, so the test sees its result rather than the raw sum.
+        // MakeUnitLength runs on sum before the test, so the test sees its result rather than the raw sum.
         sum.MakeUnitLength();
         return IsBelowLimit(ref sum);
     }

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 /// <summary>
 /// Caller names of the connection's members (Connection.cs), in the order they are declared
-/// there (GetId = aihw, GetOwner = aiia, GetPoints = aiii, GetShape = aiik, ... GetHigherEndpoint = aija).
+/// there (GetId = GetId, GetOwner = GetOwner, GetPoints = GetPoints, GetShape = GetShape, ... GetHigherEndpoint = GetHigherEndpoint).
 /// </summary>
 public sealed partial class Connection
 {

@@ -283,10 +283,10 @@ internal sealed partial class Container
     public void aaft(Vector3 from, Vector3 to, SKColor color, float width) => AddNodeLine(from, to, color, width);
     public void aafu(Vector3 from, Vector3 to, SKColor color, float width) => AddEdgeLine(from, to, color, width);
     public void aafv(Vector3 point, float size) => AddNodePoint(point, size);
-    // aafv and aafu under the names the tree support tool's live help draws its preview by (as the support array's tree preview draws it).
+    // AddNodePoint and AddEdgeLine under the names the tree support tool's live help draws its preview by (as the support array's tree preview draws it).
     public void AddSupportNodeModel(Vector3 point, float size) => AddNodePoint(point, size);
     public void AddSupportNodeBranchLineColor(Vector3 from, Vector3 to, SKColor color, float width) => AddEdgeLine(from, to, color, width);
-    // aafv and aafu under the names the single support tool's live help (BasicSupport.DrawSupportPath) draws by; DrawHelperTip under the name the picked points draw by.
+    // AddNodePoint and AddEdgeLine under the names the single support tool's live help (BasicSupport.DrawSupportPath) draws by; DrawHelperTip under the name the picked points draw by.
     public void AddDebugPoint(Vector3 point, float size) => AddNodePoint(point, size);
     public void AddDebugLine(Vector3 from, Vector3 to, SKColor color, float width) => AddEdgeLine(from, to, color, width);
     public void ReCreateModelAndDraw(Vector3 position, uint id, float size, bool highlighted) => DrawHelperTip(position, id, size, highlighted);

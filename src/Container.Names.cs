@@ -21,7 +21,7 @@ internal sealed partial class Container
     public bool IsPlaying() => IsBusyInteracting();
 
     // The view's steps under the names AppSettings calls the main window's Toolbar by (as SceneState the scene layer's view's:
-    // gmf..gmh before a tool starts, gmw and gmy for the workflow, gka and gnk for the layer count).
+    // RegisterPluginTypes..ClearNotes before a tool starts, BuildWorkFlowWidgets and ShowCommandWidgets for the workflow, IsActive and SetSliceCount for the layer count).
     public void CloseMenus() => RegisterRendererTypes();
     public void ClosePopups() => RegisterSelectionTypes();
     public void ClearHighlights() => RegisterLabelTypes();

@@ -681,7 +681,7 @@ internal sealed partial class Container
                 RenderCrossSection(AppSettings.GetSettings().CrossSectionColor, true, true);
             }
         }
-        // The window's machine's platform (AppSettings.vfr, which the platform closure panel and the nesting read) is loaded
+        // The window's machine's platform (AppSettings.PreviewCache, which the platform closure panel and the nesting read) is loaded
         // once while it is shown, as the overlay loads the scene's; PendingPreviews holds its name until the load has put it there.
         string platform = AppSettings.GetSelectedMachine().PlatformStlFileName;
         if (!string.IsNullOrEmpty(platform) && AppSettings.GetSelectedMachine().PlatformDraw && !AppSettings.PreviewCache.ContainsKey(platform) && !AppSettings.PendingPreviews.Contains(platform))

@@ -10,7 +10,7 @@ public sealed class ContainerPanel : Panel, ChartSeries, IChildrenHolder, IPersi
     private int _index;
     public ContainerPanel()
     {
-        // A new GUID gives each panel a unique Name until __na03a320dfaf5e2691a4e3bfb replaces it.
+        // A new GUID gives each panel a unique Name until SetName replaces it.
         string name = Guid.NewGuid().ToString();
         this.Name = name;
         this.SetTypeIndex(1);

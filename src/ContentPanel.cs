@@ -32,7 +32,7 @@ internal sealed class ContentPanel
     }
 
     /// <summary>
-    /// The background depends on ColorPalette.usp: black when it is set, white otherwise.
+    /// The background depends on ColorPalette.UseDarkMode: black when it is set, white otherwise.
     /// GetForeground returns the opposite colour, so text keeps its contrast.
     /// </summary>
     public SkiaSharp.SKColor GetBackground()
@@ -178,7 +178,7 @@ internal sealed class ContentPanel
     }
 
     /// <summary>
-    /// Restores the base width so an earlier shrink does not carry over, and sets each item's ufj
+    /// Restores the base width so an earlier shrink does not carry over, and sets each item's MeasuredSize
     /// to empty.
     /// </summary>
     private void ResetLayout()

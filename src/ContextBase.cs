@@ -1,7 +1,7 @@
 /// <summary>
 /// A BackgroundJob that reports its end through a MessageCallback (Context: failed/cancelled flag,
 /// result object, message) instead of the job's ExportContext2. Subclasses run their work in
-/// Execute and poll the failed flag (under the names they use: amfo, isCancelled, cancelled,
+/// Execute and poll the failed flag (under the names they use: StopRequested, isCancelled, cancelled,
 /// failed, cancelRequested) to stop early after Cancel.
 /// </summary>
 public abstract class ContextBase : BackgroundJob

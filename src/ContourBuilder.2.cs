@@ -144,7 +144,7 @@ internal sealed class ContourBuilder
         List<Vector2> vertices;
         vertices = projector.ToPlaneCoordinates(contoursList[0]);
 
-        // Flips the outer ring so it has the winding afzn checks for before conversion.
+        // Flips the outer ring so it has the winding IsCounterClockwise checks for before conversion.
         if (!GeometryUtil.IsCounterClockwise(vertices))
         {
             vertices.Reverse();

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using System.Linq;
 
 /// <summary>
-/// Processes each selected model in turn. Stops early once amfo is set, and reports through Context
+/// Processes each selected model in turn. Stops early once StopRequested is set, and reports through Context
 /// only at the end or when no hollow layer is found.
 /// </summary>
 internal sealed class InfillLayerBuilder : ContextBase, IProgressReporter, IDisposable
@@ -71,7 +71,7 @@ internal sealed class InfillLayerBuilder : ContextBase, IProgressReporter, IDisp
 
     protected override void Execute()
     {
-        // Each object runs ylu again and replaces the layer arrays, so DrawSegment always reads
+        // Each object runs FindHoleIds again and replaces the layer arrays, so DrawSegment always reads
         // the current object's layers.
         foreach (ObjectGroup current in this.objects)
         {
@@ -97,7 +97,7 @@ internal sealed class InfillLayerBuilder : ContextBase, IProgressReporter, IDisp
 
             ExportBatch batch = new ExportBatch(lattice, null, null, null, false);
 
-            // num is half of size.asyg(), so the grid covers a cube of that edge around the bounds
+            // num is half of size.Length(), so the grid covers a cube of that edge around the bounds
             // center.
             float num = size.Length() / 2f;
 
@@ -142,7 +142,7 @@ internal sealed class InfillLayerBuilder : ContextBase, IProgressReporter, IDisp
             {
                 break;
             }
-            // The batch is added only when every segment finished without amfo being set.
+            // The batch is added only when every segment finished without StopRequested being set.
             result.AddChild(batch);
 
 
@@ -191,7 +191,7 @@ internal sealed class InfillLayerBuilder : ContextBase, IProgressReporter, IDisp
                 for (int i = 1; i < list2.Count - 2; i += 2)
                 {
                     int num = i + 1;
-                    // agpl indexes layerIndices, which was built for the first mesh, so all hits
+                    // HitTriangleIndex indexes layerIndices, which was built for the first mesh, so all hits
                     // are read as belonging to that mesh, including their normals taken from
                     // list2[0].Mesh.
                     int value = this.GetLayerIndices()[list2[i].HitTriangleIndex];

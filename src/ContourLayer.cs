@@ -184,7 +184,7 @@ internal sealed class ContourLayer {
     /// <summary>
     /// MemberwiseClone is shallow, so mesh, snapped vertices, normals, level triangles and timers
     /// are shared with this layer. Bounds are shifted by the offset, and the contour lists are
-    /// rebuilt from chunk copies made by ahsq. The clone keeps this layer's Id; the id argument
+    /// rebuilt from chunk copies made by CloneWithOffset. The clone keeps this layer's Id; the id argument
     /// goes to the copied chunks.
     /// </summary>
     public ContourLayer CloneWithOffset(System.Guid id, DoublePoint offset) {
@@ -204,7 +204,7 @@ internal sealed class ContourLayer {
         return clone;
     }
     /// <summary>
-    /// levels supplies each level's height (adwd) and width, and levelTable maps a thousandth-unit
+    /// levels supplies each level's height (SliceLevel) and width, and levelTable maps a thousandth-unit
     /// height slot to level indices. Working triangle lists are sized per segment; contour lists
     /// only span the levels actually crossed.
     /// </summary>
@@ -354,7 +354,7 @@ internal sealed class ContourLayer {
                 lastSegment = -1;
                 segmentIndex = levelTable[lowSlot].Level;
                 // The first level must lie strictly above the triangle's lowest corner. Otherwise
-                // the next level above this slot (ahpt) is used, and with none the triangle is
+                // the next level above this slot (Above) is used, and with none the triangle is
                 // skipped.
                 if (segmentIndex != -1 && segments[segmentIndex].SliceLevel > lowest) {
                     firstSegment = segmentIndex;
@@ -368,7 +368,7 @@ internal sealed class ContourLayer {
                 }
                 segmentIndex = levelTable[highSlot].Level;
                 // Likewise, the last level must lie strictly below the highest corner, falling
-                // back to the level below (ahpu).
+                // back to the level below (Below).
                 if (segmentIndex != -1 && segments[segmentIndex].SliceLevel < highest) {
                     lastSegment = segmentIndex;
                 }
@@ -492,7 +492,7 @@ internal sealed class ContourLayer {
     /// <summary>
     /// Given the entry edge, picks the exit among the other two edges from the side of the level
     /// the third corner lies on. It appends the crossing point and returns the exit edge id. An
-    /// entry edge matching neither zgy[0] nor zgy[1] is treated as zgy[2].
+    /// entry edge matching neither NeighborIds[0] nor NeighborIds[1] is treated as NeighborIds[2].
     /// </summary>
     private System.Int32 TraceUp(System.Int32 triangle, System.Double level, List<DoublePoint> points, System.Int32 entryEdge) {
         Point3D2 v0;
@@ -682,7 +682,7 @@ internal sealed class ContourLayer {
             z2 = v2.dje_zQ2HGKRSG_ejd;
             hasStart = false;
             hasEnd = false;
-            // Edge k runs from corner k to corner (k+1) mod 3, and its id is zgy[k]. A crossing
+            // Edge k runs from corner k to corner (k+1) mod 3, and its id is NeighborIds[k]. A crossing
             // needs one corner strictly above the level and one strictly below. A triangle that
             // touches the level only at a corner, or lies on one side, gives no link.
             if (z0 > level && z1 < level || z1 > level && z0 < level) {
@@ -962,7 +962,7 @@ internal sealed class ContourLayer {
         emitTimer.Start();
         chunk = new Chunk(points, level, 0, IsFlaggedValue(), OffsetFromMinIndex(levelIndex), IsSimplifiedValue(), Id, GetParentId(), width);
         // The chunk keeps the smallest and largest normal Z over links that have a normal, through
-        // ahse/ahsf and ahsg/ahsh.
+        // GetMinNormalZ/SetMinNormalZ and GetMaxNormalZ/SetMaxNormalZ.
         foreach (RouteLink link in links) {
             if (link.Slot >= 0) {
                 normalZ = GetNormals()[link.Slot].dje_zQ2HGKRSG_ejd;
@@ -996,7 +996,7 @@ internal sealed class ContourLayer {
         emitTimer.Stop();
     }
     /// <summary>
-    /// A chunk whose every point lies inside another outline on the same level has ahta called on
+    /// A chunk whose every point lies inside another outline on the same level has ToggleHole called on
     /// it. Every pair is compared, so cost grows with the square of the outline count times their
     /// points. Fewer than two levels skip the check.
     /// </summary>

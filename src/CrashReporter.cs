@@ -209,7 +209,7 @@ internal sealed partial class CrashReporter : PanelBase
     }
 
     /// <summary>
-    /// Builds the zip in memory. The bytes uploaded are the output of Cipher.otd over the archive,
+    /// Builds the zip in memory. The bytes uploaded are the output of Cipher.Encrypt over the archive,
     /// not the raw archive.
     /// </summary>
     private void OnSendClick(object sender, EventArgs e)

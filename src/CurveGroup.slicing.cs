@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 
 /// <summary>
-/// Caller names for the curve group's layer buckets (zgm/zgn), the recount of its points (zgt),
+/// Caller names for the curve group's layer buckets (GetLayers/SetLayers), the recount of its points (ComputeBounds),
 /// the re-upload after an edit, and the split into connected groups.
 /// </summary>
 internal sealed partial class CurveGroup

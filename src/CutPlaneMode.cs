@@ -4,8 +4,8 @@ using FCore.objects;
 /// <summary>
 /// Mode that holds a cut or mirror plane on a model (the SceneState-side twin of PlacementTool):
 /// the plane passes through a point (the model's centre unless one is given) with the given
-/// normal. The plane panels move it with vzm (model, point, normal) and vzn (point, normal);
-/// vzo puts it back after a cut. The action given at construction runs when the mode is left.
+/// normal. The plane panels move it with SetPlane (model, point, normal) and MovePlane (point, normal);
+/// ResetPlane puts it back after a cut. The action given at construction runs when the mode is left.
 /// </summary>
 internal sealed class CutPlaneMode : ScreenBase
 {

@@ -8,7 +8,7 @@ using SkiaSharp;
 /// <summary>
 /// CXDLP job of versions 2 and 3 (SliceFormat.CXDLP, CXDLP_V3). It starts like the version 4 file
 /// CtbFile writes: header size (big-endian), header text, version (big-endian), printer model size
-/// (big-endian) and model text. Then come the pixel grid (atyr x atys), layer height, bottom layer
+/// (big-endian) and model text. Then come the pixel grid (ResolutionX x ResolutionY), layer height, bottom layer
 /// count and layer count (big-endian, as the layer records are), and the layers one after the
 /// other, each a PackedLayerData block (section size, record count, 6-byte run records, CR LF).
 /// The file ends with the header size and text again.

@@ -379,7 +379,7 @@ internal sealed class CylinderPrimitive2: MeshModel, ISerializableSettings
             triangles[triangleIndex].Vertices.I = CylinderPrimitive2.UnitTriangles[j].Vertices.I + firstVertex;
             triangles[triangleIndex].Vertices.J = CylinderPrimitive2.UnitTriangles[j].Vertices.J + firstVertex;
             triangles[triangleIndex].Vertices.K = CylinderPrimitive2.UnitTriangles[j].Vertices.K + firstVertex;
-            // zgy entries are shifted by firstTriangle in the same way that zgx entries are
+            // NeighborIds entries are shifted by firstTriangle in the same way that Vertices entries are
             // shifted by firstVertex.
             triangles[triangleIndex].NeighborIds.I = CylinderPrimitive2.UnitTriangles[j].NeighborIds.I + firstTriangle;
             triangles[triangleIndex].NeighborIds.J = CylinderPrimitive2.UnitTriangles[j].NeighborIds.J + firstTriangle;

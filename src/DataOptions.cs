@@ -573,7 +573,7 @@ public abstract partial class DataOptions : IDisposable, IItemProvider
             }
             else if (exportfile.FTypeId == MachineExportFileType.SliceLog)
             {
-                //Ya que los import json metadata se crean mucho después que esto se ejecuta, nada más hay que invocar a cada clase para
+                //Ya que los import json metadata se crean mucho después que esto se ejecuta, nada más WriteLayer que invocar a cada clase para
                 //crear su metadata y no la sobreescribirá, además, necesitamos que se ajusten todos los parámetros tras finalizar el export.
                 continue;
             }

@@ -1,7 +1,7 @@
 using System.Windows.Forms;
 
 /// <summary>
-/// The error logger the start chain makes (Program.RunApplication: new bct()). With windows it
+/// The error logger the start chain makes (Program.RunApplication: new DefaultErrorLogger()). With windows it
 /// shows message boxes; in console mode it writes to the console and answers questions from
 /// standard input (y/n/c), taking "no" when there is no input.
 /// </summary>

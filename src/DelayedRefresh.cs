@@ -23,7 +23,7 @@ internal sealed class DelayedRefresh : ChartViewBase
 
 	/// <summary>
 	/// Does nothing while inactive. A positive delay blocks the calling thread before the refresh,
-	/// and is skipped when AppHost.ajox is set.
+	/// and is skipped when AppHost.HasWindows is set.
 	/// </summary>
 	public void Run()
 	{

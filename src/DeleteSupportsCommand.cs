@@ -37,7 +37,7 @@ sealed class DeleteSupportsCommand2 : CommandBase3
 
         if (AppHost.GetErrorLogger().__nf5859e0acd80433d6a308163(ResourceStrings2.ncp(), ResourceStrings2.koi()))
         {
-            // All parts go into one batch, so a single isr call records the whole deletion.
+            // All parts go into one batch, so a single AddStep call records the whole deletion.
             var workList = new SupportBatch();
                 
             foreach (RenderContext model in AppSettings.GetDisplayModels())

@@ -9,7 +9,7 @@ using FCore.objects;
 [ImageAttribute("Deselect all", SettingsPage.Edit, "Deselect all selected objects.", 0)]
 sealed class DeselectAllCommand2 : CommandBase
 {
-    // The name the registry's callers use (CommandRegistry.adle).
+    // The name the registry's callers use (CommandRegistry.Deselect).
     public void DeselectAll(bool notify) => ClearSelection(notify);
 
     public DeselectAllCommand2() : base(ResourceStrings.GetString(1582518960))

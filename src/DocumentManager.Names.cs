@@ -62,7 +62,7 @@ internal sealed partial class DocumentManager
     public void SetPanelWidth(int width) => form.SetToolPanelWidth(width);
     public void TogglePanel() => form.ToggleToolPanel();
 
-    // ---- The HTTP upload's dialog and item (the locator's file dialog and item args, AppHost.ajpf) ----
+    // ---- The HTTP upload's dialog and item (the locator's file dialog and item args, AppHost.Locator) ----
 
     public ProfileFileDialog GetProfileDialog() => AppHost.Locator.GetRenderer();
     public ItemEventArgs CreateItemArgs(string path, bool flag) => AppHost.Locator.OpenMaterial(path, flag);

@@ -94,7 +94,7 @@ internal sealed partial class DrawTarget
             int clippedY1 = y1;
             int clippedX2 = x2;
             int clippedY2 = y2;
-            // An end that lies outside moves along the line to the qcv edge (bit 8) or the qcx
+            // An end that lies outside moves along the line to the Top edge (bit 8) or the Bottom
             // edge (bit 2), with x interpolated from the first point. Example: (0,0) to (40,100)
             // clipped at y 50 gives x 20.
             if ((code1 & 8) != 0)
@@ -155,9 +155,9 @@ internal sealed partial class DrawTarget
                     case 0:
                         this.DrawClippedSegment(path, startX, startY, x, y, oldCode, newCode);
                         break;
-                    // The segment crosses the qcw edge. The inside part is clipped normally and
-                    // the outside part is laid along qcw from crossY to y. Example: start (0,0),
-                    // end (100,50), qcw 80 gives crossY 40.
+                    // The segment crosses the Right edge. The inside part is clipped normally and
+                    // the outside part is laid along Right from crossY to y. Example: start (0,0),
+                    // end (100,50), Right 80 gives crossY 40.
                     case 1:
                         {
                             int crossY = startY + this.Interpolate((double)(this.Bounds.Right - startX), (double)(y - startY), (double)(x - startX));
@@ -174,7 +174,7 @@ internal sealed partial class DrawTarget
                             this.DrawClippedSegment(path, this.Bounds.Right, crossY, x, y, crossCode, newCode);
                             break;
                         }
-                    // Both points are beyond qcw. The run is projected onto that edge instead of
+                    // Both points are beyond Right. The run is projected onto that edge instead of
                     // dropped, so the edge still gets a vertical span from startY to y.
                     case 3:
                         this.DrawClippedSegment(path, this.Bounds.Right, startY, this.Bounds.Right, y, oldCode, newCode);
@@ -188,7 +188,7 @@ internal sealed partial class DrawTarget
                             break;
                         }
                     // The segment crosses both horizontal edges. It is split into three pieces at
-                    // crossY (qcw) and crossY2 (qcu), with the middle piece running across the
+                    // crossY (Right) and crossY2 (Left), with the middle piece running across the
                     // box.
                     case 6:
                         {

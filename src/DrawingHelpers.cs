@@ -287,7 +287,7 @@ internal static class DrawingHelpers
 
     /// <summary>
     /// Red follows value * 255 and green follows 255 - value * 255, each passed through
-    /// MathUtil.pak with bounds 0 and 255. Blue is always 0 and alpha 255.
+    /// MathUtil.ClampValue with bounds 0 and 255. Blue is always 0 and alpha 255.
     /// </summary>
     public static SKColor ScoreToColor(float value)
     {
@@ -482,7 +482,7 @@ internal static class DrawingHelpers
     }
 
     /// <summary>
-    /// When ColorPalette.utr is set, each word is replaced by the strings its call returns. After
+    /// When ColorPalette.FontHandler is set, each word is replaced by the strings its call returns. After
     /// that, any piece longer than maxLength characters is cut into chunks of maxLength. For
     /// example, with maxLength 4, "abcdefghij" becomes "abcd", "efgh" and "ij".
     /// </summary>
@@ -499,7 +499,7 @@ internal static class DrawingHelpers
             input = splitWords.ToArray();
         }
 
-        // maxLength is maxWidth divided by ColorPalette.utq, truncated, and never below 1.
+        // maxLength is maxWidth divided by ColorPalette.FontSize, truncated, and never below 1.
         var maxLength = Math.Max(1, (int)(maxWidth / ColorPalette.FontSize));
         List<string> result = new List<string>();
         foreach (var t in input)
@@ -628,7 +628,7 @@ internal static class DrawingHelpers
             }
             size--;
             fitted.Dispose();
-            // Every retry takes its typeface from ColorPalette.vaa(text), not from font. The
+            // Every retry takes its typeface from ColorPalette.ResolveFont(text), not from font. The
             // caller's font is only read and never disposed here.
             fitted = new SKFont(ColorPalette.ResolveFont(text).Typeface, size);
         }
@@ -1394,7 +1394,7 @@ internal static class DrawingHelpers
     /// </summary>
     public static void DrawCenteredLabel(this SKCanvas canvas, SKPaint paint, SKPoint position, string text)
     {
-        // The font comes from ColorPalette.vaa(text). The paint only supplies colour and style.
+        // The font comes from ColorPalette.ResolveFont(text). The paint only supplies colour and style.
         var font = ColorPalette.ResolveFont(text);
         var bounds = MeasureTextBounds(font, text);
         float y = position.Y - bounds.MidY;

@@ -75,7 +75,7 @@ internal sealed class DrawingPanel : SettingsPanelBase
     }
 
     /// <summary>
-    /// Every exit calls Profiler.pxr, so it stays paired with the pxq above.
+    /// Every exit calls Profiler.End, so it stays paired with the Begin above.
     /// </summary>
     protected override void OnSecondaryChanged(object sender, EventArgs e)
     {

@@ -221,7 +221,7 @@ internal sealed class EdgeChainSet(ObjectGroup store, List<List<HalfEdge>> chain
     }
 
     /// <summary>
-    /// Acts only when ozy of the two face normals exceeds 80 and one of the three dje_zQ2HGKRSG_ejd
+    /// Acts only when AngleBetween of the two face normals exceeds 80 and one of the three dje_zQ2HGKRSG_ejd
     /// tests passes. Otherwise the node comes back unchanged. It moves the node offset units
     /// sideways into the face whose normal has the smaller dje_zQ2HGKRSG_ejd. A replacement node
     /// keeps its type, Id and Number but lists only the face it lands on.
@@ -262,7 +262,7 @@ internal sealed class EdgeChainSet(ObjectGroup store, List<List<HalfEdge>> chain
                 Vector33 shifted = position + side * offset;
                 delta = CurveMath.ClosestPointOnTriangle(mesh.GetTriangleVertices(face), normal, shifted) - shifted;
                 // Within offset / 10 of the face (0.2 for offset 2), the shifted point counts as
-                // lying on it. It is used only if the shift, measured by aszf().asoa(), exceeds
+                // lying on it. It is used only if the shift, measured by Xy().Length(), exceeds
                 // half of minShift.
                 if (delta.Length() < offset / 10.0f)
                 {
@@ -331,7 +331,7 @@ internal sealed class EdgeChainSet(ObjectGroup store, List<List<HalfEdge>> chain
                         Vector33 currentNormal = mesh.GetFaceNormal(currentFace);
                         Vector33 previousNormal = mesh.GetFaceNormal(previousFace);
                         // The walk stops at a face whose normal differs from the previous one by
-                        // an ozy above 30.
+                        // an AngleBetween above 30.
                         if (MathUtil.AngleBetween(currentNormal, previousNormal) > 30.0f)
                         {
                             break;

@@ -209,7 +209,7 @@ public abstract class ElementBase2 : CommandBase, IProjectItem
 	}
 
 	/// <summary>
-	/// Handlers run first. AppHost.lvc is set afterwards, and only while the notifying flag is on.
+	/// Handlers run first. AppHost.LastChangedElement is set afterwards, and only while the notifying flag is on.
 	/// </summary>
 	protected override void OnChanged(System.EventArgs e)
 	{
@@ -284,7 +284,7 @@ public abstract class ElementBase2 : CommandBase, IProjectItem
 	}
 
 	/// <summary>
-	/// The expanded state goes to each child's aagg handler.
+	/// The expanded state goes to each child's EnabledChanged handler.
 	/// </summary>
 	public void SetExpanded(bool value)
 	{
@@ -404,7 +404,7 @@ public abstract class ElementBase2 : CommandBase, IProjectItem
 		{
 			return string.Empty;
 		}
-		// Wraps ColorPalette.vbq() between two table strings.
+		// Wraps ColorPalette.GetMachineLabel() between two table strings.
 		return EncodedStringTable.LookupString(-2032513250) + ColorPalette.GetMachineLabel() + EncodedStringTable.LookupString(-2032509569);
 	}
 
@@ -414,7 +414,7 @@ public abstract class ElementBase2 : CommandBase, IProjectItem
 		{
 			return string.Empty;
 		}
-		// Same guard. Here vbq() is substituted into a localized template.
+		// Same guard. Here GetMachineLabel() is substituted into a localized template.
 		return EncodedStringTable.LookupString(-2032513250) + LocalizedStrings.LocalizedText2032499010().Replace(EncodedStringTable.LookupString(-2032632358), ColorPalette.GetMachineLabel()) + EncodedStringTable.LookupString(-2032509569);
 	}
 

@@ -1,10 +1,10 @@
 using System.Collections.Generic;
 
 /// <summary>
-/// The obfuscated base names the raster jobs use while rendering layers: the colour type (amck),
-/// the exposure steps applied to each layer image (amcd), the steps a layer's rendering left out
-/// (amcq), the memory clean-up after a layer (amcr), and the running totals of processing and writing
-/// time (ambz, amcb), kept as fields because the parallel loops add to them with Interlocked.
+/// The obfuscated base names the raster jobs use while rendering layers: the colour type (GetColorType),
+/// the exposure steps applied to each layer image (exposureSteps), the steps a layer's rendering left out
+/// (ApplyRemainingSteps), the memory clean-up after a layer (CleanMemoryPeriodically), and the running totals of processing and writing
+/// time (renderMilliseconds, writeMilliseconds), kept as fields because the parallel loops add to them with Interlocked.
 /// </summary>
 public abstract partial class ElementContext
 {
@@ -19,7 +19,7 @@ public abstract partial class ElementContext
 
     /// <summary>
     /// Applies to a layer whose image the rendering already encoded the pixel steps the rendering left out (decode, steps,
-    /// encode), as the PrintJob copy's WriteSlices does; the rendering is handed every exposure step (amcp, amcd), so the
+    /// encode), as the PrintJob copy's WriteSlices does; the rendering is handed every exposure step (TakeExposureSteps, exposureSteps), so the
     /// encoded image stays as rendered (the RAV loop stores it as it is).
     /// </summary>
     protected void ApplyRemainingSteps(RasterLayer layer)
@@ -35,7 +35,7 @@ public abstract partial class ElementContext
         }
     }
 
-    /// <summary>Whether layers may be written from several threads (the exported flag, adfh).</summary>
+    /// <summary>Whether layers may be written from several threads (the exported flag, SetExported).</summary>
     protected void SetAddPngFiles(bool value) => SetExported(value);
 
     /// <summary>Sets the job's file path: the name plus the format's extension.</summary>

@@ -5,7 +5,7 @@ public abstract partial class ElementContext
 {
     /// <summary>
     /// Takes the pass's pixel steps: the exposure steps among the handlers become the steps applied
-    /// to every rendered layer image (amcd). With none among them, the steps already set stay.
+    /// to every rendered layer image (exposureSteps). With none among them, the steps already set stay.
     /// </summary>
     protected void TakeExposureSteps(List<HandlerBase> handlers)
     {

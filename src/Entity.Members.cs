@@ -2,8 +2,8 @@ using System.Diagnostics.CodeAnalysis;
 
 /// <summary>
 /// Caller names of the ray-hit entity's members (AutoSplit.cs), in the order they are declared
-/// there (VertexA = tgy ... IsDegenerate = thn). OctreeNode stores the local hit point with thi
-/// (SetNormal) and the world hit point with thk (SetCenter); GetPoint/GetHitPoint return the
+/// there (VertexA = BoxMax ... IsDegenerate = IsDegenerate). OctreeNode stores the local hit point with SetNormal
+/// (SetNormal) and the world hit point with SetCenter (SetCenter); GetPoint/GetHitPoint return the
 /// world hit point.
 /// </summary>
 public partial struct Entity

@@ -3,7 +3,7 @@ using System.Windows.Forms;
 /// <summary>
 /// The program's error and message service (AppStartup.GetErrorLogger, AppHost.GetLogger): shows
 /// messages and questions to the user and keeps a log of what was shown. How a message reaches the
-/// user (message box, console) is up to the subclass; bct is the one the start chain makes.
+/// user (message box, console) is up to the subclass; DefaultErrorLogger is the one the start chain makes.
 /// </summary>
 internal abstract partial class ErrorLogger : ILogger
 {

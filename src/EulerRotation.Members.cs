@@ -2,8 +2,8 @@ using System;
 using System.Collections.Generic;
 
 /// <summary>
-/// Caller names of EulerRotation's members, in the order they are declared (X = ugw, Y = ugx,
-/// Z = ugy, Zero = ugz, IsZero = uha).
+/// Caller names of EulerRotation's members, in the order they are declared (X = AngleX, Y = AngleY,
+/// Z = AngleZ, Zero = Identity, IsZero = IsZero).
 /// </summary>
 partial struct EulerRotation
 {

@@ -28,7 +28,7 @@ internal sealed class EventBinding : CreationTimestamp, ICommandTarget
     }
 
     /// <summary>
-    /// The first Execute only clears IsFirstApply and leaves anph unchanged. Every later Execute,
+    /// The first Execute only clears IsFirstApply and leaves LabelPoint unchanged. Every later Execute,
     /// as after Undo, adds the handler offset again. Undo always subtracts it once.
     /// </summary>
     public void Execute() {

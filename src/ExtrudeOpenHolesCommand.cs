@@ -27,7 +27,7 @@ internal sealed class ExtrudeOpenHolesCommand : ElementBase2
 
     #region Protected Methods
     /// <summary>
-    /// The panel opens only when the main window's mae check for LineEditorPanel passes. Its tool
+    /// The panel opens only when the main window's IsToolClosed check for LineEditorPanel passes. Its tool
     /// item uses the same string key as the category, so both show the same text.
     /// </summary>
     protected override void OnChanged(EventArgs e)

@@ -272,7 +272,7 @@ sealed class SummaryPanel : IPresenter
 
     void OnInputChanged(object sender, EventArgs e)
     {
-        // ampa is set while the summary refreshes, so changes raised by that refresh do not start
+        // IsFillingControls is set while the summary refreshes, so changes raised by that refresh do not start
         // another one.
         if (!IsFillingControls) RefreshPanel();
     }
@@ -427,7 +427,7 @@ sealed class AttachedObjectTab : EditorPage
         foreach (var p in typeof(FCore.code.PelleRia).GetProperties())
         {
             // Only properties whose type equals the settings' exact runtime type are written; each
-            // gets its own value from __nc3075fe77575959dc1704d4d.
+            // gets its own value from CreateInstance.
             if (p.PropertyType.Equals(type))
             {
                 var val = settings.CreateInstance();

@@ -67,7 +67,7 @@ internal sealed class DataChunk : RasterLayer
 
         if (sf.Version >= 518)
         {
-            // Extended entries are 44 bytes each (three uints and eight floats). With asdw = 2 the
+            // Extended entries are 44 bytes each (three uints and eight floats). With SliceIndex = 2 the
             // entry starts 88 bytes after the 24-byte header.
             s.Position = sf.GetExtraOffset3() + 12u + 4u + 4u + 4u + asdw * 44;
 
@@ -95,7 +95,7 @@ internal sealed class DataChunk : RasterLayer
         // The image goes wherever the stream stood on entry, so the caller must place it before
         // the call.
         DataOffset = (int)s.Position;
-        // Layer definitions are 32-byte records indexed by asdw, matching the size read above.
+        // Layer definitions are 32-byte records indexed by SliceIndex, matching the size read above.
         s.Position = sf.layerDefsOffset + 12u + 4u + 4u + asdw * 32;
 
         BinaryWriter bw = new(s);

@@ -1,6 +1,6 @@
 /// <summary>
-/// Hover preview while aligning a face: the triangle under the pointer (aexq) and its normal
-/// (aexo).
+/// Hover preview while aligning a face: the triangle under the pointer (Face) and its normal
+/// (Normal).
 /// </summary>
 public sealed class FaceHoverPreview : ObjectBase, IModelItem
 {

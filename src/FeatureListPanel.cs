@@ -25,7 +25,7 @@ internal sealed class FeatureListPanel : PanelBase
         markers = SceneState.stlObjects.Where(a => a.GetAlignment() == DisplayLayer.MARKER).ToList();
 
         values = new List<string>();
-        // Entry 0 is a fixed first item, so combo selection n maps to stls[n - 1].
+        // Entry 0 is a fixed first item, so combo selection n maps to markers[n - 1].
         values.Add(LocalizedStrings.ResourceText080());
 
         foreach (var item in markers)

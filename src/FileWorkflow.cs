@@ -204,7 +204,7 @@ internal static class FileWorkflow
 		else if (id.Equals("slc"))
 		{
 			// A false result from the settings dialog ends the open without a message. The chosen
-			// settings are then read back from AppHost.ajqa().abbx() and cast to this format's
+			// settings are then read back from AppHost.ActiveSettingsEditor().ApplySettings() and cast to this format's
 			// settings type.
 			if (!SettingsEditor.ShowEditor(SettingOwner.Import, SettingSection.Slc, AppSettings.GetAppSettings().ImportSlcSettings))
 			{
@@ -298,7 +298,7 @@ internal static class FileWorkflow
 	}
 
 	/// <summary>
-	/// Progress arrives from the importer and is handed to Profiler.pxo to update the workspace
+	/// Progress arrives from the importer and is handed to Profiler.RunOnUiThread to update the workspace
 	/// progress display.
 	/// </summary>
 	public static void PostImportStatus(string text, int progress, int total, string detail)
@@ -361,7 +361,7 @@ internal static class FileWorkflow
 
 	/// <summary>
 	/// Exports are refused while a document is active or when nothing would be exported. On those
-	/// refusals, and on the stream-data prompt, the pending flag adpc.ajvq is cleared so its
+	/// refusals, and on the stream-data prompt, the pending flag StlLink.IsExportPending is cleared so its
 	/// follow-up action does not run.
 	/// </summary>
 	public static void ExportFile(string path, bool skipSettings, bool selectionOnly)

@@ -34,7 +34,7 @@ sealed class FocusCommand2 : CommandBase
     public void ApplyFocus(RenderContext item)
     {
         CommandRegistry.Deselect.PerformClick(new FileOpenedEventArgs());
-        // When item has aseh set and more than one model is active, every other model and linked
+        // When item has IsShown set and more than one model is active, every other model and linked
         // copy is cleared. When it is the only active one, they are all set again, undoing an
         // earlier focus.
         if (item.IsShown)
@@ -59,7 +59,7 @@ sealed class FocusCommand2 : CommandBase
         // Set in every branch, including the one that restores the others.
         item.IsShown = true;
         AppHost.camera.LookAt(item.GetPrimaryBox().Center() + 3 * item.GetPrimaryBox().Size(), item.GetPrimaryBox().Center());
-        // Events are raised only after all aseh changes, so listeners see the final state.
+        // Events are raised only after all IsShown changes, so listeners see the final state.
         EventBus.Instance().Register<ChangedEventArgs>(new ChangedEventArgs());
         EventBus.Instance().Register<ChangedMessage>(new ChangedMessage(true, true, false, true, false, true));
         AppSettings.ComputeModelTotals();

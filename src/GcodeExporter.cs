@@ -5,7 +5,7 @@ using FCore.pelleria;
 using SkiaSharp;
 
 /// <summary>
-/// Exports the loaded layers as a single file in the atex folder.
+/// Exports the loaded layers as a single file in the Path folder.
 /// </summary>
 internal sealed class GcodeExporter : ExportTaskBase
 {

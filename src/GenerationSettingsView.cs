@@ -95,7 +95,7 @@ internal sealed class GenerationSettingsView : IPresenter
             AppSettings.SetActiveView(new SupportGenerator2(new LogCallback(ReportJobProgress), new NotifyHandler(OnGenerationFinished), AppSettings.GetDisplayModels(), true, true, true, true, true, true, true));
             BeginJob();
             // The generator is registered before Run so the completion callback can read it back
-            // through vkh().
+            // through GetActiveView().
             AppSettings.GetActiveView().Run(false);
         }
         else
@@ -106,7 +106,7 @@ internal sealed class GenerationSettingsView : IPresenter
     }
     void OnGenerationFinished(bool success, string message)
     {
-        // The whole update runs inside Profiler.pxo, so the counts and labels are refreshed in one
+        // The whole update runs inside Profiler.RunOnUiThread, so the counts and labels are refreshed in one
         // pass.
         Profiler.RunOnUiThread(() =>
         {
@@ -178,9 +178,9 @@ internal sealed class GenerationSettingsView : IPresenter
     protected override void RefreshPanel()
     {
         if (AppSettings.GetActiveView() != null) { return; }
-        // ampa stays set only while the visibility is being changed and is cleared right after.
+        // IsFillingControls stays set only while the visibility is being changed and is cleared right after.
         IsFillingControls = true;
-        // The panel is shown only when vkz() is above zero.
+        // The panel is shown only when CountDisplayModels() is above zero.
         SetVisibleState(AppSettings.CountDisplayModels() > 0);
         IsFillingControls = false;
         return;

@@ -6,9 +6,9 @@ using System.Collections.Generic;
 /// It is the same toolkit as <see cref="PolygonGeometry"/>, which works on <see cref="LongVector"/>:
 /// each call converts the points (X, Y and Index = Occupant), runs the PolygonGeometry routine and
 /// writes the result back. The obfuscated names follow PolygonGeometry's member order
-/// (zkq = Reverse, zks = SignedArea, zkt = IsCounterClockwise, zku = IsClockwise, zli = point in
-/// polygon, zlw/zlx = bottom-left/top-right index, zma = sort by angle, zmb = running sums,
-/// zmc/zmd = to integer/float points, zme = difference, zmf = union).
+/// (ReverseInPlace = Reverse, Area = SignedArea, IsCounterClockwise = IsCounterClockwise, IsClockwise = IsClockwise, LocatePoint = point in
+/// polygon, FindBottomLeftIndex/FindTopRightIndex = bottom-left/top-right index, SortByAngle = sort by angle, CumulativeSums = running sums,
+/// ToLongPoints/zmd = to integer/float points, Subtract = difference, Union = union).
 /// </summary>
 internal static class Geometry
 {

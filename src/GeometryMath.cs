@@ -32,7 +32,7 @@ internal sealed class GeometryMath {
             t = -b;
             var segment = end - start;
             var length = segment.Length();
-            // t is compared with the segment length, which assumes arcb returns a unit direction.
+            // t is compared with the segment length, which assumes Normalized returns a unit direction.
             if (t >= 0.0 && t <= length) {
                 //point has to lie on the segment
                 return new IndexedPair(1, start + t * d);

@@ -203,7 +203,7 @@ internal sealed class GizmoRenderer : MeshBase
 		ServiceRegistry.GetCollision().ResetState();
 	}
 
-	// The names GumballTool uses: the arrow shaft in the pick pass (vyd) and in colour (vyc).
+	// The names GumballTool uses: the arrow shaft in the pick pass (DrawShaftPick) and in colour (DrawShaft).
 	public static void DrawShaftPick(Vector3 start, Vector3 end, uint buffer, float thickness) => DrawThickLineBuffered(start, end, buffer, thickness);
 
 	public static void DrawShaft(Vector3 start, Vector3 end, Color4 color, float thickness) => DrawThickLine(start, end, color, thickness);

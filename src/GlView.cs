@@ -189,7 +189,7 @@ public sealed class GlView : GLControl, IPrinterControl
     public void Stop()
     {
         // Returns early when the context is already current, so MakeCurrent runs only when
-        // switching contexts and only if AppHost.ajrk() returns true.
+        // switching contexts and only if AppHost.IsGlReady() returns true.
         if (Context.IsCurrent)
             return;
         if (!AppHost.IsGlReady())

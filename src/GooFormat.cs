@@ -34,7 +34,7 @@ internal sealed class GooFormat : ExporterBase
     private byte[] separator2 = LineEnd();
     /// <summary>Number of layers (the last value given to the job size on reading).</summary>
     public int LayerTotal;
-    /// <summary>Pixels across (alya) and down (alyb).</summary>
+    /// <summary>Pixels across (ResolutionX) and down (ResolutionY).</summary>
     public ushort ResolutionX;
     public ushort ResolutionY;
     public byte TiltFlag;

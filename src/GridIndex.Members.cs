@@ -1,6 +1,6 @@
 /// <summary>
 /// The names other parts of the program use for the three components of a <see cref="GridIndex"/>:
-/// A/B/C (first, second, third vertex or neighbour), rcn/rco/rcp, First/Second/Third and Item1-3
+/// A/B/C (first, second, third vertex or neighbour), Index0/Index1/Index2, First/Second/Third and Item1-3
 /// all stand for X, Y and Z in that order.
 /// </summary>
 public partial struct GridIndex

@@ -43,7 +43,7 @@ internal sealed class GroupedItemsPage : PersistentControl
     {
         int num = AppStartup.GetMainWindow().SceneView.scaleLayer.GetTriangleCount();
 
-        // With 12 from jpk, the title reads "12_" followed by the localized text.
+        // With 12 from GetTriangleCount, the title reads "12_" followed by the localized text.
         autoOrienterItem.SetTitle($"{num}_{LocalizedStrings.LocalizedText2762()}");
     }
 

@@ -30,7 +30,7 @@ internal sealed class GuidConverter : PropertyConverter
 		{
 			return ResourceStrings.GetString(1582527041);
 		}
-		// Non-null values are prefixed with asds and a separator string; null returns a fixed
+		// Non-null values are prefixed with PropertyName and a separator string; null returns a fixed
 		// string instead.
 		return PropertyName + ResourceStrings.GetString(1582528055) + value.ToString();
 	}

@@ -25,7 +25,7 @@ internal sealed class GuidPropertyEditor : PropertyEditorBase
 	public override string FormatValue(object target, PropertyInfo property)
 	{
 		object value = property.GetValue(target);
-		// A null value gets a fixed text instead of the atjt-prefixed form.
+		// A null value gets a fixed text instead of the DisplayName-prefixed form.
 		if (value == null)
 		{
 			return EncodedStringTable.LookupString(-2032524322);

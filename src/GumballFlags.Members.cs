@@ -1,5 +1,5 @@
 /// <summary>
-/// The other names the gumball's callers use for these flags (GumballTool.ulr and adof hand out
+/// The other names the gumball's callers use for these flags (GumballTool.HandleFlags and VisibleHandles hand out
 /// the tool's HandleVisibility by reference).
 /// </summary>
 public partial struct GumballFlags

@@ -1,6 +1,6 @@
 /// <summary>
 /// The other names callers use for GumballTool members (AppSettings.ViewOptions, Gizmo, View,
-/// InfoPanel and vfw are all this one tool).
+/// InfoPanel and ViewOptions are all this one tool).
 /// </summary>
 internal sealed partial class GumballTool
 {

@@ -123,7 +123,7 @@ internal sealed partial class GumballTool : IDisposable {
             EventBus.Instance().Send(value);
         } else {
             // The offset is clamped against limits taken as the room left between the selection's
-            // box and the platform's box when the drag began. Rotation.abae() gives the movement
+            // box and the platform's box when the drag began. Rotation.ExtractTranslation() gives the movement
             // so far, so the sum is compared with those limits and not with world positions. Only
             // the top of the third axis is limited and nothing holds it from below.
             if (AppSettings.GetAppSettings().LimitDragToBuildPlatform && dragLimitsActive) {
@@ -246,7 +246,7 @@ internal sealed partial class GumballTool : IDisposable {
     
     /// <summary>
     /// Scaling is always uniform. A selected node scales about the point its own
-    /// __nafba07bd32e277b56eec890f() returns, while selected children scale about the shared pivot.
+    /// GetAverageSize() returns, while selected children scale about the shared pivot.
     /// Linked copies and TargetNode play no part here.
     /// </summary>
     public void ApplyScale(float factor) {
@@ -425,7 +425,7 @@ internal sealed partial class GumballTool : IDisposable {
             move = Vector3.Zero2;
             if (XArrowActive) {
                 // For an arrow, each ray is cut against a plane through the pivot whose normal is
-                // the view vector vhh with that arrow's axis set to zero, so the plane contains
+                // the view vector EyeOffsetAbs with that arrow's axis set to zero, so the plane contains
                 // the axis and faces the camera as much as it can. Only the axis component of the
                 // difference is kept.
                 start = GeometryMath.IntersectLines(previous, new(0f, -AppSettings.EyeOffsetAbs.dje_z2TBKPFUF_ejd, -AppSettings.EyeOffsetAbs.Height), GetPivot());
@@ -456,7 +456,7 @@ internal sealed partial class GumballTool : IDisposable {
                 move.Height = (end - start).Height;
             } else if (ViewPlaneActive) {
                 // The view plane moves freely along the plane through the pivot that faces along
-                // vhh. It uses the distance along each ray to that plane.
+                // EyeOffsetAbs. It uses the distance along each ray to that plane.
                 AxiralleToor projector = new(AppSettings.EyeOffsetAbs, GetPivot());
                 startDistance = projector.IntersectRayLine(previous);
                 start = previous.StepFrom(startDistance);
@@ -561,8 +561,8 @@ internal sealed partial class GumballTool : IDisposable {
                     }
                 }
             }
-            // Pixel snapping runs only when the drag really transformed something. vfz is set only
-            // for the duration of those agl.qof calls, and vlv(true) is restored only on this
+            // Pixel snapping runs only when the drag really transformed something. InTransformBatch is set only
+            // for the duration of those agl.qof calls, and RunWorkflowUpdate(true) is restored only on this
             // path.
             if (AppSettings.GetAppSettings().PixelSnap && !total.Equals(Matrix4.None2)) {
                 AppSettings.InTransformBatch = true;
@@ -615,7 +615,7 @@ internal sealed partial class GumballTool : IDisposable {
         dragMin = Vector3.Zero2;
         dragLimitsActive = false;
         
-        // With the option off, or with both vkw() and vkx() at zero, the limits stay off and the
+        // With the option off, or with both CountRegularModels() and CountEnabledCopies() at zero, the limits stay off and the
         // drag is not clamped.
         if (!AppSettings.GetAppSettings().LimitDragToBuildPlatform || AppSettings.CountRegularModels() == 0 && AppSettings.CountEnabledCopies() == 0) {
             return;
@@ -710,7 +710,7 @@ internal sealed partial class GumballTool : IDisposable {
     /// <summary>
     /// No handles are drawn while a model is dragged directly. HandleLength follows the camera: the
     /// pivot's distance divided by 20 in perspective, the camera span divided by 36 in isometric,
-    /// and vhi times 75 otherwise. This keeps the handle about the same size on screen.
+    /// and UnitsPerPixel times 75 otherwise. This keeps the handle about the same size on screen.
     /// </summary>
     public void DrawGumball(bool reduceGmb) {
         if (TargetNode != null) {
@@ -728,7 +728,7 @@ internal sealed partial class GumballTool : IDisposable {
         float num = 0.41666666f * HandleLength;
         float num2 = HandleLength + num;
         planeSize = 0.2f * HandleLength;
-        // The ring's direction line is drawn twice, before and after vly changes the model matrix.
+        // The ring's direction line is drawn twice, before and after SetBaseTransform changes the model matrix.
         // The thin line stays at the start of the drag and the thick line moves with the rotation.
         if ((ZRingActive || YRingActive || XRingActive) && !reduceGmb) {
             WireMesh.DrawLine(GetPivot(), GetPivot() + ringDirection * num2, BitmapHelpers.ToNormalizedColor(dragColor), 1f);

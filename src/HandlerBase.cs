@@ -89,7 +89,7 @@ public abstract partial class HandlerBase
     }
 
     /// <summary>
-    /// Groups contours that share the same iln value. Group keys run 0..n-1 in the order each value
+    /// Groups contours that share the same PartGuid value. Group keys run 0..n-1 in the order each value
     /// first appears. An empty list gives an empty dictionary.
     /// </summary>
     protected Dictionary<int, List<Contour>> GroupByKey(List<Contour> contours)
@@ -106,7 +106,7 @@ public abstract partial class HandlerBase
     }
 
     /// <summary>
-    /// Breadth-first grouping over the ioh relation, so contact is transitive: if A touches B and B
+    /// Breadth-first grouping over the IsConnectedTo relation, so contact is transitive: if A touches B and B
     /// touches C, all three share one group even when A and C do not touch.
     /// </summary>
     protected Dictionary<int, List<Contour>> GroupConnected(List<Contour> contours)

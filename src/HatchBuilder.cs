@@ -46,7 +46,7 @@ internal sealed partial class HatchBuilder
                 hoe.SnappedC = true;
                 hoe.SnappedA = true;
             }
-            // Swapping B and C reverses the winding. alfs and alft are swapped with them so each
+            // Swapping B and C reverses the winding. SnappedB and SnappedC are swapped with them so each
             // flag stays with its vertex.
             if(flip)
             {

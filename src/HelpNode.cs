@@ -5,8 +5,8 @@ using System.Text;
 
 /// <summary>
 /// A section of the generated help page: a title for one settings page, free entries, the
-/// commands whose toolbar hint belongs to that page, and child sections. swd writes the index
-/// (navigation list) and swe the body.
+/// commands whose toolbar hint belongs to that page, and child sections. WriteIndex writes the index
+/// (navigation list) and WriteBody the body.
 /// </summary>
 internal sealed class HelpNode
 {

@@ -1,7 +1,7 @@
 using System;
 
 /// <summary>
-/// The window layer's hollowing command (CommandRegistry.adqj): it opens the hollowing panel (ScanSettingsPage, named and
+/// The window layer's hollowing command (CommandRegistry.Hollowing): it opens the hollowing panel (ScanSettingsPage, named and
 /// drawn as its command) on the window's parts, and starts the panel's shell build. The scene layer's is HollowOperation.
 /// </summary>
 internal sealed class HollowingCommand : CommandBase

@@ -84,7 +84,7 @@ internal sealed class ParameterBinding : BindingBase, IControlHandle
 /// <summary>
 /// The IPropertyBag accessors map onto control state under other names: Priority is Height, Order
 /// is Width, IsLocked is Visible, Depth is Location.Y, Weight is Location.X and Data is the base
-/// Tag, while Index and Rank only store posx and posy.
+/// Tag, while Index and Rank only store indexValue and rankValue.
 /// </summary>
 public sealed class ObjectComboBox<T> : ComboBox, ISelectionList<T>, IPropertyBag
 {       

@@ -2,7 +2,7 @@ using System.Drawing;
 using SkiaSharp;
 
 /// <summary>
-/// A coloured separator line of a settings page (SeparatorLine implements it under the name cqy).
+/// A coloured separator line of a settings page (SeparatorLine implements it under the name ILineElement).
 /// </summary>
 public interface ILineElement : IPersistable
 {

@@ -10,7 +10,7 @@ using System.Reflection;
 /// panel type by their shape and declaration order:
 /// the first parameterless method declared before the panel's (object, EventArgs) handler builds
 /// the controls, the second runs once they exist (OnControlsCreated), and one declared after the
-/// handler is the refresh step (__n78dd573e308160cefd5fb3a9); the handler is the secondary-change
+/// handler is the refresh step (RefreshPanel); the handler is the secondary-change
 /// handler and the method taking one bool enables or disables the secondary control.
 /// Steps a panel overrides by SettingsPanelBase's own name are left to it.
 /// </summary>

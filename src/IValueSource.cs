@@ -1,5 +1,5 @@
 /// <summary>
-/// Adds a typed GetValue on top of biv and byy.
+/// Adds a typed GetValue on top of IValueSourceBase and IValueSourceBase2.
 /// </summary>
 internal interface IValueSource<T0> : IValueSourceBase, IValueSourceBase2
 {

@@ -46,7 +46,7 @@ internal sealed class ImportBatchTask : BackgroundJob, IProgressReporter, IDispo
         }
         foreach (ObjectInspector entry in items)
         {
-            // When amfo is set, the job stops and reports true. Items already queued stay queued.
+            // When StopRequested is set, the job stops and reports true. Items already queued stay queued.
             if (StopRequested)
             {
                 completionCallback(true, null);

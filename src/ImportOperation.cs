@@ -434,7 +434,7 @@ internal abstract class ImportOperation : ContextBase {
   }
 
   public virtual void ReplaceWithExisting(ObjectGroup obj) {
-    // With exactly one id in agpi that part is replaced; otherwise the part is matched by atpq.
+    // With exactly one id in SelectedItemIds that part is replaced; otherwise the part is matched by atpq.
     var guids = AppHost.lnj.agpi;
 
     ObjectGroup replacer = null;

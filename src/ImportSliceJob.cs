@@ -12,7 +12,7 @@ internal sealed class ImportSliceJob : ElementBase2
         SetCompressed(true);
         SetElementType(typeof(ArcPattern));
         SetHelpText(LocalizedStrings.LocalizedText291());
-        // With no entries in ColorPalette.uth the element starts collapsed, and OnChanged shows no
+        // With no entries in ColorPalette.FileTypeTemplates the element starts collapsed, and OnChanged shows no
         // dialog.
         if (ColorPalette.FileTypeTemplates.Count == 0)
         {
@@ -36,7 +36,7 @@ internal sealed class ImportSliceJob : ElementBase2
         if (ColorPalette.FileTypeTemplates.Count != 0)
         {
             using DialogBase fileDialog = AppStartup.dialogFactory.CreateBuffer();
-            // ColorPalette.uth is passed to the file dialog, and nothing happens unless the dialog
+            // ColorPalette.FileTypeTemplates is passed to the file dialog, and nothing happens unless the dialog
             // returns true.
             if (fileDialog.PickFile(ColorPalette.FileTypeTemplates, true, false, LocalizedStrings.ResourceText159(), -1))
             {
@@ -48,7 +48,7 @@ internal sealed class ImportSliceJob : ElementBase2
                 {
                     PrintJob job = (PrintJob)progress.Result;
                     // Every existing job is disabled before the new one is added. Slicing is
-                    // refreshed and cff is published only after the list has changed.
+                    // refreshed and SliceJobImportedMessage is published only after the list has changed.
                     foreach (PrintJob item in SceneState.extraObjects)
                     {
                         item.SetEnabled(false);

@@ -30,7 +30,7 @@ internal sealed class InfillFeature : ElementBase2
     protected override void OnChanged(EventArgs e)
     {
         base.OnChanged(e);
-        // The infill page is only created and placed when the main window's mae<InfillPage>()
+        // The infill page is only created and placed when the main window's IsToolClosed<InfillPage>()
         // returns true.
         if (AppStartup.GetMainWindow().IsToolClosed<InfillPage>())
         {

@@ -1,4 +1,4 @@
-/// <summary>Caller names: acce is the first value (width), accf the second (height).</summary>
+/// <summary>Caller names: Width is the first value (width), Height the second (height).</summary>
 public partial struct IntPair
 {
 	public int Width => First;

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 internal sealed partial class InternalPropsCommand
 {
     /// <summary>
-    /// Confirming two picks builds one internal prop between them (as its twin InternalPropSupport.gox):
+    /// Confirming two picks builds one internal prop between them (as its twin InternalPropSupport.BuildPropFromPicks):
     /// a contact tip at each point and a beam joining them, added to the first pick's part support
     /// lattice as one undo step, with the prop settings in the tool's editor (SceneState.GetAttachedSettings;
     /// the profile's when it holds none).

@@ -54,7 +54,7 @@ internal struct IntersectionState
     }
 }
 
-/// <summary>A closed interval [adrt, adru] of floats (projection of a shape on an axis).</summary>
+/// <summary>A closed interval [Min, Max] of floats (projection of a shape on an axis).</summary>
 public struct FloatRange
 {
     /// <summary>Lower end.</summary>

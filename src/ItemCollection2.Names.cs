@@ -1,8 +1,8 @@
 using System.Collections.Generic;
 
 /// <summary>
-/// The names callers use for the helper tips (obfuscated ones in declaration order: alkz the list,
-/// alla the count, allb the pick lookup).
+/// The names callers use for the helper tips (obfuscated ones in declaration order: items the list,
+/// Count the count, FindById the pick lookup).
 /// </summary>
 internal sealed partial class ItemCollection2
 {

@@ -18,8 +18,8 @@ internal sealed class ItemListView : SettingsPanelBase
 
     protected override void BuildControls()
     {
-        // Created here so it exists before the layout is built and before it is added to amou
-        // together with amox.
+        // Created here so it exists before the layout is built and before it is added to RootNode
+        // together with ControlRow.
         eventSource = AppHost.ControlToolkit.CreateBlankItem();
         BuildSimpleLayout();
         RootNode.AddChildren(new IPropertyBag[2]
@@ -36,7 +36,7 @@ internal sealed class ItemListView : SettingsPanelBase
 
     protected override void RefreshPanel()
     {
-        // ampa is raised only while the attach runs. If no support object is loaded, the first
+        // IsFillingControls is raised only while the attach runs. If no support object is loaded, the first
         // ready job of the scene's job list (the one ImportSliceJob opens into) is shown; with
         // neither, nothing is attached.
         IsFillingControls = true;

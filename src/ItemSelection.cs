@@ -15,7 +15,7 @@ internal sealed class ItemSelection : CreationTimestamp, ICommandTarget
     }
     public void RemoveItem()
     {
-        // Adds the held tip to ghn, while AddAndNotify removes it. ReplaceItem repeats this
+        // Adds the held tip to grid3D, while AddAndNotify removes it. ReplaceItem repeats this
         // addition.
         AppStartup.GetMainWindow().SceneView.grid3D.Add(GetItem());
     }

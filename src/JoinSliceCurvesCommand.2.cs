@@ -84,7 +84,7 @@ internal sealed class JoinSliceCurvesCommand3 : CommandBase {
         document.GetMeshList().Add(merged);
         document.SetObjectNames(new List<string>());
         batch.Add(new StlItemHolder(document));
-        // The batch of registrations and the new document is submitted only when agyg() is true.
+        // The batch of registrations and the new document is submitted only when HasAny() is true.
         if (batch.HasAny()) {
             AppSettings.UndoHistory.AddStep(batch, false);
         }

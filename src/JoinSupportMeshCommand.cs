@@ -46,7 +46,7 @@ internal sealed class JoinSupportMeshCommand : CommandBase {
                     )
                 );
         } else {
-            // The dialog gets the host window result and the current selection from vkp.
+            // The dialog gets the host window result and the current selection from GetRegularModels.
             new MeshJoinDialog(
                     AppHost
                         .Locator

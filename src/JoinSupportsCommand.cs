@@ -81,7 +81,7 @@ internal sealed class JoinSupportsCommand2 : CommandBase
         }
 
    
-        // The batch reaches the undo stack only when agyg() returns true.
+        // The batch reaches the undo stack only when HasAny() returns true.
         if (fct.HasAny())
             AppSettings.UndoStack.AddStep(fct, false);
         Profiler.End();

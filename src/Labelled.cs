@@ -44,7 +44,7 @@ sealed class Labelled<T0>
 	}
 
 	/// <summary>
-	/// If a label is set, it is sent to the logger from AppHost.ajqe and the method returns true. A
+	/// If a label is set, it is sent to the logger from AppHost.GetErrorLogger and the method returns true. A
 	/// null or empty label returns false without logging.
 	/// </summary>
 	public bool TryWriteLabel()

@@ -30,7 +30,7 @@ internal sealed partial class LanguageSettingsPage
         styleOption = controls.CreateEnumRadioGroup<UIStyle>(nameof(styleOption), OnStyleChanged);
         styleDescription = controls.CreateLabel(string.Empty);
 
-        // The layout builds the OK button (anfg) whose caption ApplyTexts sets (also on each culture selection).
+        // The layout builds the OK button (BuildButtons) whose caption ApplyTexts sets (also on each culture selection).
         InitializeLayout();
         cultureSelector.FObjects = SceneState.cultures.ToList();
         cultureSelector.FSelectedObject = SceneState.cultures.FirstOrDefault(CultureFilter.IsEnglishPredicate ??= CultureFilter.Instance.IsEnglish);

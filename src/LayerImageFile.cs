@@ -6,7 +6,7 @@ using SkiaSharp;
 /// PHZ job of the DataOptions copy (SliceFormat.PHZ_SonicMini in DataOptions.CreateForFormat). Its
 /// header fields are those of the Chitu header ShapeDataContext writes, so it is that file with the
 /// PHZ extension, unscrambled layers and its own 36-byte layer record (BinaryDataBlock) in the
-/// table at aiop.
+/// table at LayerTableOffset.
 /// </summary>
 internal sealed class LayerImageFile : ShapeDataContext
 {

@@ -9,7 +9,7 @@ internal sealed partial class LayerPlanner : LayerSlicerBase, IProfileManager
 {
     /// <summary>
     /// Plans layers from LayerThicknessFormula: each layer's thickness is the formula evaluated at
-    /// the current index and height. An empty formula or a compile error falls back to gtl with the
+    /// the current index and height. An empty formula or a compile error falls back to BuildUniformLayers with the
     /// fixed increment.
     /// </summary>
     public override void PlanLayers(List<RenderContext> sliceStls, PrintProfile printProfile)

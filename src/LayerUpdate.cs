@@ -8,7 +8,7 @@ internal sealed class LayerUpdate : ProgramFeature
 
     public void SendLayerUpdate(ref Matrix32 matrix, bool transpose)
     {
-        // A negative abgu skips the upload; otherwise nine matrix components are sent in order.
+        // A negative UniformLocation skips the upload; otherwise nine matrix components are sent in order.
         if (UniformLocation < 0)
         {
             return;

@@ -4,15 +4,15 @@ using System.IO;
 
 /// <summary>
 /// A raster layer of a PrintJob-side job (SliceBase): it rasterises its contours into the job's
-/// pixel grid, keeps the layer as the job's own encoded bytes (afzj) plus optional level images
-/// (afzl, the anti-aliasing masks of some formats), and reads, writes, decodes and encodes them
+/// pixel grid, keeps the layer as the job's own encoded bytes (GetEncodedData) plus optional level images
+/// (GetLevelImageList, the anti-aliasing masks of some formats), and reads, writes, decodes and encodes them
 /// through four steps each format overrides. The format classes override each step under one of
 /// several names; each name's default passes on to the next, so whichever one a format overrides
 /// is reached:
-/// read ReadFrom -> __n57e1e90eba5a6b3df5388857 -> ReadData/Deserialize/ReadContent/ReadStream/
-/// ReadFromStream/ReadBody/Load; write WriteTo -> __n07fcd0029c2e61bb96bab5c8 -> WriteData/Serialize/...;
-/// decode RenderBytes -> __n4be4397651529b4ae6b538c2 -> DecodeRleImage/Decode/RenderPixels/...;
-/// encode EncodeBytes -> __nbad5cb3140fbc588415cb5ee -> SetDecodedPixels/SaveValuesInPNG/....
+/// read ReadFrom -> ReadLayer -> ReadData/Deserialize/ReadContent/ReadStream/
+/// ReadFromStream/ReadBody/Load; write WriteTo -> WriteLayer -> WriteData/Serialize/...;
+/// decode RenderBytes -> DecodeLayer -> DecodeRleImage/Decode/RenderPixels/...;
+/// encode EncodeBytes -> EncodeLayer -> SetDecodedPixels/SaveValuesInPNG/....
 /// </summary>
 public abstract class LayerWriter : BuildLayer
 {
@@ -230,7 +230,7 @@ public abstract class LayerWriter : BuildLayer
     /// Draws the layer's contours into a new image of the job's pixel grid (nonzero winding: outer
     /// outlines counter-clockwise, holes clockwise; negative contours subtract), with
     /// sqrt(samples) x sqrt(samples) coverage per pixel when anti-aliasing is on, hands the
-    /// encoder the row writers, and counts the exposed pixels (afzg, afzh, afzi).
+    /// encoder the row writers, and counts the exposed pixels (ExposedPixelCount, UnexposedPixelCount, TotalPixelCount).
     /// </summary>
     public BaseEncoder Render(ItemPool pool, List<Chunk> contours, SliceBase job, AntiAliasSamples samples, List<ByteWriterBase> operations)
         => Rasterize(pool, contours, job, samples, operations);

@@ -55,8 +55,8 @@ internal sealed class LayeredImageData : LayerWriter
     {
         var z = (ResinFile)k;
         DataOffset = (int)a.Position;
-        // Each layer header is a 32-byte slot after a 20-byte lead at alic, so layer 3 writes at
-        // alic + 20 + 96. The image data goes where the stream stood on entry.
+        // Each layer header is a 32-byte slot after a 20-byte lead at LayerSectionOffset, so layer 3 writes at
+        // LayerSectionOffset + 20 + 96. The image data goes where the stream stood on entry.
         a.Position = z.LayerSectionOffset + 12 + 4 + 4 + LayerNo * 32;
         var r = new BinaryWriter(a);
 
@@ -141,7 +141,7 @@ internal sealed class LayeredImageData : LayerWriter
             for (int i = 1; i < z.AntiAliasingLevel; i++)
             {
                 // At level 4 the step is 64, which gives thresholds 67, 131 and 195. Masks are
-                // appended to afzl(), and RenderPixels reads that list from index 0.
+                // appended to GetLevelImageList(), and RenderPixels reads that list from index 0.
                 int level = (i * step) + 3;
                 byte[] mask = PixelRunCodec.EncodeThresholdRuns(a, (byte)level);
                 GetLevelImageList().Add(mask);

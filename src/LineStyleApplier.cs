@@ -64,7 +64,7 @@ internal sealed class LineStyleApplier {
             if (GeometryExtensions.IsMirrored(this.lineStyle)) {
                 AppHost.GetGlDrawSink().SetFrontFaceDirection(FrontFaceDirection.Ccw);
             }
-            // Applies aazz() of the style, the same value that is kept in alternateLineStyle.
+            // Applies GetInverse() of the style, the same value that is kept in alternateLineStyle.
             this.target.ApplyMatrix(this.lineStyle.GetInverse());
         }
         // Scale goes back to 1, not to any earlier value. The highlight returns last, after the

@@ -2,7 +2,7 @@ using System.Drawing;
 using System.Windows.Forms;
 
 /// <summary>
-/// A row of ThumbnailListView2: the data object it stands for (akjc), its thumbnail (akiz), the
+/// A row of ThumbnailListView2: the data object it stands for (akjc), its thumbnail (Thumbnail), the
 /// caption in the first column and the badges in the next columns.
 /// </summary>
 internal sealed class ListEntry : ListViewItem

@@ -1,6 +1,6 @@
 /// <summary>
 /// Extended list-view styles (LVS_EX_*), read and written with LVM_GETEXTENDEDLISTVIEWSTYLE and
-/// LVM_SETEXTENDEDLISTVIEWSTYLE. adnx is double buffering, adnz border selection.
+/// LVM_SETEXTENDEDLISTVIEWSTYLE. DoubleBuffer is double buffering, BorderSelect border selection.
 /// </summary>
 [System.Flags]
 public enum ListViewExtendedStyles

@@ -2,7 +2,7 @@ using System.Diagnostics.CodeAnalysis;
 
 /// <summary>
 /// The names other parts of the program use for the coordinates of a <see cref="LongPoint"/>:
-/// anoe is X and anof is Y, returned by reference so they can be assigned.
+/// RefX is X and RefY is Y, returned by reference so they can be assigned.
 /// </summary>
 internal partial struct LongPoint
 {

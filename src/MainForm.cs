@@ -86,7 +86,7 @@ public partial class MainForm : Form, IItemCollection
 
     // IItemCollection names for members of this form.
     public void ReorderItem(int from, int to) => ShowGraphToolbarMenu(from, to);
-    // The right-click menus SelectionController opens on the window (AppHost.Current()), as the scene layer's pick opens them through the main window (maw, max, may).
+    // The right-click menus SelectionController opens on the window (AppHost.Current()), as the scene layer's pick opens them through the main window (ShowObjectContextMenu, max, may).
     public void ShowObjectContextMenu(int x, int y) => SwapItems(x, y);
     public void ShowChildContextMenu(int x, int y) => MoveItem(x, y);
     public void ShowDataContextMenu(int x, int y) => ShowGraphToolbarMenu(x, y);
@@ -94,7 +94,7 @@ public partial class MainForm : Form, IItemCollection
     public void Code(string value) => SetCode(value);
     public void SetCursor(CursorKind kind) => ApplyStyle(kind);
     // The names ModeBase calls the window by: the tool host's view (shows the mode's name) and, as the scene layer's
-    // ScreenBase.Exit closes the window's tool (DocumentManager.maj), the tool host's CloseActiveTool.
+    // ScreenBase.Exit closes the window's tool (DocumentManager.CloseActiveTool), the tool host's CloseActiveTool.
     internal Container Workspace => AppHost.GetToolHost().workspace;
     /// <summary>The view the open-edge repair panel draws its preview on (AppHost.GetInstance().Viewport).</summary>
     internal Container Viewport => Workspace;
@@ -111,7 +111,7 @@ public partial class MainForm : Form, IItemCollection
     internal Container Scene => Workspace;
     /// <summary>The view whose shared unit meshes WireMesh's static draws use (AppHost.Current().Meshes.LineMesh).</summary>
     internal Container Meshes => Workspace;
-    /// <summary>The view and the window's check SelectionController picks by (AppHost.Current().Document, IsInspectorOpen: no tool open, as the scene layer's pick asks the main window's mak).</summary>
+    /// <summary>The view and the window's check SelectionController picks by (AppHost.Current().Document, IsInspectorOpen: no tool open, as the scene layer's pick asks the main window's HasNoActiveTool).</summary>
     internal Container Document => Workspace;
     public bool IsInspectorOpen() => AppStartup.GetMainWindow().HasNoActiveTool();
     public void RefreshSolution() => AppHost.GetToolHost().CloseActiveTool();

@@ -1,7 +1,7 @@
 using System;
 
 /// <summary>
-/// MathUtil under the names its callers use: pak clamps, pah/pai are the smallest/largest of
+/// MathUtil under the names its callers use: ClampValue clamps, pah/pai are the smallest/largest of
 /// three, the angle factors convert degrees and radians.
 /// </summary>
 internal static partial class MathUtil

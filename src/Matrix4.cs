@@ -5,8 +5,8 @@ using System.Runtime.InteropServices;
 /// <summary>
 /// The program's own 4x4 float matrix (OpenTK-style, row-vector convention): a point p is
 /// transformed as p * M, so A * B applies A first, then B, and the translation is in Row3.
-/// The obfuscated families of the callers are kept: Matrix4 (aayk.. getters, abao translation ...)
-/// and Matrix42 (wyb..wye rows, wyo.. getters, xav translation ...); <c>Matrix42</c> is an alias.
+/// The obfuscated families of the callers are kept: Matrix4 (Element11.. getters, CreateTranslation translation ...)
+/// and Matrix42 (wyb..wye rows, Row0X.. getters, CreateTranslation translation ...); <c>Matrix42</c> is an alias.
 /// </summary>
 [Serializable]
 [StructLayout(LayoutKind.Explicit)]

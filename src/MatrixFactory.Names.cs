@@ -9,7 +9,7 @@ internal sealed partial class MatrixFactory
 
     public static Matrix4 CreateScale(float x, float y, float z, Vector3 center) => CenterTransform(x, y, z, center);
 
-    /// <summary>The mirror across the plane through origin with the (unit) normal; the caller flips the mirrored part's winding (sre).</summary>
+    /// <summary>The mirror across the plane through origin with the (unit) normal; the caller flips the mirrored part's winding (FlipWinding).</summary>
     public static Matrix4 MirrorMatrix(Vector3 origin, Vector3 normal) => ReflectAcrossPlane(origin, normal);
 
     public static MatrixFactory RotateBetween(Vector3 source, Vector3 target, Vector3 center, Guid? matTransId) => CreateFromVectors(source, target, center, matTransId);

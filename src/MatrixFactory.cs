@@ -36,7 +36,7 @@ internal sealed partial class MatrixFactory
 
     /// <summary>
     /// Only the first nonzero of x, y, z is used, so (30, 45, 0) turns about the first axis alone
-    /// and ignores the 45. Each angle is scaled by MathUtil.abdd.
+    /// and ignores the 45. Each angle is scaled by MathUtil.Deg2Rad.
     /// </summary>
     public static Matrix4 RotateAroundAxis(float x, float y, float z, Vector3 center)
     {

@@ -2,8 +2,8 @@ using SkiaSharp;
 
 /// <summary>
 /// An entry of a command's drop-down menu (recent files, external programs): the text shown, the
-/// value passed back when it is chosen and an optional icon. acfh, acfi and acfg are the names
-/// older commands use for Text, Value and Icon (bqm in those files is this type).
+/// value passed back when it is chosen and an optional icon. Caption, ItemValue and IconImage are the names
+/// older commands use for Text, Value and Icon (MenuAction in those files is this type).
 /// </summary>
 public sealed class MenuAction
 {

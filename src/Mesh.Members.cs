@@ -49,7 +49,7 @@ public partial class Mesh
     public Vector3 GetCornerPosition(int triangle, int corner) => GetFaceVertex(triangle, corner);
     public Vector3[] src(int triangle) => GetTriangleCorners(triangle);
     public Vector3 GetWorldFaceNormal(int triangle) => GetTransformedNormal(triangle);
-    /// <summary>The local face normal, in the frame of sqx's local corners (Sphere tests both together).</summary>
+    /// <summary>The local face normal, in the frame of GetCornerPosition's local corners (Sphere tests both together).</summary>
     public Vector3 GetLocalFaceNormal(int triangle) => GetTriangleNormal(triangle);
     public Vector3 GetFaceNormal(int triangle) => GetTransformedNormal(triangle);
     public Vector3 TransformNormal(int triangle) => GetTransformedNormal(triangle);
@@ -105,7 +105,7 @@ public partial class Mesh
     public void RefreshBuffers() => Finish();
     public Mesh Clone() => Duplicate();
     public string BuildReport(bool lineBreaks) => BuildSummary(lineBreaks);
-    /// <summary>Sets the colour, lifting a near-black one (SetColorSafe, the member between spt and sqj).</summary>
+    /// <summary>Sets the colour, lifting a near-black one (SetColorSafe, the member between GetVertexFaces and GetBaseIndexValue).</summary>
     public void SetSafeColor(SKColor value) => SetColorSafe(value);
     public void SetMeshColor(SKColor value) => SetColor(value);
 

@@ -189,7 +189,7 @@ internal sealed class MeshBuilder : MeshBase
         }
         return vertices[num];
     }
-    // The names the view's callers use on its marks (AppHost.ajpy().pdd.aabv).
+    // The names the view's callers use on its marks (AppHost.ajpy().pdd.HighlightBatch).
     public int amqv() => GetTriangleCount();
     // GetTriangleCount and Draw under the names the pick-buffer refresh uses on the view's Supports.
     public int Count() => GetTriangleCount();

@@ -88,13 +88,13 @@ internal sealed class MeshCheckPanel : IPresenter {
 
   protected override void OnRunClicked(object a, EventArgs d) {
     // The same button starts or stops a run, depending on ggg. A new run receives the current mesh
-    // set from AppSettings.vla(), a log callback and OnCheckFinished.
+    // set from AppSettings.GetDisplayModels(), a log callback and OnCheckFinished.
     if (!ggg) { AppSettings.SetActiveView(new CheckRequest(new LogCallback(ReportJobProgress), new NotifyHandler(OnCheckFinished), AppSettings.GetDisplayModels())); BeginJob(); AppSettings.GetActiveView().Launch(false); }
     else CancelJob();
   }
 
   /// <summary>
-  /// The completion handler is wrapped in Profiler.pxo, and the text result d is passed on, while
+  /// The completion handler is wrapped in Profiler.RunOnUiThread, and the text result d is passed on, while
   /// the bool is not used here. The run is cleared before the finish step, whose refresh counts
   /// only while no run is set.
   /// </summary>
@@ -103,17 +103,17 @@ internal sealed class MeshCheckPanel : IPresenter {
   private void OnChanged(ChangedEventArgs a) { RefreshPanel(); }
 
   protected override void RefreshPanel() {
-    // Counts are only refreshed when AppSettings.vkh() returns null; while it returns an object
+    // Counts are only refreshed when AppSettings.GetActiveView() returns null; while it returns an object
     // the previous counts stay on screen, and the run's completion path is what brings the panel
     // back here.
     if (AppSettings.GetActiveView() != null) return;
-    // ampa stays true for the whole refresh, so code that watches the items can tell a
+    // IsFillingControls stays true for the whole refresh, so code that watches the items can tell a
     // programmatic update from a user edit. It is reset at the end, and an exception thrown in
     // between would leave it set.
     IsFillingControls = true;
     ChecksStatusBinder.IsActive(AppSettings.CountDisplayModels() > 0);
     if (BindingManager.Enabled) {
-      // All meshes returned by AppSettings.vla() are flattened into one sequence, so each count
+      // All meshes returned by AppSettings.GetDisplayModels() are flattened into one sequence, so each count
       // shown is a total across every loaded mesh, not a figure for one mesh.
       var p = AppSettings.GetDisplayModels().SelectMany(a => a.GetMeshList()).ToList();
       int nakedEdges = 0, planarHoles = 0, nonPlanarHoles = 0, nonManifoldEdges = 0, intersectingFaces = 0, invertedNormals = 0, degenerateFaces = 0, duplicateFaces = 0, disjointParts = 0;

@@ -39,7 +39,7 @@ internal sealed class MeshConverter
 
     public string GetName() => name;
 
-    // Run, Convert and ajrp build; GetMesh, GetResult, CreateMesh and ajrt give the mesh.
+    // Run, Convert and Convert build; GetMesh, GetResult, CreateMesh and GetMesh give the mesh.
 
     public void Run() => Convert();
 

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 /// <summary>
 /// The mesh checks the mesh-error task (ProcessingTask2) runs on a part's mesh, in its order: edges
-/// (ylz), faces (ymb), intersections (ymc), then the count of separate pieces (ylu). The results go
+/// (CheckEdges), faces (CheckFaces), intersections (CheckIntersections), then the count of separate pieces (FindHoleIds). The results go
 /// to the check fields the mesh-error panel counts.
 /// </summary>
 public partial class MeshModel

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 
 /// <summary>
 /// Building a mesh from a triangle soup under the names the build-platform loader
-/// (SceneState) uses; the same steps as Mesh.yln and Mesh.ylp.
+/// (SceneState) uses; the same steps as Mesh.BuildFromTriangleSoup and Mesh.FinishBuild.
 /// </summary>
 public partial class MeshModel
 {

@@ -119,7 +119,7 @@ internal sealed class MeshRenderer : ProcessTaskBase
             lines[i * 6 + 5] = new Vector33(l.Min.X, l.Max.Y, z);
         }
 
-        // Only the first six entries are filled, so pal needs at least four entries and there must
+        // Only the first six entries are filled, so ToPercentage needs at least four entries and there must
         // be at least one box. Later entries keep their default value.
         normals[0] = pal[0].Xyz();
         normals[1] = pal[1].Xyz();

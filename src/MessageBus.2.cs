@@ -37,7 +37,7 @@ sealed class ItemModelCollection
         models.Remove(model);
     }
 
-    // The names the view's callers use on its picked points (AppHost.ajpy().pdd.aabw).
+    // The names the view's callers use on its picked points (AppHost.ajpy().pdd.ReferenceGrid).
     public List<ItemModel> alvs => models;
     public int alvt() => GetCount();
     public int PointCount() => GetCount();

@@ -19,7 +19,7 @@ internal sealed class MirrorSupportsPlanePanel : PersistentControl
     public MirrorSupportsPlanePanel(IToolItem parent) : base(parent, AppHost.FindCommand(nameof(MirrorSupportsCommand)))
     {
         InitializeUI();
-        // planeTool is assigned only when the active mode is awn.
+        // planeTool is assigned only when the active mode is CutPlaneMode.
         if (SceneState.IsToolOfType(typeof(CutPlaneMode)))
         {
             planeTool = (CutPlaneMode) SceneState.activeMode;

@@ -151,7 +151,7 @@ internal sealed class MirrorTool : PersistentControl
         }
         else
         {
-            // pow is cleared before ApplyMoveGroup and pox only after it; keep this order.
+            // pow is cleared before ApplyMoveGroup and isMirroring only after it; keep this order.
             SceneState.BatchUpdateActive = true;
             SceneState.isMirroring = true;
             foreach (ObjectGroup item in SceneState.GetSelectionForEdit())

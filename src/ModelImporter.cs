@@ -192,7 +192,7 @@ internal abstract class ModelImporter : ComputeTask
     /// <summary>
     /// Per part: mark it, attach its geometry, ensure it has bounds, then either replace, or place
     /// and queue it. After the loop, linked copies are queued, and the batch is submitted only when
-    /// agyg() reports queued work.
+    /// HasAny() reports queued work.
     /// </summary>
     public virtual void FinishImport()
     {
@@ -342,7 +342,7 @@ internal abstract class ModelImporter : ComputeTask
                     MessageDialog dialog = new MessageDialog(ResourceStrings2.lzq(), ResourceStrings2.mpa() + ResourceStrings.GetString(1582503029) + a.ModelName + ResourceStrings.GetString(1582499342));
                     dialog.__na237b08343d77cf55d1a1ba0();
                     ConflictChoice choice = dialog.GetChoice();
-                    // A choice other than aazn, aazp or aazq leaves the part unscaled, and the
+                    // A choice other than KeepSize, ScaleAll or Scale leaves the part unscaled, and the
                     // same question comes up again for the next part.
                     if (choice == ConflictChoice.KeepSize)
                     {
@@ -478,7 +478,7 @@ internal abstract class ModelImporter : ComputeTask
             {
                 fStl.ModelName = a.ModelName;
             }
-            // Blocks the calling thread in 100 ms steps until both apzj() and apzh() report false.
+            // Blocks the calling thread in 100 ms steps until both IsInverted() and IsTracing() report false.
             while (a.IsInverted() || a.IsTracing())
             {
                 Thread.Sleep(100);

@@ -62,7 +62,7 @@ internal sealed class ModelRenderJob : ContextBase, IProgressReporter, IDisposab
         Stopwatch t = new Stopwatch();
         t.Start();
         foreach (var item in this.models) {
-            // The job checks base.amfo between every stage, so a cancel stops the job at the next
+            // The job checks base.StopRequested between every stage, so a cancel stops the job at the next
             // stage boundary. Edits already queued for earlier models stay in editCommand.
             if (base.StopRequested) {
                 break;

@@ -17,7 +17,7 @@ internal sealed class ModelSerializerHelper
 {
     private readonly List<Segment2> segments;
 
-    /// <summary>Level table in thousandths of a millimetre (see chf), built from segments.</summary>
+    /// <summary>Level table in thousandths of a millimetre (see LevelSlot), built from segments.</summary>
     private readonly LevelSlot[] levelTable;
 
     private readonly bool useParallel;

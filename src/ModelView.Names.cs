@@ -1,7 +1,7 @@
 /// <summary>
 /// The names callers use for ModelView's members. The obfuscated fields follow the declaration
-/// order of the original class, anchored by type: ggo/ggp as in Container (pending bitmaps, then the
-/// hovered id), ghe among the support lists, ghm..ghp the public renderers from scaleLayer on.
+/// order of the original class, anchored by type: pendingDisposables/HoveredId as in Container (pending bitmaps, then the
+/// hovered id), supportItemsC among the support lists, ghm..ghp the public renderers from scaleLayer on.
 /// </summary>
 internal sealed partial class ModelView
 {

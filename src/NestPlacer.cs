@@ -3,7 +3,7 @@ using System.Linq;
 
 /// <summary>
 /// Finds the translation for Host that keeps it clear of Neighbors and closest to Anchor,
-/// preferring spots where it also satisfies jzg with Target.
+/// preferring spots where it also satisfies Contains with Target.
 /// </summary>
 internal sealed class NestPlacer
 {
@@ -22,7 +22,7 @@ internal sealed class NestPlacer
         this.Target = target;
         this.Spacing = spacing;
         this.Origin = origin;
-        // The anchor is either the target's jyw or one of its jyt points, using indices 0 to 3 in
+        // The anchor is either the target's CenterPoint or one of its CornerPoints points, using indices 0 to 3 in
         // the order LeftBottom, BottomRight, RightTop, TopLeft. Any other origin leaves it at
         // zero.
         if (origin == pelleria.NestOrigin.Center)
@@ -97,12 +97,12 @@ internal sealed class NestPlacer
             points.AddRange(neighbor.MidPoints);
             foreach (Vector2 p in points)
             {
-                // Tries each Host corner at every jyt and jyu point of every neighbor; the number
+                // Tries each Host corner at every CornerPoints and MidPoints point of every neighbor; the number
                 // of trials grows with neighbors times points times corners.
                 for (int corner = 0; corner < this.Host.CornerPoints.Count; corner++) { this.Host.GetAnchor(p, corner);
                     if (this.Neighbors.Where((Placement other) => other.OverlapsWithMargin(Host, 1E-3F)).Count() == 0)
                     {
-                        // Spots that pass jzg win over those that fail; the failing ones are kept
+                        // Spots that pass Contains win over those that fail; the failing ones are kept
                         // only as a fallback.
                         if (this.Host.Contains(this.Target))
                         {

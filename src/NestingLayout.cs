@@ -56,7 +56,7 @@ internal sealed class NestingLayout
 				rList.Add( new BoundingBox3( clone.CreateLabel( true ).MinCorner().Xy(), clone.CreateLabel( true ).GetMax().Xy(), clone.Id ) );
 			}
 
-			// Items are placed in descending order of Size.asoa(), and each one sees all earlier
+			// Items are placed in descending order of Size.Length(), and each one sees all earlier
 			// placements.
 			rList = rList.OrderByDescending( t => t.Size.Length() ).ToList();
 

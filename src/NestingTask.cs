@@ -69,8 +69,8 @@ internal sealed class NestingTask : BackgroundTask
     }
 
     /// <summary>
-    /// The plate rectangle from min/max X and Y is passed to the engine through nnc, separately
-    /// from obstacles (nnb) and movable parts (nna).
+    /// The plate rectangle from min/max X and Y is passed to the engine through SetActive, separately
+    /// from obstacles (AddFinished) and movable parts (QueueInitial).
     /// </summary>
     private void AddBoundary()
     {
@@ -112,7 +112,7 @@ internal sealed class NestingTask : BackgroundTask
         {
             List<Vector2> outline = list.Select((Point2D y) => new Vector2((float)y.dje_zTB2J43P4_ejd, (float)y.dje_z2TBKPFUF_ejd)).ToList<Vector2>();
 
-            // Platform contours are reversed to the orientation that afzn accepts before they are
+            // Platform contours are reversed to the orientation that IsCounterClockwise accepts before they are
             // handed to the engine.
             if (!GeometryUtil.IsCounterClockwise(outline))
 
@@ -154,7 +154,7 @@ internal sealed class NestingTask : BackgroundTask
 
         foreach (Contour contour in contours)
         {
-            // Contours flagged by imo are not added as obstacles.
+            // Contours flagged by IsSupportContour are not added as obstacles.
             if (contour.IsSupportContour())
 
                 continue;
@@ -191,7 +191,7 @@ internal sealed class NestingTask : BackgroundTask
     private PathShape CreateShape(RenderContext stl)
 
     {
-        // Contours whose orientation fails afzn are treated as holes. The last contour that passes
+        // Contours whose orientation fails IsCounterClockwise are treated as holes. The last contour that passes
         // becomes the outline, so a footprint with several outer contours keeps only one.
         List<List<Vector2>> contours = stl.GetBaseOutline(true, !this.fastOutline, out bool _, out float _, 300);
 
@@ -280,7 +280,7 @@ internal sealed class NestingTask : BackgroundTask
 
             this.engine.QueueInitial(shape);
 
-        // The copy takes the source's ipy and ipz, and iqy is then called on the source, linking
+        // The copy takes the source's GroupId and Priority, and IncrementCopyCount is then called on the source, linking
         // the two shapes in the engine.
         shape.GroupId = source.GroupId;
 
@@ -291,7 +291,7 @@ internal sealed class NestingTask : BackgroundTask
 
     private void ApplyPlacements()
     {
-        // vfz stays set while the moves are applied and is cleared before the single vlv refresh,
+        // InTransformBatch stays set while the moves are applied and is cleared before the single RunWorkflowUpdate refresh,
         // so the moves are applied as a batch.
         AppSettings.InTransformBatch = true;
 
@@ -425,7 +425,7 @@ internal sealed class NestingTask : BackgroundTask
 
             int count = this.engine.Pending.Count;
 
-            // Each nnd call is expected to take at least one shape out of nmh. Progress is counted
+            // Each ProcessNext call is expected to take at least one shape out of Pending. Progress is counted
             // per call against the starting count, so it reports calls made, not shapes placed.
             while (this.engine.Pending.Count > 0)
 

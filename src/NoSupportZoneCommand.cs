@@ -81,7 +81,7 @@ internal sealed class NoSupportZoneCommand : CommandBase
     {
         Profiler.Begin();
         SupportBatch batch = new SupportBatch();
-        // Only mesh models whose aseh flag is set get a plan, and each one gets its own plan even
+        // Only mesh models whose IsShown flag is set get a plan, and each one gets its own plan even
         // when it has no marks, which clears any earlier zone.
         foreach (RenderContext current in AppSettings.LoadedModels.Where(a => a.GetMode() == (ItemKind3)FObjectType.mesh && a.IsShown))
         {
@@ -111,7 +111,7 @@ internal sealed class NoSupportZoneCommand : CommandBase
             batch.Add(new SupportPlanChange(current, plan));
         }
 
-        // The batch goes to the undo stack only when agyg returns true, so a run that adds nothing
+        // The batch goes to the undo stack only when HasAny returns true, so a run that adds nothing
         // leaves no empty undo step.
         if (batch.HasAny())
         {

@@ -97,7 +97,7 @@ public struct NodeBase
         var vbc = Vector3.Cross(d,b);
         var wca = Vector3.Cross(b,c);
 
-        // A zero aruw result is checked against the edge of the two vertices it was built from.
+        // A zero Cross result is checked against the edge of the two vertices it was built from.
         // Only the first zero found, in the order wca, uab, vbc, decides.
         if (wca == Vector3.Zero2) 
         {
@@ -131,7 +131,7 @@ public struct NodeBase
         }
 
 
-        // A zero aruu result counts as inside, so points on an edge are accepted.
+        // A zero Dot result counts as inside, so points on an edge are accepted.
         if (Vector3.Dot(uab, vbc) < 0) 
         {
             return false;

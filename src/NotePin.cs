@@ -1,9 +1,9 @@
 using SkiaSharp;
 
 /// <summary>
-/// Pickable note pin in the viewport: anpg is the anchor point on the model, anph the point where
-/// the pin's label sits. Moving the pin moves both; dragging the label moves anph only. anpp()
-/// tells whether the pin is the active one, anpq sets it.
+/// Pickable note pin in the viewport: AnchorPoint is the anchor point on the model, LabelPoint the point where
+/// the pin's label sits. Moving the pin moves both; dragging the label moves LabelPoint only. IsActive()
+/// tells whether the pin is the active one, SetActive sets it.
 /// </summary>
 internal sealed class NotePin : IPickable
 {

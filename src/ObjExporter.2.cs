@@ -16,7 +16,7 @@ internal sealed class ObjExporter : FileScanBase
 	protected override void DoWork()
 	{
 		this.StartOperation();
-		// The file is closed before StopOperation and nur run. If writing throws, neither of them
+		// The file is closed before StopOperation and CompletionCallback run. If writing throws, neither of them
 		// is reached.
 		using (System.IO.Stream stFile = System.IO.File.Create(this.GetSourcePath()))
 		{

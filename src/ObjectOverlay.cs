@@ -7,7 +7,7 @@ using SkiaSharp;
 /// The print-check overlay of an object group: the counts of the three kinds of issue the last
 /// check of the part found, and whether it found a general issue. The check stores its results
 /// with SetIssues; Update attaches the overlay to the (possibly re-created) part and makes the
-/// stored results current, nxk marks them stale before a new support run. With the collision
+/// stored results current, MarkStale marks them stale before a new support run. With the collision
 /// detection setting on, Update also finds the faces of the part that meet another part's mesh;
 /// DrawLabels marks them.
 /// </summary>

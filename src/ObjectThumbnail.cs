@@ -4,7 +4,7 @@ using System.Linq;
 
 /// <summary>
 /// A cached build-platform model (mesh or picture) drawn under the parts: its meshes and, once
-/// finished (mhy), its outline in the XY plane for rims and previews.
+/// finished (FinishPlacement), its outline in the XY plane for rims and previews.
 /// </summary>
 public sealed class ObjectThumbnail
 {

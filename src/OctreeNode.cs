@@ -179,7 +179,7 @@ public sealed partial class OctreeNode {
     }
 
     /// <summary>
-    /// Moves the query shape into the mesh's space through srf before walking the tree.
+    /// Moves the query shape into the mesh's space through ToLocalPoint before walking the tree.
     /// </summary>
     public List<Entity> QueryShape(
             VisitorBase bb,
@@ -196,7 +196,7 @@ public sealed partial class OctreeNode {
         } else if (bb is Sphere sphere) {
             var ab = arcArr.ToLocalPoint(sphere.GetCenter());
             // The radius is moved as the offset between the moved origin and the moved point
-            // (r,0,0), so a scale in srf carries over to it.
+            // (r,0,0), so a scale in ToLocalPoint carries over to it.
             var ss = arcArr.ToLocalPoint(Vector3.Zero2);
             var ep = arcArr.ToLocalPoint(new Vector3(sphere.GetRadius(), 0f, 0f));
             float width = (ss - ep).Length();
@@ -271,7 +271,7 @@ public sealed partial class OctreeNode {
         var to = arcArr.ToLocalPoint(bb.Start + bb.abbi);
         var dir = to - from;
 
-        // The direction is rebuilt from two moved points, so srf may turn or scale it before arui
+        // The direction is rebuilt from two moved points, so ToLocalPoint may turn or scale it before Normalized
         // is applied.
         var bb2 = new Ray(from, dir.Normalized());
         

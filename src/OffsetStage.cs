@@ -11,7 +11,7 @@ internal sealed class OffsetStage : SupportProcessor
         Offset = offset;
     }
     /// <summary>
-    /// For each group from xma, if it has both ilu and imp contours, the ilu contours are cut by
+    /// For each group from xma, if it has both supportFlag and IsImportant contours, the supportFlag contours are cut by
     /// offset copies of the rest. The result replaces them.
     /// </summary>
     public override void Process(List<Contour> Contours, int c, List<Layer> SI)
@@ -44,13 +44,13 @@ internal sealed class OffsetStage : SupportProcessor
                 clipper.AddPaths(ofPolys, ClipperLib.PolyType.ptClip, true);
                 var newerSlices = new List<List<ClipperLib.IntPoint>>();
                 clipper.Execute(ClipperLib.ClipType.ctDifference, newerSlices, ClipperLib.PolyFillType.pftNonZero, ClipperLib.PolyFillType.pftNonZero);
-                // An empty difference keeps the original ilu contours.
+                // An empty difference keeps the original supportFlag contours.
                 if (newerSlices.Count > 0)
                 {
                     var template = item.Value.Where(x => x.IsImportant()).First();
                     for (int i = 0; i < newerSlices.Count; i++)
                     {
-                        // New contours copy their properties from the first imp contour of the
+                        // New contours copy their properties from the first IsImportant contour of the
                         // group.
                         var polyslice = new Contour(GeometryUtil.FromClipperPathDouble(newerSlices[i]), template.Z, template.homeLayer, false, template.layerId, true, template.PartGuid, template.GetGroupId(), template.GetThickness());
                         Contours.Add(polyslice);

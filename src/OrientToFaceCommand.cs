@@ -32,8 +32,8 @@ using FCore.objects;
                 operation.SetMessageAction(delegate(ItemSlot o)
                 {
                     Vector33 offset = o.Source - SceneState.cameraEye;
-                    // The preview line is a twentieth of the distance from pqc, so 100 units away
-                    // gives 5. When viewMode is not default, it is pqh * 75 instead.
+                    // The preview line is a twentieth of the distance from cameraEye, so 100 units away
+                    // gives 5. When viewMode is not default, it is worldPerPixel * 75 instead.
                     float length = offset.Length() / 20f;
                     if (SceneState.viewMode != default)
                     {

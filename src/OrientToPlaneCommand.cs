@@ -69,7 +69,7 @@ internal sealed class OrientToPlaneCommand : ElementBase2
                 // The pick alignments are summed to compare against the fitted plane direction.
                 AppStartup.GetMainWindow().SceneView.grid3D.items.ForEach((HelperTip a) => sum += a.Alignment);
                 Vector33 normal = plane.Value.Direction();
-                // When ozy of the sum and the direction exceeds 90, the normal is flipped so it
+                // When AngleBetween of the sum and the direction exceeds 90, the normal is flipped so it
                 // points to the same side as the picks.
                 if (MathUtil.AngleBetween(sum, plane.Value.Direction()) > 90f)
                 {

@@ -479,7 +479,7 @@ internal sealed class OrientationOptimizer2 : BackgroundTask, IComputeJob, IDisp
                     item2.TotalArea += areaSurfacebytriangle[item];
                     item2.FaceCount++;
                     flag = true;
-                    // yru tracks the largest single face in the group.
+                    // LargestFaceIndex tracks the largest single face in the group.
                     if (areaSurfacebytriangle[item] > areaSurfacebytriangle[item2.LargestFaceIndex])
                     {
                         item2.LargestFaceIndex = item;

@@ -8,7 +8,7 @@ internal sealed class OverlayTextView : LayoutItem
     private bool _bAttributeChanged;
     private string _text;
     /// <summary>
-    /// The types are listed in the same order as the profile and preview builder are passed to zua.
+    /// The types are listed in the same order as the profile and preview builder are passed to AddProvider.
     /// </summary>
     private ReportBuilder _textHardware = new(new Type[2]
     {
@@ -156,7 +156,7 @@ internal sealed class OverlayTextView : LayoutItem
                     FillColor, SKTextAlign.Right);
             }
 
-            // Restores the size so the font from vaa is left at its unscaled size after rendering.
+            // Restores the size so the font from ResolveFont is left at its unscaled size after rendering.
             textFont.Size /= vsaFontSize;
         }
 

@@ -10,7 +10,7 @@ using System.Reflection;
 /// (OnShown/OnHidden, OnAccepted/OnCancelled, OnEnter/OnLeave...), so each name is declared here as
 /// a virtual no-op and the pair a panel overrides is found once per panel type: the one named first
 /// in okHandlerNames is the OK one, else the one declared first.
-/// anfg builds the button row (Cancel, caption StatusHint, OK) kept in aney; panels add it to the window
+/// BuildButtons builds the button row (Cancel, caption StatusHint, OK) kept in buttonRow; panels add it to the window
 /// after their own content.
 /// </summary>
 internal abstract class PanelBase : IDisposable
@@ -24,16 +24,16 @@ internal abstract class PanelBase : IDisposable
     /// <summary>The window the panel is shown in.</summary>
     protected readonly IPrintMachine dialogWindow;
 
-    /// <summary>The OK button (built by anfg).</summary>
+    /// <summary>The OK button (built by BuildButtons).</summary>
     protected Button2 dialogOkButton;
 
-    /// <summary>The Cancel button (built by anfg).</summary>
+    /// <summary>The Cancel button (built by BuildButtons).</summary>
     protected Button2 dialogCancelButton;
 
-    /// <summary>The button row (built by anfg).</summary>
+    /// <summary>The button row (built by BuildButtons).</summary>
     protected IPersistable buttonRow;
 
-    /// <summary>The caption between the buttons of the row (built by anfg).</summary>
+    /// <summary>The caption between the buttons of the row (built by BuildButtons).</summary>
     protected INamedColorItem StatusHint;
     protected INamedColorItem statusLabel => StatusHint;
     protected Button2 primaryButton => dialogOkButton;
@@ -64,23 +64,23 @@ internal abstract class PanelBase : IDisposable
         window.AddClosedHandler(OnWindowClosed);
     }
 
-    /// <summary>The window the panel is shown in (the name newer panels use for aneu).</summary>
+    /// <summary>The window the panel is shown in (the name newer panels use for dialogWindow).</summary>
     protected IPrintMachine LanguageControl => dialogWindow;
 
-    /// <summary>The window (the name some panels use for aneu).</summary>
+    /// <summary>The window (the name some panels use for dialogWindow).</summary>
     protected IPrintMachine ContentView => dialogWindow;
 
-    /// <summary>The button row (the name newer panels use for aney).</summary>
+    /// <summary>The button row (the name newer panels use for buttonRow).</summary>
     protected IPersistable PreviewControl => buttonRow;
 
-    /// <summary>The OK button (the names newer panels use for anew).</summary>
+    /// <summary>The OK button (the names newer panels use for dialogOkButton).</summary>
     protected Button2 InstallControl => dialogOkButton;
 
     protected Button2 ActionButton => dialogOkButton;
 
     protected Button2 StartButton => dialogOkButton;
 
-    /// <summary>The Cancel button (the names newer panels use for anev).</summary>
+    /// <summary>The Cancel button (the names newer panels use for dialogCancelButton).</summary>
     protected Button2 ProgressControl => dialogCancelButton;
 
     protected Button2 CancelButton => dialogCancelButton;

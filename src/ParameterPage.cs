@@ -210,7 +210,7 @@ internal sealed class ParameterPage : PersistentControl
             return;
         }
         isCollapsed = true;
-        // ppa and poz always end up opposite here. ppa is true only when faces are picked and no
+        // ppa and isPickPass always end up opposite here. ppa is true only when faces are picked and no
         // tool is running.
         if (SceneState.HasNonDefaultTool())
         {

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using FCore.objects;
 
 /// <summary>
-/// Links a scene object to an item in its apyk list: starting adds the item and Stop removes it.
+/// Links a scene object to an item in its Overlay list: starting adds the item and Stop removes it.
 /// </summary>
 internal sealed class PartListSync : BindingBase, IControlHandle
 
@@ -27,7 +27,7 @@ internal sealed class PartListSync : BindingBase, IControlHandle
     public void SetItem(IIdentifiedItem value) { _item = value; }
 
     /// <summary>
-    /// Does nothing when the target has no apyk; calling it twice adds the item twice, since
+    /// Does nothing when the target has no Overlay; calling it twice adds the item twice, since
     /// List.Add does not check for duplicates.
     /// </summary>
     public void Apply()

@@ -92,8 +92,8 @@ internal sealed class PathMerger : SupportCommandBase
                         var template = volumetricStl.First();
                         for (int i = 0; i < divergentLinesOut.Count; i++)
                         {
-                            // The template supplies ahqj, ahqk and ahsk(); the first upper contour
-                            // supplies ahqg, ahqf and ahsm().
+                            // The template supplies Height, LayerIndex and GetExposureValue(); the first upper contour
+                            // supplies OutlineKind, ObjectId and GetGroupGuid().
                             var created = new Chunk(PolylineMath.SimplifyDouglasPeucker(GeometryHelpers2.ToDoublePoints(divergentLinesOut[i]), epsilonClipper), template.Height, upperLayer.OutlineKind, false, template.LayerIndex, true, upperLayer.ObjectId, upperLayer.GetGroupGuid(), template.GetExposureValue());
                             // Appending is safe here because the loop enumerates groups built from
                             // the separate geometryObjects list.

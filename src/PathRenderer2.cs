@@ -155,7 +155,7 @@ internal sealed class PathRenderer2 : ProcessTaskBase
 	}
 
 	/// <summary>
-	/// Static: this draws through AppStartup.GetMainWindow().lza.ghp rather than this instance's
+	/// Static: this draws through AppStartup.GetMainWindow().SceneView.ghp rather than this instance's
 	/// buffer. The ApplyMove/Reset pair brackets only that call.
 	/// </summary>
 	public static void DrawLine(Vector33 from, Vector33 to, Vector4 color)

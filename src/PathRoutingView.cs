@@ -149,7 +149,7 @@ internal sealed class PathRoutingView : SettingsPanelBase
 
                     // It is possible that the last and the first nodes should coincide and so
                     // form a triangle, but the intersecting search below can't find it because
-                    // the first line must intersect the last line and it won't because they are the same.
+                    // the first line must intersect the last line and it OnBasePlateClicked't because they are the same.
                     // This situation is usually encountered at T junctions.
                     if (i == line.Count - 1)
                     {

@@ -9,7 +9,7 @@ internal sealed class PathSetting : SettingsBase
     }
 
     /// <summary>
-    /// The default path is the result of AppHost.ajry() joined directly to a resource string, with
+    /// The default path is the result of AppHost.GetDataDirectory() joined directly to a resource string, with
     /// no separator added between them.
     /// </summary>
     private string pathToFolder = AppHost.GetDataDirectory() + ResourceStrings.GetString(1582505820);

@@ -5,12 +5,12 @@ using SkiaSharp;
 
 /// <summary>
 /// A part (or sheet) of the 2D nesting on the integer grid (<see cref="LongVector"/>): the outline
-/// with optional holes, turned by <see cref="iqw"/> (rebuild) into Points, per-edge boxes, extreme
-/// points, area and a triangulation, then rotated (<see cref="iri"/>), moved (<see cref="irh"/>) and
+/// with optional holes, turned by <see cref="Rebuild"/> (rebuild) into Points, per-edge boxes, extreme
+/// points, area and a triangulation, then rotated (<see cref="RotatePoints"/>), moved (<see cref="Move"/>) and
 /// orbited by <see cref="NfpBuilder"/>. It is the LongVector counterpart of <see cref="PolygonRegion"/>
 /// (same steps, same rules) and uses <see cref="PolygonGeometry"/> for the integer geometry.
-/// Obfuscated members: ipg Id, iph linked copy, ipi outline, ipj holes, ipl label, ipo kind,
-/// ips chosen angle, ipt placement offset, ipu points, iqa smallest hole area, iql candidate angles.
+/// Obfuscated members: Id Id, IsLinkedCopy linked copy, Outline outline, Holes holes, Label label, ShapeKind kind,
+/// Rotation chosen angle, PlacementOffset placement offset, CurrentPoints points, SmallestHoleArea smallest hole area, CandidateAngles candidate angles.
 /// </summary>
 internal sealed class PathShape
 {
@@ -167,8 +167,8 @@ internal sealed class PathShape
         return isConvex;
     }
 
-    /// <summary>Outline first, then the holes, each rotated by <see cref="ips"/> degrees and moved by
-    /// <see cref="ipt"/> on the grid, in millimetres.</summary>
+    /// <summary>Outline first, then the holes, each rotated by <see cref="Rotation"/> degrees and moved by
+    /// <see cref="PlacementOffset"/> on the grid, in millimetres.</summary>
     public List<Vector2[]> GetPlacedPolygons()
     {
         List<Vector2[]> result = new List<Vector2[]>();

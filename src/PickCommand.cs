@@ -134,7 +134,7 @@ internal sealed class PickCommand : ElementBase2
             else if (SceneState.stlObjects.Count(id.HasFlagOnSolid) > 0)
             {
                 ObjectGroup flagged = SceneState.stlObjects.FirstOrDefault(id.IsSelectedSolid);
-                // A flagged solid without arge has nothing to match against, so the click ends
+                // A flagged solid without PartSupports has nothing to match against, so the click ends
                 // here without OptionFlags.
                 if (flagged == null || flagged.PartSupports == null)
                 {
@@ -192,7 +192,7 @@ internal sealed class PickCommand : ElementBase2
                 }
                 if (picked != null)
                 {
-                    // Every entry gets anpq(false) before the pick gets anpq(true), so the true
+                    // Every entry gets SetActive(false) before the pick gets SetActive(true), so the true
                     // call always comes last.
                     AppStartup.GetMainWindow().SceneView.pickableItems.ForEach(delegate (NotePin other)
                     {
@@ -236,7 +236,7 @@ internal sealed class PickCommand : ElementBase2
                 }
                 else
                 {
-                    // Right clicking empty space with RightClickLastCommand set calls lvj and
+                    // Right clicking empty space with RightClickLastCommand set calls EndPick and
                     // stops without OptionFlags.
                     if (button == MouseButtonKind.ButtonRight && SceneState.GetSettings().RightClickLastCommand)
                     {
@@ -313,7 +313,7 @@ internal sealed class PickCommand : ElementBase2
 
     /// <summary>
     /// Box or multi pick: the tool, the overlay child pass or plain selection handles all ids, and
-    /// adpx always runs once at the end.
+    /// CommitSelection always runs once at the end.
     /// </summary>
     public void HandleMultiSelect(HashSet<uint> pickIds, InverseRay ray)
     {

@@ -96,7 +96,7 @@ internal sealed class PixelGridTool : ElementBase2
     }
 
     /// <summary>
-    /// Snaps each of the four bounds corners and returns the offset with the smallest asyg(). Ties
+    /// Snaps each of the four bounds corners and returns the offset with the smallest Length(). Ties
     /// keep the earlier corner.
     /// </summary>
     public static Vector33 ComputeSnapOffset(BoundingBox2 bounds)

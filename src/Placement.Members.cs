@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 /// <summary>
 /// Caller names of the nesting rectangle's members (Placement.cs), in the order they are declared
-/// there (Corners = jyt, EdgeMidpoints = jyu, Center = jyw, Translate = jzc ... Inflate = jzh).
+/// there (Corners = CornerPoints, EdgeMidpoints = MidPoints, Center = CenterPoint, Translate = Translate ... Inflate = Inflate).
 /// </summary>
 public sealed partial class Placement
 {

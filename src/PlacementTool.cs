@@ -5,7 +5,7 @@ using FCore.objects;
 /// Mode that holds a cut or mirror plane on a model: the plane passes through a point (the model's
 /// centre unless one is given) with the given normal. Panels move the plane with UpdatePlane and
 /// read it back with GetPlanePoint/GetPlaneNormal; the stop action given at construction runs when
-/// the mode ends. ijd, ijk and ijl are the names SupportColumnDesigner uses for SetStartAction,
+/// the mode ends. AssignStartAction, ijk and UpdatePlane are the names SupportColumnDesigner uses for SetStartAction,
 /// SetModel and UpdatePlane.
 /// </summary>
 internal sealed class PlacementTool : ModeBase

@@ -36,7 +36,7 @@ internal sealed class PlanarHoleFillCommand : CommandBase
         List<RenderContext> modelComponents = AppSettings.GetDisplayModels();
         if (!Profiler.ClearBases(modelComponents)) { return; }
 
-        // Past this point there are no early returns, so pxr follows pxq unless an exception is
+        // Past this point there are no early returns, so End follows Begin unless an exception is
         // thrown.
         Profiler.Begin();
 
@@ -63,7 +63,7 @@ internal sealed class PlanarHoleFillCommand : CommandBase
             }
         }
 
-        // All jobs reach isr together in one call, and only when agyg() is true.
+        // All jobs reach AddStep together in one call, and only when HasAny() is true.
         if (planarHoleFiller.HasAny())
         { AppSettings.UndoStack.AddStep(planarHoleFiller, false); }
 

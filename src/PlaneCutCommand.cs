@@ -32,7 +32,7 @@ internal sealed class PlaneCutCommand : ElementBase2
         {
             SetHidden(true);
             SetReadOnly(true);
-            // The panel is built only when mae<WorkPlanePanel>() returns true. Only then does
+            // The panel is built only when IsToolClosed<WorkPlanePanel>() returns true. Only then does
             // Enter on the tool trigger the panel's secondary action.
             if (AppStartup.GetMainWindow().IsToolClosed<WorkPlanePanel>())
             {

@@ -190,7 +190,7 @@ internal sealed class PlaneDrawer : MeshBase
 
     public void DrawQuad(float scaleX, float scaleY, float x, float y, float z, Vector4 color) => DrawAtWithColor(scaleX, scaleY, x, y, z, color);
 
-    /// <summary>The view's quad (AppHost.ajpy().pdd.aabx) drawn under a transform or at a place, as its callers name it.</summary>
+    /// <summary>The view's quad (AppHost.ajpy().pdd.SelectionBox) drawn under a transform or at a place, as its callers name it.</summary>
     public void acyu(Matrix4 transform) => DrawWithTransform(transform);
 
     public void acyu(float scaleX, float scaleY, float x, float y, float z) => DrawAt(scaleX, scaleY, x, y, z);

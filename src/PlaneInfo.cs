@@ -24,7 +24,7 @@ struct PlaneInfo
     {
         HasPlane = true;
         Origin = origin;
-        // The normal is stored after passing through asyi, not as given.
+        // The normal is stored after passing through Normalized, not as given.
         Normal = direction.Normalized();
         Offset = offset;
     }

@@ -256,7 +256,7 @@ internal sealed class PlaneSelectionPanel : SettingsPanelBase
 
     private Vector3 GetPlaneNormal() => GetPlaneNormal(planeDirectionSetting, normalXItem, normalYItem, normalZItem);
 
-    /// <summary>The normal of the chosen direction; the plane cut panel (bza) takes its plane's the same way.</summary>
+    /// <summary>The normal of the chosen direction; the plane cut panel (PlaneCutPanel) takes its plane's the same way.</summary>
     internal static Vector3 GetPlaneNormal(IChoiceSetting<PlaneDirection> planeDirectionSetting, IFloatItem normalXItem, IFloatItem normalYItem, IFloatItem normalZItem)
     {
         PlaneDirection direction = planeDirectionSetting.GetValue();

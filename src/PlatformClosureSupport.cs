@@ -25,7 +25,7 @@ internal sealed class PlatformClosureSupport : SupportOptionsBase
     {
         base.OnChanged(e);
         // With no part in the scene the window's parts are closed: the window layer's panel, PlatformChartView, in the window,
-        // on the window's platform (AppSettings.vfr, which the window's view loads); the panel tells when there is none.
+        // on the window's platform (AppSettings.PreviewCache, which the window's view loads); the panel tells when there is none.
         if (SceneState.stlObjects.Count == 0)
         {
             if (AppHost.GetPanelHost().CanOpen<PlatformChartView>())

@@ -263,7 +263,7 @@ internal sealed class PlyExportTask : ExportTask
     }
 
 	/// <summary>
-	/// A group passes when xhf() is true, or when both xhf() and yis() are false.
+	/// A group passes when xhf() is true, or when both xhf() and GetRecursive() are false.
 	/// </summary>
 	bool IncludeInAsciiVertices(ObjectGroup a)
 	{

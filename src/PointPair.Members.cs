@@ -1,6 +1,6 @@
 /// <summary>
-/// The other names callers use for a segment's end points: ajlu/p1/aicl are Start (the upper point
-/// of a support range), ajlv/p2/aicm are End.
+/// The other names callers use for a segment's end points: From/p1/Top are Start (the upper point
+/// of a support range), To/p2/Bottom are End.
 /// </summary>
 public partial struct PointPair
 {

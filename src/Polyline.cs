@@ -1,7 +1,7 @@
 using System;
 /// <summary>
 /// A 2D curve at a fixed height, picked from slice curves and drawn by a <see cref="ShapeRenderer"/>.
-/// Obfuscated members: akjd = Points, akjc = Elevation, akjb = Part (the picked part), akje = the renderer.
+/// Obfuscated members: points = Points, akjc = Elevation, akjb = Part (the picked part), Renderer = the renderer.
 /// </summary>
 internal sealed class Polyline
 {

@@ -1,7 +1,7 @@
 using SkiaSharp;
 
 /// <summary>
-/// Draws one of two tick-mark preview icons, depending on AppHost.ajox. Point coordinates are
+/// Draws one of two tick-mark preview icons, depending on AppHost.HasWindows. Point coordinates are
 /// fractions of the canvas, 0 to 1.
 /// </summary>
 internal sealed class PreviewPolylinePainter : CanvasBase

@@ -274,7 +274,7 @@ internal sealed class PrintLayer : LayerWriter
         // On entry the stream must point at this layer's 44-byte block. The table entry is read
         // from elsewhere and the position is then restored.
         long position = stream.Position;
-        // Each table entry is 40 bytes, so atfd 3 starts 120 bytes after LayerDefinitionAddress.
+        // Each table entry is 40 bytes, so LayerNo 3 starts 120 bytes after LayerDefinitionAddress.
         stream.Position = file.LayerDefinitionAddress + LayerNo * 40;
         SetPositionZ(reader.ReadSingle());
         SetExposureTime(reader.ReadSingle());
@@ -314,7 +314,7 @@ internal sealed class PrintLayer : LayerWriter
         CtbFile file = (CtbFile)slice;
         BinaryWriter writer = new BinaryWriter(stream);
         // DataSize and DataAddress must be set before the table entry is written, because the
-        // entry records where this block starts and how long it is. afzj() must already hold the
+        // entry records where this block starts and how long it is. GetEncodedData() must already hold the
         // final encoded bytes.
         int size = GetEncodedData().Length + 44;
         SetDataSize((uint)size);

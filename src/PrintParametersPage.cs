@@ -32,7 +32,7 @@ internal sealed class PrintParametersPage : ToolBase
         Vector33 moveDelta = SceneState.GetMoveDelta();
         this.MoveOffset.ApplyOffset(ref moveDelta);
         this.AdorEnabled.SetBool(SceneState.objectSelection.TranslateMode);
-        // On when either ador or ConfigFlags.amji is set, so it can differ from AdorEnabled.
+        // On when either TranslateMode or ConfigFlags.amji is set, so it can differ from AdorEnabled.
         this.AdorOrFlagEnabled.SetBool(SceneState.objectSelection.TranslateMode || ConfigFlags.amji);
         // The hover id is passed through only while SceneState.isBusyFlag is set. Otherwise 0 is
         // sent.

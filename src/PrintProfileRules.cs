@@ -111,7 +111,7 @@ internal static class PrintProfileRules
 
     /// <summary>
     /// The profile formula is used only when OverridePrice is set and the formula is non-empty.
-    /// Otherwise the machine formula is used, and nothing is passed when both are empty. The zuk
+    /// Otherwise the machine formula is used, and nothing is passed when both are empty. The SetExpression
     /// result is ignored here.
     /// </summary>
     public static void ApplyPriceFormula(Machine machine, PrintProfile profile, ReportBuilder builder)
@@ -142,15 +142,15 @@ internal static class PrintProfileRules
 			if (!string.IsNullOrEmpty(profile.PriceFormula))
 				tex = profile.PriceFormula;
 
-		// Any non-empty string from zuk falls back to the base price. Only an empty result reaches
-		// zuj.
+		// Any non-empty string from SetExpression falls back to the base price. Only an empty result reaches
+		// Evaluate.
 		if (!string.IsNullOrEmpty(builder.SetExpression(tex)))
 			return price;
 
 		builder.AddProvider(profile);
 		builder.AddProvider(preview);
 
-		// The zuj result replaces the base price.
+		// The Evaluate result replaces the base price.
 		return builder.Evaluate();
 	}
 }

@@ -376,7 +376,7 @@ sealed class PrintRecord
 	}
 
 	/// <summary>
-	/// Stores the statistics at slot data.asdw and updates the bounds. An index at or past the
+	/// Stores the statistics at slot data.SliceIndex and updates the bounds. An index at or past the
 	/// array length returns with nothing changed.
 	/// </summary>
 	public void AddItem(ProfileDataRecord data)

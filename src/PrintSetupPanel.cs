@@ -278,7 +278,7 @@ internal sealed partial class PrintSetupPanel : PanelBase
 
     private void UpdateWarnings()
     {
-        // The preview must be refreshed before auby is read, or the volume and warnings lag one
+        // The preview must be refreshed before Volume is read, or the volume and warnings lag one
         // change behind.
         SceneState.RefreshPreview();
 

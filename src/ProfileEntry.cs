@@ -5,7 +5,7 @@ using System.Threading.Tasks;
 /// One mesh of the plate being sliced into contours (TimelineBuilder): the mesh is cut at the
 /// middle Z of every layer sample it spans; the cut segments are chained into closed outlines,
 /// outer outlines counter-clockwise and holes clockwise. Holds the contours per layer from the
-/// first layer index it spans (tkc) to the last (tke), its bounds, group and flags.
+/// first layer index it spans (SetMinIndex) to the last (SetMaxIndex), its bounds, group and flags.
 /// </summary>
 internal sealed class ProfileEntry
 {
@@ -40,7 +40,7 @@ internal sealed class ProfileEntry
         bounds = ComputeBounds(mesh);
     }
 
-    /// <summary>Bounds of the mesh (or of the contours given by tka).</summary>
+    /// <summary>Bounds of the mesh (or of the contours given by SetBounds).</summary>
     public BoundingBox GetBounds() => bounds;
 
     public void SetBounds(BoundingBox value) => bounds = value;
@@ -61,7 +61,7 @@ internal sealed class ProfileEntry
 
     public void SetLevelCount(int value) => levelCount = value;
 
-    /// <summary>Contours per spanned layer (index 0 is layer tkc).</summary>
+    /// <summary>Contours per spanned layer (index 0 is layer SetMinIndex).</summary>
     public List<Contour>[] GetLevels() => levels;
 
     public void SetLevels(List<Contour>[] value)
@@ -296,7 +296,7 @@ internal sealed class ProfileEntry
     /// A vertex exactly on the plane counts as above it, so every crossing is an edge crossing.
     /// Each segment is turned so that the triangle's outside lies to its right: outer outlines
     /// come out counter-clockwise (positive area), holes clockwise. The outlines of an active
-    /// track (support meshes, tky) are flagged as support outlines.
+    /// track (support meshes, SetActive) are flagged as support outlines.
     /// </summary>
     private List<Contour> CutAt(Vector3[] vertices, Triangle2[] triangles, float z, int layerIndex, float thickness, float threshold)
     {

@@ -7,12 +7,12 @@ using FCore.objects;
 /// <see cref="ICommandTarget"/>: running a step calls Initialize, undo calls UpdateReverse and redo
 /// calls Shutdown. With merge set, a step is folded into the top undo entry (a CompositeGroup on top
 /// gets it appended, a single step on top is wrapped with it in a new group), so one undo reverts
-/// both. Execute (mdn, Push) does a step and records it, as do AddNewMesh and AddToHistory (the
+/// both. Execute (RunStep, Push) does a step and records it, as do AddNewMesh and AddToHistory (the
 /// repair and hollowing panels hand them their background job's mesh swaps, not yet done) and AddItem (the
 /// slice-curve pick tool hands it its picked curves' removal); the other
 /// Add names and Record record a step that was already done (UndoRedoHistory.Push records each entry of
 /// the AppHost layer's undo stack here as an UndoStackStep). Any new step clears the redo stack. The paired object notifications the steps send while
-/// they run (mdi/mdj, MarkChanged/Refresh, Track, NotifyChanging/NotifyChanged, MarkModified) collect
+/// they run (AddChangedObject/UpdateChangedObject, MarkChanged/Refresh, Track, NotifyChanging/NotifyChanged, MarkModified) collect
 /// the changed object groups and refresh their overlays; the history counts changes since the last
 /// save (MarkClean) and tells listeners after each step.
 /// </summary>

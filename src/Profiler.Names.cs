@@ -18,7 +18,7 @@ internal static partial class Profiler
 
 /// <summary>
 /// The UI-side helpers under the names the panels and commands use: running on the UI thread,
-/// the busy state (wait cursor) that Begin/End, Start/Stop and pxq/pxr bracket, and the checks
+/// the busy state (wait cursor) that Begin/End, Start/Stop and Begin/End bracket, and the checks
 /// that ask before supports and bases are dropped.
 /// </summary>
 internal static partial class Profiler

@@ -9,7 +9,7 @@ internal static partial class Profiler
     public static PreviewRenderer Preview;
 
     /// <summary>
-    /// Runs inline when AppHost.ajow is set or when already on the UI thread; otherwise it is
+    /// Runs inline when AppHost.RunsInConsole is set or when already on the UI thread; otherwise it is
     /// handed to the host, and it is dropped if there is no host.
     /// </summary>
     public static void RunOnUiThread(Action action)

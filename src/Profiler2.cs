@@ -90,7 +90,7 @@ internal sealed partial class Profiler2 {
 	public void SetActive(PathShape a) {
 		a.ShapeKind = PolygonKind.Sheet;
 		a.Rebuild(scale, 0.0, false, false);
-		// irc is called only when the sheet's ipu winds counter-clockwise.
+		// ReversePoints is called only when the sheet's CurrentPoints winds counter-clockwise.
 		if (PolygonGeometry.IsCounterClockwise(a.CurrentPoints)) {
 			a.ReversePoints();
 		}
@@ -106,7 +106,7 @@ internal sealed partial class Profiler2 {
 			FilterSmallHoles();
 			holesFiltered = true;
 		}
-		// Sorted once, by ipz descending then iph ascending. Parts queued later are appended
+		// Sorted once, by Priority descending then IsLinkedCopy ascending. Parts queued later are appended
 		// unsorted.
 		if (!sorted) {
 			Pending = Pending.OrderByDescending((PathShape a) => a.Priority).ThenBy((PathShape a) => a.IsLinkedCopy).ToList();
@@ -148,7 +148,7 @@ internal sealed partial class Profiler2 {
 		if (best != null) {
 			current.RotatePoints(best.weight);
 			current.Rotation = best.weight;
-			// ipt moves ipu[0] onto best.origin, e.g. origin (100,50) and ipu[0] (20,10) give
+			// PlacementOffset moves CurrentPoints[0] onto best.origin, e.g. origin (100,50) and CurrentPoints[0] (20,10) give
 			// (80,40).
 			current.PlacementOffset = best.origin - current.CurrentPoints[0];
 			current.Move(ref current.PlacementOffset);
@@ -195,7 +195,7 @@ internal sealed partial class Profiler2 {
 		List<LongVector[]> free = PolygonGeometry.SubtractPolygons(inner.Loops[0], blocked);
 		EndPhase(ProfileSection.Difference);
 		d = SelectPosition(free);
-		// An extreme aimg means no vertex was selected.
+		// An extreme XRef means no vertex was selected.
 		if (d.XRef == long.MaxValue || d.XRef == long.MinValue) {
 			return false;
 		}
@@ -209,8 +209,8 @@ internal sealed partial class Profiler2 {
 	}
 
 	/// <summary>
-	/// minArea is the smallest ipi signed area over pending and finished parts. Pending parts with
-	/// iqa below it drop ipj loops whose absolute area is not above minArea, then rerun iqw.
+	/// minArea is the smallest Outline signed area over pending and finished parts. Pending parts with
+	/// SmallestHoleArea below it drop Holes loops whose absolute area is not above minArea, then rerun Rebuild.
 	/// </summary>
 	private void FilterSmallHoles() {
 		float minArea = float.MaxValue;
@@ -243,7 +243,7 @@ internal sealed partial class Profiler2 {
 
 	/// <summary>
 	/// Corner modes take the extreme vertex of all free polygons, other axis on ties, e.g.
-	/// BottomLeft: least aimg, then least Y. The sentinel lies beyond every real point, so the
+	/// BottomLeft: least XRef, then least Y. The sentinel lies beyond every real point, so the
 	/// first vertex replaces it.
 	/// </summary>
 	private LongVector SelectPosition(List<LongVector[]> a) {
@@ -281,7 +281,7 @@ internal sealed partial class Profiler2 {
 				}
 			}
 		} else {
-			// With nothing placed, iqo is used unless a counter-clockwise free polygon reports it
+			// With nothing placed, GetCenter is used unless a counter-clockwise free polygon reports it
 			// Outside.
 			if (Finished.Count == 0) {
 				LongVector center = ActiveTrack.GetCenter();
@@ -306,7 +306,7 @@ internal sealed partial class Profiler2 {
 			}
 			foreach (LongVector[] array3 in a) {
 				for (int i = 0; i < array3.Length; i++) {
-					// Afterwards the vertex nearest iqo by squared distance wins.
+					// Afterwards the vertex nearest GetCenter by squared distance wins.
 					if (d.XRef == long.MaxValue) {
 						d = array3[i];
 						continue;

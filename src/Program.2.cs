@@ -234,7 +234,7 @@ internal sealed class SliceSettingsPanel : IPresenter
 
     private void OnBindingChanged(ObjectBinding binding)
     {
-        // ampa is set while the enabled state is being updated, so binding events raised by that
+        // IsFillingControls is set while the enabled state is being updated, so binding events raised by that
         // update return here instead of starting another refresh.
         if (IsFillingControls)
         {
@@ -290,7 +290,7 @@ internal sealed class SliceSettingsPanel : IPresenter
 
     protected override void RefreshPanel()
     {
-        // The refresh is skipped entirely whenever vkh() returns a non-null value.
+        // The refresh is skipped entirely whenever GetActiveView() returns a non-null value.
         if (AppSettings.GetActiveView() != null)
         {
             return;

@@ -8,7 +8,7 @@ internal sealed class ProgressPanel : PanelBase
     private IFrameSettings frame = AppStartup.notifier.CreateRuleSet(null);
 
     /// <summary>
-    /// The slider length and initial value go to aneu, but the option item gets the initial value
+    /// The slider length and initial value go to dialogWindow, but the option item gets the initial value
     /// shifted by 100.
     /// </summary>
     public ProgressPanel(int slidertottallength, int sliderinitialvalue, string labeltext, string historyname, string? groupheadertext = null)

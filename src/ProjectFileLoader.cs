@@ -17,7 +17,7 @@ internal sealed class ProjectFileLoader : ImportOperation
 	}
 
 	/// <summary>
-	/// An empty path throws, but a file whose header is not readable only sets the message amfs and
+	/// An empty path throws, but a file whose header is not readable only sets the message ErrorMessage and
 	/// adds no objects.
 	/// </summary>
 	protected override void Execute()

@@ -6,7 +6,7 @@ internal abstract partial class PropertyEditorBase
     /// <summary>Separator of the lists of a list-of-lists value, e.g. "1,2;3,4|5,6".</summary>
     public static readonly char[] ListSeparators = { '|' };
 
-    /// <summary>Separators between the entries of a point list (nfz).</summary>
+    /// <summary>Separators between the entries of a point list (PointSeparators).</summary>
     public static char[] Separators => PointSeparators;
 
     /// <summary>How one entry of a point list is written, for the error messages.</summary>

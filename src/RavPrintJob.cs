@@ -130,7 +130,7 @@ internal sealed class RavPrintJob : ElementContext {
     public override void RenderLayers(List<HandlerBase> handlers, List<LayerSetting> layerSettings, bool writeOutput, Func<bool> isCancelled) {
         bool useMultiThread = true;
 
-        // Writing output turns multithreading off when adfg() is false, and the settings flag can
+        // Writing output turns multithreading off when IsExported() is false, and the settings flag can
         // turn it off as well.
         if (writeOutput)
             if (!IsExported())

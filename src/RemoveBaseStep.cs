@@ -1,7 +1,7 @@
 using FCore.objects;
 
 /// <summary>
-/// Undo step that removes a part's base (its apyk data): Start takes the base off and keeps it,
+/// Undo step that removes a part's base (its Overlay data): Start takes the base off and keeps it,
 /// Stop puts it back, Pause takes it off again.
 /// </summary>
 internal sealed class RemoveBaseStep : BindingBase, IControlHandle

@@ -72,7 +72,7 @@ internal sealed partial class RenderBuffer : IDisposable
         return __fpixels[i];
     }
 
-    /// <summary>CollectNearby under the name the brush tool calls on the view's pick buffer (AppHost.ajpy().pdd.aadu()).</summary>
+    /// <summary>CollectNearby under the name the brush tool calls on the view's pick buffer (AppHost.ajpy().pdd.GetSelection()).</summary>
     public List<uint> abfl(int x, int y, int f, HighlightCollection highlights, bool skipHighlighted) => CollectNearby(x, y, f, highlights, skipHighlighted);
 
     public List<uint> CollectNearby(int x, int y, int f, HighlightCollection highlights, bool skipHighlighted)

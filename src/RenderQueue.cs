@@ -18,8 +18,8 @@ internal sealed class RenderQueue
     }
 
     /// <summary>
-    /// Steppers are dropped without error when null, in console mode, or when the main window, lza
-    /// or ggo is missing.
+    /// Steppers are dropped without error when null, in console mode, or when the main window, SceneView
+    /// or pendingDisposables is missing.
     /// </summary>
     public static void Enqueue(IStepper stepper)
     {
@@ -45,7 +45,7 @@ internal sealed class RenderQueue
 
         if (AppStartup.GetMainWindow().SceneView.pendingDisposables != null)
         {
-            // The add happens under QueueLock, so any code reading or draining ggo must take the
+            // The add happens under QueueLock, so any code reading or draining pendingDisposables must take the
             // same lock.
             lock (RenderQueue.QueueLock)
             {

@@ -57,7 +57,7 @@ internal sealed class RenderSettingsPanel : SettingsPanelBase
 	}
 
 	/// <summary>
-	/// The ampa flag is set around the enable change so handlers can tell the change came from
+	/// The IsFillingControls flag is set around the enable change so handlers can tell the change came from
 	/// code; controls are enabled only when the count is above zero.
 	/// </summary>
 	protected override void RefreshPanel()
@@ -119,7 +119,7 @@ internal sealed class RenderSettingsPanel : SettingsPanelBase
 					copy.MoveBy(offsetX, offsetY, offsetZ);
 				}
 				// An odd number of mirrored axes, for example one or three, gives a negative
-				// product, which flips triangle winding, so aqah is called on the copy.
+				// product, which flips triangle winding, so ResetPathStates is called on the copy.
 				if (scaleX * scaleY * scaleZ < 0f)
 				{
 					copy.ResetPathStates();

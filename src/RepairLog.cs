@@ -2,7 +2,7 @@ using System.Collections.Generic;
 
 /// <summary>
 /// What a mesh repair produced: the undo batch with one replace-mesh command per repaired model
-/// (wwh) and the report lines shown to the user (wwj).
+/// (GetCommands) and the report lines shown to the user (GetLines).
 /// </summary>
 public sealed class RepairLog
 {

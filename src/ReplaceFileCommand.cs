@@ -8,7 +8,7 @@ using FCore.objects;
 [ToolbarHint("Replace", CommandCategory.File, "Replace a file in the current document. If more than 1 part is selected matching will be made on part names.", 0)]
 internal sealed class ReplaceFileCommand : ElementBase2
 {
-    // Names the registry's callers use (CommandRegistry.adki.agxo, AppHost.lnj.agpi).
+    // Names the registry's callers use (CommandRegistry.ReplaceCommand.TargetIds, AppHost.lnj.SelectedItemIds).
     public List<Guid> TargetIds => SelectedItemIds;
 
     public List<Guid> agpi => SelectedItemIds;

@@ -202,7 +202,7 @@ internal sealed partial class ReportBuilder {
 							AddProvider(items[number]);
 							for (int lineIndex = 0; lineIndex < body.Count; lineIndex++) {
 								// Only on the last item does the last comma-ending body line go
-								// through StringUtil.ugg; with three items and body "a,", "b,",
+								// through StringUtil.TrimEndChars; with three items and body "a,", "b,",
 								// "c" that is "b," in the third pass.
 								if (number == items.Count - 1 && lineIndex == lastComma && lastComma > -1) {
 									ProcessLine(StringUtil.TrimEndChars(body[lineIndex], 1));

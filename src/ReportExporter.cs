@@ -560,7 +560,7 @@ internal sealed partial class ReportExporter : ChartViewBase
 		}
 		string modelPath = ResourceStrings.GetString(1582414729);
 		// Runs the fixed model once for every print profile of the selected machine. The profile
-		// is selected through Profiler.pxo before each run.
+		// is selected through Profiler.RunOnUiThread before each run.
 		foreach (PrintProfile profile in AppSettings.GetSelectedMachine().printprofiles)
 		{
 			Profiler.RunOnUiThread(delegate

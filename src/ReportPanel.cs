@@ -63,7 +63,7 @@ internal sealed class ReportPanel : IPresenter
 			CancelJob();
 			return;
 		}
-		// Uses the list from vla, falling back to vkr when it is empty; with both empty nothing
+		// Uses the list from GetDisplayModels, falling back to GetActiveModels when it is empty; with both empty nothing
 		// starts.
 		List<RenderContext> list3 = AppSettings.GetDisplayModels();
 		if (list3.Count == 0)
@@ -94,7 +94,7 @@ internal sealed class ReportPanel : IPresenter
 	{
 		DebugDrawing.LogDebugMessage(ResourceStrings.GetString(1582393320) + ggg);
 		// The finish callback may arrive off the UI thread, so the message and completion are
-		// marshalled through Profiler.pxo.
+		// marshalled through Profiler.RunOnUiThread.
 		Profiler.RunOnUiThread(() =>
 		{
 			AppSettings.GetActiveView().PublishCommands(message);
@@ -103,7 +103,7 @@ internal sealed class ReportPanel : IPresenter
 	}
 
 	/// <summary>
-	/// ampa is set while the panel updates itself, so setting events raised during that update are
+	/// IsFillingControls is set while the panel updates itself, so setting events raised during that update are
 	/// ignored.
 	/// </summary>
 	private void OnSettingChanged(object a, EventArgs d)
@@ -137,8 +137,8 @@ internal sealed class ReportPanel : IPresenter
 		{
 			return;
 		}
-		// vfz is set around each rotation change and cleared before vlv, once for aqak and once
-		// for aqaj(0).
+		// InTransformBatch is set around each rotation change and cleared before RunWorkflowUpdate, once for ResetOrientation and once
+		// for AdjustHeight(0).
 		foreach (RenderContext item in AppSettings.GetDisplayModels())
 		{
 			AppSettings.InTransformBatch = true;

@@ -1,7 +1,7 @@
 using System;
 /// <summary>
 /// A rotation held as a unit quaternion (x, y, z, w): the quaternion of the "Matrix4" code family
-/// (FromAxisAngle/akiv build it, Matrix4.CreateFromQuaternion and Matrix4.GetRotation convert).
+/// (FromAxisAngle/FromAxisAngle build it, Matrix4.CreateFromQuaternion and Matrix4.GetRotation convert).
 /// </summary>
 [Serializable]
 public struct RotationMatrix : IEquatable<RotationMatrix>

@@ -67,7 +67,7 @@ public partial struct Bounds : IEquatable<Bounds>
 	public Bounds ResolveValues(Mesh mesh)
 	{
 		// A ThirdIndex or FourthIndex of -1 marks a missing face. With one face missing,
-		// FourthValue is taken from the other face's amku alone.
+		// FourthValue is taken from the other face's NormalVector alone.
 		if (ThirdIndex == -1 && FourthIndex != -1)
 		{
 			FourthValue = mesh.GetTriangles()[FourthIndex].NormalVector;
@@ -78,8 +78,8 @@ public partial struct Bounds : IEquatable<Bounds>
 		}
 		else
 		{
-			// With both faces present, their amku values are summed and the sum is passed through
-			// arui.
+			// With both faces present, their NormalVector values are summed and the sum is passed through
+			// Normalized.
 			Vector3 sum = mesh.GetTriangles()[ThirdIndex].NormalVector + mesh.GetTriangles()[FourthIndex].NormalVector;
 			FourthValue = sum.Normalized();
 		}
@@ -667,7 +667,7 @@ internal sealed class ImageInfo2 : ElementContext
 		{
 			return;
 		}
-		// Every entry in asly has to be a TiffCodec here, or this cast throws.
+		// Every entry in Slices has to be a TiffCodec here, or this cast throws.
 		TiffCodec codec = (TiffCodec)layer;
 		// The file name is built from the tokens only once and then kept for later exports.
 		if (codec.Filename == null)
@@ -694,7 +694,7 @@ internal sealed class ImageInfo2 : ElementContext
 			Slices.Add(codec);
 			return true;
 		}
-		// An unmatched extension leaves asly unchanged.
+		// An unmatched extension leaves Slices unchanged.
 		return false;
 	}
 }
@@ -933,7 +933,7 @@ internal sealed class ScaleCache
 	}
 
 	/// <summary>
-	/// A null entry, a set AppHost.ajow flag, or a null anywhere on the way to aabf drops the entry
+	/// A null entry, a set AppHost.RunsInConsole flag, or a null anywhere on the way to PendingBitmaps drops the entry
 	/// silently. The checks run outside the lock, and only the Add itself is serialised on
 	/// syncRoot.
 	/// </summary>

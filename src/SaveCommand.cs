@@ -18,7 +18,7 @@ internal sealed class SaveCommand2 : CommandBase {
 		return ResourceStrings2.SaveTitle();
 	}
 
-	// Names the registry's callers use: the open's save first (CommandRegistry.adkn.qnz), the new document's (CommandRegistry.SaveCommand.Execute).
+	// Names the registry's callers use: the open's save first (CommandRegistry.Save.SaveWithFlags), the new document's (CommandRegistry.SaveCommand.Execute).
 	public void SaveWithFlags(bool resetRequested, bool refreshRequested) => SetSaveFlags(resetRequested, refreshRequested);
 	public void Execute(bool resetRequested, bool refreshRequested) => SetSaveFlags(resetRequested, refreshRequested);
 

@@ -1,7 +1,7 @@
 using System;
 
 /// <summary>
-/// The position toolbar's scale button (CommandRegistry.adnk): opens the scale panel, ShrinkageScalePanel, on the window's
+/// The position toolbar's scale button (CommandRegistry.Scaling): opens the scale panel, ShrinkageScalePanel, on the window's
 /// parts, under the name, captions and icon of the scene layer's ScaleTool (FW.cs), whose page works on SceneState's parts.
 /// </summary>
 internal sealed class ScaleCommand : CommandBase

@@ -40,7 +40,7 @@ internal sealed class SceneObjectBinding : CreationTimestamp, ICommandTarget
 
 		public void RemoveFromParentList()
 		{
-			// Both list operations do nothing when arge is null.
+			// Both list operations do nothing when PartSupports is null.
 			if (GetSceneObject().PartSupports != null)
 			{
 				List<ModelItem> list = GetSceneObject().PartSupports.GetOperations();

@@ -1,12 +1,12 @@
 /// <summary>
 /// The names callers use for SceneState's fields. Each one is a ref to the field that holds the
 /// value, so assignment, compound assignment and ref passing all reach the same storage. The
-/// obfuscated names follow the field declaration order (pow is the first of the five flags, pqc
+/// obfuscated names follow the field declaration order (pow is the first of the five flags, cameraEye
 /// the first of the five view vectors), matched against AppSettings' twin members.
 /// </summary>
 internal static partial class SceneState
 {
-    // ---- The five change flags (AppSettings vfz, vga, vgb, vgc, vgd) ----
+    // ---- The five change flags (AppSettings InTransformBatch, SupportEnabled, vgb, IsPickingPass, vgd) ----
 
     /// <summary>Set around a batch of moves or rotations so each single change skips its refresh.</summary>
     public static ref bool BatchUpdateActive => ref featureFlag1;
@@ -58,7 +58,7 @@ internal static partial class SceneState
     public static ref float viewWidth2D => ref viewDistance;
     public static ref float viewSize => ref viewDistance;
 
-    // ---- Camera (AppSettings vhd..vhi) ----
+    // ---- Camera (AppSettings EyePosition..UnitsPerPixel) ----
 
     /// <summary>Eye position.</summary>
     public static ref Vector33 cameraEye => ref pickPosition;
@@ -87,7 +87,7 @@ internal static partial class SceneState
     public static ref float pixelToWorld => ref zoomStep;
     public static ref float Zoom => ref zoomStep;
 
-    // ---- Mesh-check overlays (AppSettings vhk..vhs, in MeshCheckPanel order) ----
+    // ---- Mesh-check overlays (AppSettings vhk..ShowNonPlanarHoles, in MeshCheckPanel order) ----
 
     public static ref bool ShowNakedEdges => ref displayFlag1;
     public static ref bool showSelectedEdges => ref displayFlag1;

@@ -346,7 +346,7 @@ internal static partial class SceneState
     {
         List<string> names = new List<string>();
         // The machine itself is left out by Id, so its own current name is not in the list passed
-        // to StringUtil.ugv.
+        // to StringUtil.GetUniqueName.
         names.AddRange(GetSettings().Machines2.Where(a => a.Id != targetmachine.Id).Select(a => a.Name));
         targetmachine.Name = StringUtil.GetUniqueName(names, targetmachine.Name, true, false);
     }
@@ -413,7 +413,7 @@ internal static partial class SceneState
                                 texture.GetMeshes().Add(background);
 
                                 // Published only after the cache holds the thumbnail, so receivers
-                                // of acp can find it there.
+                                // of ThumbnailReadyMessage can find it there.
                                 thumbnailCache.TryAdd(uniquekey, texture);
                                 pendingThumbnails.Remove(uniquekey);
 
@@ -718,7 +718,7 @@ internal static partial class SceneState
     public static float GetNonCriticalAngle()
     {
         // Here the controller value overrides the profile value. The result is passed through
-        // MathUtil.pak with GetCriticalAngle() and 90 as bounds.
+        // MathUtil.ClampValue with GetCriticalAngle() and 90 as bounds.
         float angle = 60f;
         if (GetSupportProfile() != null)
             angle = GetSupportProfile().NonCriticalAngle;
@@ -938,7 +938,7 @@ internal static partial class SceneState
             foreach (MeshModel mesh in part.GetAllMeshes())
             {
                 transform = mesh.TakePendingTransform();
-                // Matrix42.wya skips this mesh and Matrix42.wxz produces no command. Only other
+                // Matrix42.ZeroMatrix skips this mesh and Matrix42.IdentityTransform produces no command. Only other
                 // values become an ObjectPicker.
                 if (transform == Matrix42.ZeroMatrix)
                     continue;
@@ -984,7 +984,7 @@ internal static partial class SceneState
             {
                 if (child is SupportLattice lattice)
                 {
-                    // resultScale is passed by ref into the command and reset to Matrix42.wxz at
+                    // resultScale is passed by ref into the command and reset to Matrix42.IdentityTransform at
                     // the end of this block. Without the reset, the same change would become a
                     // second command on the next call.
                     if (lattice.resultScale != Matrix42.IdentityTransform)
@@ -1071,7 +1071,7 @@ internal static partial class SceneState
                 }
             }
         }
-        // Copies follow the same wya/wxz rule as meshes, read through ConsumeTransform.
+        // Copies follow the same ZeroMatrix/IdentityTransform rule as meshes, read through ConsumeTransform.
         foreach (FLinkedCopy copy in linkedCopies)
         {
             transform = copy.ConsumeTransform();
@@ -1116,7 +1116,7 @@ internal static partial class SceneState
     public static void SaveTransform()
     {
         // Only one level is kept here too. A second SaveTransform before RestoreTransform loses
-        // the first saved pair, and both live values are set to Matrix42.wxz while saved.
+        // the first saved pair, and both live values are set to Matrix42.IdentityTransform while saved.
         savedOffset = GetCurrentOffset();
         savedScale = GetCurrentScale();
         SetCurrentOffset(Matrix42.IdentityTransform);
@@ -1391,7 +1391,7 @@ internal static partial class SceneState
 
     /// <summary>
     /// Computed on each call without storing anything. UpdateMoveDelta stores both the raw
-    /// difference and its asyi result.
+    /// difference and its Normalized result.
     /// </summary>
     public static Vector33 GetMoveDelta() => (pickPosition - pickOrigin).Normalized();
 

@@ -1,6 +1,6 @@
 /// <summary>
-/// One step of a walk across mesh faces: where the step ends (ahkf) and starts (ahkg), the faces
-/// on the far side of the crossed edge (ahkj) and whether the step was possible (ahkk).
+/// One step of a walk across mesh faces: where the step ends (StartPoint) and starts (EndPoint), the faces
+/// on the far side of the crossed edge (NextFaces) and whether the step was possible (CanStep).
 /// </summary>
 public struct SearchState
 {

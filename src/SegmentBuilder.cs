@@ -160,8 +160,8 @@ internal sealed class SegmentBuilder
     #endregion
     #region Methods
     /// <summary>
-    /// Each contour where imm() is true becomes a segment. Each other contour is attached as a hole
-    /// to an enclosing imm() contour only when no other imm() contour lies between them.
+    /// Each contour where IsSupportOutline() is true becomes a segment. Each other contour is attached as a hole
+    /// to an enclosing IsSupportOutline() contour only when no other IsSupportOutline() contour lies between them.
     /// </summary>
     public void BuildSegments()
     {
@@ -184,11 +184,11 @@ internal sealed class SegmentBuilder
         // Replaces any earlier list, so building again discards the segments built before.
         this.SetSegments(new List<LayerSlice>());
 
-        // Ordered by iln. WriteReport's groups keep the order in which each hal() key first
+        // Ordered by PartGuid. WriteReport's groups keep the order in which each SliceId() key first
         // appears here.
         foreach (Contour brickLinkElement in this.GetParts().Where(e => e.IsSupportOutline()).OrderBy(e => e.PartGuid))
         {
-            // With includeLinked set, ilu contours are not made into segments. They still count as
+            // With includeLinked set, supportFlag contours are not made into segments. They still count as
             // enclosing outlines below, since the higher list was filled from all parts.
             if (brickLinkElement.supportFlag && this.GetIncludeLinked())
             {
@@ -249,7 +249,7 @@ internal sealed class SegmentBuilder
     }
 
     /// <summary>
-    /// gzx() is read at gzz()'s last index, so gzz() must not be empty.
+    /// ShellBands() is read at Offsets()'s last index, so Offsets() must not be empty.
     /// </summary>
     public void MergeTrailingRuns()
     {
@@ -282,7 +282,7 @@ internal sealed class SegmentBuilder
     }
 
     /// <summary>
-    /// hat() runs only when edgeColorIndex + 1 differs from the argument, while hau() runs for
+    /// BuildInfillPaths() runs only when edgeColorIndex + 1 differs from the argument, while BuildSkinPaths() runs for
     /// every segment. Completed is set only after all segments are done.
     /// </summary>
     public void SeelnoDor(int part1LDUFactor)
@@ -321,7 +321,7 @@ internal sealed class SegmentBuilder
     public void WriteReport(StreamWriter writer)
     {
         // GroupBy reads the filtered list once, when the loop starts, so marking parts with
-        // hai(true) inside the loop does not change the groups.
+        // SetIsBottomLayer(true) inside the loop does not change the groups.
         foreach (IGrouping<Guid, LayerSlice> partGroup in this.GetSegments().Where(m => !m.IsBottomLayer()).GroupBy(m => m.SliceId()))
         {
             this.WritePartHeader(writer, partGroup.Key);
@@ -339,8 +339,8 @@ internal sealed class SegmentBuilder
             }
         }
 
-        // Writes, in hal() order and without a header, any segment still unreported. The loop ends
-        // only if hai(true) makes hah() return true.
+        // Writes, in SliceId() order and without a header, any segment still unreported. The loop ends
+        // only if SetIsBottomLayer(true) makes IsBottomLayer() return true.
         while (this.GetSegments().Count(m => !m.IsBottomLayer()) > 0)
         {
             LayerSlice firstPart = null;

@@ -13,8 +13,8 @@ internal sealed class SelectionBehavior : ScreenBase
     }
 
     /// <summary>
-    /// Only the first node in ghb for which anpp() returns true is used. If there is none, the
-    /// selection is left unchanged. All three filters call anpp(), so every handler picks the same
+    /// Only the first node in pickableItems for which IsActive() returns true is used. If there is none, the
+    /// selection is left unchanged. All three filters call IsActive(), so every handler picks the same
     /// node.
     /// </summary>
     public void SelectMatchingItem(SelectMatchingNodeMessage message)
@@ -60,7 +60,7 @@ internal sealed class SelectionBehavior : ScreenBase
         MessageBus.GetInstance().Subscribe<OffsetPoint>(delegate (OffsetPoint point)
         {
         }, this.GetId());
-        // Adds the same Offset to both anpg and anph, so the two values keep their difference.
+        // Adds the same Offset to both AnchorPoint and LabelPoint, so the two values keep their difference.
         MessageBus.GetInstance().Subscribe<OffsetState>(delegate (OffsetState offsetState)
         {
             Func<NotePin, bool> filter = SelectionBehavior.SelectionPredicates.TargetNodeFilter;
@@ -78,7 +78,7 @@ internal sealed class SelectionBehavior : ScreenBase
         }, this.GetId());
         MessageBus.GetInstance().Subscribe<SelectMatchingNodeMessage>(new Action<SelectMatchingNodeMessage>(this.SelectMatchingItem), this.GetId());
         MessageBus.GetInstance().Subscribe<StationRefreshEvent>(new Action<StationRefreshEvent>(this.OnStationRefresh), this.GetId());
-        // Resets adqe to 0 and qir to false, the reverse of what SelectMatchingItem sets.
+        // Resets adqe to 0 and SetTranslateFlags to false, the reverse of what SelectMatchingItem sets.
         MessageBus.GetInstance().Subscribe<SelectionResetMessage>(delegate (SelectionResetMessage message)
         {
             SceneState.objectSelection.SetCount(0);

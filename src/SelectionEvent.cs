@@ -1,6 +1,6 @@
 /// <summary>
-/// A pick on a curves, matrix or bitmap part: screen position, modifier flags, the part (aewx),
-/// the picked id (aewz) and the pick ray.
+/// A pick on a curves, matrix or bitmap part: screen position, modifier flags, the part (Group),
+/// the picked id (TargetId) and the pick ray.
 /// </summary>
 public sealed class SelectionEvent : ObjectBase, IModelItem
 {

@@ -175,7 +175,7 @@ internal sealed class SelectionHelper
     public static bool ValidateSelection(List<FCore.objects.ObjectGroup> items, bool silent) => true;
 
     /// <summary>
-    /// Only items with a non-null arge count. With none, it returns true without asking. A declined
+    /// Only items with a non-null PartSupports count. With none, it returns true without asking. A declined
     /// prompt returns false and queues nothing. Accepted items are recorded together in one group.
     /// </summary>
     public static bool ConfirmAndQueueItems(List<FCore.objects.ObjectGroup> items)

@@ -1,5 +1,5 @@
 /// <summary>
-/// Selection modes: which view of the supports is shown (also called bqz, SupportViewMode and,
+/// Selection modes: which view of the supports is shown (also called SelectionMode, SupportViewMode and,
 /// at NormalViewMode, SelectionKind).
 /// </summary>
 public enum SelectionMode

@@ -344,7 +344,7 @@ internal static class SerializationHelper
     public static short DepthCounter { get => Depth; set => Depth = value; }
 
     /// <summary>
-    /// Markers recorded while reading (Log) and writing (Entries, amyc) during the symmetry check.
+    /// Markers recorded while reading (Log) and writing (Entries, WrittenPropertyNames) during the symmetry check.
     /// </summary>
     public static List<string> Log => ReadPropertyNames;
     public static List<string> Entries => WritePropertyNames;

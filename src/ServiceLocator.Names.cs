@@ -1,5 +1,5 @@
 /// <summary>
-/// The locator's members under the names that AppHost.ajpf's callers use (with their argument names,
+/// The locator's members under the names that AppHost.Locator's callers use (with their argument names,
 /// which the dynamic calls pass by name).
 /// </summary>
 public sealed partial class ServiceLocator
@@ -32,7 +32,7 @@ public sealed partial class ServiceLocator
 	// The name the volume preview's picture window (VolumePreviewNode) makes its window model by (AppHost.Translations).
 	public ItemEventArgs GetText(string path, bool b_stopPropagation) => OpenMaterial(path, b_stopPropagation);
 
-	// The name the Stl link makes the window of its program pick by (StlLinkExporter.ExportMesh, AppHost.ajpf).
+	// The name the Stl link makes the window of its program pick by (StlLinkExporter.ExportMesh, AppHost.Locator).
 	public ItemEventArgs CreateOptions(string path, bool b_stopPropagation) => OpenMaterial(path, b_stopPropagation);
 
 	public ISceneNode GetSelectedMeshes(string path, bool select) => OpenSceneFile(path, select);

@@ -1,5 +1,5 @@
 /// <summary>
-/// SettingsEditor under the names the file workflow calls it by (bnu.abbw, AppHost.ajqa().abbx).
+/// SettingsEditor under the names the file workflow calls it by (SettingsEditor.ShowEditor, AppHost.ActiveSettingsEditor().ApplySettings).
 /// </summary>
 internal sealed partial class SettingsEditor
 {

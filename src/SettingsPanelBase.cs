@@ -99,7 +99,7 @@ internal abstract partial class SettingsPanelBase : IPreviewProvider, IDisposabl
         node = sceneNode;
         SetName(panelName);
 
-        // The icon size is 24 when ajox is set and 16 otherwise.
+        // The icon size is 24 when HasWindows is set and 16 otherwise.
         int i = 24;
 
         if (!(AppHost.HasWindows)) {

@@ -23,7 +23,7 @@ internal abstract partial class SettingsPanelBase
 
     protected IDisplaySettings ActionBar => grid;
 
-    /// <summary>Lays out the control row as ggh does: set, the value label and the secondary button join
+    /// <summary>Lays out the control row as LayOutControlRow does: set, the value label and the secondary button join
     /// the main button (the diagnosis page runs its job from the secondary one); else the caption.</summary>
     protected void SetCompact(bool compact) => LayOutControlRow(compact);
 

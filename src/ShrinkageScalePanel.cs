@@ -172,7 +172,7 @@ internal sealed class ShrinkageScalePanel : SettingsPanelBase
     }
 
     /// <summary>
-    /// Refills every field from the scene. The ampa flag is held true throughout so that setting
+    /// Refills every field from the scene. The IsFillingControls flag is held true throughout so that setting
     /// values does not fire the change handlers, which would rescale the models. It must end false,
     /// or every edit is ignored.
     /// </summary>
@@ -352,7 +352,7 @@ internal sealed class ShrinkageScalePanel : SettingsPanelBase
     }
 
     /// <summary>
-    /// Runs no scaling while ampa is set, so a refill can never move models. A non-relative call
+    /// Runs no scaling while IsFillingControls is set, so a refill can never move models. A non-relative call
     /// applies the factors as given.
     /// </summary>
     private void ApplyScale(float scaleX, float scaleY, float scaleZ, bool relative = false, bool perAxis = false)

@@ -9,7 +9,7 @@ internal sealed class SizedCacheList : BuildLayer {
     }
 
     public override long GetEstimatedSize() {
-        // Counts 16 bytes per ahpz entry across all chunks, so 100 entries give 1600 bytes.
+        // Counts 16 bytes per PointList entry across all chunks, so 100 entries give 1600 bytes.
         return GetItems().Sum<Chunk>(a => a.PointList.Count) * 8 * 2;
     }
 }

@@ -101,7 +101,7 @@ internal sealed class SlcDocument : RenderContext, IModelProvider
 
     public override void Render()
     {
-        // Meshes are only processed when aseh is set, because the geometry is not loaded with the
+        // Meshes are only processed when IsShown is set, because the geometry is not loaded with the
         // slices.
         if (IsShown)
         {
@@ -119,7 +119,7 @@ internal sealed class SlcDocument : RenderContext, IModelProvider
 
     public void LoadModel(IValueSetter setter)
     {
-        // The base data is handled only when akct is not set; this document's own part is always
+        // The base data is handled only when IsSymmetryCheck is not set; this document's own part is always
         // handled.
         if (!SerializationHelper.IsSymmetryCheck)
             base.LoadModel(setter);

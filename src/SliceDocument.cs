@@ -8,7 +8,7 @@ using System.IO;
 using System.Linq;
 
 /// <summary>
-/// Each PngImageCodec in asly is one layer image, saved to and loaded from the folder aslz.
+/// Each PngImageCodec in Slices is one layer image, saved to and loaded from the folder Path.
 /// </summary>
 internal class SliceDocument : ElementContext
 {

@@ -96,14 +96,14 @@ internal sealed partial class SliceExportPage : ChartViewBase
     }
     
     /// <summary>
-    /// Copies every editor value back into mch, so it has to run before anything reads mch, as save
+    /// Copies every editor value back into currentMachine, so it has to run before anything reads currentMachine, as save
     /// does.
     /// </summary>
     private void update_mch()
     {
-        // Each template text goes through GCodeText.agxr before it is stored on the machine.
+        // Each template text goes through GCodeText.NormalizeNewLines before it is stored on the machine.
         currentMachine.GCodeStart = GCodeText.NormalizeNewLines(gcodestart.Heading()); // GCode start
-        currentMachine.GCodeLayer = GCodeText.NormalizeNewLines(gcodelayer.Heading()); //GCode layer split sym
+        currentMachine.GCodeLayer = GCodeText.NormalizeNewLines(gcodelayer.Heading()); //GCode layer split text
         currentMachine.GCodeEnd = GCodeText.NormalizeNewLines(gcodeend.Heading()); // GCode end
         currentMachine.GcodeFilename = GetFileName();
         currentMachine.GCodeLineEnding = gcodeeolattrib.GetValue(); // gcode line ending
@@ -176,7 +176,7 @@ internal sealed partial class SliceExportPage : ChartViewBase
     
     private void save(object o, EventArgs e)
     {
-        // Pushes the current editor values into mch first, so the test file uses what is on screen
+        // Pushes the current editor values into currentMachine first, so the test file uses what is on screen
         // rather than the last saved state.
         update_mch();
         
@@ -234,7 +234,7 @@ internal sealed partial class SliceExportPage : ChartViewBase
                             // First throws when the machine has no print profiles; the catch below
                             // turns that into the error message.
                             var pp = currentMachine.printprofiles.First();
-                            // When mch is the machine returned by AppSettings.vof, the profile
+                            // When currentMachine is the machine returned by AppSettings.vof, the profile
                             // from AppSettings.voh replaces the first listed one.
                             if (AppSettings.GetSelectedMachine() == currentMachine)
                             {

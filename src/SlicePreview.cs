@@ -105,7 +105,7 @@ internal sealed class SlicePreview : RenderContext, IModelProvider
 
     public override void Render()
     {
-        // Returns without drawing anything while aseh is false.
+        // Returns without drawing anything while IsShown is false.
         if (!IsShown)
         {
             return;

@@ -29,7 +29,7 @@ internal sealed class SplashScreen : PanelBase
     private IOptionItem _tbx_info = AppStartup.notifier.CreateNamedItem(EncodedStringTable.LookupString(-2032641168), string.Empty);
 
     /// <summary>
-    /// The form name is set only after the layout is built, from the same ColorPalette.uus() value
+    /// The form name is set only after the layout is built, from the same ColorPalette.GetTitleLabel() value
     /// that is shown as the first text row.
     /// </summary>
     public SplashScreen(IPrintMachine form) : base(form, LocalizedStrings.qyh(), true, true, false)
@@ -46,7 +46,7 @@ internal sealed class SplashScreen : PanelBase
         BuildButtons(true);
         _layout_canvas.ConfigureFloat(2, true, 131f);
         _layout_canvas.ConfigureFloat(2, false, 100f);
-        // The picture cell exists only when ColorPalette.uzo() returns a bitmap, sized to that
+        // The picture cell exists only when ColorPalette.GetIconBitmap() returns a bitmap, sized to that
         // bitmap's own width and height; otherwise _area stays null and null is what goes into the
         // canvas row.
         if (ColorPalette.GetIconBitmap() != null)

@@ -6,7 +6,7 @@ using FCore.objects;
 internal sealed class SprueLongAttachment : AttachedLineObject, ISerializableSettings
 {
     /// <summary>
-    /// Base state is written only when SerializationHelper.amyd is false, and depth data always
+    /// Base state is written only when SerializationHelper.CheckingSymmetry is false, and depth data always
     /// follows. ReadAttachment must read in the same order.
     /// </summary>
     public void Serialize(SettingsWriter writer)

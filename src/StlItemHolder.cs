@@ -23,7 +23,7 @@ internal sealed class StlItemHolder : BindingBase, IControlHandle {
     }
 
     /// <summary>
-    /// Adds the held item to vfo and records it as committed, deleted and finished in vft.
+    /// Adds the held item to LoadedModels and records it as committed, deleted and finished in UndoHistory.
     /// </summary>
     public void Apply() {
         AppSettings.MakeNamesUnique(
@@ -49,7 +49,7 @@ internal sealed class StlItemHolder : BindingBase, IControlHandle {
     }
 
     /// <summary>
-    /// Removes the item from vfo but still records the same three vft entries as registration does.
+    /// Removes the item from LoadedModels but still records the same three UndoHistory entries as registration does.
     /// </summary>
     public void Stop() {
         AppSettings.LoadedModels.Remove(

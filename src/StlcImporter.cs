@@ -141,7 +141,7 @@ sealed class StlcImporter : ImportOperation
     }
 
     /// <summary>
-    /// Buffers the whole input in memory, passes it through Cipher.otg with the ASCII bytes of
+    /// Buffers the whole input in memory, passes it through Cipher.RestoreHeader with the ASCII bytes of
     /// "PK", and reads the result as a zipped model.
     /// </summary>
     public MeshModel ReadEncodedStream(Stream stream)

@@ -27,7 +27,7 @@ internal sealed class SupportBasePlate : ChildItem, IModelProvider
 
     public void LoadModel(IValueSetter wq)
     {
-        // When akct is set, the base state is skipped and only this class's own property count is
+        // When IsSymmetryCheck is set, the base state is skipped and only this class's own property count is
         // written.
         if (!SerializationHelper.IsSymmetryCheck)
         {
@@ -37,7 +37,7 @@ internal sealed class SupportBasePlate : ChildItem, IModelProvider
     }
 
     /// <summary>
-    /// Reading mirrors LoadModel, so both sides must check akct the same way.
+    /// Reading mirrors LoadModel, so both sides must check IsSymmetryCheck the same way.
     /// </summary>
     public void ReadModel(IValueReader r)
     {
@@ -157,7 +157,7 @@ internal sealed class SupportBasePlate : ChildItem, IModelProvider
             tolerance = 2f * posExtra;
         }
         ret = PathGeometry.SimplifyPath(ret, tolerance);
-        // When afzn returns false, the point order is reversed, so every outline leaves here with
+        // When IsCounterClockwise returns false, the point order is reversed, so every outline leaves here with
         // one consistent winding.
         if (!GeometryUtil.IsCounterClockwise(ret))
         {
@@ -339,7 +339,7 @@ internal sealed class SupportBasePlate : ChildItem, IModelProvider
                             if ((hit - slotStart).Length() < (hit - slotEnd).Length())
                             {
                                 innerFirst = hit;
-                                // The alfu check keeps the first triangle from being matched
+                                // The InstanceId check keeps the first triangle from being matched
                                 // again, so the second corner comes from the neighbouring triangle
                                 // on the same edge.
                                 Triangle other = footWithHolesTopLines.FirstOrDefault((Triangle tri) => tri.IsNear(innerFirst, tolerance) && tri.IsNear(slotEnd, tolerance) && tri.InstanceId != firstMatch.InstanceId);
@@ -560,7 +560,7 @@ internal sealed class SupportBasePlate : ChildItem, IModelProvider
 
     public override void OnSettingsChanged(FAttachedObjectSettings object_setttings)
     {
-        // Settings must be stored first, because GenerateGeometry reads them through gwf.
+        // Settings must be stored first, because GenerateGeometry reads them through GetSettings.
         StoreSettings((FSupportBasePlateSetting)object_setttings);
         GenerateGeometry(null);
 
@@ -575,7 +575,7 @@ internal sealed class SupportBasePlate : ChildItem, IModelProvider
         {
             return;
         }
-        // With a negative value here, the first mesh gets 0.3 instead of 1. When vgc is also set,
+        // With a negative value here, the first mesh gets 0.3 instead of 1. When IsPickingPass is also set,
         // the base update is skipped.
         if (AppSettings.EyeOffset.dje_zTFK5YCCZ_ejd < 0f)
         {

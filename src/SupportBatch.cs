@@ -10,7 +10,7 @@ public sealed class SupportBatch : BindingBase, IControlHandle
     /// <summary>The commands of the step, in the order they run.</summary>
     public List<IControlHandle> Commands = new List<IControlHandle>();
 
-    /// <summary>Same list as agyf.</summary>
+    /// <summary>Same list as Commands.</summary>
     public List<IControlHandle> Items
     {
         get { return Commands; }

@@ -62,7 +62,7 @@ internal sealed class InfillSupportGenerator : ComputeTask, IComputeJob, IDispos
     }
 
     /// <summary>
-    /// Handles one model at a time, in list order. Setting nuk stops the job; once it is set, any
+    /// Handles one model at a time, in list order. Setting Failed stops the job; once it is set, any
     /// later model is skipped and the batch gathered so far is reported.
     /// </summary>
     protected override void DoWork()
@@ -79,7 +79,7 @@ internal sealed class InfillSupportGenerator : ComputeTask, IComputeJob, IDispos
                 Vector3 size = selectedObject.GetPrimaryBox().Size();
                 Vector3 center = selectedObject.GetPrimaryBox().Center();
                 PropertyBlock block = new PropertyBlock(selectedObject, new FAttachedObjectSettings());
-                // The grid is a cube whose edge is the size vector's arue() value, centred on the
+                // The grid is a cube whose edge is the size vector's Length() value, centred on the
                 // model's bounds, so the grid reaches across the model whichever way it is turned.
                 float halfSize = size.Length() / 2f;
                 Vector3 halfExtent = new Vector3(halfSize);
@@ -175,7 +175,7 @@ internal sealed class InfillSupportGenerator : ComputeTask, IComputeJob, IDispos
         Ray ray = new Ray(start, dir);
         List<Entity> hits = model.GetTracer().CastRayInto(ray, model.GetMeshList().First());
 
-        // Hits are sorted by thf() so that pairs (1,2), (3,4), and so on are the exit/entry pairs
+        // Hits are sorted by GetDistance() so that pairs (1,2), (3,4), and so on are the exit/entry pairs
         // along the ray.
         hits = hits.OrderBy(b => b.GetDistance()).ToList();
 

@@ -446,8 +446,8 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 
 	/// <summary>
 	/// Refresh pass: clears debug drawing and the triangle collection, rebuilds every preview for
-	/// the active tool, and sets which buttons are enabled. It does nothing while vkh returns a
-	/// value. ampa stays true only for the length of the pass.
+	/// the active tool, and sets which buttons are enabled. It does nothing while GetActiveView returns a
+	/// value. IsFillingControls stays true only for the length of the pass.
 	/// </summary>
 	protected override void RefreshPanel()
 	{
@@ -912,7 +912,7 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 
 	private void UpdateCurveOffsets()
 	{
-		// The marker that reports ajfj decides which offset is stored. Any label other than the
+		// The marker that reports GetIsEnabled decides which offset is stored. Any label other than the
 		// first three names goes to the end offset.
 		MarkerItem marker = ((IEnumerable<MarkerItem>)AppHost.ajpy().pdd.aabr).FirstOrDefault(m => m.GetIsEnabled());
 		if (marker == null)
@@ -1167,7 +1167,7 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 		{
 			return null;
 		}
-		// The nearest hit by thf is used when the ray crosses the mesh more than once.
+		// The nearest hit by GetDistance is used when the ray crosses the mesh more than once.
 		Entity nearest = hits.OrderBy(h => h.GetDistance()).FirstOrDefault();
 		surfaceHitCache.Add(origin, nearest);
 		return nearest;
@@ -1175,7 +1175,7 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 
 	private void DrawProfilePreview()
 	{
-		// The sketch width follows the panel less 20 and is fixed at 400 when ajox is set. Widths
+		// The sketch width follows the panel less 20 and is fixed at 400 when HasWindows is set. Widths
 		// outside 1 to 1999 skip drawing.
 		int width = profilePreviewSettings.Order() - 20;
 		if (AppHost.HasWindows)
@@ -1292,7 +1292,7 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 		center = Vector3.Rotate(meshCenter, transform);
 		ApplyTilt(target, tilt, turn, center, ref transform);
 		ApplyHeight(target, height, ref transform);
-		// The flag is set only around aqal and cleared right after, so the model transform is
+		// The flag is set only around ApplyBrushToAll and cleared right after, so the model transform is
 		// applied in that mode alone.
 		AppSettings.InTransformBatch = true;
 		target.ApplyBrushToAll(transform);
@@ -1939,8 +1939,8 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 			if (shape == EyewearColumnShape.ConvexHollow)
 			{
 				List<Vector2> inner = GeometryUtil.ComputeMiterOffsets(hull, -width / 2f);
-				// The inner ring is reversed if it tests true on afzn, so the inner ring is not
-				// wound the same way as the outer ring, which is kept true on afzn below.
+				// The inner ring is reversed if it tests true on IsCounterClockwise, so the inner ring is not
+				// wound the same way as the outer ring, which is kept true on IsCounterClockwise below.
 				if (GeometryUtil.IsCounterClockwise(inner))
 				{
 					inner.Reverse();
@@ -2522,7 +2522,7 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 		{
 			return;
 		}
-		// Every child gets flag value 0 between rdp(false) and pop, so the change is grouped, and
+		// Every child gets flag value 0 between DeselectAll(false) and pop, so the change is grouped, and
 		// the previews are rebuilt afterwards.
 		CommandRegistry.Deselect.DeselectAll(false);
 		foreach (ChildItem child in this.model.GetChildren())

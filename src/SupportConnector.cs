@@ -10,7 +10,7 @@ internal sealed class SupportConnector : ChildItem, IModelProvider
     public short PropertyCount => 1;
 
     /// <summary>
-    /// The base fields are written only when SerializationHelper.akct is false. The depth header
+    /// The base fields are written only when SerializationHelper.IsSymmetryCheck is false. The depth header
     /// comes next, then the id list. The reader below must consume them in this same order.
     /// </summary>
     public void LoadModel(IValueSetter writer)

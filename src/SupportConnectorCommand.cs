@@ -41,7 +41,7 @@ internal sealed class SupportConnectorCommand : SupportOptionsBase
     }
 
     /// <summary>
-    /// Acts only when exactly two points are picked. The first and last entries of alkz are the two
+    /// Acts only when exactly two points are picked. The first and last entries of items are the two
     /// ends, and the target part is taken from the first pick. The early return skips both
     /// selection-mode changes.
     /// </summary>

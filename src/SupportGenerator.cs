@@ -238,7 +238,7 @@ internal sealed class SupportGenerator : BackgroundJob, IProgressReporter, Syste
     /// <summary>
     /// For each object: wait for its transform, optionally lift it above the base, capture the
     /// transformed geometry, and start the SDF build in the background. Then run analysis,
-    /// placement and building in that order, each skipped once amfo is set.
+    /// placement and building in that order, each skipped once StopRequested is set.
     /// </summary>
     protected override void Execute() {
         if (Debugger.IsAttached) {
@@ -248,7 +248,7 @@ internal sealed class SupportGenerator : BackgroundJob, IProgressReporter, Syste
         GetTimingLog().Reset();
         criticalOverhangCos = SceneState.GetCriticalOverhangCos();
         nonCriticalOverhangCos = SceneState.GetNonCriticalOverhangCos();
-        // Objects reached after amfo is set are skipped, but the clean-up after the loop still
+        // Objects reached after StopRequested is set are skipped, but the clean-up after the loop still
         // runs for all of them.
         foreach (FCore.objects.ObjectGroup obj in GetObjects()) {
             if (StopRequested) {
@@ -264,7 +264,7 @@ internal sealed class SupportGenerator : BackgroundJob, IProgressReporter, Syste
             }
             // First throws when xgx() is empty. Only the first mesh is analysed.
             SetMesh(obj.GetAllMeshes().First());
-            // Polls every 50 ms until the transform finishes. Setting amfo ends the wait, but the
+            // Polls every 50 ms until the transform finishes. Setting StopRequested ends the wait, but the
             // rest of the body still runs, with each stage skipped.
             while (obj.GetIsTransforming()) {
                 DebugDraw.LogMessage(EncodedStringTable.LookupString(-2032621505));
@@ -318,7 +318,7 @@ internal sealed class SupportGenerator : BackgroundJob, IProgressReporter, Syste
             if (GetBuildStructures() && !StopRequested) {
                 BuildSupports();
             }
-            // After amfo, this waits with no timeout for both flags to clear before discarding the
+            // After StopRequested, this waits with no timeout for both flags to clear before discarding the
             // object's generated data.
             if (StopRequested) {
                 while (GetBusy()) {
@@ -346,7 +346,7 @@ internal sealed class SupportGenerator : BackgroundJob, IProgressReporter, Syste
         foreach (FCore.objects.ObjectGroup obj in GetObjects()) {
             obj.OnSupportsGenerated();
         }
-        // The callback receives amfo. isRunning is cleared only after the callback returns.
+        // The callback receives StopRequested. isRunning is cleared only after the callback returns.
         completionCallback?.Invoke(StopRequested, null);
         isRunning = false;
         GetTimingLog().Stop2();
@@ -665,7 +665,7 @@ internal sealed class SupportGenerator : BackgroundJob, IProgressReporter, Syste
 
     /// <summary>
     /// For each vertex's crease list, only the first pair with both ends unvisited that yields a
-    /// selected segment with albo is traced. After that pair, accepted or not, the rest of the list
+    /// selected segment with IsCrease is traced. After that pair, accepted or not, the rest of the list
     /// is skipped. Vertices are marked visited only when a chain is accepted.
     /// </summary>
     private void DetectEdgeCreases(List<IndexPair2>[] creases, bool[] visited) {
@@ -853,7 +853,7 @@ internal sealed class SupportGenerator : BackgroundJob, IProgressReporter, Syste
                         positions.Add(node.Position);
                         directions.Add(node.TransformedReference);
                     } else {
-                        // A crease group is split into runs wherever asyg() of the step from the
+                        // A crease group is split into runs wherever Length() of the step from the
                         // last kept point exceeds 1.1 × crease density; density 2 splits above
                         // 2.2. Only runs with more than two points become cross objects. Points
                         // keep the group's node order.
@@ -1046,7 +1046,7 @@ internal sealed class SupportGenerator : BackgroundJob, IProgressReporter, Syste
 
     /// <summary>
     /// Reports a step only when generation is still running, so the number of steps varies. It
-    /// polls every 100 ms and stops waiting once amfo is set, which can leave the grid unfinished.
+    /// polls every 100 ms and stops waiting once StopRequested is set, which can leave the grid unfinished.
     /// </summary>
     private void WaitForSdf() {
         if (GetSdfBuilding()) {
@@ -1092,7 +1092,7 @@ internal sealed class SupportGenerator : BackgroundJob, IProgressReporter, Syste
     private bool IsBelowSurface(Node node) {
         Vector33 direction = node.ResolvedPosition - node.Position;
         Vector33 normal = direction.Normalized();
-        // The probe sits a quarter voxel from Position, along asyi() of the direction to
+        // The probe sits a quarter voxel from Position, along Normalized() of the direction to
         // ResolvedPosition; voxel 0.8 gives 0.2. A negative SDF sample flags the node invalid.
         Vector33 probe = node.Position + GetSdfGrid().VoxelSize / 4f * normal;
         if (GetSdfGrid().SampleValue(ref probe) < 0f) {
@@ -1167,7 +1167,7 @@ internal sealed class SupportGenerator : BackgroundJob, IProgressReporter, Syste
 
     /// <summary>
     /// Buckets nodes into an XY grid over the object bounds. Below 1000 nodes, one cell holds
-    /// everything. Otherwise the grid aims at about 64 square cells: an 80 by 40 extent gives size
+    /// everything. Otherwise the grid LineColor at about 64 square cells: an 80 by 40 extent gives size
     /// √50 ≈ 7.07, so 12 columns by 6 rows, 72 cells. Nodes outside the bounds are clamped into the
     /// edge cells.
     /// </summary>

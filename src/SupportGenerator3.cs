@@ -20,7 +20,7 @@ internal sealed class SupportGenerator3 : Bendable, IModelProvider {
         }
     }
     /// <summary>
-    /// Base loading is skipped while SerializationHelper.akct is set, but the depth is always
+    /// Base loading is skipped while SerializationHelper.IsSymmetryCheck is set, but the depth is always
     /// applied. PropertyCount is 0, so this type adds no properties of its own.
     /// </summary>
     public void LoadModel(IValueSetter setter) {
@@ -62,7 +62,7 @@ internal sealed class SupportGenerator3 : Bendable, IModelProvider {
         //Calculate the max length to control the Beam size
         var up1 = float.MinValue;
 
-        // The spread is the largest arue() of differences between neighbouring feet, last to first
+        // The spread is the largest Length() of differences between neighbouring feet, last to first
         // included, so the feet form a closed loop. A single foot falls back to 1.5 × DiameterTop,
         // e.g. DiameterTop 0.8 gives 1.2.
         if (footPoints.Count > 1) {

@@ -889,7 +889,7 @@ public sealed partial class SupportLattice : AttachedObjectGroup, ISerializableS
 
     /// <summary>
     /// Builds one segment per tip node. Each segment starts at the tip and runs toward the other
-    /// node of its first connection, scaled by three times acge. A tip with no connections keeps
+    /// node of its first connection, scaled by three times BottomRadius. A tip with no connections keeps
     /// the first end offset along the third component.
     /// </summary>
     private void EnsurePathRenderer()
@@ -1324,8 +1324,8 @@ public sealed partial class SupportLattice : AttachedObjectGroup, ISerializableS
     }
 
     /// <summary>
-    /// In selection mode, the offset accumulates into resultScale for the preview. When xhd() is
-    /// true it also moves the active nodes, but tips move only when adoq is set. With no active
+    /// In selection mode, the offset accumulates into resultScale for the preview. When IsPartlySelected() is
+    /// true it also moves the active nodes, but tips move only when IsDraggingModel is set. With no active
     /// nodes but some active plates, the offset's dje_zQ2HGKRSG_ejd component changes plate length
     /// instead. Outside selection mode every node moves.
     /// </summary>
@@ -1385,7 +1385,7 @@ public sealed partial class SupportLattice : AttachedObjectGroup, ISerializableS
     }
 
     /// <summary>
-    /// Like MoveBy: in selection mode it rotates the active nodes when xhd() is true, otherwise it
+    /// Like MoveBy: in selection mode it rotates the active nodes when IsPartlySelected() is true, otherwise it
     /// rotates every node.
     /// </summary>
     public override Vector33 Layout(float x, float y, float z, Vector33 center)
@@ -1545,7 +1545,7 @@ public sealed partial class SupportLattice : AttachedObjectGroup, ISerializableS
                     aBeam.StartSize = 2f * aCylinder.FirstSegmentLength();
                     aBeam.EndSize = 2f * aCylinder.SecondSegmentLength();
                 }
-                // Kind precedence: vertical when the ends are less than 0.01 apart in aszf, then
+                // Kind precedence: vertical when the ends are less than 0.01 apart in Xy, then
                 // tip overrides that, then tip-to-tip joints override both.
                 if ((aStart.Position.Xy() - aEnd.Position.Xy()).Length() < 0.01)
                 {

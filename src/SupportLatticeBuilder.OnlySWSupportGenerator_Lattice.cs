@@ -33,7 +33,7 @@ internal sealed class SupportLatticeBuilder : Bendable, IModelProvider
     }
     public void LoadModel(IValueSetter cw)
     {
-        // Base state is written only when SerializationHelper.akct is false, but ApplyDepth runs
+        // Base state is written only when SerializationHelper.IsSymmetryCheck is false, but ApplyDepth runs
         // in both cases.
         if (!SerializationHelper.IsSymmetryCheck)
         {
@@ -44,7 +44,7 @@ internal sealed class SupportLatticeBuilder : Bendable, IModelProvider
 
     public void ReadModel(IValueReader cr)
     {
-        // Same pattern as LoadModel: the base read is skipped when akct is set, and CaptureDepth
+        // Same pattern as LoadModel: the base read is skipped when IsSymmetryCheck is set, and CaptureDepth
         // always runs.
         if (!SerializationHelper.IsSymmetryCheck)
         {

@@ -149,7 +149,7 @@ internal sealed class SupportLatticeSplitter : Bendable, IModelProvider
                 Stopwatch contactTimer = new Stopwatch();
                 foreach( IIdentifiedItem t in pillars )
                 {
-                    // The sorted list this builds is thrown away; zwf keeps its own order.
+                    // The sorted list this builds is thrown away; PathPoints keeps its own order.
                     t.PathPoints.OrderByDescending( point => point.Height ).ToList(  );
 
                     segmentTimer.Start(  );
@@ -251,7 +251,7 @@ internal sealed class SupportLatticeSplitter : Bendable, IModelProvider
 
                     tipTimer.Start(  );
                     {
-                        // Tips are only joined for pillars with the zvw flag that are not split;
+                        // Tips are only joined for pillars with the IsActive flag that are not split;
                         // the same rule decides whether tips are created in LayoutNode and
                         // registered in LayoutPillars.
                         if( t.IsActive && t.IsSplit == false )
@@ -272,7 +272,7 @@ internal sealed class SupportLatticeSplitter : Bendable, IModelProvider
                         BeamNode crownJoint = t.Joints[0];
                         {
                             // The contact point is pulled back from the surface point by
-                            // TipContactDepth along zvv, then linked to the top joint.
+                            // TipContactDepth along Normal, then linked to the top joint.
                             Vector3 contactPoint = t.Position - ( t.Normal * settings.TipContactDepth );
                             BeamNode contactNode = new BeamNode( GetModel(  ), SegmentKind.Contact, contactPoint,
                                 settings.DiameterTop, 0, AnchorKind.None, 1
@@ -320,7 +320,7 @@ internal sealed class SupportLatticeSplitter : Bendable, IModelProvider
                     // A joint with exactly two links whose neighbours share the same x and y,
                     // within 0.001, is a straight pass-through. It is replaced by a single brace.
                     // Removals wait until after the loop, because removing during it would shift
-                    // adtd and skip entries.
+                    // GetNodes and skip entries.
                     for( int nodeIndex = 0; nodeIndex < GetNodes(  ).Count; nodeIndex++ )
                     {
                         BeamNode joint = GetNodes(  )[nodeIndex];
@@ -538,7 +538,7 @@ internal sealed class SupportLatticeSplitter : Bendable, IModelProvider
     /// <summary>
     /// Applies new settings to existing nodes. Contact and tip diameters, foot sizes and the top
     /// joint thickness are updated. Top joints are rescaled by the ratio of new to old multiplier,
-    /// so the old settings must be read before gwg replaces them.
+    /// so the old settings must be read before StoreSettings replaces them.
     /// </summary>
     public override void OnSettingsChanged( FAttachedObjectSettings newSettings )
     {

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 
 /// <summary>
-/// Small triangle-list builder for the support node sphere (bbh):
+/// Small triangle-list builder for the support node sphere (SupportSphereMesh):
 /// collects vertices and outward-facing triangles with their face normals.
 /// </summary>
 internal sealed class SupportMeshBuilder

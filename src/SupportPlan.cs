@@ -187,7 +187,7 @@ public sealed class SupportPlan : DrawableElement, IModelProvider
         if (IsSupport())
             col = AppSettings.GetSettings().SupportSurfaceColor;
 
-        // Locked overrides the kind colour, and highlight then brightens whichever colour won by
+        // Locked overrides the kind colour, and highlight then brightens whichever colour OnBasePlateClicked by
         // 30.
         if (GetIsLocked())
             col = AppSettings.GetSettings().SelectionColor;

@@ -3,7 +3,7 @@ using SkiaSharp;
 
 /// <summary>
 /// Sphere mesh of a support node: a UV sphere of the given diameter around the centre. The unit
-/// sphere is built once and shared (wvw builds it ahead of parallel work).
+/// sphere is built once and shared (EnsureUnitSphere builds it ahead of parallel work).
 /// </summary>
 [CriticalFeature(FCore.io.FTypes.FSphere)]
 internal sealed class SupportSphereMesh : Mesh

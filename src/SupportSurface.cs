@@ -58,7 +58,7 @@ public sealed class SupportSurface : ModelItem, ISerializableSettings
     /// </summary>
     public new void Serialize(SettingsWriter asw)
     {
-        // Base state is written only when SerializationHelper.amyd is false. ReadState applies the
+        // Base state is written only when SerializationHelper.CheckingSymmetry is false. ReadState applies the
         // same test, so both sides read and write the same fields.
         if (!SerializationHelper.CheckingSymmetry) base.Serialize(asw);
         SerializationHelper.ApplyDepth(asw, PropertyCount);

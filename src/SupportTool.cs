@@ -67,7 +67,7 @@ class SupportTool : ModeBase
 
     public override void OnModelPicked(DocumentLoadedArgs e)
     {
-        // Clicks are ignored when Vector3.aruu of these two vectors is positive. UpdateHits
+        // Clicks are ignored when Vector3.Dot of these two vectors is positive. UpdateHits
         // applies the same test to each hit.
         if (Vector3.Dot(e.SecondarySettings, e.Template.abbi) > 0f) { return; }
 

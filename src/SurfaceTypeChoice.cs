@@ -2,7 +2,7 @@
 /// The answer of SurfaceTypeDialog (the files that use it name it DialogResult through a using
 /// alias, because a global DialogResult would hide System.Windows.Forms.DialogResult): the surface
 /// type chosen with one of the dialog's buttons, and the answers of the oversize-part scale prompt
-/// (fhp scale this part, fhr scale all, fhq keep this part, fht keep all, fhs cancel).
+/// (ScalePart scale this part, ScaleAll scale all, KeepPart keep this part, KeepAll keep all, CancelScale cancel).
 /// </summary>
 internal enum SurfaceTypeChoice
 {

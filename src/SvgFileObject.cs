@@ -24,7 +24,7 @@ internal sealed class SvgFileObject : FCore.objects.RenderContext, IModelProvide
     }
 
     /// <summary>
-    /// The base state is written only when SerializationHelper.akct is false; the property count is
+    /// The base state is written only when SerializationHelper.IsSymmetryCheck is false; the property count is
     /// written in both cases.
     /// </summary>
     public new void LoadModel(IValueSetter bw)
@@ -37,7 +37,7 @@ internal sealed class SvgFileObject : FCore.objects.RenderContext, IModelProvide
     }
 
     /// <summary>
-    /// Mirrors LoadModel: base state is read only when SerializationHelper.akct is false, then the
+    /// Mirrors LoadModel: base state is read only when SerializationHelper.IsSymmetryCheck is false, then the
     /// trailing part is always read.
     /// </summary>
     public new void ReadModel(IValueReader ms)
@@ -59,7 +59,7 @@ internal sealed class SvgFileObject : FCore.objects.RenderContext, IModelProvide
 
     /// <summary>
     /// Uses only the first mesh, so this throws if qwm() is empty; the box is taken from its min
-    /// and max and moved by its ssa(false) transform.
+    /// and max and moved by its GetActiveTransform(false) transform.
     /// </summary>
     public override void RefreshBoxes()
     {
@@ -83,7 +83,7 @@ internal sealed class SvgFileObject : FCore.objects.RenderContext, IModelProvide
 
     public override void Render()
     {
-        // Meshes are processed only when aseh is set, each with no slice header and a null second
+        // Meshes are processed only when IsShown is set, each with no slice header and a null second
         // argument.
         if (IsShown)
         {

@@ -84,16 +84,16 @@ internal sealed class SwapNodeCommand : BindingBase, IControlHandle
 
     public void Apply()
     {
-        // Each connection of the secondary node is handed to the primary through adtt; Stop undoes
-        // this with adua over the same list.
+        // Each connection of the secondary node is handed to the primary through AppendSegment; Stop undoes
+        // this with RemoveSegment over the same list.
         foreach (Connection item in GetSecondaryNode().GetSegments())
         {
             GetPrimaryNode().AppendSegment(item);
         }
-        // The secondary node leaves the store's apyx collection. Stop adds it back.
+        // The secondary node leaves the store's GetChildren collection. Stop adds it back.
         GetStore().GetChildren().Remove(GetSecondaryNode());
         GetPrimaryNode().ItemName = ResourceStrings2.lxt();
-        // isk, isl and ism run after every change so the store is refreshed after both Apply and
+        // QueueGeometryUpdate, QueueBoundsUpdate and QueueCollisionUpdate run after every change so the store is refreshed after both Apply and
         // Stop.
         AppSettings.UndoHistory.QueueGeometryUpdate(GetStore());
         AppSettings.UndoHistory.QueueBoundsUpdate(GetStore());

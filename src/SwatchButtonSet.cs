@@ -74,7 +74,7 @@ internal sealed class SwatchButtonSet
 
     /// <summary>
     /// The centre uses the base colour, sides are 15 darker and corners 30 darker. The tile whose
-    /// id equals ggp is brightened by 30. ShadeIds and TintIds each need four entries.
+    /// id equals HoveredId is brightened by 30. ShadeIds and TintIds each need four entries.
     /// </summary>
     public void UpdateColors()
     {
@@ -156,7 +156,7 @@ internal sealed class SwatchButtonSet
         sKPaint.Style = SKPaintStyle.Fill;
         SKFont sKFont = ColorPalette.ResolveFont(text);
         float size = sKFont.Size;
-        // The size is restored afterwards so the font from ColorPalette.vaa keeps its own size.
+        // The size is restored afterwards so the font from ColorPalette.ResolveFont keeps its own size.
         sKFont.Size = 20f;
         DrawingHelpers.DrawCenteredText(gfx, new SKRect(0f, 0f, nSize, nSize), text, sKFont, sKPaint);
         sKFont.Size = size;

@@ -428,7 +428,7 @@ internal sealed class TemplateRenderer
                             ProcessBeforeIfExpression(propName);
                             // The terminator was not consumed, so it is read again as ordinary
                             // text.
-                            i--;    // das Zeichen wird im nächsten Durchlauf erneut gelesen
+                            i--;    // EventHandler Zeichen wird im nächsten Durchlauf erneut gelesen
                         }
                         else
                         {

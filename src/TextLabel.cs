@@ -36,7 +36,7 @@ internal sealed class ContentTextLabel : ContentItem
     }
 
     /// <summary>
-    /// The first non-empty size is cached in ufj and returned from then on, even if the text or the
+    /// The first non-empty size is cached in MeasuredSize and returned from then on, even if the text or the
     /// panel width changes. An empty result is measured again on the next call.
     /// </summary>
     public override SKSize Measure(ContentPanel panel)

@@ -81,8 +81,8 @@ internal sealed class TextLabel2 : LayoutItem
 
     private SKColor GetBackgroundColor()
     {
-        // Priority order: hidden gives vby, then hover gives vbz, then highlighted gives vbx,
-        // otherwise vby.
+        // Priority order: hidden gives GetThemedMutedColor, then hover gives GetThemedShadeColor, then highlighted gives GetFocusColor,
+        // otherwise GetThemedMutedColor.
         if (!IsVisible)
         {
             return ColorPalette.GetThemedMutedColor();

@@ -1,6 +1,6 @@
 /// <summary>
-/// Names used by the separating-axis projection callers: adss is the interval minimum (U),
-/// adst the interval maximum (V).
+/// Names used by the separating-axis projection callers: IntervalMin is the interval minimum (U),
+/// IntervalMax the interval maximum (V).
 /// </summary>
 internal partial struct TextureCoord
 {

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-/// <summary>The names callers use for the triangle set (jpk the count, jpl the triangles).</summary>
+/// <summary>The names callers use for the triangle set (GetTriangleCount the count, GetTriangles the triangles).</summary>
 public sealed partial class ThickLineRenderer
 {
     public int GetTriangleCount() => GetTriangles().Count;

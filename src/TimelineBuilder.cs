@@ -259,7 +259,7 @@ internal sealed class TimelineBuilder
         state.InnerParallel = true;
         state.ReportProgress = true;
 
-        // When there are more entries than twice the value from ParallelRunner.ajmt, the loop runs
+        // When there are more entries than twice the value from ParallelRunner.GetDegreeOfParallelism, the loop runs
         // across entries and each entry slices serially without its own progress reports, so the
         // two levels of parallelism are not nested.
         if (this.entries.Count > ParallelRunner.GetDegreeOfParallelism() * 2)

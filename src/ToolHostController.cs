@@ -779,7 +779,7 @@ internal sealed class ToolHostController
     // ActivateTool under the name the tree support tool calls it by on AppHost.TrayWorker3ds().
     public void StartTagAction(IPreviewProvider control, ISceneNode c, bool b) => ActivateTool(control, c, b);
     // The AppHost layer's main window (AppHost.GetMainWindow) under its callers' names: the same steps as the scene layer's
-    // window (DocumentManager: lzu, maj, mal, mba, lza) in AppSettings' workflow, tool, profile and view steps.
+    // window (DocumentManager: SetToolbarsEnabled, CloseActiveTool, SaveAttachedSettings, SetMachineViewActive, SceneView) in AppSettings' workflow, tool, profile and view steps.
     public Container Toolbar => workspace;
     public Container Viewport => workspace;
     public void SetCursor(CursorKind mode) => SetHostMode(mode);

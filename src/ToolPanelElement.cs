@@ -19,7 +19,7 @@ internal sealed class ToolPanelElement : ElementBase2
     protected override void OnChanged(EventArgs E)
     {
         base.OnChanged(E);
-        // The panel is built and placed only when the main window check for cjs passes. Otherwise
+        // The panel is built and placed only when the main window check for ChartRenderer2 passes. Otherwise
         // only the base handling runs.
         if (AppStartup.GetMainWindow().IsToolClosed<ChartRenderer2>())
         {

@@ -101,7 +101,7 @@ internal sealed class ToolSelectorPanel : LayoutElement
 			}
 			Finish();
 		};
-		// The update runs through Profiler.pxo rather than directly on the event thread.
+		// The update runs through Profiler.RunOnUiThread rather than directly on the event thread.
 		Profiler.RunOnUiThread(a2);
 	}
 

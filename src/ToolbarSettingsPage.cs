@@ -166,7 +166,7 @@ internal sealed partial class ToolbarSettingsPage : TreeCommandBase
             
             foreach (var commandGroup in AppHost.AllCommandGroups)
             {
-                // A group is skipped only when both jad() and jab() are false.
+                // A group is skipped only when both IsInWorkflows() and IsOnToolbars() are false.
                 if (!commandGroup.IsInWorkflows())
                 {
                     if (!commandGroup.IsOnToolbars())
@@ -522,7 +522,7 @@ internal sealed partial class ToolbarSettingsPage : TreeCommandBase
 
                         fToolbar.FShortCuts[i] = FKey.Unknown.ToKeyString();
                         var fCmd = AppHost.FindCommand(fToolbar.CommandsIds[i]);
-                        // The message is shown only for commands that lvk resolves. The cleared
+                        // The message is shown only for commands that FindCommand resolves. The cleared
                         // slot stays reset either way.
                         if (fCmd != null)
                         {

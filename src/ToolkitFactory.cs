@@ -2,7 +2,7 @@ using SkiaSharp;
 
 /// <summary>
 /// The second control factory (ElementFactory.2.cs): the same controls behind the panels' item
-/// interfaces (IDisplaySettings, INamedItem, IToggleItem...). AppHost.ajpg is this factory.
+/// interfaces (IDisplaySettings, INamedItem, IToggleItem...). AppHost.ControlToolkit is this factory.
 /// </summary>
 internal interface ToolkitFactory
 {

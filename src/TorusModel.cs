@@ -99,7 +99,7 @@ using SkiaSharp;
 
             public void DrawMesh(Vector33 position, float size, SKColor color)
             {
-                // Begin runs first whenever amjr is set, before any drawing state is applied.
+                // Begin runs first whenever PendingUpload is set, before any drawing state is applied.
                 if (PendingUpload)
                 {
                     Begin();
@@ -109,7 +109,7 @@ using SkiaSharp;
                 style.ApplyGradient(position, size, DrawingHelpers.ToNormalizedRgba(color), 0u);
                 AppStartup.GetThemeManager().BindVertexArrayObject(VertexArrayId);
                 AppStartup.GetThemeManager().DrawPrimitives(DrawMode.Triangles, 0, CornerCount());
-                // Repeated with 0 after drawing, so amjm is not left in place for later draws.
+                // Repeated with 0 after drawing, so VertexArrayId is not left in place for later draws.
                 AppStartup.GetThemeManager().BindVertexArrayObject(0);
                 ServiceRegistry.GetMaterials().Refresh();
             }
@@ -130,9 +130,9 @@ using SkiaSharp;
             }
 
             /// <summary>
-            /// Appends amjq and amjp into shared arrays, which the caller must size. Triangle
+            /// Appends TemplateTriangles and TemplateVertices into shared arrays, which the caller must size. Triangle
             /// indices are shifted by vertexCount before the vertex loop raises it, so with 100
-            /// vertices already present, index 3 becomes 103. The zgy links shift by the triangle
+            /// vertices already present, index 3 becomes 103. The NeighborIds links shift by the triangle
             /// count at entry. Vertices are scaled and then offset, and offset is not changed.
             /// </summary>
             public void AppendGeometry(Triangle2[] triangles, Vector33[] vertices, ref int vertexCount, ref int triangleCount, ref Vector33 offset, float scale)

@@ -342,7 +342,7 @@ public partial struct Triangle2 : System.IEquatable<Triangle2> {
         return true;
     }
     /// <summary>
-    /// Ta procedura znajduje najbliższy punkt na trójkącie lub na jego krawędziach dla podanego punktu
+    /// Ta procedura znajduje najbliższy punkt na trójkącie MachineViewElement na jego krawędziach dla podanego punktu
     /// </summary>
     public Vector3 ClosestPoint(Vector3 a, Vector3 b, Vector3 c, Vector3 point, Vector3 normal) {
         // Znajdź rzut punktu na płaszczyznę trójkąta

@@ -104,7 +104,7 @@ internal sealed class TriangleFactory
             holes.Add(Geometry.ToLongPoints(hole.ToArray(), scale, false, 0));
         }
 
-        // zmd below uses the same scale that zmc used here.
+        // zmd below uses the same scale that ToLongPoints used here.
         var result = TriangulationBuilder.Triangulate(outer, holes);
 
         for (var i = 0; i < result.TriangleArray.Length; i++)
@@ -116,7 +116,7 @@ internal sealed class TriangleFactory
             var third = FindNearestVertex(projection.PointAt(Geometry.ToFloat(result.Points[result.TriangleArray[i].Blue], scale)), contours);
             var triangle = new Triangle6(first, second, third);
 
-            // When ozy exceeds 90, second and third are swapped to reverse the winding.
+            // When AngleBetween exceeds 90, second and third are swapped to reverse the winding.
             if (MathUtil.AngleBetween(triangle.GetNormal(), direction) > 90)
                 triangles.Add(new Triangle6(first, third, second));
             else

@@ -36,7 +36,7 @@ internal sealed class TriangleSlicer
         for (var i = 0; i < transformed.CountTriangles(); i++)
         {
             // The face's vertices are overwritten with the positions from points, looked up
-            // through the zgx indices of face i.
+            // through the Vertices indices of face i.
             var face = new Triangle6(points[transformed.GetTriangles()[i].Vertices[0]], points[transformed.GetTriangles()[i].Vertices[1]], points[transformed.GetTriangles()[i].Vertices[2]]);
             face.VertexA = points[transformed.GetTriangles()[i].Vertices[0]];
             face.VertexB = points[transformed.GetTriangles()[i].Vertices[1]];

@@ -3,14 +3,14 @@ using System.Collections.Generic;
 
 /// <summary>
 /// Result of triangulating a polygon with holes: the merged outline and the triangles as index
-/// triples into it. The LongVector triangulator (PolygonTriangulator) fills akfv/akfw, the LongPoint
+/// triples into it. The LongVector triangulator (PolygonTriangulator) fills OutlineVectors/VectorTriangles, the LongPoint
 /// one fills Points/Triangles.
 /// </summary>
 internal sealed class TriangulationResult
 {
     /// <summary>Outline points (holes bridged in), LongVector form.</summary>
     public LongVector[] OutlineVectors;
-    /// <summary>Triangles as indices into <see cref="akfv"/>.</summary>
+    /// <summary>Triangles as indices into <see cref="OutlineVectors"/>.</summary>
     public List<VoxelIndex> VectorTriangles = new List<VoxelIndex>();
     /// <summary>Outline points, LongPoint form.</summary>
     public LongPoint[] Points;

@@ -29,7 +29,7 @@ internal sealed class UndoCommand : ElementBase2
 	}
 
 	/// <summary>
-	/// The toolbar path and Run both call mdo on the undo history, so both act the same.
+	/// The toolbar path and Run both call Undo on the undo history, so both act the same.
 	/// </summary>
 	protected override void OnChanged(EventArgs e)
 	{

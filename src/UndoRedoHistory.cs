@@ -266,8 +266,8 @@ internal sealed class UndoRedoHistory {
     }
 
     // The names callers use for the steps above. The obfuscated ones follow this class's member
-    // order (isk AddCommitted, isl AddDeleted, ism AddFinished, iso GetTransactionDepth, isq
-    // InitStacks, isr Push, ist UndoAll).
+    // order (QueueGeometryUpdate AddCommitted, QueueBoundsUpdate AddDeleted, QueueCollisionUpdate AddFinished, iso GetTransactionDepth, isq
+    // InitStacks, AddStep Push, RevertAll UndoAll).
 
     /// <summary>Runs the command and records it as an undo step (see Push).</summary>
     public void AddStep(IControlHandle command, bool merge = false) => Push(command, merge);

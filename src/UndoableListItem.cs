@@ -32,7 +32,7 @@ sealed class UndoableListItem : CreationTimestamp, ICommandTarget
     }
 
     /// <summary>
-    /// Removes the item and queues its akje on RenderQueue. Restore appends at the end, so the
+    /// Removes the item and queues its Renderer on RenderQueue. Restore appends at the end, so the
     /// item's former position in the list is not kept.
     /// </summary>
     public void Remove3()

@@ -4,7 +4,7 @@ using SkiaSharp;
 
 /// <summary>
 /// Each LogValue overload appends one type marker from the string table to
-/// SerializationHelper.amyc, after incrementing the depth. The value argument is never read, and
+/// SerializationHelper.WrittenPropertyNames, after incrementing the depth. The value argument is never read, and
 /// the overload is chosen by the argument's compile-time type.
 /// </summary>
 internal sealed class ValueLogger : SettingsWriter {

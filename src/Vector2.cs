@@ -4,7 +4,7 @@ using System.Runtime.InteropServices;
 
 /// <summary>
 /// The program's own 2D vector of floats (OpenTK-style). The names Vector22, Vector2F and
-/// dje_zFSWHPDRQP3MEPK38UG2UGGSKTD9A_ejd are aliases of it (same members, same use).
+/// Vector2 are aliases of it (same members, same use).
 /// </summary>
 [Serializable]
 [StructLayout(LayoutKind.Sequential)]

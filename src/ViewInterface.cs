@@ -433,7 +433,7 @@ internal sealed class DeleteDirectPartCommand : ElementBase2
         // restores all of them.
         SceneState.undoHistory.Execute(batch, false);
         // The window's parts (AppSettings') hold a support as a child item of meshes, with no nodes or beams to pick: a
-        // marked one goes as a whole, as the window's delete support (EditCommand6) takes it, one step of the window's history.
+        // marked one goes as a whole, as the window's delete support (DeleteSupportCommand2) takes it, one step of the window's history.
         CommandRegistry.EditCommand6.RaiseChanged();
         MessageBus.GetInstance().SetSticky<ChangedMessage2>(new ChangedMessage2());
         MessageBus.GetInstance().Publish<OptionFlags>(new OptionFlags(true, true, false, true, false, true));

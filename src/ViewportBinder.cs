@@ -30,7 +30,7 @@ internal class ViewportBinder : ShaderProgram
         // PrimaryBinding.
         SecondaryBinding.WriteSettings(ref AppSettings.GetCombinedTransform(), false);
         PrimaryBinding.WriteSettings(ref _in, false);
-        // Copied into locals because anbb takes its argument by ref.
+        // Copied into locals because SetUniform takes its argument by ref.
         var sub1 = AppSettings.GetSlicePlane(0);
         var sub2 = AppSettings.GetSlicePlane(1);
         PrimarySlot.SetUniform(ref sub1);

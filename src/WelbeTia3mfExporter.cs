@@ -92,7 +92,7 @@ internal sealed partial class WelbeTia3mfExporter : ExportTaskBase {
             streamWriter.WriteLine(EncodedStringTable.LookupString(-2032630804));
             streamWriter.WriteLine(EncodedStringTable.LookupString(-2032630847));
             streamWriter.WriteLine(EncodedStringTable.LookupString(-2032631052));
-            // Stack 1 takes items with ahqm false and stack 2 those with ahqm true. The numbers
+            // Stack 1 takes items with IsFlagged false and stack 2 those with IsFlagged true. The numbers
             // must match the stack numbers in BuildJobInfo.
             WriteSliceStack(streamWriter, 1, false);
             WriteSliceStack(streamWriter, 2, true);
@@ -128,7 +128,7 @@ internal sealed partial class WelbeTia3mfExporter : ExportTaskBase {
         {
             ExpectedFlag = expectedFlag
         };
-        // Only items whose ahqm matches the stack's flag go into this layer. A layer with none
+        // Only items whose IsFlagged matches the stack's flag go into this layer. A layer with none
         // writes nothing, so a stack may hold fewer layers than Layers.
         var filteritem = layer.GetItems().Where(a => a.IsFlagged == FRSlicer.ExpectedFlag).ToList();
         if (filteritem.Count == 0) return;

@@ -95,7 +95,7 @@ internal sealed class MemoryMonitorPanel : IPresenter {
         RefreshPanel();
     }
     /// <summary>
-    /// Does nothing while an active view exists. The ampa flag is raised for the whole refresh, so
+    /// Does nothing while an active view exists. The IsFillingControls flag is raised for the whole refresh, so
     /// the resolution and scale handlers ignore changes made during it.
     /// </summary>
     protected override void RefreshPanel() {
@@ -110,7 +110,7 @@ internal sealed class MemoryMonitorPanel : IPresenter {
             Vector3 largestSize = Vector3.Zero2;
             foreach (RenderContext item in AppSettings.GetDisplayModels()) {
                 // The Zero2 test makes sure the first model is always taken. After that, a box
-                // replaces the current one only when its arue() is strictly larger, so on ties the
+                // replaces the current one only when its Length() is strictly larger, so on ties the
                 // earlier model wins.
                 if (item.GetPrimaryBox().Size().Length() > largestSize.Length() || largestSize == Vector3.Zero2) {
                     largestSize = item.GetPrimaryBox().Size();
@@ -382,7 +382,7 @@ internal sealed class ArrowBadge : CanvasBase {
         DrawPolygon([new SkiaSharp.SKPoint(0f, 0f), new SkiaSharp.SKPoint(1f, 0f), new SkiaSharp.SKPoint(0.75f, 0.8f), new SkiaSharp.SKPoint(0.5f, 0.3f), new SkiaSharp.SKPoint(0.25f, 0.8f)], ThemeConfig.GetAccentFillColor(), false, ResourceStrings.GetString(1582508818), 1f);
         DrawRectangle(0.15f, 0.7f, 0.2f, 0.2f, SkiaSharp.SKColors.GreenYellow, false, 1f);
         DrawRectangle(0.65f, 0.7f, 0.2f, 0.2f, SkiaSharp.SKColors.GreenYellow, false, 1f);
-        // The outlines are drawn after the fills with width akek, so they stay visible over the
+        // The outlines are drawn after the fills with width OutlineStrokeWidth, so they stay visible over the
         // yellow-green squares.
         DrawRectangle(0.15f, 0.7f, 0.2f, 0.2f, ForegroundColor(), true, OutlineStrokeWidth);
         DrawRectangle(0.65f, 0.7f, 0.2f, 0.2f, ForegroundColor(), true, OutlineStrokeWidth);

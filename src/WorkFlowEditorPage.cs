@@ -158,7 +158,7 @@ internal sealed class WorkFlowEditorPage : TreeCommandBase {
     }
 
     /// <summary>
-    /// Only groups where jad() or jab() is true are listed. Group items carry the group tag, which
+    /// Only groups where IsInWorkflows() or IsOnToolbars() is true are listed. Group items carry the group tag, which
     /// OnAddCommandClick rejects, so a group can't be added as a command. A command item's FTag
     /// holds the element name, which is the id stored in a step.
     /// </summary>

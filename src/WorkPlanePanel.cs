@@ -23,7 +23,7 @@ internal sealed class WorkPlanePanel : PersistentControl
     public WorkPlanePanel(IToolItem parent) : base(parent, AppHost.ltq)
     {
         InitializeUI();
-        // planeTool is assigned only when the active mode is awn.
+        // planeTool is assigned only when the active mode is CutPlaneMode.
         if (SceneState.IsToolOfType(typeof(CutPlaneMode)))
         {
             planeTool = (CutPlaneMode) SceneState.activeMode;
@@ -160,7 +160,7 @@ internal sealed class WorkPlanePanel : PersistentControl
                 SceneState.undoHistory.RunStep(commands, false);
             }
 
-            // vzo is called only after a successful cut.
+            // ResetPlane is called only after a successful cut.
             planeTool.ResetPlane();
         }
 

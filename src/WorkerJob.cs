@@ -1,6 +1,6 @@
 /// <summary>
 /// A background job that runs one action (split slice curves, slice curves to mesh). The action
-/// reports its result itself through FinishCallback (qwi), so the job keeps it for the action.
+/// reports its result itself through FinishCallback (FinishCallback), so the job keeps it for the action.
 /// </summary>
 internal sealed class WorkerJob : BackgroundJob
 {

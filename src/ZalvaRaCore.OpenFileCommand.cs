@@ -41,7 +41,7 @@ internal sealed class OpenFileCommand : CommandBase
     // A null answer means the dialog was dismissed, and nothing happens.
     if (!flag.HasValue)
       return;
-    // A true answer runs qnz and does not open files.
+    // A true answer runs SaveWithFlags and does not open files.
     if (flag.GetValueOrDefault())
     {
       CommandRegistry.Save.SaveWithFlags(false, true);
@@ -67,8 +67,8 @@ internal sealed class OpenFileCommand : CommandBase
       if (!a && dialog.GetChosenFiles().Length != 0)
         FileWorkflow.ResetWorkspace();
       string[] files = dialog.GetChosenFiles();
-      // While afjg is set, paths without afji open first and paths with it open after. The a and d
-      // flags are not passed on here. Clearing afjg afterwards limits this ordering to a single
+      // While SupportsImported is set, paths without SupportFilesSuffix open first and paths with it open after. The a and d
+      // flags are not passed on here. Clearing SupportsImported afterwards limits this ordering to a single
       // open.
       if (CommandRegistry.ThinSupportImport.SupportsImported)
       {

@@ -71,7 +71,7 @@ internal sealed partial class PngImageFormat : RasterLayer
       int cols = imgInfo.Cols;
       int rows = imgInfo.Rows;
       int bitspPixel = imgInfo.BitspPixel;
-      // A caller-supplied buffer is reused and must hold at least amci().acce × amci().Second
+      // A caller-supplied buffer is reused and must hold at least GetImageSize().Width × GetImageSize().Second
       // bytes.
       if (d == null)
         d = new byte[writer.GetImageSize().Width * writer.GetImageSize().Second];
@@ -166,7 +166,7 @@ internal sealed class JoinSliceCurvesCommand2 : CommandBase
       SliceLayer element = new SliceLayer(mesh.Model, mesh.Scale, mesh.Facets);
       batch.Add(element);
     }
-    // The undo stack receives the batch only when agyg() returns true.
+    // The undo stack receives the batch only when HasAny() returns true.
     if (!batch.HasAny())
       return;
     AppSettings.UndoStack.AddStep(batch, false);

@@ -68,7 +68,7 @@ internal sealed class LayerSettingsView : ToolBase
         BedWidth.SetValue(SceneState.GetMachine().SizeX);
         BuildTableBounds.SubmitVertex(ref SceneState.buildTableBounds);
 
-        // The default plane has normal -X and offset 1. When poy is set, the normal part is zeroed
+        // The default plane has normal -X and offset 1. When hideAttachments is set, the normal part is zeroed
         // and only the w term of 1 is left.
         Vector4 clipPlane = new Vector4(-1f, 0f, 0f, 1f);
         if (SceneState.hideAttachments)
@@ -95,7 +95,7 @@ internal sealed class LayerSettingsView : ToolBase
         MarginTop.SetValue(RenderQueue.CriticalOverhangCos);
 
         int shading = AppHost.lpo.qmf();
-        // Shading is forced to 0 while poz or ppa is set, whatever AppHost reports.
+        // Shading is forced to 0 while isPickPass or ppa is set, whatever AppHost reports.
         if (SceneState.isPickPass || SceneState.ppa)
         {
             shading = 0;

@@ -19,8 +19,8 @@ internal sealed class ActionMenuItem : ScreenBase
         activatedHandler = handler;
     }
     /// <summary>
-    /// The handler runs before the main window's lza.gmi(), so that call sees what the handler
-    /// changed. The call is skipped when the window or lza is null.
+    /// The handler runs before the main window's SceneView.ClearTransientLayers(), so that call sees what the handler
+    /// changed. The call is skipped when the window or SceneView is null.
     /// </summary>
     public override void ProcessSliceInfo(SliceInfo result)
     {
@@ -111,8 +111,8 @@ internal sealed class NestedListFieldHandler : PropertyEditorBase
     }
 
     /// <summary>
-    /// Groups are split by ngb and positions inside a group by nfz, then each position is parsed by
-    /// asow. The property is only set when the whole string parses. On any failure the message is
+    /// Groups are split by ListSeparators and positions inside a group by PointSeparators, then each position is parsed by
+    /// TryParseText. The property is only set when the whole string parses. On any failure the message is
     /// logged, false is returned and the old value stays.
     /// </summary>
     public override bool TrySetFromString(object obj, System.Reflection.PropertyInfo propInfo, string strVal)
@@ -128,7 +128,7 @@ internal sealed class NestedListFieldHandler : PropertyEditorBase
         foreach (string time in segments)
         {
             string[] positionStrs = time.Split(PropertyEditorBase.PointSeparators, System.StringSplitOptions.RemoveEmptyEntries);
-            // A group made only of nfz separators is rejected instead of becoming an empty list.
+            // A group made only of PointSeparators separators is rejected instead of becoming an empty list.
             if (positionStrs.Length == 0)
             {
                 AppStartup.LogConsole(string.Format(EncodedStringTable.LookupString(-2032525097), DisplayName, strVal, DescribeFormat()));

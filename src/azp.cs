@@ -56,8 +56,8 @@ internal sealed class OrientToFaceTool : ElementBase2
         actions.SetMessageAction(new Action<ItemSlot>((ItemSlot e) =>
         {
             Vector33 offset = e.Source - SceneState.cameraEye;
-            // In FCam.Orth the length factor is the asyg() of the offset from SceneState.pqc
-            // divided by 20; in any other view mode it is SceneState.pqh times 75 and this first
+            // In FCam.Orth the length factor is the Length() of the offset from SceneState.cameraEye
+            // divided by 20; in any other view mode it is SceneState.worldPerPixel times 75 and this first
             // value is discarded.
             float ratio = offset.Length() / 20f;
             if (SceneState.viewMode != LayoutMode.Orthographic)
@@ -449,7 +449,7 @@ internal sealed class ProfileExporter
             }
 
             t.WriteLine("[modelList:" + ccServer);
-            // RefreshPreview runs before previewBuilder.auby is read, so the height reflects the
+            // RefreshPreview runs before previewBuilder.Volume is read, so the height reflects the
             // current scene; the value is divided by 1000 and written with three decimals.
             SceneState.RefreshPreview();
             zLiftSpeed = SceneState.previewBuilder.Volume / 1000f;
@@ -482,7 +482,7 @@ internal sealed class RepeatPlaceTool : ScreenBase
     }
     public override void ProcessSliceInfo(SliceInfo t)
     {
-        // When the first collected item's Target differs from the clicked object, gmg is called
+        // When the first collected item's Target differs from the clicked object, ClearGrid3D is called
         // before the new item is added.
         if (AppStartup.GetMainWindow().SceneView.grid3D.Count() > 0)
         {
@@ -493,7 +493,7 @@ internal sealed class RepeatPlaceTool : ScreenBase
         }
         SceneState.undoHistory.RunStep(new ItemSelection(new HelperTip(t.Style, t.Start, t.End, null, null, AppStartup.GetMainWindow().GetAttachedPreviewScale())), false);
         // A RepeatCount of zero or less never finishes automatically; otherwise the enter action
-        // runs and gmg is called once the collected count equals RepeatCount.
+        // runs and ClearGrid3D is called once the collected count equals RepeatCount.
         if (RepeatCount > 0)
         {
             if (AppStartup.GetMainWindow().SceneView.grid3D.Count() == RepeatCount)
@@ -512,7 +512,7 @@ internal sealed class RepeatPlaceTool : ScreenBase
                 AppStartup.GetMainWindow().SceneView.ClearGrid3D();
             }
         }
-        // A missing deviceId returns only after the target check, so gmg may still have been
+        // A missing deviceId returns only after the target check, so ClearGrid3D may still have been
         // called.
         if (line.deviceId == null)
         {
@@ -534,7 +534,7 @@ internal sealed class RepeatPlaceTool : ScreenBase
         {
             return;
         }
-        // Every collected item is rescaled to mag() before the flags are published; with nothing
+        // Every collected item is rescaled to GetAttachedPreviewScale() before the flags are published; with nothing
         // collected nothing is published.
         float value = AppStartup.GetMainWindow().GetAttachedPreviewScale();
         foreach (HelperTip info in AppStartup.GetMainWindow().SceneView.grid3D.items)
@@ -545,7 +545,7 @@ internal sealed class RepeatPlaceTool : ScreenBase
     }
     public override void RunEnterAction()
     {
-        // The enter action runs before gmg and gmi.
+        // The enter action runs before ClearGrid3D and ClearTransientLayers.
         GetEnterAction()?.Invoke();
         AppStartup.GetMainWindow().SceneView.ClearGrid3D();
         AppStartup.GetMainWindow().SceneView.ClearTransientLayers();

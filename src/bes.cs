@@ -676,7 +676,7 @@ internal sealed class ShapeNestingPair
 
         Geometry.SortByAngle(edges);
         LongPoint[] result = Geometry.CumulativeSums(edges);
-        // Any input changed by zkq above gets zkq again before return, because callers keep using
+        // Any input changed by ReverseInPlace above gets ReverseInPlace again before return, because callers keep using
         // these arrays.
         if (firstReversed)
         {
@@ -730,7 +730,7 @@ internal sealed class ExportSelectedCommand : ElementBase2
     protected override void OnChanged(EventArgs a)
     {
         base.OnChanged(a);
-        // When yja(true) returns zero, only the error is reported and no dialog is opened.
+        // When CountExportItems(true) returns zero, only the error is reported and no dialog is opened.
         if (ExportTask.CountExportItems(true) == 0)
         {
             AppStartup.GetErrorLogger().ShowInfo(LocalizedStrings.LocalizedText2952(), LocalizedStrings.LocalizedText2902());

@@ -149,7 +149,7 @@ internal sealed class DefaultModifier : ActionHandlerBase {
 		List<Contour> toRemoveClosedShapes = new List<Contour>();
 
 		foreach (var value in selectedGrouped) {
-			// A group of one is not merged: it is removed later if ilt is set, otherwise left
+			// A group of one is not merged: it is removed later if holeFlag is set, otherwise left
 			// untouched.
 			if (value.Value.Count == 1) {
 				if (!value.Value[0].holeFlag) continue;
@@ -161,7 +161,7 @@ internal sealed class DefaultModifier : ActionHandlerBase {
 			if (value.Value.Count <= 1) continue;
 
 			// A new clipper per group keeps groups from merging with each other; the Z value marks
-			// each point's source as ilu or not.
+			// each point's source as supportFlag or not.
 			c64 = new Clipper64() { ZCallback = PointZHelper.AssignZ };
 			foreach (var en in value.Value)
 				c64.AddSubject(GeometryUtil.ToPath64(en.PointList, en.supportFlag ? PointZHelper.NegativeZ : PointZHelper.PositiveZ));
@@ -171,7 +171,7 @@ internal sealed class DefaultModifier : ActionHandlerBase {
 			// decides what is filled.
 			c64.Execute(ClipType.Union, FillRule.Positive, toSolution);
 
-			// The merged output takes its attributes from the shape with the highest imp(), with
+			// The merged output takes its attributes from the shape with the highest IsImportant(), with
 			// ties broken by ink().
 			var biggestShape = value.Value.OrderByDescending(shape => shape.IsImportant()).ThenByDescending(hdl => hdl.ink()).First();
 
@@ -232,7 +232,7 @@ internal sealed class DefaultModifier : ActionHandlerBase {
 
 			for (int j = 0; j < toSolution.Count; j++) {
 
-				// FromPathClosed writes into myShape.ilu before that field is read as the sixth
+				// FromPathClosed writes into myShape.supportFlag before that field is read as the sixth
 				// argument, so each new contour takes the closed state of its own path, and
 				// myShape itself is changed.
 				selectedRefNoEqual.Add(new Contour(

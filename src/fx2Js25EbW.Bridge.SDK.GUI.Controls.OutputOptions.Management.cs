@@ -33,7 +33,7 @@ internal sealed class ItemCollectionWrapper : CreationTimestamp, ICommandTarget
 
      public void NotifyRemoved()
      {
-          // The first removal after construction skips jpr when skipFirstRemoval was set. The
+          // The first removal after construction skips Deselect when skipFirstRemoval was set. The
           // change message is still published every time.
           if (skipNextRemoval)
           {

@@ -155,7 +155,7 @@ internal sealed class PngImageEncoder : BaseEncoder
                foreach (ByteWriterBase candidate in RowFilters)
                {
                     filter = candidate;
-                    // Only filters with ageb set draw into the row. They receive the row index and
+                    // Only filters with WorksRowByRow set draw into the row. They receive the row index and
                     // a 1-based pass number.
                     if (!filter.WorksRowByRow)
                     {

@@ -6,7 +6,7 @@ using System.Reflection;
 
 /// <summary>
 /// Attribute of a List&lt;float&gt; settings property (such as NestingSettings.CustomRotationAngles)
-/// set from text: the values are separated by nga (","), each read with the invariant culture. A
+/// set from text: the values are separated by ComponentSeparator (","), each read with the invariant culture. A
 /// text with any value that is not a number leaves the property unchanged.
 /// </summary>
 internal sealed class muAttribute : PropertyEditorBase

@@ -181,7 +181,7 @@ public sealed class Octree
         Vector33.CrossOf(ref axes[2], ref axes[5], out axes[14]);
         for (int i = 0; i < axes.Length; i = unchecked(i + 1))
         {
-            // Axes with asyg below 0.001 become dje_z45KHDVGK_ejd, which OverlapsOnAxes skips.
+            // Axes with Length below 0.001 become dje_z45KHDVGK_ejd, which OverlapsOnAxes skips.
             if (axes[i].Length() < 0.001f)
             {
                 axes[i] = Vector33.dje_z45KHDVGK_ejd;
@@ -386,7 +386,7 @@ public sealed class Octree
         {
             Vector33 origin = Vector33.dje_z45KHDVGK_ejd;
             // The radius is re-measured by mapping the origin and the point (radius, 0, 0) through
-            // the same transform and taking asyg of the difference.
+            // the same transform and taking Length of the difference.
             Vector33 radiusPoint = new Vector33(sphere.GetRadius(), 0f, 0f);
             Vector33 center = model.TransformNormalRef(ref sphere.Center);
             Vector33 transformedOrigin = model.TransformNormalRef(ref origin);

@@ -37,7 +37,7 @@ internal sealed class ContextPublisher : BindingBase, IControlHandle
 
     public string GetTitle()
     {
-        // Throws if the context or its olz member is null.
+        // Throws if the context or its Owner member is null.
         return ResourceStrings.GetString(1582524918) + GetContext().Owner.ModelName;
     }
 

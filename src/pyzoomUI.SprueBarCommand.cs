@@ -48,7 +48,7 @@ internal sealed partial class SprueBarCommand2 : CommandBase
         base.OnChanged(a);
 
         // SetTool returning false means the tool was not taken. In that case nothing is shown and
-        // no settings editor is opened. When it is taken, the tool holds uxd and OnCancel as its
+        // no settings editor is opened. When it is taken, the tool holds BuildSprueBar and OnCancel as its
         // callbacks.
         if (AppSettings.SetTool(new BatchSpawner(ResourceStrings2.kkx(), new Action(BuildSprueBar), new Action(OnCancel), true, 0, false), false))
         {

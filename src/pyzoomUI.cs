@@ -387,13 +387,13 @@ internal sealed class CompactSliceCurvesCommand : CommandBase
     {
         base.OnChanged(a);
 
-        // Only models passing qwu() that are SLC, SVG or CLI documents are considered.
+        // Only models passing IsMarked() that are SLC, SVG or CLI documents are considered.
         // Every other loaded model is left untouched.
         var models = AppSettings.LoadedModels
             .Where(ds => ds.IsMarked())
             .Where(ds => ds.GetMode() == ItemKind3.Slc || ds.GetMode() == ItemKind3.Svg || ds.GetMode() == ItemKind3.Cli)
             .ToList();
-        // The early return comes before Profiler.pxq(), so pxq and pxr stay paired on every path.
+        // The early return comes before Profiler.Begin(), so Begin and End stay paired on every path.
         if (models.Count == 0)
         {
             AppHost.GetErrorLogger().__n91dda341045a0987de75cd8d(ResourceStrings2.mbx());
@@ -665,7 +665,7 @@ internal sealed class ViewBottomCommand : CommandBase3
         AppSettings.ViewMode = ShadingMode.Bottom;
         AppSettings.MinScale = 1f;
         AppSettings.DragStartPosition = Vector3.Zero2;
-        // The pointer is placed on the axis at minus the selected machine's apjv(). For example,
+        // The pointer is placed on the axis at minus the selected machine's GetMaxHeight(). For example,
         // 150 gives a Z of -150.
         AppSettings.PointerPosition = new Vector3(0f, 0f, -AppSettings.GetSelectedMachine().GetMaxHeight());
         // The message is registered after every view setting above has been assigned, so any

@@ -342,7 +342,7 @@ internal sealed class LayerFileFormat : FileFormatBase
 	{
 		foreach (Layer item in a)
 		{
-			// The index comes from asly.Count before the Add, which gives 0, 1, 2 for an empty
+			// The index comes from Slices.Count before the Add, which gives 0, 1, 2 for an empty
 			// list.
 			SliceLayer2 cyn2 = new SliceLayer2(Slices.Count, item.CenterZ, item.LayerThickness);
 			cyn2.AssignContours(item.GetContourList());

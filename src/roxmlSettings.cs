@@ -44,7 +44,7 @@ internal sealed class BottomLayerLiftHeight2
 
 /// <summary>
 /// Panel that moves, rotates and places the displayed models. Every action builds a fresh
-/// TransformSettings and passes it to CommandRegistry.adnl.kbs.
+/// TransformSettings and passes it to CommandRegistry.Transform.RunTransform.
 /// </summary>
 internal sealed class AxisJogPanel : SettingsPanelBase
 {
@@ -166,7 +166,7 @@ internal sealed class AxisJogPanel : SettingsPanelBase
     }
 
     /// <summary>
-    /// Refreshes the panel from the current models. ampa stays true while values are written, so
+    /// Refreshes the panel from the current models. IsFillingControls stays true while values are written, so
     /// OnPositionChanged and OnOriginChanged ignore these writes and do not move anything.
     /// </summary>
     protected override void RefreshPanel()
@@ -372,7 +372,7 @@ internal static partial class ProgressReporter
     private static string messageFormat = ResourceStrings.GetString(1582508388);
 
     /// <summary>
-    /// Reports are dropped on the thread whose id is stored in AppHost.ajpx, and whenever there is
+    /// Reports are dropped on the thread whose id is stored in AppHost.UiThreadId, and whenever there is
     /// no active view or workspace.
     /// </summary>
     private static bool CanReport()
@@ -420,7 +420,7 @@ internal static partial class ProgressReporter
 
         string text = string.Format(messageFormat, new object[] { message, percent, current, total });
 
-        // With AppHost.ajow set, progress goes to the console instead of the view.
+        // With AppHost.RunsInConsole set, progress goes to the console instead of the view.
         if (AppHost.RunsInConsole)
         {
             Console.WriteLine(text);

@@ -56,8 +56,8 @@ internal sealed class TransformApplier : CreationTimestamp, ICommandTarget {
                                              select x)) {
             member.ApplyTransform(ref matrix);
         }
-        // Scaling happens only for whole-lattice transforms where wyo, wyy and wzi are all
-        // positive and none equals 1. Only wyo is used as the factor.
+        // Scaling happens only for whole-lattice transforms where Row0X, Row1Y and Row2Z are all
+        // positive and none equals 1. Only Row0X is used as the factor.
         if (this.members == null && !this.skipOnce && matrix.Row0X() > 0f && matrix.Row1Y() > 0f && matrix.Row2Z() > 0f && matrix.Row0X() != 1f && matrix.Row1Y() != 1f && matrix.Row2Z() != 1f) {
             this.lattice.ScaleDimensions(matrix.Row0X());
         }

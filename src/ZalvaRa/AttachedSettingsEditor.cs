@@ -420,7 +420,7 @@ namespace ZalvaRa
         }
         /// <summary>
         /// Uses the same type choice as FindAttachedSettings, but counts matching selected items
-        /// across AppSettings.vfo rather than the contexts the selection was gathered from.
+        /// across AppSettings.LoadedModels rather than the contexts the selection was gathered from.
         /// </summary>
         public static int CountAttachedSettings()
         {

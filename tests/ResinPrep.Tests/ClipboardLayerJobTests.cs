@@ -3,7 +3,7 @@ using FCore.objects;
 using Xunit;
 
 /// <summary>
-/// Copy, Paste and Delete from the shown window's Edit toolbar (CommandRegistry.EditCommand2/3/5) on a part of the AppHost
+/// Copy, Paste and Delete from the shown window's Edit toolbar (CommandRegistry.CopyToClipboardCommand/3/5) on a part of the AppHost
 /// layer (AppSettings.LoadedModels, the list the view draws) selected in the view: each is one step of the window's Undo.
 /// </summary>
 [Collection(nameof(PrinterJobTests))]
@@ -27,7 +27,7 @@ public class ClipboardLayerJobTests
     [Fact]
     public void CopyAndPasteOfAPartCarryingASprueStarCloneTheStarWithThePart() => SceneJobTests.InShownWindow(view =>
     {
-        // A sprue star (CommandRegistry.SprueCommand5) joining two picks on the underside of the cube, as SprueJobTests runs it.
+        // A sprue star (CommandRegistry.SprueSupport) joining two picks on the underside of the cube, as SprueJobTests runs it.
         RenderContext cube = SceneJobTests.Import(new[] { 0f, 0f, 5f }, new[] { 10f, 10f, 15f });
         CommandRegistry.SprueCommand5.Execute();
         foreach (float x in new[] { 3f, 7f })

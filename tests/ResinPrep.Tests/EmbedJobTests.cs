@@ -35,7 +35,7 @@ public class EmbedJobTests
         return dir;
     }
 
-    // The export job that runs (ConfigLoader.abjh) until its end (abjj) releases it.
+    // The export job that runs (ConfigLoader.RunExport) until its end (CompleteExport) releases it.
     private static bool Exporting() => typeof(ConfigLoader).GetField("activeExport", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null) != null;
 
     private static void WithStartedSession(System.Action<string> body)

@@ -111,10 +111,10 @@ public class FileExportJobTests
         var (dialogs, scene, console) = (AppStartup.dialogFactory, SceneState.stlObjects.ToList(), AppStartup.consoleMode);
         try
         {
-            AppStartup.consoleMode = true; // The export's end (ConfigLoader.abjj) runs at once: the next save is not refused as busy.
+            AppStartup.consoleMode = true; // The export's end (ConfigLoader.CompleteExport) runs at once: the next save is not refused as busy.
             SceneState.stlObjects.Clear();
             SceneState.stlObjects.AddRange(new[] { kept, left });
-            // The File toolbar's Export selected (FileCommand6) with its save dialog confirmed: with nothing selected it only reports.
+            // The File toolbar's Export selected (ExportSelectedCommand) with its save dialog confirmed: with nothing selected it only reports.
             AppStartup.dialogFactory = new ChosenPath(path);
             new ExportSelectedCommand().RaiseChanged();
             Assert.False(File.Exists(path));

@@ -120,7 +120,7 @@ public class FileOpenJobTests
     [Fact]
     public void StlExportWithSeparateFilesWritesEachOpenedPartAndItsSupportsToFilesOfTheirOwn()
     {
-        // The File menu's STL exporter (FileWorkflow.ExportFile's bxh) with the dialog's "separate files" and "separate support files" ticked.
+        // The File menu's STL exporter (FileWorkflow.ExportFile's StlExporter2) with the dialog's "separate files" and "separate support files" ticked.
         string path = Path.Combine(Path.GetTempPath(), "sep_" + Path.GetRandomFileName() + ".stl");
         var parts = new[] { 3f, 5f }.Select(h => FileJobTests.OpenedStl(BinaryStlBox.Write(new[] { 0f, 0, 0 }, new[] { 10f, 10f, h }))).ToList();
         parts[0].Name = "a";

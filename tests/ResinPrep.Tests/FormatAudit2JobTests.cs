@@ -114,7 +114,7 @@ public class FormatAudit2JobTests
     public void PwsJobOfTheSliceSessionOpensWithItsLayers()
     {
         // A 2 mm cube in 20 layers from the slice session's PWS writer (ResinFile), opened by the scene layer's open under the
-        // format's .pws name (the writer's extension is a hidden string): SlicerFileHeader reads each layer record (BitmapSlice).
+        // format's .GetIndices name (the writer's extension is a hidden string): SlicerFileHeader reads each layer record (BitmapSlice).
         PrintJob written = SliceJobTests.WriteJob(SliceFormat.PWS, SliceJobTests.SliceCube(2f, 100));
         DataOptions read = OpenedAs(written.Path, ".pws");
         Assert.IsType<SlicerFileHeader>(read);

@@ -19,7 +19,7 @@ public class FormatAudit3JobTests
     [Fact]
     public void TiffJobOfTheSceneLayersSliceKeepsEachLayerAsTheTiffItRendered()
     {
-        // TiffCodec renders each layer straight into a TIFF (PageDescriptor); the layer loop keeps it as it is (amcq encoded it again).
+        // TiffCodec renders each layer straight into a TIFF (PageDescriptor); the layer loop keeps it as it is (ApplyRemainingSteps encoded it again).
         var written = Assert.IsType<ImageInfo2>(FormatAudit2JobTests.Slice(SliceFormat.Tiff8));
         Delete(written);
         Assert.Equal(20, written.Layers.Count);
@@ -39,7 +39,7 @@ public class FormatAudit3JobTests
     [Fact]
     public void RavJobOfTheSceneLayersSliceKeepsEachLayerAsThePngItRendered()
     {
-        // RavPrintJob's loop (first commit) renders each layer twice into PNGs (PngImageWriter) and keeps them after amcq.
+        // RavPrintJob's loop (first commit) renders each layer twice into PNGs (PngImageWriter) and keeps them after ApplyRemainingSteps.
         var written = Assert.IsType<RavPrintJob>(FormatAudit2JobTests.Slice(SliceFormat.PulseSlicer_RAV));
         Delete(written);
         Assert.Equal(20, written.Layers.Count);
@@ -54,7 +54,7 @@ public class FormatAudit3JobTests
     [Fact]
     public void RavJobOfTheSceneLayersSliceLeavesTheJobUnselected()
     {
-        // amcr, which the RAV loop calls for each layer from parallel threads, is the memory clean-up, not the job's select
+        // CleanMemoryPeriodically, which the RAV loop calls for each layer from parallel threads, is the memory clean-up, not the job's select
         // (SetLayerIndex: a set no thread guards, and the loaded flag the job panels show the selected job by).
         var written = Assert.IsType<RavPrintJob>(FormatAudit2JobTests.Slice(SliceFormat.PulseSlicer_RAV));
         Delete(written);

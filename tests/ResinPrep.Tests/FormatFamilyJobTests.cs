@@ -185,7 +185,7 @@ public class FormatFamilyJobTests : IDisposable
     [Fact]
     public void Welbetia3mfJobWritesEachLayersOutlineIntoTheFirstSliceStack()
     {
-        // The box's outlines are not marked for the second stack (Chunk.ahqm false): all go to stack 1, stack 2 stays empty.
+        // The box's outlines are not marked for the second stack (Chunk.IsFlagged false): all go to stack 1, stack 2 stays empty.
         PrintJob job = Write(SliceFormat.Welbetia_3MF);
         string[] model;
         using (var zip = System.IO.Compression.ZipFile.OpenRead(job.Path))

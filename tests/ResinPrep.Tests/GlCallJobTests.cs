@@ -34,7 +34,7 @@ public class GlCallJobTests
             support.SetMarked(true);
             AppSettings.Selection = SelectionMode.Default;
             ToolbarClickJobTests4.ClickToolbar<BasicSupport>();
-            // The view's release of its shared point (as on closing): the next frame uploads it anew (PointRenderer.Begin).
+            // The view's release of its shared point (as on closing): the next frame uploads it dialogOkButton (PointRenderer.Begin).
             view.FacePlaneBatch.Suspend();
             Paint(view);
             // The node dots' vertex array: attribute 0 reads the point's three floats, 12 bytes apart, from its 12-byte buffer.

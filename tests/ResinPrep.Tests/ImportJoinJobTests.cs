@@ -11,7 +11,7 @@ public class ImportJoinJobTests
     [Fact]
     public void AdvancedImportFromTheRegistryOpensTheOpenCommandsFileDialog() => WindowJobTests.WithShownWindow((window, form) =>
     {
-        // The advanced import (FileCommand4) is off the File toolbar for this white label: the registry's command runs.
+        // The advanced import (ImportCommand) is off the File toolbar for this white label: the registry's command runs.
         Exception dialog = Record.Exception(() => CommandRegistry.FileCommand4.RaiseChanged());
         // It reaches the open command's import (AppHost.Importer); the open dialog builds its filter from hidden strings,
         // which the stand-in gives as plain numbers, and Mono's dialog refuses such a filter.

@@ -7,7 +7,7 @@ using FCore.objects;
 using Xunit;
 
 /// <summary>
-/// The Help toolbar's licence removal (HelpCommand4, LicenseActivationCommand) as the window runs it: it asks through the error
+/// The Help toolbar's licence removal (LicenseActivationCommand, LicenseActivationCommand) as the window runs it: it asks through the error
 /// logger and hands the removal to the licence controller (as its twin ActivateLicenseCommand). And a right click on a part in
 /// the shown window's view (the AppHost layer's view lies on top: Container's release, SelectionController) opens the part's
 /// context menu the tool host built on the window (MainForm.SelectItems).

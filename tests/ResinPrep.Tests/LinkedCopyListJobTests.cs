@@ -3,7 +3,7 @@ using FCore.objects;
 using Xunit;
 
 /// <summary>
-/// Paste linked copies from the shown window's Edit toolbar (CommandRegistry.EditCommand4, the AppHost layer's command): a
+/// Paste linked copies from the shown window's Edit toolbar (CommandRegistry.PasteLinkedCopiesCommand, the AppHost layer's command): a
 /// copy of each selected model joins AppSettings.LinkedCopies, the list the view draws, as one undo step of the window's Undo;
 /// the toolbar's Delete takes a picked copy off that list.
 /// </summary>

@@ -4,7 +4,7 @@ using System.Linq;
 using FCore.objects;
 using Xunit;
 
-// Jobs that tell the user something or ask through the error logger's AppHost slots (ajqe(), Notifier, ...), under the names
+// Jobs that tell the user something or ask through the error logger's AppHost slots (GetErrorLogger(), Notifier, ...), under the names
 // they call it by; in console mode the logger reads its answers from standard input.
 [Collection(nameof(PrinterJobTests))]
 public class LoggerCallJobTests

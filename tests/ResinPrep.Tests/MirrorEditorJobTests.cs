@@ -2,7 +2,7 @@ using System.Linq;
 using FCore.objects;
 using Xunit;
 
-/// <summary>The mirror supports tool's plane editor (daq), run from its command as the program joins it.</summary>
+/// <summary>The mirror supports tool's plane editor (MirrorSupportsPlanePanel), run from its command as the program joins it.</summary>
 [Collection(nameof(PrinterJobTests))]
 public class MirrorEditorJobTests
 {

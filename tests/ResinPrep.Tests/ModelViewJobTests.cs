@@ -2,7 +2,7 @@ using System.Linq;
 using Xunit;
 
 /// <summary>
-/// The scene layer's 3D view (DocumentManager.lza) in the shown window: once set up and the window started it counts as
+/// The scene layer's 3D view (DocumentManager.SceneView) in the shown window: once set up and the window started it counts as
 /// active and draws its frames, and a resize of its GL viewport reaches the view's viewport and pick buffer at the next frame.
 /// </summary>
 [Collection(nameof(PrinterJobTests))]

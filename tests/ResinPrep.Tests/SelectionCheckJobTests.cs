@@ -51,7 +51,7 @@ public class SelectionCheckJobTests
         RenderContext cube = SceneJobTests.Import(new[] { 0f, 0f, 10f }, new[] { 10f, 10f, 20f });
         var support = new SupportSingleObject(cube, new Vector3(5f, 5f, 10f), new Vector3(0f, 0f, -1f), true, (FSupportSingleSettings)AppSettings.GetSupportProfile().SupportSingleSetting.Clone());
         AppSettings.UndoHistory.AddStep(new ModelCommand(cube, support));
-        // Shift held (AppSettings.vng, as the window's key handler sets it); the press time lies past the context menu's window.
+        // Shift held (AppSettings.SetShiftDown, as the window's key handler sets it); the press time lies past the context menu's window.
         AppSettings.SetShiftDown(true);
         try { CommandRegistry.SelectCommand.HandleClick(support.GetChildren().First().GetBaseIndexValue(), MouseButtonKind.Right, default(Ray), 0, 0, 0, 0L); }
         finally { AppSettings.SetShiftDown(false); }

@@ -5,7 +5,7 @@ using Xunit;
 
 /// <summary>
 /// The gumball's pivot follows a click in the view: SelectionController commits the pick to the gumball (AppSettings.RenderView,
-/// as PickCommand's adpx in the scene layer), so the centre-on-table command moves the clicked model by its own centre.
+/// as PickCommand's CommitSelection in the scene layer), so the centre-on-table command moves the clicked model by its own centre.
 /// </summary>
 [Collection(nameof(PrinterJobTests))]
 public class SelectionPivotJobTests

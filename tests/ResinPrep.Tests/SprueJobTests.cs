@@ -5,7 +5,7 @@ using FCore.objects;
 using Xunit;
 
 /// <summary>
-/// The eight entries of the sprue toolbar (CommandRegistry.SprueCommand1..8), each run as the user runs it in the shown window.
+/// The eight entries of the sprue toolbar (CommandRegistry.ProfileSettingsPage..8), each run as the user runs it in the shown window.
 /// The sprue tools stand behind the Sprues licence (CommandRegistry.ApplyLicenseFilters drops their toolbar without it): the
 /// tests begin behind it, at the toolbar's command.
 /// </summary>
@@ -102,7 +102,7 @@ public class SprueJobTests
     [Fact]
     public void SprueBarEntryJoinsItsPicksAlongABarBelowThemWithAnEndPastTheFirst() => SceneJobTests.InShownWindow(view =>
     {
-        // The scene layer's sprue bar as AppHost finds it (the window's slot SprueCommand3 is SprueBarCommand2: WindowSprueBarJobTests).
+        // The scene layer's sprue bar as AppHost finds it (the window's slot SprueBarCommand2 is SprueBarCommand2: WindowSprueBarJobTests).
         var sprue = RunSceneEntry<SprueBarBuilder>(AppHost.FindCommand(nameof(SprueBarCommand)), 2f, 8f);
         FSprueBarSettings s = SceneState.GetSettings().SprueBarSettings;
         float z = 5f - s.DistanceJunction;

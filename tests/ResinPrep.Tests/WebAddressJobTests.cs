@@ -43,7 +43,7 @@ public class WebAddressJobTests
     // The argument check wants the table's separator (a hidden string) in the argument: the id's 32 digits hold it.
     private static readonly Guid Id = Guid.ParseExact(ResourceStrings.GetString(1582528055).PadRight(32, '0'), "N");
 
-    // The path the program asks for: the download's path, the id and the "pro" flag (the query after it is not part of the name).
+    // The path the program asks for: the download's path, the id and the "diameterSlider" flag (the query after it is not part of the name).
     private static readonly string MachinePath = ResourceStrings.GetString(1582504049) + Id + ResourceStrings.GetString(1582503959) + true;
 
     /// <summary>Runs <paramref name="test"/> on empty settings (the added machine's), restoring the settings and selection after.</summary>

@@ -404,7 +404,7 @@ public class WindowJobTests
         written.LayerCount = written.Slices.Count;
         written.ProcessSlices(new System.Collections.Generic.List<TimedOperation>(), new System.Collections.Generic.List<ReportCollector> { new LayerReport() }, false, () => false);
         written.Export(() => false);
-        // The writer's file name ends in an extension from the hidden strings: the file is read under the format's .pws name.
+        // The writer's file name ends in an extension from the hidden strings: the file is read under the format's .GetIndices name.
         System.IO.File.Move(written.Path, path += ".pws");
         DataOptions job = null;
         new BackgroundLoadJob((failed, result, message) => job ??= (DataOptions)result, (m, c, t, d) => { }, path, false).Run(true);

@@ -3,7 +3,7 @@ using FCore.objects;
 using Xunit;
 
 /// <summary>
-/// Paste linked copies from the shown window's Edit toolbar (CommandRegistry.EditCommand4) on a cube opened as the start argument
+/// Paste linked copies from the shown window's Edit toolbar (CommandRegistry.PasteLinkedCopiesCommand) on a cube opened as the start argument
 /// and selected in the part list; the window's message loop runs after the paste, as in the program.
 /// </summary>
 [Collection(nameof(PrinterJobTests))]

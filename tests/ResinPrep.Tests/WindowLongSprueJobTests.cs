@@ -4,7 +4,7 @@ using System.Windows.Forms;
 using FCore.objects;
 using Xunit;
 
-/// <summary>The window's long sprue (CommandRegistry.SprueCommand2, in the sprue group's menu) on a cube opened as the start argument.</summary>
+/// <summary>The window's long sprue (CommandRegistry.SprueSettingsPage, in the sprue group's menu) on a cube opened as the start argument.</summary>
 [Collection(nameof(PrinterJobTests))]
 public class WindowLongSprueJobTests
 {

@@ -4,7 +4,7 @@ using FCore.objects;
 using Xunit;
 
 /// <summary>
-/// The window's multi sprue 2 entry (CommandRegistry.SprueCommand8) on a 20 mm cube opened as the start argument and selected
+/// The window's multi sprue 2 entry (CommandRegistry.MultiSettingsCommand2) on a 20 mm cube opened as the start argument and selected
 /// (AppSettings' part, box -10 -10 0 .. 10 10 20). The sprue group stands behind the Sprues licence (CommandRegistry.
 /// ApplyLicenseFilters): the test grants that feature in its own call only. The group is in the window's menu (it has no toolbar).
 /// </summary>

@@ -4,7 +4,7 @@ using FCore.objects;
 using Xunit;
 
 /// <summary>
-/// The window's sprue bar (CommandRegistry.SprueCommand3) on a 20 mm cube opened as the start argument and selected. The sprue
+/// The window's sprue bar (CommandRegistry.SprueBarCommand2) on a 20 mm cube opened as the start argument and selected. The sprue
 /// group stands behind the Sprues licence (CommandRegistry.ApplyLicenseFilters takes it off without it): the test grants that
 /// feature in its own call only. The group's item is in the shown window's menu (the group has no toolbar).
 /// </summary>

@@ -89,7 +89,7 @@ public class WorkflowAuditJobTests
     [Fact]
     public void TheConsoleStartRunsTheCommandsGivenAfterItsArgumentThenTheTypedOnes()
     {
-        // The console's bounds report (the registry's ExtraCommand14, the scene layer's twin of ExportCommand.2.cs) typed after the
+        // The console's bounds report (the registry's SelectionLogCommand, the scene layer's twin of ExportCommand.2.cs) typed after the
         // typed open of a 10 mm cube writes the opened part's box: its parts are the window's (AppSettings), as the slice takes them.
         string list = new ListMachinesCommand().Name(), report = new SelectionLogCommand().Name(), stl = ConsoleViewJobTests.ConsoleCube(), machine = null;
         var (before, culture) = (AppSettings.LoadedModels.ToList(), default(FCore.pelleria.FCulture));

@@ -7,7 +7,7 @@ namespace FCore.fobject;
 /// <summary>
 /// Caller names of the linked copy's members (fobject.FLinkedCopy.cs), each forwarding to the
 /// member that does the same. The aon* names follow the order of the fields and methods there
-/// (GumballState = aona, GetLinkedId = aonf, GetOffset = aonh, GetWeight = aonj, ...).
+/// (GumballState = GumballHandles, GetLinkedId = GetLinkedId, GetOffset = GetOffset, GetWeight = GetWeight, ...).
 /// </summary>
 public sealed partial class FLinkedCopy
 {

@@ -60,7 +60,7 @@ public sealed partial class FLinkedCopy
 }
 
 /// <summary>
-/// The copy in the ObjectGroup-side project stream (RenvatixFileV2.Save and arfv): the linked
+/// The copy in the ObjectGroup-side project stream (RenvatixFileV2.Save and ReadProject): the linked
 /// copy's name as its base part (left out of the symmetry check, as base parts are), then the linked
 /// part, the offset, the copy's own id and the weight, in the order Deserialize reads them.
 /// </summary>

@@ -7,8 +7,8 @@ namespace FCore.objects
     /// <summary>
     /// Names the callers use for members RenderContext (and its base EditableObject) already has:
     /// the meshes, the name and visibility, and the obfuscated accessors that follow the order of
-    /// the fields and methods of RenderContext (overlay = apyk, base height = apyt, mode = apyv,
-    /// children = apyx, boxes = apyz..apzc, tracer = apzf).
+    /// the fields and methods of RenderContext (overlay = Overlay, base height = GetBaseHeight, mode = GetMode,
+    /// children = GetChildren, boxes = GetPrimaryBox..SetSecondaryBox, tracer = GetTracer).
     /// </summary>
     public partial class RenderContext
     {
@@ -127,7 +127,7 @@ namespace FCore.objects
         /// <summary>The ray-hit octree of the model, built if missing.</summary>
         public OctreeNode GetCollider() => GetTracer();
 
-        /// <summary>A tracer build is running (the same wait ModelImporter does with apzj/apzh).</summary>
+        /// <summary>A tracer build is running (the same wait ModelImporter does with IsInverted/IsTracing).</summary>
         public bool IsBusy() => IsTracing() || IsInverted();
 
         /// <summary>The merged mesh Initialize builds; ModelCleaner hands it to ScaleCache and drops it.</summary>

@@ -56,7 +56,7 @@ internal class FMachineListDto
 		var performStampUpdate = false;
 
 		// The badge is drawn onto the freshly decoded bitmap. Calling LoadImage again decodes
-		// anew, so badges never stack.
+		// dialogOkButton, so badges never stack.
 		if (string.IsNullOrEmpty(Badge) == false)
 		{
 			if (!performStampUpdate)

@@ -1278,7 +1278,7 @@ namespace FCore.pelleria
 		}
 
 		/// <summary>
-		/// Speichert das SupportProfil auf Festplatte
+		/// Speichert EventHandler SupportProfil auf Festplatte
 		/// </summary>
 		/// <param name="filename">Dateiname</param>
 		public string SaveToFile(string filename)
