@@ -2,7 +2,7 @@ using System;
 using System.Windows.Forms;
 
 /// <summary>Names the pages use for the enabled state and window steps of the host controls.</summary>
-public static class UiItemExtensions
+public static class ItemStateExtensions
 {
     /// <summary>Whether the button can be clicked (its active state).</summary>
     public static bool IsEnabled(this IImageItem item) => item.IsActive();
@@ -45,14 +45,14 @@ public static class UiItemExtensions
 }
 
 /// <summary>Names the machine list uses for the progress bar.</summary>
-internal static class ProgressBarUiExtensions
+internal static class ProgressBarExtensions
 {
     /// <summary>Shows or hides the bar.</summary>
     public static void SetVisible(this ProgressBar bar, bool visible) => bar.Visible = visible;
 }
 
 /// <summary>Showing a chart-style page (ChartViewBase) in its window.</summary>
-internal static class ChartViewUiExtensions
+internal static class ChartViewExtensions
 {
     /// <summary>Shows the page's window and waits until it is closed.</summary>
     public static void ShowModal(this ChartViewBase page)

@@ -1,7 +1,7 @@
 using System;
 
 /// <summary>Host-window names the machine list screen uses.</summary>
-internal static class PrintMachineUiNames
+internal static class PrintMachineHostExtensions
 {
     /// <summary>Runs the handler when the window asks its content to reload (it was marked changed).</summary>
     public static void AddReloadRequested(this IPrintMachine window, EventHandler handler) => window.AddChangedHandler(handler);

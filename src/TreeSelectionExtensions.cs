@@ -2,7 +2,7 @@ using System.Collections.ObjectModel;
 using FTreeListObjects;
 
 /// <summary>Tree steps the workflow editor calls under its own names.</summary>
-internal static class TreeSelectionUiNames
+internal static class TreeSelectionExtensions
 {
     /// <summary>Replaces the tree's items.</summary>
     public static void ReplaceItems(this ITreeSelection tree, ObservableCollection<FTreeItem> items) => tree.SetItems(items);

@@ -1,5 +1,5 @@
 /// <summary>Registry steps the viewport selection runs under its own names.</summary>
-internal static class ComponentRegistryUiNames
+internal static class ComponentRegistryExtensions
 {
     /// <summary>Takes the highlight off every loaded model before a new pick is tested.</summary>
     public static void ClearHighlights(this IComponentRegistry registry)

@@ -1,5 +1,5 @@
 /// <summary>Names the span decoder (PartitionBuilder) uses on the rasterizer and its span buffer.</summary>
-internal static class RasterSpanMiscExtensions
+internal static class RasterSpanExtensions
 {
     /// <summary>The row the spans in the buffer belong to (stored by IMeshOperations.Accepts).</summary>
     public static int GetSpanRow(this IMeshBuffer buffer) => buffer.GetBitCount();

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 /// Node and item steps SettingsPanelBase calls under its own (obfuscated) names when it saves and
 /// restores the captions of its controls.
 /// </summary>
-internal static class SceneNodeUiNames
+internal static class SceneNodeExtensions
 {
     /// <summary>Redraws the node.</summary>
     public static void Redraw(this ISceneNode node) => node.Invalidate();

@@ -1,5 +1,5 @@
 /// <summary>Names the ERP bridge uses on an operation result.</summary>
-public static class OperationResultMiscExtensions
+public static class OperationResultExtensions
 {
     /// <summary>True when the operation failed.</summary>
     public static bool IsFailure<T>(this OperationResult<T> result) => !result.IsSuccess();

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 
 /// <summary>Row and page filling under the forms the settings pages use.</summary>
-internal static class FrameSettingsUiNames
+internal static class FrameSettingsExtensions
 {
     /// <summary>Adds one row holding the given cells.</summary>
     public static void ApplyValues(this IFrameSettings frame, params object[] cells) => frame.ApplyValues(cells);
