@@ -38,7 +38,7 @@ global using ThreeMFObject = ModelObject;
 
 global using VolumeMetadata = AmfMetadata;
 global using FStl = FCore.objects.RenderContext;
-// The printer's JSON parameter document (printerinfo, material, support) is ProjectFileRecord (ProjectFile.2.cs).
+// The printer's JSON parameter document (printerinfo, material, support) is ProjectFileRecord (ProjectFileRecord.cs).
 global using ProfileDocument = ProjectFileRecord;
 // Printer config (PrintConfig, the JSON "advanced" block): the anti-alias level is an int choice with
 // show/value lists like the blur pixel value, the mask switch an on/off setting like the blur switch.
