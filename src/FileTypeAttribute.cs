@@ -3,7 +3,7 @@ using System;
 /// <summary>
 /// Marks a serializable class with its FTypes id. SerializationHelper maps the ids to types with it,
 /// so the binary files store the id in front of each object. The same attribute is written
-/// [CriticalFeature(...)] and [ObjectType(...)] (aliases in GlobalUsings.2.settings.cs).
+/// [CriticalFeature(...)] and [ObjectType(...)] (aliases in GlobalUsings.Settings.cs).
 /// </summary>
 internal sealed class FileTypeAttribute : Attribute
 {

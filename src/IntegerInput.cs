@@ -2,7 +2,7 @@ using System;
 using System.Windows.Forms;
 
 /// <summary>
-/// A group of radio buttons, one per choice (RadioChoiceGroup of RadioChoiceGroup.2.cs); the value
+/// A group of radio buttons, one per choice (RadioChoiceGroup of IntegerRadioGroup.cs); the value
 /// is the selected index.
 /// </summary>
 public interface IntegerInput

@@ -1,7 +1,7 @@
 using SkiaSharp;
 
 /// <summary>
-/// The second control factory (ElementFactory.2.cs): the same controls behind the panels' item
+/// The second control factory (ToolkitElementFactory.cs): the same controls behind the panels' item
 /// interfaces (IDisplaySettings, INamedItem, IToggleItem...). AppHost.ControlToolkit is this factory.
 /// </summary>
 internal interface ToolkitFactory

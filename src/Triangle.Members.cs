@@ -1,7 +1,7 @@
 using System;
 
 /// <summary>
-/// Caller names of the mesh triangle's members (Triangle.2.cs), each forwarding to the member
+/// Caller names of the mesh triangle's members (Triangle.Properties.cs), each forwarding to the member
 /// that does the same.
 /// </summary>
 public sealed partial class Triangle

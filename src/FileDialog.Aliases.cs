@@ -1,4 +1,4 @@
-/// <summary>The names the external-program command (726-code_9.cs) uses on the picker.</summary>
+/// <summary>The names the external-program command (StlLinkExporter.cs) uses on the picker.</summary>
 internal sealed partial class FileDialog
 {
     /// <summary>True once the picker was accepted.</summary>
