@@ -306,4 +306,13 @@ internal sealed partial class LocalizedStrings
     public static string rjx() => nameof(rjx);
     public static string rjy() => nameof(rjy);
     public static string rkg() => nameof(rkg);
+    public static string BackupText() => nameof(BackupText);
+    public static string ColorsText() => nameof(ColorsText);
+    public static string ConfigurationText() => nameof(ConfigurationText);
+    public static string ResourceText050() => nameof(ResourceText050);
+    public static string ResourceText071() => nameof(ResourceText071);
+    public static string ResourceText155() => nameof(ResourceText155);
+    public static string VisualizationText() => nameof(VisualizationText);
+    public static string CommandsText() => nameof(CommandsText);
+    public static string ToolbarsText() => nameof(ToolbarsText);
 }
