@@ -32,7 +32,7 @@ internal static partial class AppHost
         { "leftViewCommand", "ViewLeftCommand" },
         { "frontViewCommand", "FrontViewCommand" },
         // The camera commands a camera command frees before it locks itself (SupportOptionsBase.ResetOptions),
-        // in CommandRegistry's order (TopView..PerspectiveView): top first (lou, which the slice start also frees: ResetOptions = ResetOptions).
+        // in CommandRegistry's order (TopView..PerspectiveView): top first (lou, which the slice start also frees with ResetOptions).
         { "lou", "SwitchToTopView" },
         { "lov", "SwitchToBottomViewCommand" },
         { "low", "ViewLeftCommand" },

@@ -3,7 +3,7 @@ internal static partial class AppSettings
 {
     private static bool altDown;
 
-    // Ctrl and Shift are the first commit's shadowEnabled and axesVisible, which the view (pan, wheel), the gumball and the tree read.
+    // Ctrl and Shift are held in shadowEnabled and axesVisible, which the view (pan, wheel), the gumball and the tree read.
     public static bool IsControlDown() => GetShadowEnabled();
 
     public static bool IsAltDown() => altDown;

@@ -2,9 +2,8 @@ using System;
 using System.Collections.Generic;
 
 /// <summary>
-/// Caller names of the mesh-edge struct Bounds (SB_ZERO_DECISION_SLICE_SBL_V1.aircondition.cs),
-/// in the order they are declared there (FirstIndex = StartVertex ... FourthValue = gho,
-/// ResolveValues = ghp ... ComputeDeltaNegated = ComputeDeltaNegated).
+/// Names callers use for the members of the mesh-edge struct Bounds: its two end vertices, its two
+/// faces, its end points and its edge normal.
 /// </summary>
 public partial struct Bounds
 {

@@ -1,7 +1,6 @@
 using System;
 /// <summary>
 /// An integer clip rectangle in pixel coordinates (y grows downward: top is the smaller y).
-/// The obfuscated names are the same edges: Left = left, Top = top, Right = right, Bottom = bottom.
 /// </summary>
 public sealed class Bounds2D
 {

@@ -5,10 +5,7 @@ using SkiaSharp;
 /// <summary>
 /// The platform services AppStartup routes to (its command router, set from the platform object
 /// the start chain is given): the system clipboard, the programs and files registered for a file
-/// type with their icons, and the platform's notes on slice formats. The obfuscated names are the
-/// ones the panels call: CopyToClipboard copies text, __n3fb3d19cf4bca011553c2ec6 and
-/// GetProgramIcon are the list and icon calls under other names,
-/// __n851edcceb99187cf03b7be61 is the slice-format note under another name.
+/// type with their icons, and the platform's notes on slice formats.
 /// </summary>
 internal interface Clipboard
 {

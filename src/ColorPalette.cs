@@ -7,9 +7,9 @@ using SkiaSharp;
 
 /// <summary>
 /// Shared accent colours, so all drawing code uses the same palette. This is the older name of the
-/// theme and white-label store: members that ThemeConfig already holds forward to it (the
-/// obfuscated names follow ThemeConfig's declaration order); the white-label branding values that
-/// only MachineProfiles sets (paths, preview colours, flags) are stored here.
+/// theme and white-label store: members that ThemeConfig already holds forward to it; the
+/// white-label branding values that only MachineProfiles sets (paths, preview colours, flags) are
+/// stored here.
 /// </summary>
 internal sealed partial class ColorPalette
 {

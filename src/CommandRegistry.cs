@@ -587,7 +587,7 @@ internal static partial class CommandRegistry
             AppHost.AddElement(element);
         // The scene layer reaches its deselect-all command (the one of its Edit group) as the service "log" (SceneState.SetTool, PickCommand, its own OnChanged).
         AppHost.Register(AppHost.FindCommand(nameof(DeselectAllCommand)), "log");
-        // The focus the object tree's focus icon runs on its part (AppHost.loj.ToggleFocus = ToggleFocus; the icon's menu text is the command's tag).
+        // The focus the object tree's focus icon runs on its part (AppHost.loj.ToggleFocus; the icon's menu text is the command's tag).
         AppHost.Register(AppHost.FindCommand(nameof(FocusCommand)), "loj");
         // AuxiliaryCommand is created but put in no group, so FindCommandById never returns it.
         AuxiliaryCommand = new AuxiliaryCommand();
@@ -876,9 +876,8 @@ internal static partial class CommandRegistry
     /// <summary>The command whose change handler ran last with its dirty flag set (CommandBase.OnChanged).</summary>
     public static CommandBase LastChanged;
 
-    // The obfuscated field names (adXX) callers still use. They were given in field order, so each
-    // points at the field of that order; where the original order had fields this file does not
-    // declare, the use decides (what the caller does with it).
+    // Second names callers use for the commands above; the note beside each says what the caller
+    // does with it.
     public static OpenFileCommand OpenCommand => FileCommand2;               // OpenFiles after a requested refresh
     public static ImportFileCommand ImportFile => FileCommand3;               // import run by the thin-support import
     public static RecentFilesTool RecentFileList => RecentFilesTool;         // recent list refresh
@@ -924,7 +923,7 @@ internal static partial class CommandRegistry
     public static ShowSliceProperties SliceProperties => JobCommand3;                 // slice properties panel owner
     public static DiagnoseJobCommand DiagnoseJob => DiagnoseJobCommand;
 
-    // Readable names of the same commands.
+    // More names of the same commands.
     public static SaveCommand2 SaveCommand => FileCommand8;
     public static UndoCommand UndoCommand => EditCommand1;
     public static DeselectAllCommand2 DeselectAll => EditCommand8;

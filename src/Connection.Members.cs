@@ -2,8 +2,7 @@ using System;
 using System.Collections.Generic;
 
 /// <summary>
-/// Caller names of the connection's members (Connection.cs), in the order they are declared
-/// there (GetId = GetId, GetOwner = GetOwner, GetPoints = GetPoints, GetShape = GetShape, ... GetHigherEndpoint = GetHigherEndpoint).
+/// Names callers use for the connection's mesh and its linked state.
 /// </summary>
 public sealed partial class Connection
 {

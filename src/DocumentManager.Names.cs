@@ -1,6 +1,6 @@
 /// <summary>
 /// The names callers use for the main window's members. Each forwards to the member that does the
-/// same step (the obfuscated members follow ToolHostController's declaration order).
+/// same step.
 /// </summary>
 internal sealed partial class DocumentManager
 {

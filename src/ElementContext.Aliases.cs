@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 
 /// <summary>
-/// The obfuscated base names the raster jobs use while rendering layers: the colour type (GetColorType),
+/// Base members the raster jobs use while rendering layers: the colour type (GetColorType),
 /// the exposure steps applied to each layer image (exposureSteps), the steps a layer's rendering left out
 /// (ApplyRemainingSteps), the memory clean-up after a layer (CleanMemoryPeriodically), and the running totals of processing and writing
 /// time (renderMilliseconds, writeMilliseconds), kept as fields because the parallel loops add to them with Interlocked.

@@ -1,10 +1,9 @@
 using System.Diagnostics.CodeAnalysis;
 
 /// <summary>
-/// Caller names of the ray-hit entity's members (AutoSplit.cs), in the order they are declared
-/// there (VertexA = BoxMax ... IsDegenerate = IsDegenerate). OctreeNode stores the local hit point with SetNormal
-/// (SetNormal) and the world hit point with SetCenter (SetCenter); GetPoint/GetHitPoint return the
-/// world hit point.
+/// Names callers use for the ray-hit entity's box corners, triangle index, mesh and hit point.
+/// OctreeNode stores the local hit point with SetNormal and the world hit point with SetCenter;
+/// GetPoint/GetHitPoint return the world hit point.
 /// </summary>
 public partial struct Entity
 {

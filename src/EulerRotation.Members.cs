@@ -2,8 +2,7 @@ using System;
 using System.Collections.Generic;
 
 /// <summary>
-/// Caller names of EulerRotation's members, in the order they are declared (X = AngleX, Y = AngleY,
-/// Z = AngleZ, Zero = Identity, IsZero = IsZero).
+/// Names callers use for EulerRotation's three angles and its zero rotation.
 /// </summary>
 partial struct EulerRotation
 {

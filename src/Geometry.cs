@@ -5,10 +5,7 @@ using System.Collections.Generic;
 /// Integer polygon geometry on <see cref="LongPoint"/> (nesting, triangulation, contour trees).
 /// It is the same toolkit as <see cref="PolygonGeometry"/>, which works on <see cref="LongVector"/>:
 /// each call converts the points (X, Y and Index = Occupant), runs the PolygonGeometry routine and
-/// writes the result back. The obfuscated names follow PolygonGeometry's member order
-/// (ReverseInPlace = Reverse, Area = SignedArea, IsCounterClockwise = IsCounterClockwise, IsClockwise = IsClockwise, LocatePoint = point in
-/// polygon, FindBottomLeftIndex/FindTopRightIndex = bottom-left/top-right index, SortByAngle = sort by angle, CumulativeSums = running sums,
-/// ToLongPoints/zmd = to integer/float points, Subtract = difference, Union = union).
+/// writes the result back.
 /// </summary>
 internal static class Geometry
 {

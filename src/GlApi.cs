@@ -99,7 +99,7 @@ public interface GlApi
 }
 
 /// <summary>
-/// The other names callers use for GlApi calls (the GL entry point names, and a few that lost their names):
+/// The other names callers use for GlApi calls (mostly the GL entry point names):
 /// each forwards to the GlApi member that makes that GL call.
 /// </summary>
 public static class GlApiExtensions

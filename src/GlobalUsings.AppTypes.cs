@@ -1,4 +1,4 @@
-// Old (obfuscated) names of shell types that callers still use.
+// Other names of shell types that callers still use.
 global using bco = OnlineLicense;
 global using PrinterSettings = PrintSettings;
 global using NanoDLPProfile = FCore.fprinterconnect.nanodlp.FNanoDLPProfile;

@@ -1,4 +1,4 @@
-// Names of the math part that are one type with another (same members, used the same way):
+// Math type names that are one type with another (same members, used the same way):
 // double-precision points and the 3x3 matrix.
 global using Matrix3x3 = Matrix32;
 global using Matrix3 = Matrix32;

@@ -1,2 +1,2 @@
-// Names the mesh part joins to existing types.
+// A name the mesh code uses for an existing type.
 global using DrawContext = StatusPanel;

@@ -1,4 +1,4 @@
-// Second names of GL enums: each pair has the same members used the same way (gaps.md section (c)),
+// Second names of GL enums: each pair has the same members used the same way,
 // and IDrawCommandSink takes the GlApi enums under these names.
 global using BufferBinding = EnableCap;
 global using DrawCall = DrawMode;

@@ -1,3 +1,3 @@
-// Joins made by the render part: names the 3D view code uses for types that exist under another name.
+// Names the 3D view code uses for types that exist under another name.
 global using NoteLabel = MarkerItem;
 global using MaskPreviewView = BitmapPreview;

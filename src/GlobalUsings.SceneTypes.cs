@@ -1,4 +1,4 @@
-// Joins made for the scene/model and mesh parts: names callers use for types that exist under another name.
+// Names the scene, model and mesh code uses for types that exist under another name.
 global using MeshErrorType = MeshDefect;
 global using SingleItemCommand = ItemSelectionHandler;
 global using HoleExtrusionPanel = LineEditorPanel;

@@ -5,9 +5,8 @@ using FCore.objects;
 namespace FCore.fobject;
 
 /// <summary>
-/// Caller names of the linked copy's members (fobject.FLinkedCopy.cs), each forwarding to the
-/// member that does the same. The aon* names follow the order of the fields and methods there
-/// (GumballState = GumballHandles, GetLinkedId = GetLinkedId, GetOffset = GetOffset, GetWeight = GetWeight, ...).
+/// Names callers use for the linked copy's members, each forwarding to the member that does the
+/// same.
 /// </summary>
 public sealed partial class FLinkedCopy
 {

@@ -6,9 +6,8 @@ namespace FCore.objects
 {
     /// <summary>
     /// Names the callers use for members RenderContext (and its base EditableObject) already has:
-    /// the meshes, the name and visibility, and the obfuscated accessors that follow the order of
-    /// the fields and methods of RenderContext (overlay = Overlay, base height = GetBaseHeight, mode = GetMode,
-    /// children = GetChildren, boxes = GetPrimaryBox..SetSecondaryBox, tracer = GetTracer).
+    /// the meshes, the name and visibility, the overlay, the base height, the mode, the children,
+    /// the boxes and the tracer.
     /// </summary>
     public partial class RenderContext
     {
