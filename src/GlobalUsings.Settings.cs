@@ -1,4 +1,4 @@
-// Settings/attributes/serialization part: names the callers use for types that exist under another name.
+// Settings, attributes and serialization: names the callers use for types that exist under another name.
 
 // [ImageAttribute(SettingsPage.X, "help", 0)] has exactly the constructor shapes of [ToolbarHint(CommandCategory.X, "help", 0)]:
 // one attribute under two names (HelpGenerator reads Image/Name/Tag, ManualViewer reads Icon/Title/Shortcut).

@@ -1,4 +1,4 @@
-// Names of the math part that are one type with another (same members, used the same way).
+// Vector and matrix names that are one type with another (same members, used the same way).
 global using Vector33 = Vector3;
 global using Matrix42 = Matrix4;
 global using Vector22 = Vector2;

@@ -4,8 +4,7 @@ using System.Linq;
 /// <summary>
 /// One character of the text tool as a solid: the outline traced from the rendered character
 /// (TextOutline does the tracing, scaling, placing and extrusion) with its solid handed out as
-/// mesh triangles (Triangle6) for the tools that build meshes from them. The obfuscated names
-/// (Build, UpdateTransformationValues, ShiftVertical, GetSize, GetTriangles, DistributeAlongPath) are the same operations under the names PreviewPage uses.
+/// mesh triangles (Triangle6) for the tools that build meshes from them.
 /// </summary>
 internal sealed class Glyph
 {

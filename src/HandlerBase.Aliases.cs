@@ -1,7 +1,6 @@
 /// <summary>
-/// The obfuscated accessor names the layer pipeline uses, in field order: the name (GetName/SetName) and
-/// the enabled flag (IsEnabled/SetEnabled), which for layer steps says whether the step may run on several
-/// layers at once.
+/// The name the layer pipeline uses for SetEnabled: for layer steps the enabled flag says whether the
+/// step may run on several layers at once.
 /// </summary>
 public abstract partial class HandlerBase
 {

@@ -1,8 +1,7 @@
 using System.Collections.Generic;
 
 /// <summary>
-/// The names callers use for the helper tips (obfuscated ones in declaration order: items the list,
-/// Count the count, FindById the pick lookup).
+/// The names callers use for the helper tip list and its count.
 /// </summary>
 internal sealed partial class ItemCollection2
 {

@@ -40,7 +40,7 @@ public struct Matrix32 : IEquatable<Matrix32>
     public static readonly Matrix32 Identity = new Matrix32(Vector3.UnitX, Vector3.UnitY, Vector3.UnitZ);
     public static readonly Matrix32 Zero = new Matrix32(Vector3.Zero, Vector3.Zero, Vector3.Zero);
 
-    // rows under their obfuscated names (the axes of an oriented box)
+    // the rows as the axes of an oriented box
     public Vector3 AxisX { get { return Row0; } set { Row0 = value; } }
     public Vector3 AxisY { get { return Row1; } set { Row1 = value; } }
     public Vector3 AxisZ { get { return Row2; } set { Row2 = value; } }

@@ -5,8 +5,8 @@ using System.Runtime.InteropServices;
 /// <summary>
 /// The program's own 4x4 float matrix (OpenTK-style, row-vector convention): a point p is
 /// transformed as p * M, so A * B applies A first, then B, and the translation is in Row3.
-/// The obfuscated families of the callers are kept: Matrix4 (Element11.. getters, CreateTranslation translation ...)
-/// and Matrix42 (wyb..wye rows, Row0X.. getters, CreateTranslation translation ...); <c>Matrix42</c> is an alias.
+/// Callers read elements through Element11.. and Row0X.. getters, and some reach the rows under their
+/// obfuscated names wyb..wye; <c>Matrix42</c> is an alias.
 /// </summary>
 [Serializable]
 [StructLayout(LayoutKind.Explicit)]
@@ -81,7 +81,7 @@ public partial struct Matrix4 : IEquatable<Matrix4>
     public float GetM22() { return M22(); }
     public float GetM33() { return M33(); }
 
-    // obfuscated element getters, in row order M11 .. M44
+    // element getters, in row order M11 .. M44
     public float Element11() { return Row0.X; }
     public float Element12() { return Row0.Y; }
     public float Element13() { return Row0.Z; }
@@ -115,7 +115,7 @@ public partial struct Matrix4 : IEquatable<Matrix4>
     public float Row3Z() { return Row3.Z; }
     public float Row3W() { return Row3.W; }
 
-    // obfuscated row setters
+    // row setters
     public void SetRow0(Vector4 row) { Row0 = row; }
     public void SetRow1(Vector4 row) { Row1 = row; }
     public void SetRow2(Vector4 row) { Row2 = row; }

@@ -105,7 +105,7 @@ public partial class Mesh
     public void RefreshBuffers() => Finish();
     public Mesh Clone() => Duplicate();
     public string BuildReport(bool lineBreaks) => BuildSummary(lineBreaks);
-    /// <summary>Sets the colour, lifting a near-black one (SetColorSafe, the member between GetVertexFaces and GetBaseIndexValue).</summary>
+    /// <summary>Sets the colour, lifting a near-black one.</summary>
     public void SetSafeColor(SKColor value) => SetColorSafe(value);
     public void SetMeshColor(SKColor value) => SetColor(value);
 

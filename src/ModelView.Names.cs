@@ -1,7 +1,5 @@
 /// <summary>
-/// The names callers use for ModelView's members. The obfuscated fields follow the declaration
-/// order of the original class, anchored by type: pendingDisposables/HoveredId as in Container (pending bitmaps, then the
-/// hovered id), supportItemsC among the support lists, ghm..ghp the public renderers from scaleLayer on.
+/// The names callers use for ModelView's members.
 /// </summary>
 internal sealed partial class ModelView
 {

@@ -5,12 +5,10 @@ using SkiaSharp;
 
 /// <summary>
 /// A part (or sheet) of the 2D nesting on the integer grid (<see cref="LongVector"/>): the outline
-/// with optional holes, turned by <see cref="Rebuild"/> (rebuild) into Points, per-edge boxes, extreme
+/// with optional holes, turned by <see cref="Rebuild"/> into Points, per-edge boxes, extreme
 /// points, area and a triangulation, then rotated (<see cref="RotatePoints"/>), moved (<see cref="Move"/>) and
 /// orbited by <see cref="NfpBuilder"/>. It is the LongVector counterpart of <see cref="PolygonRegion"/>
 /// (same steps, same rules) and uses <see cref="PolygonGeometry"/> for the integer geometry.
-/// Obfuscated members: Id Id, IsLinkedCopy linked copy, Outline outline, Holes holes, Label label, ShapeKind kind,
-/// Rotation chosen angle, PlacementOffset placement offset, CurrentPoints points, SmallestHoleArea smallest hole area, CandidateAngles candidate angles.
 /// </summary>
 internal sealed class PathShape
 {

@@ -2,8 +2,7 @@ using System;
 using System.Collections.Generic;
 
 /// <summary>
-/// Caller names of the nesting rectangle's members (Placement.cs), in the order they are declared
-/// there (Corners = CornerPoints, EdgeMidpoints = MidPoints, Center = CenterPoint, Translate = Translate ... Inflate = Inflate).
+/// The names callers use for the nesting rectangle's corners, edge midpoints and centre (Placement.cs).
 /// </summary>
 public sealed partial class Placement
 {

@@ -39,8 +39,8 @@ internal abstract partial class ProgressPageBase : PersistentControl
 
     protected override void ActivedUI(bool a)
     {
-        // The same step as SetSecondaryActionEnabled, so panels overriding it under its
-        // obfuscated name follow the processing state too.
+        // The same step as SetSecondaryActionEnabled, so panels overriding it under this
+        // name follow the processing state too.
         SetSecondaryEnabled(a);
     }
 

@@ -1,5 +1,5 @@
 /// <summary>
-/// The obfuscated toggle names the machine/print panel uses on its lists and buttons: in the
+/// The toggle names the machine/print panel uses on its lists and buttons: in the
 /// property-bag contract IsLocked is the visibility and IsActive the enabled state.
 /// </summary>
 public static class PropertyBagToggleExtensions

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 
 /// <summary>
-/// Node and item steps SettingsPanelBase calls under its own (obfuscated) names when it saves and
+/// Node and item steps SettingsPanelBase calls under its own names when it saves and
 /// restores the captions of its controls.
 /// </summary>
 internal static class SceneNodeExtensions

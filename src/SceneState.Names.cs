@@ -1,12 +1,10 @@
 /// <summary>
 /// The names callers use for SceneState's fields. Each one is a ref to the field that holds the
-/// value, so assignment, compound assignment and ref passing all reach the same storage. The
-/// obfuscated names follow the field declaration order (pow is the first of the five flags, cameraEye
-/// the first of the five view vectors), matched against AppSettings' twin members.
+/// value, so assignment, compound assignment and ref passing all reach the same storage.
 /// </summary>
 internal static partial class SceneState
 {
-    // ---- The five change flags (AppSettings InTransformBatch, SupportEnabled, vgb, IsPickingPass, vgd) ----
+    // ---- The five change flags (AppSettings InTransformBatch, SupportEnabled, IsPickingPass ...) ----
 
     /// <summary>Set around a batch of moves or rotations so each single change skips its refresh.</summary>
     public static ref bool BatchUpdateActive => ref featureFlag1;
@@ -77,7 +75,7 @@ internal static partial class SceneState
 
     public static ref Vector33 viewVector => ref pickDelta;
 
-    /// <summary>pqf made unit length (UpdateMoveDelta sets both); its Z compares the eye height against the target.</summary>
+    /// <summary>viewVector made unit length (UpdateMoveDelta sets both); its Z compares the eye height against the target.</summary>
     public static ref Vector33 unitViewDirection => ref pickDirection;
     public static ref Vector33 viewDirection => ref pickDirection;
 
@@ -87,7 +85,7 @@ internal static partial class SceneState
     public static ref float pixelToWorld => ref zoomStep;
     public static ref float Zoom => ref zoomStep;
 
-    // ---- Mesh-check overlays (AppSettings vhk..ShowNonPlanarHoles, in MeshCheckPanel order) ----
+    // ---- Mesh-check overlays (AppSettings ShowNakedEdges..ShowNonPlanarHoles, in MeshCheckPanel order) ----
 
     public static ref bool ShowNakedEdges => ref displayFlag1;
     public static ref bool showSelectedEdges => ref displayFlag1;
