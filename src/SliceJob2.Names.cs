@@ -1,4 +1,4 @@
-/// <summary>Caller names for BackgroundTask state used by the slicing job.</summary>
+/// <summary>The BackgroundTask state and error messages as the slicing job reads them.</summary>
 internal sealed partial class SliceJob2
 {
 	/// <summary>The cancelled/failed flag that Abort also sets.</summary>

@@ -2,8 +2,7 @@ using System;
 using System.Collections.Generic;
 
 /// <summary>
-/// Caller names of the support node's fields (StructuralMember.cs), in the order they are declared
-/// there (Position = NodePosition, BaseRadius = BottomRadius). Size and Yaw are the base size the charts and the
+/// The support node's position and base radius (StructuralMember.cs) under other names. Size and Yaw are the base size the charts and the
 /// undo command read (TransformUndoCommand keeps TopRadius beside it as the other value).
 /// </summary>
 public sealed partial class StructuralMember

@@ -816,7 +816,7 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 	}
 
 	/// <summary>
-	/// Runs only in placement mode with exactly one marker part. A copy from gwj is transformed to
+	/// Runs only in placement mode with exactly one marker part. A copy of that part is transformed to
 	/// the stored plane and added as a command, so the change can be undone.
 	/// </summary>
 	private void ApplyPlacement()

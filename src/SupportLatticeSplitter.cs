@@ -117,7 +117,7 @@ internal sealed class SupportLatticeSplitter : Bendable, IModelProvider
 
         #region step 2: generate lattice
         {
-            // Starts step 2 by calling adts, then rebuilds joints from the collected point sets.
+            // Starts step 2 by calling ResetCollections, then rebuilds joints from the collected point sets.
             ResetCollections(  );
             FSupportLatticeSplitSettings settings = (FSupportLatticeSplitSettings)GetSettings(  );
             foreach( IIdentifiedItem pillar in pillars )

@@ -2,8 +2,7 @@ using System;
 using System.Collections.Generic;
 
 /// <summary>
-/// Caller names of the support set's members (SupportObjectSet.cs), in the order they are declared
-/// there (GetObjects = GetObjects, GetOperations = GetOperations, GetSupportSettings = GetSupportSettings).
+/// The support set's objects (SupportObjectSet.cs) as a list of nodes.
 /// </summary>
 public sealed partial class SupportObjectSet
 {

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-/// <summary>The names callers use for the triangle set (GetTriangleCount the count, GetTriangles the triangles).</summary>
+/// <summary>The number of triangles in the set (GetTriangles holds them).</summary>
 public sealed partial class ThickLineRenderer
 {
     public int GetTriangleCount() => GetTriangles().Count;

@@ -91,7 +91,7 @@ internal sealed class ToolSelectorPanel : LayoutElement
 			else
 			{
 				// Values are divided by 1000, so 2500 becomes "2.50Gb". The middle tooltip line is
-				// amhy minus MaxValue, for example 2.50 - 1.00 = 1.50.
+				// MinValue minus MaxValue, for example 2.50 - 1.00 = 1.50.
 				float num2 = parameter.MinValue / 1000f;
 				float num3 = parameter.MaxValue / 1000f;
 				float num4 = num2 - num3;

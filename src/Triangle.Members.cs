@@ -1,8 +1,8 @@
 using System;
 
 /// <summary>
-/// Caller names of the mesh triangle's members (Triangle.Properties.cs), each forwarding to the member
-/// that does the same.
+/// The mesh triangle's corners, normal, neighbours and snap flags under other names, each forwarding to
+/// the member in Triangle.Properties.cs that does the same.
 /// </summary>
 public sealed partial class Triangle
 {

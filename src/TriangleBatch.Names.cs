@@ -1,4 +1,4 @@
-/// <summary>The names callers use for the quad batch's draw calls.</summary>
+/// <summary>The quad batch's draw calls.</summary>
 internal sealed partial class TriangleBatch
 {
     /// <summary>A quad of the given size centred at (x, y) at depth z.</summary>

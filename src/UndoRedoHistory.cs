@@ -265,9 +265,7 @@ internal sealed class UndoRedoHistory {
         return result;
     }
 
-    // The names callers use for the steps above. The obfuscated ones follow this class's member
-    // order (QueueGeometryUpdate AddCommitted, QueueBoundsUpdate AddDeleted, QueueCollisionUpdate AddFinished, iso GetTransactionDepth, isq
-    // InitStacks, AddStep Push, RevertAll UndoAll).
+    // Other names callers use for the steps above.
 
     /// <summary>Runs the command and records it as an undo step (see Push).</summary>
     public void AddStep(IControlHandle command, bool merge = false) => Push(command, merge);

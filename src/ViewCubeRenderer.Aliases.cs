@@ -1,4 +1,4 @@
-/// <summary>Caller names used by ModelView and the picker (RenderTarget).</summary>
+/// <summary>The rotation state and draw call that ModelView and the picker (RenderTarget) use.</summary>
 internal sealed partial class ViewCubeRenderer
 {
     public bool IsRotating => b_motion;

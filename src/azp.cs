@@ -56,7 +56,7 @@ internal sealed class OrientToFaceTool : ElementBase2
         actions.SetMessageAction(new Action<ItemSlot>((ItemSlot e) =>
         {
             Vector33 offset = e.Source - SceneState.cameraEye;
-            // In FCam.Orth the length factor is the Length() of the offset from SceneState.cameraEye
+            // In LayoutMode.Orthographic the length factor is the Length() of the offset from SceneState.cameraEye
             // divided by 20; in any other view mode it is SceneState.worldPerPixel times 75 and this first
             // value is discarded.
             float ratio = offset.Length() / 20f;

@@ -537,7 +537,7 @@ internal sealed partial class SliceJob2 : ComputeTask, IComputeJob, IDisposable
 		{
 			list.Add(new TimedSurfaceRenderer(this.profile2Export.ZBleedCorrection, this.profile2Export.ZBleedIgnoreBottom, this.profile2Export.ZBleedBottomVerticesMargin));
 		}
-		// FinalLayerModifier is always last, so after the reverse in DoMyWork it is the first to
+		// FinalLayerModifier is always last, so after the reverse in Execute it is the first to
 		// be undone.
 		list.Add(new FinalLayerModifier());
 		return list;

@@ -2,7 +2,7 @@ using System;
 using System.Linq;
 using Xunit;
 
-/// <summary>Faults found in an audit of the console's commands (issue 13), run as the console runs them.</summary>
+/// <summary>Faults in the console's commands, run as the console runs them.</summary>
 [Collection(nameof(PrinterJobTests))]
 public class ConsoleAuditJobTests
 {

@@ -4,7 +4,7 @@ using System.Runtime.InteropServices;
 using System.Threading;
 
 /// <summary>
-/// Holds Mono's finalizer thread while a test's window lives (issue 53). Debian's cairo 1.16 adds an Xlib surface to its
+/// Holds Mono's finalizer thread while a test's window lives. Debian's cairo 1.16 adds an Xlib surface to its
 /// screen's list, and takes it off again, outside its display lock; Mono's WinForms makes such a surface in every paint and
 /// leaves undisposed the Graphics that every Form's constructor measures on (XplatUIX11.GetAutoScaleSize), so the finalizer
 /// thread deleting those while the window paints corrupts the native heap. What becomes garbage meanwhile is finalized once

@@ -3,7 +3,7 @@ using System.Linq;
 using FCore.pelleria;
 using Xunit;
 
-/// <summary>Faults found by a second audit of the scene layer's job writers (SliceJob2 -> DataOptions), the folder and SDK formats.</summary>
+/// <summary>Faults in the scene layer's job writers (SliceJob2 -> DataOptions), the folder and SDK formats.</summary>
 [Collection(nameof(PrinterJobTests))]
 public class FormatAudit3JobTests
 {
@@ -39,7 +39,7 @@ public class FormatAudit3JobTests
     [Fact]
     public void RavJobOfTheSceneLayersSliceKeepsEachLayerAsThePngItRendered()
     {
-        // RavPrintJob's loop (first commit) renders each layer twice into PNGs (PngImageWriter) and keeps them after ApplyRemainingSteps.
+        // RavPrintJob's loop renders each layer twice into PNGs (PngImageWriter) and keeps them after ApplyRemainingSteps.
         var written = Assert.IsType<RavPrintJob>(FormatAudit2JobTests.Slice(SliceFormat.PulseSlicer_RAV));
         Delete(written);
         Assert.Equal(20, written.Layers.Count);

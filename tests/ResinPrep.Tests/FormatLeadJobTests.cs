@@ -4,7 +4,7 @@ using System.Linq;
 using FCore.pelleria;
 using Xunit;
 
-/// <summary>Faults found by following the slice formats' leads (issue 8): the job writers the formats are dispatched to.</summary>
+/// <summary>Faults in the job writers the slice formats are dispatched to.</summary>
 [Collection(nameof(PrinterJobTests))]
 public class FormatLeadJobTests
 {

@@ -5,7 +5,7 @@ using FCore.objects;
 using Xunit;
 
 /// <summary>
-/// Jobs of issues 6, 10, 11 and 12 that no other test ran: the crash report's Send against the web service stand-in, and the
+/// Jobs that no other test runs: the crash report's Send against the web service stand-in, and the
 /// grid and pixel snap toggles from their toolbar buttons on a gizmo drag in the shown window.
 /// </summary>
 [Collection(nameof(PrinterJobTests))]

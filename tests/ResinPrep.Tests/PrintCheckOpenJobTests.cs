@@ -4,7 +4,7 @@ using FCore.code;
 using FCore.objects;
 using Xunit;
 
-/// <summary>Print checks and view modes of issue 12 that an earlier look had left as not running.</summary>
+/// <summary>Print checks and view modes that no other test runs.</summary>
 [Collection(nameof(PrinterJobTests))]
 public class PrintCheckOpenJobTests
 {

@@ -3,7 +3,7 @@ using System.Linq;
 using FCore.pelleria;
 using Xunit;
 
-// Printer connections (issue 10), audit: faults left in the connectors and the device connector pane, run against the stand-ins.
+// Printer connections: faults in the connectors and the device connector pane, run against the stand-ins.
 [Collection(nameof(PrinterJobTests))]
 public class PrinterAuditJobTests
 {

@@ -5,7 +5,7 @@ using System.Windows.Forms;
 using FCore.pelleria;
 using Xunit;
 
-/// <summary>Audit of the service part (issue 11): jobs run from the program against the web service stand-in.</summary>
+/// <summary>Service jobs run from the program against the web service stand-in.</summary>
 [Collection(nameof(PrinterJobTests))]
 public class ServiceAuditJobTests
 {

@@ -5,7 +5,7 @@ using System.Windows.Forms;
 using FCore.fcode.whitelabel_settings.axtra;
 using Xunit;
 
-// Service jobs of issues 10 and 11 that earlier tests did not reach: the ERP helper run, the Magics help update list,
+// Service jobs that other tests do not reach: the ERP helper run, the Magics help update list,
 // the NanoDLP uploads and the crash report.
 [Collection(nameof(PrinterJobTests))]
 public class ServiceOpenJobTests

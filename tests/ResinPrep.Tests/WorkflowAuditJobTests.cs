@@ -4,7 +4,7 @@ using System.Linq;
 using FCore.objects;
 using Xunit;
 
-/// <summary>Workflows run from their menus, the console start and the console's reports (issue 13), run as their users run them.</summary>
+/// <summary>Workflows run from their menus, the console start and the console's reports, run as their users run them.</summary>
 [Collection(nameof(PrinterJobTests))]
 public class WorkflowAuditJobTests
 {
