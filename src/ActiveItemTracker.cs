@@ -4,7 +4,7 @@ using System.Linq;
 internal sealed class ActiveItemTracker : PersistentControl
 {
     private IEventSource itemView;
-    public ActiveItemTracker(IToolItem owner) : base(owner, (ElementBase2)AppHost.ActiveItemElement)
+    public ActiveItemTracker(IToolItem owner) : base(owner, AppHost.ActiveItemElement)
     {
         InitializeUI();
         // Every ChangedMessage2 triggers a refresh. The subscription is keyed by this instance's

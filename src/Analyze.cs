@@ -521,7 +521,7 @@ internal sealed class MachineViewModel : PersistentControl
 {
     private IEventSource m_u_board;
 
-    public MachineViewModel(IToolItem p) : base(p, (ElementBase2)AppHost.MachineViewElement)
+    public MachineViewModel(IToolItem p) : base(p, AppHost.MachineViewElement)
     {
         InitializeUI();
         MessageBus.GetInstance().Subscribe<ChangedMessage2>(delegate

@@ -45,7 +45,7 @@ internal sealed class BinaryCacheWriter : IValueSetter, IDisposable {
     /// </summary>
     public void Assign(Dictionary<float, List<List<PointPair>>>? value) {
         if (value == null) {
-            m_writer.Write((Int32)(-1));
+            m_writer.Write(-1);
         }
         else {
             m_writer.Write(value.Count);
@@ -75,7 +75,7 @@ internal sealed class BinaryCacheWriter : IValueSetter, IDisposable {
     /// </summary>
     public void Assign(SortedDictionary<float, List<Vector2[]>>? value) {
         if (value == null) {
-            m_writer.Write((Int32)(-1));
+            m_writer.Write(-1);
         }
         else {
             m_writer.Write(value.Count);
@@ -101,7 +101,7 @@ internal sealed class BinaryCacheWriter : IValueSetter, IDisposable {
     /// </summary>
     public void Assign(List<List<Bounds>>? value) {
         if (value == null) {
-            m_writer.Write((Int32)(-1));
+            m_writer.Write(-1);
         }
         else {
             m_writer.Write(value.Count);
@@ -119,7 +119,7 @@ internal sealed class BinaryCacheWriter : IValueSetter, IDisposable {
 
     public void Assign(List<Int32>? value) {
         if (value == null) {
-            m_writer.Write((Int32)(-1));
+            m_writer.Write(-1);
         }
         else {
             m_writer.Write(value.Count);
@@ -131,7 +131,7 @@ internal sealed class BinaryCacheWriter : IValueSetter, IDisposable {
 
     public void Assign(List<Guid>? value) {
         if (value == null) {
-            m_writer.Write((Int32)(-1));
+            m_writer.Write(-1);
         }
         else {
             m_writer.Write(value.Count);
@@ -147,7 +147,7 @@ internal sealed class BinaryCacheWriter : IValueSetter, IDisposable {
 
     public void Assign(Single[]? value) {
         if (value == null) {
-            m_writer.Write((Int32)(-1));
+            m_writer.Write(-1);
 
         }
         else {
@@ -162,7 +162,7 @@ internal sealed class BinaryCacheWriter : IValueSetter, IDisposable {
     }
     public void Assign(Int32[]? value) {
         if (value == null) {
-            m_writer.Write((Int32)(-1));
+            m_writer.Write(-1);
 
         }
         else {
@@ -175,7 +175,7 @@ internal sealed class BinaryCacheWriter : IValueSetter, IDisposable {
 
     public void Assign(double[]? value) {
         if (value == null) {
-            m_writer.Write((Int32)(-1));
+            m_writer.Write(-1);
 
         }
         else {
@@ -193,10 +193,10 @@ internal sealed class BinaryCacheWriter : IValueSetter, IDisposable {
     /// </summary>
     public void Assign(String? value) {
         if (value == null) {
-            m_writer.Write((Int32)(-1));
+            m_writer.Write(-1);
         }
         else if (Encoding.UTF8.GetByteCount(value) == 0) {
-            m_writer.Write((Int32)(0));
+            m_writer.Write(0);
         }
         else {
             m_writer.Write(Encoding.UTF8.GetByteCount(value));
@@ -207,7 +207,7 @@ internal sealed class BinaryCacheWriter : IValueSetter, IDisposable {
     public void Assign(SkiaSharp.SKColor value) { m_writer.Write(BitmapHelpers.ToArgb(value)); }
     public void Assign(Vector3[]? value) {
         if (value == null) {
-            m_writer.Write((Int32)(-1));
+            m_writer.Write(-1);
         }
         else {
             m_writer.Write(value.Length);
@@ -231,7 +231,7 @@ internal sealed class BinaryCacheWriter : IValueSetter, IDisposable {
     /// </summary>
     public void Assign(Triangle2[]? value) {
         if (value == null) {
-            m_writer.Write((Int32)(-1));
+            m_writer.Write(-1);
         }
         else {
             m_writer.Write(value.Length);
@@ -250,7 +250,7 @@ internal sealed class BinaryCacheWriter : IValueSetter, IDisposable {
     }
     public void Assign(BoundsRect[]? value) {
         if (value == null) {
-            m_writer.Write((Int32)(-1));
+            m_writer.Write(-1);
         }
         else {
             m_writer.Write(value.Length);
@@ -267,7 +267,7 @@ internal sealed class BinaryCacheWriter : IValueSetter, IDisposable {
 
     public void Assign(Byte[]? value) {
         if (value == null) {
-            m_writer.Write((Int32)(-1));
+            m_writer.Write(-1);
         }
         else {
             m_writer.Write(value.Length);
@@ -301,7 +301,7 @@ internal sealed class BinaryCacheWriter : IValueSetter, IDisposable {
     /// </summary>
     public void Assign<T>(List<T>? value) where T : IModelProvider {
         if (value == null) {
-            m_writer.Write((int)(-1));
+            m_writer.Write(-1);
         }
         else {
             m_writer.Write(value.Count);
@@ -394,7 +394,7 @@ internal sealed class BinaryCacheWriter : IValueSetter, IDisposable {
     /// </summary>
     public void Assign(Vector2[]? value) {
         if (value == null) {
-            m_writer.Write((Int32)(-1));
+            m_writer.Write(-1);
         }
         else {
             m_writer.Write(value.Length);

@@ -137,7 +137,7 @@ public sealed class ColorSwatch : UserControl, IColorProperty, ICaptionedItem, I
 
         // Update the button image
         this.pictureBox.Image =
-         (Image)BitmapConverter.ToDrawingImage(
+         BitmapConverter.ToDrawingImage(
             BitmapHelpers.CreateShapeIcon(
          value,
          this.pictureBox.Width,

@@ -9,7 +9,7 @@ using FCore.fui.OtherDialogs.ErrorReport;
 
 internal sealed partial class CrashReporter : PanelBase
 {
-    public ChartSeries ReportSettings = (ChartSeries)AppStartup.notifier.CreateSeparatorItem();
+    public ChartSeries ReportSettings = AppStartup.notifier.CreateSeparatorItem();
 
     /// <summary>
     /// Shared by every path that fills or reads a report. Null means there is nothing to report,
@@ -19,35 +19,35 @@ internal sealed partial class CrashReporter : PanelBase
 
     private CultureInfo culture;
 
-    public IFrameSettings ContentFrame = (IFrameSettings)AppStartup.notifier.CreateRuleSet(null);
+    public IFrameSettings ContentFrame = AppStartup.notifier.CreateRuleSet(null);
 
-    public INamedColorItem TitleLabel = (INamedColorItem)AppStartup.notifier.CreateLabel(EncodedStringTable.LookupString(-2032513267));
+    public INamedColorItem TitleLabel = AppStartup.notifier.CreateLabel(EncodedStringTable.LookupString(-2032513267));
 
-    public INamedColorItem BodyLabel = (INamedColorItem)AppStartup.notifier.CreateLabel(EncodedStringTable.LookupString(-2032513267));
+    public INamedColorItem BodyLabel = AppStartup.notifier.CreateLabel(EncodedStringTable.LookupString(-2032513267));
 
-    public INamedColorItem StatusLabel = (INamedColorItem)AppStartup.notifier.CreateLabel(EncodedStringTable.LookupString(-2032513267));
+    public INamedColorItem StatusLabel = AppStartup.notifier.CreateLabel(EncodedStringTable.LookupString(-2032513267));
 
-    public LabelControl UploadRequest = (LabelControl)AppStartup.notifier.CreateGroup(LocalizedStrings.LocalizedText1762(), null);
+    public LabelControl UploadRequest = AppStartup.notifier.CreateGroup(LocalizedStrings.LocalizedText1762(), null);
 
-    public IFrameSettings SaveCommand = (IFrameSettings)AppStartup.notifier.CreateRuleSet(null);
+    public IFrameSettings SaveCommand = AppStartup.notifier.CreateRuleSet(null);
 
-    public IOptionItem UserRemarks = (IOptionItem)AppStartup.notifier.CreateNamedItem(EncodedStringTable.LookupString(-2032609462), string.Empty);
+    public IOptionItem UserRemarks = AppStartup.notifier.CreateNamedItem(EncodedStringTable.LookupString(-2032609462), string.Empty);
 
-    public IOptionItem UserEmail = (IOptionItem)AppStartup.notifier.CreateNamedItem(EncodedStringTable.LookupString(-2032609444), string.Empty);
+    public IOptionItem UserEmail = AppStartup.notifier.CreateNamedItem(EncodedStringTable.LookupString(-2032609444), string.Empty);
 
     private bool state;
 
-    public IFrameSettings CancelCommand = (IFrameSettings)AppStartup.notifier.CreateRuleSet(null);
+    public IFrameSettings CancelCommand = AppStartup.notifier.CreateRuleSet(null);
 
-    public ProgressBar ProgressBar = (ProgressBar)AppStartup.notifier.CreateProgressSpacer();
+    public ProgressBar ProgressBar = AppStartup.notifier.CreateProgressSpacer();
 
-    public INamedColorItem ProgressLabel = (INamedColorItem)AppStartup.notifier.CreateLabel(EncodedStringTable.LookupString(-2032513257));
+    public INamedColorItem ProgressLabel = AppStartup.notifier.CreateLabel(EncodedStringTable.LookupString(-2032513257));
 
-    public Button2 SaveButton = (Button2)AppStartup.notifier.CreateButton(null, LocalizedStrings.LocalizedText2332(), null);
+    public Button2 SaveButton = AppStartup.notifier.CreateButton(null, LocalizedStrings.LocalizedText2332(), null);
 
-    public Button2 SendButton = (Button2)AppStartup.notifier.CreateButton(null, LocalizedStrings.LocalizedText3132(), null);
+    public Button2 SendButton = AppStartup.notifier.CreateButton(null, LocalizedStrings.LocalizedText3132(), null);
 
-    public Button2 DismissButton = (Button2)AppStartup.notifier.CreateButton(null, LocalizedStrings.LocalizedText2032497549(), null);
+    public Button2 DismissButton = AppStartup.notifier.CreateButton(null, LocalizedStrings.LocalizedText2032497549(), null);
 
     // The vendor's web service: a set address (VendorWebService.BaseUrl, from RESINPREP_WEB_URL) takes the place of the built-in one, as in SceneState.BuildDownloadUrl.
     private string reportUploadUrl = VendorWebService.Address();
@@ -117,7 +117,7 @@ internal sealed partial class CrashReporter : PanelBase
             {
                 try
                 {
-                    IReportWriter writer = (IReportWriter)AppStartup.dialogFactory.CreateSession();
+                    IReportWriter writer = AppStartup.dialogFactory.CreateSession();
                     try
                     {
                         writer.WriteEntries(AppStartup.GetServiceLinks(), false);
@@ -130,7 +130,7 @@ internal sealed partial class CrashReporter : PanelBase
                         {
                             // FileMode.Create overwrites a file that already exists at the chosen
                             // path.
-                            using (FileStream fileStream = new FileStream((string)writer.GetName(), FileMode.Create))
+                            using (FileStream fileStream = new FileStream(writer.GetName(), FileMode.Create))
                             {
                                 this.WriteReportArchive(fileStream, exceptions);
                             }

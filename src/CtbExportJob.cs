@@ -831,7 +831,7 @@ internal sealed class CtbExportJob : FileFormatBase
         ProgressReporter.Report(LayerCount, LayerCount, ResourceStrings2.GetSavingPrefixText() + ResourceStrings.GetString(1582504114) + ResourceStrings2.GetSavingSuffixText());
         bool flag = ctb_writer.PostProcess();
         Console.WriteLine(@"PostProcess : " + flag.ToString());
-        ((FCtbWriter)ctb_writer)?.Dispose();
+        ctb_writer?.Dispose();
     }
     public FCtbWriter GetWriter()
     {
@@ -964,6 +964,6 @@ internal sealed class CtbExportJob : FileFormatBase
     {
         bool flag = ctb_reader.PostProcess();
         Console.WriteLine(@"PostProcess : " + flag.ToString());
-        ((FCtbReader)ctb_reader)?.Dispose();
+        ctb_reader?.Dispose();
     }
 }

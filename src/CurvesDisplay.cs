@@ -118,7 +118,7 @@ internal sealed class CurvesDisplay : MeshModel, ISerializableSettings {
     /// second contour (104 to 109). Returns null and height -1 when nothing matches.
     /// </summary>
     public Vector2F[] FindSegmentAt(uint index, out float height) {
-        uint offset = (uint)GetPickMask();
+        uint offset = GetPickMask();
         foreach (System.Collections.Generic.KeyValuePair<float, System.Collections.Generic.List<Vector2F[]>> layer in GetLayers()) {
             foreach (Vector2F[] contour in layer.Value) {
                 // The sum is taken as ulong so that offset plus length cannot wrap past the uint

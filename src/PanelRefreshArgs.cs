@@ -11,7 +11,7 @@ internal sealed class PanelRefreshArgs : PersistentControl {
     /// empty or whitespace. The report is built once at the end, so the panel is filled before any
     /// message arrives.
     /// </summary>
-    public PanelRefreshArgs(IToolItem item) : base(item, (ElementBase2)AppHost.Workspace) {
+    public PanelRefreshArgs(IToolItem item) : base(item, AppHost.Workspace) {
         InitializeUI();
         if (!string.IsNullOrWhiteSpace(SceneState.GetMachine().SelectedPartsTemplate)) {
             SetTemplate(SceneState.GetMachine().SelectedPartsTemplate);

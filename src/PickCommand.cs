@@ -279,7 +279,7 @@ internal sealed class PickCommand : ElementBase2
                     {
                         AppHost.loh.Refresh(new EventArgs());
                     }
-                    ObjectGroup group = (ObjectGroup)(object)picked;
+                    ObjectGroup group = (ObjectGroup)picked;
                     Triangle6 triangle = group.FindPointById(id.TargetId, true);
                     if (triangle == null)
                     {

@@ -72,7 +72,7 @@ internal sealed class Rasterizer : IDisposable
             color[i * 4 + 0] = fill.Blue;
             color[i * 4 + 1] = fill.Green;
             color[i * 4 + 2] = fill.Red;
-            color[i * 4 + 3] = transparent ? (byte)0 : (byte)fill.Alpha;
+            color[i * 4 + 3] = transparent ? (byte)0 : fill.Alpha;
         }
     }
 

@@ -89,7 +89,7 @@ class SegmentTable : BaseEncoder
             x1 += 255;
             l -= 255;
         }
-        GetSegments()[y].Add(new SegmentRange(x1, (int)l, col));
+        GetSegments()[y].Add(new SegmentRange(x1, l, col));
     }
     public void AddLiteralRun(int x1, int y, int count, byte[] data, int offset, bool flag, ref long position, ref long length)
     {

@@ -8,7 +8,7 @@ internal sealed class SelectionPage : PersistentControl
 
 	private IFrameSettings columnSettings = AppStartup.Controls.CreateRuleSet(null);
 
-	public SelectionPage(IToolItem item) : base(item, (ElementBase2)AppHost.ltv)
+	public SelectionPage(IToolItem item) : base(item, AppHost.ltv)
 	{
 		InitializeUI();
 		// Subscribed under this instance's id so the handler is tied to this page.

@@ -61,7 +61,7 @@ public sealed class SkiaPictureBox : System.Windows.Forms.PictureBox, IImageStyl
   {
     // Returns null when no image is set. Assigning null clears the image.
     get { return ((System.Windows.Forms.PictureBox) this).Image is System.Drawing.Image image ? BitmapConverter.ToSKBitmap(image, false) : (SkiaSharp.SKBitmap) null; }
-    set { ((System.Windows.Forms.PictureBox) this).Image = value != null ? (System.Drawing.Image) BitmapConverter.ToDrawingImage(value) : (System.Drawing.Image) null; }
+    set { ((System.Windows.Forms.PictureBox) this).Image = value != null ? BitmapConverter.ToDrawingImage(value) : (System.Drawing.Image) null; }
   }
 
   public bool IsPinned

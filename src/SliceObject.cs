@@ -93,7 +93,7 @@ internal sealed class SliceObject : ObjectGroup, ISerializableSettings
 		SetPrimaryBounds(meshBoundingBox);
 		// The secondary bounds are a clone, so ApplyMatrix does not transform one shared box
 		// twice.
-		SetSecondaryBounds((BoundingBox2)meshBoundingBox.Clone());
+		SetSecondaryBounds(meshBoundingBox.Clone());
 	}
 
 	public override void ApplyMatrix(Matrix42 a)

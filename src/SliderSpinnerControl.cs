@@ -83,7 +83,7 @@ public sealed class SliderSpinnerControl : UserControl, IPropertyBag2, ICaptione
 		warningPictureBox.Visible = true;
 		warningLabel.Visible = true;
 		warningLabel.Text = ResourceStrings2.mlh();
-		warningPictureBox.Image = (Image)BitmapConverter.ToDrawingImage(TypeHelper.GetIcon(typeof(TriangleIcon2), default(int?)));
+		warningPictureBox.Image = BitmapConverter.ToDrawingImage(TypeHelper.GetIcon(typeof(TriangleIcon2), default(int?)));
 	}
 
 	private void OnNumericValueChanged(object sender, EventArgs e)

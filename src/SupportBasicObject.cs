@@ -89,7 +89,7 @@ internal sealed class SupportBasicObject : Bendable, IModelProvider
     /// </summary>
     public static List<Vector3> CreateSupportPoints(RenderContext stl, Vector3 top, Vector3 bottom)
     {
-        FSupportBasicSettings objset = (FSupportBasicSettings)AppSettings.GetSupportProfile().SupportBasicSettings;
+        FSupportBasicSettings objset = AppSettings.GetSupportProfile().SupportBasicSettings;
         Vector3 h0 = new Vector3(top.X, top.Y, objset.FootHeight / 2.0f + stl.GetBaseHeight());
 
         List<Vector3> points = new List<Vector3>();

@@ -831,8 +831,8 @@ internal sealed class SurfaceBuilder
 		{
 			if ((CellLookupTables.EdgeFlags[cubeIndex] & bit) != 0)
 			{
-				int startCorner = (int)CellLookupTables.EdgeCorners[edge, 0];
-				int endCorner = (int)CellLookupTables.EdgeCorners[edge, 1];
+				int startCorner = CellLookupTables.EdgeCorners[edge, 0];
+				int endCorner = CellLookupTables.EdgeCorners[edge, 1];
 				this.InterpolateEdge(ref cell.Corners[startCorner], ref cell.Corners[endCorner], (double)cell.Values[startCorner], (double)cell.Values[endCorner], ref edgePoints[edge]);
 			}
 			bit *= 2;

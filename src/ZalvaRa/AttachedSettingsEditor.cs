@@ -765,7 +765,7 @@ namespace ZalvaRa
                 }
                 else if (FieldInfos[index].FieldType == typeof(int))
                 {
-                    FieldInfos[index].SetValue(settings, (int)intInputs[FieldInfos[index].Name].Level());
+                    FieldInfos[index].SetValue(settings, intInputs[FieldInfos[index].Name].Level());
                 }
                 else if (FieldInfos[index].FieldType == typeof(bool))
                 {

@@ -104,12 +104,12 @@ namespace FCore.objects
             // SKPoint is a struct, so this copies sprueLeftPoint and Offset moves only the copy.
             // With a height of 480, the sprue point is at 40 and middleLeft is at 120.
             SKPoint middleLeft = sprueLeftPoint;
-            middleLeft.Offset(0, (int)y1);
+            middleLeft.Offset(0, y1);
             SKPoint middleRight = sprueRightPoint;
-            middleRight.Offset(0, (int)y1);
+            middleRight.Offset(0, y1);
             // height / 6 + y1 + y2 comes to height / 2. For a height of 480 that is 80 + 80 + 80 =
             // 240, below the branch ends at 120.
-            SKPoint divider = new SKPoint(width / 2, height / 6 + (int)y1 + (int)y2);
+            SKPoint divider = new SKPoint(width / 2, height / 6 + y1 + y2);
             SKPoint divider2 = new SKPoint(width / 2, 3 * height / 4);
 
             // Midpoint of the reservoir. A divider.Y of 240 and a divider2.Y of 360 give 300.
