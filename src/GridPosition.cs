@@ -76,7 +76,7 @@ public partial struct GridPosition : IEquatable<GridPosition>
         return false;
     }
 
-    // The names the other copy (ege.cs) gave the same fields, matched by their order there:
+    // The names the other copy (LayoutElement.cs) gave the same fields, matched by their order there:
     // row/column are the first/second constructor values (Column/Row here), rowSpan/columnSpan
     // are ColumnSpan/RowSpan, position/origin are Origin/Extent, min/max size are the primary and
     // secondary vectors, offsetX/offsetY are PositionX/PositionY. Mesh.cs and the edge struct

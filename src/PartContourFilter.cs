@@ -4,7 +4,7 @@ using System.Linq;
 
 /// <summary>
 /// Picks the contours of one part out of sliced layers, for the per-part contour export
-/// (ModelExporter2 in bes.cs).
+/// (ModelExporter2 in ModelExporter2.cs).
 /// </summary>
 internal static class PartContourFilter
 {

@@ -1,6 +1,6 @@
 using FCore.objects;
 
-/// <summary>Creating a multi-point sprue on a part (the sprue command's accept handler in aut.cs).</summary>
+/// <summary>Creating a multi-point sprue on a part (the sprue command's accept handler in MachineSaveCommand.cs).</summary>
 internal sealed partial class SprueMultiTwoModel
 {
     /// <summary>An empty sprue, as the file reader creates it before reading it back.</summary>
