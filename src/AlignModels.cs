@@ -50,8 +50,8 @@ sealed internal class AlignFacesCommand : CommandBase
         Vector3 por2 = SnapToGrid(por1, null);
         // Both ends get the same fixed Z, so the preview segment is drawn flat at that height
         // regardless of the face height.
-        por1.dje_zTFK5YCCZ_ejd = 0.002f;
-        por2.dje_zTFK5YCCZ_ejd = 0.002f;
+        por1.Z = 0.002f;
+        por2.Z = 0.002f;
         AppHost.ajpy().pdd.aafu(por1, por2, AppSettings.GetSettings().NodeLineColor, 2f);
     }
     public void OnCancel()
@@ -82,7 +82,7 @@ sealed internal class AlignFacesCommand : CommandBase
 
         Vector3 endPoint = SnapToGrid(_startPoint, null);
         AppSettings.IsSliceEnabled = true;
-        fstl.OffsetBy(endPoint.dje_zTB2J43P4_ejd - _startPoint.dje_zTB2J43P4_ejd, endPoint.dje_z2TBKPFUF_ejd - _startPoint.dje_z2TBKPFUF_ejd, 0);
+        fstl.OffsetBy(endPoint.X - _startPoint.X, endPoint.Y - _startPoint.Y, 0);
         AppSettings.IsSliceEnabled = false;
         AppSettings.RunWorkflowUpdate(false);
         // This repeats the call made in OnChanged to undo it. The flag is cleared first so
@@ -136,13 +136,13 @@ sealed internal class AlignFacesCommand : CommandBase
     /// </summary>
     public static void MoveByOffset(EditableObject fLinked, Vector3 tM, bool o)
     {
-        if (tM.dje_zTB2J43P4_ejd != 0 || tM.dje_z2TBKPFUF_ejd != 0)
+        if (tM.X != 0 || tM.Y != 0)
         {
             if (o)
             {
                 AppSettings.IsSliceEnabled = true;
             }
-            fLinked.Translate(tM.dje_zTB2J43P4_ejd, tM.dje_z2TBKPFUF_ejd, 0);
+            fLinked.Translate(tM.X, tM.Y, 0);
             if (o)
             {
                 AppSettings.IsSliceEnabled = false;
@@ -165,19 +165,19 @@ sealed internal class AlignFacesCommand : CommandBase
         {
             multiplier = point.Value;
         }
-        float stepX = multiplier * pixelsSize.dje_zTB2J43P4_ejd;
-        float stepY = multiplier * pixelsSize.dje_z2TBKPFUF_ejd;
+        float stepX = multiplier * pixelsSize.X;
+        float stepY = multiplier * pixelsSize.Y;
         // The point is shifted so the bed centre becomes the origin, rounded to the nearest
         // multiple of the step, then shifted back. For example, with SizeX 120, a pixel width of
         // 0.05 and a multiplier of 1, x = 1.23 becomes 61.23, then 1224.6 steps, rounds to 1225,
         // giving 61.25 and then 1.25. Halfway values round away from zero.
-        var tx = (float)Math.Round(ret.dje_zTB2J43P4_ejd / stepX, MidpointRounding.AwayFromZero) * stepX
-            - center.dje_zTB2J43P4_ejd;
+        var tx = (float)Math.Round(ret.X / stepX, MidpointRounding.AwayFromZero) * stepX
+            - center.X;
 
-        var ty = (float)Math.Round(ret.dje_z2TBKPFUF_ejd / stepY, MidpointRounding.AwayFromZero) * stepY
-            - center.dje_z2TBKPFUF_ejd;
+        var ty = (float)Math.Round(ret.Y / stepY, MidpointRounding.AwayFromZero) * stepY
+            - center.Y;
 
-        return new Vector3(tx, ty, a.dje_zTFK5YCCZ_ejd);
+        return new Vector3(tx, ty, a.Z);
     }
     public static Vector3 GetSnapDelta(Vector3 a, int? point)
     {

@@ -77,7 +77,7 @@ internal sealed class AlignToSliceCommand : ElementBase2
         }
         AppStartup.GetMainWindow()?.SceneView?.ClearTransientLayers();
         Vector33 offset = AlignToSliceCommand.ComputeOffset(group.GetAllMeshes().First<MeshModel>().CreateFace(slice.Id, group.Id), direction);
-        if (offset.dje_zQ2HGKRSG_ejd == 0f)
+        if (offset.Z == 0f)
         {
             return;
         }
@@ -96,24 +96,24 @@ internal sealed class AlignToSliceCommand : ElementBase2
     public static Vector33 ComputeOffset(Triangle6 triangle, Vector33 direction)
     {
         Vector33 extreme = triangle.VertexA;
-        if (direction.dje_zQ2HGKRSG_ejd > 0f)
+        if (direction.Z > 0f)
         {
-            if (triangle.VertexB.dje_zQ2HGKRSG_ejd > extreme.dje_zQ2HGKRSG_ejd)
+            if (triangle.VertexB.Z > extreme.Z)
             {
                 extreme = triangle.VertexB;
             }
-            if (triangle.VertexC.dje_zQ2HGKRSG_ejd > extreme.dje_zQ2HGKRSG_ejd)
+            if (triangle.VertexC.Z > extreme.Z)
             {
                 extreme = triangle.VertexC;
             }
         }
         else
         {
-            if (triangle.VertexB.dje_zQ2HGKRSG_ejd < extreme.dje_zQ2HGKRSG_ejd)
+            if (triangle.VertexB.Z < extreme.Z)
             {
                 extreme = triangle.VertexB;
             }
-            if (triangle.VertexC.dje_zQ2HGKRSG_ejd < extreme.dje_zQ2HGKRSG_ejd)
+            if (triangle.VertexC.Z < extreme.Z)
             {
                 extreme = triangle.VertexC;
             }
@@ -121,16 +121,16 @@ internal sealed class AlignToSliceCommand : ElementBase2
         List<Segment2> segments = SceneState.GetSlicer().GetLayers();
         float distance = 0f;
         bool found = false;
-        if (direction.dje_zQ2HGKRSG_ejd > 0f)
+        if (direction.Z > 0f)
         {
             // Takes the first segment in list order whose top is strictly above the vertex.
             // Example: tops 0.1, 0.2, 0.3 and a vertex at 0.15 give +0.05. A vertex exactly on a
             // top moves to the next one, not zero.
             foreach (Segment2 segment in segments)
             {
-                if (segment.GetTop() > extreme.dje_zQ2HGKRSG_ejd)
+                if (segment.GetTop() > extreme.Z)
                 {
-                    distance = segment.GetTop() - extreme.dje_zQ2HGKRSG_ejd;
+                    distance = segment.GetTop() - extreme.Z;
                     found = true;
                     break;
                 }
@@ -139,7 +139,7 @@ internal sealed class AlignToSliceCommand : ElementBase2
             {
                 // When no top lies above the vertex, it targets one Width beyond the last
                 // segment's top. This requires at least one segment.
-                distance = segments.Last<Segment2>().GetTop() + segments.Last<Segment2>().Width - extreme.dje_zQ2HGKRSG_ejd;
+                distance = segments.Last<Segment2>().GetTop() + segments.Last<Segment2>().Width - extreme.Z;
             }
         }
         else
@@ -149,9 +149,9 @@ internal sealed class AlignToSliceCommand : ElementBase2
             for (int index = segments.Count - 1; index >= 0; index--)
             {
                 Segment2 segment = segments[index];
-                if (segment.GetBottom() < extreme.dje_zQ2HGKRSG_ejd)
+                if (segment.GetBottom() < extreme.Z)
                 {
-                    distance = segment.GetBottom() - extreme.dje_zQ2HGKRSG_ejd;
+                    distance = segment.GetBottom() - extreme.Z;
                     found = true;
                     break;
                 }
@@ -159,7 +159,7 @@ internal sealed class AlignToSliceCommand : ElementBase2
                 {
                     // Until a match is found this sets the distance to -z, which moves the vertex
                     // to Z = 0. With no segments the distance stays 0.
-                    distance = 0f - extreme.dje_zQ2HGKRSG_ejd;
+                    distance = 0f - extreme.Z;
                 }
             }
         }

@@ -422,7 +422,7 @@ internal sealed class NestingPlanner {
             return settled;
         }
         internal float GetHeight(PolygonRegion part) {
-            float height = part.Brush.GetSize().dje_zQ2HGKRSG_ejd;
+            float height = part.Brush.GetSize().Z;
             return height;
         }
     }

@@ -197,8 +197,8 @@ internal sealed class AxisJogPanel : SettingsPanelBase
         if (AppSettings.CountDisplayModels() == 1)
         {
             RenderContext model = AppSettings.GetDisplayModels().First();
-            positionX.Ratio(model.GetPrimaryBox().Center().dje_zTB2J43P4_ejd);
-            positionY.Ratio(model.GetPrimaryBox().Center().dje_z2TBKPFUF_ejd);
+            positionX.Ratio(model.GetPrimaryBox().Center().X);
+            positionY.Ratio(model.GetPrimaryBox().Center().Y);
             positionZ.Ratio(model.GetPrimaryBox().Center().Height);
         }
         else
@@ -664,7 +664,7 @@ internal sealed class ScanSettingsPage : IPresenter
                 // The resolution maps through integer division. 100 gives 100/3 - 33 = 0, 101 also
                 // gives 0, and 400 gives 133 - 33 = 100.
                 cellSize = CellLookupTables.ComputeThickness(model.GetPrimaryBox().Size(), resolution.GetFirstIndex() / 3 - 33);
-                minDimension = Math.Min(model.GetPrimaryBox().Size().dje_zTB2J43P4_ejd, Math.Min(model.GetPrimaryBox().Size().Height, model.GetPrimaryBox().Size().dje_z2TBKPFUF_ejd));
+                minDimension = Math.Min(model.GetPrimaryBox().Size().X, Math.Min(model.GetPrimaryBox().Size().Height, model.GetPrimaryBox().Size().Y));
                 maxCellSize = Math.Max(cellSize, maxCellSize);
 
                 // A model under 4 cells across its smallest side warns. For example, a smallest

@@ -50,13 +50,13 @@ public sealed partial class BeamNode : IModelProvider
             // For BOX the stored size is the length argument, not nodeSize; nodeSize and
             // secondSize go to the mesh instead.
             SetSize(length);
-            var height = origin.dje_zTFK5YCCZ_ejd - context.GetBaseHeight();
+            var height = origin.Z - context.GetBaseHeight();
             // The box spans from context.GetBaseHeight() up to twice the origin's height above it; for
             // example origin height 12 over GetBaseHeight 2 gives a height of 10 and a top at 22.
             float zOffset = height * 2;
             SetMesh(new CylinderMesh(AppSettings.GetAppSettings().NodeColor,
-                new Vector3(origin.dje_zTB2J43P4_ejd, origin.dje_z2TBKPFUF_ejd, context.GetBaseHeight()),
-                secondSize, new Vector3(origin.dje_zTB2J43P4_ejd, origin.dje_z2TBKPFUF_ejd, context.GetBaseHeight() + zOffset),
+                new Vector3(origin.X, origin.Y, context.GetBaseHeight()),
+                secondSize, new Vector3(origin.X, origin.Y, context.GetBaseHeight() + zOffset),
                 nodeSize, false, true, 0, false));
         }
         else if (segmentKind == SegmentKind.ON_TOP_OR_BOTTOM)
@@ -237,7 +237,7 @@ public sealed partial class BeamNode : IModelProvider
     {
         // A zero offset returns before the modified flag is set.
         if (offset.Length() == 0) return;
-        GetMesh().Translate(offset.dje_zTB2J43P4_ejd, offset.dje_z2TBKPFUF_ejd, offset.dje_zTFK5YCCZ_ejd);
+        GetMesh().Translate(offset.X, offset.Y, offset.Z);
         // With onlyUnselected, connections whose GetShape() mesh is selected are skipped; otherwise
         // only the connection identified by sourceId is skipped.
         if (onlyUnselected)
@@ -324,11 +324,11 @@ public sealed partial class BeamNode : IModelProvider
             if (GetMesh() is CylinderMesh box) scale = box.FirstSegmentLength();
             // 0.707 is about 1/√2, so each diagonal spoke reaches scale along both x and y.
             float radius = scale * 0.707f;
-            WireMesh.DrawPoint(new Vector3(GetPosition().dje_zTB2J43P4_ejd, GetPosition().dje_z2TBKPFUF_ejd, 0.01f), Vector3.dje_zB2SFQDCZ_ejd, scale, BitmapHelpers.ToNormalizedColor(AppSettings.GetAppSettings().NodeColor), 2);
-            WireMesh.DrawLine(GetPosition(), new Vector3(GetPosition().dje_zTB2J43P4_ejd + radius, GetPosition().dje_z2TBKPFUF_ejd + radius, 0), BitmapHelpers.ToNormalizedColor(AppSettings.GetAppSettings().NodeColor), 2);
-            WireMesh.DrawLine(GetPosition(), new Vector3(GetPosition().dje_zTB2J43P4_ejd - radius, GetPosition().dje_z2TBKPFUF_ejd + radius, 0), BitmapHelpers.ToNormalizedColor(AppSettings.GetAppSettings().NodeColor), 2);
-            WireMesh.DrawLine(GetPosition(), new Vector3(GetPosition().dje_zTB2J43P4_ejd - radius, GetPosition().dje_z2TBKPFUF_ejd - radius, 0), BitmapHelpers.ToNormalizedColor(AppSettings.GetAppSettings().NodeColor), 2);
-            WireMesh.DrawLine(GetPosition(), new Vector3(GetPosition().dje_zTB2J43P4_ejd + radius, GetPosition().dje_z2TBKPFUF_ejd - radius, 0), BitmapHelpers.ToNormalizedColor(AppSettings.GetAppSettings().NodeColor), 2);
+            WireMesh.DrawPoint(new Vector3(GetPosition().X, GetPosition().Y, 0.01f), Vector3.UnitZ, scale, BitmapHelpers.ToNormalizedColor(AppSettings.GetAppSettings().NodeColor), 2);
+            WireMesh.DrawLine(GetPosition(), new Vector3(GetPosition().X + radius, GetPosition().Y + radius, 0), BitmapHelpers.ToNormalizedColor(AppSettings.GetAppSettings().NodeColor), 2);
+            WireMesh.DrawLine(GetPosition(), new Vector3(GetPosition().X - radius, GetPosition().Y + radius, 0), BitmapHelpers.ToNormalizedColor(AppSettings.GetAppSettings().NodeColor), 2);
+            WireMesh.DrawLine(GetPosition(), new Vector3(GetPosition().X - radius, GetPosition().Y - radius, 0), BitmapHelpers.ToNormalizedColor(AppSettings.GetAppSettings().NodeColor), 2);
+            WireMesh.DrawLine(GetPosition(), new Vector3(GetPosition().X + radius, GetPosition().Y - radius, 0), BitmapHelpers.ToNormalizedColor(AppSettings.GetAppSettings().NodeColor), 2);
         }
     }
 }

@@ -232,7 +232,7 @@ internal partial class Bendable : ChildItem, IModelProvider
                         // dje_z2TBKPFUF_ejd are exactly equal to the old ones, so a stacked column
                         // stays together. Height is not compared. Tip nodes and highlighted nodes
                         // are left out, because they are handled on their own.
-                        foreach (var node in Nodes().Where(o => o.GetId() != point.GetId() && o.GetPosition().dje_zTB2J43P4_ejd == oldPosition.dje_zTB2J43P4_ejd && o.GetPosition().dje_z2TBKPFUF_ejd == oldPosition.dje_z2TBKPFUF_ejd && !o.GetMesh().IsHighlighted() && o.GetKind() != SegmentKind.Tip).ToList())
+                        foreach (var node in Nodes().Where(o => o.GetId() != point.GetId() && o.GetPosition().X == oldPosition.X && o.GetPosition().Y == oldPosition.Y && !o.GetMesh().IsHighlighted() && o.GetKind() != SegmentKind.Tip).ToList())
                         {
                             node.Move(new Vector3(deltaX, deltaY, deltaZ), Guid.Empty, true);
                         }
@@ -707,7 +707,7 @@ internal partial class Bendable : ChildItem, IModelProvider
         List<BeamNode> upperNodes = new List<BeamNode>();
         foreach (var anode in Nodes().Where(o => o.GetId() != node.GetId()))
         {
-            if (Math.Abs(anode.GetPosition().dje_zTB2J43P4_ejd - node.GetPosition().dje_zTB2J43P4_ejd) < 0.01f && Math.Abs(anode.GetPosition().dje_z2TBKPFUF_ejd - node.GetPosition().dje_z2TBKPFUF_ejd) < 0.01f && anode.GetPosition().Height < node.GetPosition().Height)
+            if (Math.Abs(anode.GetPosition().X - node.GetPosition().X) < 0.01f && Math.Abs(anode.GetPosition().Y - node.GetPosition().Y) < 0.01f && anode.GetPosition().Height < node.GetPosition().Height)
             {
                 upperNodes.Add(anode);
             }
@@ -723,7 +723,7 @@ internal partial class Bendable : ChildItem, IModelProvider
         List<BeamNode> lowerNodes = new List<BeamNode>();
         foreach (var anode in Nodes().Where(o => o.GetId() != node.GetId()))
         {
-            if (Math.Abs(anode.GetPosition().dje_zTB2J43P4_ejd - node.GetPosition().dje_zTB2J43P4_ejd) < 0.01f && Math.Abs(anode.GetPosition().dje_z2TBKPFUF_ejd - node.GetPosition().dje_z2TBKPFUF_ejd) < 0.01f && anode.GetPosition().Height > node.GetPosition().Height)
+            if (Math.Abs(anode.GetPosition().X - node.GetPosition().X) < 0.01f && Math.Abs(anode.GetPosition().Y - node.GetPosition().Y) < 0.01f && anode.GetPosition().Height > node.GetPosition().Height)
             {
                 lowerNodes.Add(anode);
             }

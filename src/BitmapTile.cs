@@ -130,10 +130,10 @@ internal sealed class BitmapTile : ImageHolder, IPickable, IStepper
         if (SceneState.isBusyFlag)
         {
             tile.SetPick();
-            TriangleBatch.DrawIndexedMarker(origin, signX * sizeX, signY * sizeY, Vector33.dje_zUD6HX7RF_ejd, tile.GetPickMask());
+            TriangleBatch.DrawIndexedMarker(origin, signX * sizeX, signY * sizeY, Vector33.UnitZ, tile.GetPickMask());
         }
         else
-            TriangleBatch.DrawMarker(origin, signX * sizeX, signY * sizeY, Vector33.dje_zUD6HX7RF_ejd);
+            TriangleBatch.DrawMarker(origin, signX * sizeX, signY * sizeY, Vector33.UnitZ);
         tile.Unbind();
         // Corners are centred on the origin and ignore the flip signs. For example, 80 by 60 gives
         // corners at ±40, ±30.
@@ -163,14 +163,14 @@ internal sealed class BitmapTile : ImageHolder, IPickable, IStepper
                     // The lines sit 0.001 above the image so the image at the same depth does not
                     // hide them.
                     for (int index = 0; index < tile.GetTextureWidth(); index += step)
-                        PathRenderer2.DrawLine(new Vector33(tile.bottomLeft.dje_z4YYDLJFR_ejd + index * cellWidth, tile.bottomLeft.dje_zSSQQKY5C_ejd, z + 1f / 1000f), new Vector33(tile.bottomLeft.dje_z4YYDLJFR_ejd + index * cellWidth, tile.topLeft.dje_zSSQQKY5C_ejd, z + 1f / 1000f), DrawingHelpers.ToNormalizedRgba(new SKColor((byte) 100, (byte) 100, (byte) 100)));
+                        PathRenderer2.DrawLine(new Vector33(tile.bottomLeft.X + index * cellWidth, tile.bottomLeft.Y, z + 1f / 1000f), new Vector33(tile.bottomLeft.X + index * cellWidth, tile.topLeft.Y, z + 1f / 1000f), DrawingHelpers.ToNormalizedRgba(new SKColor((byte) 100, (byte) 100, (byte) 100)));
                     for (int index = 0; index < tile.GetTextureHeight(); index += step)
-                        PathRenderer2.DrawLine(new Vector33(tile.bottomLeft.dje_z4YYDLJFR_ejd, tile.bottomLeft.dje_zSSQQKY5C_ejd + index * cellHeight, z + 1f / 1000f), new Vector33(tile.bottomRight.dje_z4YYDLJFR_ejd, tile.bottomLeft.dje_zSSQQKY5C_ejd + index * cellHeight, z + 1f / 1000f), DrawingHelpers.ToNormalizedRgba(new SKColor((byte) 100, (byte) 100, (byte) 100)));
+                        PathRenderer2.DrawLine(new Vector33(tile.bottomLeft.X, tile.bottomLeft.Y + index * cellHeight, z + 1f / 1000f), new Vector33(tile.bottomRight.X, tile.bottomLeft.Y + index * cellHeight, z + 1f / 1000f), DrawingHelpers.ToNormalizedRgba(new SKColor((byte) 100, (byte) 100, (byte) 100)));
                     RenderQueue.Begin();
                 }
             }
             if (tile.highlighted)
-                ShapeRenderer.DrawRectangle(new Vector2(sizeX, sizeY), Vector33.dje_z45KHDVGK_ejd, DrawingHelpers.ToNormalizedRgba(SceneState.GetSettings().SelectionColor), 5f);
+                ShapeRenderer.DrawRectangle(new Vector2(sizeX, sizeY), Vector33.Zero, DrawingHelpers.ToNormalizedRgba(SceneState.GetSettings().SelectionColor), 5f);
         }
     }
 

@@ -39,7 +39,7 @@ public sealed partial class BoundingBox2 : VisitorBase {
     /// Strict on all six faces: points on the boundary are outside.
     /// </summary>
     public override bool Contains(Vector3 a) {
-        if (a.dje_zTB2J43P4_ejd < GetMax().dje_zTB2J43P4_ejd && a.dje_z2TBKPFUF_ejd < GetMax().dje_z2TBKPFUF_ejd && a.Height < GetMax().Height && a.dje_zTB2J43P4_ejd > GetMin().dje_zTB2J43P4_ejd && a.dje_z2TBKPFUF_ejd > GetMin().dje_z2TBKPFUF_ejd) {
+        if (a.X < GetMax().X && a.Y < GetMax().Y && a.Height < GetMax().Height && a.X > GetMin().X && a.Y > GetMin().Y) {
             return a.Height > GetMin().Height;
         }
 
@@ -47,7 +47,7 @@ public sealed partial class BoundingBox2 : VisitorBase {
     }
 
     public override bool Contains(ref Vector3 a) {
-        if (a.dje_zTB2J43P4_ejd < GetMax().dje_zTB2J43P4_ejd && a.dje_z2TBKPFUF_ejd < GetMax().dje_z2TBKPFUF_ejd && a.Height < GetMax().Height && a.dje_zTB2J43P4_ejd > GetMin().dje_zTB2J43P4_ejd && a.dje_z2TBKPFUF_ejd > GetMin().dje_z2TBKPFUF_ejd) {
+        if (a.X < GetMax().X && a.Y < GetMax().Y && a.Height < GetMax().Height && a.X > GetMin().X && a.Y > GetMin().Y) {
             return a.Height > GetMin().Height;
         }
 
@@ -67,19 +67,19 @@ public sealed partial class BoundingBox2 : VisitorBase {
         var d2 = dd3 - dd2;
         var d3 = dd - dd3;
         Vector3[] shapeAxes = [
-            Vector3.dje_zP7B3ZUCS_ejd,
-            Vector3.dje_zRVQQR6E7_ejd,
-            Vector3.dje_zB2SFQDCZ_ejd,
+            Vector3.UnitX,
+            Vector3.UnitY,
+            Vector3.UnitZ,
             Vector3.Cross(d, d2),
-            Vector3.Cross(Vector3.dje_zP7B3ZUCS_ejd, d),
-            Vector3.Cross(Vector3.dje_zP7B3ZUCS_ejd, d2),
-            Vector3.Cross(Vector3.dje_zP7B3ZUCS_ejd, d3),
-            Vector3.Cross(Vector3.dje_zRVQQR6E7_ejd, d),
-            Vector3.Cross(Vector3.dje_zRVQQR6E7_ejd, d2),
-            Vector3.Cross(Vector3.dje_zRVQQR6E7_ejd, d3),
-            Vector3.Cross(Vector3.dje_zB2SFQDCZ_ejd, d),
-            Vector3.Cross(Vector3.dje_zB2SFQDCZ_ejd, d2),
-            Vector3.Cross(Vector3.dje_zB2SFQDCZ_ejd, d3)
+            Vector3.Cross(Vector3.UnitX, d),
+            Vector3.Cross(Vector3.UnitX, d2),
+            Vector3.Cross(Vector3.UnitX, d3),
+            Vector3.Cross(Vector3.UnitY, d),
+            Vector3.Cross(Vector3.UnitY, d2),
+            Vector3.Cross(Vector3.UnitY, d3),
+            Vector3.Cross(Vector3.UnitZ, d),
+            Vector3.Cross(Vector3.UnitZ, d2),
+            Vector3.Cross(Vector3.UnitZ, d3)
         ];
         // One axis with no overlap is enough to prove separation; a zero axis from a degenerate
         // edge projects everything to 0 and never separates.
@@ -122,7 +122,7 @@ public sealed partial class BoundingBox2 : VisitorBase {
     private TextureCoord Project(BoundingBox2 bb, Vector3 ax) {
         var op = bb.GetMin();
         var op2 = bb.GetMax();
-        Vector3[] array = new Vector3[8] { new Vector3(op.dje_zTB2J43P4_ejd, op2.dje_z2TBKPFUF_ejd, op2.Height), new Vector3(op.dje_zTB2J43P4_ejd, op2.dje_z2TBKPFUF_ejd, op.Height), new Vector3(op.dje_zTB2J43P4_ejd, op.dje_z2TBKPFUF_ejd, op2.Height), new Vector3(op.dje_zTB2J43P4_ejd, op.dje_z2TBKPFUF_ejd, op.Height), new Vector3(op2.dje_zTB2J43P4_ejd, op2.dje_z2TBKPFUF_ejd, op2.Height), new Vector3(op2.dje_zTB2J43P4_ejd, op2.dje_z2TBKPFUF_ejd, op.Height), new Vector3(op2.dje_zTB2J43P4_ejd, op.dje_z2TBKPFUF_ejd, op2.Height), new Vector3(op2.dje_zTB2J43P4_ejd, op.dje_z2TBKPFUF_ejd, op.Height) };
+        Vector3[] array = new Vector3[8] { new Vector3(op.X, op2.Y, op2.Height), new Vector3(op.X, op2.Y, op.Height), new Vector3(op.X, op.Y, op2.Height), new Vector3(op.X, op.Y, op.Height), new Vector3(op2.X, op2.Y, op2.Height), new Vector3(op2.X, op2.Y, op.Height), new Vector3(op2.X, op.Y, op2.Height), new Vector3(op2.X, op.Y, op.Height) };
         TextureCoord result = default(TextureCoord);
         float num = Vector3.Dot(ax, array[0]);
         float num2 = num;
@@ -141,7 +141,7 @@ public sealed partial class BoundingBox2 : VisitorBase {
     /// Closed-interval test on each axis, so boxes that share a face intersect.
     /// </summary>
     public override bool Intersects(BoundingBox2 a) {
-        if (GetMax().dje_zTB2J43P4_ejd < a.GetMin().dje_zTB2J43P4_ejd || GetMin().dje_zTB2J43P4_ejd > a.GetMax().dje_zTB2J43P4_ejd || GetMax().dje_z2TBKPFUF_ejd < a.GetMin().dje_z2TBKPFUF_ejd || GetMin().dje_z2TBKPFUF_ejd > a.GetMax().dje_z2TBKPFUF_ejd || GetMax().Height < a.GetMin().Height) {
+        if (GetMax().X < a.GetMin().X || GetMin().X > a.GetMax().X || GetMax().Y < a.GetMin().Y || GetMin().Y > a.GetMax().Y || GetMax().Height < a.GetMin().Height) {
             return false;
         }
 
@@ -155,10 +155,10 @@ public sealed partial class BoundingBox2 : VisitorBase {
     public float RayEntryDistance(Ray ray) {
         // A zero direction component divides to ±infinity, which the min and max then handle as a
         // slab parallel to that axis.
-        float num = (GetMin().dje_zTB2J43P4_ejd - ray.Start.dje_zTB2J43P4_ejd) / ray.abbi.dje_zTB2J43P4_ejd;
-        float num2 = (GetMax().dje_zTB2J43P4_ejd - ray.Start.dje_zTB2J43P4_ejd) / ray.abbi.dje_zTB2J43P4_ejd;
-        float num3 = (GetMin().dje_z2TBKPFUF_ejd - ray.Start.dje_z2TBKPFUF_ejd) / ray.abbi.dje_z2TBKPFUF_ejd;
-        float num4 = (GetMax().dje_z2TBKPFUF_ejd - ray.Start.dje_z2TBKPFUF_ejd) / ray.abbi.dje_z2TBKPFUF_ejd;
+        float num = (GetMin().X - ray.Start.X) / ray.abbi.X;
+        float num2 = (GetMax().X - ray.Start.X) / ray.abbi.X;
+        float num3 = (GetMin().Y - ray.Start.Y) / ray.abbi.Y;
+        float num4 = (GetMax().Y - ray.Start.Y) / ray.abbi.Y;
         float num5 = (GetMin().Height - ray.Start.Height) / ray.abbi.Height;
         float num6 = (GetMax().Height - ray.Start.Height) / ray.abbi.Height;
         float num7 = Math.Max(Math.Max(Math.Min(num, num2), Math.Min(num3, num4)), Math.Min(num5, num6));

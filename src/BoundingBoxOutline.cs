@@ -26,10 +26,10 @@ internal sealed class BoundingBoxOutline
     public void DrawBounds()
     {
         BoundingBox2 box = new BoundingBox2(position, position + size);
-        DebugDraw.AddSegment(box.GetBottomCorner1(), box.GetBottomCorner1() + new Vector33(0f, 0f, size.dje_zQ2HGKRSG_ejd));
-        DebugDraw.AddSegment(box.GetBottomCorner2(), box.GetBottomCorner2() + new Vector33(0f, 0f, size.dje_zQ2HGKRSG_ejd));
-        DebugDraw.AddSegment(box.GetBottomCorner3(), box.GetBottomCorner3() + new Vector33(0f, 0f, size.dje_zQ2HGKRSG_ejd));
-        DebugDraw.AddSegment(box.GetBottomCorner4(), box.GetBottomCorner4() + new Vector33(0f, 0f, size.dje_zQ2HGKRSG_ejd));
+        DebugDraw.AddSegment(box.GetBottomCorner1(), box.GetBottomCorner1() + new Vector33(0f, 0f, size.Z));
+        DebugDraw.AddSegment(box.GetBottomCorner2(), box.GetBottomCorner2() + new Vector33(0f, 0f, size.Z));
+        DebugDraw.AddSegment(box.GetBottomCorner3(), box.GetBottomCorner3() + new Vector33(0f, 0f, size.Z));
+        DebugDraw.AddSegment(box.GetBottomCorner4(), box.GetBottomCorner4() + new Vector33(0f, 0f, size.Z));
         DebugDraw.AddSegment(box.GetBottomCorner1(), box.GetBottomCorner2());
         DebugDraw.AddSegment(box.GetBottomCorner3(), box.GetBottomCorner2());
         DebugDraw.AddSegment(box.GetBottomCorner3(), box.GetBottomCorner4());

@@ -114,13 +114,13 @@ internal sealed class BoundingBoxPanel : PersistentControl
 			// a line from corner to snapped corner are drawn.
 			if (delta.Length() > 0.0001f)
 			{
-				DrawOutline(bounds, ColorPalette.GetSliderColor(), 1f, Vector2.dje_z45KHDVGK_ejd);
+				DrawOutline(bounds, ColorPalette.GetSliderColor(), 1f, Vector2.Zero);
 				DrawOutline(bounds, ColorPalette.GetProgressColor(), 1f, delta.Xy());
 				AppStartup.GetMainWindow().SceneView.AddLineLayerItem(new Vector33(point.Xy(), 0.01f), new Vector33((point + delta).Xy(), 0.01f), ColorPalette.GetProgressColor(), 2f);
 			}
 			else
 			{
-				DrawOutline(bounds, ColorPalette.GetProgressColor(), 1f, Vector2.dje_z45KHDVGK_ejd);
+				DrawOutline(bounds, ColorPalette.GetProgressColor(), 1f, Vector2.Zero);
 			}
 		}
 

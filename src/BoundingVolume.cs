@@ -20,19 +20,19 @@ public sealed class BoundingVolume : Visitor
     /// </summary>
     public override bool HitTest(Vector33 point)
     {
-        if (!(point.dje_z4YYDLJFR_ejd < EndCorner.dje_z4YYDLJFR_ejd))
+        if (!(point.X < EndCorner.X))
         {
             return false;
         }
-        if (!(point.dje_zSSQQKY5C_ejd < EndCorner.dje_zSSQQKY5C_ejd))
+        if (!(point.Y < EndCorner.Y))
         {
             return false;
         }
-        if (!(point.dje_zQ2HGKRSG_ejd < EndCorner.dje_zQ2HGKRSG_ejd && point.dje_z4YYDLJFR_ejd > StartCorner.dje_z4YYDLJFR_ejd && point.dje_zSSQQKY5C_ejd > StartCorner.dje_zSSQQKY5C_ejd))
+        if (!(point.Z < EndCorner.Z && point.X > StartCorner.X && point.Y > StartCorner.Y))
         {
             return false;
         }
-        return point.dje_zQ2HGKRSG_ejd > StartCorner.dje_zQ2HGKRSG_ejd;
+        return point.Z > StartCorner.Z;
     }
 
     /// <summary>
@@ -40,19 +40,19 @@ public sealed class BoundingVolume : Visitor
     /// </summary>
     public override bool Contains(ref Vector33 point)
     {
-        if (!(point.dje_z4YYDLJFR_ejd < EndCorner.dje_z4YYDLJFR_ejd))
+        if (!(point.X < EndCorner.X))
         {
             return false;
         }
-        if (!(point.dje_zSSQQKY5C_ejd < EndCorner.dje_zSSQQKY5C_ejd))
+        if (!(point.Y < EndCorner.Y))
         {
             return false;
         }
-        if (!(point.dje_zQ2HGKRSG_ejd < EndCorner.dje_zQ2HGKRSG_ejd && point.dje_z4YYDLJFR_ejd > StartCorner.dje_z4YYDLJFR_ejd && point.dje_zSSQQKY5C_ejd > StartCorner.dje_zSSQQKY5C_ejd))
+        if (!(point.Z < EndCorner.Z && point.X > StartCorner.X && point.Y > StartCorner.Y))
         {
             return false;
         }
-        return point.dje_zQ2HGKRSG_ejd > StartCorner.dje_zQ2HGKRSG_ejd;
+        return point.Z > StartCorner.Z;
     }
 
     /// <summary>
@@ -67,7 +67,7 @@ public sealed class BoundingVolume : Visitor
         // nine pairing each fixed vector with each edge.
         Vector33[] axes = new Vector33[13]
         {
-            Vector33.dje_z43CFA4MS_ejd, Vector33.dje_zX2QVLTZW_ejd, Vector33.dje_zUD6HX7RF_ejd, Vector33.Cross(edge0, edge1), Vector33.Cross(Vector33.dje_z43CFA4MS_ejd, edge0), Vector33.Cross(Vector33.dje_z43CFA4MS_ejd, edge1), Vector33.Cross(Vector33.dje_z43CFA4MS_ejd, edge2), Vector33.Cross(Vector33.dje_zX2QVLTZW_ejd, edge0), Vector33.Cross(Vector33.dje_zX2QVLTZW_ejd, edge1), Vector33.Cross(Vector33.dje_zX2QVLTZW_ejd, edge2), Vector33.Cross(Vector33.dje_zUD6HX7RF_ejd, edge0), Vector33.Cross(Vector33.dje_zUD6HX7RF_ejd, edge1), Vector33.Cross(Vector33.dje_zUD6HX7RF_ejd, edge2)
+            Vector33.UnitX, Vector33.UnitY, Vector33.UnitZ, Vector33.Cross(edge0, edge1), Vector33.Cross(Vector33.UnitX, edge0), Vector33.Cross(Vector33.UnitX, edge1), Vector33.Cross(Vector33.UnitX, edge2), Vector33.Cross(Vector33.UnitY, edge0), Vector33.Cross(Vector33.UnitY, edge1), Vector33.Cross(Vector33.UnitY, edge2), Vector33.Cross(Vector33.UnitZ, edge0), Vector33.Cross(Vector33.UnitZ, edge1), Vector33.Cross(Vector33.UnitZ, edge2)
         };
         // The loop stops at the first axis where OverlapsOnAxis reports no overlap; if every axis
         // overlaps, the loop runs out and false is returned.
@@ -118,7 +118,7 @@ public sealed class BoundingVolume : Visitor
         // afterwards, the order of the corners does not matter.
         Vector33[] corners = new Vector33[8]
         {
-            new Vector33(start.dje_z4YYDLJFR_ejd, end.dje_zSSQQKY5C_ejd, end.dje_zQ2HGKRSG_ejd), new Vector33(start.dje_z4YYDLJFR_ejd, end.dje_zSSQQKY5C_ejd, start.dje_zQ2HGKRSG_ejd), new Vector33(start.dje_z4YYDLJFR_ejd, start.dje_zSSQQKY5C_ejd, end.dje_zQ2HGKRSG_ejd), new Vector33(start.dje_z4YYDLJFR_ejd, start.dje_zSSQQKY5C_ejd, start.dje_zQ2HGKRSG_ejd), new Vector33(end.dje_z4YYDLJFR_ejd, end.dje_zSSQQKY5C_ejd, end.dje_zQ2HGKRSG_ejd), new Vector33(end.dje_z4YYDLJFR_ejd, end.dje_zSSQQKY5C_ejd, start.dje_zQ2HGKRSG_ejd), new Vector33(end.dje_z4YYDLJFR_ejd, start.dje_zSSQQKY5C_ejd, end.dje_zQ2HGKRSG_ejd), new Vector33(end.dje_z4YYDLJFR_ejd, start.dje_zSSQQKY5C_ejd, start.dje_zQ2HGKRSG_ejd)
+            new Vector33(start.X, end.Y, end.Z), new Vector33(start.X, end.Y, start.Z), new Vector33(start.X, start.Y, end.Z), new Vector33(start.X, start.Y, start.Z), new Vector33(end.X, end.Y, end.Z), new Vector33(end.X, end.Y, start.Z), new Vector33(end.X, start.Y, end.Z), new Vector33(end.X, start.Y, start.Z)
         };
         FloatRange result = default(FloatRange);
         result.Min = Vector33.Dot(axis, corners[0]);
@@ -138,27 +138,27 @@ public sealed class BoundingVolume : Visitor
     /// </summary>
     public override bool HitTest(BoundingVolume other)
     {
-        if (EndCorner.dje_z4YYDLJFR_ejd < other.StartCorner.dje_z4YYDLJFR_ejd)
+        if (EndCorner.X < other.StartCorner.X)
         {
             return false;
         }
-        if (StartCorner.dje_z4YYDLJFR_ejd > other.EndCorner.dje_z4YYDLJFR_ejd)
+        if (StartCorner.X > other.EndCorner.X)
         {
             return false;
         }
-        if (EndCorner.dje_zSSQQKY5C_ejd < other.StartCorner.dje_zSSQQKY5C_ejd)
+        if (EndCorner.Y < other.StartCorner.Y)
         {
             return false;
         }
-        if (StartCorner.dje_zSSQQKY5C_ejd > other.EndCorner.dje_zSSQQKY5C_ejd)
+        if (StartCorner.Y > other.EndCorner.Y)
         {
             return false;
         }
-        if (EndCorner.dje_zQ2HGKRSG_ejd < other.StartCorner.dje_zQ2HGKRSG_ejd)
+        if (EndCorner.Z < other.StartCorner.Z)
         {
             return false;
         }
-        if (StartCorner.dje_zQ2HGKRSG_ejd > other.EndCorner.dje_zQ2HGKRSG_ejd)
+        if (StartCorner.Z > other.EndCorner.Z)
         {
             return false;
         }
@@ -173,12 +173,12 @@ public sealed class BoundingVolume : Visitor
     {
         // A zero direction component divides to positive or negative infinity, so that slab then
         // puts no limit on the ray.
-        float startX = (StartCorner.dje_z4YYDLJFR_ejd - ray.Origin.dje_z4YYDLJFR_ejd) / ray.Direction.dje_z4YYDLJFR_ejd;
-        float endX = (EndCorner.dje_z4YYDLJFR_ejd - ray.Origin.dje_z4YYDLJFR_ejd) / ray.Direction.dje_z4YYDLJFR_ejd;
-        float startY = (StartCorner.dje_zSSQQKY5C_ejd - ray.Origin.dje_zSSQQKY5C_ejd) / ray.Direction.dje_zSSQQKY5C_ejd;
-        float endY = (EndCorner.dje_zSSQQKY5C_ejd - ray.Origin.dje_zSSQQKY5C_ejd) / ray.Direction.dje_zSSQQKY5C_ejd;
-        float startZ = (StartCorner.dje_zQ2HGKRSG_ejd - ray.Origin.dje_zQ2HGKRSG_ejd) / ray.Direction.dje_zQ2HGKRSG_ejd;
-        float endZ = (EndCorner.dje_zQ2HGKRSG_ejd - ray.Origin.dje_zQ2HGKRSG_ejd) / ray.Direction.dje_zQ2HGKRSG_ejd;
+        float startX = (StartCorner.X - ray.Origin.X) / ray.Direction.X;
+        float endX = (EndCorner.X - ray.Origin.X) / ray.Direction.X;
+        float startY = (StartCorner.Y - ray.Origin.Y) / ray.Direction.Y;
+        float endY = (EndCorner.Y - ray.Origin.Y) / ray.Direction.Y;
+        float startZ = (StartCorner.Z - ray.Origin.Z) / ray.Direction.Z;
+        float endZ = (EndCorner.Z - ray.Origin.Z) / ray.Direction.Z;
         // Entry is the latest slab entry and exit the earliest slab exit. For example, origin 0,
         // direction 1 and a box from 2 to 4 give entry 2 and exit 4.
         float nearest = System.Math.Max(System.Math.Max(System.Math.Min(startX, endX), System.Math.Min(startY, endY)), System.Math.Min(startZ, endZ));

@@ -41,8 +41,8 @@ internal sealed class BranchTreePanel : SettingsPanelBase
 		LoadSettings();
 		BoundingBox bounds = AppSettings.GetSelectedMachine().GetBuildVolumeBounds();
 		heightInput.Ratio(bounds.Size().Height / 2f);
-		countXInput.Ratio((int)(bounds.Size().dje_zTB2J43P4_ejd / heightInput.Ratio()) + 2);
-		countYInput.Ratio((int)(bounds.Size().dje_z2TBKPFUF_ejd / heightInput.Ratio()) + 2);
+		countXInput.Ratio((int)(bounds.Size().X / heightInput.Ratio()) + 2);
+		countYInput.Ratio((int)(bounds.Size().Y / heightInput.Ratio()) + 2);
 		angleInput.Ratio(AppSettings.GetOverhangAngle() + 5f);
 		EventBus.Instance().AddSubscription<MachineChangedMessage>(OnPrinterChanged, GetInstanceId());
 		RefreshPanel();

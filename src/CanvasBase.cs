@@ -433,15 +433,15 @@ internal partial class CanvasBase
 		// The atan2 arguments are (dx, dy). The resulting rotation turns the horizontal half-width
 		// offsets so that they are perpendicular to the segment.
 		float angle = -(float)Math.Atan2(endPoint.X - startPoint.X, endPoint.Y - startPoint.Y);
-		RotationMatrix rotation = RotationMatrix.FromAxisAngle(Vector3.dje_zB2SFQDCZ_ejd, angle);
+		RotationMatrix rotation = RotationMatrix.FromAxisAngle(Vector3.UnitZ, angle);
 		Vector2 startLeft = Vector2.Transform(new Vector2(-startWidth / 2f, 0f), rotation);
 		Vector2 startRight = Vector2.Transform(new Vector2(startWidth / 2f, 0f), rotation);
 		Vector2 endRight = Vector2.Transform(new Vector2(endWidth / 2f, 0f), rotation);
 		Vector2 endLeft = Vector2.Transform(new Vector2(-endWidth / 2f, 0f), rotation);
-		SKPoint corner1 = new SKPoint(startPoint.X + startLeft.dje_zTB2J43P4_ejd, startPoint.Y + startLeft.dje_z2TBKPFUF_ejd);
-		SKPoint corner2 = new SKPoint(startPoint.X + startRight.dje_zTB2J43P4_ejd, startPoint.Y + startRight.dje_z2TBKPFUF_ejd);
-		SKPoint corner3 = new SKPoint(endPoint.X + endRight.dje_zTB2J43P4_ejd, endPoint.Y + endRight.dje_z2TBKPFUF_ejd);
-		SKPoint corner4 = new SKPoint(endPoint.X + endLeft.dje_zTB2J43P4_ejd, endPoint.Y + endLeft.dje_z2TBKPFUF_ejd);
+		SKPoint corner1 = new SKPoint(startPoint.X + startLeft.X, startPoint.Y + startLeft.Y);
+		SKPoint corner2 = new SKPoint(startPoint.X + startRight.X, startPoint.Y + startRight.Y);
+		SKPoint corner3 = new SKPoint(endPoint.X + endRight.X, endPoint.Y + endRight.Y);
+		SKPoint corner4 = new SKPoint(endPoint.X + endLeft.X, endPoint.Y + endLeft.Y);
 		SKPoint[] corners = new SKPoint[]
 		{
 			corner1,

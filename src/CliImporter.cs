@@ -233,8 +233,8 @@ internal sealed class CliImporter : ModelImporter
                                 float x = Single.Parse(strs[3 + i * 2]) * conversion_factor;
                                 float y = Single.Parse(strs[3 + i * 2 + 1]) * conversion_factor;
 
-                                array2[i].dje_zTB2J43P4_ejd = x;
-                                array2[i].dje_z2TBKPFUF_ejd = y;
+                                array2[i].X = x;
+                                array2[i].Y = y;
 
                                 Vector3 point = new Vector3(x, y, last);
 
@@ -331,8 +331,8 @@ internal sealed class CliImporter : ModelImporter
 
                             if (i < array.Length)
                             {
-                                array[i].dje_zTB2J43P4_ejd = x;
-                                array[i].dje_z2TBKPFUF_ejd = y;
+                                array[i].X = x;
+                                array[i].Y = y;
                             }
 
                             pointCount++;

@@ -50,7 +50,7 @@ internal static class ConeMath
 
     public static bool IsBelowLimit(ref Vector33 direction)
     {
-        return direction.dje_zQ2HGKRSG_ejd < -0.3f;
+        return direction.Z < -0.3f;
     }
 
     public static float TotalLength(List<List<HalfEdge>> loops)

@@ -32,31 +32,31 @@ internal sealed class ContourBuilder
 
             Triangle first = new Triangle();
             first.SetVertexA2(new Vector3(
-                outerTops[bottom].dje_zTB2J43P4_ejd,
-                outerTops[bottom].dje_z2TBKPFUF_ejd,
-                outerTops[bottom].dje_zTFK5YCCZ_ejd));
+                outerTops[bottom].X,
+                outerTops[bottom].Y,
+                outerTops[bottom].Z));
             first.SetVertexB2(new Vector3(
-                outerTops[top].dje_zTB2J43P4_ejd,
-                outerTops[top].dje_z2TBKPFUF_ejd,
-                outerTops[top].dje_zTFK5YCCZ_ejd));
+                outerTops[top].X,
+                outerTops[top].Y,
+                outerTops[top].Z));
             first.SetVertexC2(new Vector3(
-                innerTops[top].dje_zTB2J43P4_ejd,
-                innerTops[top].dje_z2TBKPFUF_ejd,
-                innerTops[top].dje_zTFK5YCCZ_ejd));
+                innerTops[top].X,
+                innerTops[top].Y,
+                innerTops[top].Z));
             bottomTriangle = first;
             Triangle second = new Triangle();
             second.SetVertexA2(new Vector3(
-                outerTops[bottom].dje_zTB2J43P4_ejd,
-                outerTops[bottom].dje_z2TBKPFUF_ejd,
-                outerTops[bottom].dje_zTFK5YCCZ_ejd));
+                outerTops[bottom].X,
+                outerTops[bottom].Y,
+                outerTops[bottom].Z));
             second.SetVertexB2(new Vector3(
-                innerTops[top].dje_zTB2J43P4_ejd,
-                innerTops[top].dje_z2TBKPFUF_ejd,
-                innerTops[top].dje_zTFK5YCCZ_ejd));
+                innerTops[top].X,
+                innerTops[top].Y,
+                innerTops[top].Z));
             second.SetVertexC2(new Vector3(
-                innerTops[bottom].dje_zTB2J43P4_ejd,
-                innerTops[bottom].dje_z2TBKPFUF_ejd,
-                innerTops[bottom].dje_zTFK5YCCZ_ejd));
+                innerTops[bottom].X,
+                innerTops[bottom].Y,
+                innerTops[bottom].Z));
             topTriangle = second;
 
             // Swapping the second and third vertices reverses the winding, which flips the face
@@ -292,7 +292,7 @@ internal sealed class ContourBuilder
         foreach (Vector2 vertex in vertices)
         {
             v = vertex;
-            moved.Add(new Vector3(v.dje_zTB2J43P4_ejd, v.dje_z2TBKPFUF_ejd, n));
+            moved.Add(new Vector3(v.X, v.Y, n));
         }
 
         return moved;
@@ -309,7 +309,7 @@ internal sealed class ContourBuilder
         foreach (Vector2 vertex in vertices)
         {
             v = vertex;
-            moved.Add(new Vector3(v.dje_zTB2J43P4_ejd, n, v.dje_z2TBKPFUF_ejd));
+            moved.Add(new Vector3(v.X, n, v.Y));
         }
 
         return moved;

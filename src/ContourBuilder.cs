@@ -238,7 +238,7 @@ internal sealed class InfillLayerBuilder : ContextBase, IProgressReporter, IDisp
                 // num2 is the dot product of the normal with the first vertex. Summing area-like
                 // term × (n·v) / 3 over a closed layer gives its signed volume, which is negative
                 // for inward-facing shells.
-                num2 = normal.dje_z4YYDLJFR_ejd * vertex.dje_z4YYDLJFR_ejd + normal.dje_zSSQQKY5C_ejd * vertex.dje_zSSQQKY5C_ejd + normal.dje_zQ2HGKRSG_ejd * vertex.dje_zQ2HGKRSG_ejd;
+                num2 = normal.X * vertex.X + normal.Y * vertex.Y + normal.Z * vertex.Z;
                 num3 = RandomUtils.TetrahedronVolume(vertex, vertex2, vertex3, normal);
                 // Degenerate triangles that yield NaN are skipped rather than poisoning the sum.
                 if (!float.IsNaN(num3) && !float.IsNaN(num2))

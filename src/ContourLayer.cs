@@ -192,7 +192,7 @@ internal sealed class ContourLayer {
         clone.SetMinBounds(GetMinBounds() + new Point3D2(offset));
         clone.SetMaxBounds(GetMaxBounds() + new Point3D2(offset));
         clone.SetExtent(GetExtent().Copy());
-        clone.GetExtent().Translate(new Vector33((System.Single)offset.dje_z4YYDLJFR_ejd, (System.Single)offset.dje_zSSQQKY5C_ejd, 0f));
+        clone.GetExtent().Translate(new Vector33((System.Single)offset.X, (System.Single)offset.Y, 0f));
         clone.SetContourLevels(new List<Chunk>[GetContourLevels().Length]);
         for (System.Int32 levelIndex = 0; levelIndex < GetContourLevels().Length; levelIndex++) {
             clone.GetContourLevels()[levelIndex] = new List<Chunk>(GetContourLevels()[levelIndex].Count);
@@ -263,7 +263,7 @@ internal sealed class ContourLayer {
             // The level table is indexed in thousandths of a height unit, so z = 2.3456 reads slot
             // 2345. The cast truncates toward zero, so heights down to -0.000999 also read slot 0.
             // Lower heights give a negative slot and skip the lookup.
-            slot = (System.Int32)(vertex.dje_zQ2HGKRSG_ejd * 1000d);
+            slot = (System.Int32)(vertex.Z * 1000d);
             nextSlot = slot + 1;
             segmentIndex = -1;
             nextSegmentIndex = -1;
@@ -284,19 +284,19 @@ internal sealed class ContourLayer {
                 // away, on the side they already lie. A vertex exactly on the level goes below it.
                 // The crossing tests use strict < and >, so a vertex left on a level would lose
                 // its crossing. Example: level 1.0, tolerance 0.0002, z = 1.00005 becomes 1.00025.
-                if (System.Math.Abs(segmentLevel - vertex.dje_zQ2HGKRSG_ejd) < GetSnapTolerance()) {
-                    if (vertex.dje_zQ2HGKRSG_ejd > segmentLevel) {
-                        vertex = new Point3D2(vertex.dje_z4YYDLJFR_ejd, vertex.dje_zSSQQKY5C_ejd, vertex.dje_zQ2HGKRSG_ejd + GetSnapTolerance());
+                if (System.Math.Abs(segmentLevel - vertex.Z) < GetSnapTolerance()) {
+                    if (vertex.Z > segmentLevel) {
+                        vertex = new Point3D2(vertex.X, vertex.Y, vertex.Z + GetSnapTolerance());
                     }
                     else {
-                        vertex = new Point3D2(vertex.dje_z4YYDLJFR_ejd, vertex.dje_zSSQQKY5C_ejd, vertex.dje_zQ2HGKRSG_ejd - GetSnapTolerance());
+                        vertex = new Point3D2(vertex.X, vertex.Y, vertex.Z - GetSnapTolerance());
                     }
                 }
             }
             GetSnappedVertices()[vertexIndex] = vertex;
             // NaN heights stay in the vertex array but are left out of the bounds and recorded as
             // invalid.
-            if (!System.Double.IsNaN(vertex.dje_zQ2HGKRSG_ejd)) {
+            if (!System.Double.IsNaN(vertex.Z)) {
                 SetMinBounds(Point3D2.ComponentMax(GetMinBounds(), vertex));
                 SetMaxBounds(Point3D2.ComponentMin(GetMaxBounds(), vertex));
             }
@@ -330,7 +330,7 @@ internal sealed class ContourLayer {
             lowest = System.Double.MaxValue;
             highest = System.Double.MinValue;
             for (corner = 0; corner < 3; corner++) {
-                height = GetSnappedVertices()[GetMesh().GetTriangles()[triangle].Vertices[corner]].dje_zQ2HGKRSG_ejd;
+                height = GetSnappedVertices()[GetMesh().GetTriangles()[triangle].Vertices[corner]].Z;
                 if (height < lowest) {
                     lowest = height;
                 }
@@ -449,18 +449,18 @@ internal sealed class ContourLayer {
         Point3D2 crossing;
         DoublePoint direction;
         Point3D2 normal = ListUtil.ToPoint3D(GetMesh().GetFaceNormal(triangle));
-        first = Point3D2.dje_z45KHDVGK_ejd;
-        second = Point3D2.dje_z45KHDVGK_ejd;
+        first = Point3D2.Zero;
+        second = Point3D2.Zero;
         firstEdge = -1;
         secondEdge = -1;
         found = false;
-        if (v0.dje_zQ2HGKRSG_ejd > level && v1.dje_zQ2HGKRSG_ejd < level || v1.dje_zQ2HGKRSG_ejd > level && v0.dje_zQ2HGKRSG_ejd < level) {
-            first = v0 + (v1 - v0) * ((level - v0.dje_zQ2HGKRSG_ejd) / (v1.dje_zQ2HGKRSG_ejd - v0.dje_zQ2HGKRSG_ejd));
+        if (v0.Z > level && v1.Z < level || v1.Z > level && v0.Z < level) {
+            first = v0 + (v1 - v0) * ((level - v0.Z) / (v1.Z - v0.Z));
             found = true;
             firstEdge = GetMesh().GetTriangles()[triangle].NeighborIds[0];
         }
-        if (v1.dje_zQ2HGKRSG_ejd > level && v2.dje_zQ2HGKRSG_ejd < level || v2.dje_zQ2HGKRSG_ejd > level && v1.dje_zQ2HGKRSG_ejd < level) {
-            crossing = v1 + (v2 - v1) * ((level - v1.dje_zQ2HGKRSG_ejd) / (v2.dje_zQ2HGKRSG_ejd - v1.dje_zQ2HGKRSG_ejd));
+        if (v1.Z > level && v2.Z < level || v2.Z > level && v1.Z < level) {
+            crossing = v1 + (v2 - v1) * ((level - v1.Z) / (v2.Z - v1.Z));
             if (found) {
                 second = crossing;
                 secondEdge = GetMesh().GetTriangles()[triangle].NeighborIds[1];
@@ -470,8 +470,8 @@ internal sealed class ContourLayer {
                 firstEdge = GetMesh().GetTriangles()[triangle].NeighborIds[1];
             }
         }
-        if (v2.dje_zQ2HGKRSG_ejd > level && v0.dje_zQ2HGKRSG_ejd < level || v0.dje_zQ2HGKRSG_ejd > level && v2.dje_zQ2HGKRSG_ejd < level) {
-            second = v2 + (v0 - v2) * ((level - v2.dje_zQ2HGKRSG_ejd) / (v0.dje_zQ2HGKRSG_ejd - v2.dje_zQ2HGKRSG_ejd));
+        if (v2.Z > level && v0.Z < level || v0.Z > level && v2.Z < level) {
+            second = v2 + (v0 - v2) * ((level - v2.Z) / (v0.Z - v2.Z));
             secondEdge = GetMesh().GetTriangles()[triangle].NeighborIds[2];
         }
         direction = (second - first).Xy();
@@ -479,12 +479,12 @@ internal sealed class ContourLayer {
             if (firstEdge == secondEdge) {
                 return -2;
             }
-            if (GeometryHelpers2.IsLeftOf(DoublePoint.dje_z45KHDVGK_ejd, normal.Xy(), direction)) {
+            if (GeometryHelpers2.IsLeftOf(DoublePoint.Zero, normal.Xy(), direction)) {
                 return firstEdge;
             }
             return secondEdge;
         }
-        if (GeometryHelpers2.IsRightOf(DoublePoint.dje_z45KHDVGK_ejd, normal.Xy(), direction)) {
+        if (GeometryHelpers2.IsRightOf(DoublePoint.Zero, normal.Xy(), direction)) {
             return firstEdge;
         }
         return secondEdge;
@@ -512,34 +512,34 @@ internal sealed class ContourLayer {
         else if (face.NeighborIds[1] == entryEdge) {
             entrySide = 1;
         }
-        crossing = Point3D2.dje_z45KHDVGK_ejd;
+        crossing = Point3D2.Zero;
         exitEdge = -1;
         if (entrySide == 0) {
-            if (v2.dje_zQ2HGKRSG_ejd > level) {
-                crossing = v1 + (v2 - v1) * ((level - v1.dje_zQ2HGKRSG_ejd) / (v2.dje_zQ2HGKRSG_ejd - v1.dje_zQ2HGKRSG_ejd));
+            if (v2.Z > level) {
+                crossing = v1 + (v2 - v1) * ((level - v1.Z) / (v2.Z - v1.Z));
                 exitEdge = face.NeighborIds[1];
             }
             else {
-                crossing = v2 + (v0 - v2) * ((level - v2.dje_zQ2HGKRSG_ejd) / (v0.dje_zQ2HGKRSG_ejd - v2.dje_zQ2HGKRSG_ejd));
+                crossing = v2 + (v0 - v2) * ((level - v2.Z) / (v0.Z - v2.Z));
                 exitEdge = face.NeighborIds[2];
             }
         }
         else if (entrySide == 1) {
-            if (v0.dje_zQ2HGKRSG_ejd > level) {
-                crossing = v2 + (v0 - v2) * ((level - v2.dje_zQ2HGKRSG_ejd) / (v0.dje_zQ2HGKRSG_ejd - v2.dje_zQ2HGKRSG_ejd));
+            if (v0.Z > level) {
+                crossing = v2 + (v0 - v2) * ((level - v2.Z) / (v0.Z - v2.Z));
                 exitEdge = face.NeighborIds[2];
             }
             else {
-                crossing = v0 + (v1 - v0) * ((level - v0.dje_zQ2HGKRSG_ejd) / (v1.dje_zQ2HGKRSG_ejd - v0.dje_zQ2HGKRSG_ejd));
+                crossing = v0 + (v1 - v0) * ((level - v0.Z) / (v1.Z - v0.Z));
                 exitEdge = face.NeighborIds[0];
             }
         }
-        else if (v1.dje_zQ2HGKRSG_ejd > level) {
-            crossing = v0 + (v1 - v0) * ((level - v0.dje_zQ2HGKRSG_ejd) / (v1.dje_zQ2HGKRSG_ejd - v0.dje_zQ2HGKRSG_ejd));
+        else if (v1.Z > level) {
+            crossing = v0 + (v1 - v0) * ((level - v0.Z) / (v1.Z - v0.Z));
             exitEdge = face.NeighborIds[0];
         }
         else {
-            crossing = v1 + (v2 - v1) * ((level - v1.dje_zQ2HGKRSG_ejd) / (v2.dje_zQ2HGKRSG_ejd - v1.dje_zQ2HGKRSG_ejd));
+            crossing = v1 + (v2 - v1) * ((level - v1.Z) / (v2.Z - v1.Z));
             exitEdge = face.NeighborIds[1];
         }
         points.Add(crossing.Xy());
@@ -566,34 +566,34 @@ internal sealed class ContourLayer {
         else if (face.NeighborIds[1] == entryEdge) {
             entrySide = 1;
         }
-        crossing = Point3D2.dje_z45KHDVGK_ejd;
+        crossing = Point3D2.Zero;
         exitEdge = -1;
         if (entrySide == 0) {
-            if (v2.dje_zQ2HGKRSG_ejd < level) {
-                crossing = v1 + (v2 - v1) * ((level - v1.dje_zQ2HGKRSG_ejd) / (v2.dje_zQ2HGKRSG_ejd - v1.dje_zQ2HGKRSG_ejd));
+            if (v2.Z < level) {
+                crossing = v1 + (v2 - v1) * ((level - v1.Z) / (v2.Z - v1.Z));
                 exitEdge = face.NeighborIds[1];
             }
             else {
-                crossing = v2 + (v0 - v2) * ((level - v2.dje_zQ2HGKRSG_ejd) / (v0.dje_zQ2HGKRSG_ejd - v2.dje_zQ2HGKRSG_ejd));
+                crossing = v2 + (v0 - v2) * ((level - v2.Z) / (v0.Z - v2.Z));
                 exitEdge = face.NeighborIds[2];
             }
         }
         else if (entrySide == 1) {
-            if (v0.dje_zQ2HGKRSG_ejd < level) {
-                crossing = v2 + (v0 - v2) * ((level - v2.dje_zQ2HGKRSG_ejd) / (v0.dje_zQ2HGKRSG_ejd - v2.dje_zQ2HGKRSG_ejd));
+            if (v0.Z < level) {
+                crossing = v2 + (v0 - v2) * ((level - v2.Z) / (v0.Z - v2.Z));
                 exitEdge = face.NeighborIds[2];
             }
             else {
-                crossing = v0 + (v1 - v0) * ((level - v0.dje_zQ2HGKRSG_ejd) / (v1.dje_zQ2HGKRSG_ejd - v0.dje_zQ2HGKRSG_ejd));
+                crossing = v0 + (v1 - v0) * ((level - v0.Z) / (v1.Z - v0.Z));
                 exitEdge = face.NeighborIds[0];
             }
         }
-        else if (v1.dje_zQ2HGKRSG_ejd < level) {
-            crossing = v0 + (v1 - v0) * ((level - v0.dje_zQ2HGKRSG_ejd) / (v1.dje_zQ2HGKRSG_ejd - v0.dje_zQ2HGKRSG_ejd));
+        else if (v1.Z < level) {
+            crossing = v0 + (v1 - v0) * ((level - v0.Z) / (v1.Z - v0.Z));
             exitEdge = face.NeighborIds[0];
         }
         else {
-            crossing = v1 + (v2 - v1) * ((level - v1.dje_zQ2HGKRSG_ejd) / (v2.dje_zQ2HGKRSG_ejd - v1.dje_zQ2HGKRSG_ejd));
+            crossing = v1 + (v2 - v1) * ((level - v1.Z) / (v2.Z - v1.Z));
             exitEdge = face.NeighborIds[1];
         }
         points.Add(crossing.Xy());
@@ -607,15 +607,15 @@ internal sealed class ContourLayer {
         Point3D2 v0 = GetSnappedVertices()[GetMesh().GetTriangles()[triangle].Vertices[0]];
         Point3D2 v1 = GetSnappedVertices()[GetMesh().GetTriangles()[triangle].Vertices[1]];
         Point3D2 v2 = GetSnappedVertices()[GetMesh().GetTriangles()[triangle].Vertices[2]];
-        Point3D2 start = Point3D2.dje_z45KHDVGK_ejd;
-        Point3D2 end = Point3D2.dje_z45KHDVGK_ejd;
+        Point3D2 start = Point3D2.Zero;
+        Point3D2 end = Point3D2.Zero;
         System.Boolean found = false;
-        if (v0.dje_zQ2HGKRSG_ejd > level && v1.dje_zQ2HGKRSG_ejd < level || v1.dje_zQ2HGKRSG_ejd > level && v0.dje_zQ2HGKRSG_ejd < level) {
-            start = v0 + (v1 - v0) * ((level - v0.dje_zQ2HGKRSG_ejd) / (v1.dje_zQ2HGKRSG_ejd - v0.dje_zQ2HGKRSG_ejd));
+        if (v0.Z > level && v1.Z < level || v1.Z > level && v0.Z < level) {
+            start = v0 + (v1 - v0) * ((level - v0.Z) / (v1.Z - v0.Z));
             found = true;
         }
-        if (v1.dje_zQ2HGKRSG_ejd > level && v2.dje_zQ2HGKRSG_ejd < level || v2.dje_zQ2HGKRSG_ejd > level && v1.dje_zQ2HGKRSG_ejd < level) {
-            Point3D2 crossing = v1 + (v2 - v1) * ((level - v1.dje_zQ2HGKRSG_ejd) / (v2.dje_zQ2HGKRSG_ejd - v1.dje_zQ2HGKRSG_ejd));
+        if (v1.Z > level && v2.Z < level || v2.Z > level && v1.Z < level) {
+            Point3D2 crossing = v1 + (v2 - v1) * ((level - v1.Z) / (v2.Z - v1.Z));
             if (found) {
                 end = crossing;
             }
@@ -623,8 +623,8 @@ internal sealed class ContourLayer {
                 start = crossing;
             }
         }
-        if (v2.dje_zQ2HGKRSG_ejd > level && v0.dje_zQ2HGKRSG_ejd < level || v0.dje_zQ2HGKRSG_ejd > level && v2.dje_zQ2HGKRSG_ejd < level) {
-            end = v2 + (v0 - v2) * ((level - v2.dje_zQ2HGKRSG_ejd) / (v0.dje_zQ2HGKRSG_ejd - v2.dje_zQ2HGKRSG_ejd));
+        if (v2.Z > level && v0.Z < level || v0.Z > level && v2.Z < level) {
+            end = v2 + (v0 - v2) * ((level - v2.Z) / (v0.Z - v2.Z));
         }
         return new ArrowSegment(ListUtil.ToFloatVector(start), ListUtil.ToFloatVector(end), SkiaSharp.SKColors.GreenYellow, null, 1f, false, false);
     }
@@ -653,8 +653,8 @@ internal sealed class ContourLayer {
         System.Int32 slot;
         System.Int32 candidateCount;
         RouteLink[] trimmed;
-        Point3D2 start = Point3D2.dje_z45KHDVGK_ejd;
-        Point3D2 end = Point3D2.dje_z45KHDVGK_ejd;
+        Point3D2 start = Point3D2.Zero;
+        Point3D2 end = Point3D2.Zero;
         startEdge = -1;
         endEdge = -1;
         // levelTriangles is indexed by absolute segment and contour lists by relative level, so
@@ -671,15 +671,15 @@ internal sealed class ContourLayer {
             Point3D2 v0 = GetSnappedVertices()[GetMesh().GetTriangles()[triangle].Vertices[0]];
             v1 = GetSnappedVertices()[GetMesh().GetTriangles()[triangle].Vertices[1]];
             v2 = GetSnappedVertices()[GetMesh().GetTriangles()[triangle].Vertices[2]];
-            x0 = v0.dje_z4YYDLJFR_ejd;
-            y0 = v0.dje_zSSQQKY5C_ejd;
-            z0 = v0.dje_zQ2HGKRSG_ejd;
-            x1 = v1.dje_z4YYDLJFR_ejd;
-            y1 = v1.dje_zSSQQKY5C_ejd;
-            z1 = v1.dje_zQ2HGKRSG_ejd;
-            x2 = v2.dje_z4YYDLJFR_ejd;
-            y2 = v2.dje_zSSQQKY5C_ejd;
-            z2 = v2.dje_zQ2HGKRSG_ejd;
+            x0 = v0.X;
+            y0 = v0.Y;
+            z0 = v0.Z;
+            x1 = v1.X;
+            y1 = v1.Y;
+            z1 = v1.Z;
+            x2 = v2.X;
+            y2 = v2.Y;
+            z2 = v2.Z;
             hasStart = false;
             hasEnd = false;
             // Edge k runs from corner k to corner (k+1) mod 3, and its id is NeighborIds[k]. A crossing
@@ -689,26 +689,26 @@ internal sealed class ContourLayer {
                 hasStart = true;
                 startEdge = GetMesh().GetTriangles()[triangle].NeighborIds[0];
                 ratio = (level - z0) / (z1 - z0);
-                start.dje_z4YYDLJFR_ejd = x0 + (x1 - x0) * ratio;
-                start.dje_zSSQQKY5C_ejd = y0 + (y1 - y0) * ratio;
-                start.dje_zQ2HGKRSG_ejd = z0 + (z1 - z0) * ratio;
+                start.X = x0 + (x1 - x0) * ratio;
+                start.Y = y0 + (y1 - y0) * ratio;
+                start.Z = z0 + (z1 - z0) * ratio;
             }
             if (z1 > level && z2 < level || z2 > level && z1 < level) {
                 if (hasStart) {
                     hasEnd = true;
                     endEdge = GetMesh().GetTriangles()[triangle].NeighborIds[1];
                     ratio = (level - z1) / (z2 - z1);
-                    end.dje_z4YYDLJFR_ejd = x1 + (x2 - x1) * ratio;
-                    end.dje_zSSQQKY5C_ejd = y1 + (y2 - y1) * ratio;
-                    end.dje_zQ2HGKRSG_ejd = z1 + (z2 - z1) * ratio;
+                    end.X = x1 + (x2 - x1) * ratio;
+                    end.Y = y1 + (y2 - y1) * ratio;
+                    end.Z = z1 + (z2 - z1) * ratio;
                 }
                 else {
                     hasStart = true;
                     startEdge = GetMesh().GetTriangles()[triangle].NeighborIds[1];
                     ratio = (level - z1) / (z2 - z1);
-                    start.dje_z4YYDLJFR_ejd = x1 + (x2 - x1) * ratio;
-                    start.dje_zSSQQKY5C_ejd = y1 + (y2 - y1) * ratio;
-                    start.dje_zQ2HGKRSG_ejd = z1 + (z2 - z1) * ratio;
+                    start.X = x1 + (x2 - x1) * ratio;
+                    start.Y = y1 + (y2 - y1) * ratio;
+                    start.Z = z1 + (z2 - z1) * ratio;
                 }
             }
             if (!hasEnd) {
@@ -716,9 +716,9 @@ internal sealed class ContourLayer {
                     hasEnd = true;
                     endEdge = GetMesh().GetTriangles()[triangle].NeighborIds[2];
                     ratio = (level - z2) / (z0 - z2);
-                    end.dje_z4YYDLJFR_ejd = x2 + (x0 - x2) * ratio;
-                    end.dje_zSSQQKY5C_ejd = y2 + (y0 - y2) * ratio;
-                    end.dje_zQ2HGKRSG_ejd = z2 + (z0 - z2) * ratio;
+                    end.X = x2 + (x0 - x2) * ratio;
+                    end.Y = y2 + (y0 - y2) * ratio;
+                    end.Z = z2 + (z0 - z2) * ratio;
                 }
             }
             // Only triangles with two crossings become links, and the array is trimmed afterwards
@@ -835,7 +835,7 @@ internal sealed class ContourLayer {
                         // votes +1. A negative total reverses the chain and flips every link, so
                         // all outlines share one winding. Links with a negative Slot have no
                         // normal and do not vote.
-                        if (normal.dje_z4YYDLJFR_ejd * (link.End.dje_zSSQQKY5C_ejd - link.Start.dje_zSSQQKY5C_ejd) - normal.dje_zSSQQKY5C_ejd * (link.End.dje_z4YYDLJFR_ejd - link.Start.dje_z4YYDLJFR_ejd) > 0d) {
+                        if (normal.X * (link.End.Y - link.Start.Y) - normal.Y * (link.End.X - link.Start.X) > 0d) {
                             winding++;
                         }
                         else {
@@ -965,7 +965,7 @@ internal sealed class ContourLayer {
         // GetMinNormalZ/SetMinNormalZ and GetMaxNormalZ/SetMaxNormalZ.
         foreach (RouteLink link in links) {
             if (link.Slot >= 0) {
-                normalZ = GetNormals()[link.Slot].dje_zQ2HGKRSG_ejd;
+                normalZ = GetNormals()[link.Slot].Z;
                 chunk.SetMinNormalZ(System.Math.Min(normalZ, chunk.GetMinNormalZ()));
                 chunk.SetMaxNormalZ(System.Math.Max(normalZ, chunk.GetMaxNormalZ()));
             }
@@ -976,7 +976,7 @@ internal sealed class ContourLayer {
             // Vector33.dje_z43CFA4MS_ejd for links without a normal.
             for (normalIndex = 0; normalIndex < links.Count; normalIndex++) {
                 if (links[normalIndex].Slot < 0) {
-                    chunk.GetNormals().Add(Vector33.dje_z43CFA4MS_ejd);
+                    chunk.GetNormals().Add(Vector33.UnitX);
                 }
                 else {
                     chunk.GetNormals().Add(GetNormals()[links[normalIndex].Slot]);

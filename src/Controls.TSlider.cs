@@ -216,14 +216,14 @@ internal struct BoxVertices {
 		float halfSize = size / 2;
 		// Cells are centred on origin + pitch × column/row. For example, origin X 0, pitch 10,
 		// column 2 and size 4 give minX 18 and maxX 22.
-		minX = origin.dje_zTB2J43P4_ejd + pitch * column - halfSize;
+		minX = origin.X + pitch * column - halfSize;
 		maxX = minX + size;
-		minY = origin.dje_z2TBKPFUF_ejd + pitch * row - halfSize;
+		minY = origin.Y + pitch * row - halfSize;
 		maxY = minY + size;
 
 		float z, baseHalf, topHalf, lowerZ, upperZ;
 
-		z = origin.dje_zTFK5YCCZ_ejd + layerHeight * layer;
+		z = origin.Z + layerHeight * layer;
 		// The rings sit size + gapSize below and above the layer height. For example, z 5, size 4
 		// and gap 1 give lowerZ 0 and upperZ 10.
 		lowerZ = z - size - gapSize;

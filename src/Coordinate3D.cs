@@ -43,19 +43,12 @@ public struct Coordinate3D : IEquatable<Coordinate3D>
     }
 
     public static readonly Coordinate3D Zero = new Coordinate3D(0.0, 0.0, 0.0);
-    public static readonly Coordinate3D dje_z45KHDVGK_ejd = Zero;
     public static readonly Coordinate3D UnitX = new Coordinate3D(1.0, 0.0, 0.0);
     public static readonly Coordinate3D UnitY = new Coordinate3D(0.0, 1.0, 0.0);
     public static readonly Coordinate3D UnitZ = new Coordinate3D(0.0, 0.0, 1.0);
 
     /// <summary>Z under the name the grid code uses.</summary>
     public double Height { get { return Z; } set { Z = value; } }
-    public double dje_zTB2J43P4_ejd { get { return X; } set { X = value; } }
-    public double dje_z2TBKPFUF_ejd { get { return Y; } set { Y = value; } }
-    public double dje_zTFK5YCCZ_ejd { get { return Z; } set { Z = value; } }
-    public double dje_z4YYDLJFR_ejd { get { return X; } set { X = value; } }
-    public double dje_zSSQQKY5C_ejd { get { return Y; } set { Y = value; } }
-    public double dje_zQ2HGKRSG_ejd { get { return Z; } set { Z = value; } }
 
     public double this[int index]
     {

@@ -46,9 +46,9 @@ internal sealed class CylinderPrimitive2: MeshModel, ISerializableSettings
         // the unit frame.
         this.BuildMesh(inset / length, startRadius, endRadius);
         SupportGenerator.sharedStopwatch.Stop();
-        Matrix42 scale = Matrix42.CreateScale(1f,1f,length,Vector33.dje_z45KHDVGK_ejd);
-        Matrix42 rotation = Matrix42.CreateRotation(Vector33.dje_zUD6HX7RF_ejd,target-origin,Vector33.dje_z45KHDVGK_ejd);
-        Matrix42 translation = Matrix42.CreateTranslation(origin.dje_z4YYDLJFR_ejd,origin.dje_zSSQQKY5C_ejd,origin.dje_zQ2HGKRSG_ejd);
+        Matrix42 scale = Matrix42.CreateScale(1f,1f,length,Vector33.Zero);
+        Matrix42 rotation = Matrix42.CreateRotation(Vector33.UnitZ,target-origin,Vector33.Zero);
+        Matrix42 translation = Matrix42.CreateTranslation(origin.X,origin.Y,origin.Z);
         // The scale is applied while the mesh still lies along its own unit axis, then the
         // rotation, then the move to origin. The bottom center sits at the local origin, so it
         // lands on start.
@@ -203,24 +203,24 @@ internal sealed class CylinderPrimitive2: MeshModel, ISerializableSettings
                 indices[i-1+3*segments,2] = 2+segments;
             }
         }
-        Vector33 axis = Vector33.dje_zUD6HX7RF_ejd;
+        Vector33 axis = Vector33.UnitZ;
         bottomCenter = new Vector33(0.0f,0.0f,0.0f);
         topCenter = new Vector33(0.0f, 0.0f, 1.0f);
         Matrix42 rotation = Matrix42.CreateFromAxisAngle(axis, (float)(2.0*Math.PI/segments));
-        direction = Vector33.dje_z43CFA4MS_ejd;
+        direction = Vector33.UnitX;
         for (v = 0; v < vertexCount; v++)
         {
             if (v == 0)
             {
-                positions[v,0] = bottomCenter.dje_z4YYDLJFR_ejd;
-                positions[v,1] = bottomCenter.dje_zSSQQKY5C_ejd;
-                positions[v,2] = bottomCenter.dje_zQ2HGKRSG_ejd;
+                positions[v,0] = bottomCenter.X;
+                positions[v,1] = bottomCenter.Y;
+                positions[v,2] = bottomCenter.Z;
             }
             else if (v == segments+1)
             {
-                positions[v,0] = topCenter.dje_z4YYDLJFR_ejd;
-                positions[v,1] = topCenter.dje_zSSQQKY5C_ejd;
-                positions[v,2] = topCenter.dje_zQ2HGKRSG_ejd;
+                positions[v,0] = topCenter.X;
+                positions[v,1] = topCenter.Y;
+                positions[v,2] = topCenter.Z;
             }
             else
             {
@@ -239,9 +239,9 @@ internal sealed class CylinderPrimitive2: MeshModel, ISerializableSettings
                     point = Vector33.Scale(point,topRadius);
                     point += topCenter;
                 }
-                positions[v, 0] = point.dje_z4YYDLJFR_ejd;
-                positions[v, 1] = point.dje_zSSQQKY5C_ejd;
-                positions[v, 2] = point.dje_zQ2HGKRSG_ejd;
+                positions[v, 0] = point.X;
+                positions[v, 1] = point.Y;
+                positions[v, 2] = point.Z;
             }
         }
 
@@ -269,9 +269,9 @@ internal sealed class CylinderPrimitive2: MeshModel, ISerializableSettings
                     src = 1;
                 }
 				this.GetTriangles()[tri].Vertices[corner] = faces[tri, src];
-				this.GetVertices()[faces[tri, src]].dje_z4YYDLJFR_ejd = positions[faces[tri, src], 0];
-				this.GetVertices()[faces[tri, src]].dje_zSSQQKY5C_ejd = positions[faces[tri, src], 1];
-				this.GetVertices()[faces[tri, src]].dje_zQ2HGKRSG_ejd = positions[faces[tri, src], 2];
+				this.GetVertices()[faces[tri, src]].X = positions[faces[tri, src], 0];
+				this.GetVertices()[faces[tri, src]].Y = positions[faces[tri, src], 1];
+				this.GetVertices()[faces[tri, src]].Z = positions[faces[tri, src], 2];
 			}
 			p0 = new Vector33(positions[faces[tri, 0], 0], positions[faces[tri, 0], 1] , positions[faces[tri, 0], 2]);
 			Vector33 p2 = new Vector33(positions[faces[tri, 2], 0], positions[faces[tri, 2], 1], positions[faces[tri, 2], 2]);
@@ -295,11 +295,11 @@ internal sealed class CylinderPrimitive2: MeshModel, ISerializableSettings
             {
                 if (k < half)
                 {
-                    GetVertices()[k].dje_zQ2HGKRSG_ejd += inset;
+                    GetVertices()[k].Z += inset;
                 }
                 else
                 {
-                    GetVertices()[k].dje_zQ2HGKRSG_ejd -= inset;
+                    GetVertices()[k].Z -= inset;
                 }
             }
         }
@@ -346,8 +346,8 @@ internal sealed class CylinderPrimitive2: MeshModel, ISerializableSettings
         Vector33 axis = end - start;
         length = axis.Length();
         axis.MakeUnitLength();
-        Vector33 up = Vector33.dje_zUD6HX7RF_ejd;
-        Matrix42 transform = Matrix42.RotationBetween(ref up,ref axis,false)* Matrix42.CreateTranslation(start.dje_z4YYDLJFR_ejd,start.dje_zSSQQKY5C_ejd,start.dje_zQ2HGKRSG_ejd);
+        Vector33 up = Vector33.UnitZ;
+        Matrix42 transform = Matrix42.RotationBetween(ref up,ref axis,false)* Matrix42.CreateTranslation(start.X,start.Y,start.Z);
         for (i = 0; i < CylinderPrimitive2.UnitVertices.Length; i++)
         {
             if (i < segments)
@@ -356,18 +356,18 @@ internal sealed class CylinderPrimitive2: MeshModel, ISerializableSettings
                 // ring's third component, all of the bottom center, and the top center's first two
                 // components. A fresh array's zeros are what place them at the start of the axis
                 // and on the axis itself.
-                vertices[vertexIndex].dje_z4YYDLJFR_ejd = CylinderPrimitive2.UnitVertices[i].dje_z4YYDLJFR_ejd * startRadius;
-                vertices[vertexIndex].dje_zSSQQKY5C_ejd = CylinderPrimitive2.UnitVertices[i].dje_zSSQQKY5C_ejd * startRadius;
+                vertices[vertexIndex].X = CylinderPrimitive2.UnitVertices[i].X * startRadius;
+                vertices[vertexIndex].Y = CylinderPrimitive2.UnitVertices[i].Y * startRadius;
             }
             else if (i < segments * 2 && i >= segments)
             {
-                vertices[vertexIndex].dje_z4YYDLJFR_ejd = CylinderPrimitive2.UnitVertices[i].dje_z4YYDLJFR_ejd * endRadius;
-                vertices[vertexIndex].dje_zSSQQKY5C_ejd = CylinderPrimitive2.UnitVertices[i].dje_zSSQQKY5C_ejd * endRadius;
-                vertices[vertexIndex].dje_zQ2HGKRSG_ejd = length;
+                vertices[vertexIndex].X = CylinderPrimitive2.UnitVertices[i].X * endRadius;
+                vertices[vertexIndex].Y = CylinderPrimitive2.UnitVertices[i].Y * endRadius;
+                vertices[vertexIndex].Z = length;
             }
             else if (i == CylinderPrimitive2.UnitVertices.Length - 1)
             {
-                vertices[vertexIndex].dje_zQ2HGKRSG_ejd = length;
+                vertices[vertexIndex].Z = length;
             }
             Vector33.TransformPoint(ref vertices[vertexIndex],ref transform,out vertices[vertexIndex]);
             vertexIndex++;
@@ -441,15 +441,15 @@ internal sealed class CylinderPrimitive2: MeshModel, ISerializableSettings
             float sin = (float)Math.Sin(angle);
             y = sin;
             x = cos;
-            unitVertices[i].dje_z4YYDLJFR_ejd = x;
-            unitVertices[i].dje_zSSQQKY5C_ejd = y;
-            unitVertices[i+segments].dje_z4YYDLJFR_ejd = x;
-            unitVertices[i+segments].dje_zSSQQKY5C_ejd = y;
-            unitVertices[i+segments].dje_zQ2HGKRSG_ejd = 1.0f;
+            unitVertices[i].X = x;
+            unitVertices[i].Y = y;
+            unitVertices[i+segments].X = x;
+            unitVertices[i+segments].Y = y;
+            unitVertices[i+segments].Z = 1.0f;
 
 
         }
-        unitVertices[segments*2+1].dje_zQ2HGKRSG_ejd = 1.0f;
+        unitVertices[segments*2+1].Z = 1.0f;
         int topCenter = segments*2+1;
         int bottomCenter = segments*2;
         // Per segment: two side triangles, one bottom fan triangle and one top fan triangle. The
@@ -572,23 +572,23 @@ internal sealed class CylinderPrimitive2: MeshModel, ISerializableSettings
         Vector33 axis = end - start;
         length = axis.Length();
         axis.MakeUnitLength();
-        Vector33 up = Vector33.dje_zUD6HX7RF_ejd;
-        Matrix42 transform = Matrix42.RotationBetween(ref up, ref axis, false) * Matrix42.CreateTranslation(start.dje_z4YYDLJFR_ejd, start.dje_zSSQQKY5C_ejd, start.dje_zQ2HGKRSG_ejd);
+        Vector33 up = Vector33.UnitZ;
+        Matrix42 transform = Matrix42.RotationBetween(ref up, ref axis, false) * Matrix42.CreateTranslation(start.X, start.Y, start.Z);
         for (i = 0; i < CylinderPrimitive2.SegmentVertices.Length; i++)
         {
-            z = CylinderPrimitive2.SegmentVertices[i].dje_zQ2HGKRSG_ejd;
+            z = CylinderPrimitive2.SegmentVertices[i].Z;
             // The radius is interpolated by z, which is 0 or 1 in the cached segment mesh. It then
             // multiplies ring points that lie at radius 0.5, so startRadius 2 gives a ring of
             // radius 1 and the arguments act as diameters.
-            vertices[vertexIndex].dje_z4YYDLJFR_ejd = ( (1-z)*startRadius+z * endRadius)*SegmentVertices[i].dje_z4YYDLJFR_ejd;
-            vertices[vertexIndex].dje_zSSQQKY5C_ejd = ( (1 - z) * startRadius + z * endRadius) * SegmentVertices[i].dje_zSSQQKY5C_ejd;
-            vertices[vertexIndex].dje_zQ2HGKRSG_ejd = length* z;
+            vertices[vertexIndex].X = ( (1-z)*startRadius+z * endRadius)*SegmentVertices[i].X;
+            vertices[vertexIndex].Y = ( (1 - z) * startRadius + z * endRadius) * SegmentVertices[i].Y;
+            vertices[vertexIndex].Z = length* z;
             Vector33.TransformPoint(ref vertices[vertexIndex],ref transform,out vertices[vertexIndex]);
             vertexIndex++;
         }
-        normal = Vector33.dje_z45KHDVGK_ejd;
-        edge1 = Vector33.dje_z45KHDVGK_ejd;
-        edge2 = Vector33.dje_z45KHDVGK_ejd;
+        normal = Vector33.Zero;
+        edge1 = Vector33.Zero;
+        edge2 = Vector33.Zero;
         baseIndex = 0;
         // Normals are rebuilt from the transformed corners and written one per corner, so
         // SegmentNormals is not read here. Both vertexIndex and normalIndex advance by 12 per
@@ -675,32 +675,32 @@ internal sealed class PointPairGrid
         // the box. With min 0, max 10 and spacing 1, this gives 0.5 through 8.5 (nine rows),
         // because 9.5 fails the strict test. Spacing must be positive: at zero the loop never
         // advances.
-        for (float y = min.dje_zSSQQKY5C_ejd + spacing/2; y < max.dje_zSSQQKY5C_ejd - spacing/2; y+=spacing)
+        for (float y = min.Y + spacing/2; y < max.Y - spacing/2; y+=spacing)
         {
-            for (float z = min.dje_zQ2HGKRSG_ejd + spacing/2; z < max.dje_zQ2HGKRSG_ejd - spacing/2; z+=spacing)
+            for (float z = min.Z + spacing/2; z < max.Z - spacing/2; z+=spacing)
             {
-                Vector33 start = new Vector33(min.dje_z4YYDLJFR_ejd-spacing/2,y,z);
-                Vector33 end = new Vector33(max.dje_z4YYDLJFR_ejd+spacing/2,y,z);
+                Vector33 start = new Vector33(min.X-spacing/2,y,z);
+                Vector33 end = new Vector33(max.X+spacing/2,y,z);
                 StartPoints.Add(start);
                 EndPoints.Add(end);
             }
         }
-                for (float x = min.dje_z4YYDLJFR_ejd + spacing/2; x < max.dje_z4YYDLJFR_ejd - spacing/2; x+=spacing)
+                for (float x = min.X + spacing/2; x < max.X - spacing/2; x+=spacing)
                 {
-                    for (float z = min.dje_zQ2HGKRSG_ejd + spacing/2; z < max.dje_zQ2HGKRSG_ejd - spacing/2; z+=spacing)
+                    for (float z = min.Z + spacing/2; z < max.Z - spacing/2; z+=spacing)
                     {
-                        Vector33 start = new Vector33(x,min.dje_zSSQQKY5C_ejd-spacing/2,z);
-                        Vector33 end = new Vector33(x,max.dje_zSSQQKY5C_ejd+spacing/2,z);
+                        Vector33 start = new Vector33(x,min.Y-spacing/2,z);
+                        Vector33 end = new Vector33(x,max.Y+spacing/2,z);
                         StartPoints.Add(start);
                         EndPoints.Add(end);
                     }
                 }
-                        for (float x = min.dje_z4YYDLJFR_ejd + spacing/2; x < max.dje_z4YYDLJFR_ejd - spacing/2; x+=spacing)
+                        for (float x = min.X + spacing/2; x < max.X - spacing/2; x+=spacing)
                         {
-                            for (float y = min.dje_zSSQQKY5C_ejd + spacing/2; y < max.dje_zSSQQKY5C_ejd - spacing/2; y+=spacing)
+                            for (float y = min.Y + spacing/2; y < max.Y - spacing/2; y+=spacing)
                             {
-                                Vector33 start = new Vector33(x,y,min.dje_zQ2HGKRSG_ejd-spacing/2);
-                                Vector33 end = new Vector33(x,y,max.dje_zQ2HGKRSG_ejd+spacing/2);
+                                Vector33 start = new Vector33(x,y,min.Z-spacing/2);
+                                Vector33 end = new Vector33(x,y,max.Z+spacing/2);
                                 StartPoints.Add(start);
                                 EndPoints.Add(end);
                             }

@@ -164,7 +164,7 @@ internal static class DebugDrawing
 			{
 				num2 = 0;
 			}
-			AddLine(new ArrowLine(new Vector3((float)polyv0[i].dje_zTB2J43P4_ejd, (float)polyv0[i].dje_z2TBKPFUF_ejd, (float)polyv0[i].dje_zTFK5YCCZ_ejd), new Vector3((float)polyv0[num2].dje_zTB2J43P4_ejd, (float)polyv0[num2].dje_z2TBKPFUF_ejd, (float)polyv0[num2].dje_zTFK5YCCZ_ejd), color, null, 1f, false, false));
+			AddLine(new ArrowLine(new Vector3((float)polyv0[i].X, (float)polyv0[i].Y, (float)polyv0[i].Z), new Vector3((float)polyv0[num2].X, (float)polyv0[num2].Y, (float)polyv0[num2].Z), color, null, 1f, false, false));
 		}
 	}
 
@@ -182,7 +182,7 @@ internal static class DebugDrawing
 			{
 				num2 = 0;
 			}
-			AddLine(new ArrowLine(new Vector3((float)polyv0[i].dje_zTB2J43P4_ejd, (float)polyv0[i].dje_z2TBKPFUF_ejd, v), new Vector3((float)polyv0[num2].dje_zTB2J43P4_ejd, (float)polyv0[num2].dje_z2TBKPFUF_ejd, v), color, null, 1f, false, false));
+			AddLine(new ArrowLine(new Vector3((float)polyv0[i].X, (float)polyv0[i].Y, v), new Vector3((float)polyv0[num2].X, (float)polyv0[num2].Y, v), color, null, 1f, false, false));
 		}
 	}
 
@@ -197,7 +197,7 @@ internal static class DebugDrawing
 			{
 				num = 0;
 			}
-			AddLine(new ArrowLine(new Vector3((float)polyv0[i].dje_zTB2J43P4_ejd + xoffset, (float)polyv0[i].dje_z2TBKPFUF_ejd + zoffset, y), new Vector3((float)polyv0[num].dje_zTB2J43P4_ejd + xoffset, (float)polyv0[num].dje_z2TBKPFUF_ejd + zoffset, y), color, null, 1f, false, false));
+			AddLine(new ArrowLine(new Vector3((float)polyv0[i].X + xoffset, (float)polyv0[i].Y + zoffset, y), new Vector3((float)polyv0[num].X + xoffset, (float)polyv0[num].Y + zoffset, y), color, null, 1f, false, false));
 		}
 	}
 
@@ -343,16 +343,16 @@ internal static class DebugDrawing
 		// wide and 50 high with num 2 gives sx 8. A height of zero makes this infinite.
 		float sx = num * image.GetWidth() / image.GetHeight();
 		float z = 0f;
-		float angle = MathUtil.AngleBetweenRadians(-Vector2.dje_zRVQQR6E7_ejd, AppSettings.EyePosition.Xy());
+		float angle = MathUtil.AngleBetweenRadians(-Vector2.UnitY, AppSettings.EyePosition.Xy());
 		// The angle between two vectors has no sign, so it is negated on one side to turn the
 		// label toward the camera from either side.
-		if (AppSettings.EyePosition.dje_zTB2J43P4_ejd < 0f)
+		if (AppSettings.EyePosition.X < 0f)
 		{
 			angle *= -1f;
 		}
 		// Order matters: scale first, then the fixed 90 degree tilt, then the facing rotation, and
 		// the move to the label centre last, so rotations happen about the label's own origin.
-		Matrix4 trans = Matrix4.CreateScale(sx, num, 1f) * Matrix4.CreateRotationX(90f * MathUtil.Deg2Rad) * Matrix4.CreateRotationX(z * MathUtil.Deg2Rad) * Matrix4.CreateRotationZ(angle) * Matrix4.CreateTranslation(centre.dje_zTB2J43P4_ejd, centre.dje_z2TBKPFUF_ejd, centre.dje_zTFK5YCCZ_ejd);
+		Matrix4 trans = Matrix4.CreateScale(sx, num, 1f) * Matrix4.CreateRotationX(90f * MathUtil.Deg2Rad) * Matrix4.CreateRotationX(z * MathUtil.Deg2Rad) * Matrix4.CreateRotationZ(angle) * Matrix4.CreateTranslation(centre.X, centre.Y, centre.Z);
 		// The texture is bound only around this draw and unbound afterwards so later draws do not
 		// pick it up.
 		image.Apply(true);

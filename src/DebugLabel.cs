@@ -238,26 +238,26 @@ internal sealed class DebugLabel
         // bit 2 for the third. Index 0 is all Max, 7 is all Min, and 5 (binary 101) is Min, Max,
         // Min.
         this.SetCorners(new Vector3[8]);
-        this.GetCorners()[0] = new Vector3(this.GetMax().dje_zTB2J43P4_ejd, this.GetMax().dje_z2TBKPFUF_ejd, this.GetMax().dje_zTFK5YCCZ_ejd);
-        this.GetCorners()[1] = new Vector3(this.GetMin().dje_zTB2J43P4_ejd, this.GetMax().dje_z2TBKPFUF_ejd, this.GetMax().dje_zTFK5YCCZ_ejd);
-        this.GetCorners()[2] = new Vector3(this.GetMax().dje_zTB2J43P4_ejd, this.GetMin().dje_z2TBKPFUF_ejd, this.GetMax().dje_zTFK5YCCZ_ejd);
-        this.GetCorners()[3] = new Vector3(this.GetMin().dje_zTB2J43P4_ejd, this.GetMin().dje_z2TBKPFUF_ejd, this.GetMax().dje_zTFK5YCCZ_ejd);
-        this.GetCorners()[4] = new Vector3(this.GetMax().dje_zTB2J43P4_ejd, this.GetMax().dje_z2TBKPFUF_ejd, this.GetMin().dje_zTFK5YCCZ_ejd);
-        this.GetCorners()[5] = new Vector3(this.GetMin().dje_zTB2J43P4_ejd, this.GetMax().dje_z2TBKPFUF_ejd, this.GetMin().dje_zTFK5YCCZ_ejd);
-        this.GetCorners()[6] = new Vector3(this.GetMax().dje_zTB2J43P4_ejd, this.GetMin().dje_z2TBKPFUF_ejd, this.GetMin().dje_zTFK5YCCZ_ejd);
-        this.GetCorners()[7] = new Vector3(this.GetMin().dje_zTB2J43P4_ejd, this.GetMin().dje_z2TBKPFUF_ejd, this.GetMin().dje_zTFK5YCCZ_ejd);
+        this.GetCorners()[0] = new Vector3(this.GetMax().X, this.GetMax().Y, this.GetMax().Z);
+        this.GetCorners()[1] = new Vector3(this.GetMin().X, this.GetMax().Y, this.GetMax().Z);
+        this.GetCorners()[2] = new Vector3(this.GetMax().X, this.GetMin().Y, this.GetMax().Z);
+        this.GetCorners()[3] = new Vector3(this.GetMin().X, this.GetMin().Y, this.GetMax().Z);
+        this.GetCorners()[4] = new Vector3(this.GetMax().X, this.GetMax().Y, this.GetMin().Z);
+        this.GetCorners()[5] = new Vector3(this.GetMin().X, this.GetMax().Y, this.GetMin().Z);
+        this.GetCorners()[6] = new Vector3(this.GetMax().X, this.GetMin().Y, this.GetMin().Z);
+        this.GetCorners()[7] = new Vector3(this.GetMin().X, this.GetMin().Y, this.GetMin().Z);
     }
     
     public void UpdatePlanes()
     {
         // Each max-side plane takes the negated vector through Max and each min-side plane the
         // plain vector through Min, so the two planes of a pair face opposite ways.
-        this.SetXMaxPlane(new AxiralleToor(- 1f * Vector3.dje_zRVQQR6E7_ejd, this.GetMax()));
-        this.SetXMinPlane(new AxiralleToor(Vector3.dje_zRVQQR6E7_ejd, this.GetMin()));
-        this.SetYMaxPlane(new AxiralleToor(- 1f * Vector3.dje_zP7B3ZUCS_ejd, this.GetMax()));
-        this.SetYMinPlane(new AxiralleToor(Vector3.dje_zP7B3ZUCS_ejd, this.GetMin()));
-        this.SetZMaxPlane(new AxiralleToor(- 1f * Vector3.dje_zB2SFQDCZ_ejd, this.GetMax()));
-        this.SetZMinPlane(new AxiralleToor(Vector3.dje_zB2SFQDCZ_ejd, this.GetMin()));
+        this.SetXMaxPlane(new AxiralleToor(- 1f * Vector3.UnitY, this.GetMax()));
+        this.SetXMinPlane(new AxiralleToor(Vector3.UnitY, this.GetMin()));
+        this.SetYMaxPlane(new AxiralleToor(- 1f * Vector3.UnitX, this.GetMax()));
+        this.SetYMinPlane(new AxiralleToor(Vector3.UnitX, this.GetMin()));
+        this.SetZMaxPlane(new AxiralleToor(- 1f * Vector3.UnitZ, this.GetMax()));
+        this.SetZMinPlane(new AxiralleToor(Vector3.UnitZ, this.GetMin()));
     }
     
     /// <summary>
@@ -272,14 +272,14 @@ internal sealed class DebugLabel
 
         // These are the ray parameters where it crosses each bound. A zero direction component,
         // with the origin off that bound, gives an infinity that leaves the axis unbounded.
-        float t0x = (this.GetMax().dje_zTB2J43P4_ejd - ray.origin.dje_zTB2J43P4_ejd) / ray.abbi.dje_zTB2J43P4_ejd;
-        float t1x = (this.GetMin().dje_zTB2J43P4_ejd - ray.origin.dje_zTB2J43P4_ejd) / ray.abbi.dje_zTB2J43P4_ejd;
+        float t0x = (this.GetMax().X - ray.origin.X) / ray.abbi.X;
+        float t1x = (this.GetMin().X - ray.origin.X) / ray.abbi.X;
 
-        float t0y = (this.GetMax().dje_z2TBKPFUF_ejd - ray.origin.dje_z2TBKPFUF_ejd) / ray.abbi.dje_z2TBKPFUF_ejd;
-        float t1y = (this.GetMin().dje_z2TBKPFUF_ejd - ray.origin.dje_z2TBKPFUF_ejd) / ray.abbi.dje_z2TBKPFUF_ejd;
+        float t0y = (this.GetMax().Y - ray.origin.Y) / ray.abbi.Y;
+        float t1y = (this.GetMin().Y - ray.origin.Y) / ray.abbi.Y;
 
-        float t0z = (this.GetMax().dje_zTFK5YCCZ_ejd - ray.origin.dje_zTFK5YCCZ_ejd) / ray.abbi.dje_zTFK5YCCZ_ejd;
-        float t1z = (this.GetMin().dje_zTFK5YCCZ_ejd - ray.origin.dje_zTFK5YCCZ_ejd) / ray.abbi.dje_zTFK5YCCZ_ejd;
+        float t0z = (this.GetMax().Z - ray.origin.Z) / ray.abbi.Z;
+        float t1z = (this.GetMin().Z - ray.origin.Z) / ray.abbi.Z;
         // Entry is the latest near crossing and exit the earliest far crossing. For example,
         // origin 0, direction 1 and bounds 2 and 5 on every axis give entry 2 and exit 5.
         t = Math.Max(Math.Max(Math.Min(t0x, t1x), Math.Min(t0y, t1y)), Math.Min(t0z, t1z));

@@ -118,7 +118,7 @@ internal sealed class DigitLabelScene : CommandBase
                 glyph.Offset(height - chamferY / 5);
                 chars.Add(glyph);
             }
-            var marginX = chars.Average(a => a.GetSize().dje_z2TBKPFUF_ejd);
+            var marginX = chars.Average(a => a.GetSize().Y);
             // Each label gets a slot of size/16 and starts half a slot in: with size 50, i = 0
             // starts at 1.5625.
             var startX = i * size / 16 + size / 32;
@@ -158,7 +158,7 @@ internal sealed class DigitLabelScene : CommandBase
             {
                 // After each rib the profile moves one pad width along X; the Y and Height
                 // components stay the same.
-                pixel3x5[i] = new(pixel3x5[i].dje_zTB2J43P4_ejd + BOTTOM_PADDING, pixel3x5[i].dje_z2TBKPFUF_ejd, pixel3x5[i].Height);
+                pixel3x5[i] = new(pixel3x5[i].X + BOTTOM_PADDING, pixel3x5[i].Y, pixel3x5[i].Height);
             }
         }
 
@@ -228,12 +228,12 @@ internal sealed class DigitLabelScene : CommandBase
         var _out = new List<List<Vector3>>();
         // An empty list is returned when min X is not below max X; a column whose Y range is empty
         // still adds an empty path.
-        for (float o2 = min.dje_zTB2J43P4_ejd; o2 < max.dje_zTB2J43P4_ejd; o2 += chair)
+        for (float o2 = min.X; o2 < max.X; o2 += chair)
         {
             var chairCounter = 0;
             float chairExtended = width / 2;
             var xs = new List<Vector3>();
-            for (float s = width / 2; s < max.dje_z2TBKPFUF_ejd; s += step)
+            for (float s = width / 2; s < max.Y; s += step)
             {
                 // Points alternate between -width/2 and +width/2 around the column X, which makes
                 // the zig-zag.

@@ -38,7 +38,7 @@ internal static class DrawingHelpers
     /// </summary>
     public static SKPoint ToSkPoint(this Vector2 point)
     {
-        return new SKPoint(point.dje_z4YYDLJFR_ejd, point.dje_zSSQQKY5C_ejd);
+        return new SKPoint(point.X, point.Y);
     }
 
     public static Vector2 ToVector2(this SKPoint point)
@@ -710,7 +710,7 @@ internal static class DrawingHelpers
                 SceneState.GetSettings().CurveOffsetType = pelleria.CurveOffsetType.Rounded;
                 var offsetPoints = GeometryHelpers2.OffsetPolygon(points.Select(msg => new Vector2(msg.X, msg.Y)).ToList(), inset);
                 SceneState.GetSettings().CurveOffsetType = offsetType;
-                points = offsetPoints.Select(p => new SKPoint(p.dje_z4YYDLJFR_ejd, p.dje_zSSQQKY5C_ejd)).ToArray();
+                points = offsetPoints.Select(p => new SKPoint(p.X, p.Y)).ToArray();
             }
             var path = new SKPath();
             path.AddPoly(points);
@@ -1063,8 +1063,8 @@ internal static class DrawingHelpers
             byte b = (byte)(i >> 16);
             for (int j = 0; j < 3; j++)
             {
-                points[i * 3 + j].X = (vertices[triangle.Vertices[j]].dje_z4YYDLJFR_ejd - min.dje_z4YYDLJFR_ejd) / range.dje_z4YYDLJFR_ejd * width;
-                points[i * 3 + j].Y = (vertices[triangle.Vertices[j]].dje_zSSQQKY5C_ejd - min.dje_zSSQQKY5C_ejd) / range.dje_zSSQQKY5C_ejd * height;
+                points[i * 3 + j].X = (vertices[triangle.Vertices[j]].X - min.X) / range.X * width;
+                points[i * 3 + j].Y = (vertices[triangle.Vertices[j]].Y - min.Y) / range.Y * height;
                 colors[i * 3 + j] = new SKColor(r, g, b, 255);
             }
         }
@@ -1164,7 +1164,7 @@ internal static class DrawingHelpers
         // along X, across the vertical band.
         float radian = -(float)Math.Atan2(t.X - o.X, t.Y - o.Y);
 
-        Quaternion rotation = Quaternion.CreateFromAxisAngle(Vector33.dje_zUD6HX7RF_ejd, radian);
+        Quaternion rotation = Quaternion.CreateFromAxisAngle(Vector33.UnitZ, radian);
         Vector2 startLeft = Vector2.Transform(new Vector2(-startWidth / 2, 0), rotation);
         Vector2 startRight = Vector2.Transform(new Vector2(startWidth / 2, 0), rotation);
 
@@ -1172,10 +1172,10 @@ internal static class DrawingHelpers
         Vector2 endLeft = Vector2.Transform(new Vector2(-endWidth / 2, 0), rotation);
 
         // coordinates of the four points (to the int)
-        SKPoint i1 = new SKPoint((float)(int)(o.X + startLeft.dje_z4YYDLJFR_ejd), (float)(int)(o.Y + startLeft.dje_zSSQQKY5C_ejd));
-        SKPoint i2 = new SKPoint((float)(int)(o.X + startRight.dje_z4YYDLJFR_ejd), (float)(int)(o.Y + startRight.dje_zSSQQKY5C_ejd));
-        SKPoint i3 = new SKPoint((float)(int)(t.X + endRight.dje_z4YYDLJFR_ejd), (float)(int)(t.Y + endRight.dje_zSSQQKY5C_ejd));
-        SKPoint i4 = new SKPoint((float)(int)(t.X + endLeft.dje_z4YYDLJFR_ejd), (float)(int)(t.Y + endLeft.dje_zSSQQKY5C_ejd));
+        SKPoint i1 = new SKPoint((float)(int)(o.X + startLeft.X), (float)(int)(o.Y + startLeft.Y));
+        SKPoint i2 = new SKPoint((float)(int)(o.X + startRight.X), (float)(int)(o.Y + startRight.Y));
+        SKPoint i3 = new SKPoint((float)(int)(t.X + endRight.X), (float)(int)(t.Y + endRight.Y));
+        SKPoint i4 = new SKPoint((float)(int)(t.X + endLeft.X), (float)(int)(t.Y + endLeft.Y));
 
         SKPoint[] shape = new[] { i1, i2, i3, i4 };
 
@@ -1341,8 +1341,8 @@ internal static class DrawingHelpers
         Vector2 side = direction.Normalized() * (float)midsize;
         // Swapping the two components and negating one turns side by plus or minus 90 degrees,
         // giving the two back corners of the head.
-        Vector2 headLeft = headBase + new Vector2(-side.dje_zSSQQKY5C_ejd, side.dje_z4YYDLJFR_ejd);
-        Vector2 headRight = headBase + new Vector2(side.dje_zSSQQKY5C_ejd, -side.dje_z4YYDLJFR_ejd);
+        Vector2 headLeft = headBase + new Vector2(-side.Y, side.X);
+        Vector2 headRight = headBase + new Vector2(side.Y, -side.X);
 
         using (SKPaint paint1 = new SKPaint())
         {
@@ -1350,10 +1350,10 @@ internal static class DrawingHelpers
             paint1.StrokeWidth = width;
             paint1.Color = color;
             paint1.IsAntialias = true;
-            canvas.DrawLine(from, new SKPoint(headBase.dje_z4YYDLJFR_ejd, headBase.dje_zSSQQKY5C_ejd), paint1);
+            canvas.DrawLine(from, new SKPoint(headBase.X, headBase.Y), paint1);
         }
 
-        SKPoint[] arrow3 = new SKPoint[] { to, new SKPoint(headLeft.dje_z4YYDLJFR_ejd, headLeft.dje_zSSQQKY5C_ejd), new SKPoint(headRight.dje_z4YYDLJFR_ejd, headRight.dje_zSSQQKY5C_ejd) };
+        SKPoint[] arrow3 = new SKPoint[] { to, new SKPoint(headLeft.X, headLeft.Y), new SKPoint(headRight.X, headRight.Y) };
 
         DrawShapeFill(canvas, arrow3, color, true, true);
     }
@@ -1645,7 +1645,7 @@ internal static class DrawingHelpers
         float angle = (float)Math.Atan2(target.Y - o.Y, target.X - o.X);
 
         //rotate the objects
-        Quaternion rotation = Quaternion.CreateFromAxisAngle(Vector33.dje_zUD6HX7RF_ejd, angle);
+        Quaternion rotation = Quaternion.CreateFromAxisAngle(Vector33.UnitZ, angle);
 
         //fix origin
         Vector2 origin = new Vector2(o.X, o.Y);
@@ -1661,13 +1661,13 @@ internal static class DrawingHelpers
         // and back along the other as a single closed polygon.
         foreach (var point in Enumerable.Reverse(profile))
         {
-            outline.Add(new Vector2(point.dje_z4YYDLJFR_ejd, -point.dje_zSSQQKY5C_ejd));
+            outline.Add(new Vector2(point.X, -point.Y));
         }
 
         //multiply vectors
         float difflength = (end - origin).Length() / 1.0f;
         for (int i = 0; i < outline.Count; i++)
-            outline[i] = new Vector2(outline[i].dje_z4YYDLJFR_ejd * difflength, outline[i].dje_zSSQQKY5C_ejd);
+            outline[i] = new Vector2(outline[i].X * difflength, outline[i].Y);
 
         //rotate vectors
         for (int i = 0; i < outline.Count; i++)
@@ -1675,14 +1675,14 @@ internal static class DrawingHelpers
 
         //move
         for (int i = 0; i < outline.Count; i++)
-            outline[i] = new Vector2(outline[i].dje_z4YYDLJFR_ejd + origin.dje_z4YYDLJFR_ejd, outline[i].dje_zSSQQKY5C_ejd + origin.dje_zSSQQKY5C_ejd);
+            outline[i] = new Vector2(outline[i].X + origin.X, outline[i].Y + origin.Y);
 
         //convert to SK
         SKPoint[] points = new SKPoint[outline.Count];
         // Corners are truncated to whole pixels and drawn with the line colour of
         // DrawNodeBackdrop.
         for (int i = 0; i < outline.Count; i++)
-            points[i] = new SKPoint((int)outline[i].dje_z4YYDLJFR_ejd, (int)outline[i].dje_zSSQQKY5C_ejd);
+            points[i] = new SKPoint((int)outline[i].X, (int)outline[i].Y);
 
         DrawNodeBackdrop(canvas, points, false, false, true);
     }

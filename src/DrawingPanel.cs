@@ -183,8 +183,8 @@ internal sealed class DrawingPanel : SettingsPanelBase
             {
                 var startPoint = ctbPath.GetTransformedVertex(seg.Start);
                 var endPoint = ctbPath.GetTransformedVertex(seg.End);
-                var startBottom = new Vector3(startPoint.dje_zTB2J43P4_ejd, startPoint.dje_z2TBKPFUF_ejd, 0f);
-                var endBottom = new Vector3(endPoint.dje_zTB2J43P4_ejd, endPoint.dje_z2TBKPFUF_ejd, 0f);
+                var startBottom = new Vector3(startPoint.X, startPoint.Y, 0f);
+                var endBottom = new Vector3(endPoint.X, endPoint.Y, 0f);
                 linePieces.Add(new Triangle(endPoint, startPoint, startBottom));
                 linePieces.Add(new Triangle(startBottom, endBottom, endPoint));
                 if (isStitch)

@@ -138,7 +138,7 @@ internal sealed class EdgeChainSet(ObjectGroup store, List<List<HalfEdge>> chain
                     transformedPosition = mesh.TransformNormalRef(ref position);
                     // A skipped position still advances travelled, so the nodes that are kept stay
                     // on the same spacing grid.
-                    if (position.dje_zQ2HGKRSG_ejd < minHeight)
+                    if (position.Z < minHeight)
                     {
                         continue;
                     }
@@ -205,7 +205,7 @@ internal sealed class EdgeChainSet(ObjectGroup store, List<List<HalfEdge>> chain
             }
         }
 
-        if (edge.StartPoint.dje_zQ2HGKRSG_ejd > minHeight)
+        if (edge.StartPoint.Z > minHeight)
         {
             Node node = new Node(Store, start, edge.Direction, kind, groupId, nodes.Count, new List<int>() { edge.LeftNeighbor, edge.RightNeighbor });
             node.Tag = 0;
@@ -239,11 +239,11 @@ internal sealed class EdgeChainSet(ObjectGroup store, List<List<HalfEdge>> chain
         Vector33 edgeDirection = delta.Normalized();
         if (MathUtil.AngleBetween(leftNormal, rightNormal) > 80.0f)
         {
-            if (Math.Abs(edgeDirection.dje_zQ2HGKRSG_ejd) > 0.1f || leftNormal.dje_zQ2HGKRSG_ejd > 0.1f || rightNormal.dje_zQ2HGKRSG_ejd > 0.1f)
+            if (Math.Abs(edgeDirection.Z) > 0.1f || leftNormal.Z > 0.1f || rightNormal.Z > 0.1f)
             {
                 Vector33 normal = leftNormal;
                 int face = edge.LeftNeighbor;
-                if (rightNormal.dje_zQ2HGKRSG_ejd < leftNormal.dje_zQ2HGKRSG_ejd)
+                if (rightNormal.Z < leftNormal.Z)
                 {
                     normal = rightNormal;
                     face = edge.RightNeighbor;

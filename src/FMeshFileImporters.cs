@@ -167,7 +167,7 @@ internal sealed class ThreeMfImporter : ImportOperation
                 aa.wyc.SetXyz(new Vector33(tvar[3], tvar[4], tvar[5]));
                 aa.wyd.SetXyz(new Vector33(tvar[6], tvar[7], tvar[8]));
                 aa.wye.SetXyz(new Vector33(tvar[9], tvar[10], tvar[11]));
-                aa.wye.dje_zSZWYV6P3_ejd = 1f;
+                aa.wye.W = 1f;
                 tmpobject.ApplyMatrix(aa);
             }
             else

@@ -99,7 +99,7 @@ internal sealed class GCodeImporter : ImportOperation
         }
 
         SetImportResult(new GcodeFileDisplay(GetFileName()));
-        Vector33 previous = Vector33.dje_z45KHDVGK_ejd;
+        Vector33 previous = Vector33.Zero;
         Vector33 min = new Vector33(float.MaxValue);
         Vector33 max = new Vector33(float.MinValue);
         // Progress is reported about once per hundredth of the file: 5000 lines give a step of 50.
@@ -236,23 +236,23 @@ internal sealed class GCodeImporter : ImportOperation
 
                     // On a Z change, the segments gathered so far are stored under the previous
                     // point's Z. The segment to the new point starts the next layer.
-                    if (z != previous.dje_zQ2HGKRSG_ejd)
+                    if (z != previous.Z)
                     {
                         DebugDraw.LogMessage(EncodedStringTable.LookupString(-2032616962) + z);
-                        if (GetImportResult().GetLayers().ContainsKey(previous.dje_zQ2HGKRSG_ejd))
+                        if (GetImportResult().GetLayers().ContainsKey(previous.Z))
                         {
-                            GetImportResult().GetLayers()[previous.dje_zQ2HGKRSG_ejd].AddRange(segments);
+                            GetImportResult().GetLayers()[previous.Z].AddRange(segments);
                         }
                         else
                         {
-                            GetImportResult().GetLayers().Add(previous.dje_zQ2HGKRSG_ejd, segments);
+                            GetImportResult().GetLayers().Add(previous.Z, segments);
                         }
 
                         segments = new List<ArrowSegment>();
                     }
 
                     // The bed offset shifts X and Y only. Z stays as written.
-                    Vector33 point = new Vector33(x + bedOffset.dje_z4YYDLJFR_ejd, y + bedOffset.dje_zSSQQKY5C_ejd, z);
+                    Vector33 point = new Vector33(x + bedOffset.X, y + bedOffset.Y, z);
                     ArrowSegment item = new ArrowSegment(previous, point, segmentColor, null, width, false, false)
                     {
                         LabelOffset = feed,

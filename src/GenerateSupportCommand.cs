@@ -75,10 +75,10 @@ internal sealed class GenerateSupportCommand : CommandBase3
         }
         catch (Exception)
         {
-            outline.Add(new Vector2(min.dje_zTB2J43P4_ejd, min.dje_z2TBKPFUF_ejd));
-            outline.Add(new Vector2(max.dje_zTB2J43P4_ejd, min.dje_z2TBKPFUF_ejd));
-            outline.Add(new Vector2(max.dje_zTB2J43P4_ejd, max.dje_z2TBKPFUF_ejd));
-            outline.Add(new Vector2(min.dje_zTB2J43P4_ejd, max.dje_z2TBKPFUF_ejd));
+            outline.Add(new Vector2(min.X, min.Y));
+            outline.Add(new Vector2(max.X, min.Y));
+            outline.Add(new Vector2(max.X, max.Y));
+            outline.Add(new Vector2(min.X, max.Y));
         }
         // The volume uses the highest vertex of the selection as its height.
         var volume = new SupportVolumeFeature(stl, outline, max.Height, settings);

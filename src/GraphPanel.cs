@@ -37,13 +37,13 @@ internal sealed class GraphPanel : PersistentControl
 
         BoundingBox2 bounds = SceneState.GetMachine().GetBuildBounds();
 
-        heightInput.SetWidth(bounds.GetSize().dje_zQ2HGKRSG_ejd / 2);
+        heightInput.SetWidth(bounds.GetSize().Z / 2);
 
         columnsInput.SetWidth(
-            (int)(bounds.GetSize().dje_z4YYDLJFR_ejd / heightInput.GetWidth()) + 2);
+            (int)(bounds.GetSize().X / heightInput.GetWidth()) + 2);
 
         rowsInput.SetWidth(
-            (int)(bounds.GetSize().dje_zSSQQKY5C_ejd / heightInput.GetWidth()) + 2);
+            (int)(bounds.GetSize().Y / heightInput.GetWidth()) + 2);
 
         // The angle is in degrees (BuildMesh converts with pi / 180) and starts 5 above the
         // critical angle.

@@ -92,21 +92,21 @@ internal sealed partial class GumballTool : IDisposable {
         // has not yet built up a whole step does not move at all.
         if (AppSettings.GetAppSettings().GridSnap || AppSettings.GetShadowEnabled()) {
             snapRemainder += offset;
-            offset.dje_zTB2J43P4_ejd = 0f;
+            offset.X = 0f;
             // Snapping keeps the unused part of the drag in snapRemainder and passes on only whole
             // grid steps. With a distance of 1 and moves of 0.4, 0.4 and 0.4, the first two steps
             // move nothing and the third moves 1, leaving 0.2 behind. Math.Floor makes a small
             // negative move snap a whole step down at once, so -0.1 becomes -1 with 0.9 left over.
-            int num3 = (int)Math.Floor(snapRemainder.dje_zTB2J43P4_ejd / AppSettings.GetAppSettings().GridSnapDistance);
+            int num3 = (int)Math.Floor(snapRemainder.X / AppSettings.GetAppSettings().GridSnapDistance);
             if (num3 != 0) {
-                snapRemainder.dje_zTB2J43P4_ejd -= num3 * AppSettings.GetAppSettings().GridSnapDistance;
-                offset.dje_zTB2J43P4_ejd = num3 * AppSettings.GetAppSettings().GridSnapDistance;
+                snapRemainder.X -= num3 * AppSettings.GetAppSettings().GridSnapDistance;
+                offset.X = num3 * AppSettings.GetAppSettings().GridSnapDistance;
             }
-            offset.dje_z2TBKPFUF_ejd = 0f;
-            int num4 = (int)Math.Floor(snapRemainder.dje_z2TBKPFUF_ejd / AppSettings.GetAppSettings().GridSnapDistance);
+            offset.Y = 0f;
+            int num4 = (int)Math.Floor(snapRemainder.Y / AppSettings.GetAppSettings().GridSnapDistance);
             if (num4 != 0) {
-                snapRemainder.dje_z2TBKPFUF_ejd -= num4 * AppSettings.GetAppSettings().GridSnapDistance;
-                offset.dje_z2TBKPFUF_ejd = num4 * AppSettings.GetAppSettings().GridSnapDistance;
+                snapRemainder.Y -= num4 * AppSettings.GetAppSettings().GridSnapDistance;
+                offset.Y = num4 * AppSettings.GetAppSettings().GridSnapDistance;
             }
             offset.Height = 0f;
             int num5 = (int)Math.Floor(snapRemainder.Height / AppSettings.GetAppSettings().GridSnapDistance);
@@ -128,17 +128,17 @@ internal sealed partial class GumballTool : IDisposable {
             // the top of the third axis is limited and nothing holds it from below.
             if (AppSettings.GetAppSettings().LimitDragToBuildPlatform && dragLimitsActive) {
                 current = Rotation.ExtractTranslation();
-                if (current.dje_zTB2J43P4_ejd + offset.dje_zTB2J43P4_ejd > dragMax.dje_zTB2J43P4_ejd) {
-                    offset.dje_zTB2J43P4_ejd = dragMax.dje_zTB2J43P4_ejd - current.dje_zTB2J43P4_ejd;
+                if (current.X + offset.X > dragMax.X) {
+                    offset.X = dragMax.X - current.X;
                 }
-                if (current.dje_zTB2J43P4_ejd + offset.dje_zTB2J43P4_ejd < dragMin.dje_zTB2J43P4_ejd) {
-                    offset.dje_zTB2J43P4_ejd = dragMin.dje_zTB2J43P4_ejd - current.dje_zTB2J43P4_ejd;
+                if (current.X + offset.X < dragMin.X) {
+                    offset.X = dragMin.X - current.X;
                 }
-                if (current.dje_z2TBKPFUF_ejd + offset.dje_z2TBKPFUF_ejd > dragMax.dje_z2TBKPFUF_ejd) {
-                    offset.dje_z2TBKPFUF_ejd = dragMax.dje_z2TBKPFUF_ejd - current.dje_z2TBKPFUF_ejd;
+                if (current.Y + offset.Y > dragMax.Y) {
+                    offset.Y = dragMax.Y - current.Y;
                 }
-                if (current.dje_z2TBKPFUF_ejd + offset.dje_z2TBKPFUF_ejd < dragMin.dje_z2TBKPFUF_ejd) {
-                    offset.dje_z2TBKPFUF_ejd = dragMin.dje_z2TBKPFUF_ejd - current.dje_z2TBKPFUF_ejd;
+                if (current.Y + offset.Y < dragMin.Y) {
+                    offset.Y = dragMin.Y - current.Y;
                 }
                 if (current.Height + offset.Height > dragMax.Height) {
                     offset.Height = dragMax.Height - current.Height;
@@ -326,7 +326,7 @@ internal sealed partial class GumballTool : IDisposable {
                 box = new BoundingBox(list2);
                 SetPivot(box.Center());
             } else {
-                SetPivot(new Vector3( GetPivot().dje_zTB2J43P4_ejd / (float)list.Count, GetPivot().dje_z2TBKPFUF_ejd / (float)list.Count, GetPivot().Height / (float)list.Count));
+                SetPivot(new Vector3( GetPivot().X / (float)list.Count, GetPivot().Y / (float)list.Count, GetPivot().Height / (float)list.Count));
             }
             return GetPivot();
         }
@@ -428,31 +428,31 @@ internal sealed partial class GumballTool : IDisposable {
                 // the view vector EyeOffsetAbs with that arrow's axis set to zero, so the plane contains
                 // the axis and faces the camera as much as it can. Only the axis component of the
                 // difference is kept.
-                start = GeometryMath.IntersectLines(previous, new(0f, -AppSettings.EyeOffsetAbs.dje_z2TBKPFUF_ejd, -AppSettings.EyeOffsetAbs.Height), GetPivot());
-                end = GeometryMath.IntersectLines(current, new(0f, -AppSettings.EyeOffsetAbs.dje_z2TBKPFUF_ejd, -AppSettings.EyeOffsetAbs.Height), GetPivot());
-                move.dje_zTB2J43P4_ejd = (end - start).dje_zTB2J43P4_ejd;
+                start = GeometryMath.IntersectLines(previous, new(0f, -AppSettings.EyeOffsetAbs.Y, -AppSettings.EyeOffsetAbs.Height), GetPivot());
+                end = GeometryMath.IntersectLines(current, new(0f, -AppSettings.EyeOffsetAbs.Y, -AppSettings.EyeOffsetAbs.Height), GetPivot());
+                move.X = (end - start).X;
             } else if (YArrowActive) {
-                start = GeometryMath.IntersectLines(previous, new(-AppSettings.EyeOffsetAbs.dje_zTB2J43P4_ejd, 0f, -AppSettings.EyeOffsetAbs.Height), GetPivot());
-                end = GeometryMath.IntersectLines(current, new(-AppSettings.EyeOffsetAbs.dje_zTB2J43P4_ejd, 0f, -AppSettings.EyeOffsetAbs.Height), GetPivot());
-                move.dje_z2TBKPFUF_ejd = (end - start).dje_z2TBKPFUF_ejd;
+                start = GeometryMath.IntersectLines(previous, new(-AppSettings.EyeOffsetAbs.X, 0f, -AppSettings.EyeOffsetAbs.Height), GetPivot());
+                end = GeometryMath.IntersectLines(current, new(-AppSettings.EyeOffsetAbs.X, 0f, -AppSettings.EyeOffsetAbs.Height), GetPivot());
+                move.Y = (end - start).Y;
             } else if (ZArrowActive) {
-                start = GeometryMath.IntersectLines(previous, new(-AppSettings.EyeOffsetAbs.dje_zTB2J43P4_ejd, -AppSettings.EyeOffsetAbs.dje_z2TBKPFUF_ejd, 0f), GetPivot());
-                end = GeometryMath.IntersectLines(current, new(-AppSettings.EyeOffsetAbs.dje_zTB2J43P4_ejd, -AppSettings.EyeOffsetAbs.dje_z2TBKPFUF_ejd, 0f), GetPivot());
+                start = GeometryMath.IntersectLines(previous, new(-AppSettings.EyeOffsetAbs.X, -AppSettings.EyeOffsetAbs.Y, 0f), GetPivot());
+                end = GeometryMath.IntersectLines(current, new(-AppSettings.EyeOffsetAbs.X, -AppSettings.EyeOffsetAbs.Y, 0f), GetPivot());
                 move.Height = (end - start).Height;
             } else if (YZPlaneActive || TargetNode != null) {
                 start = GeometryMath.IntersectLines(previous, new(0f, 0f, 1f), GetPivot());
                 end = GeometryMath.IntersectLines(current, new(0f, 0f, 1f), GetPivot());
-                move.dje_zTB2J43P4_ejd = (end - start).dje_zTB2J43P4_ejd;
-                move.dje_z2TBKPFUF_ejd = (end - start).dje_z2TBKPFUF_ejd;
+                move.X = (end - start).X;
+                move.Y = (end - start).Y;
             } else if (XZPlaneActive) {
                 start = GeometryMath.IntersectLines(previous, new(0f, 1f, 0f), GetPivot());
                 end = GeometryMath.IntersectLines(current, new(0f, 1f, 0f), GetPivot());
-                move.dje_zTB2J43P4_ejd = (end - start).dje_zTB2J43P4_ejd;
+                move.X = (end - start).X;
                 move.Height = (end - start).Height;
             } else if (XYPlaneActive) {
                 start = GeometryMath.IntersectLines(previous, new(1f, 0f, 0f), GetPivot());
                 end = GeometryMath.IntersectLines(current, new(1f, 0f, 0f), GetPivot());
-                move.dje_z2TBKPFUF_ejd = (end - start).dje_z2TBKPFUF_ejd;
+                move.Y = (end - start).Y;
                 move.Height = (end - start).Height;
             } else if (ViewPlaneActive) {
                 // The view plane moves freely along the plane through the pivot that faces along
@@ -480,7 +480,7 @@ internal sealed partial class GumballTool : IDisposable {
                 // into degrees. 57.295776 is 180/pi, so a 0.1 rad sweep gives about 5.73 degrees.
                 // The sign differs between the rings, which matches the drawing axes that use -X
                 // and -Y.
-                rotation.AngleX = -57.295776f * (float)(Math.Atan2(startAngle.dje_z2TBKPFUF_ejd, startAngle.dje_zTB2J43P4_ejd) - Math.Atan2(endAngle.dje_z2TBKPFUF_ejd, endAngle.dje_zTB2J43P4_ejd));
+                rotation.AngleX = -57.295776f * (float)(Math.Atan2(startAngle.Y, startAngle.X) - Math.Atan2(endAngle.Y, endAngle.X));
             } else if (YRingActive) {
                 move = GeometryMath.IntersectLines(previous, new(0f, 1f, 0f), GetPivot());
                 move -= GetPivot();
@@ -490,7 +490,7 @@ internal sealed partial class GumballTool : IDisposable {
                 move -= GetPivot();
                 move = move.Normalized();
                 endAngle = move.ToXZ();
-                rotation.AngleY = 57.295776f * (float)(Math.Atan2(startAngle.dje_z2TBKPFUF_ejd, startAngle.dje_zTB2J43P4_ejd) - Math.Atan2(endAngle.dje_z2TBKPFUF_ejd, endAngle.dje_zTB2J43P4_ejd));
+                rotation.AngleY = 57.295776f * (float)(Math.Atan2(startAngle.Y, startAngle.X) - Math.Atan2(endAngle.Y, endAngle.X));
             } else {
                 move = GeometryMath.IntersectLines(previous, new(0f, 0f, 1f), GetPivot());
                 move -= GetPivot();
@@ -500,7 +500,7 @@ internal sealed partial class GumballTool : IDisposable {
                 move -= GetPivot();
                 move = move.Normalized();
                 endAngle = move.Xy();
-                rotation.AngleZ = -57.295776f * (float)(Math.Atan2(startAngle.dje_z2TBKPFUF_ejd, startAngle.dje_zTB2J43P4_ejd) - Math.Atan2(endAngle.dje_z2TBKPFUF_ejd, endAngle.dje_zTB2J43P4_ejd));
+                rotation.AngleZ = -57.295776f * (float)(Math.Atan2(startAngle.Y, startAngle.X) - Math.Atan2(endAngle.Y, endAngle.X));
             }
             ApplyRotation(rotation);
         } else if (ScreenRingActive) {
@@ -700,9 +700,9 @@ internal sealed partial class GumballTool : IDisposable {
         Vector2 screen = AppHost.ajpy().pdd.aagl(position);
         AppHost.ajpy().pdd.aaez();
         labelTexture.Apply(true);
-        screen.dje_zTB2J43P4_ejd = (float)Math.Round(screen.dje_zTB2J43P4_ejd, 0);
-        screen.dje_z2TBKPFUF_ejd = (float)Math.Round(screen.dje_z2TBKPFUF_ejd, 0);
-        AppHost.ajpy().pdd.aabx.acyu(num2, num3, screen.dje_zTB2J43P4_ejd, screen.dje_z2TBKPFUF_ejd, 0.9f);
+        screen.X = (float)Math.Round(screen.X, 0);
+        screen.Y = (float)Math.Round(screen.Y, 0);
+        AppHost.ajpy().pdd.aabx.acyu(num2, num3, screen.X, screen.Y, 0.9f);
         labelTexture.Unbind();
         AppHost.ajpy().pdd.aafb();
     }
@@ -742,17 +742,17 @@ internal sealed partial class GumballTool : IDisposable {
         }
         if (HandleVisibility.SnapAngle) {
             if (fullView || AppSettings.CurrentViewMode == ShadingMode.Top) {
-                DrawRing(Vector3.dje_zB2SFQDCZ_ejd, AppSettings.GetAppSettings().ZGumballColor, zRingId, reduceGmb, ZRingActive, -num2);
+                DrawRing(Vector3.UnitZ, AppSettings.GetAppSettings().ZGumballColor, zRingId, reduceGmb, ZRingActive, -num2);
             }
         }
         if (HandleVisibility.Snap) {
             if (fullView || AppSettings.CurrentViewMode == ShadingMode.Right || AppSettings.CurrentViewMode == ShadingMode.Left) {
-                DrawRing(-Vector3.dje_zP7B3ZUCS_ejd, AppSettings.GetAppSettings().XGumballColor, xRingId, reduceGmb, XRingActive, -num2);
+                DrawRing(-Vector3.UnitX, AppSettings.GetAppSettings().XGumballColor, xRingId, reduceGmb, XRingActive, -num2);
             }
         }
         if (HandleVisibility.SnapGrid) {
             if (fullView || AppSettings.CurrentViewMode == ShadingMode.Front) {
-                DrawRing(-Vector3.dje_zRVQQR6E7_ejd, AppSettings.GetAppSettings().YGumballColor, yRingId, reduceGmb, YRingActive, -num2);
+                DrawRing(-Vector3.UnitY, AppSettings.GetAppSettings().YGumballColor, yRingId, reduceGmb, YRingActive, -num2);
             }
         }
         // A plane handle is drawn only when the view direction's component along its normal is
@@ -764,34 +764,34 @@ internal sealed partial class GumballTool : IDisposable {
                 // In picking mode the plane at the corner on the first two axes is given
                 // yzPlaneId, and the one on the last two axes is given xyPlaneId. Anyone moving
                 // these IDs has to keep them in step with the plane tests in UpdateFromDrag.
-                PlaneDrawer.DrawPickSprite(xyCorner, planeSize * 2f, planeSize * 2f, Vector3.dje_zB2SFQDCZ_ejd, yzPlaneId);
+                PlaneDrawer.DrawPickSprite(xyCorner, planeSize * 2f, planeSize * 2f, Vector3.UnitZ, yzPlaneId);
             } else {
                 if (!xyPlaneMesh.HasPositions()) {
                     xyPlaneMesh.BuildFromSegments(CreatePlaneLines(AppSettings.GetAppSettings().XGumballColor, AppSettings.GetAppSettings().YGumballColor));
                 }
-                xyPlaneMesh.DrawSegment(xyCorner, planeSize * 2f, planeSize * 2f, Vector3.dje_zB2SFQDCZ_ejd, LineWidth);
+                xyPlaneMesh.DrawSegment(xyCorner, planeSize * 2f, planeSize * 2f, Vector3.UnitZ, LineWidth);
             }
         }
-        if (HandleVisibility.IsRotateEnabled() && Math.Abs(viewDirection.dje_z2TBKPFUF_ejd) > planeThreshold) {
+        if (HandleVisibility.IsRotateEnabled() && Math.Abs(viewDirection.Y) > planeThreshold) {
             Vector3 xzCorner = GetPivot() + new Vector3(HandleLength, 0f, HandleLength);
             if (reduceGmb) {
-                PlaneDrawer.DrawPickSprite(xzCorner, planeSize * 2f, planeSize * 2f, Vector3.dje_zRVQQR6E7_ejd, xzPlaneId);
+                PlaneDrawer.DrawPickSprite(xzCorner, planeSize * 2f, planeSize * 2f, Vector3.UnitY, xzPlaneId);
             } else {
                 if (!xzPlaneMesh.HasPositions()) {
                     xzPlaneMesh.BuildFromSegments(CreatePlaneLines(AppSettings.GetAppSettings().XGumballColor, AppSettings.GetAppSettings().ZGumballColor));
                 }
-                xzPlaneMesh.DrawSegment(xzCorner, planeSize * 2f, planeSize * 2f, Vector3.dje_zRVQQR6E7_ejd, LineWidth);
+                xzPlaneMesh.DrawSegment(xzCorner, planeSize * 2f, planeSize * 2f, Vector3.UnitY, LineWidth);
             }
         }
-        if (HandleVisibility.IsScaleEnabled() && Math.Abs(viewDirection.dje_zTB2J43P4_ejd) > planeThreshold) {
+        if (HandleVisibility.IsScaleEnabled() && Math.Abs(viewDirection.X) > planeThreshold) {
             Vector3 yzCorner = GetPivot() + new Vector3(0f, HandleLength, HandleLength);
             if (reduceGmb) {
-                PlaneDrawer.DrawPickSprite(yzCorner, planeSize * 2f, planeSize * 2f, Vector3.dje_zP7B3ZUCS_ejd, xyPlaneId);
+                PlaneDrawer.DrawPickSprite(yzCorner, planeSize * 2f, planeSize * 2f, Vector3.UnitX, xyPlaneId);
             } else {
                 if (!yzPlaneMesh.HasPositions()) {
                     yzPlaneMesh.BuildFromSegments(CreatePlaneLines(AppSettings.GetAppSettings().ZGumballColor, AppSettings.GetAppSettings().YGumballColor));
                 }
-                yzPlaneMesh.DrawSegment(yzCorner, planeSize * 2f, planeSize * 2f, Vector3.dje_zP7B3ZUCS_ejd, LineWidth);
+                yzPlaneMesh.DrawSegment(yzCorner, planeSize * 2f, planeSize * 2f, Vector3.UnitX, LineWidth);
             }
         }
         if (HandleVisibility.Visible && AppSettings.CurrentViewMode != ShadingMode.Right && AppSettings.CurrentViewMode != ShadingMode.Left) {
@@ -830,22 +830,22 @@ internal sealed partial class GumballTool : IDisposable {
                 DrawLabel(totalRotation.AngleZ.ToString(ResourceStrings.GetString(1582396804)) + ResourceStrings.GetString(1582508935), GetPivot() + new Vector3(HandleLength * 2f, 0f, 0f));
             }
             if (XArrowActive) {
-                DrawLabel(bx4.dje_zTB2J43P4_ejd.ToString(ResourceStrings.GetString(1582396804)) + ResourceStrings.GetString(1582504287), GetPivot() - new Vector3(0f, HandleLength * 2f, 0f));
+                DrawLabel(bx4.X.ToString(ResourceStrings.GetString(1582396804)) + ResourceStrings.GetString(1582504287), GetPivot() - new Vector3(0f, HandleLength * 2f, 0f));
             }
             if (YArrowActive) {
-                DrawLabel(bx4.dje_z2TBKPFUF_ejd.ToString(ResourceStrings.GetString(1582396804)) + ResourceStrings.GetString(1582504287), GetPivot() - new Vector3(HandleLength * 2f, 0f, 0f));
+                DrawLabel(bx4.Y.ToString(ResourceStrings.GetString(1582396804)) + ResourceStrings.GetString(1582504287), GetPivot() - new Vector3(HandleLength * 2f, 0f, 0f));
             }
             if (ZArrowActive) {
                 DrawLabel(bx4.Height.ToString(ResourceStrings.GetString(1582396804)) + ResourceStrings.GetString(1582504287), GetPivot() - new Vector3(HandleLength * 2f, 0f, 0f));
             }
             if (YZPlaneActive) {
-                DrawLabel(bx4.dje_zTB2J43P4_ejd.ToString(ResourceStrings.GetString(1582396804)) + ResourceStrings.GetString(1582528671) + bx4.dje_z2TBKPFUF_ejd.ToString(ResourceStrings.GetString(1582396804)) + ResourceStrings.GetString(1582504287), GetPivot() - new Vector3(HandleLength * 2f, HandleLength * 2f, 0f));
+                DrawLabel(bx4.X.ToString(ResourceStrings.GetString(1582396804)) + ResourceStrings.GetString(1582528671) + bx4.Y.ToString(ResourceStrings.GetString(1582396804)) + ResourceStrings.GetString(1582504287), GetPivot() - new Vector3(HandleLength * 2f, HandleLength * 2f, 0f));
             }
             if (XYPlaneActive) {
-                DrawLabel(bx4.dje_z2TBKPFUF_ejd.ToString(ResourceStrings.GetString(1582396804)) + ResourceStrings.GetString(1582528671) + bx4.Height.ToString(ResourceStrings.GetString(1582396804)) + ResourceStrings.GetString(1582504287), GetPivot() - new Vector3(0f, HandleLength * 2f, HandleLength * 2f));
+                DrawLabel(bx4.Y.ToString(ResourceStrings.GetString(1582396804)) + ResourceStrings.GetString(1582528671) + bx4.Height.ToString(ResourceStrings.GetString(1582396804)) + ResourceStrings.GetString(1582504287), GetPivot() - new Vector3(0f, HandleLength * 2f, HandleLength * 2f));
             }
             if (XZPlaneActive) {
-                DrawLabel(bx4.dje_zTB2J43P4_ejd.ToString(ResourceStrings.GetString(1582396804)) + ResourceStrings.GetString(1582528671) + bx4.Height.ToString(ResourceStrings.GetString(1582396804)) + ResourceStrings.GetString(1582504287), GetPivot() - new Vector3(HandleLength * 2f, 0f, HandleLength * 2f));
+                DrawLabel(bx4.X.ToString(ResourceStrings.GetString(1582396804)) + ResourceStrings.GetString(1582528671) + bx4.Height.ToString(ResourceStrings.GetString(1582396804)) + ResourceStrings.GetString(1582504287), GetPivot() - new Vector3(HandleLength * 2f, 0f, HandleLength * 2f));
             }
         }
         // Depth testing, switched off when drawing began, is turned back on here for the rest of

@@ -18,9 +18,9 @@ internal sealed class HelperTip : IPickable
 
 	private uint pickFlags;
 
-	public Vector33 Position = Vector33.dje_z45KHDVGK_ejd;
+	public Vector33 Position = Vector33.Zero;
 
-	public Vector33 Alignment = Vector33.dje_z45KHDVGK_ejd;
+	public Vector33 Alignment = Vector33.Zero;
 
 	private string label = string.Empty;
 

@@ -339,7 +339,7 @@ class IconDrawer {
         // rotation and the widths lie across a vertical arrow.
         float angleInRadians = 0f - (float)Math.Atan2(endPixel.X - startPixel.X, endPixel.Y - startPixel.Y);
 
-        Quaternion rotation = Quaternion.CreateFromAxisAngle(Vector33.dje_zUD6HX7RF_ejd, angleInRadians);
+        Quaternion rotation = Quaternion.CreateFromAxisAngle(Vector33.UnitZ, angleInRadians);
 
         Vector2 startLeft = Vector2.Transform(new Vector2((0f - startWidth) / 2f, 0f), rotation);
 
@@ -351,26 +351,26 @@ class IconDrawer {
 
         SKPoint point = new SKPoint {
 
-            X = startPixel.X + startLeft.dje_z4YYDLJFR_ejd,
-            Y = startPixel.Y + startLeft.dje_zSSQQKY5C_ejd
+            X = startPixel.X + startLeft.X,
+            Y = startPixel.Y + startLeft.Y
         };
 
         SKPoint point2 = new SKPoint {
 
-            X = startPixel.X + startRight.dje_z4YYDLJFR_ejd,
-            Y = startPixel.Y + startRight.dje_zSSQQKY5C_ejd
+            X = startPixel.X + startRight.X,
+            Y = startPixel.Y + startRight.Y
         };
 
         SKPoint point3 = new SKPoint {
 
-            X = endPixel.X + endRight.dje_z4YYDLJFR_ejd,
-            Y = endPixel.Y + endRight.dje_zSSQQKY5C_ejd
+            X = endPixel.X + endRight.X,
+            Y = endPixel.Y + endRight.Y
         };
 
         SKPoint point4 = new SKPoint {
 
-            X = endPixel.X + endLeft.dje_z4YYDLJFR_ejd,
-            Y = endPixel.Y + endLeft.dje_zSSQQKY5C_ejd
+            X = endPixel.X + endLeft.X,
+            Y = endPixel.Y + endLeft.Y
         };
 
         SKPoint[] outline = new SKPoint[4] {

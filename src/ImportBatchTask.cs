@@ -128,7 +128,7 @@ internal sealed class ImportBatchTask : BackgroundJob, IProgressReporter, IDispo
             {
                 if (useLinkedCopies)
                 {
-                    FLinkedCopy linkedCopy = new FLinkedCopy(entry.Source, Vector33.dje_z45KHDVGK_ejd);
+                    FLinkedCopy linkedCopy = new FLinkedCopy(entry.Source, Vector33.Zero);
                     BoundingBox3 placed = ImportOperation.PlaceObject(linkedCopy, placement, list);
                     list.Add(placed);
                     copies.AddChild(new LinkedCopyEntry(linkedCopy));

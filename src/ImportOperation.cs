@@ -112,8 +112,8 @@ internal abstract class ImportOperation : ContextBase {
             area = 0;
             float cross = 0;
             float dot = 0;
-            v1 = Vector33.dje_zCC5FJT5C_ejd; v2 = Vector33.dje_zCC5FJT5C_ejd; v3 = Vector33.dje_zCC5FJT5C_ejd; norm = Vector33.dje_zCC5FJT5C_ejd;
-            p1 = Vector33.dje_z45KHDVGK_ejd; p2 = Vector33.dje_z45KHDVGK_ejd; var r = Vector33.dje_z45KHDVGK_ejd;
+            v1 = Vector33.One; v2 = Vector33.One; v3 = Vector33.One; norm = Vector33.One;
+            p1 = Vector33.Zero; p2 = Vector33.Zero; var r = Vector33.Zero;
 
             for (j = 0; j < triangleCount; j++) {
               v1 = MeshTriangles[index][j * 3];
@@ -133,7 +133,7 @@ internal abstract class ImportOperation : ContextBase {
               // Each term is cross * (normal · v1), and the sum is divided by 6 below. When cross
               // is twice the triangle's area and the normal is unit length, this gives the signed
               // volume by the divergence theorem.
-              dot = norm.dje_z4YYDLJFR_ejd * v1.dje_z4YYDLJFR_ejd + norm.dje_zSSQQKY5C_ejd * v1.dje_zSSQQKY5C_ejd + norm.dje_zQ2HGKRSG_ejd * v1.dje_zQ2HGKRSG_ejd;
+              dot = norm.X * v1.X + norm.Y * v1.Y + norm.Z * v1.Z;
               // A triangle yielding NaN is skipped, so one degenerate face cannot poison the
               // totals.
               if (!float.IsNaN(cross) && !float.IsNaN(dot)) {
@@ -288,7 +288,7 @@ internal abstract class ImportOperation : ContextBase {
       var max = obj.GetAllMeshes().First().GetBounds().GetSize();
 
       if (obj.GetAlignment() == DisplayLayer.flr_1) {
-        if (max.dje_z4YYDLJFR_ejd > mex.dje_z4YYDLJFR_ejd || max.dje_zSSQQKY5C_ejd > mex.dje_zSSQQKY5C_ejd || max.dje_zQ2HGKRSG_ejd > mex.dje_zQ2HGKRSG_ejd) {
+        if (max.X > mex.X || max.Y > mex.Y || max.Z > mex.Z) {
           if (SceneState.GetSettings().AutoScaleOnImport || ScalePromptAccepted) {
             obj.ScaleToFit(1.0f, true, 1, false);
             return true;
@@ -330,7 +330,7 @@ internal abstract class ImportOperation : ContextBase {
   /// </summary>
   public static BoundingBox3 PlaceObject(object obj, ImportPartPlacement placement, List<BoundingBox3> others) {
     ObjectGroup fs = obj as ObjectGroup;
-    Vector33 center = Vector33.dje_z45KHDVGK_ejd;
+    Vector33 center = Vector33.Zero;
     BoundingBox2 b2 = null;
 
     if (fs != null) {
@@ -364,7 +364,7 @@ internal abstract class ImportOperation : ContextBase {
 
     // The offset moves the XY centre to the origin and the bottom to z = 0. For example, x 10..30,
     // y 0..20, z 5..15 gives (-20, -10, -5).
-    var offset = new Vector33(-bounds.Center.dje_z4YYDLJFR_ejd, -bounds.Center.dje_zSSQQKY5C_ejd, -b2.GetMin().dje_zQ2HGKRSG_ejd);
+    var offset = new Vector33(-bounds.Center.X, -bounds.Center.Y, -b2.GetMin().Z);
 
     var nestOrigin = NestOrigin.Center;
 
@@ -393,7 +393,7 @@ internal abstract class ImportOperation : ContextBase {
         var newBounds = place.Nest();
 
         // Only X and Y come from the nest, so the part still sits on z = 0.
-        center = offset + new Vector33(newBounds.dje_z4YYDLJFR_ejd, newBounds.dje_zSSQQKY5C_ejd, 0);
+        center = offset + new Vector33(newBounds.X, newBounds.Y, 0);
 
         break;
       case FCore.code.ImportPartPlacement.Center:
@@ -401,7 +401,7 @@ internal abstract class ImportOperation : ContextBase {
         if (placement == FCore.code.ImportPartPlacement.Center) {
           center = offset;
         } else {
-          center = Vector33.dje_z45KHDVGK_ejd;
+          center = Vector33.Zero;
         }
 
         break;
@@ -421,7 +421,7 @@ internal abstract class ImportOperation : ContextBase {
         var fl = obj as FLinkedCopy;
 
         if (fl != null) {
-          fl.Translate(center.dje_z4YYDLJFR_ejd, center.dje_zSSQQKY5C_ejd, center.dje_zQ2HGKRSG_ejd);
+          fl.Translate(center.X, center.Y, center.Z);
         }
       }
     }

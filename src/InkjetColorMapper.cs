@@ -133,8 +133,8 @@ struct AxiralleToor
         {
             Vector3 npt = ProjectPoint(p);
             Vector2 pt = default;
-            pt.dje_zTB2J43P4_ejd = Vector3.Dot(npt - GetOrigin(), tpl.Item1);
-            pt.dje_z2TBKPFUF_ejd = Vector3.Dot(npt - GetOrigin(), tpl.Item2);
+            pt.X = Vector3.Dot(npt - GetOrigin(), tpl.Item1);
+            pt.Y = Vector3.Dot(npt - GetOrigin(), tpl.Item2);
             npl.Add(pt);
         }
         return npl;
@@ -142,7 +142,7 @@ struct AxiralleToor
 
     public Vector3 Interpolate(Vector2 pts)
     {
-        var p = GetOrigin() + GetBasisU() * pts.dje_zTB2J43P4_ejd + GetBasisV() * pts.dje_z2TBKPFUF_ejd;
+        var p = GetOrigin() + GetBasisU() * pts.X + GetBasisV() * pts.Y;
         return p;
     }
 
@@ -191,7 +191,7 @@ struct AxiralleToor
     public Tuple<Vector3, Vector3> GetEndpoints()
     {
         Vector3 v;
-        Vector3 n1 = Vector3.Cross(Vector3.dje_zP7B3ZUCS_ejd, GetDirection());
+        Vector3 n1 = Vector3.Cross(Vector3.UnitX, GetDirection());
         var n2 = n1.Normalized(); var n3 = Vector3.Cross(n2, GetDirection());
         v = n3.Normalized();
         return new Tuple<Vector3, Vector3>(n2, v);

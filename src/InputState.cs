@@ -47,20 +47,20 @@ internal sealed class InputState
         // Maps index 0..count to -1..1; e.g. index 1 of 4 gives -0.5. A count of zero divides by
         // zero and yields infinity or NaN.
         Vector2 point = new Vector2(index / (float)count * 2 - 1, 0);
-        if (point.dje_zTB2J43P4_ejd < 0)
-            point.dje_z2TBKPFUF_ejd = point.dje_zTB2J43P4_ejd + 1;
+        if (point.X < 0)
+            point.Y = point.X + 1;
         else
-            point.dje_z2TBKPFUF_ejd = 1 - point.dje_zTB2J43P4_ejd;
+            point.Y = 1 - point.X;
         return point.Normalized();
     }
 
     public Vector2 ComputePointForIndexAlt(int index, int count)
     {
         Vector2 point = new Vector2(index / (float)count * 2 - 1, 0);
-        if (point.dje_zTB2J43P4_ejd < 0)
-            point.dje_z2TBKPFUF_ejd = point.dje_zTB2J43P4_ejd + 1;
+        if (point.X < 0)
+            point.Y = point.X + 1;
         else
-            point.dje_z2TBKPFUF_ejd = 1 - point.dje_zTB2J43P4_ejd;
+            point.Y = 1 - point.X;
         return point.Normalized();
     }
     #endregion

@@ -26,10 +26,10 @@ internal sealed class IrregularNestingLayout : BackgroundJob
         parts = settings.selectedParts ?? new List<ObjectGroup>();
         margin = Math.Max(0f, settings.Margin);
         // The first nest area gives the plate; Min and Max need at least one point.
-        minX = settings.NestAreas[0].Min(t => t.dje_z4YYDLJFR_ejd);
-        maxX = settings.NestAreas[0].Max(t => t.dje_z4YYDLJFR_ejd);
-        minY = settings.NestAreas[0].Min(t => t.dje_zSSQQKY5C_ejd);
-        maxY = settings.NestAreas[0].Max(t => t.dje_zSSQQKY5C_ejd);
+        minX = settings.NestAreas[0].Min(t => t.X);
+        maxX = settings.NestAreas[0].Max(t => t.X);
+        minY = settings.NestAreas[0].Min(t => t.Y);
+        maxY = settings.NestAreas[0].Max(t => t.Y);
     }
 
     protected override void Execute()

@@ -53,8 +53,8 @@ internal sealed class IsometricViewCommand : SupportOptionsBase
 			{
 				SceneState.cameraEye = eye.Value;
 			}
-			SceneState.upVector = Vector33.dje_zUD6HX7RF_ejd;
-			SceneState.lookAtPoint = Vector33.dje_z45KHDVGK_ejd;
+			SceneState.upVector = Vector33.UnitZ;
+			SceneState.lookAtPoint = Vector33.Zero;
 			if (look.HasValue)
 			{
 				SceneState.lookAtPoint = look.Value;

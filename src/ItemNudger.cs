@@ -16,7 +16,7 @@ internal sealed class ItemNudger : CreationTimestamp, ICommandTarget
     {
 		// Execute applies +d and Undo applies -d to every brace. For example, d = 0.5 lengthens
 		// each brace by 0.5, and Undo shortens it by 0.5.
-		float d = transform.ExtractTranslation().dje_zQ2HGKRSG_ejd;
+		float d = transform.ExtractTranslation().Z;
 		maximum = d;
 		minimum = -d;
 		this.model = model;

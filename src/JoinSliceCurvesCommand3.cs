@@ -55,12 +55,12 @@ internal sealed class JoinSliceCurvesCommand3 : CommandBase {
                     foreach (Vector2[] loop in layer.Value) {
                         Vector2[] transformed = new Vector2[loop.Length];
                         for (int i = 0; i < loop.Length; i++) {
-                            point.dje_zTB2J43P4_ejd = loop[i].dje_zTB2J43P4_ejd;
-                            point.dje_z2TBKPFUF_ejd = loop[i].dje_z2TBKPFUF_ejd;
-                            point.dje_zTFK5YCCZ_ejd = layer.Key;
+                            point.X = loop[i].X;
+                            point.Y = loop[i].Y;
+                            point.Z = layer.Key;
                             Vector3.Rotate(ref point, ref matrix, out rotated);
-                            transformed[i].dje_zTB2J43P4_ejd = rotated.dje_zTB2J43P4_ejd;
-                            transformed[i].dje_z2TBKPFUF_ejd = rotated.dje_z2TBKPFUF_ejd;
+                            transformed[i].X = rotated.X;
+                            transformed[i].Y = rotated.Y;
                         }
                         transformedLoops.Add(transformed);
                     }

@@ -277,7 +277,7 @@ internal static class LabelLayout
     /// </summary>
     private static void GetHeightRange(NodeLine line, float minHeight, float braceSize, out float low, out float high)
     {
-        low = Math.Min(line.StartNode.NodePosition.dje_zQ2HGKRSG_ejd, line.EndNode.NodePosition.dje_zQ2HGKRSG_ejd);
+        low = Math.Min(line.StartNode.NodePosition.Z, line.EndNode.NodePosition.Z);
         if (low < minHeight)
         {
             low = minHeight;
@@ -286,7 +286,7 @@ internal static class LabelLayout
         {
             low = 0.5f * braceSize;
         }
-        high = Max(line.StartNode.NodePosition.dje_zQ2HGKRSG_ejd, line.EndNode.NodePosition.dje_zQ2HGKRSG_ejd) - 0.5f * braceSize;
+        high = Max(line.StartNode.NodePosition.Z, line.EndNode.NodePosition.Z) - 0.5f * braceSize;
         if (low > high)
         {
             low = high;

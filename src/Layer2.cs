@@ -80,14 +80,14 @@ internal sealed partial class Layer2 : RenderContext, IModelProvider
 		// mesh, then restored after that call.
 		int num = CommandRegistry.CriticalSurfaceView.GetPreviewState();
 		CommandRegistry.CriticalSurfaceView.SetPreviewState(0);
-		float outsideMargin = AppSettings.OutsideBuildTableMargin.dje_z9EZFXXFL_ejd;
-		AppSettings.OutsideBuildTableMargin.dje_z9EZFXXFL_ejd = 0f;
+		float outsideMargin = AppSettings.OutsideBuildTableMargin.W;
+		AppSettings.OutsideBuildTableMargin.W = 0f;
 		ViewStyle renderStyle = AppSettings.RenderStyle;
 		AppSettings.RenderStyle = ViewStyle.SLICED_MODEL;
 		GetMeshList().First().Render(default(SliceHeader?), null);
 		AppSettings.RenderStyle = renderStyle;
 		CommandRegistry.CriticalSurfaceView.SetPreviewState(num);
-		AppSettings.OutsideBuildTableMargin.dje_z9EZFXXFL_ejd = outsideMargin;
+		AppSettings.OutsideBuildTableMargin.W = outsideMargin;
 	}
 
 	public void RebuildGroups()
@@ -164,15 +164,15 @@ internal struct Interval
 	/// </summary>
 	public bool Overlaps(Interval A_0, int A_1)
 	{
-		if (A_0.Start.dje_zTB2J43P4_ejd >= End.dje_zTB2J43P4_ejd || A_0.End.dje_zTB2J43P4_ejd <= Start.dje_zTB2J43P4_ejd)
+		if (A_0.Start.X >= End.X || A_0.End.X <= Start.X)
 		{
 			return false;
 		}
-		if (A_0.End.dje_z2TBKPFUF_ejd <= Start.dje_z2TBKPFUF_ejd)
+		if (A_0.End.Y <= Start.Y)
 		{
 			return false;
 		}
-		return !(A_0.Start.dje_z2TBKPFUF_ejd >= End.dje_z2TBKPFUF_ejd);
+		return !(A_0.Start.Y >= End.Y);
 	}
 }
 

@@ -312,7 +312,7 @@ internal sealed class LayerFileFormat : FileFormatBase
 	{
 		SetExported(false);
 		SetFilePath(fileName, ResourceStrings.GetString(1582403699));
-		XyResolution = machine.GetPixelPitch().dje_zTB2J43P4_ejd;
+		XyResolution = machine.GetPixelPitch().X;
 		// Profile values are divided by 1000 before storing. An exposure of 8000 becomes 8.0 in
 		// the file.
 		LayerThickness = profile.LayerThickness / 1000f;

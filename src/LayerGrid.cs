@@ -81,13 +81,13 @@ internal sealed partial class LayerGrid
 
             var vector = _pixelpos[l];
 
-            if (!float.IsNaN(vector.dje_zQ2HGKRSG_ejd) && !float.IsNaN(vector.dje_z4YYDLJFR_ejd) && !float.IsNaN(vector.dje_zSSQQKY5C_ejd))
+            if (!float.IsNaN(vector.Z) && !float.IsNaN(vector.X) && !float.IsNaN(vector.Y))
             {
                 // Maps a component from [-1, 1] to a cell. With size 8 and halfsize 4, 0.3 gives
                 // 5, and 1.0 gives 8, which is clamped to 7. Only the upper end is clamped.
-                int num = Math.Min((int)((vector.dje_z4YYDLJFR_ejd + 1f) * _halfsize), _size - 1);
-                int num2 = Math.Min((int)((vector.dje_zSSQQKY5C_ejd + 1f) * _halfsize), _size - 1);
-                int num3 = Math.Min((int)((vector.dje_zQ2HGKRSG_ejd + 1f) * _halfsize), _size - 1);
+                int num = Math.Min((int)((vector.X + 1f) * _halfsize), _size - 1);
+                int num2 = Math.Min((int)((vector.Y + 1f) * _halfsize), _size - 1);
+                int num3 = Math.Min((int)((vector.Z + 1f) * _halfsize), _size - 1);
                 Energies[num, num2, num3] += _energy[l];
             }
         }

@@ -82,7 +82,7 @@ internal sealed class LayerSettingsView : ToolBase
         // applied afterwards and replaces either result.
         if (isHighlighted)
         {
-            objectColor = Vector33.ComponentMin(c1.Xyz() * 1.2f, Vector33.dje_zCC5FJT5C_ejd);
+            objectColor = Vector33.ComponentMin(c1.Xyz() * 1.2f, Vector33.One);
         }
         if (isSelected)
         {

@@ -20,26 +20,26 @@ internal sealed class LineGridBuilder {
     private void BuildLines() {
         // The loops stop strictly before max minus half a step, so an axis shorter than one step
         // yields no lines. A step of zero or less never ends the loop.
-        for (float y = minCorner.dje_z2TBKPFUF_ejd + spacing / 2; y < maxCorner.dje_z2TBKPFUF_ejd - spacing / 2; y += spacing) {
-            for (float z = minCorner.dje_zTFK5YCCZ_ejd + spacing / 2; z < maxCorner.dje_zTFK5YCCZ_ejd - spacing / 2; z += spacing) {
-                Vector3 start = new Vector3(minCorner.dje_zTB2J43P4_ejd - spacing / 2, y, z);
-                Vector3 end = new Vector3(maxCorner.dje_zTB2J43P4_ejd + spacing / 2, y, z);
+        for (float y = minCorner.Y + spacing / 2; y < maxCorner.Y - spacing / 2; y += spacing) {
+            for (float z = minCorner.Z + spacing / 2; z < maxCorner.Z - spacing / 2; z += spacing) {
+                Vector3 start = new Vector3(minCorner.X - spacing / 2, y, z);
+                Vector3 end = new Vector3(maxCorner.X + spacing / 2, y, z);
                 StartPoints.Add(start);
                 EndPoints.Add(end);
             }
         }
-        for (float x = minCorner.dje_zTB2J43P4_ejd + spacing / 2; x < maxCorner.dje_zTB2J43P4_ejd - spacing / 2; x += spacing) {
-            for (float z = minCorner.dje_zTFK5YCCZ_ejd + spacing / 2; z < maxCorner.dje_zTFK5YCCZ_ejd - spacing / 2; z += spacing) {
-                Vector3 start = new Vector3(x, minCorner.dje_z2TBKPFUF_ejd - spacing / 2, z);
-                Vector3 end = new Vector3(x, maxCorner.dje_z2TBKPFUF_ejd + spacing / 2, z);
+        for (float x = minCorner.X + spacing / 2; x < maxCorner.X - spacing / 2; x += spacing) {
+            for (float z = minCorner.Z + spacing / 2; z < maxCorner.Z - spacing / 2; z += spacing) {
+                Vector3 start = new Vector3(x, minCorner.Y - spacing / 2, z);
+                Vector3 end = new Vector3(x, maxCorner.Y + spacing / 2, z);
                 StartPoints.Add(start);
                 EndPoints.Add(end);
             }
         }
-        for (float x = minCorner.dje_zTB2J43P4_ejd + spacing / 2; x < maxCorner.dje_zTB2J43P4_ejd - spacing / 2; x += spacing) {
-            for (float y = minCorner.dje_z2TBKPFUF_ejd + spacing / 2; y < maxCorner.dje_z2TBKPFUF_ejd - spacing / 2; y += spacing) {
-                Vector3 start = new Vector3(x, y, minCorner.dje_zTFK5YCCZ_ejd - spacing / 2);
-                Vector3 end = new Vector3(x, y, maxCorner.dje_zTFK5YCCZ_ejd + spacing / 2);
+        for (float x = minCorner.X + spacing / 2; x < maxCorner.X - spacing / 2; x += spacing) {
+            for (float y = minCorner.Y + spacing / 2; y < maxCorner.Y - spacing / 2; y += spacing) {
+                Vector3 start = new Vector3(x, y, minCorner.Z - spacing / 2);
+                Vector3 end = new Vector3(x, y, maxCorner.Z + spacing / 2);
                 StartPoints.Add(start);
                 EndPoints.Add(end);
             }

@@ -101,9 +101,9 @@ internal sealed class MarchingCubesMesher
         double[] cx = new double[8], cy = new double[8], cz = new double[8], values = new double[8];
         for (int i = 0; i < 8; i++)
         {
-            cx[i] = cell.Entries[i].dje_z4YYDLJFR_ejd;
-            cy[i] = cell.Entries[i].dje_zSSQQKY5C_ejd;
-            cz[i] = cell.Entries[i].dje_zQ2HGKRSG_ejd;
+            cx[i] = cell.Entries[i].X;
+            cy[i] = cell.Entries[i].Y;
+            cz[i] = cell.Entries[i].Z;
             values[i] = cell.Weights[i];
         }
         List<double[]> local = new List<double[]>();

@@ -21,26 +21,26 @@ internal struct Matrix2 : IEquatable<Matrix2>
 		Row2 = new Point2D(m21, m22);
 	}
 
-	public static readonly Matrix2 Zero = new Matrix2(Point2D.dje_zP7B3ZUCS_ejd, Point2D.dje_zRVQQR6E7_ejd);
+	public static readonly Matrix2 Zero = new Matrix2(Point2D.UnitX, Point2D.UnitY);
 
-	public static readonly Matrix2 Ones = new Matrix2(Point2D.dje_zVB7MNFX5_ejd, Point2D.dje_zVB7MNFX5_ejd);
+	public static readonly Matrix2 Ones = new Matrix2(Point2D.One, Point2D.One);
 
 	/// <summary>
 	/// For rows (2, 1) and (3, 4) this gives 2·4 − 1·3 = 5.
 	/// </summary>
 	public double Determinant()
 	{
-		double m11 = Row1.dje_zTB2J43P4_ejd;
-		double m12 = Row1.dje_z2TBKPFUF_ejd;
-		double m21 = Row2.dje_zTB2J43P4_ejd;
-		double m22 = Row2.dje_z2TBKPFUF_ejd;
+		double m11 = Row1.X;
+		double m12 = Row1.Y;
+		double m21 = Row2.X;
+		double m22 = Row2.Y;
 		return m11 * m22 - m12 * m21;
 	}
 
 	public Point2D GetColumn1()
 	{
-		double x = this.Row1.dje_zTB2J43P4_ejd;
-		return new Point2D(x, this.Row2.dje_zTB2J43P4_ejd);
+		double x = this.Row1.X;
+		return new Point2D(x, this.Row2.X);
 	}
 
 	/// <summary>
@@ -48,72 +48,72 @@ internal struct Matrix2 : IEquatable<Matrix2>
 	/// </summary>
 	public void SetColumn1(Point2D value)
 	{
-		Row1.dje_zTB2J43P4_ejd = value.dje_zTB2J43P4_ejd;
-		Row2.dje_zTB2J43P4_ejd = value.dje_z2TBKPFUF_ejd;
+		Row1.X = value.X;
+		Row2.X = value.Y;
 	}
 
 	public Point2D GetColumn2()
 	{
-		double y = this.Row1.dje_z2TBKPFUF_ejd;
-		return new Point2D(y, this.Row2.dje_z2TBKPFUF_ejd);
+		double y = this.Row1.Y;
+		return new Point2D(y, this.Row2.Y);
 	}
 
 	public void SetColumn2(Point2D value)
 	{
-		Row1.dje_z2TBKPFUF_ejd = value.dje_zTB2J43P4_ejd;
-		Row2.dje_z2TBKPFUF_ejd = value.dje_z2TBKPFUF_ejd;
+		Row1.Y = value.X;
+		Row2.Y = value.Y;
 	}
 
 	public double GetM11()
 	{
-		return this.Row1.dje_zTB2J43P4_ejd;
+		return this.Row1.X;
 	}
 
 	public void SetM11(double value)
 	{
-		Row1.dje_zTB2J43P4_ejd = value;
+		Row1.X = value;
 	}
 
 	public double GetM12()
 	{
-		return this.Row1.dje_z2TBKPFUF_ejd;
+		return this.Row1.Y;
 	}
 
 	public void SetM12(double value)
 	{
-		Row1.dje_z2TBKPFUF_ejd = value;
+		Row1.Y = value;
 	}
 
 	public double GetM21()
 	{
-		return this.Row2.dje_zTB2J43P4_ejd;
+		return this.Row2.X;
 	}
 
 	public void SetM21(double value)
 	{
-		Row2.dje_zTB2J43P4_ejd = value;
+		Row2.X = value;
 	}
 
 	public double GetM22()
 	{
-		return this.Row2.dje_z2TBKPFUF_ejd;
+		return this.Row2.Y;
 	}
 
 	public void SetM22(double value)
 	{
-		Row2.dje_z2TBKPFUF_ejd = value;
+		Row2.Y = value;
 	}
 
 	public Point2D GetMainDiagonal()
 	{
-		double x = this.Row1.dje_zTB2J43P4_ejd;
-		return new Point2D(x, this.Row2.dje_z2TBKPFUF_ejd);
+		double x = this.Row1.X;
+		return new Point2D(x, this.Row2.Y);
 	}
 
 	public void SetMainDiagonal(Point2D value)
 	{
-		Row1.dje_zTB2J43P4_ejd = value.dje_zTB2J43P4_ejd;
-		Row2.dje_z2TBKPFUF_ejd = value.dje_z2TBKPFUF_ejd;
+		Row1.X = value.X;
+		Row2.Y = value.Y;
 	}
 
 	/// <summary>
@@ -121,7 +121,7 @@ internal struct Matrix2 : IEquatable<Matrix2>
 	/// </summary>
 	public double Trace()
 	{
-		return this.Row1.dje_zTB2J43P4_ejd + this.Row2.dje_z2TBKPFUF_ejd;
+		return this.Row1.X + this.Row2.Y;
 	}
 
 	/// <summary>
@@ -183,10 +183,10 @@ internal struct Matrix2 : IEquatable<Matrix2>
 		double cos = Math.Cos(angle);
 		double sin = Math.Sin(angle);
 		result = default(Matrix2);
-		result.Row1.dje_zTB2J43P4_ejd = cos;
-		result.Row1.dje_z2TBKPFUF_ejd = sin;
-		result.Row2.dje_zTB2J43P4_ejd = -sin;
-		result.Row2.dje_z2TBKPFUF_ejd = cos;
+		result.Row1.X = cos;
+		result.Row1.Y = sin;
+		result.Row2.X = -sin;
+		result.Row2.Y = cos;
 	}
 
 	public static Matrix2 CreateRotation(double angle)
@@ -201,10 +201,10 @@ internal struct Matrix2 : IEquatable<Matrix2>
 	public static void CreateScale(double scale, out Matrix2 result)
 	{
 		result = default(Matrix2);
-		result.Row1.dje_zTB2J43P4_ejd = scale;
-		result.Row1.dje_z2TBKPFUF_ejd = 0.0;
-		result.Row2.dje_zTB2J43P4_ejd = 0.0;
-		result.Row2.dje_z2TBKPFUF_ejd = scale;
+		result.Row1.X = scale;
+		result.Row1.Y = 0.0;
+		result.Row2.X = 0.0;
+		result.Row2.Y = scale;
 	}
 
 	public static Matrix2 CreateScale(double scale)
@@ -216,10 +216,10 @@ internal struct Matrix2 : IEquatable<Matrix2>
 	public static void CreateScale(Point2D scale, out Matrix2 result)
 	{
 		result = default(Matrix2);
-		result.Row1.dje_zTB2J43P4_ejd = scale.dje_zTB2J43P4_ejd;
-		result.Row1.dje_z2TBKPFUF_ejd = 0.0;
-		result.Row2.dje_zTB2J43P4_ejd = 0.0;
-		result.Row2.dje_z2TBKPFUF_ejd = scale.dje_z2TBKPFUF_ejd;
+		result.Row1.X = scale.X;
+		result.Row1.Y = 0.0;
+		result.Row2.X = 0.0;
+		result.Row2.Y = scale.Y;
 	}
 
 	public static Matrix2 CreateScale(Point2D scale)
@@ -231,10 +231,10 @@ internal struct Matrix2 : IEquatable<Matrix2>
 	public static void CreateScale(double scaleX, double scaleY, out Matrix2 result)
 	{
 		result = default(Matrix2);
-		result.Row1.dje_zTB2J43P4_ejd = scaleX;
-		result.Row1.dje_z2TBKPFUF_ejd = 0.0;
-		result.Row2.dje_zTB2J43P4_ejd = 0.0;
-		result.Row2.dje_z2TBKPFUF_ejd = scaleY;
+		result.Row1.X = scaleX;
+		result.Row1.Y = 0.0;
+		result.Row2.X = 0.0;
+		result.Row2.Y = scaleY;
 	}
 
 	public static Matrix2 CreateScale(double scaleX, double scaleY)
@@ -249,10 +249,10 @@ internal struct Matrix2 : IEquatable<Matrix2>
 	public static void Multiply(ref Matrix2 matrix, double scale, out Matrix2 result)
 	{
 		result = matrix;
-		result.Row1.dje_zTB2J43P4_ejd = matrix.Row1.dje_zTB2J43P4_ejd * scale;
-		result.Row1.dje_z2TBKPFUF_ejd = matrix.Row1.dje_z2TBKPFUF_ejd * scale;
-		result.Row2.dje_zTB2J43P4_ejd = matrix.Row2.dje_zTB2J43P4_ejd * scale;
-		result.Row2.dje_z2TBKPFUF_ejd = matrix.Row2.dje_z2TBKPFUF_ejd * scale;
+		result.Row1.X = matrix.Row1.X * scale;
+		result.Row1.Y = matrix.Row1.Y * scale;
+		result.Row2.X = matrix.Row2.X * scale;
+		result.Row2.Y = matrix.Row2.Y * scale;
 	}
 
 	public static Matrix2 Multiply(Matrix2 matrix, double scale)
@@ -267,19 +267,19 @@ internal struct Matrix2 : IEquatable<Matrix2>
 	/// </summary>
 	public static void Multiply(ref Matrix2 left, ref Matrix2 right, out Matrix2 result)
 	{
-		double left11 = left.Row1.dje_zTB2J43P4_ejd;
-		double left12 = left.Row1.dje_z2TBKPFUF_ejd;
-		double left21 = left.Row2.dje_zTB2J43P4_ejd;
-		double left22 = left.Row2.dje_z2TBKPFUF_ejd;
-		double right11 = right.Row1.dje_zTB2J43P4_ejd;
-		double right12 = right.Row1.dje_z2TBKPFUF_ejd;
-		double right21 = right.Row2.dje_zTB2J43P4_ejd;
-		double right22 = right.Row2.dje_z2TBKPFUF_ejd;
+		double left11 = left.Row1.X;
+		double left12 = left.Row1.Y;
+		double left21 = left.Row2.X;
+		double left22 = left.Row2.Y;
+		double right11 = right.Row1.X;
+		double right12 = right.Row1.Y;
+		double right21 = right.Row2.X;
+		double right22 = right.Row2.Y;
 		result = default(Matrix2);
-		result.Row1.dje_zTB2J43P4_ejd = left11 * right11 + left12 * right21;
-		result.Row1.dje_z2TBKPFUF_ejd = left11 * right12 + left12 * right22;
-		result.Row2.dje_zTB2J43P4_ejd = left21 * right11 + left22 * right21;
-		result.Row2.dje_z2TBKPFUF_ejd = left21 * right12 + left22 * right22;
+		result.Row1.X = left11 * right11 + left12 * right21;
+		result.Row1.Y = left11 * right12 + left12 * right22;
+		result.Row2.X = left21 * right11 + left22 * right21;
+		result.Row2.Y = left21 * right12 + left22 * right22;
 	}
 
 	public static Matrix2 Multiply(Matrix2 left, Matrix2 right)
@@ -291,10 +291,10 @@ internal struct Matrix2 : IEquatable<Matrix2>
 	public static void Add(ref Matrix2 left, ref Matrix2 right, out Matrix2 result)
 	{
 		result = left;
-		result.Row1.dje_zTB2J43P4_ejd = left.Row1.dje_zTB2J43P4_ejd + right.Row1.dje_zTB2J43P4_ejd;
-		result.Row1.dje_z2TBKPFUF_ejd = left.Row1.dje_z2TBKPFUF_ejd + right.Row1.dje_z2TBKPFUF_ejd;
-		result.Row2.dje_zTB2J43P4_ejd = left.Row2.dje_zTB2J43P4_ejd + right.Row2.dje_zTB2J43P4_ejd;
-		result.Row2.dje_z2TBKPFUF_ejd = left.Row2.dje_z2TBKPFUF_ejd + right.Row2.dje_z2TBKPFUF_ejd;
+		result.Row1.X = left.Row1.X + right.Row1.X;
+		result.Row1.Y = left.Row1.Y + right.Row1.Y;
+		result.Row2.X = left.Row2.X + right.Row2.X;
+		result.Row2.Y = left.Row2.Y + right.Row2.Y;
 	}
 
 	public static Matrix2 Add(Matrix2 left, Matrix2 right)
@@ -306,10 +306,10 @@ internal struct Matrix2 : IEquatable<Matrix2>
 	public static void Subtract(ref Matrix2 left, ref Matrix2 right, out Matrix2 result)
 	{
 		result = left;
-		result.Row1.dje_zTB2J43P4_ejd = left.Row1.dje_zTB2J43P4_ejd - right.Row1.dje_zTB2J43P4_ejd;
-		result.Row1.dje_z2TBKPFUF_ejd = left.Row1.dje_z2TBKPFUF_ejd - right.Row1.dje_z2TBKPFUF_ejd;
-		result.Row2.dje_zTB2J43P4_ejd = left.Row2.dje_zTB2J43P4_ejd - right.Row2.dje_zTB2J43P4_ejd;
-		result.Row2.dje_z2TBKPFUF_ejd = left.Row2.dje_z2TBKPFUF_ejd - right.Row2.dje_z2TBKPFUF_ejd;
+		result.Row1.X = left.Row1.X - right.Row1.X;
+		result.Row1.Y = left.Row1.Y - right.Row1.Y;
+		result.Row2.X = left.Row2.X - right.Row2.X;
+		result.Row2.Y = left.Row2.Y - right.Row2.Y;
 	}
 
 	public static Matrix2 Subtract(Matrix2 left, Matrix2 right)
@@ -334,10 +334,10 @@ internal struct Matrix2 : IEquatable<Matrix2>
 		double inverse = 1.0 / determinant;
 
 		result = matrix;
-		result.Row1.dje_zTB2J43P4_ejd = matrix.Row2.dje_z2TBKPFUF_ejd * inverse;
-		result.Row1.dje_z2TBKPFUF_ejd = -matrix.Row1.dje_z2TBKPFUF_ejd * inverse;
-		result.Row2.dje_zTB2J43P4_ejd = -matrix.Row2.dje_zTB2J43P4_ejd * inverse;
-		result.Row2.dje_z2TBKPFUF_ejd = matrix.Row1.dje_zTB2J43P4_ejd * inverse;
+		result.Row1.X = matrix.Row2.Y * inverse;
+		result.Row1.Y = -matrix.Row1.Y * inverse;
+		result.Row2.X = -matrix.Row2.X * inverse;
+		result.Row2.Y = matrix.Row1.X * inverse;
 	}
 
 	public static Matrix2 Invert(Matrix2 matrix)
@@ -349,10 +349,10 @@ internal struct Matrix2 : IEquatable<Matrix2>
 	public static void Transpose(ref Matrix2 matrix, out Matrix2 result)
 	{
 		result = matrix;
-		result.Row1.dje_zTB2J43P4_ejd = matrix.Row1.dje_zTB2J43P4_ejd;
-		result.Row1.dje_z2TBKPFUF_ejd = matrix.Row2.dje_zTB2J43P4_ejd;
-		result.Row2.dje_zTB2J43P4_ejd = matrix.Row1.dje_z2TBKPFUF_ejd;
-		result.Row2.dje_z2TBKPFUF_ejd = matrix.Row2.dje_z2TBKPFUF_ejd;
+		result.Row1.X = matrix.Row1.X;
+		result.Row1.Y = matrix.Row2.X;
+		result.Row2.X = matrix.Row1.Y;
+		result.Row2.Y = matrix.Row2.Y;
 	}
 
 	public static Matrix2 Transpose(Matrix2 matrix)

@@ -108,7 +108,7 @@ internal sealed partial class MatrixFactory
         Matrix4 reflection = Matrix4.IdentityMatrix;
 
         float distance = Vector3.Dot(point, normal);
-        float x = normal.dje_zTB2J43P4_ejd, y = normal.dje_z2TBKPFUF_ejd, z = normal.dje_zTFK5YCCZ_ejd;
+        float x = normal.X, y = normal.Y, z = normal.Z;
 
         // The normal must have unit length, since it is not normalized here. For normal (0,0,1)
         // and distance 5 the rows are (1,0,0,0), (0,1,0,0), (0,0,-1,0) and (0,0,10,1).
@@ -132,7 +132,7 @@ internal sealed partial class MatrixFactory
 
     public static Matrix4 PivotTransform(float factor, Vector3 direction, Vector3 center)
     {
-        Vector3 cross = Vector3.Cross(direction, Vector3.dje_zB2SFQDCZ_ejd);
+        Vector3 cross = Vector3.Cross(direction, Vector3.UnitZ);
         // A direction parallel or opposite to dje_zB2SFQDCZ_ejd skips both alignments, because
         // scaling along a line ignores its sign.
         if (cross.Length() < 1e-06f)
@@ -140,9 +140,9 @@ internal sealed partial class MatrixFactory
             return CenterTransform(1f, 1f, factor, center);
         }
 
-        Matrix4 toAxis = AlignVectorsRotation(direction.Normalized(), Vector3.dje_zB2SFQDCZ_ejd, center);
+        Matrix4 toAxis = AlignVectorsRotation(direction.Normalized(), Vector3.UnitZ, center);
         Matrix4 scale = CenterTransform(1f, 1f, factor, center);
-        Matrix4 fromAxis = AlignVectorsRotation(Vector3.dje_zB2SFQDCZ_ejd, direction.Normalized(), center);
+        Matrix4 fromAxis = AlignVectorsRotation(Vector3.UnitZ, direction.Normalized(), center);
 
         // toAxis and fromAxis are inverse rotations about center, so only the scale by factor
         // along direction remains.
@@ -239,7 +239,7 @@ internal sealed partial class MatrixFactory
             // call.
             if (axis.Length() == 0f)
             {
-                axis = Vector3.Cross(Vector3.dje_zP7B3ZUCS_ejd, source);
+                axis = Vector3.Cross(Vector3.UnitX, source);
             }
 
             float angle = MathUtil.ArcCosineClamped(Vector3.Dot(source, target) / (source.Length() * target.Length()));

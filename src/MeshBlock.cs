@@ -100,10 +100,10 @@ internal sealed class MeshBlock : LayerWriter {
             // would throw on an empty sequence.
             if (GetChunkList().Count > 0) {
                 SetTotalValue((float)GetChunkList().Sum(chunk => chunk.GetVolume()));
-                SetMinX((float)GetChunkList().Min(chunk => chunk.Min.dje_z4YYDLJFR_ejd));
-                SetMinY((float)GetChunkList().Min(chunk => chunk.Min.dje_zSSQQKY5C_ejd));
-                SetMaxX((float)GetChunkList().Max(chunk => chunk.Max.dje_z4YYDLJFR_ejd));
-                SetMaxY((float)GetChunkList().Max(chunk => chunk.Max.dje_zSSQQKY5C_ejd));
+                SetMinX((float)GetChunkList().Min(chunk => chunk.Min.X));
+                SetMinY((float)GetChunkList().Min(chunk => chunk.Min.Y));
+                SetMaxX((float)GetChunkList().Max(chunk => chunk.Max.X));
+                SetMaxY((float)GetChunkList().Max(chunk => chunk.Max.Y));
                 SetRevision((uint)GetChunkList().Count);
                 // This counts segments, not outlines, because Deserialize reads one 17-byte
                 // segment record per count; chunks of 4 and 3 vertices give 7.
@@ -129,10 +129,10 @@ internal sealed class MeshBlock : LayerWriter {
                         // chunk of N vertices gives N segments; with 3 vertices they are 0→1, 1→2
                         // and 2→0.
                         var next = (n + 1) % chunk.PointList.Count;
-                        writer.Write((float)chunk.PointList[n].dje_z4YYDLJFR_ejd);
-                        writer.Write((float)chunk.PointList[n].dje_zSSQQKY5C_ejd);
-                        writer.Write((float)chunk.PointList[next].dje_z4YYDLJFR_ejd);
-                        writer.Write((float)chunk.PointList[next].dje_zSSQQKY5C_ejd);
+                        writer.Write((float)chunk.PointList[n].X);
+                        writer.Write((float)chunk.PointList[n].Y);
+                        writer.Write((float)chunk.PointList[next].X);
+                        writer.Write((float)chunk.PointList[next].Y);
                         writer.Write((byte)1);
                     }
                 writer.Write(GetTrailer());

@@ -123,9 +123,9 @@ internal sealed class MirrorTool : PersistentControl
             foreach (ObjectGroup source in SceneState.GetSelectionForEdit())
             {
                 // Offsets are only read for flipped axes; unflipped axes get 0.
-                float offsetX = scaleX == -1f ? source.GetSecondaryBounds().GetSize().dje_z4YYDLJFR_ejd : 0f;
-                float offsetY = scaleY == -1f ? source.GetSecondaryBounds().GetSize().dje_zSSQQKY5C_ejd : 0f;
-                float offsetZ = scaleZ == -1f ? source.GetSecondaryBounds().GetSize().dje_zQ2HGKRSG_ejd : 0f;
+                float offsetX = scaleX == -1f ? source.GetSecondaryBounds().GetSize().X : 0f;
+                float offsetY = scaleY == -1f ? source.GetSecondaryBounds().GetSize().Y : 0f;
+                float offsetZ = scaleZ == -1f ? source.GetSecondaryBounds().GetSize().Z : 0f;
                 ObjectGroup copy = source.CloneGroup();
                 copy.Layout(scaleX, scaleY, scaleZ, source.GetPrimaryBounds().GetCenter());
                 // The offset move is applied only when Z is not flipped.
@@ -159,18 +159,18 @@ internal sealed class MirrorTool : PersistentControl
                 Matrix42 mirror = Matrix42.CreateScale(scaleX, scaleY, scaleZ, item.GetPrimaryBounds().GetCenter());
                 // The base point (0, 0, z of vnl) is pushed through the mirror matrix, and its new
                 // z is used to shift the models back.
-                Vector33 mirroredBase = Vector33.TransformPosition(new Vector33(0f, 0f, item.GetSecondaryBounds().GetMin().dje_zQ2HGKRSG_ejd), mirror);
+                Vector33 mirroredBase = Vector33.TransformPosition(new Vector33(0f, 0f, item.GetSecondaryBounds().GetMin().Z), mirror);
                 float zCorrection = 0f;
                 if (scaleZ < 0f)
                 {
                     // Only for a Z flip: the z span between vnj and vnl, e.g. 12 and 2 give 10.
-                    zCorrection = item.GetSecondaryBounds().GetMax().dje_zQ2HGKRSG_ejd - item.GetSecondaryBounds().GetMin().dje_zQ2HGKRSG_ejd;
+                    zCorrection = item.GetSecondaryBounds().GetMax().Z - item.GetSecondaryBounds().GetMin().Z;
                 }
 
                 item.Layout(scaleX, scaleY, scaleZ, item.GetPrimaryBounds().GetCenter());
                 foreach (MeshModel model in item.GetAllMeshes())
                 {
-                    model.ApplyScaleVector(new Vector33(0f, 0f, -mirroredBase.dje_zQ2HGKRSG_ejd + zCorrection));
+                    model.ApplyScaleVector(new Vector33(0f, 0f, -mirroredBase.Z + zCorrection));
                 }
 
                 // Attached children get the same z shift so they stay aligned with their parent.
@@ -178,7 +178,7 @@ internal sealed class MirrorTool : PersistentControl
                 {
                     foreach (MeshModel model in child.GetAllMeshes())
                     {
-                        model.ApplyScaleVector(new Vector33(0f, 0f, -mirroredBase.dje_zQ2HGKRSG_ejd + zCorrection));
+                        model.ApplyScaleVector(new Vector33(0f, 0f, -mirroredBase.Z + zCorrection));
                     }
                 }
 

@@ -130,7 +130,7 @@ internal sealed class ModelExporter2 : ExportTask
         lines.Add(EncodedStringTable.LookupString(-2032615845));
         lines.Add(EncodedStringTable.LookupString(-2032615769));
         lines.Add(EncodedStringTable.LookupString(-2032615793) + DateTime.Now.ToString(EncodedStringTable.LookupString(-2032615779)));
-        lines.Add(EncodedStringTable.LookupString(-2032615790) + string.Format(EncodedStringTable.LookupString(-2032615683), bounds.GetMin().dje_z4YYDLJFR_ejd, bounds.GetMin().dje_zSSQQKY5C_ejd, bounds.GetMin().dje_zQ2HGKRSG_ejd, bounds.GetMax().dje_z4YYDLJFR_ejd, bounds.GetMax().dje_zSSQQKY5C_ejd, bounds.GetMax().dje_zQ2HGKRSG_ejd));
+        lines.Add(EncodedStringTable.LookupString(-2032615790) + string.Format(EncodedStringTable.LookupString(-2032615683), bounds.GetMin().X, bounds.GetMin().Y, bounds.GetMin().Z, bounds.GetMax().X, bounds.GetMax().Y, bounds.GetMax().Z));
         // Counts every layer in the list, including leading empty layers that the writers skip.
         lines.Add(EncodedStringTable.LookupString(-2032616147) + layerList.Count.ToString());
         if (isText)
@@ -233,12 +233,12 @@ internal sealed class ModelExporter2 : ExportTask
                     foreach (DoublePoint item in points)
                     {
                         // Coordinates are shifted by the machine origin before scaling.
-                        writer.Write(FormatLength((float)item.dje_z4YYDLJFR_ejd - SceneState.GetMachine().OriginX) + separator);
-                        writer.Write(FormatLength((float)item.dje_zSSQQKY5C_ejd - SceneState.GetMachine().OriginY) + separator);
+                        writer.Write(FormatLength((float)item.X - SceneState.GetMachine().OriginX) + separator);
+                        writer.Write(FormatLength((float)item.Y - SceneState.GetMachine().OriginY) + separator);
                     }
 
-                    writer.Write(FormatLength((float)points.First().dje_z4YYDLJFR_ejd - SceneState.GetMachine().OriginX) + separator);
-                    writer.Write(FormatLength((float)points.First().dje_zSSQQKY5C_ejd - SceneState.GetMachine().OriginY));
+                    writer.Write(FormatLength((float)points.First().X - SceneState.GetMachine().OriginX) + separator);
+                    writer.Write(FormatLength((float)points.First().Y - SceneState.GetMachine().OriginY));
                     writer.WriteLine(string.Empty);
                 }
             }
@@ -304,12 +304,12 @@ internal sealed class ModelExporter2 : ExportTask
                     writer.Write(pointCount);
                     foreach (DoublePoint item in points)
                     {
-                        writer.Write(ScaleLength((float)item.dje_z4YYDLJFR_ejd - SceneState.GetMachine().OriginX));
-                        writer.Write(ScaleLength((float)item.dje_zSSQQKY5C_ejd - SceneState.GetMachine().OriginY));
+                        writer.Write(ScaleLength((float)item.X - SceneState.GetMachine().OriginX));
+                        writer.Write(ScaleLength((float)item.Y - SceneState.GetMachine().OriginY));
                     }
 
-                    writer.Write(ScaleLength((float)points.First().dje_z4YYDLJFR_ejd - SceneState.GetMachine().OriginX));
-                    writer.Write(ScaleLength((float)points.First().dje_zSSQQKY5C_ejd - SceneState.GetMachine().OriginY));
+                    writer.Write(ScaleLength((float)points.First().X - SceneState.GetMachine().OriginX));
+                    writer.Write(ScaleLength((float)points.First().Y - SceneState.GetMachine().OriginY));
                 }
             }
 

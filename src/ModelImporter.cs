@@ -139,10 +139,10 @@ internal abstract class ModelImporter : ComputeTask
                         float volumeSum = 0f;
                         float crossLength = 0f;
                         float projection = 0f;
-                        Vector3 v0 = Vector3.dje_z7WWY7QBC_ejd;
-                        Vector3 v1 = Vector3.dje_z7WWY7QBC_ejd;
-                        Vector3 v2 = Vector3.dje_z7WWY7QBC_ejd;
-                        Vector3 normal = Vector3.dje_z7WWY7QBC_ejd;
+                        Vector3 v0 = Vector3.Zero;
+                        Vector3 v1 = Vector3.Zero;
+                        Vector3 v2 = Vector3.Zero;
+                        Vector3 normal = Vector3.Zero;
                         for (int j = 0; j < triangleCount; j++)
                         {
                             v0 = meshTriangles[i][j * 3];
@@ -157,12 +157,12 @@ internal abstract class ModelImporter : ComputeTask
                             min = Vector3.ComponentMin(v2, min);
                             // Triangles whose normal has a NaN component are left out of area and
                             // volume, but they still count toward the bounds.
-                            if (!float.IsNaN(normal.dje_zTB2J43P4_ejd) && !float.IsNaN(normal.dje_z2TBKPFUF_ejd) && !float.IsNaN(normal.Height))
+                            if (!float.IsNaN(normal.X) && !float.IsNaN(normal.Y) && !float.IsNaN(normal.Height))
                             {
                                 // The cross-product length is twice the triangle's area. For edges
                                 // (1,0,0) and (0,1,0) it is 1, so the area is 0.5.
                                 crossLength = Vector3.Cross(v1 - v0, v2 - v0).Length();
-                                projection = normal.dje_zTB2J43P4_ejd * v0.dje_zTB2J43P4_ejd + normal.dje_z2TBKPFUF_ejd * v0.dje_z2TBKPFUF_ejd + normal.Height * v0.Height;
+                                projection = normal.X * v0.X + normal.Y * v0.Y + normal.Height * v0.Height;
                                 if (!float.IsNaN(crossLength) && !float.IsNaN(projection))
                                 {
                                     areaSum += crossLength;
@@ -332,7 +332,7 @@ internal abstract class ModelImporter : ComputeTask
                 .Size();
             if (a.GetMode() == ItemKind3.rw)
             {
-                if (size.dje_zTB2J43P4_ejd > buildVolume.dje_zTB2J43P4_ejd || size.dje_z2TBKPFUF_ejd > buildVolume.dje_z2TBKPFUF_ejd || size.Height > buildVolume.Height)
+                if (size.X > buildVolume.X || size.Y > buildVolume.Y || size.Height > buildVolume.Height)
                 {
                     if (AppSettings.GetAppSettings().AutoScaleOnImport || autoScaleDecided)
                     {
@@ -408,7 +408,7 @@ internal abstract class ModelImporter : ComputeTask
         corner = box.GetMax();
         Placement c = new Placement(minCorner, corner.Xy());
         // Moves the XY minimum of the footprint to the origin and the lowest point to z = 0.
-        Vector3 centerOffset = new Vector3(-c.CenterPoint.dje_zTB2J43P4_ejd, -c.CenterPoint.dje_z2TBKPFUF_ejd, -box.GetMin().Height);
+        Vector3 centerOffset = new Vector3(-c.CenterPoint.X, -c.CenterPoint.Y, -box.GetMin().Height);
         if (d == ImportPartPlacement.Center || d == ImportPartPlacement.None)
         {
             offset = ((d == ImportPartPlacement.Center) ? centerOffset : Vector3.Zero2);
@@ -436,7 +436,7 @@ internal abstract class ModelImporter : ComputeTask
             // The 3f passed here is a spacing value for the placer.
             NestPlacer placer = new NestPlacer(c, o, bedArea, origin, 3f);
             Vector2 position = placer.Place();
-            offset = centerOffset + new Vector3(position.dje_zTB2J43P4_ejd, position.dje_z2TBKPFUF_ejd, 0f);
+            offset = centerOffset + new Vector3(position.X, position.Y, 0f);
         }
         // A zero offset skips the move entirely. Mesh vertices and the part's transform are
         // shifted by the same translation.
@@ -453,7 +453,7 @@ internal abstract class ModelImporter : ComputeTask
             }
             else if (a is FLinkedCopy fLinkedCopy2)
             {
-                fLinkedCopy2.Translate(offset.dje_zTB2J43P4_ejd, offset.dje_z2TBKPFUF_ejd, offset.Height);
+                fLinkedCopy2.Translate(offset.X, offset.Y, offset.Height);
             }
         }
         return c;

@@ -151,8 +151,8 @@ class ModelStlImporter : ModelImporter
 
                 for (q2 = 0; q2 < 3; q2++)          //q2 == views each float3 at q1*sizeof(float3)*
                 {
-                    tris[q1 * 3 + q2].dje_zTB2J43P4_ejd = temp[q2 * 3 + 3];
-                    tris[q1 * 3 + q2].dje_z2TBKPFUF_ejd = temp[q2 * 3 + 1 + 3];
+                    tris[q1 * 3 + q2].X = temp[q2 * 3 + 3];
+                    tris[q1 * 3 + q2].Y = temp[q2 * 3 + 1 + 3];
                     tris[q1 * 3 + q2].Height = temp[q2 * 3 + 2 + 3];
                 }
                 if (!this.cancelled)
@@ -198,8 +198,8 @@ class ModelStlImporter : ModelImporter
                     normals[q2].Normal = new Vector3(temp[0], temp[1], temp[2]); ; //use the first 12 bytes for the normVector
                     for (q3 = 0; q3 < 3; q3++)          //q3 == views each float3 at q2*sizeof(float3)*
                     {
-                        tris[q2 * 3 + q3].dje_zTB2J43P4_ejd = temp[q3 * 3 + +3];
-                        tris[q2 * 3 + q3].dje_z2TBKPFUF_ejd = temp[q3 * 3 + 1 + 3];
+                        tris[q2 * 3 + q3].X = temp[q3 * 3 + +3];
+                        tris[q2 * 3 + q3].Y = temp[q3 * 3 + 1 + 3];
                         tris[q2 * 3 + q3].Height = temp[q3 * 3 + 2 + 3];
                     }
                 }
@@ -291,8 +291,8 @@ class ModelStlImporter : ModelImporter
             string str = a_reader.ReadLine();
             string[] values = str.Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
 
-            cData.GetTriangles()[i].Normal.dje_zTB2J43P4_ejd = float.Parse(values[2]);                 //get vector curr float of the triangle
-            cData.GetTriangles()[i].Normal.dje_z2TBKPFUF_ejd = float.Parse(values[3]);
+            cData.GetTriangles()[i].Normal.X = float.Parse(values[2]);                 //get vector curr float of the triangle
+            cData.GetTriangles()[i].Normal.Y = float.Parse(values[3]);
             cData.GetTriangles()[i].Normal.Height = float.Parse(values[4]);
             a_reader.ReadLine(); //read 'outer loop'
 
@@ -301,8 +301,8 @@ class ModelStlImporter : ModelImporter
                 //Read verts
                 string str0 = a_reader.ReadLine();
                 string[] values0 = str0.Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
-                tempNorms[i*3 + j].dje_zTB2J43P4_ejd = float.Parse(values0[1]);
-                tempNorms[i*3 + j].dje_z2TBKPFUF_ejd = float.Parse(values0[2]);
+                tempNorms[i*3 + j].X = float.Parse(values0[1]);
+                tempNorms[i*3 + j].Y = float.Parse(values0[2]);
                 tempNorms[i*3 + j].Height = float.Parse(values0[3]);
             }
             if (cancelled)

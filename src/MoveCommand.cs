@@ -36,7 +36,7 @@ internal sealed class MoveCommand : ElementBase2
         SceneState.BatchUpdateActive = true;
         foreach (ObjectGroup item in SceneState.GetSelectionForEdit())
         {
-            item.AdjustOffset(true, SceneState.objectSelection.GetPivot().dje_z4YYDLJFR_ejd, SceneState.objectSelection.GetPivot().dje_zSSQQKY5C_ejd);
+            item.AdjustOffset(true, SceneState.objectSelection.GetPivot().X, SceneState.objectSelection.GetPivot().Y);
         }
         SceneState.BatchUpdateActive = false;
         SceneState.ApplyMoveGroup(false);

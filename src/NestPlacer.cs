@@ -124,11 +124,11 @@ internal sealed class NestPlacer
         // If no spot is free of overlap, translation keeps the ComputeOrigin value.
         if (found)
         {
-            translation = new Vector2(bestCenter.dje_zTB2J43P4_ejd, bestCenter.dje_z2TBKPFUF_ejd);
+            translation = new Vector2(bestCenter.X, bestCenter.Y);
         }
         else if (fallbackFound)
         {
-            translation = new Vector2(fallbackCenter.dje_zTB2J43P4_ejd, fallbackCenter.dje_z2TBKPFUF_ejd);
+            translation = new Vector2(fallbackCenter.X, fallbackCenter.Y);
         }
         // Host is reset and then moved once, so it ends at the returned translation.
         this.Host.MoveCenterTo(Vector2.Zero2);

@@ -19,10 +19,10 @@ internal sealed class NestingLayout
 
 		// Min and Max throw on an empty sequence, so the first nest area must hold at least one
 		// point.
-		minX = o.NestAreas[0].Min( t => t.dje_z4YYDLJFR_ejd );
-		maxX = o.NestAreas[0].Max( t => t.dje_z4YYDLJFR_ejd );
-		minY = o.NestAreas[0].Min( t => t.dje_zSSQQKY5C_ejd );
-		maxY = o.NestAreas[0].Max( t => t.dje_zSSQQKY5C_ejd );
+		minX = o.NestAreas[0].Min( t => t.X );
+		maxX = o.NestAreas[0].Max( t => t.X );
+		minY = o.NestAreas[0].Min( t => t.Y );
+		maxY = o.NestAreas[0].Max( t => t.Y );
 
 		partOrder = o.PartOrder;
 		origin = o.Origin;
@@ -67,7 +67,7 @@ internal sealed class NestingLayout
 				var wCloud = rList[ r ];
 				// This moves the box centre to the origin in XY; adding the nest result then puts
 				// it there. Centre (10,5) nested at (30,40) gives a shift of (20,35).
-				var zVoid  = new Vector33( -wCloud.Center.dje_z4YYDLJFR_ejd, -wCloud.Center.dje_zSSQQKY5C_ejd, 0f );
+				var zVoid  = new Vector33( -wCloud.Center.X, -wCloud.Center.Y, 0f );
 
 				var bTriad = new NestPlacement(
 						wCloud, wShape, vBlock, origin, margin
@@ -82,15 +82,15 @@ internal sealed class NestingLayout
 				{
 					var fStl = SceneState.stlObjects.FirstOrDefault( a => a.Id.Equals( wCloud.Id ) );
 					// The Z shift brings the z of vnl() to zero.
-					var dParam = new Vector33( 0, 0, -fStl.GetSecondaryBounds().GetMin().dje_zQ2HGKRSG_ejd );
-					wVoid = zVoid + dParam + new Vector33( bTriad.dje_z4YYDLJFR_ejd, bTriad.dje_zSSQQKY5C_ejd, 0 );
+					var dParam = new Vector33( 0, 0, -fStl.GetSecondaryBounds().GetMin().Z );
+					wVoid = zVoid + dParam + new Vector33( bTriad.X, bTriad.Y, 0 );
 					fStl.Translate( wVoid.X, wVoid.Y, wVoid.Z );
 				}
 				else if ( SceneState.linkedCopies.Any( a => a.Id.Equals( wCloud.Id ) ) )
 				{
 					var fLink = SceneState.linkedCopies.FirstOrDefault( a => a.Id.Equals( wCloud.Id ) );
-					var dParam = new Vector33( 0, 0, -fLink.CreateLabel( true ).MinCorner().dje_zQ2HGKRSG_ejd );
-					wVoid = zVoid + dParam + new Vector33( bTriad.dje_z4YYDLJFR_ejd, bTriad.dje_zSSQQKY5C_ejd, 0 );
+					var dParam = new Vector33( 0, 0, -fLink.CreateLabel( true ).MinCorner().Z );
+					wVoid = zVoid + dParam + new Vector33( bTriad.X, bTriad.Y, 0 );
 					fLink.Translate( wVoid.X, wVoid.Y, wVoid.Z );
 				}
 

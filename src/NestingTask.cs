@@ -110,7 +110,7 @@ internal sealed class NestingTask : BackgroundTask
 
         foreach (List<Point2D> list in platform.GetPlainGroups())
         {
-            List<Vector2> outline = list.Select((Point2D y) => new Vector2((float)y.dje_zTB2J43P4_ejd, (float)y.dje_z2TBKPFUF_ejd)).ToList<Vector2>();
+            List<Vector2> outline = list.Select((Point2D y) => new Vector2((float)y.X, (float)y.Y)).ToList<Vector2>();
 
             // Platform contours are reversed to the orientation that IsCounterClockwise accepts before they are
             // handed to the engine.
@@ -158,7 +158,7 @@ internal sealed class NestingTask : BackgroundTask
             if (contour.IsSupportContour())
 
                 continue;
-            PathShape shape = new PathShape(PathGeometry.SimplifyPath(contour.PointList.Select((Point2D z) => new Vector2((float)z.dje_zTB2J43P4_ejd, (float)z.dje_z2TBKPFUF_ejd)).ToList<Vector2>(), 0.1f), ResourceStrings.GetString(1582400670) + num.ToString(), 0f, SKColors.Red, null);
+            PathShape shape = new PathShape(PathGeometry.SimplifyPath(contour.PointList.Select((Point2D z) => new Vector2((float)z.X, (float)z.Y)).ToList<Vector2>(), 0.1f), ResourceStrings.GetString(1582400670) + num.ToString(), 0f, SKColors.Red, null);
 
             this.engine.AddFinished(shape);
             num++;
@@ -344,7 +344,7 @@ internal sealed class NestingTask : BackgroundTask
 
                     // The cursor moves by the part width plus twice the spacing. For example, a
                     // 20-wide part with spacing 1 moves it 22.
-                    offset += new Vector3(linkedCopy.GetBoundingShape(true).Size().dje_zTB2J43P4_ejd + this.spacing * 2f, 0f, 0f);
+                    offset += new Vector3(linkedCopy.GetBoundingShape(true).Size().X + this.spacing * 2f, 0f, 0f);
                 }
             }
             else
@@ -355,7 +355,7 @@ internal sealed class NestingTask : BackgroundTask
                 {
                     stl.MoveBy(offset - stl.GetSecondaryBox().GetMin());
 
-                    offset += new Vector3(stl.GetSecondaryBox().Size().dje_zTB2J43P4_ejd + this.spacing * 2f, 0f, 0f);
+                    offset += new Vector3(stl.GetSecondaryBox().Size().X + this.spacing * 2f, 0f, 0f);
                 }
             }
         }

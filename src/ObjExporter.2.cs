@@ -82,9 +82,9 @@ internal sealed class ObjExporter : FileScanBase
 			// first two components only, and the third is written unchanged. InvariantCulture keeps
 			// '.' as the decimal separator whatever the system locale.
 			Vector3 vertex = mesh.TransformPoint(mesh.GetVertices()[i]);
-			vertex.dje_zTB2J43P4_ejd = vertex.dje_zTB2J43P4_ejd - AppSettings.GetSelectedMachine().OriginX;
-			vertex.dje_z2TBKPFUF_ejd = vertex.dje_z2TBKPFUF_ejd - AppSettings.GetSelectedMachine().OriginY;
-			stwObj.WriteLine("v " + vertex.dje_zTB2J43P4_ejd.ToString(System.Globalization.CultureInfo.InvariantCulture) + " " + vertex.dje_z2TBKPFUF_ejd.ToString(System.Globalization.CultureInfo.InvariantCulture) + " " + vertex.dje_zTFK5YCCZ_ejd.ToString(System.Globalization.CultureInfo.InvariantCulture));
+			vertex.X = vertex.X - AppSettings.GetSelectedMachine().OriginX;
+			vertex.Y = vertex.Y - AppSettings.GetSelectedMachine().OriginY;
+			stwObj.WriteLine("v " + vertex.X.ToString(System.Globalization.CultureInfo.InvariantCulture) + " " + vertex.Y.ToString(System.Globalization.CultureInfo.InvariantCulture) + " " + vertex.Z.ToString(System.Globalization.CultureInfo.InvariantCulture));
 		}
 		for (int i = 0; i < mesh.GetTriangles().Length; i++)
 		{

@@ -150,7 +150,7 @@ using FCore.objects;
             public string BuildInfoText()
             {
                 Vector33 size = GetBounds().GetSize();
-                string dimensions = string.Format(EncodedStringTable.LookupString(-2032651324), size.dje_z4YYDLJFR_ejd, size.dje_zSSQQKY5C_ejd, size.dje_zQ2HGKRSG_ejd);
+                string dimensions = string.Format(EncodedStringTable.LookupString(-2032651324), size.X, size.Y, size.Z);
                 // Scale is divided by 1000 before formatting, so a stored 12500 shows as 12.5.
                 float volume = GetScale() / 1000f;
                 return string.Concat(LocalizedStrings.ResourceText1202() + EncodedStringTable.LookupString(-2032513939) + volume.ToString(EncodedStringTable.LookupString(-2032500854)) + EncodedStringTable.LookupString(-2032651743), Environment.NewLine, dimensions);

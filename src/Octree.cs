@@ -64,9 +64,9 @@ public sealed class Octree
         }
         Vector33 size = Bounds.EndCorner - Bounds.StartCorner;
         // The node still splits if any single extent is above MinExtent.
-        if (size.dje_z4YYDLJFR_ejd <= MinExtent)
+        if (size.X <= MinExtent)
         {
-            if (size.dje_zSSQQKY5C_ejd <= MinExtent && size.dje_zQ2HGKRSG_ejd <= MinExtent)
+            if (size.Y <= MinExtent && size.Z <= MinExtent)
             {
                 return;
             }
@@ -78,13 +78,13 @@ public sealed class Octree
         // Child order is not the bit order used in TransformCorners. Here the all-high child is 6,
         // while bit order would put it at 7.
         childBounds[0] = new BoundingVolume(Bounds.StartCorner, center);
-        childBounds[1] = new BoundingVolume(new Vector33(center.dje_z4YYDLJFR_ejd, Bounds.StartCorner.dje_zSSQQKY5C_ejd, Bounds.StartCorner.dje_zQ2HGKRSG_ejd), new Vector33(Bounds.EndCorner.dje_z4YYDLJFR_ejd, center.dje_zSSQQKY5C_ejd, center.dje_zQ2HGKRSG_ejd));
-        childBounds[2] = new BoundingVolume(new Vector33(center.dje_z4YYDLJFR_ejd, Bounds.StartCorner.dje_zSSQQKY5C_ejd, center.dje_zQ2HGKRSG_ejd), new Vector33(Bounds.EndCorner.dje_z4YYDLJFR_ejd, center.dje_zSSQQKY5C_ejd, Bounds.EndCorner.dje_zQ2HGKRSG_ejd));
-        childBounds[3] = new BoundingVolume(new Vector33(Bounds.StartCorner.dje_z4YYDLJFR_ejd, Bounds.StartCorner.dje_zSSQQKY5C_ejd, center.dje_zQ2HGKRSG_ejd), new Vector33(center.dje_z4YYDLJFR_ejd, center.dje_zSSQQKY5C_ejd, Bounds.EndCorner.dje_zQ2HGKRSG_ejd));
-        childBounds[4] = new BoundingVolume(new Vector33(Bounds.StartCorner.dje_z4YYDLJFR_ejd, center.dje_zSSQQKY5C_ejd, Bounds.StartCorner.dje_zQ2HGKRSG_ejd), new Vector33(center.dje_z4YYDLJFR_ejd, Bounds.EndCorner.dje_zSSQQKY5C_ejd, center.dje_zQ2HGKRSG_ejd));
-        childBounds[5] = new BoundingVolume(new Vector33(center.dje_z4YYDLJFR_ejd, center.dje_zSSQQKY5C_ejd, Bounds.StartCorner.dje_zQ2HGKRSG_ejd), new Vector33(Bounds.EndCorner.dje_z4YYDLJFR_ejd, Bounds.EndCorner.dje_zSSQQKY5C_ejd, center.dje_zQ2HGKRSG_ejd));
+        childBounds[1] = new BoundingVolume(new Vector33(center.X, Bounds.StartCorner.Y, Bounds.StartCorner.Z), new Vector33(Bounds.EndCorner.X, center.Y, center.Z));
+        childBounds[2] = new BoundingVolume(new Vector33(center.X, Bounds.StartCorner.Y, center.Z), new Vector33(Bounds.EndCorner.X, center.Y, Bounds.EndCorner.Z));
+        childBounds[3] = new BoundingVolume(new Vector33(Bounds.StartCorner.X, Bounds.StartCorner.Y, center.Z), new Vector33(center.X, center.Y, Bounds.EndCorner.Z));
+        childBounds[4] = new BoundingVolume(new Vector33(Bounds.StartCorner.X, center.Y, Bounds.StartCorner.Z), new Vector33(center.X, Bounds.EndCorner.Y, center.Z));
+        childBounds[5] = new BoundingVolume(new Vector33(center.X, center.Y, Bounds.StartCorner.Z), new Vector33(Bounds.EndCorner.X, Bounds.EndCorner.Y, center.Z));
         childBounds[6] = new BoundingVolume(center, Bounds.EndCorner);
-        childBounds[7] = new BoundingVolume(new Vector33(Bounds.StartCorner.dje_z4YYDLJFR_ejd, center.dje_zSSQQKY5C_ejd, center.dje_zQ2HGKRSG_ejd), new Vector33(center.dje_z4YYDLJFR_ejd, Bounds.EndCorner.dje_zSSQQKY5C_ejd, Bounds.EndCorner.dje_zQ2HGKRSG_ejd));
+        childBounds[7] = new BoundingVolume(new Vector33(Bounds.StartCorner.X, center.Y, center.Z), new Vector33(center.X, Bounds.EndCorner.Y, Bounds.EndCorner.Z));
         List<int>[] childItems = new List<int>[8];
         for (index = 0; index < 8; index++)
         {
@@ -184,7 +184,7 @@ public sealed class Octree
             // Axes with Length below 0.001 become dje_z45KHDVGK_ejd, which OverlapsOnAxes skips.
             if (axes[i].Length() < 0.001f)
             {
-                axes[i] = Vector33.dje_z45KHDVGK_ejd;
+                axes[i] = Vector33.Zero;
             }
             else
             {
@@ -282,17 +282,17 @@ public sealed class Octree
         for (int i = 0; i < 8; i++)
         {
             ref Vector33 cornerX = ref corners[i];
-            float x = (((i & 1) == 0) ? min.dje_z4YYDLJFR_ejd : max.dje_z4YYDLJFR_ejd);
+            float x = (((i & 1) == 0) ? min.X : max.X);
 
-            cornerX.dje_z4YYDLJFR_ejd = x;
+            cornerX.X = x;
             ref Vector33 cornerY = ref corners[i];
-            float y = (((i & 2) == 0) ? min.dje_zSSQQKY5C_ejd : max.dje_zSSQQKY5C_ejd);
+            float y = (((i & 2) == 0) ? min.Y : max.Y);
 
-            cornerY.dje_zSSQQKY5C_ejd = y;
+            cornerY.Y = y;
             ref Vector33 cornerZ = ref corners[i];
-            float z = (((i & 4) == 0) ? min.dje_zQ2HGKRSG_ejd : max.dje_zQ2HGKRSG_ejd);
+            float z = (((i & 4) == 0) ? min.Z : max.Z);
 
-            cornerZ.dje_zQ2HGKRSG_ejd = z;
+            cornerZ.Z = z;
             corners[i] = model.TransformPoint(corners[i]);
         }
     }
@@ -303,7 +303,7 @@ public sealed class Octree
         TransformCorners(ref otherBounds.StartCorner, ref otherBounds.EndCorner, otherCorners, otherModel);
         for (int i = 0; i < axes.Length; i++)
         {
-            if (axes[i] == Vector33.dje_z45KHDVGK_ejd)
+            if (axes[i] == Vector33.Zero)
             {
                 continue;
             }
@@ -384,7 +384,7 @@ public sealed class Octree
         }
         else if (shape is SphereBounds sphere)
         {
-            Vector33 origin = Vector33.dje_z45KHDVGK_ejd;
+            Vector33 origin = Vector33.Zero;
             // The radius is re-measured by mapping the origin and the point (radius, 0, 0) through
             // the same transform and taking Length of the difference.
             Vector33 radiusPoint = new Vector33(sphere.GetRadius(), 0f, 0f);

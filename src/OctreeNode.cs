@@ -53,7 +53,7 @@ public sealed partial class OctreeNode {
         var margins = maxPoint - minPoint;
         // All three axes must be at or under MinExtent to stop; a box thin on one axis only is
         // still split.
-        if (margins.dje_zTB2J43P4_ejd <= MinExtent && margins.dje_z2TBKPFUF_ejd <= MinExtent && margins.Height <= MinExtent) {
+        if (margins.X <= MinExtent && margins.Y <= MinExtent && margins.Height <= MinExtent) {
             return;
         }
 
@@ -62,13 +62,13 @@ public sealed partial class OctreeNode {
         var midPoint = bb.GetMin() + 0.5f * margins;
         var boundings = new BoundingBox2[] {
             new BoundingBox2(minPoint, midPoint),
-            new BoundingBox2(new Vector3(midPoint.dje_zTB2J43P4_ejd, minPoint.dje_z2TBKPFUF_ejd, minPoint.Height), new Vector3(maxPoint.dje_zTB2J43P4_ejd, midPoint.dje_z2TBKPFUF_ejd, midPoint.Height)),
-            new BoundingBox2(new Vector3(midPoint.dje_zTB2J43P4_ejd, minPoint.dje_z2TBKPFUF_ejd, midPoint.Height), new Vector3(maxPoint.dje_zTB2J43P4_ejd, midPoint.dje_z2TBKPFUF_ejd, maxPoint.Height)),
-            new BoundingBox2(new Vector3(minPoint.dje_zTB2J43P4_ejd, minPoint.dje_z2TBKPFUF_ejd, midPoint.Height), new Vector3(midPoint.dje_zTB2J43P4_ejd, midPoint.dje_z2TBKPFUF_ejd, maxPoint.Height)),
-            new BoundingBox2(new Vector3(minPoint.dje_zTB2J43P4_ejd, midPoint.dje_z2TBKPFUF_ejd, minPoint.Height), new Vector3(midPoint.dje_zTB2J43P4_ejd, maxPoint.dje_z2TBKPFUF_ejd, midPoint.Height)),
-            new BoundingBox2(new Vector3(midPoint.dje_zTB2J43P4_ejd, midPoint.dje_z2TBKPFUF_ejd, minPoint.Height), new Vector3(maxPoint.dje_zTB2J43P4_ejd, maxPoint.dje_z2TBKPFUF_ejd, midPoint.Height)),
+            new BoundingBox2(new Vector3(midPoint.X, minPoint.Y, minPoint.Height), new Vector3(maxPoint.X, midPoint.Y, midPoint.Height)),
+            new BoundingBox2(new Vector3(midPoint.X, minPoint.Y, midPoint.Height), new Vector3(maxPoint.X, midPoint.Y, maxPoint.Height)),
+            new BoundingBox2(new Vector3(minPoint.X, minPoint.Y, midPoint.Height), new Vector3(midPoint.X, midPoint.Y, maxPoint.Height)),
+            new BoundingBox2(new Vector3(minPoint.X, midPoint.Y, minPoint.Height), new Vector3(midPoint.X, maxPoint.Y, midPoint.Height)),
+            new BoundingBox2(new Vector3(midPoint.X, midPoint.Y, minPoint.Height), new Vector3(maxPoint.X, maxPoint.Y, midPoint.Height)),
             new BoundingBox2(midPoint, maxPoint),
-            new BoundingBox2(new Vector3(minPoint.dje_zTB2J43P4_ejd, midPoint.dje_z2TBKPFUF_ejd, midPoint.Height), new Vector3(midPoint.dje_zTB2J43P4_ejd, maxPoint.dje_z2TBKPFUF_ejd, maxPoint.Height))
+            new BoundingBox2(new Vector3(minPoint.X, midPoint.Y, midPoint.Height), new Vector3(midPoint.X, maxPoint.Y, maxPoint.Height))
         };
         List<int>[] array3 = new List<int>[8];
         for (int i = 0; i < 8; i++) {

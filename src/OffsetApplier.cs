@@ -14,6 +14,6 @@ internal sealed class OffsetApplier : ProgramFeature
             return;
         GlApi glApi = AppStartup.GetThemeManager();
         Vector33 value = offset;
-        glApi.SetUniform3(location, value.dje_z4YYDLJFR_ejd, value.dje_zSSQQKY5C_ejd, value.dje_zQ2HGKRSG_ejd);
+        glApi.SetUniform3(location, value.X, value.Y, value.Z);
     }
 }

@@ -85,7 +85,7 @@ using FCore.objects;
                 SceneState.BatchUpdateActive = true;
                 // Read after the first step is applied, so the value comes from the turned model.
                 // First throws if the model has no mesh child.
-                float height = ((IEnumerable<MeshModel>)model.GetAllMeshes()).First().CreateFace(info.Id, model.Id).GetCentroid().dje_zQ2HGKRSG_ejd;
+                float height = ((IEnumerable<MeshModel>)model.GetAllMeshes()).First().CreateFace(info.Id, model.Id).GetCentroid().Z;
                 model.TranslateBy(0f, 0f, -height);
                 SceneState.BatchUpdateActive = false;
                 SceneState.ApplyMoveGroup(false);

@@ -65,7 +65,7 @@ internal sealed class OrientToPlaneCommand : ElementBase2
             LightRay? plane = CurveMath.FitPlane(source);
             if (plane.HasValue)
             {
-                Vector33 sum = Vector33.dje_z45KHDVGK_ejd;
+                Vector33 sum = Vector33.Zero;
                 // The pick alignments are summed to compare against the fitted plane direction.
                 AppStartup.GetMainWindow().SceneView.grid3D.items.ForEach((HelperTip a) => sum += a.Alignment);
                 Vector33 normal = plane.Value.Direction();

@@ -97,14 +97,14 @@ internal sealed class OrientationOptimizer2 : BackgroundTask, IComputeJob, IDisp
                         return;
                     }
                     Vector2 angles = rotations[i];
-                    Matrix4 rotationX = Matrix4.CreateRotationY(angles.dje_zTB2J43P4_ejd * MathUtil.Deg2Rad);
-                    Matrix4 rotationY = Matrix4.CreateRotationX(angles.dje_z2TBKPFUF_ejd * MathUtil.Deg2Rad);
+                    Matrix4 rotationX = Matrix4.CreateRotationY(angles.X * MathUtil.Deg2Rad);
+                    Matrix4 rotationY = Matrix4.CreateRotationX(angles.Y * MathUtil.Deg2Rad);
                     Matrix4 rotation = rotationX * rotationY;
                     Matrix4 inverse = Matrix4.Invert(rotation);
                     LayerBounds candidate = new LayerBounds();
                     candidate.mesh = rotation;
-                    candidate.minX = angles.dje_zTB2J43P4_ejd;
-                    candidate.minY = angles.dje_z2TBKPFUF_ejd;
+                    candidate.minX = angles.X;
+                    candidate.minY = angles.Y;
                     Vector3[] transformed = new Vector3[mesh.GetVertices().Length];
                     for (int p = 0; p < mesh.GetVertices().Length; p++)
                     {
@@ -116,8 +116,8 @@ internal sealed class OrientationOptimizer2 : BackgroundTask, IComputeJob, IDisp
                     candidate.origin = candidate.maxBounds - candidate.minBounds;
                     // Only a strict fit on all three axes marks the candidate as fitting. A size
                     // exactly equal to the volume counts as not fitting.
-                    if (candidate.origin.dje_zTB2J43P4_ejd < printVolume.dje_zTB2J43P4_ejd &&
-                        candidate.origin.dje_z2TBKPFUF_ejd < printVolume.dje_z2TBKPFUF_ejd &&
+                    if (candidate.origin.X < printVolume.X &&
+                        candidate.origin.Y < printVolume.Y &&
                         candidate.origin.Height < printVolume.Height)
                     {
                         candidate.isSupported = true;
@@ -125,7 +125,7 @@ internal sealed class OrientationOptimizer2 : BackgroundTask, IComputeJob, IDisp
                     // maxY is the printed height (used for Speed) and maxX is the footprint area
                     // (used for MaximumObjects).
                     candidate.maxY = candidate.origin.Height;
-                    candidate.maxX = candidate.origin.dje_zTB2J43P4_ejd * candidate.origin.dje_z2TBKPFUF_ejd;
+                    candidate.maxX = candidate.origin.X * candidate.origin.Y;
                     if (rotateOptimization == AutoOrientateOptimization.Surface)
                     {
                         Vector3 faceNormal = Vector3.Zero2;
@@ -249,33 +249,33 @@ internal sealed class OrientationOptimizer2 : BackgroundTask, IComputeJob, IDisp
                 float shiftX = 0f;
                 // The platform is taken as centred on zero, spanning plus or minus half the volume
                 // size. The model is pushed back inside from whichever edge it crosses.
-                if (posMax.dje_zTB2J43P4_ejd > printVolume.dje_zTB2J43P4_ejd / 2f)
+                if (posMax.X > printVolume.X / 2f)
                 {
-                    shiftX = printVolume.dje_zTB2J43P4_ejd / 2f - posMax.dje_zTB2J43P4_ejd;
+                    shiftX = printVolume.X / 2f - posMax.X;
                 }
 
                 // This check runs after the max-side check, so an object wider than the platform
                 // ends up aligned to the negative edge.
-                if (posMin.dje_zTB2J43P4_ejd < -printVolume.dje_zTB2J43P4_ejd / 2f)
+                if (posMin.X < -printVolume.X / 2f)
                 {
-                    shiftX = -printVolume.dje_zTB2J43P4_ejd / 2f - posMin.dje_zTB2J43P4_ejd;
+                    shiftX = -printVolume.X / 2f - posMin.X;
                 }
 
                 float shiftY = 0f;
-                if (posMax.dje_z2TBKPFUF_ejd > printVolume.dje_z2TBKPFUF_ejd / 2f)
+                if (posMax.Y > printVolume.Y / 2f)
                 {
-                    shiftY = printVolume.dje_z2TBKPFUF_ejd / 2f - posMax.dje_z2TBKPFUF_ejd;
+                    shiftY = printVolume.Y / 2f - posMax.Y;
                 }
 
-                if (posMin.dje_z2TBKPFUF_ejd < -printVolume.dje_z2TBKPFUF_ejd / 2f)
+                if (posMin.Y < -printVolume.Y / 2f)
                 {
-                    shiftY = -printVolume.dje_z2TBKPFUF_ejd / 2f - posMin.dje_z2TBKPFUF_ejd;
+                    shiftY = -printVolume.Y / 2f - posMin.Y;
                 }
 
                 mesh.ApplyMatrix(transform);
                 // Lifting by -minBounds.Height puts the lowest point exactly at
                 // MoveToHeightAbovePlatform above the platform.
-                mesh.Translate(offset.dje_zTB2J43P4_ejd + shiftX, offset.dje_z2TBKPFUF_ejd + shiftY, -best.minBounds.Height + spacingBetweenObjects);
+                mesh.Translate(offset.X + shiftX, offset.Y + shiftY, -best.minBounds.Height + spacingBetweenObjects);
                 AppSettings.InTransformBatch = false;
                 AppSettings.RunWorkflowUpdate(false);
             }
@@ -347,7 +347,7 @@ internal sealed class OrientationOptimizer2 : BackgroundTask, IComputeJob, IDisp
                         // Comparison is against the seed's normal, not the neighbour's, so a
                         // gently curved surface cannot drift into one region.
                         var vertex2 = mesh.GetTriangles()[num8].NormalVector - vertex;
-                        if (Math.Abs(vertex2.dje_zTB2J43P4_ejd) < 0.001f && Math.Abs(vertex2.dje_z2TBKPFUF_ejd) < 0.001f && Math.Abs(vertex2.Height) < 0.001f)
+                        if (Math.Abs(vertex2.X) < 0.001f && Math.Abs(vertex2.Y) < 0.001f && Math.Abs(vertex2.Height) < 0.001f)
                         {
                             queue.Enqueue(num8);
                             num2++;
@@ -427,15 +427,15 @@ internal sealed class OrientationOptimizer2 : BackgroundTask, IComputeJob, IDisp
             var vertex3 = mesh.GetTriangles()[triangle].NormalVector;
 
             // Faces with NaN normals, such as degenerate triangles, are left out of every bucket.
-            if (float.IsNaN(vertex3.Height) || float.IsNaN(vertex3.dje_zTB2J43P4_ejd) || float.IsNaN(vertex3.dje_z2TBKPFUF_ejd))
+            if (float.IsNaN(vertex3.Height) || float.IsNaN(vertex3.X) || float.IsNaN(vertex3.Y))
             {
                 continue;
             }
 
             // A component of 0.35 gives (1.35) * 5 = 6.75, so cell 6. A component of exactly 1
             // gives 10, which is clamped to 9.
-            int num4 = Math.Min((int)((vertex3.dje_zTB2J43P4_ejd + 1f) * jcpercent), ratio - 1);
-            int num5 = Math.Min((int)((vertex3.dje_z2TBKPFUF_ejd + 1f) * jcpercent), ratio - 1);
+            int num4 = Math.Min((int)((vertex3.X + 1f) * jcpercent), ratio - 1);
+            int num5 = Math.Min((int)((vertex3.Y + 1f) * jcpercent), ratio - 1);
             int num6 = Math.Min((int)((vertex3.Height + 1f) * jcpercent), ratio - 1);
             valuecontainer[num4, num5, num6] += areaSurfacebytriangle[triangle];
             indexcontainer[num4, num5, num6].Add(triangle);
@@ -474,7 +474,7 @@ internal sealed class OrientationOptimizer2 : BackgroundTask, IComputeJob, IDisp
             {
                 var vertex5 = item2.Normal - vertex4;
                 // A face that matches several groups within 0.0001 is added to each of them.
-                if (Math.Abs(vertex5.dje_zTB2J43P4_ejd) < 0.0001f && Math.Abs(vertex5.dje_z2TBKPFUF_ejd) < 0.0001f && Math.Abs(vertex5.Height) < 0.0001f)
+                if (Math.Abs(vertex5.X) < 0.0001f && Math.Abs(vertex5.Y) < 0.0001f && Math.Abs(vertex5.Height) < 0.0001f)
                 {
                     item2.TotalArea += areaSurfacebytriangle[item];
                     item2.FaceCount++;

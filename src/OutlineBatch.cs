@@ -85,14 +85,14 @@ internal sealed class OutlineBatch : MeshBase
         {
             int iNext = (i + 1) % p.Length;
             this.colors[this.Capacity] = BitmapHelpers.ToNormalizedRgb(color);
-            this.positions[this.Capacity].dje_zTB2J43P4_ejd = p[i].dje_zTB2J43P4_ejd;
-            this.positions[this.Capacity].dje_z2TBKPFUF_ejd = p[i].dje_z2TBKPFUF_ejd;
+            this.positions[this.Capacity].X = p[i].X;
+            this.positions[this.Capacity].Y = p[i].Y;
             // Every vertex gets the same height, so the outline lies flat at z.
             this.positions[this.Capacity].Height = z;
             this.Capacity++;
             this.colors[this.Capacity] = BitmapHelpers.ToNormalizedRgb(color);
-            this.positions[this.Capacity].dje_zTB2J43P4_ejd = p[iNext].dje_zTB2J43P4_ejd;
-            this.positions[this.Capacity].dje_z2TBKPFUF_ejd = p[iNext].dje_z2TBKPFUF_ejd;
+            this.positions[this.Capacity].X = p[iNext].X;
+            this.positions[this.Capacity].Y = p[iNext].Y;
             this.positions[this.Capacity].Height = z;
             this.Capacity++;
         }
@@ -133,12 +133,12 @@ internal sealed class OutlineBatch : MeshBase
         this.vbo1 = AppHost.GetGlDrawSink().GetErrorCode();
         this.vbo2 = AppHost.GetGlDrawSink().GetErrorCode();
         AppHost.GetGlDrawSink().DrawBuffer(BufferTarget.ArrayBuffer, this.vbo1);
-        AppHost.GetGlDrawSink().SetBufferData<Vector3>(BufferTarget.ArrayBuffer, new IntPtr(this.positions.Length * Vector3.dje_zTUBPQR2Q5MPAUHQ_ejd), this.positions, BufferUsage.StreamDraw);
-        AppHost.GetGlDrawSink().SetUniformArray(0, 3, ArrayUniform.Float, false, Vector3.dje_zTUBPQR2Q5MPAUHQ_ejd, 0);
+        AppHost.GetGlDrawSink().SetBufferData<Vector3>(BufferTarget.ArrayBuffer, new IntPtr(this.positions.Length * Vector3.SizeInBytes), this.positions, BufferUsage.StreamDraw);
+        AppHost.GetGlDrawSink().SetUniformArray(0, 3, ArrayUniform.Float, false, Vector3.SizeInBytes, 0);
         AppHost.GetGlDrawSink().DrawElements(0);
         AppHost.GetGlDrawSink().DrawBuffer(BufferTarget.ArrayBuffer, this.vbo2);
-        AppHost.GetGlDrawSink().SetBufferData<Vector3>(BufferTarget.ArrayBuffer, new IntPtr(this.colors.Length * Vector3.dje_zTUBPQR2Q5MPAUHQ_ejd), this.colors, BufferUsage.StaticDraw);
-        AppHost.GetGlDrawSink().SetUniformArray(1, 3, ArrayUniform.Float, false, Vector3.dje_zTUBPQR2Q5MPAUHQ_ejd, 0);
+        AppHost.GetGlDrawSink().SetBufferData<Vector3>(BufferTarget.ArrayBuffer, new IntPtr(this.colors.Length * Vector3.SizeInBytes), this.colors, BufferUsage.StaticDraw);
+        AppHost.GetGlDrawSink().SetUniformArray(1, 3, ArrayUniform.Float, false, Vector3.SizeInBytes, 0);
         AppHost.GetGlDrawSink().DrawElements(1);
         AppHost.GetGlDrawSink().BindVertexArrayObject(0);
         AppHost.GetGlDrawSink().DrawBuffer(BufferTarget.ArrayBuffer, 0);
@@ -152,9 +152,9 @@ internal sealed class OutlineBatch : MeshBase
     protected override void Refresh()
     {
         AppHost.GetGlDrawSink().DrawBuffer(BufferTarget.ArrayBuffer, this.vbo1);
-        AppHost.GetGlDrawSink().SetBufferData<Vector3>(BufferTarget.ArrayBuffer, new IntPtr(this.positions.Length * Vector3.dje_zTUBPQR2Q5MPAUHQ_ejd), this.positions, BufferUsage.StaticDraw);
+        AppHost.GetGlDrawSink().SetBufferData<Vector3>(BufferTarget.ArrayBuffer, new IntPtr(this.positions.Length * Vector3.SizeInBytes), this.positions, BufferUsage.StaticDraw);
         AppHost.GetGlDrawSink().DrawBuffer(BufferTarget.ArrayBuffer, this.vbo2);
-        AppHost.GetGlDrawSink().SetBufferData<Vector3>(BufferTarget.ArrayBuffer, new IntPtr(this.colors.Length * Vector3.dje_zTUBPQR2Q5MPAUHQ_ejd), this.colors, BufferUsage.StaticDraw);
+        AppHost.GetGlDrawSink().SetBufferData<Vector3>(BufferTarget.ArrayBuffer, new IntPtr(this.colors.Length * Vector3.SizeInBytes), this.colors, BufferUsage.StaticDraw);
         AppHost.GetGlDrawSink().DrawBuffer(BufferTarget.ArrayBuffer, 0);
     }
 

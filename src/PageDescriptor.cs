@@ -34,7 +34,7 @@ internal sealed class PageDescriptor : ILayerData
 	/// Inverted pages store overlap pixels as 251 and full pixels as 254 instead of 127 and 255.
 	/// </summary>
 	public PageDescriptor(IntPair size, Vector2 resolution, System.Boolean invert, System.Int32 bits)
-		: this(size.Width, size.Second, resolution.dje_zTB2J43P4_ejd, resolution.dje_z2TBKPFUF_ejd, bits)
+		: this(size.Width, size.Second, resolution.X, resolution.Y, bits)
 	{
 		inverted = invert;
 		if (invert)

@@ -49,13 +49,13 @@ internal sealed class PasteCommand : ElementBase2
         float offsetX = 0f;
         // The shift is made across the smaller of the two vnp components, at 1.1 times that
         // component. For 50 by 20 this gives offsetY 22, and the second paste moves 44.
-        if (bounds.GetSize().dje_z4YYDLJFR_ejd > bounds.GetSize().dje_zSSQQKY5C_ejd)
+        if (bounds.GetSize().X > bounds.GetSize().Y)
         {
-            offsetY = bounds.GetSize().dje_zSSQQKY5C_ejd * 1.1f;
+            offsetY = bounds.GetSize().Y * 1.1f;
         }
         else
         {
-            offsetX = bounds.GetSize().dje_z4YYDLJFR_ejd * 1.1f;
+            offsetX = bounds.GetSize().X * 1.1f;
         }
 
         foreach (ObjectGroup obj in SceneState.stlObjects.Where(x => x.GetSelected()))

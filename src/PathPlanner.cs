@@ -59,10 +59,10 @@ internal sealed class PathPlanner
 		float angleStep = 20f;
 		float step = offset / 2f;
 		float slope = MathUtil.TanDegrees(maxAngle);
-		Vector33 reference = new Vector33(normal.dje_z4YYDLJFR_ejd * 3f, normal.dje_zSSQQKY5C_ejd * -3f, normal.dje_zQ2HGKRSG_ejd * -1f);
+		Vector33 reference = new Vector33(normal.X * 3f, normal.Y * -3f, normal.Z * -1f);
 		// A normal with no x or y part can make the scaled reference parallel to it (normal
 		// (0,0,1) gives (0,0,-1)), so the fixed (1,1,1) is used instead.
-		if (normal.dje_z4YYDLJFR_ejd == 0f || normal.dje_zSSQQKY5C_ejd == 0f)
+		if (normal.X == 0f || normal.Y == 0f)
 		{
 			reference = new Vector33(1f, 1f, 1f);
 		}
@@ -75,7 +75,7 @@ internal sealed class PathPlanner
 		{
 			Vector33 sample = MathUtil.CosDeg(angle) * axisU + MathUtil.SinDegrees(angle) * axisV;
 			// With a 20° step, 18 directions are sampled; any with z above 0.01 is dropped.
-			if (!(sample.dje_zQ2HGKRSG_ejd > 0.01f))
+			if (!(sample.Z > 0.01f))
 			{
 				directions.Add(sample);
 			}
@@ -83,9 +83,9 @@ internal sealed class PathPlanner
 		// Directions are ordered by z, lowest first, and dje_z45KHDVGK_ejd is tried ahead of all
 		// of them.
 		directions = (from v in directions
-			orderby v.dje_zQ2HGKRSG_ejd
+			orderby v.Z
 			select v).ToList();
-		directions.Insert(0, Vector33.dje_z45KHDVGK_ejd);
+		directions.Insert(0, Vector33.Zero);
 		Vector33 candidate = handler.fallback;
 		Vector33 offsetVector = handler.fallback - point;
 		Vector33 axis = offsetVector.Normalized();
@@ -200,10 +200,10 @@ internal sealed class PathPlanner
 		grid.IntersectSegment(ref end, ref floor, 0f, hits);
 		// The landing is the highest hit still below end; if none qualifies it stays
 		// dje_z45KHDVGK_ejd.
-		Vector33 landing = Vector33.dje_z45KHDVGK_ejd;
+		Vector33 landing = Vector33.Zero;
 		foreach (Vector4 hit in hits)
 		{
-			if (hit.dje_zQ2HGKRSG_ejd < end.dje_zQ2HGKRSG_ejd && hit.dje_zQ2HGKRSG_ejd > landing.dje_zQ2HGKRSG_ejd)
+			if (hit.Z < end.Z && hit.Z > landing.Z)
 			{
 				landing = hit.Xyz();
 			}
@@ -215,7 +215,7 @@ internal sealed class PathPlanner
 			handler.primary = landing;
 			return PathStatus.good_downward_support;
 		}
-		if (landing.dje_zQ2HGKRSG_ejd > 0f)
+		if (landing.Z > 0f)
 		{
 			handler.state = PathStatus.still_strong_supporter;
 			handler.primary = landing;
@@ -229,13 +229,13 @@ internal sealed class PathPlanner
 	{
 		// GetAngle() serves as the base height here; points within 1.5×offset of it drop straight
 		// down.
-		if (point.dje_zQ2HGKRSG_ejd - group.GetAngle() < offset * 1.5f)
+		if (point.Z - group.GetAngle() < offset * 1.5f)
 		{
 			handler.state = PathStatus.good_downward_support;
 			// Starting innerRadius below the point keeps the ray clear of the point's own surface.
 			Vector33 below = point - new Vector33(0f, 0f, innerRadius);
 			Vector33 floor = new Vector33(below.Xy(), 0f);
-			handler.primary = new Vector33(point.dje_z4YYDLJFR_ejd, point.dje_zSSQQKY5C_ejd, group.GetAngle());
+			handler.primary = new Vector33(point.X, point.Y, group.GetAngle());
 			List<Vector4> hits = new List<Vector4>();
 			if (grid.IntersectSegment(ref below, ref floor, 0f, hits) && hits.Count > 0)
 			{
@@ -256,7 +256,7 @@ internal sealed class PathPlanner
 		}
 		List<Vector4> hits = new List<Vector4>();
 		Vector33 anchor = point + normal * 0.1f;
-		Vector33 floor = new Vector33(anchor.dje_z4YYDLJFR_ejd, anchor.dje_zSSQQKY5C_ejd, 0f);
+		Vector33 floor = new Vector33(anchor.X, anchor.Y, 0f);
 		grid.IntersectSegment(ref anchor, ref floor, 0f, hits);
 		if (hits.Count > 0)
 		{
@@ -270,7 +270,7 @@ internal sealed class PathPlanner
 			// The test segment is trimmed by innerRadius at each end, so it only makes sense when
 			// the gap exceeds about two innerRadius; with innerRadius 1 and a gap of 3 it spans z
 			// from anchor-1 down to hit+1.
-			if (anchor.dje_zQ2HGKRSG_ejd - hits[0].dje_zQ2HGKRSG_ejd > 2.01f * innerRadius)
+			if (anchor.Z - hits[0].Z > 2.01f * innerRadius)
 			{
 				blocked = grid.IntersectSegment(ref segmentStart, ref segmentEnd, clearance, null);
 			}
@@ -305,20 +305,20 @@ internal sealed class PathPlanner
 		Vector33 start = point;
 		float lift = radius * 3f;
 		float reach = 2f * radius;
-		float slopeLift = reach * surface.Xy().Length() / surface.dje_zQ2HGKRSG_ejd;
+		float slopeLift = reach * surface.Xy().Length() / surface.Z;
 		if (slopeLift > lift)
 		{
 			lift = slopeLift;
 		}
 		// The lift is capped by the rise to the target but never below 2×radius; with radius 1 and
 		// the target 1.5 higher, the gap is 2, so lift becomes 2 instead of 3.
-		float gap = Math.Max(target.dje_zQ2HGKRSG_ejd - point.dje_zQ2HGKRSG_ejd, radius * 2f);
+		float gap = Math.Max(target.Z - point.Z, radius * 2f);
 		if (gap < lift)
 		{
 			lift = gap;
 		}
 		// point is passed by ref, so this raises the caller's handler.primary as well.
-		point.dje_zQ2HGKRSG_ejd += lift;
+		point.Z += lift;
 		float spread = radius * 3f;
 		int feetCount = profile.InternalSupportFeetCount;
 		// If the raised point cannot see the target, no alternates are set.
@@ -356,7 +356,7 @@ internal sealed class PathPlanner
 		}
 		List<Vector33> feet = new List<Vector33>();
 		List<Vector4> hits = new List<Vector4>();
-		Vector33 probe = Vector33.dje_z45KHDVGK_ejd;
+		Vector33 probe = Vector33.Zero;
 		Vector33 origin = point;
 		int blockedCount = 0;
 		foreach (Vector33 candidate in targets)

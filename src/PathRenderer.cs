@@ -22,12 +22,12 @@ internal sealed partial class PathRenderer : ProcessTaskBase
             FirstHandle = AppStartup.GetThemeManager().GenBuffers();
             SecondHandle = AppStartup.GetThemeManager().GenBuffers();
             AppStartup.GetThemeManager().BindBufferObject(BufferTarget.ArrayBuffer, FirstHandle);
-            AppStartup.GetThemeManager().SetBufferData(BufferTarget.ArrayBuffer, new IntPtr(positions.Length * Vector33.dje_zLJUAAX54QD4VWVA_ejd), positions, BufferUsage.StaticDraw);
-            AppStartup.GetThemeManager().SetAttributePointer(0, 3, VertexAttribType.Float, false, Vector33.dje_zLJUAAX54QD4VWVA_ejd, 0);
+            AppStartup.GetThemeManager().SetBufferData(BufferTarget.ArrayBuffer, new IntPtr(positions.Length * Vector33.SizeInBytes), positions, BufferUsage.StaticDraw);
+            AppStartup.GetThemeManager().SetAttributePointer(0, 3, VertexAttribType.Float, false, Vector33.SizeInBytes, 0);
             AppStartup.GetThemeManager().EnableVertexAttribute(0);
             AppStartup.GetThemeManager().BindBufferObject(BufferTarget.ArrayBuffer, SecondHandle);
-            AppStartup.GetThemeManager().SetBufferData(BufferTarget.ArrayBuffer, new IntPtr(secondaryVertices.Length * Vector33.dje_zLJUAAX54QD4VWVA_ejd), secondaryVertices, BufferUsage.StaticDraw);
-            AppStartup.GetThemeManager().SetAttributePointer(1, 3, VertexAttribType.Float, false, Vector33.dje_zLJUAAX54QD4VWVA_ejd, 0);
+            AppStartup.GetThemeManager().SetBufferData(BufferTarget.ArrayBuffer, new IntPtr(secondaryVertices.Length * Vector33.SizeInBytes), secondaryVertices, BufferUsage.StaticDraw);
+            AppStartup.GetThemeManager().SetAttributePointer(1, 3, VertexAttribType.Float, false, Vector33.SizeInBytes, 0);
             AppStartup.GetThemeManager().EnableVertexAttribute(1);
             // Both bindings are reset to 0 so later calls cannot change this vertex array.
             AppStartup.GetThemeManager().BindVertexArrayObject(0);

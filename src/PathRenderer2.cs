@@ -32,8 +32,8 @@ internal sealed class PathRenderer2 : ProcessTaskBase
 			AppStartup.GetThemeManager().BindBufferObject(BufferTarget.ArrayBuffer, FirstHandle);
 			// The byte count is vertices.Length times the same Vector33 constant that the next
 			// call uses per vertex.
-			AppStartup.GetThemeManager().SetBufferData<Vector33>(BufferTarget.ArrayBuffer, new IntPtr(vertices.Length * Vector33.dje_zLJUAAX54QD4VWVA_ejd), vertices, BufferUsage.StaticDraw);
-			AppStartup.GetThemeManager().SetAttributePointer(0, 3, VertexAttribType.Float, false, Vector33.dje_zLJUAAX54QD4VWVA_ejd, 0);
+			AppStartup.GetThemeManager().SetBufferData<Vector33>(BufferTarget.ArrayBuffer, new IntPtr(vertices.Length * Vector33.SizeInBytes), vertices, BufferUsage.StaticDraw);
+			AppStartup.GetThemeManager().SetAttributePointer(0, 3, VertexAttribType.Float, false, Vector33.SizeInBytes, 0);
 			AppStartup.GetThemeManager().EnableVertexAttribute(0);
 			AppStartup.GetThemeManager().BindVertexArrayObject(0);
 			AppStartup.GetThemeManager().BindBufferObject(BufferTarget.ArrayBuffer, 0);
@@ -46,7 +46,7 @@ internal sealed class PathRenderer2 : ProcessTaskBase
 		{
 			AppStartup.GetThemeManager().BindBufferObject(BufferTarget.ArrayBuffer, FirstHandle);
 			// The whole array is re-sent, so a changed vertex count is picked up.
-			AppStartup.GetThemeManager().SetBufferData<Vector33>(BufferTarget.ArrayBuffer, new IntPtr(vertices.Length * Vector33.dje_zLJUAAX54QD4VWVA_ejd), vertices, BufferUsage.StaticDraw);
+			AppStartup.GetThemeManager().SetBufferData<Vector33>(BufferTarget.ArrayBuffer, new IntPtr(vertices.Length * Vector33.SizeInBytes), vertices, BufferUsage.StaticDraw);
 			AppStartup.GetThemeManager().BindBufferObject(BufferTarget.ArrayBuffer, 0);
 		}
 	}
@@ -161,7 +161,7 @@ internal sealed class PathRenderer2 : ProcessTaskBase
 	public static void DrawLine(Vector33 from, Vector33 to, Vector4 color)
 	{
 		Vector33 delta = to - from;
-		Matrix42 transform = Matrix42.CreateScale(delta.Length(), 1f, 1f) * Matrix42.CreateRotation(Vector33.dje_z43CFA4MS_ejd, delta.Normalized(), Vector33.dje_z45KHDVGK_ejd) * Matrix42.CreateTranslation(from);
+		Matrix42 transform = Matrix42.CreateScale(delta.Length(), 1f, 1f) * Matrix42.CreateRotation(Vector33.UnitX, delta.Normalized(), Vector33.Zero) * Matrix42.CreateTranslation(from);
 		ServiceRegistry.GetCamera().ApplyMove(transform, color, false);
 		AppStartup.GetMainWindow().SceneView.supportLine.Draw();
 		ServiceRegistry.GetCamera().Reset();

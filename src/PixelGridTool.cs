@@ -45,8 +45,8 @@ internal sealed class PixelGridTool : ElementBase2
             // same 0.002 value in that component.
             Vector33 corner = NearestGridCorner(slot.Item, slot.Source, slot.page);
             Vector33 snapped = SnapToGrid(corner, null);
-            corner.dje_zQ2HGKRSG_ejd = 0.002f;
-            snapped.dje_zQ2HGKRSG_ejd = 0.002f;
+            corner.Z = 0.002f;
+            snapped.Z = 0.002f;
             AppStartup.GetMainWindow().SceneView.AddNodeLine(corner, snapped, SceneState.GetSettings().NodeLineColor, 2f);
         });
         // Hidden and read-only are set only if the tool was accepted. OnAlignmentEnd clears
@@ -84,7 +84,7 @@ internal sealed class PixelGridTool : ElementBase2
         Vector33 snapped = SnapToGrid(corner, null);
         SceneState.BatchUpdateActive = true;
         // Moves only in X and Y. Z stays as it is.
-        obj.Translate(snapped.dje_z4YYDLJFR_ejd - corner.dje_z4YYDLJFR_ejd, snapped.dje_zSSQQKY5C_ejd - corner.dje_zSSQQKY5C_ejd, 0f);
+        obj.Translate(snapped.X - corner.X, snapped.Y - corner.Y, 0f);
         SceneState.BatchUpdateActive = false;
         SceneState.ApplyMoveGroup(false);
         // Both this method and OnAlignmentEnd clear the flag, so only the first to run refreshes.
@@ -139,7 +139,7 @@ internal sealed class PixelGridTool : ElementBase2
     private static void ApplyOffset(Vector33 offset, bool recordMove, System.Action<float, float, float> translate)
     {
         // A zero offset skips Translate and records no move.
-        if (offset.dje_z4YYDLJFR_ejd != 0f || offset.dje_zSSQQKY5C_ejd != 0f)
+        if (offset.X != 0f || offset.Y != 0f)
         {
             if (recordMove)
             {
@@ -147,7 +147,7 @@ internal sealed class PixelGridTool : ElementBase2
                 // this order.
                 SceneState.BatchUpdateActive = true;
             }
-            translate(offset.dje_z4YYDLJFR_ejd, offset.dje_zSSQQKY5C_ejd, 0f);
+            translate(offset.X, offset.Y, 0f);
             if (recordMove)
             {
                 SceneState.BatchUpdateActive = false;
@@ -165,18 +165,18 @@ internal sealed class PixelGridTool : ElementBase2
             // An explicit step overrides the global pixelGridStep.
             num = step.GetValueOrDefault();
         }
-        float stepX = (float)num * pixelSize.dje_z4YYDLJFR_ejd;
-        float stepY = (float)num * pixelSize.dje_zSSQQKY5C_ejd;
+        float stepX = (float)num * pixelSize.X;
+        float stepY = (float)num * pixelSize.Y;
         Vector2 center = new Vector2(SceneState.GetMachine().SizeX / 2f, SceneState.GetMachine().SizeY / 2f);
         Vector2 shifted = point.Xy() + center;
         // Grid lines are counted from the machine corner, not the centre. Example with step 0.1
         // and SizeX 100: centre 50, x 1.234 gives 51.234, then 512.34 steps, rounds to 512, then
         // 51.2 − 50 = 1.2. Exact halves round away from zero. A zero step or pixel size gives a
         // non-finite result.
-        float snappedX = (float)Math.Round(shifted.dje_z4YYDLJFR_ejd / stepX, MidpointRounding.AwayFromZero) * stepX - center.dje_z4YYDLJFR_ejd;
-        float snappedY = (float)Math.Round(shifted.dje_zSSQQKY5C_ejd / stepY, MidpointRounding.AwayFromZero) * stepY - center.dje_zSSQQKY5C_ejd;
+        float snappedX = (float)Math.Round(shifted.X / stepX, MidpointRounding.AwayFromZero) * stepX - center.X;
+        float snappedY = (float)Math.Round(shifted.Y / stepY, MidpointRounding.AwayFromZero) * stepY - center.Y;
         // Z is taken unchanged from the input point.
-        return new Vector33(snappedX, snappedY, point.dje_zQ2HGKRSG_ejd);
+        return new Vector33(snappedX, snappedY, point.Z);
     }
 
     public static Vector33 SnapDelta(Vector33 point, int? step)

@@ -24,12 +24,12 @@ internal sealed class PlaneDrawer : MeshBase
         this.vbo1 = AppHost.GetGlDrawSink().GetErrorCode();
         this.vbo2 = AppHost.GetGlDrawSink().GetErrorCode();
         AppHost.GetGlDrawSink().DrawBuffer(BufferTarget.ArrayBuffer, this.vbo1);
-        AppHost.GetGlDrawSink().SetBufferData<Vector3>(BufferTarget.ArrayBuffer, new IntPtr(this.vertices.Length * Vector3.dje_zTUBPQR2Q5MPAUHQ_ejd), this.vertices, BufferUsage.StaticDraw);
-        AppHost.GetGlDrawSink().SetUniformArray(0, 3, ArrayUniform.Float, false, Vector3.dje_zTUBPQR2Q5MPAUHQ_ejd, 0);
+        AppHost.GetGlDrawSink().SetBufferData<Vector3>(BufferTarget.ArrayBuffer, new IntPtr(this.vertices.Length * Vector3.SizeInBytes), this.vertices, BufferUsage.StaticDraw);
+        AppHost.GetGlDrawSink().SetUniformArray(0, 3, ArrayUniform.Float, false, Vector3.SizeInBytes, 0);
         AppHost.GetGlDrawSink().DrawElements(0);
         AppHost.GetGlDrawSink().DrawBuffer(BufferTarget.ArrayBuffer, this.vbo2);
-        AppHost.GetGlDrawSink().SetBufferData<Vector2>(BufferTarget.ArrayBuffer, new IntPtr(this.texCoords.Length * Vector2.dje_zTUBPQR2Q5MPAUHQ_ejd), this.texCoords, BufferUsage.StaticDraw);
-        AppHost.GetGlDrawSink().SetUniformArray(1, 2, ArrayUniform.Float, true, Vector2.dje_zTUBPQR2Q5MPAUHQ_ejd, 0);
+        AppHost.GetGlDrawSink().SetBufferData<Vector2>(BufferTarget.ArrayBuffer, new IntPtr(this.texCoords.Length * Vector2.SizeInBytes), this.texCoords, BufferUsage.StaticDraw);
+        AppHost.GetGlDrawSink().SetUniformArray(1, 2, ArrayUniform.Float, true, Vector2.SizeInBytes, 0);
         AppHost.GetGlDrawSink().DrawElements(1);
         // Unbinds the array object and buffer so later buffer calls cannot change this setup.
         AppHost.GetGlDrawSink().BindVertexArrayObject(0);
@@ -99,7 +99,7 @@ internal sealed class PlaneDrawer : MeshBase
     /// </summary>
     public static void DrawSprite(Vector3 position, float scaleX, float scaleY, Vector3 normal)
     {
-        var transform = Matrix4.CreateScale(scaleX, scaleY, 1f) * MatrixFactory.AlignVectorsRotation(Vector3.dje_zB2SFQDCZ_ejd, normal, Vector3.Zero2) * Matrix4.CreateTranslation(position);
+        var transform = Matrix4.CreateScale(scaleX, scaleY, 1f) * MatrixFactory.AlignVectorsRotation(Vector3.UnitZ, normal, Vector3.Zero2) * Matrix4.CreateTranslation(position);
         Graphics2.GetQuadShader().ApplyQuadState(transform, new Vector4(1f, 1f, 1f, 1f), false);
         AppHost.ajpy().pdd.SelectionBox.PopTransform();
         Graphics2.GetQuadShader().Unbind();
@@ -107,7 +107,7 @@ internal sealed class PlaneDrawer : MeshBase
 
     public static void DrawSpriteWithColor(Vector3 position, float scaleX, float scaleY, Vector3 normal, Vector4 color)
     {
-        var transform = Matrix4.CreateScale(scaleX, scaleY, 1f) * MatrixFactory.AlignVectorsRotation(Vector3.dje_zB2SFQDCZ_ejd, normal, Vector3.Zero2) * Matrix4.CreateTranslation(position);
+        var transform = Matrix4.CreateScale(scaleX, scaleY, 1f) * MatrixFactory.AlignVectorsRotation(Vector3.UnitZ, normal, Vector3.Zero2) * Matrix4.CreateTranslation(position);
         Graphics2.GetQuadShader().ApplyQuadState(transform, color, true);
         AppHost.ajpy().pdd.SelectionBox.PopTransform();
         Graphics2.GetQuadShader().Unbind();
@@ -115,7 +115,7 @@ internal sealed class PlaneDrawer : MeshBase
 
     public static void DrawSpriteLayer(Vector3 position, float scaleX, float scaleY, Vector3 normal, uint layer)
     {
-        var transform = Matrix4.CreateScale(scaleX, scaleY, 1f) * MatrixFactory.AlignVectorsRotation(Vector3.dje_zB2SFQDCZ_ejd, normal, Vector3.Zero2) * Matrix4.CreateTranslation(position);
+        var transform = Matrix4.CreateScale(scaleX, scaleY, 1f) * MatrixFactory.AlignVectorsRotation(Vector3.UnitZ, normal, Vector3.Zero2) * Matrix4.CreateTranslation(position);
         // The depth-test binding is changed for the layered draw. ApplyDepthTest runs afterwards
         // to restore it.
         AppHost.GetGlDrawSink().BindBuffer(BufferBinding.DepthTest);
@@ -152,12 +152,12 @@ internal sealed class PlaneDrawer : MeshBase
         var counter = 0;
         foreach (var v in vertexIndices)
         {
-            vertexArray[counter * 6] = new Vector3(v.Min.dje_zTB2J43P4_ejd, v.Min.dje_z2TBKPFUF_ejd, vertexSize);
-            vertexArray[counter * 6 + 1] = new Vector3(v.Max.dje_zTB2J43P4_ejd, v.Min.dje_z2TBKPFUF_ejd, vertexSize);
-            vertexArray[counter * 6 + 2] = new Vector3(v.Max.dje_zTB2J43P4_ejd, v.Max.dje_z2TBKPFUF_ejd, vertexSize);
-            vertexArray[counter * 6 + 3] = new Vector3(v.Min.dje_zTB2J43P4_ejd, v.Min.dje_z2TBKPFUF_ejd, vertexSize);
-            vertexArray[counter * 6 + 4] = new Vector3(v.Max.dje_zTB2J43P4_ejd, v.Max.dje_z2TBKPFUF_ejd, vertexSize);
-            vertexArray[counter * 6 + 5] = new Vector3(v.Min.dje_zTB2J43P4_ejd, v.Max.dje_z2TBKPFUF_ejd, vertexSize);
+            vertexArray[counter * 6] = new Vector3(v.Min.X, v.Min.Y, vertexSize);
+            vertexArray[counter * 6 + 1] = new Vector3(v.Max.X, v.Min.Y, vertexSize);
+            vertexArray[counter * 6 + 2] = new Vector3(v.Max.X, v.Max.Y, vertexSize);
+            vertexArray[counter * 6 + 3] = new Vector3(v.Min.X, v.Min.Y, vertexSize);
+            vertexArray[counter * 6 + 4] = new Vector3(v.Max.X, v.Max.Y, vertexSize);
+            vertexArray[counter * 6 + 5] = new Vector3(v.Min.X, v.Max.Y, vertexSize);
             counter++;
         }
 

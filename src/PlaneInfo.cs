@@ -15,9 +15,9 @@ struct PlaneInfo
     public PlaneInfo(bool empty)
     {
         HasPlane = false;
-        Origin = Vector33.dje_z45KHDVGK_ejd;
+        Origin = Vector33.Zero;
         Offset = 0f;
-        Normal = Vector33.dje_z45KHDVGK_ejd;
+        Normal = Vector33.Zero;
     }
 
     public PlaneInfo(Vector33 origin, Vector33 direction, float offset)

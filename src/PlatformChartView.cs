@@ -112,7 +112,7 @@ internal sealed class PlatformChartView : SettingsPanelBase
 
 		foreach( var solid in stlFile.GetOutlineGroups() )
 		{
-			var points = solid.Select( p => new Vector2( ( float )p.dje_zTB2J43P4_ejd, ( float )p.dje_z2TBKPFUF_ejd ) ).ToList();
+			var points = solid.Select( p => new Vector2( ( float )p.X, ( float )p.Y ) ).ToList();
 
 			// With the filter on, an outline is kept only if its placement matches a context item
 			// within 0.001; unmatched outlines add no geometry.

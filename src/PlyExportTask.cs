@@ -140,10 +140,10 @@ internal sealed class PlyExportTask : ExportTask
 			Vector33 t = d.TransformPoint(d.GetVertices()[o]);
 
 			// Only X and Y are shifted by the machine origin. Z is written unchanged.
-			t.dje_z4YYDLJFR_ejd -= SceneState.GetMachine().OriginX;
-			t.dje_zSSQQKY5C_ejd -= SceneState.GetMachine().OriginY;
+			t.X -= SceneState.GetMachine().OriginX;
+			t.Y -= SceneState.GetMachine().OriginY;
 
-			a.WriteLine(t.dje_z4YYDLJFR_ejd.ToString() + EncodedStringTable.LookupString(-2032513257) + t.dje_zSSQQKY5C_ejd.ToString() + EncodedStringTable.LookupString(-2032513257) + t.dje_zQ2HGKRSG_ejd.ToString());
+			a.WriteLine(t.X.ToString() + EncodedStringTable.LookupString(-2032513257) + t.Y.ToString() + EncodedStringTable.LookupString(-2032513257) + t.Z.ToString());
 		}
 
 		GetVertexOffsets().Add(GetVertexOffsets().Last() + d.GetVertices().Length);
@@ -235,12 +235,12 @@ internal sealed class PlyExportTask : ExportTask
 		{
 			Vector33 t = d.TransformPoint(d.GetVertices()[o]);
 
-			t.dje_z4YYDLJFR_ejd -= SceneState.GetMachine().OriginX;
-			t.dje_zSSQQKY5C_ejd -= SceneState.GetMachine().OriginY;
+			t.X -= SceneState.GetMachine().OriginX;
+			t.Y -= SceneState.GetMachine().OriginY;
 			
-			a.Write(t.dje_z4YYDLJFR_ejd);
-			a.Write(t.dje_zSSQQKY5C_ejd);
-			a.Write(t.dje_zQ2HGKRSG_ejd);
+			a.Write(t.X);
+			a.Write(t.Y);
+			a.Write(t.Z);
 		}
 
         GetVertexOffsets().Add(GetVertexOffsets().Last() + d.GetVertices().Length);

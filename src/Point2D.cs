@@ -29,15 +29,6 @@ public struct Point2D : IEquatable<Point2D>
     public static readonly Point2D One = new Point2D(1.0, 1.0);
     public static readonly Point2D UnitX = new Point2D(1.0, 0.0);
     public static readonly Point2D UnitY = new Point2D(0.0, 1.0);
-    public static readonly Point2D dje_z45KHDVGK_ejd = Zero;
-    public static readonly Point2D dje_zVB7MNFX5_ejd = One;
-    public static readonly Point2D dje_zP7B3ZUCS_ejd = UnitX;
-    public static readonly Point2D dje_zRVQQR6E7_ejd = UnitY;
-
-    public double dje_zTB2J43P4_ejd { get { return X; } set { X = value; } }
-    public double dje_z2TBKPFUF_ejd { get { return Y; } set { Y = value; } }
-    public double dje_z4YYDLJFR_ejd { get { return X; } set { X = value; } }
-    public double dje_zSSQQKY5C_ejd { get { return Y; } set { Y = value; } }
 
     /// <summary>Component by index: 0 = X, 1 = Y.</summary>
     public double this[int index]

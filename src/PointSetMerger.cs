@@ -47,8 +47,8 @@ internal sealed class PointSetMerger
     public void MergeFrom(PointSetMerger other)
     {
         float minDistance = float.MaxValue;
-        Vector33 otherPoint = Vector33.dje_z45KHDVGK_ejd;
-        Vector33 ownPoint = Vector33.dje_z45KHDVGK_ejd;
+        Vector33 otherPoint = Vector33.Zero;
+        Vector33 ownPoint = Vector33.Zero;
         foreach (Span2 outline in other.Points)
         {
             foreach (Span2 span in Points)

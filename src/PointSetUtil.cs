@@ -57,7 +57,7 @@ internal sealed class PointSetUtil
 		Vector2 lowest = new Vector2(float.MaxValue);
 		foreach (Vector2 item in points)
 		{
-			if (item.dje_z2TBKPFUF_ejd < lowest.dje_z2TBKPFUF_ejd || (item.dje_z2TBKPFUF_ejd == lowest.dje_z2TBKPFUF_ejd && item.dje_zTB2J43P4_ejd > lowest.dje_zTB2J43P4_ejd))
+			if (item.Y < lowest.Y || (item.Y == lowest.Y && item.X > lowest.X))
 			{
 				lowest = item;
 			}
@@ -68,11 +68,11 @@ internal sealed class PointSetUtil
 	private static void DrawDebug(List<Vector2> points, List<Vector2> hull, Vector2 lowestPoint)
 	{
 		DebugDrawing.FlushAll();
-		DebugDrawing.DrawPoint(new Vector3(lowestPoint.dje_zTB2J43P4_ejd, lowestPoint.dje_z2TBKPFUF_ejd, 0.5f), false, SkiaSharp.SKColors.Red, 10f, ResourceStrings.GetString(1582389072));
+		DebugDrawing.DrawPoint(new Vector3(lowestPoint.X, lowestPoint.Y, 0.5f), false, SkiaSharp.SKColors.Red, 10f, ResourceStrings.GetString(1582389072));
 		for (int i = 1; i <= points.Count; i++)
 		{
 			Vector2 point = points[i - 1];
-			DebugDrawing.DrawPoint(new Vector3(point.dje_zTB2J43P4_ejd, point.dje_z2TBKPFUF_ejd, 0.5f), true, SkiaSharp.SKColors.DeepSkyBlue, 10f, i.ToString());
+			DebugDrawing.DrawPoint(new Vector3(point.X, point.Y, 0.5f), true, SkiaSharp.SKColors.DeepSkyBlue, 10f, i.ToString());
 		}
 		for (int j = 0; j < hull.Count; j++)
 		{
@@ -87,7 +87,7 @@ internal sealed class PointSetUtil
 			}
 			start = hull[index];
 			end = hull[nextIndex];
-			DebugDrawing.AddLine(new Vector3(start.dje_zTB2J43P4_ejd, start.dje_z2TBKPFUF_ejd, 0.5f), new Vector3(end.dje_zTB2J43P4_ejd, end.dje_z2TBKPFUF_ejd, 0.5f));
+			DebugDrawing.AddLine(new Vector3(start.X, start.Y, 0.5f), new Vector3(end.X, end.Y, 0.5f));
 		}
 	}
 

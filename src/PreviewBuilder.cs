@@ -167,13 +167,13 @@ sealed partial class PreviewBuilder : IExtraVariableProvider
     public float ScalePercentageZ { get { return ScaleZ * 100; } }
 
     [ItemName("SizeXMm3")]
-    public float SizeX { get { return Bounds.GetSize().dje_z4YYDLJFR_ejd; } }
+    public float SizeX { get { return Bounds.GetSize().X; } }
 
     [ItemName("SizeYMm3")]
-    public float SizeY { get { return Bounds.GetSize().dje_zSSQQKY5C_ejd; } }
+    public float SizeY { get { return Bounds.GetSize().Y; } }
 
     [ItemName("SizeZMm3")]
-    public float SizeZ { get { return Bounds.GetSize().dje_zQ2HGKRSG_ejd; } }
+    public float SizeZ { get { return Bounds.GetSize().Z; } }
 
     [ItemName("SliceCount")]
     public int SliceCount { get { return sliceCount; } set { sliceCount = value; } }
@@ -212,13 +212,13 @@ sealed partial class PreviewBuilder : IExtraVariableProvider
         this.Surface += group.ComputeSurfaceArea();
         // Original size and scale are overwritten on each call, so after several parts they
         // describe the last one added.
-        this.OriginalSizeX = group.GetLoadedSize().dje_z4YYDLJFR_ejd;
-        this.OriginalSizeY = group.GetLoadedSize().dje_zSSQQKY5C_ejd;
-        this.OriginalSizeZ = group.GetLoadedSize().dje_zQ2HGKRSG_ejd;
+        this.OriginalSizeX = group.GetLoadedSize().X;
+        this.OriginalSizeY = group.GetLoadedSize().Y;
+        this.OriginalSizeZ = group.GetLoadedSize().Z;
         Vector33 scale = group.GetAllMeshes().First<MeshModel>().GetTranslation();
-        this.ScaleX = scale.dje_z4YYDLJFR_ejd;
-        this.ScaleY = scale.dje_zSSQQKY5C_ejd;
-        this.ScaleZ = scale.dje_zQ2HGKRSG_ejd;
+        this.ScaleX = scale.X;
+        this.ScaleY = scale.Y;
+        this.ScaleZ = scale.Z;
         // Face and vertex counts come from the first mesh only and are not multiplied by count,
         // unlike the volumes.
         this.FaceCount += group.GetAllMeshes().First<MeshModel>().GetTriangleIdCount();

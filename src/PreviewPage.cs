@@ -104,7 +104,7 @@ internal sealed class PreviewPage : ElementBase2
 				glyph.ShiftVertical(thickness - glyphSize / 5f);
 				glyphs.Add(glyph);
 			}
-			float averageHeight = glyphs.Average(glyph => glyph.GetSize().dje_zSSQQKY5C_ejd);
+			float averageHeight = glyphs.Average(glyph => glyph.GetSize().Y);
 			float left = index * width / 16f + width / 32f;
 			List<Vector2> path = new List<Vector2>();
 			// Each label's path runs from y = 12, three quarters of the depth, to the far edge at
@@ -140,7 +140,7 @@ internal sealed class PreviewPage : ElementBase2
 			triangles.AddRange(SweepTriangles(row, profile, true));
 			for (int i = 0; i < profile.Count; i++)
 			{
-				profile[i] = new Vector33(profile[i].dje_z4YYDLJFR_ejd + 0.8f, profile[i].dje_zSSQQKY5C_ejd, profile[i].dje_zQ2HGKRSG_ejd);
+				profile[i] = new Vector33(profile[i].X + 0.8f, profile[i].Y, profile[i].Z);
 			}
 		}
 		return new Mesh(SkiaSharp.SKColors.Pink, triangles);
@@ -204,12 +204,12 @@ internal sealed class PreviewPage : ElementBase2
 	public List<List<Vector33>> BuildGridRows(Vector2 min, Vector2 max, float spacing, float amplitude, float rowStep)
 	{
 		List<List<Vector33>> rows = new List<List<Vector33>>();
-		for (float x = min.dje_z4YYDLJFR_ejd; x < max.dje_z4YYDLJFR_ejd; x += rowStep)
+		for (float x = min.X; x < max.X; x += rowStep)
 		{
 			int pointIndex = 0;
 			float halfAmplitude = amplitude / 2f;
 			List<Vector33> row = new List<Vector33>();
-			for (float y = amplitude / 2f; y < max.dje_zSSQQKY5C_ejd; y += spacing)
+			for (float y = amplitude / 2f; y < max.Y; y += spacing)
 			{
 				float pointX = x + (pointIndex % 2 == 0 ? -halfAmplitude : halfAmplitude);
 				row.Add(new Vector33(pointX, y, 0f));

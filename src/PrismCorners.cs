@@ -26,22 +26,22 @@ struct PrismCorners
     /// </summary>
     public PrismCorners()
     {
-        Point01 = Vector33.dje_z45KHDVGK_ejd;
-        Point02 = Vector33.dje_z45KHDVGK_ejd;
-        Point03 = Vector33.dje_z45KHDVGK_ejd;
-        Point04 = Vector33.dje_z45KHDVGK_ejd;
-        Point05 = Vector33.dje_z45KHDVGK_ejd;
-        Point06 = Vector33.dje_z45KHDVGK_ejd;
-        Point07 = Vector33.dje_z45KHDVGK_ejd;
-        Point08 = Vector33.dje_z45KHDVGK_ejd;
-        Point09 = Vector33.dje_z45KHDVGK_ejd;
-        Point10 = Vector33.dje_z45KHDVGK_ejd;
-        Point11 = Vector33.dje_z45KHDVGK_ejd;
-        Point12 = Vector33.dje_z45KHDVGK_ejd;
-        Point13 = Vector33.dje_z45KHDVGK_ejd;
-        Point14 = Vector33.dje_z45KHDVGK_ejd;
-        Point15 = Vector33.dje_z45KHDVGK_ejd;
-        Point16 = Vector33.dje_z45KHDVGK_ejd;
+        Point01 = Vector33.Zero;
+        Point02 = Vector33.Zero;
+        Point03 = Vector33.Zero;
+        Point04 = Vector33.Zero;
+        Point05 = Vector33.Zero;
+        Point06 = Vector33.Zero;
+        Point07 = Vector33.Zero;
+        Point08 = Vector33.Zero;
+        Point09 = Vector33.Zero;
+        Point10 = Vector33.Zero;
+        Point11 = Vector33.Zero;
+        Point12 = Vector33.Zero;
+        Point13 = Vector33.Zero;
+        Point14 = Vector33.Zero;
+        Point15 = Vector33.Zero;
+        Point16 = Vector33.Zero;
         ownerId = -1;
         PointCount = 12;
         Layer = 0;
@@ -59,13 +59,13 @@ struct PrismCorners
         PointCount = 12;
 
         float half = size / 2f;
-        float x0 = origin.dje_z4YYDLJFR_ejd + cellSize * column - half;
+        float x0 = origin.X + cellSize * column - half;
         float x1 = x0 + size;
-        float y0 = origin.dje_zSSQQKY5C_ejd + cellSize * row - half;
+        float y0 = origin.Y + cellSize * row - half;
         float y1 = y0 + size;
         // With levelHeight 10, level 1, size 2, gap 0.5 and origin z 0: z = 10, zLow = 7.5, zHigh
         // = 12.5.
-        float z = origin.dje_zQ2HGKRSG_ejd + levelHeight * level;
+        float z = origin.Z + levelHeight * level;
         float zLow = z - size - gap;
         float zHigh = z + size + gap;
         float basePad = baseWidth / 2f;

@@ -408,19 +408,19 @@ internal sealed partial class Profiler2 {
 			foreach (Vector2[] item in shape.GetPlacedPolygons()) {
 				num3 += GeometryUtil.SignedArea(item);
 				foreach (Vector2 point in item) {
-					min.dje_zTB2J43P4_ejd = Math.Min(point.dje_zTB2J43P4_ejd, min.dje_zTB2J43P4_ejd);
-					min.dje_z2TBKPFUF_ejd = Math.Min(point.dje_z2TBKPFUF_ejd, min.dje_z2TBKPFUF_ejd);
-					max.dje_zTB2J43P4_ejd = Math.Max(point.dje_zTB2J43P4_ejd, max.dje_zTB2J43P4_ejd);
-					max.dje_z2TBKPFUF_ejd = Math.Max(point.dje_z2TBKPFUF_ejd, max.dje_z2TBKPFUF_ejd);
+					min.X = Math.Min(point.X, min.X);
+					min.Y = Math.Min(point.Y, min.Y);
+					max.X = Math.Max(point.X, max.X);
+					max.Y = Math.Max(point.Y, max.Y);
 				}
 			}
 		}
 		float num4 = num2 * num;
 		if (nestOrigin == NestOrigin2.BottomLeft || nestOrigin == NestOrigin2.TopRight) {
-			num4 = (max.dje_zTB2J43P4_ejd - min.dje_zTB2J43P4_ejd) * num2;
+			num4 = (max.X - min.X) * num2;
 		}
 		else if (nestOrigin == NestOrigin2.BottomRight || nestOrigin == NestOrigin2.TopLeft) {
-			num4 = (max.dje_z2TBKPFUF_ejd - min.dje_z2TBKPFUF_ejd) * num;
+			num4 = (max.Y - min.Y) * num;
 		}
 		return 100f * num3 / num4;
 	}

@@ -224,7 +224,7 @@ internal sealed class RangeSlider : LayoutItem {
 	private bool IsOverThumb(int x, int y, bool upper)
 	{
 		Vector2 position = GetThumbPosition(upper ? GetUpperIndex() : GetLowerIndex());
-		return (float)x <= position.dje_z4YYDLJFR_ejd + Width && (float)x >= position.dje_z4YYDLJFR_ejd && (float)y <= position.dje_zSSQQKY5C_ejd + Width && (float)y >= position.dje_zSSQQKY5C_ejd;
+		return (float)x <= position.X + Width && (float)x >= position.X && (float)y <= position.Y + Width && (float)y >= position.Y;
 	}
 
 	public override bool HitTest(int x, int y)
@@ -341,14 +341,14 @@ internal sealed class RangeSlider : LayoutItem {
 			if (IsOverThumb(x, y, upper: false))
 			{
 				dragStartIndex = GetLowerIndex();
-				MinSize = GetThumbPosition(GetLowerIndex()).dje_zSSQQKY5C_ejd;
+				MinSize = GetThumbPosition(GetLowerIndex()).Y;
 				lowerHeld = true;
 				thumbsDirty = true;
 			}
 			if (IsRangeMode() && IsOverThumb(x, y, upper: true))
 			{
 				dragStartIndex = GetUpperIndex();
-				MinSize = GetThumbPosition(GetUpperIndex()).dje_zSSQQKY5C_ejd;
+				MinSize = GetThumbPosition(GetUpperIndex()).Y;
 				upperHeld = true;
 				thumbsDirty = true;
 			}
@@ -719,27 +719,27 @@ internal sealed class RangeSlider : LayoutItem {
 		// Display lower and upper thumbs with their labels:
 		Vector2 lowerPosition = GetThumbPosition(GetLowerIndex());
 		// Thumbs and labels are drawn at Spacing + 0.9, in front of the track and its end lines.
-		DrawTexture(lowerPosition.dje_z4YYDLJFR_ejd, lowerPosition.dje_zSSQQKY5C_ejd, Width, Width, Spacing + 0.9f, FillColor, lowerThumbImage, false);
+		DrawTexture(lowerPosition.X, lowerPosition.Y, Width, Width, Spacing + 0.9f, FillColor, lowerThumbImage, false);
 		if (lowerHeld || IsSelectionActive())
 		{
 			if (GetLowerIndex() != int.MinValue)
 			{
-				float labelY = lowerPosition.dje_zSSQQKY5C_ejd + Width / 2f - (float)(labelHeight / 2);
+				float labelY = lowerPosition.Y + Width / 2f - (float)(labelHeight / 2);
 				// The label sits to the left of the thumb with half a thumb width of gap, centred
 				// on the thumb vertically.
-				DrawTexture(lowerPosition.dje_z4YYDLJFR_ejd - (float)labelWidth - Width / 2f, labelY, labelWidth, labelHeight, Spacing + 0.9f, FillColor, lowerLabelImage, false);
+				DrawTexture(lowerPosition.X - (float)labelWidth - Width / 2f, labelY, labelWidth, labelHeight, Spacing + 0.9f, FillColor, lowerLabelImage, false);
 			}
 		}
 		if (IsRangeMode() || upperHeld)
 		{
 			Vector2 upperPosition = GetThumbPosition(GetUpperIndex());
-			DrawTexture(upperPosition.dje_z4YYDLJFR_ejd, upperPosition.dje_zSSQQKY5C_ejd, Width, thumbSize, Spacing + 0.9f, FillColor, upperThumbImage, false);
+			DrawTexture(upperPosition.X, upperPosition.Y, Width, thumbSize, Spacing + 0.9f, FillColor, upperThumbImage, false);
 			if (upperHeld || IsSelectionActive())
 			{
 				if (GetUpperIndex() != int.MaxValue)
 				{
-					float labelY2 = upperPosition.dje_zSSQQKY5C_ejd + Width / 2f - (float)(labelHeight / 2);
-					DrawTexture(upperPosition.dje_z4YYDLJFR_ejd - (float)labelWidth - Width / 2f, labelY2, labelWidth, labelHeight, Spacing + 0.9f, FillColor, upperLabelImage, false);
+					float labelY2 = upperPosition.Y + Width / 2f - (float)(labelHeight / 2);
+					DrawTexture(upperPosition.X - (float)labelWidth - Width / 2f, labelY2, labelWidth, labelHeight, Spacing + 0.9f, FillColor, upperLabelImage, false);
 				}
 			}
 		}

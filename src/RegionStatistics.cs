@@ -43,10 +43,10 @@ internal sealed class RegionStatistics
         // The sum is computed before narrowing to float, so large totals lose precision only once.
         this.SetTotal((float)System.Linq.Enumerable.Sum(record.GetContourList(), (Contour contour) => contour.ink()));
         // Minimums come from each contour's MinPoint and maximums from its MaxPoint; the two are not mixed.
-        this.SetMinX((float)System.Linq.Enumerable.Min(record.GetContourList(), (Contour contour) => contour.MinPoint.dje_zTB2J43P4_ejd));
-        this.SetMinY((float)System.Linq.Enumerable.Min(record.GetContourList(), (Contour contour) => contour.MinPoint.dje_z2TBKPFUF_ejd));
-        this.SetMaxX((float)System.Linq.Enumerable.Max(record.GetContourList(), (Contour contour) => contour.MaxPoint.dje_zTB2J43P4_ejd));
-        this.SetMaxY((float)System.Linq.Enumerable.Max(record.GetContourList(), (Contour contour) => contour.MaxPoint.dje_z2TBKPFUF_ejd));
+        this.SetMinX((float)System.Linq.Enumerable.Min(record.GetContourList(), (Contour contour) => contour.MinPoint.X));
+        this.SetMinY((float)System.Linq.Enumerable.Min(record.GetContourList(), (Contour contour) => contour.MinPoint.Y));
+        this.SetMaxX((float)System.Linq.Enumerable.Max(record.GetContourList(), (Contour contour) => contour.MaxPoint.X));
+        this.SetMaxY((float)System.Linq.Enumerable.Max(record.GetContourList(), (Contour contour) => contour.MaxPoint.Y));
     }
 
     public float GetScale()

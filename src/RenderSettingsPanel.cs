@@ -108,8 +108,8 @@ internal sealed class RenderSettingsPanel : SettingsPanelBase
 			{
 				// For copies, each mirrored axis gets an offset from the model's extent on that
 				// axis so the copy sits beside the original.
-				float offsetX = ((scaleX == -1f) ? model.GetSecondaryBox().Size().dje_zTB2J43P4_ejd : 0f);
-				float offsetY = ((scaleY == -1f) ? model.GetSecondaryBox().Size().dje_z2TBKPFUF_ejd : 0f);
+				float offsetX = ((scaleX == -1f) ? model.GetSecondaryBox().Size().X : 0f);
+				float offsetY = ((scaleY == -1f) ? model.GetSecondaryBox().Size().Y : 0f);
 				float offsetZ = ((scaleZ == -1f) ? model.GetSecondaryBox().Size().Height : 0f);
 				RenderContext copy = model.Clone();
 				copy.Transform(scaleX, scaleY, scaleZ, model.GetPrimaryBox().Center());

@@ -459,20 +459,20 @@ internal sealed partial class ReportExporter : ChartViewBase
 				BoundingBox volume = AppSettings.GetSelectedMachine().GetBuildVolumeBounds();
 				// Only these two components are compared with the build volume. The third
 				// component never triggers scaling.
-				if (modelBox.GetMax().dje_zTB2J43P4_ejd > volume.GetMax().dje_zTB2J43P4_ejd || modelBox.GetMax().dje_z2TBKPFUF_ejd > volume.GetMax().dje_z2TBKPFUF_ejd || modelBox.GetMin().dje_zTB2J43P4_ejd < volume.GetMin().dje_zTB2J43P4_ejd || modelBox.GetMin().dje_z2TBKPFUF_ejd < volume.GetMin().dje_z2TBKPFUF_ejd)
+				if (modelBox.GetMax().X > volume.GetMax().X || modelBox.GetMax().Y > volume.GetMax().Y || modelBox.GetMin().X < volume.GetMin().X || modelBox.GetMin().Y < volume.GetMin().Y)
 				{
 					// Each axis takes the smaller of max/max and min/min, with Abs applied. For
 					// example, a volume max of 100 over a model max of 125 gives 0.8, and a volume
 					// min of -100 over a model min of -50 gives 2, so that axis uses 0.8. A model
 					// component of 0 divides to infinity, and Min then picks the other ratio.
-					float scaleX = Math.Min(Math.Abs(volume.GetMax().dje_zTB2J43P4_ejd / modelBox.GetMax().dje_zTB2J43P4_ejd), Math.Abs(volume.GetMin().dje_zTB2J43P4_ejd / modelBox.GetMin().dje_zTB2J43P4_ejd));
-					float scaleY = Math.Min(Math.Abs(volume.GetMax().dje_z2TBKPFUF_ejd / modelBox.GetMax().dje_z2TBKPFUF_ejd), Math.Abs(volume.GetMin().dje_z2TBKPFUF_ejd / modelBox.GetMin().dje_z2TBKPFUF_ejd));
+					float scaleX = Math.Min(Math.Abs(volume.GetMax().X / modelBox.GetMax().X), Math.Abs(volume.GetMin().X / modelBox.GetMin().X));
+					float scaleY = Math.Min(Math.Abs(volume.GetMax().Y / modelBox.GetMax().Y), Math.Abs(volume.GetMin().Y / modelBox.GetMin().Y));
 					float scale = Math.Min(scaleX, scaleY);
 					model.SetSelectionMask(0u);
 					Vector3 center = model.GetAverageSize();
 					// The same factor is used on all three axes, so proportions are kept. The
 					// pivot uses the center's first two components and 0 for the third.
-					model.ScaleAroundPoint(scale,  scale,  scale, new Vector3(center.dje_zTB2J43P4_ejd, center.dje_z2TBKPFUF_ejd, 0f));
+					model.ScaleAroundPoint(scale,  scale,  scale, new Vector3(center.X, center.Y, 0f));
 					model.RefreshBoxes();
 					model.ScheduleUpdate();
 					model.Deselect(0u);

@@ -43,7 +43,7 @@ internal struct RouteLink
 
     public bool IsBlocked(Vector33[] enabledStartPositions)
     {
-        Vector2 epsilon = Vector2.dje_z45KHDVGK_ejd;
+        Vector2 epsilon = Vector2.Zero;
         // Slot -1 means no start position: such a link is never blocked, and the array is not
         // indexed.
         if (this.Slot == -1)
@@ -57,8 +57,8 @@ internal struct RouteLink
     public ArrowSegment BuildBoundary(double percentage, SkiaSharp.SKColor color, float lineSize)
     {
         // Both ends are lifted to the same height, percentage, so the boundary lies flat.
-        var start = ListUtil.ToFloatVector(new Point3D2(this.Start.dje_z4YYDLJFR_ejd, this.Start.dje_zSSQQKY5C_ejd, percentage));
-        var end = ListUtil.ToFloatVector(new Point3D2(this.End.dje_z4YYDLJFR_ejd, this.End.dje_zSSQQKY5C_ejd, percentage));
+        var start = ListUtil.ToFloatVector(new Point3D2(this.Start.X, this.Start.Y, percentage));
+        var end = ListUtil.ToFloatVector(new Point3D2(this.End.X, this.End.Y, percentage));
         return new ArrowSegment(start, end, color, (string)null, lineSize, true, false);
     }
 }

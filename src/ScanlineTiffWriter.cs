@@ -57,7 +57,7 @@ internal sealed class ScanlineTiffWriter : BaseEncoder
     }
 
     public ScanlineTiffWriter(IntPair size, Vector2 resolution, bool inverted, int bitsPerSample) : this(size.SizeX, size.Second,
-        resolution.dje_z4YYDLJFR_ejd, resolution.dje_zSSQQKY5C_ejd, bitsPerSample)
+        resolution.X, resolution.Y, bitsPerSample)
     {
         this.inverted = inverted;
         if (inverted)

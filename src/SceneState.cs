@@ -156,8 +156,8 @@ internal static partial class SceneState
     public static float offsetY = 0f;
     public static float offsetZ = 0f;
 
-    public static DoublePoint primaryAxis = DoublePoint.dje_z45KHDVGK_ejd;
-    public static DoublePoint secondaryAxis = DoublePoint.dje_z45KHDVGK_ejd;
+    public static DoublePoint primaryAxis = DoublePoint.Zero;
+    public static DoublePoint secondaryAxis = DoublePoint.Zero;
     #endregion
 
     #region Warnings
@@ -246,9 +246,9 @@ internal static partial class SceneState
     public static Vector4 buildTableBounds = new Vector4(float.MaxValue);
     public static float lowestSliceHeight = -1000000f;
     public static float sliceTolerance = 0.02f;
-    public static Vector4 lowerSlicePlane = Vector4.dje_z45KHDVGK_ejd;
-    public static Vector4 upperSlicePlane = Vector4.dje_z45KHDVGK_ejd;
-    public static Vector4 activeSlicePlane = Vector4.dje_z45KHDVGK_ejd;
+    public static Vector4 lowerSlicePlane = Vector4.Zero;
+    public static Vector4 upperSlicePlane = Vector4.Zero;
+    public static Vector4 activeSlicePlane = Vector4.Zero;
     public static Boolean sliceActive = false;
     public static Boolean sliceVisible = false;
     private static Boolean sliceLocked = false;
@@ -481,25 +481,25 @@ internal static partial class SceneState
                                         // step and the rotation test below therefore use the
                                         // values from before the Z step.
                                         var bounds = platform.GetBounds();
-                                        if (bounds.GetMax().dje_zQ2HGKRSG_ejd != 0)
+                                        if (bounds.GetMax().Z != 0)
                                         {
                                             // Skipped when that coordinate is already zero.
                                             // Otherwise an extra -0.0001 is added to the negated
                                             // value.
-                                            platform.ApplyScale(0, 0, -bounds.GetMax().dje_zQ2HGKRSG_ejd - 0.0001f);
+                                            platform.ApplyScale(0, 0, -bounds.GetMax().Z - 0.0001f);
                                         }
-                                        if (platform.GetBounds().GetCenter().Xy() != Vector2.dje_z45KHDVGK_ejd)
+                                        if (platform.GetBounds().GetCenter().Xy() != Vector2.Zero)
                                         {
-                                            platform.ApplyScale(-bounds.GetCenter().dje_z4YYDLJFR_ejd, -bounds.GetCenter().dje_zSSQQKY5C_ejd, 0f);
+                                            platform.ApplyScale(-bounds.GetCenter().X, -bounds.GetCenter().Y, 0f);
                                         }
                                         // Turns the platform by 90 when its longer side, as read
                                         // from vnp, runs along a different axis from the machine's
                                         // longer side. A square machine (SizeX equal to SizeY)
                                         // never turns it.
-                                        if (machine.SizeX > machine.SizeY && bounds.GetSize().dje_zSSQQKY5C_ejd > bounds.GetSize().dje_z4YYDLJFR_ejd ||
-                                            machine.SizeX < machine.SizeY && bounds.GetSize().dje_zSSQQKY5C_ejd < bounds.GetSize().dje_z4YYDLJFR_ejd)
+                                        if (machine.SizeX > machine.SizeY && bounds.GetSize().Y > bounds.GetSize().X ||
+                                            machine.SizeX < machine.SizeY && bounds.GetSize().Y < bounds.GetSize().X)
                                         {
-                                            platform.ApplyTransform(0f, 0f, 90, Vector33.dje_z45KHDVGK_ejd, false);
+                                            platform.ApplyTransform(0f, 0f, 90, Vector33.Zero, false);
                                         }
                                     }
 
@@ -571,10 +571,10 @@ internal static partial class SceneState
             // part fully inside is always kept, and Z is not tested here.
             if (buildBounds.ContainsBox(part.GetPrimaryBounds()))
             {
-                if (bounds.GetMin().dje_z4YYDLJFR_ejd < buildBounds.GetMin().dje_z4YYDLJFR_ejd ||
-                    bounds.GetMax().dje_z4YYDLJFR_ejd > buildBounds.GetMax().dje_z4YYDLJFR_ejd ||
-                    bounds.GetMin().dje_zSSQQKY5C_ejd < buildBounds.GetMin().dje_zSSQQKY5C_ejd ||
-                    bounds.GetMax().dje_zSSQQKY5C_ejd > buildBounds.GetMax().dje_zSSQQKY5C_ejd)
+                if (bounds.GetMin().X < buildBounds.GetMin().X ||
+                    bounds.GetMax().X > buildBounds.GetMax().X ||
+                    bounds.GetMin().Y < buildBounds.GetMin().Y ||
+                    bounds.GetMax().Y > buildBounds.GetMax().Y)
                 {
                     if (GetSettings().SliceClipping != FCore.pelleria.SliceClippingOption.IgnorePartsPartiallyOutside)
                         result.Add(part);
@@ -605,10 +605,10 @@ internal static partial class SceneState
 
                 if (buildBounds.ContainsBox(bounds))
                 {
-                    if (bounds.MinCorner().dje_z4YYDLJFR_ejd < buildBounds.GetMin().dje_z4YYDLJFR_ejd ||
-                        bounds.GetMax().dje_z4YYDLJFR_ejd > buildBounds.GetMax().dje_z4YYDLJFR_ejd ||
-                        bounds.MinCorner().dje_zSSQQKY5C_ejd < buildBounds.GetMin().dje_zSSQQKY5C_ejd ||
-                        bounds.GetMax().dje_zSSQQKY5C_ejd > buildBounds.GetMax().dje_zSSQQKY5C_ejd)
+                    if (bounds.MinCorner().X < buildBounds.GetMin().X ||
+                        bounds.GetMax().X > buildBounds.GetMax().X ||
+                        bounds.MinCorner().Y < buildBounds.GetMin().Y ||
+                        bounds.GetMax().Y > buildBounds.GetMax().Y)
                     {
                         if (GetSettings().SliceClipping != FCore.pelleria.SliceClippingOption.IgnorePartsPartiallyOutside)
                             result.Add(copy);
@@ -1469,7 +1469,7 @@ internal static partial class SceneState
         }
         if (!min.Equals(initialMin) && !max.Equals(initialMax))
             return new BoundingBox2(min, max);
-        return new BoundingBox2(Vector33.dje_z45KHDVGK_ejd, Vector33.dje_z45KHDVGK_ejd);
+        return new BoundingBox2(Vector33.Zero, Vector33.Zero);
     }
     #endregion
 
@@ -1516,19 +1516,19 @@ internal static partial class SceneState
 
             Vector33 min = part.GetSecondaryBounds().GetMin();
             Vector33 max = part.GetSecondaryBounds().GetMax();
-            if (max.dje_zQ2HGKRSG_ejd > maxObjectHeight)
-                maxObjectHeight = max.dje_zQ2HGKRSG_ejd;
+            if (max.Z > maxObjectHeight)
+                maxObjectHeight = max.Z;
 
             // A height above SizeZ is counted under the outside-XY warning as well.
-            if (min.dje_z4YYDLJFR_ejd < -halfX + deadXmin || max.dje_z4YYDLJFR_ejd > halfX - deadXmax ||
-                min.dje_zSSQQKY5C_ejd < -halfY + deadYmin || max.dje_zSSQQKY5C_ejd > halfY - deadYmax ||
-                max.dje_zQ2HGKRSG_ejd > sizeZ)
+            if (min.X < -halfX + deadXmin || max.X > halfX - deadXmax ||
+                min.Y < -halfY + deadYmin || max.Y > halfY - deadYmax ||
+                max.Z > sizeZ)
             {
                 outsideXyCount++;
                 outsideXyNames = outsideXyNames + part.Label + EncodedStringTable.LookupString(-2032509674);
             }
             // A part may sit up to 0.0001 below zero before it counts as below the plate.
-            if (min.dje_zQ2HGKRSG_ejd < -0.0001f)
+            if (min.Z < -0.0001f)
             {
                 belowPlateCount++;
                 belowPlateNames = belowPlateNames + part.Label + EncodedStringTable.LookupString(-2032509674);
@@ -1558,7 +1558,7 @@ internal static partial class SceneState
             }
             // Only Single-layer parts count as floating. Any minimum Z above zero qualifies, with
             // no tolerance.
-            if (part.GetAlignment() == DisplayLayer.Single && part.GetSecondaryBounds().GetMin().dje_zQ2HGKRSG_ejd > 0f)
+            if (part.GetAlignment() == DisplayLayer.Single && part.GetSecondaryBounds().GetMin().Z > 0f)
             {
                 floatingCount++;
                 floatingNames = floatingNames + part.Label + EncodedStringTable.LookupString(-2032509674);
@@ -1590,17 +1590,17 @@ internal static partial class SceneState
             {
                 Vector33 min = bounds.GetMin();
                 Vector33 max = bounds.GetMax();
-                if (max.dje_zQ2HGKRSG_ejd > maxObjectHeight)
-                    maxObjectHeight = max.dje_zQ2HGKRSG_ejd;
+                if (max.Z > maxObjectHeight)
+                    maxObjectHeight = max.Z;
 
-                if (min.dje_z4YYDLJFR_ejd < -halfX + deadXmin || max.dje_z4YYDLJFR_ejd > halfX - deadXmax ||
-                    min.dje_zSSQQKY5C_ejd < -halfY + deadYmin || max.dje_zSSQQKY5C_ejd > halfY - deadYmax ||
-                    max.dje_zQ2HGKRSG_ejd > sizeZ)
+                if (min.X < -halfX + deadXmin || max.X > halfX - deadXmax ||
+                    min.Y < -halfY + deadYmin || max.Y > halfY - deadYmax ||
+                    max.Z > sizeZ)
                 {
                     outsideXyCount++;
                     outsideXyNames = outsideXyNames + copy.CopyName + EncodedStringTable.LookupString(-2032509674);
                 }
-                if (min.dje_zQ2HGKRSG_ejd < -0.0001f)
+                if (min.Z < -0.0001f)
                 {
                     belowPlateCount++;
                     belowPlateNames = belowPlateNames + copy.CopyName + EncodedStringTable.LookupString(-2032509674);
@@ -2244,7 +2244,7 @@ internal static partial class SceneState
         // While the slice lock is off, both markers return the default plane.
         if (!sliceLocked)
         {
-            return Vector4.dje_z45KHDVGK_ejd;
+            return Vector4.Zero;
         }
 
         if (index == 1)
@@ -2253,7 +2253,7 @@ internal static partial class SceneState
         if (index == 0)
             return lowerSlicePlane;
 
-        return Vector4.dje_z45KHDVGK_ejd;
+        return Vector4.Zero;
     }
 
     /// <summary>
@@ -2268,14 +2268,14 @@ internal static partial class SceneState
 
         if (GetSettings().SliceTrackBarDouble)
         {
-            if ((value.dje_zQ2HGKRSG_ejd < sliceLowerBound) || (value.dje_zQ2HGKRSG_ejd > sliceUpperBound))
+            if ((value.Z < sliceLowerBound) || (value.Z > sliceUpperBound))
             {
                 return true;
             }
         }
         else
         {
-            if (value.dje_zQ2HGKRSG_ejd > sliceLowerBound)
+            if (value.Z > sliceLowerBound)
             {
                 return true;
             }
@@ -2320,8 +2320,8 @@ internal static partial class SceneState
         hasLowerSlice = false;
         hasUpperSlice = false;
 
-        lowerSlicePlane = Vector4.dje_z45KHDVGK_ejd;
-        upperSlicePlane = Vector4.dje_z45KHDVGK_ejd;
+        lowerSlicePlane = Vector4.Zero;
+        upperSlicePlane = Vector4.Zero;
         lowerSliceIndex = -1;
         upperSliceIndex = -1;
 

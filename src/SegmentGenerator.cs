@@ -29,16 +29,16 @@ internal sealed class SegmentGenerator
         // The end bound is extended by one step, so the last row can lie just past End. For
         // example, from 0 to 1 with step 0.4 gives rows at 0, 0.4, 0.8 and 1.2. A step of zero or
         // less never ends.
-        for (double y = src.dje_zTB2J43P4_ejd; y < des.dje_zTB2J43P4_ejd + step; y += step)
+        for (double y = src.X; y < des.X + step; y += step)
         {
-            double x = src.dje_z2TBKPFUF_ejd;
+            double x = src.Y;
 
             // When offset is non-zero, every second row (1, 3, 5, ...) has its start shifted by
             // offset, giving a staggered pattern.
             if (offset != 0.0 && Segments.Count % 2 != 0)
                 x += offset;
 
-            Segments.Add(new SampleTable(y, x, des.dje_z2TBKPFUF_ejd, width, sn));
+            Segments.Add(new SampleTable(y, x, des.Y, width, sn));
         }
     }
 }

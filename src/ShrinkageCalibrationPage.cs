@@ -192,10 +192,10 @@ internal sealed class ShrinkageCalibrationPage : PersistentControl
             Vector33 scale = obj.GetAllMeshes().First().GetTranslation();
             // The X component of the first element's GetTranslation is shown as the uniform
             // factor.
-            scaleFactorInput.SetWidth(scale.dje_z4YYDLJFR_ejd);
-            sizeXInput.SetWidth(obj.GetPrimaryBounds().GetSize().dje_z4YYDLJFR_ejd);
-            sizeYInput.SetWidth(obj.GetPrimaryBounds().GetSize().dje_zSSQQKY5C_ejd);
-            sizeZInput.SetWidth(obj.GetPrimaryBounds().GetSize().dje_zQ2HGKRSG_ejd);
+            scaleFactorInput.SetWidth(scale.X);
+            sizeXInput.SetWidth(obj.GetPrimaryBounds().GetSize().X);
+            sizeYInput.SetWidth(obj.GetPrimaryBounds().GetSize().Y);
+            sizeZInput.SetWidth(obj.GetPrimaryBounds().GetSize().Z);
         }
         else
         {
@@ -208,9 +208,9 @@ internal sealed class ShrinkageCalibrationPage : PersistentControl
             {
                 Vector33 scale = obj.GetAllMeshes().First().GetTranslation();
                 // Rounding to 4 decimals makes 1.00001 and 1.0 count as the same value.
-                float scaleFactorX = (float)Math.Round(scale.dje_z4YYDLJFR_ejd, 4);
-                float scaleFactorY = (float)Math.Round(scale.dje_zSSQQKY5C_ejd, 4);
-                float scaleFactorZ = (float)Math.Round(scale.dje_zQ2HGKRSG_ejd, 4);
+                float scaleFactorX = (float)Math.Round(scale.X, 4);
+                float scaleFactorY = (float)Math.Round(scale.Y, 4);
+                float scaleFactorZ = (float)Math.Round(scale.Z, 4);
                 ListUtil.AddOnce(xxs, scaleFactorX);
                 ListUtil.AddOnce(yys, scaleFactorY);
                 ListUtil.AddOnce(zzs, scaleFactorZ);
@@ -229,9 +229,9 @@ internal sealed class ShrinkageCalibrationPage : PersistentControl
             // For several groups the sizes come from their combined bounds, and the scale section
             // stays inactive.
             BoundingBox2 bounds = new BoundingBox2(lels, false);
-            sizeXInput.SetWidth(bounds.GetSize().dje_z4YYDLJFR_ejd);
-            sizeYInput.SetWidth(bounds.GetSize().dje_zSSQQKY5C_ejd);
-            sizeZInput.SetWidth(bounds.GetSize().dje_zQ2HGKRSG_ejd);
+            sizeXInput.SetWidth(bounds.GetSize().X);
+            sizeYInput.SetWidth(bounds.GetSize().Y);
+            sizeZInput.SetWidth(bounds.GetSize().Z);
             sizeSectionLabel.SetActive(true);
             scaleSectionLabel.SetActive(false);
         }
@@ -276,7 +276,7 @@ internal sealed class ShrinkageCalibrationPage : PersistentControl
         }
         // Requested size over current size: 50 requested at 40 gives 1.25. When the link box is
         // checked, the other axes get the same factor; otherwise they stay at 1.
-        float scaleFactorZ = sizeZInput.GetWidth() / ShownSize().dje_zQ2HGKRSG_ejd;
+        float scaleFactorZ = sizeZInput.GetWidth() / ShownSize().Z;
         float scaleFactorX = linkScaleBox.IsBoxChecked() ? scaleFactorZ : 1f;
         float scaleFactorY = linkScaleBox.IsBoxChecked() ? scaleFactorZ : 1f;
         ApplyScale(scaleFactorX, scaleFactorY, scaleFactorZ, false, false);
@@ -288,7 +288,7 @@ internal sealed class ShrinkageCalibrationPage : PersistentControl
         {
             return;
         }
-        float scaleFactorY = sizeYInput.GetWidth() / ShownSize().dje_zSSQQKY5C_ejd;
+        float scaleFactorY = sizeYInput.GetWidth() / ShownSize().Y;
         float scaleFactorX = linkScaleBox.IsBoxChecked() ? scaleFactorY : 1f;
         float scaleFactorZ = linkScaleBox.IsBoxChecked() ? scaleFactorY : 1f;
         ApplyScale(scaleFactorX, scaleFactorY, scaleFactorZ, false, false);
@@ -300,7 +300,7 @@ internal sealed class ShrinkageCalibrationPage : PersistentControl
         {
             return;
         }
-        float scaleFactorX = sizeXInput.GetWidth() / ShownSize().dje_z4YYDLJFR_ejd;
+        float scaleFactorX = sizeXInput.GetWidth() / ShownSize().X;
         float scaleFactorY = linkScaleBox.IsBoxChecked() ? scaleFactorX : 1f;
         float scaleFactorZ = linkScaleBox.IsBoxChecked() ? scaleFactorX : 1f;
         ApplyScale(scaleFactorX, scaleFactorY, scaleFactorZ, false, false);
@@ -357,18 +357,18 @@ internal sealed class ShrinkageCalibrationPage : PersistentControl
             if (relative)
             {
                 Vector33 currentScale = activeObject.GetAllMeshes().FirstOrDefault().GetTranslation();
-                scaleDeltaX = scaleX / currentScale.dje_z4YYDLJFR_ejd;
+                scaleDeltaX = scaleX / currentScale.X;
                 scaleDeltaY = scaleDeltaX;
                 scaleDeltaZ = scaleDeltaY;
                 if (perAxis)
                 {
-                    scaleDeltaY = scaleY / currentScale.dje_zSSQQKY5C_ejd;
-                    scaleDeltaZ = scaleZ / currentScale.dje_zQ2HGKRSG_ejd;
+                    scaleDeltaY = scaleY / currentScale.Y;
+                    scaleDeltaZ = scaleZ / currentScale.Z;
                 }
             }
             activeObject.GetSecondaryBounds().GetMin();
             Vector33 pivot = activeObject.GetPrimaryBounds().GetCenter();
-            pivot.dje_zQ2HGKRSG_ejd = activeObject.GetAngle();
+            pivot.Z = activeObject.GetAngle();
             Matrix42.CreateScale(scaleDeltaX, scaleDeltaY, scaleDeltaZ, pivot);
             activeObject.ScaleAbout(scaleDeltaX, scaleDeltaY, scaleDeltaZ, pivot);
         }

@@ -200,9 +200,9 @@ internal sealed class ShrinkageScalePanel : SettingsPanelBase
                     modelSection.SetSectionEnabled(true);
                     RenderContext model = AppSettings.GetDisplayModels().First();
                     Vector3 origin = model.GetMeshes().First().GetActiveTransform(false).ExtractScale();
-                    uniformScaleItem.Ratio(origin.dje_zTB2J43P4_ejd);
-                    sizeXItem.Ratio(model.GetPrimaryBox().Size().dje_zTB2J43P4_ejd);
-                    sizeYItem.Ratio(model.GetPrimaryBox().Size().dje_z2TBKPFUF_ejd);
+                    uniformScaleItem.Ratio(origin.X);
+                    sizeXItem.Ratio(model.GetPrimaryBox().Size().X);
+                    sizeYItem.Ratio(model.GetPrimaryBox().Size().Y);
                     sizeZItem.Ratio(model.GetPrimaryBox().Size().Height);
                     break;
                 }
@@ -217,8 +217,8 @@ internal sealed class ShrinkageScalePanel : SettingsPanelBase
                         Vector3 itemOrigin = item.GetMeshes().First().GetActiveTransform(false).ExtractScale();
                         // Rounding to 4 places keeps float noise from counting as a different
                         // scale. For example, 1.00004 and 1.0 are treated as one value.
-                        float num = (float)Math.Round(itemOrigin.dje_zTB2J43P4_ejd, 4);
-                        float num2 = (float)Math.Round(itemOrigin.dje_z2TBKPFUF_ejd, 4);
+                        float num = (float)Math.Round(itemOrigin.X, 4);
+                        float num2 = (float)Math.Round(itemOrigin.Y, 4);
                         float num3 = (float)Math.Round(itemOrigin.Height, 4);
                         GeometryExtensions.AddIfAbsent(xScales, num);
                         GeometryExtensions.AddIfAbsent(yScales, num2);
@@ -238,8 +238,8 @@ internal sealed class ShrinkageScalePanel : SettingsPanelBase
                     // With several models, the size fields show the combined bounds but are
                     // read-only.
                     BoundingBox bounds = new BoundingBox(models, false);
-                    sizeXItem.Ratio(bounds.Size().dje_zTB2J43P4_ejd);
-                    sizeYItem.Ratio(bounds.Size().dje_z2TBKPFUF_ejd);
+                    sizeXItem.Ratio(bounds.Size().X);
+                    sizeYItem.Ratio(bounds.Size().Y);
                     sizeZItem.Ratio(bounds.Size().Height);
                     scaleSection.SetSectionEnabled(true);
                     sizeSection.SetSectionEnabled(false);
@@ -297,7 +297,7 @@ internal sealed class ShrinkageScalePanel : SettingsPanelBase
         if (!IsFillingControls)
         {
             RenderContext model = AppSettings.GetDisplayModels().First();
-            float num = sizeYItem.Ratio() / model.GetPrimaryBox().Size().dje_z2TBKPFUF_ejd;
+            float num = sizeYItem.Ratio() / model.GetPrimaryBox().Size().Y;
             float num2 = ((!proportionalToggle.IsChecked()) ? 1f : num);
             float num3 = ((!proportionalToggle.IsChecked()) ? 1f : num);
             ApplyScale(num2, num, num3);
@@ -309,7 +309,7 @@ internal sealed class ShrinkageScalePanel : SettingsPanelBase
         if (!IsFillingControls)
         {
             RenderContext model = AppSettings.GetDisplayModels().First();
-            float num = sizeXItem.Ratio() / model.GetPrimaryBox().Size().dje_zTB2J43P4_ejd;
+            float num = sizeXItem.Ratio() / model.GetPrimaryBox().Size().X;
             float num2 = ((!proportionalToggle.IsChecked()) ? 1f : num);
             float num3 = ((!proportionalToggle.IsChecked()) ? 1f : num);
             ApplyScale(num, num2, num3);
@@ -372,12 +372,12 @@ internal sealed class ShrinkageScalePanel : SettingsPanelBase
             if (relative)
             {
                 Vector3 origin = model.GetMeshes().First().GetActiveTransform(false).ExtractScale();
-                x = scaleX / origin.dje_zTB2J43P4_ejd;
+                x = scaleX / origin.X;
                 y = x;
                 z = y;
                 if (perAxis)
                 {
-                    y = scaleY / origin.dje_z2TBKPFUF_ejd;
+                    y = scaleY / origin.Y;
                     z = scaleZ / origin.Height;
                 }
             }

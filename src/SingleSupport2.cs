@@ -120,7 +120,7 @@ internal sealed class SingleSupport2 : AttachedLineObject, ISerializableSettings
         Vector33 middlePoint = GeometryHelpers.Integrate(ref bottom, ref top, settings.TopBeamLength, settings.UseCustomAngle, settings.CustomAngle);
         // The foot sits under the middle point at half the foot height plus model.GetAngle(), e.g.
         // FootHeight 2 with 0 gives z = 1.
-        Vector33 footPoint = new Vector33(middlePoint.dje_z4YYDLJFR_ejd, middlePoint.dje_zSSQQKY5C_ejd, settings.FootHeight / 2f + model.GetAngle());
+        Vector33 footPoint = new Vector33(middlePoint.X, middlePoint.Y, settings.FootHeight / 2f + model.GetAngle());
         StructuralMember topMember = new StructuralMember(AxisMode.Top, ref top, settings.DiameterTop);
         StructuralMember middleMember = new StructuralMember(AxisMode.Middle, ref middlePoint, settings.DiameterMiddle);
         StructuralMember footMember = new StructuralMember(ElementKind.Foot, AxisMode.Bottom, ref footPoint, settings.DiameterFootBottom, settings.DiameterFootTop);

@@ -36,8 +36,8 @@ internal sealed class SlaCoordinateCorrector : CorrectionBase
         {
             for (i = 0; i < chunk.PointList.Count; i++)
             {
-                double offsetX = GeometryHelpers2.InterpolateY(correctionX, chunk.PointList[i].dje_z4YYDLJFR_ejd);
-                double offsetY = GeometryHelpers2.InterpolateY(correctionY, chunk.PointList[i].dje_zSSQQKY5C_ejd);
+                double offsetX = GeometryHelpers2.InterpolateY(correctionX, chunk.PointList[i].X);
+                double offsetY = GeometryHelpers2.InterpolateY(correctionY, chunk.PointList[i].Y);
                 chunk.PointList[i] += new DoublePoint(offsetX, offsetY);
             }
         }
@@ -71,6 +71,6 @@ internal sealed class SlaCoordinateCorrector : CorrectionBase
             }
         }
         // The result is always in ascending order of the first value, whatever the line order was.
-        return list.OrderBy((DoublePoint point) => point.dje_z4YYDLJFR_ejd).ToList();
+        return list.OrderBy((DoublePoint point) => point.X).ToList();
     }
 }

@@ -43,8 +43,8 @@ internal sealed class SlaCorrectionFilter : ActionHandlerBase
 			{
 				// X offsets are looked up by the point's x coordinate and Y offsets by its y
 				// coordinate. Each axis is corrected independently.
-				double dx = GeometryUtil.Interpolate(correctionX, item.PointList[i].dje_zTB2J43P4_ejd);
-				double num = GeometryUtil.Interpolate(correctionY, item.PointList[i].dje_z2TBKPFUF_ejd);
+				double dx = GeometryUtil.Interpolate(correctionX, item.PointList[i].X);
+				double num = GeometryUtil.Interpolate(correctionY, item.PointList[i].Y);
 				item.PointList[i] += new Point2D(dx, num);
 			}
 		}
@@ -81,6 +81,6 @@ internal sealed class SlaCorrectionFilter : ActionHandlerBase
 				}
 			}
 		}
-		return list.OrderBy((Point2D point) => point.dje_zTB2J43P4_ejd).ToList();
+		return list.OrderBy((Point2D point) => point.X).ToList();
 	}
 }

@@ -208,7 +208,7 @@ internal sealed class SlaGCodeExporter : ExportTask
 
         SceneState.modelCost = 0m;
         SceneState.modelWeight = 0d;
-        SceneState.primaryAxis = DoublePoint.dje_z45KHDVGK_ejd;
+        SceneState.primaryAxis = DoublePoint.Zero;
 
         SceneState.offsetX = 0f;
         stopwatch2.Restart();

@@ -158,8 +158,8 @@ internal sealed class SliceFileImporter : ImportOperation {
                     for (int pointIndex = 0; pointIndex < pointCount - 1; pointIndex++) {
                         float x = reader.ReadSingle() * scale;
                         float y = reader.ReadSingle() * scale;
-                        points[pointIndex].dje_z4YYDLJFR_ejd = x;
-                        points[pointIndex].dje_zSSQQKY5C_ejd = y;
+                        points[pointIndex].X = x;
+                        points[pointIndex].Y = y;
                         pointTotal++;
                     }
 

@@ -13,6 +13,6 @@ public sealed class SlopeSegment
         Weight = weight;
         // Rise stays zero unless the target lies above the origin's resolved position on that
         // axis. It is never negative.
-        if (target.dje_zQ2HGKRSG_ejd > origin.ResolvedPosition.dje_zQ2HGKRSG_ejd) Rise = target.dje_zQ2HGKRSG_ejd - origin.ResolvedPosition.dje_zQ2HGKRSG_ejd;
+        if (target.Z > origin.ResolvedPosition.Z) Rise = target.Z - origin.ResolvedPosition.Z;
     }
 }

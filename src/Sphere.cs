@@ -284,12 +284,12 @@ internal sealed class Sphere : VisitorBase
     {
         // Near planes use the negated vectors through GetMin(), far planes use the vectors
         // themselves through GetMax().
-        AxiralleToor x_near = new AxiralleToor(-1.0f * Vector3.dje_zRVQQR6E7_ejd, tet.GetMin());
-        AxiralleToor x_far = new AxiralleToor(Vector3.dje_zRVQQR6E7_ejd, tet.GetMax());
-        AxiralleToor y_near = new AxiralleToor(-1.0f * Vector3.dje_zP7B3ZUCS_ejd, tet.GetMin());
-        AxiralleToor y_far = new AxiralleToor(Vector3.dje_zP7B3ZUCS_ejd, tet.GetMax());
-        AxiralleToor z_near = new AxiralleToor(-1.0f * Vector3.dje_zB2SFQDCZ_ejd, tet.GetMin());
-        AxiralleToor z_far = new AxiralleToor(Vector3.dje_zB2SFQDCZ_ejd, tet.GetMax());
+        AxiralleToor x_near = new AxiralleToor(-1.0f * Vector3.UnitY, tet.GetMin());
+        AxiralleToor x_far = new AxiralleToor(Vector3.UnitY, tet.GetMax());
+        AxiralleToor y_near = new AxiralleToor(-1.0f * Vector3.UnitX, tet.GetMin());
+        AxiralleToor y_far = new AxiralleToor(Vector3.UnitX, tet.GetMax());
+        AxiralleToor z_near = new AxiralleToor(-1.0f * Vector3.UnitZ, tet.GetMin());
+        AxiralleToor z_far = new AxiralleToor(Vector3.UnitZ, tet.GetMax());
 
         // Returns true only when the centre is more than radius behind all six planes; any other
         // plane stops the test early.
@@ -311,12 +311,12 @@ internal sealed class Sphere : VisitorBase
 
     public bool IntersectsBoxCorners(BoundingBox2 tet)
     {
-        AxiralleToor x_near = new AxiralleToor(-1.0f * Vector3.dje_zRVQQR6E7_ejd, tet.GetMin());
-        AxiralleToor x_far = new AxiralleToor(Vector3.dje_zRVQQR6E7_ejd, tet.GetMax());
-        AxiralleToor y_near = new AxiralleToor(-1.0f * Vector3.dje_zP7B3ZUCS_ejd, tet.GetMin());
-        AxiralleToor y_far = new AxiralleToor(Vector3.dje_zP7B3ZUCS_ejd, tet.GetMax());
-        AxiralleToor z_near = new AxiralleToor(-1.0f * Vector3.dje_zB2SFQDCZ_ejd, tet.GetMin());
-        AxiralleToor z_far = new AxiralleToor(Vector3.dje_zB2SFQDCZ_ejd, tet.GetMax());
+        AxiralleToor x_near = new AxiralleToor(-1.0f * Vector3.UnitY, tet.GetMin());
+        AxiralleToor x_far = new AxiralleToor(Vector3.UnitY, tet.GetMax());
+        AxiralleToor y_near = new AxiralleToor(-1.0f * Vector3.UnitX, tet.GetMin());
+        AxiralleToor y_far = new AxiralleToor(Vector3.UnitX, tet.GetMax());
+        AxiralleToor z_near = new AxiralleToor(-1.0f * Vector3.UnitZ, tet.GetMin());
+        AxiralleToor z_far = new AxiralleToor(Vector3.UnitZ, tet.GetMax());
 
         bool nx_far = !IsOutsidePlane(x_far);
         bool ny_far = !IsOutsidePlane(y_far);

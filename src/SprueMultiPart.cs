@@ -41,17 +41,17 @@ internal sealed class SprueMultiPart : Bendable, IModelProvider {
     public void BuildSprueGeometry(List<Vector3> objectPoints, List<Vector3> directions) {
         ResetCollections();
         FSprueMultiSettings settings = (FSprueMultiSettings)GetSettings();
-        float avgX = objectPoints.Average(p => p.dje_zTB2J43P4_ejd);
-        float avgY = objectPoints.Average(p => p.dje_z2TBKPFUF_ejd);
-        float avgZ = objectPoints.Average(p => p.dje_zTFK5YCCZ_ejd);
+        float avgX = objectPoints.Average(p => p.X);
+        float avgY = objectPoints.Average(p => p.Y);
+        float avgZ = objectPoints.Average(p => p.Z);
         Vector3 center = new Vector3(avgX, avgY, avgZ);
         // ForEach hands each element to the lambda by value, so if Vector3 is a struct this call
         // leaves the list unchanged and the average below uses the vectors as given.
         directions.ForEach(v => v.Normalized());
         Vector3 direction = new Vector3(
-            directions.Average(v => v.dje_zTB2J43P4_ejd),
-            directions.Average(v => v.dje_z2TBKPFUF_ejd),
-            directions.Average(v => v.dje_zTFK5YCCZ_ejd)
+            directions.Average(v => v.X),
+            directions.Average(v => v.Y),
+            directions.Average(v => v.Z)
         );
         // Example: center (0,0,10), direction (0,0,-1), DistanceJunction 3 and Length 5 give a
         // junction at z 7 and an end at z 2.

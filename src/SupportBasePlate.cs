@@ -98,10 +98,10 @@ internal sealed class SupportBasePlate : ChildItem, IModelProvider
         }
         else if (setting.Type == BasePlateType.Square)
         {
-            ret.Add(new Vector2(buildPlateOffsets.GetMin().dje_zTB2J43P4_ejd, buildPlateOffsets.GetMin().dje_z2TBKPFUF_ejd));
-            ret.Add(new Vector2(buildPlateOffsets.GetMax().dje_zTB2J43P4_ejd, buildPlateOffsets.GetMin().dje_z2TBKPFUF_ejd));
-            ret.Add(new Vector2(buildPlateOffsets.GetMax().dje_zTB2J43P4_ejd, buildPlateOffsets.GetMax().dje_z2TBKPFUF_ejd));
-            ret.Add(new Vector2(buildPlateOffsets.GetMin().dje_zTB2J43P4_ejd, buildPlateOffsets.GetMax().dje_z2TBKPFUF_ejd));
+            ret.Add(new Vector2(buildPlateOffsets.GetMin().X, buildPlateOffsets.GetMin().Y));
+            ret.Add(new Vector2(buildPlateOffsets.GetMax().X, buildPlateOffsets.GetMin().Y));
+            ret.Add(new Vector2(buildPlateOffsets.GetMax().X, buildPlateOffsets.GetMax().Y));
+            ret.Add(new Vector2(buildPlateOffsets.GetMin().X, buildPlateOffsets.GetMax().Y));
         }
         else if (setting.Type == BasePlateType.BuildPlate)
         {
@@ -118,7 +118,7 @@ internal sealed class SupportBasePlate : ChildItem, IModelProvider
         {
             // The radius is the larger half-extent of the box, so the circle reaches the farther
             // side.
-            float num9 = Math.Max(buildPlateOffsets.GetMax().dje_zTB2J43P4_ejd - buildPlateOffsets.Center().dje_zTB2J43P4_ejd, buildPlateOffsets.GetMax().dje_z2TBKPFUF_ejd - buildPlateOffsets.Center().dje_z2TBKPFUF_ejd);
+            float num9 = Math.Max(buildPlateOffsets.GetMax().X - buildPlateOffsets.Center().X, buildPlateOffsets.GetMax().Y - buildPlateOffsets.Center().Y);
             Vector3 center = buildPlateOffsets.Center();
             ret = GeometryUtil.MakeCircle(center.Xy(), num9, 32, splitLines: true);
         }
@@ -151,7 +151,7 @@ internal sealed class SupportBasePlate : ChildItem, IModelProvider
         // The simplification tolerance is 1% of the larger box side. For example, a box 50 wide
         // gives 0.5. When a positive posExtra is reported, the tolerance becomes twice that value
         // instead.
-        float tolerance = Math.Max(buildPlateOffsets.Size().dje_zTB2J43P4_ejd, buildPlateOffsets.Size().dje_z2TBKPFUF_ejd) / 100f;
+        float tolerance = Math.Max(buildPlateOffsets.Size().X, buildPlateOffsets.Size().Y) / 100f;
         if (posExtra > 0f)
         {
             tolerance = 2f * posExtra;
@@ -199,17 +199,17 @@ internal sealed class SupportBasePlate : ChildItem, IModelProvider
         {
             return squaresInExcludingHoles;
         }
-        float right = pts2.Max((Vector2 p) => p.dje_zTB2J43P4_ejd);
-        Vector2 max = new Vector2(right, pts2.Max((Vector2 p) => p.dje_z2TBKPFUF_ejd));
-        Vector2 min = new Vector2(pts2.Min((Vector2 p) => p.dje_zTB2J43P4_ejd), pts2.Min((Vector2 p) => p.dje_z2TBKPFUF_ejd));
+        float right = pts2.Max((Vector2 p) => p.X);
+        Vector2 max = new Vector2(right, pts2.Max((Vector2 p) => p.Y));
+        Vector2 min = new Vector2(pts2.Min((Vector2 p) => p.X), pts2.Min((Vector2 p) => p.Y));
         Vector2 extent = max - min;
         // The grid spacing is the larger of 1/20 of the extent and twice the diameter. For
         // example, an extent of 100 with a diameter of 3 gives max(5, 6) = 6.
-        float num = Math.Max(extent.dje_zTB2J43P4_ejd / 20f, holeDiameter * 2f);
-        float num2 = Math.Max(extent.dje_z2TBKPFUF_ejd / 20f, holeDiameter * 2f);
-        for (float num3 = min.dje_zTB2J43P4_ejd; num3 < max.dje_zTB2J43P4_ejd; num3 += num)
+        float num = Math.Max(extent.X / 20f, holeDiameter * 2f);
+        float num2 = Math.Max(extent.Y / 20f, holeDiameter * 2f);
+        for (float num3 = min.X; num3 < max.X; num3 += num)
         {
-            for (float num4 = min.dje_z2TBKPFUF_ejd; num4 < max.dje_z2TBKPFUF_ejd; num4 += num2)
+            for (float num4 = min.Y; num4 < max.Y; num4 += num2)
             {
                 if (GeometryUtil.ClassifyPoint(pts2, new Vector2(num3, num4)) != 'o')
                 {
@@ -308,9 +308,9 @@ internal sealed class SupportBasePlate : ChildItem, IModelProvider
                         // the first and every edge of the inner outline is considered once.
                         int next = (i + 1) % pts2.Count;
                         float segmentLength = (pts2[next] - pts2[i]).Length();
-                        Vector3 slotStart = new Vector3(pts2[i].dje_zTB2J43P4_ejd, pts2[i].dje_z2TBKPFUF_ejd, num2);
-                        Vector3 slotEnd = new Vector3(pts2[next].dje_zTB2J43P4_ejd, pts2[next].dje_z2TBKPFUF_ejd, num2);
-                        float tolerance = Math.Max(boundingBoxOfSelected.Size().dje_zTB2J43P4_ejd, boundingBoxOfSelected.Size().dje_z2TBKPFUF_ejd) / 1000f;
+                        Vector3 slotStart = new Vector3(pts2[i].X, pts2[i].Y, num2);
+                        Vector3 slotEnd = new Vector3(pts2[next].X, pts2[next].Y, num2);
+                        float tolerance = Math.Max(boundingBoxOfSelected.Size().X, boundingBoxOfSelected.Size().Y) / 1000f;
                         // The negated comparison skips every segment not strictly longer than
                         // twice the drainage-hole length, so a slot always keeps solid wall on
                         // both sides of its opening. A NaN length is skipped as well.
@@ -490,10 +490,10 @@ internal sealed class SupportBasePlate : ChildItem, IModelProvider
         catch (Exception)
         {
             pts = new List<Vector2>();
-            pts.Add(new Vector2(min.dje_zTB2J43P4_ejd, min.dje_z2TBKPFUF_ejd));
-            pts.Add(new Vector2(max.dje_zTB2J43P4_ejd, min.dje_z2TBKPFUF_ejd));
-            pts.Add(new Vector2(max.dje_zTB2J43P4_ejd, max.dje_z2TBKPFUF_ejd));
-            pts.Add(new Vector2(min.dje_zTB2J43P4_ejd, max.dje_z2TBKPFUF_ejd));
+            pts.Add(new Vector2(min.X, min.Y));
+            pts.Add(new Vector2(max.X, min.Y));
+            pts.Add(new Vector2(max.X, max.Y));
+            pts.Add(new Vector2(min.X, max.Y));
             list2 = GeometryUtil.OffsetOutline(pts, 2f * fSupportBasePlateSetting.Offset);
             list3 = GeometryUtil.OffsetOutline(list2, -fSupportBasePlateSetting.Offset);
             pts2 = GeometryUtil.OffsetOutline(list2, -fSupportBasePlateSetting.Offset * 2f + 0.01f);
@@ -526,8 +526,8 @@ internal sealed class SupportBasePlate : ChildItem, IModelProvider
                 letter.BuildFromText();
                 list.Add(letter);
             }
-            float num = list.Max((TextOutline ft) => ft.GetMaxPoint().dje_z2TBKPFUF_ejd);
-            float val = list.Min((TextOutline li) => li.GetMinPoint().dje_z2TBKPFUF_ejd);
+            float num = list.Max((TextOutline ft) => ft.GetMaxPoint().Y);
+            float val = list.Min((TextOutline li) => li.GetMinPoint().Y);
             // The glyphs are scaled so the whole line is 2 units tall. For example, a line
             // spanning 0 to 4 in Y is scaled by 0.5.
             float num2 = 2f / (num - val);
@@ -577,7 +577,7 @@ internal sealed class SupportBasePlate : ChildItem, IModelProvider
         }
         // With a negative value here, the first mesh gets 0.3 instead of 1. When IsPickingPass is also set,
         // the base update is skipped.
-        if (AppSettings.EyeOffset.dje_zTFK5YCCZ_ejd < 0f)
+        if (AppSettings.EyeOffset.Z < 0f)
         {
             if (this.GetChildren().Count > 0)
             {
@@ -603,7 +603,7 @@ internal sealed class SupportBasePlate : ChildItem, IModelProvider
             return;
         }
         // The same negative value skips the secondary update entirely.
-        if (AppSettings.EyeOffset.dje_zTFK5YCCZ_ejd < 0f)
+        if (AppSettings.EyeOffset.Z < 0f)
         {
             return;
         }

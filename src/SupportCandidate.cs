@@ -248,7 +248,7 @@ internal sealed class InfillSupportGenerator : ComputeTask, IComputeJob, IDispos
                 Vector3 v1 = mesh.ToWorldPoint(mesh.GetCornerPosition(i, 1));
                 Vector3 v2 = mesh.ToWorldPoint(mesh.GetCornerPosition(i, 2));
                 Vector3 faceNormal = mesh.GetWorldFaceNormal(i);
-                height = faceNormal.dje_zTB2J43P4_ejd * v0.dje_zTB2J43P4_ejd + faceNormal.dje_z2TBKPFUF_ejd * v0.dje_z2TBKPFUF_ejd + faceNormal.dje_zTFK5YCCZ_ejd * v0.dje_zTFK5YCCZ_ejd;
+                height = faceNormal.X * v0.X + faceNormal.Y * v0.Y + faceNormal.Z * v0.Z;
                 area = ArrayUtil2.TetrahedronVolume(v0, v1, v2, faceNormal);
                 if (!float.IsNaN(area) && !float.IsNaN(height))
                 {

@@ -96,7 +96,7 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 	private List<Triangle> columnTriangles = new List<Triangle>();
 	private Vector2 endShift = Vector2.Zero2;
 	private Vector3 planeOrigin = Vector3.Zero2;
-	private Vector3 planeNormal = Vector3.dje_zP7B3ZUCS_ejd;
+	private Vector3 planeNormal = Vector3.UnitX;
 	private float planeSize = 10f;
 
 	public static string SketchToolId = ResourceStrings.GetString(1582389100);
@@ -798,20 +798,20 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 	{
 		BoundingBox bounds = model.GetPrimaryBox();
 		this.planeSize = bounds.LargestDimension() / 2.0F;
-		if (bounds.Size().dje_zTB2J43P4_ejd > bounds.Size().dje_z2TBKPFUF_ejd)
+		if (bounds.Size().X > bounds.Size().Y)
 		{
-			if (bounds.Size().dje_zTB2J43P4_ejd > bounds.Size().Height)
+			if (bounds.Size().X > bounds.Size().Height)
 			{
-				this.planeNormal = Vector3.dje_zP7B3ZUCS_ejd;
+				this.planeNormal = Vector3.UnitX;
 				return this.planeNormal;
 			}
 		}
-		if (bounds.Size().dje_z2TBKPFUF_ejd > bounds.Size().dje_zTB2J43P4_ejd && bounds.Size().dje_z2TBKPFUF_ejd > bounds.Size().Height)
+		if (bounds.Size().Y > bounds.Size().X && bounds.Size().Y > bounds.Size().Height)
 		{
-			this.planeNormal = Vector3.dje_zRVQQR6E7_ejd;
+			this.planeNormal = Vector3.UnitY;
 			return this.planeNormal;
 		}
-		this.planeNormal = Vector3.dje_zB2SFQDCZ_ejd;
+		this.planeNormal = Vector3.UnitZ;
 		return this.planeNormal;
 	}
 
@@ -1063,10 +1063,10 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 		{
 			node.ProjectedPosition = plane.Value.ProjectToPlane(node.Position);
 			Vector2 projected = default(Vector2);
-			projected.dje_zTB2J43P4_ejd = Vector3.Dot(node.ProjectedPosition - center, axes.Item1);
-			projected.dje_z2TBKPFUF_ejd = Vector3.Dot(node.ProjectedPosition - center, axes.Item2);
+			projected.X = Vector3.Dot(node.ProjectedPosition - center, axes.Item1);
+			projected.Y = Vector3.Dot(node.ProjectedPosition - center, axes.Item2);
 			node.PlanePoint = projected;
-			node.Angle = Math.Atan2((double)projected.dje_z2TBKPFUF_ejd, (double)projected.dje_zTB2J43P4_ejd);
+			node.Angle = Math.Atan2((double)projected.Y, (double)projected.X);
 		}
 		return nodes.OrderBy(n => n.Angle).ToList();
 	}
@@ -1309,11 +1309,11 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 	{
 		BoundingBox bounds = target.GetPrimaryBox();
 		char longest;
-		if (bounds.Size().dje_zTB2J43P4_ejd > bounds.Size().dje_z2TBKPFUF_ejd && bounds.Size().dje_zTB2J43P4_ejd > bounds.Size().Height)
+		if (bounds.Size().X > bounds.Size().Y && bounds.Size().X > bounds.Size().Height)
 		{
 			longest = 'x';
 		}
-		else if (bounds.Size().dje_z2TBKPFUF_ejd > bounds.Size().dje_zTB2J43P4_ejd && bounds.Size().dje_z2TBKPFUF_ejd > bounds.Size().Height)
+		else if (bounds.Size().Y > bounds.Size().X && bounds.Size().Y > bounds.Size().Height)
 		{
 			longest = 'y';
 		}
@@ -1329,7 +1329,7 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 		bool swap = false;
 		if (longest == 'x')
 		{
-			if (bounds.Size().Height > bounds.Size().dje_z2TBKPFUF_ejd)
+			if (bounds.Size().Height > bounds.Size().Y)
 			{
 				secondary = 'z';
 			}
@@ -1339,7 +1339,7 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 				swap = true;
 			}
 		}
-		else if (bounds.Size().dje_zTB2J43P4_ejd > bounds.Size().Height)
+		else if (bounds.Size().X > bounds.Size().Height)
 		{
 			secondary = 'x';
 			swap = true;
@@ -1376,9 +1376,9 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 		BoundingBox bounds = target.GetPrimaryBox().Clone();
 		bounds.TransformCorners(transform);
 		float angle = 0f;
-		if (bounds.Size().dje_zTB2J43P4_ejd > bounds.Size().dje_z2TBKPFUF_ejd)
+		if (bounds.Size().X > bounds.Size().Y)
 		{
-			if (center.dje_zTB2J43P4_ejd * center.dje_z2TBKPFUF_ejd < 0f)
+			if (center.X * center.Y < 0f)
 			{
 				if (flip)
 				{
@@ -1390,7 +1390,7 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 				angle = 180f;
 			}
 		}
-		else if (center.dje_zTB2J43P4_ejd * center.dje_z2TBKPFUF_ejd > 0f)
+		else if (center.X * center.Y > 0f)
 		{
 			if (flip)
 			{
@@ -1415,7 +1415,7 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 	{
 		BoundingBox bounds = target.GetPrimaryBox().Clone();
 		bounds.TransformCorners(transform);
-		if ((alongX && bounds.Size().dje_zTB2J43P4_ejd > bounds.Size().dje_z2TBKPFUF_ejd) || (!alongX && bounds.Size().dje_z2TBKPFUF_ejd > bounds.Size().dje_zTB2J43P4_ejd))
+		if ((alongX && bounds.Size().X > bounds.Size().Y) || (!alongX && bounds.Size().Y > bounds.Size().X))
 		{
 			transform = transform * MatrixFactory.RotateAroundAxis(0f, 0f, 90f, bounds.Center());
 		}
@@ -1432,7 +1432,7 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 		bounds.TransformCorners(transform);
 		Vector3 boxCenter = bounds.Center();
 		char axis = 'y';
-		if (bounds.Size().dje_zTB2J43P4_ejd > bounds.Size().dje_z2TBKPFUF_ejd)
+		if (bounds.Size().X > bounds.Size().Y)
 		{
 			axis = 'x';
 		}
@@ -1440,7 +1440,7 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 		{
 			if (turn != 0f)
 			{
-				if (center.dje_z2TBKPFUF_ejd - boxCenter.dje_z2TBKPFUF_ejd < 0f)
+				if (center.Y - boxCenter.Y < 0f)
 				{
 					transform = transform * MatrixFactory.RotateAroundAxis(-turn, 0f, 0f, bounds.Center());
 				}
@@ -1451,7 +1451,7 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 			}
 			if (tilt != 0f)
 			{
-				if (center.dje_zTB2J43P4_ejd - boxCenter.dje_zTB2J43P4_ejd > 0f)
+				if (center.X - boxCenter.X > 0f)
 				{
 					transform = transform * MatrixFactory.RotateAroundAxis(0f, tilt, 0f, bounds.Center());
 					return;
@@ -1464,7 +1464,7 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 		{
 			if (turn != 0f)
 			{
-				if (center.dje_zTB2J43P4_ejd - boxCenter.dje_zTB2J43P4_ejd < 0f)
+				if (center.X - boxCenter.X < 0f)
 				{
 					transform = transform * MatrixFactory.RotateAroundAxis(0f, turn, 0f, bounds.Center());
 				}
@@ -1475,7 +1475,7 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 			}
 			if (tilt != 0f)
 			{
-				if (center.dje_z2TBKPFUF_ejd - boxCenter.dje_z2TBKPFUF_ejd > 0f)
+				if (center.Y - boxCenter.Y > 0f)
 				{
 					transform = transform * MatrixFactory.RotateAroundAxis(-tilt, 0f, 0f, bounds.Center());
 					return;
@@ -1652,10 +1652,10 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 		float z = this.model.GetPrimaryBox().GetMax().Height * 0.9F;
 		float half = size / 2.0F;
 		List<ItemModel> list = new List<ItemModel>();
-		list.Add(new ItemModel(this.model, new Vector3(center.dje_zTB2J43P4_ejd - half, center.dje_z2TBKPFUF_ejd - half, z), -Vector3.dje_zB2SFQDCZ_ejd, null, null, 0.5f));
-		list.Add(new ItemModel(this.model, new Vector3(center.dje_zTB2J43P4_ejd - half, center.dje_z2TBKPFUF_ejd + half, z), -Vector3.dje_zB2SFQDCZ_ejd, null, null, 0.5f));
-		list.Add(new ItemModel(this.model, new Vector3(center.dje_zTB2J43P4_ejd + half, center.dje_z2TBKPFUF_ejd + half, z), -Vector3.dje_zB2SFQDCZ_ejd, null, null, 0.5f));
-		list.Add(new ItemModel(this.model, new Vector3(center.dje_zTB2J43P4_ejd + half, center.dje_z2TBKPFUF_ejd - half, z), -Vector3.dje_zB2SFQDCZ_ejd, null, null, 0.5f));
+		list.Add(new ItemModel(this.model, new Vector3(center.X - half, center.Y - half, z), -Vector3.UnitZ, null, null, 0.5f));
+		list.Add(new ItemModel(this.model, new Vector3(center.X - half, center.Y + half, z), -Vector3.UnitZ, null, null, 0.5f));
+		list.Add(new ItemModel(this.model, new Vector3(center.X + half, center.Y + half, z), -Vector3.UnitZ, null, null, 0.5f));
+		list.Add(new ItemModel(this.model, new Vector3(center.X + half, center.Y - half, z), -Vector3.UnitZ, null, null, 0.5f));
 		List<SupportPart> parts = GetMarkerParts();
 		// With exactly two marker parts, the square is moved 20 units along the downward-facing
 		// normal of the higher part, so the column starts in front of that part rather than over
@@ -1685,16 +1685,16 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 		}
 		Vector3 anchor = new Vector3(bounds.Center().Xy(), bounds.GetMax().Height) + 20f * normal;
 		center = anchor.Xy();
-		Vector2 across = new Vector2(-normal.dje_z2TBKPFUF_ejd, normal.dje_zTB2J43P4_ejd);
+		Vector2 across = new Vector2(-normal.Y, normal.X);
 		Vector2 corner1 = center + across * half + normal.Xy() * size;
 		Vector2 corner2 = center + across * half;
 		Vector2 corner3 = center - across * half;
 		Vector2 corner4 = center - across * half + normal.Xy() * size;
 		list = new List<ItemModel>();
-		list.Add(new ItemModel(this.model, new Vector3(corner1, z), -Vector3.dje_zB2SFQDCZ_ejd, null, null, 0.5f));
-		list.Add(new ItemModel(this.model, new Vector3(corner2, z), -Vector3.dje_zB2SFQDCZ_ejd, null, null, 0.5f));
-		list.Add(new ItemModel(this.model, new Vector3(corner3, z), -Vector3.dje_zB2SFQDCZ_ejd, null, null, 0.5f));
-		list.Add(new ItemModel(this.model, new Vector3(corner4, z), -Vector3.dje_zB2SFQDCZ_ejd, null, null, 0.5f));
+		list.Add(new ItemModel(this.model, new Vector3(corner1, z), -Vector3.UnitZ, null, null, 0.5f));
+		list.Add(new ItemModel(this.model, new Vector3(corner2, z), -Vector3.UnitZ, null, null, 0.5f));
+		list.Add(new ItemModel(this.model, new Vector3(corner3, z), -Vector3.UnitZ, null, null, 0.5f));
+		list.Add(new ItemModel(this.model, new Vector3(corner4, z), -Vector3.UnitZ, null, null, 0.5f));
 		return list;
 	}
 
@@ -1740,7 +1740,7 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 		Vector3 normal = averageNormal.Normalized();
 		float rise = center.Height / 3f;
 		Ray ray = new Ray(center, normal);
-		AxiralleToor ground = new AxiralleToor(Vector3.dje_zB2SFQDCZ_ejd, Vector3.Zero2);
+		AxiralleToor ground = new AxiralleToor(Vector3.UnitZ, Vector3.Zero2);
 		// The foot lies one fifth of the way from the center to where the normal ray meets the
 		// ground plane. Parts higher than 50 drop to below the model center instead, so tall
 		// columns stand under the body.
@@ -1920,10 +1920,10 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 		{
 			node.ProjectedPosition = plane.ProjectToPlane(node.Position);
 			Vector2 projected = default(Vector2);
-			projected.dje_zTB2J43P4_ejd = Vector3.Dot(node.ProjectedPosition - center, axes.Item1);
-			projected.dje_z2TBKPFUF_ejd = Vector3.Dot(node.ProjectedPosition - center, axes.Item2);
+			projected.X = Vector3.Dot(node.ProjectedPosition - center, axes.Item1);
+			projected.Y = Vector3.Dot(node.ProjectedPosition - center, axes.Item2);
 			node.PlanePoint = projected;
-			node.Angle = Math.Atan2((double)projected.dje_z2TBKPFUF_ejd, (double)projected.dje_zTB2J43P4_ejd);
+			node.Angle = Math.Atan2((double)projected.Y, (double)projected.X);
 		}
 		List<List<Vector2>> outlines = new List<List<Vector2>>();
 		if (shape == EyewearColumnShape.TipShape)
@@ -1986,7 +1986,7 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 			List<Vector3> ring = new List<Vector3>();
 			foreach (Vector2 point in outline)
 			{
-				Vector3 position = center + axes.Item1 * point.dje_zTB2J43P4_ejd + axes.Item2 * point.dje_z2TBKPFUF_ejd + shift;
+				Vector3 position = center + axes.Item1 * point.X + axes.Item2 * point.Y + shift;
 				// Outside FromTip, the dragged start offset moves the whole section, matching the
 				// Bézier start point.
 				if (this.columnStartOption.GetValue() != EyewearColumnStart.FromTip)
@@ -2281,14 +2281,14 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 		for (int i = 0; i < arch.Count - 1; i++)
 		{
 			int next = i + 1;
-			Vector3 outerPoint = outerMid + radius * outerDir * arch[i].dje_zTB2J43P4_ejd + radius * Vector3.dje_zB2SFQDCZ_ejd * arch[i].dje_z2TBKPFUF_ejd;
-			Vector3 innerPoint = innerMid + radius * innerDir * arch[i].dje_zTB2J43P4_ejd + radius * Vector3.dje_zB2SFQDCZ_ejd * arch[i].dje_z2TBKPFUF_ejd;
-			Vector3 outerNext = outerMid + radius * outerDir * arch[next].dje_zTB2J43P4_ejd + radius * Vector3.dje_zB2SFQDCZ_ejd * arch[next].dje_z2TBKPFUF_ejd;
-			Vector3 innerNext = innerMid + radius * innerDir * arch[next].dje_zTB2J43P4_ejd + radius * Vector3.dje_zB2SFQDCZ_ejd * arch[next].dje_z2TBKPFUF_ejd;
+			Vector3 outerPoint = outerMid + radius * outerDir * arch[i].X + radius * Vector3.UnitZ * arch[i].Y;
+			Vector3 innerPoint = innerMid + radius * innerDir * arch[i].X + radius * Vector3.UnitZ * arch[i].Y;
+			Vector3 outerNext = outerMid + radius * outerDir * arch[next].X + radius * Vector3.UnitZ * arch[next].Y;
+			Vector3 innerNext = innerMid + radius * innerDir * arch[next].X + radius * Vector3.UnitZ * arch[next].Y;
 			// At the apex column (x = 0) the fan switches its anchor from edge point D to edge
 			// point C, so the left half of the arch fans from one end of the removed edge and the
 			// right half from the other.
-			if (arch[i].dje_zTB2J43P4_ejd == 0f)
+			if (arch[i].X == 0f)
 			{
 				outerApex = outerC;
 				innerApex = innerC;
@@ -2333,15 +2333,15 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 			probes.Add(lower);
 			foreach (Vector3 probe in probes)
 			{
-				Ray ray = new Ray(probe + 100f * Vector3.dje_zP7B3ZUCS_ejd, probe - (probe + 10f * Vector3.dje_zP7B3ZUCS_ejd));
-				if (bounds.Size().dje_zTB2J43P4_ejd > bounds.Size().dje_z2TBKPFUF_ejd)
+				Ray ray = new Ray(probe + 100f * Vector3.UnitX, probe - (probe + 10f * Vector3.UnitX));
+				if (bounds.Size().X > bounds.Size().Y)
 				{
-					ray = new Ray(probe + 100f * Vector3.dje_zRVQQR6E7_ejd, probe - (probe + 10f * Vector3.dje_zRVQQR6E7_ejd));
+					ray = new Ray(probe + 100f * Vector3.UnitY, probe - (probe + 10f * Vector3.UnitY));
 				}
 				Vector3? hit = mesh.PickPoint(ray);
 				if (hit.HasValue)
 				{
-					ItemModel item = new ItemModel(this.model, hit.Value, Vector3.dje_zB2SFQDCZ_ejd, ResourceStrings.GetString(1582389398) + part.Id.ToString(), null, 0.5f);
+					ItemModel item = new ItemModel(this.model, hit.Value, Vector3.UnitZ, ResourceStrings.GetString(1582389398) + part.Id.ToString(), null, 0.5f);
 					list.Add(item);
 				}
 			}
@@ -2380,7 +2380,7 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 				return new Vector4(curvePoint, t);
 			}
 		}
-		return Vector4.dje_zVB7MNFX5_ejd;
+		return Vector4.One;
 	}
 
 	/// <summary>
@@ -2406,8 +2406,8 @@ internal sealed class SupportColumnDesigner : SettingsPanelBase
 				Vector3 lower = ends[i * 2 + 1];
 				Vector4 upperAnchor = FindCurveAnchor(curve, upper, angle);
 				Vector4 lowerAnchor = FindCurveAnchor(curve, lower, angle);
-				float upperT = upperAnchor.dje_z9EZFXXFL_ejd;
-				float lowerT = lowerAnchor.dje_z9EZFXXFL_ejd;
+				float upperT = upperAnchor.W;
+				float lowerT = lowerAnchor.W;
 				Vector3 upperBase = upperAnchor.argb();
 				Vector3 lowerBase = lowerAnchor.argb();
 				// Both ends are pushed outward from their curve anchors by the offset, so the

@@ -84,7 +84,7 @@ internal sealed class SupportConnector : ChildItem, IModelProvider
                 continue;
             }
             Vector3 center = model.GetAverageSize();
-            points.Add(new Vector2(center.dje_zTB2J43P4_ejd, center.dje_z2TBKPFUF_ejd));
+            points.Add(new Vector2(center.X, center.Y));
         }
 
         // Each pass takes the first point and joins it to the nearest point still left. So n
@@ -113,8 +113,8 @@ internal sealed class SupportConnector : ChildItem, IModelProvider
             Vector2 direction = (end - start).Normalized();
             // Left and right are perpendicular to the bar and each half of Width, so the bar is
             // Width wide. Forward extends each end by half of Width.
-            Vector2 left = new Vector2(-direction.dje_z2TBKPFUF_ejd, direction.dje_zTB2J43P4_ejd) * 0.5f * settings.Width;
-            Vector2 right = new Vector2(direction.dje_z2TBKPFUF_ejd, -direction.dje_zTB2J43P4_ejd) * 0.5f * settings.Width;
+            Vector2 left = new Vector2(-direction.Y, direction.X) * 0.5f * settings.Width;
+            Vector2 right = new Vector2(direction.Y, -direction.X) * 0.5f * settings.Width;
             Vector2 forward = direction * 0.5f * settings.Width;
             // Ten points: the two long sides plus a three-step cap at each end. The 0.7 factor
             // cuts the corners, e.g. Width 2 puts the cap tip 1 past the end and the corner points
@@ -167,7 +167,7 @@ internal sealed class SupportConnector : ChildItem, IModelProvider
         {
             return;
         }
-        if (AppSettings.DragOffset.dje_zTFK5YCCZ_ejd < 0)
+        if (AppSettings.DragOffset.Z < 0)
         {
             if (GetChildren().Count > 0)
             {
@@ -197,7 +197,7 @@ internal sealed class SupportConnector : ChildItem, IModelProvider
         {
             return;
         }
-        if (AppSettings.DragOffset.dje_zTFK5YCCZ_ejd < 0)
+        if (AppSettings.DragOffset.Z < 0)
         {
             return;
         }

@@ -279,7 +279,7 @@ internal sealed class SupportGenerator : BackgroundJob, IProgressReporter, Syste
                 // The object is rearranged only when placement above base is on and the offset
                 // differs by more than 0.001. objectMoved is later handed to the undo history
                 // together with the result group.
-                float offset = GetCurrentObject().GetAngle() + GetProfile().PlaceAboveBaseAmount - GetCurrentObject().GetPrimaryBounds().GetMin().dje_zQ2HGKRSG_ejd;
+                float offset = GetCurrentObject().GetAngle() + GetProfile().PlaceAboveBaseAmount - GetCurrentObject().GetPrimaryBounds().GetMin().Z;
                 if (GetProfile().PlaceAboveBase && Math.Abs(offset) > 0.001f) {
                     SceneState.BatchUpdateActive = true;
                     obj.ArrangeItems(GetProfile().PlaceAboveBaseAmount);
@@ -583,7 +583,7 @@ internal sealed class SupportGenerator : BackgroundJob, IProgressReporter, Syste
                 // is below any component of a unit normal, so the region is limited only from
                 // above. The seed is marked visited before BuildRegion, and the triangles of a
                 // region dropped for small area stay visited.
-                if (!(GetTriangleNormals()[i].dje_zQ2HGKRSG_ejd > criticalOverhangCos)) {
+                if (!(GetTriangleNormals()[i].Z > criticalOverhangCos)) {
                     region = GetMesh().BuildRegion(i, visited, -2f, criticalOverhangCos, GetTriangleNormals(), GetVertices());
                     if (!(region.Area < minArea)) {
                         poleSupportCount++;
@@ -617,7 +617,7 @@ internal sealed class SupportGenerator : BackgroundJob, IProgressReporter, Syste
                 visited[i] = true;
                 // Band from criticalOverhangCos to nonCriticalOverhangCos, with both ends
                 // inclusive. A triangle exactly at criticalOverhangCos qualifies in both passes.
-                if (!(GetTriangleNormals()[i].dje_zQ2HGKRSG_ejd > nonCriticalOverhangCos) && !(GetTriangleNormals()[i].dje_zQ2HGKRSG_ejd < criticalOverhangCos)) {
+                if (!(GetTriangleNormals()[i].Z > nonCriticalOverhangCos) && !(GetTriangleNormals()[i].Z < criticalOverhangCos)) {
                     region = GetMesh().BuildRegion(i, visited, criticalOverhangCos, nonCriticalOverhangCos, GetTriangleNormals(), GetVertices());
                     if (!(region.Area < minArea)) {
                         poleSupportCount++;
@@ -902,18 +902,18 @@ internal sealed class SupportGenerator : BackgroundJob, IProgressReporter, Syste
         Vector33 extent = GetCurrentObject().GetPrimaryBounds().GetSize();
         Vector33 origin = GetCurrentObject().GetPrimaryBounds().GetMin();
         // Max(1, …) keeps at least one cell when an extent is zero.
-        int columns = Math.Max(1, (int)Math.Ceiling((double)(extent.dje_z4YYDLJFR_ejd / cellSize)));
-        int rows = Math.Max(1, (int)Math.Ceiling((double)(extent.dje_zSSQQKY5C_ejd / cellSize)));
+        int columns = Math.Max(1, (int)Math.Ceiling((double)(extent.X / cellSize)));
+        int rows = Math.Max(1, (int)Math.Ceiling((double)(extent.Y / cellSize)));
         BoundingBoxOutline[] cells = new BoundingBoxOutline[columns * rows];
         for (int row = 0; row < rows; row++) {
             for (int column = 0; column < columns; column++) {
-                cells[row * columns + column] = new BoundingBoxOutline(origin + new Vector33(column * cellSize, row * cellSize, 0f), new Vector33(cellSize, cellSize, extent.dje_zQ2HGKRSG_ejd));
+                cells[row * columns + column] = new BoundingBoxOutline(origin + new Vector33(column * cellSize, row * cellSize, 0f), new Vector33(cellSize, cellSize, extent.Z));
             }
         }
         foreach (Node node in nodes) {
             Vector33 local = node.Position - origin;
-            int column = MathUtil.ClampValue((int)Math.Floor((double)(local.dje_z4YYDLJFR_ejd / cellSize)), 0, columns - 1);
-            int row = MathUtil.ClampValue((int)Math.Floor((double)(local.dje_zSSQQKY5C_ejd / cellSize)), 0, rows - 1);
+            int column = MathUtil.ClampValue((int)Math.Floor((double)(local.X / cellSize)), 0, columns - 1);
+            int row = MathUtil.ClampValue((int)Math.Floor((double)(local.Y / cellSize)), 0, rows - 1);
             cells[row * columns + column].segments.Add(node);
         }
         for (int column = 0; column < columns; column++) {
@@ -1108,7 +1108,7 @@ internal sealed class SupportGenerator : BackgroundJob, IProgressReporter, Syste
         float contactDistance = radiusSquared;
         // Floor nodes are left out. The rest are ordered by ascending dje_zQ2HGKRSG_ejd of
         // Position, and each cell keeps that order.
-        List<Node> sorted = GetCurrentObject().PartSupports.GetObjects().Where(n => n.IsValid && !(n.NodeType == EdgeKind.Floor)).OrderBy(n => n.Position.dje_zQ2HGKRSG_ejd).ToList();
+        List<Node> sorted = GetCurrentObject().PartSupports.GetObjects().Where(n => n.IsValid && !(n.NodeType == EdgeKind.Floor)).OrderBy(n => n.Position.Z).ToList();
         BoundingBoxOutline[] cells = BuildCells(sorted);
         // Every node sits in exactly one cell, and ResolveContactsInCell only compares and marks
         // nodes of its own cell, so the parallel tasks touch disjoint nodes. Pairs split across a
@@ -1127,9 +1127,9 @@ internal sealed class SupportGenerator : BackgroundJob, IProgressReporter, Syste
             }
             // A cheap box test comes first: each axis must be within one top diameter, strictly.
             IEnumerable<Node> neighbors = cell.segments.Where(n => n.IsValid
-                && Math.Abs(n.Position.dje_zQ2HGKRSG_ejd - anchor.Position.dje_zQ2HGKRSG_ejd) < radius
-                && Math.Abs(n.Position.dje_z4YYDLJFR_ejd - anchor.Position.dje_z4YYDLJFR_ejd) < radius
-                && Math.Abs(n.Position.dje_zSSQQKY5C_ejd - anchor.Position.dje_zSSQQKY5C_ejd) < radius);
+                && Math.Abs(n.Position.Z - anchor.Position.Z) < radius
+                && Math.Abs(n.Position.X - anchor.Position.X) < radius
+                && Math.Abs(n.Position.Y - anchor.Position.Y) < radius);
             foreach (Node other in neighbors) {
                 if (ReferenceEquals(other, anchor)) {
                     continue;
@@ -1142,7 +1142,7 @@ internal sealed class SupportGenerator : BackgroundJob, IProgressReporter, Syste
                     other.SetColorCode(ColorIndex.TooClose);
                 } else if (other.IsPinnedPoint() && anchor.IsPinnedPoint()) {
                     if (other.Id.Equals(anchor.Id) && !anchor.Id.Equals(Guid.Empty)) {
-                        if (anchor.Position.dje_zQ2HGKRSG_ejd > other.Position.dje_zQ2HGKRSG_ejd) {
+                        if (anchor.Position.Z > other.Position.Z) {
                             anchor.SetColorCode(ColorIndex.SameGroup);
                         } else {
                             other.SetColorCode(ColorIndex.SameGroup);
@@ -1156,7 +1156,7 @@ internal sealed class SupportGenerator : BackgroundJob, IProgressReporter, Syste
                     anchor.SetColorCode(ColorIndex.EdgeAnchor);
                 } else if (anchor.NodeType != EdgeKind.Edge && other.NodeType == EdgeKind.Edge) {
                     other.SetColorCode(ColorIndex.EdgeNeighbor);
-                } else if (anchor.Position.dje_zQ2HGKRSG_ejd > other.Position.dje_zQ2HGKRSG_ejd) {
+                } else if (anchor.Position.Z > other.Position.Z) {
                     anchor.SetColorCode(ColorIndex.HigherAnchor);
                 } else {
                     other.SetColorCode(ColorIndex.HigherNeighbor);
@@ -1178,19 +1178,19 @@ internal sealed class SupportGenerator : BackgroundJob, IProgressReporter, Syste
         }
         Vector33 extent = GetCurrentObject().GetPrimaryBounds().GetSize();
         Vector33 origin = GetCurrentObject().GetPrimaryBounds().GetMin();
-        float cellSize = (float)Math.Sqrt((double)(extent.dje_z4YYDLJFR_ejd * extent.dje_zSSQQKY5C_ejd / targetCells));
-        int columns = (int)Math.Ceiling((double)(extent.dje_z4YYDLJFR_ejd / cellSize));
-        int rows = (int)Math.Ceiling((double)(extent.dje_zSSQQKY5C_ejd / cellSize));
+        float cellSize = (float)Math.Sqrt((double)(extent.X * extent.Y / targetCells));
+        int columns = (int)Math.Ceiling((double)(extent.X / cellSize));
+        int rows = (int)Math.Ceiling((double)(extent.Y / cellSize));
         BoundingBoxOutline[] cells = new BoundingBoxOutline[columns * rows];
         for (int row = 0; row < rows; row++) {
             for (int column = 0; column < columns; column++) {
-                cells[row * columns + column] = new BoundingBoxOutline(origin + new Vector33(column * cellSize, row * cellSize, 0f), new Vector33(cellSize, cellSize, extent.dje_zQ2HGKRSG_ejd));
+                cells[row * columns + column] = new BoundingBoxOutline(origin + new Vector33(column * cellSize, row * cellSize, 0f), new Vector33(cellSize, cellSize, extent.Z));
             }
         }
         foreach (Node node in nodes) {
             Vector33 local = node.Position - origin;
-            int column = MathUtil.ClampValue((int)Math.Floor((double)(local.dje_z4YYDLJFR_ejd / cellSize)), 0, columns - 1);
-            int row = MathUtil.ClampValue((int)Math.Floor((double)(local.dje_zSSQQKY5C_ejd / cellSize)), 0, rows - 1);
+            int column = MathUtil.ClampValue((int)Math.Floor((double)(local.X / cellSize)), 0, columns - 1);
+            int row = MathUtil.ClampValue((int)Math.Floor((double)(local.Y / cellSize)), 0, rows - 1);
             cells[row * columns + column].segments.Add(node);
         }
         return cells;
@@ -1203,7 +1203,7 @@ internal sealed class SupportGenerator : BackgroundJob, IProgressReporter, Syste
     /// 0.375.
     /// </summary>
     private void BuildSdfGrid(Vector33 extent) {
-        float largest = Math.Max(extent.dje_z4YYDLJFR_ejd, Math.Max(extent.dje_zSSQQKY5C_ejd, extent.dje_zQ2HGKRSG_ejd));
+        float largest = Math.Max(extent.X, Math.Max(extent.Y, extent.Z));
         float topDiameter = GetTopDiameter();
         float voxelSize = Math.Clamp(largest / 150, 0.75f * topDiameter, topDiameter * 3f);
         try {

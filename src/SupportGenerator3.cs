@@ -85,7 +85,7 @@ internal sealed class SupportGenerator3 : Bendable, IModelProvider {
 
         // The joint sits at the feet's average position, raised by the spread on the third
         // component.
-        var joint2 = new Vector3(footPoints.Average(v => v.dje_zTB2J43P4_ejd), footPoints.Average(v => v.dje_z2TBKPFUF_ejd), footPoints.Average(v => v.dje_zTFK5YCCZ_ejd) + up1);
+        var joint2 = new Vector3(footPoints.Average(v => v.X), footPoints.Average(v => v.Y), footPoints.Average(v => v.Z) + up1);
 
         BeamNode tipNode = new BeamNode(GetModel(), SegmentKind.Last, joint1, settings.DiameterTop, 0f, AnchorKind.AgainstMethodStart, 1f);
         BeamNode lastTop = new BeamNode(GetModel(), SegmentKind.Middle, joint2, settings.DiameterMiddle, 0f, AnchorKind.AgainstMethodStart, 1f);
@@ -108,8 +108,8 @@ internal sealed class SupportGenerator3 : Bendable, IModelProvider {
     /// list. Settings come from the current support profile, not from this instance.
     /// </summary>
     public static Tuple<Vector3, Vector3, List<Vector3>> SplitSupportPoints(List<Vector3> points) {
-        var none = points.OrderByDescending(n => n.dje_zTFK5YCCZ_ejd).FirstOrDefault();
-        var all = points.OrderByDescending(n => n.dje_zTFK5YCCZ_ejd).Skip(1).ToList();
+        var none = points.OrderByDescending(n => n.Z).FirstOrDefault();
+        var all = points.OrderByDescending(n => n.Z).Skip(1).ToList();
 
         FSupportInternalSettings supportSettings = AppSettings.GetSupportProfile().SupportInternalSetting;
 
@@ -138,7 +138,7 @@ internal sealed class SupportGenerator3 : Bendable, IModelProvider {
             maxLenght = settings.DiameterTop / 2f * 3f;
         }
 
-        var joint2 = new Vector3(joints.Average(v => v.dje_zTB2J43P4_ejd), joints.Average(v => v.dje_z2TBKPFUF_ejd), joints.Average(v => v.dje_zTFK5YCCZ_ejd) + maxLenght);
+        var joint2 = new Vector3(joints.Average(v => v.X), joints.Average(v => v.Y), joints.Average(v => v.Z) + maxLenght);
         return new Tuple<Vector3, Vector3, List<Vector3>>(joint1, joint2, joints);
     }
 

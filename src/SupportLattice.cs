@@ -370,7 +370,7 @@ public sealed partial class SupportLattice : AttachedObjectGroup, ISerializableS
     /// </summary>
     public override Vector33 ComputeStatistics()
     {
-        Vector33 aSum = Vector33.dje_z45KHDVGK_ejd;
+        Vector33 aSum = Vector33.Zero;
         int aCount = 0;
         if (GetSelectedNodes().Count > 0 || GetSelectedBeams().Count > 0 || GetSelectedPlates().Count > 0)
         {
@@ -753,7 +753,7 @@ public sealed partial class SupportLattice : AttachedObjectGroup, ISerializableS
     public static DisplayState GetDisplayMode()
     {
         DisplayState aState = DisplayState.Normal;
-        if (SceneState.unitViewDirection.dje_zQ2HGKRSG_ejd < -0.6)
+        if (SceneState.unitViewDirection.Z < -0.6)
         {
             aState = DisplayState.SeeThrough;
         }
@@ -782,7 +782,7 @@ public sealed partial class SupportLattice : AttachedObjectGroup, ISerializableS
         foreach (StructuralMember aNode in GetNodes().Where(aNode => aNode.Orientation != AxisMode.Base))
         {
             aNodePoints[aIndex].SetXyz(aNode.Position);
-            aNodePoints[aIndex].dje_zSZWYV6P3_ejd = EncodeRadius(aNode.GetEffectiveRadius(), aNode.IsSelected, aNode.IsHighlighted, aNode.Orientation == AxisMode.Tip);
+            aNodePoints[aIndex].W = EncodeRadius(aNode.GetEffectiveRadius(), aNode.IsSelected, aNode.IsHighlighted, aNode.Orientation == AxisMode.Tip);
             aIndex++;
         }
 
@@ -795,11 +795,11 @@ public sealed partial class SupportLattice : AttachedObjectGroup, ISerializableS
         foreach (StructuralMember aNode in GetNodes().Where(aNode => aNode.Orientation == AxisMode.Base))
         {
             aBaseBottoms[aIndex].SetXy(aNode.Position.Xy());
-            aBaseBottoms[aIndex].dje_zQ2HGKRSG_ejd = 0f;
-            aBaseBottoms[aIndex].dje_zSZWYV6P3_ejd = EncodeRadius(aNode.BottomRadius, aNode.IsSelected, aNode.IsHighlighted, aNode.Orientation == AxisMode.Tip);
+            aBaseBottoms[aIndex].Z = 0f;
+            aBaseBottoms[aIndex].W = EncodeRadius(aNode.BottomRadius, aNode.IsSelected, aNode.IsHighlighted, aNode.Orientation == AxisMode.Tip);
             aBaseTops[aIndex].SetXy(aNode.Position.Xy());
-            aBaseTops[aIndex].dje_zQ2HGKRSG_ejd = aNode.Position.dje_zQ2HGKRSG_ejd * 2f;
-            aBaseTops[aIndex].dje_zSZWYV6P3_ejd = EncodeRadius(aNode.TopRadius, aNode.IsSelected, aNode.IsHighlighted, aNode.Orientation == AxisMode.Tip);
+            aBaseTops[aIndex].Z = aNode.Position.Z * 2f;
+            aBaseTops[aIndex].W = EncodeRadius(aNode.TopRadius, aNode.IsSelected, aNode.IsHighlighted, aNode.Orientation == AxisMode.Tip);
             aIndex++;
         }
 
@@ -809,9 +809,9 @@ public sealed partial class SupportLattice : AttachedObjectGroup, ISerializableS
         {
             NodeLine aBeam = GetBeams()[i];
             aBeamStarts[i].SetXyz(aBeam.StartNode.Position);
-            aBeamStarts[i].dje_zSZWYV6P3_ejd = EncodeRadius(aBeam.StartSize, aBeam.IsAttached, aBeam.IsInGraph, aBeam.EndKind == BeamKind.Tip);
+            aBeamStarts[i].W = EncodeRadius(aBeam.StartSize, aBeam.IsAttached, aBeam.IsInGraph, aBeam.EndKind == BeamKind.Tip);
             aBeamEnds[i].SetXyz(aBeam.EndNode.Position);
-            aBeamEnds[i].dje_zSZWYV6P3_ejd = EncodeRadius(aBeam.EndSize, aBeam.IsAttached, aBeam.IsInGraph, aBeam.EndKind == BeamKind.Tip);
+            aBeamEnds[i].W = EncodeRadius(aBeam.EndSize, aBeam.IsAttached, aBeam.IsInGraph, aBeam.EndKind == BeamKind.Tip);
         }
 
         Vector4[] aPlateStarts = new Vector4[plates.Count];
@@ -819,9 +819,9 @@ public sealed partial class SupportLattice : AttachedObjectGroup, ISerializableS
         for (int i = 0; i < plates.Count; i++)
         {
             aPlateStarts[i].SetXyz(plates[i].ComputeStartPoint());
-            aPlateStarts[i].dje_zSZWYV6P3_ejd = EncodeRadius(plates[i].StartSize, plates[i].Selected, plates[i].IsHovered, false);
+            aPlateStarts[i].W = EncodeRadius(plates[i].StartSize, plates[i].Selected, plates[i].IsHovered, false);
             aPlateEnds[i].SetXyz(plates[i].ComputeEndPoint());
-            aPlateEnds[i].dje_zSZWYV6P3_ejd = EncodeRadius(plates[i].Scale, plates[i].Selected, plates[i].IsHovered, false);
+            aPlateEnds[i].W = EncodeRadius(plates[i].Scale, plates[i].Selected, plates[i].IsHovered, false);
         }
 
         InstancedGeometry aNodeGeometry;
@@ -1157,7 +1157,7 @@ public sealed partial class SupportLattice : AttachedObjectGroup, ISerializableS
                 aNode.BottomRadius = baseBottomDiameter;
                 aNode.TopRadius = baseTopDiameter;
                 // A base node's position sits at half the base height.
-                aNode.Position.dje_zQ2HGKRSG_ejd = 0.5f * baseHeight;
+                aNode.Position.Z = 0.5f * baseHeight;
             }
             else if (aNode.Orientation == AxisMode.Tip)
             {
@@ -1290,7 +1290,7 @@ public sealed partial class SupportLattice : AttachedObjectGroup, ISerializableS
                     BraceElement.ComputeBeamSizes(aFirstBeam, out aDefaultScale, out aDefaultStartSize);
                     float aScale = RandomUtils.MostFrequentValue(aScales, aDefaultScale);
                     float aStartSize = RandomUtils.MostFrequentValue(aStartSizes, aDefaultStartSize);
-                    BraceElement aBrace = new BraceElement(aFirstBeam, aFirstBeam.GetPositionRatio(startPoint.dje_zQ2HGKRSG_ejd), aSecondBeam, aSecondBeam.GetPositionRatio(endPoint.dje_zQ2HGKRSG_ejd), aStartSize, aScale, ConnectionKind.Bridge);
+                    BraceElement aBrace = new BraceElement(aFirstBeam, aFirstBeam.GetPositionRatio(startPoint.Z), aSecondBeam, aSecondBeam.GetPositionRatio(endPoint.Z), aStartSize, aScale, ConnectionKind.Bridge);
                     aAddBatch.Bases.Add(aBrace);
                 }
                 else
@@ -1347,7 +1347,7 @@ public sealed partial class SupportLattice : AttachedObjectGroup, ISerializableS
                 {
                     foreach (BraceElement aPlate in GetActivePlates())
                     {
-                        aPlate.ApplyLength(offset.dje_zQ2HGKRSG_ejd);
+                        aPlate.ApplyLength(offset.Z);
                     }
                 }
             }

@@ -720,9 +720,9 @@ internal sealed class SupportLatticeSplitter : Bendable, IModelProvider
                 // the model are discarded.
                 while ( searching && attempts < 10 )
                 {
-                    Vector3 fromPoint = new Vector3 ( edge.From.SupportPoint.dje_zTB2J43P4_ejd, edge.From.SupportPoint.dje_z2TBKPFUF_ejd, edge.From.SupportPoint.Height - edge.Thickness );
-                    Vector3 toPoint = new Vector3 ( edge.To.SupportPoint.dje_zTB2J43P4_ejd, edge.To.SupportPoint.dje_z2TBKPFUF_ejd, edge.To.SupportPoint.Height - edge.Thickness );
-                    Vector3 splitPoint = new Vector3 ( t.SplitPoint.dje_zTB2J43P4_ejd, t.SplitPoint.dje_z2TBKPFUF_ejd, t.SplitPoint.Height - edge.Thickness );
+                    Vector3 fromPoint = new Vector3 ( edge.From.SupportPoint.X, edge.From.SupportPoint.Y, edge.From.SupportPoint.Height - edge.Thickness );
+                    Vector3 toPoint = new Vector3 ( edge.To.SupportPoint.X, edge.To.SupportPoint.Y, edge.To.SupportPoint.Height - edge.Thickness );
+                    Vector3 splitPoint = new Vector3 ( t.SplitPoint.X, t.SplitPoint.Y, t.SplitPoint.Height - edge.Thickness );
                     collides = false;
                     collisionTimer.Start(  );
                     collides = grid.ClipSegment( new PointPair { From = splitPoint, To = fromPoint }, settings.Diameter, null );
@@ -814,12 +814,12 @@ internal sealed class SupportLatticeSplitter : Bendable, IModelProvider
             }
             // These quick axis checks only reject neighbours ahead in positive x or y; the squared
             // test below covers every direction.
-            if( other.TopPoint.dje_zTB2J43P4_ejd - pillar.TopPoint.dje_zTB2J43P4_ejd > searchRange )
+            if( other.TopPoint.X - pillar.TopPoint.X > searchRange )
             {
                 continue;
             }
 
-            if( other.TopPoint.dje_z2TBKPFUF_ejd - pillar.TopPoint.dje_z2TBKPFUF_ejd > searchRange )
+            if( other.TopPoint.Y - pillar.TopPoint.Y > searchRange )
             {
                 continue;
             }
@@ -831,7 +831,7 @@ internal sealed class SupportLatticeSplitter : Bendable, IModelProvider
                 continue;
             }
 
-            bandPoint = new Vector3(other.TopPoint.dje_zTB2J43P4_ejd, other.TopPoint.dje_z2TBKPFUF_ejd,
+            bandPoint = new Vector3(other.TopPoint.X, other.TopPoint.Y,
                 pillar.SplitPoint.Height - offset.Length(  ));
             float upperLimit = other.TopPoint.Height + settings.Density;
             float lowerLimit = other.BottomPoint.Height + ( settings.Diameter * settings.DiameterScaleFactor );
@@ -845,7 +845,7 @@ internal sealed class SupportLatticeSplitter : Bendable, IModelProvider
                 continue;
             }
 
-            float angle = (float)Math.Atan2( offset.dje_z2TBKPFUF_ejd, offset.dje_zTB2J43P4_ejd ) * MathUtil.Rad2Deg;
+            float angle = (float)Math.Atan2( offset.Y, offset.X ) * MathUtil.Rad2Deg;
 
             pillar.NeighbourBands.Add( new ValueBand( other, (float)Math.Sqrt( distanceSquared ), bandPoint, angle, settings.Density ) );
         }
@@ -1442,7 +1442,7 @@ internal sealed class SupportLatticeSplitter : Bendable, IModelProvider
             {
                 if( points[pointIndex].Height <= snapHeight )
                 {
-                    points[pointIndex] = new Vector3( points[pointIndex].dje_zTB2J43P4_ejd, points[pointIndex].dje_z2TBKPFUF_ejd,
+                    points[pointIndex] = new Vector3( points[pointIndex].X, points[pointIndex].Y,
                         Owner.GetModel(  ).GetBaseHeight(  ) + ( 0.5f * Settings.FootHeight ) );
                 }
             }

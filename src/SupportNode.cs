@@ -195,11 +195,11 @@ public sealed class SupportNode : ISerializableSettings
             // The cylinder starts at fstl.GetAngle() and rises by twice the gap between that value
             // and the point's dje_zQ2HGKRSG_ejd component; 10 and 4 give a height of 12, spanning
             // 4 to 16.
-            float height = (Point.dje_zQ2HGKRSG_ejd - fstl.GetAngle()) * 2f;
+            float height = (Point.Z - fstl.GetAngle()) * 2f;
             SetView(new CylinderPrimitive2(SceneState.GetSettings().NodeColor,
-                new Vector33(Point.dje_z4YYDLJFR_ejd, Point.dje_zSSQQKY5C_ejd, fstl.GetAngle()),
+                new Vector33(Point.X, Point.Y, fstl.GetAngle()),
             angle,
-            new Vector33(Point.dje_z4YYDLJFR_ejd, Point.dje_zSSQQKY5C_ejd,
+            new Vector33(Point.X, Point.Y,
             fstl.GetAngle() + height), radius, false, true, 0f, false));
         }
         else if (type == EndKind.Hollow)
@@ -518,7 +518,7 @@ internal sealed class RepeatPlaceTool : ScreenBase
         {
             return;
         }
-        SceneState.undoHistory.RunStep(new ItemSelection(new HelperTip(line.target, line.deviceId.Value, Vector33.dje_zCC5FJT5C_ejd, null, line.requestId, 0.5f)), false);
+        SceneState.undoHistory.RunStep(new ItemSelection(new HelperTip(line.target, line.deviceId.Value, Vector33.One, null, line.requestId, 0.5f)), false);
         if (RepeatCount > 0)
         {
             if (AppStartup.GetMainWindow().SceneView.grid3D.Count() == RepeatCount)
@@ -564,7 +564,7 @@ internal sealed class RepeatPlaceTool : ScreenBase
                         AppStartup.GetMainWindow().SceneView.ClearGrid3D();
                     }
                 }
-                SceneState.undoHistory.RunStep(new ItemSelection(new HelperTip(t.Style, t.Geometry, Vector33.dje_zCC5FJT5C_ejd, null, null, 0.5f)), false);
+                SceneState.undoHistory.RunStep(new ItemSelection(new HelperTip(t.Style, t.Geometry, Vector33.One, null, null, 0.5f)), false);
                 if (RepeatCount > 0)
                 {
                     if (AppStartup.GetMainWindow().SceneView.grid3D.Count() == RepeatCount)

@@ -83,20 +83,20 @@ internal sealed class SupportOrientationCommand : ElementBase2
         {
             return;
         }
-        Matrix42 positiveTurn = Matrix42.CreateRotation(0f, 0f, 90f, Vector33.dje_z45KHDVGK_ejd) * Matrix42.CreateTranslation(43f, 0f, 0f);
-        Matrix42 negativeTurn = Matrix42.CreateRotation(0f, 0f, -90f, Vector33.dje_z45KHDVGK_ejd) * Matrix42.CreateTranslation(-43f, 0f, 0f);
+        Matrix42 positiveTurn = Matrix42.CreateRotation(0f, 0f, 90f, Vector33.Zero) * Matrix42.CreateTranslation(43f, 0f, 0f);
+        Matrix42 negativeTurn = Matrix42.CreateRotation(0f, 0f, -90f, Vector33.Zero) * Matrix42.CreateTranslation(-43f, 0f, 0f);
         Matrix42 transform = positiveTurn;
         // With no two-object selection below, an odd object count picks the turn of -90 degrees
         // with a -43 shift along X, and an even count picks +90 with +43.
         if (SceneState.stlObjects.Count % 2 != 0)
         {
-            transform = Matrix42.CreateRotation(0f, 0f, -90f, Vector33.dje_z45KHDVGK_ejd) * Matrix42.CreateTranslation(-43f, 0f, 0f);
+            transform = Matrix42.CreateRotation(0f, 0f, -90f, Vector33.Zero) * Matrix42.CreateTranslation(-43f, 0f, 0f);
         }
         // Exactly two selected objects overrides the parity rule: a positive coordinate on the
         // first object gives the negative turn, otherwise the positive one.
         if (SceneState.CountSelectedObjects() == 2)
         {
-            if (SceneState.stlObjects[0].GetPrimaryBounds().GetCenter().dje_z4YYDLJFR_ejd > 0f)
+            if (SceneState.stlObjects[0].GetPrimaryBounds().GetCenter().X > 0f)
             {
                 transform = negativeTurn;
             }

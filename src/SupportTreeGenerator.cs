@@ -50,7 +50,7 @@ internal sealed class SupportTreeGenerator : AttachedLineObject, ISerializableSe
     {
         float num = templatesup.DistanceJunction;
         float num2 = templatesup.DistanceObject;
-        float num3 = connectionPoints.OrderBy(id => id.dje_zQ2HGKRSG_ejd).First().dje_zQ2HGKRSG_ejd - template.GetAngle();
+        float num3 = connectionPoints.OrderBy(id => id.Z).First().Z - template.GetAngle();
         // If the clearance is smaller than the total needed, both distances shrink in proportion.
         // With DistanceObject 2, DistanceJunction 3 and FootHeight 1, 9 is needed; with a
         // clearance of 4.5, num2 becomes 1 and num becomes 1.5.
@@ -61,17 +61,17 @@ internal sealed class SupportTreeGenerator : AttachedLineObject, ISerializableSe
             num = num / num4 * num3;
         }
 
-        float dje_z4YYDLJFR_ejd = connectionPoints.Average((Vector33 ip) => ip.dje_z4YYDLJFR_ejd);
+        float dje_z4YYDLJFR_ejd = connectionPoints.Average((Vector33 ip) => ip.X);
         // The initializer replaces the averaged third component with the lowest contact value
         // before the offset is added, so the junction sits num2 + num beyond the lowest contact.
-        Vector33 ejd = new Vector33(dje_z4YYDLJFR_ejd, connectionPoints.Average((Vector33 ip) => ip.dje_zSSQQKY5C_ejd), connectionPoints.Average((Vector33 id) => id.dje_zQ2HGKRSG_ejd))
+        Vector33 ejd = new Vector33(dje_z4YYDLJFR_ejd, connectionPoints.Average((Vector33 ip) => ip.Y), connectionPoints.Average((Vector33 id) => id.Z))
         {
-            dje_zQ2HGKRSG_ejd = connectionPoints.OrderBy((Vector33 id) => id.dje_zQ2HGKRSG_ejd).First().dje_zQ2HGKRSG_ejd
-        } + Vector33.dje_zUD6HX7RF_ejd * -1f * (num2 + num);
+            Z = connectionPoints.OrderBy((Vector33 id) => id.Z).First().Z
+        } + Vector33.UnitZ * -1f * (num2 + num);
         List<Vector33> list = new List<Vector33>();
         for (int i = 0; i < connectionPoints.Count; i++)
         {
-            list.Add(connectionPoints[i] - Vector33.dje_zUD6HX7RF_ejd * num2);
+            list.Add(connectionPoints[i] - Vector33.UnitZ * num2);
         }
 
         StructuralMember item = new StructuralMember(AxisMode.dje_z3CGA, ref ejd, templatesup.DiameterJunction2);
@@ -97,7 +97,7 @@ internal sealed class SupportTreeGenerator : AttachedLineObject, ISerializableSe
         }
 
         // The foot sits under the junction, raised by half its height from template.GetAngle().
-        Vector33 msg = new Vector33(ejd.dje_z4YYDLJFR_ejd, ejd.dje_zSSQQKY5C_ejd, template.GetAngle() + templatesup.FootHeight / 2f);
+        Vector33 msg = new Vector33(ejd.X, ejd.Y, template.GetAngle() + templatesup.FootHeight / 2f);
         StructuralMember shape2 = new StructuralMember(ElementKind.Foot, AxisMode.dje_zSZBONQAE, ref msg, templatesup.DiameterFootBottom, templatesup.DiameterFootTop);
         NodeLine footBeam = new NodeLine(BeamKind.dje_zFCBO3PIS, item, shape2, null, templatesup.DiameterBottom);
         beams.Add(footBeam);

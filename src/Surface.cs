@@ -433,8 +433,8 @@ internal struct LightRay
         SetIsActive(false);
         Color = SkiaSharp.SKColors.HotPink;
         SetWidth(2f);
-        SetNormal(Vector33.dje_z45KHDVGK_ejd);
-        SetTangent(Vector33.dje_z45KHDVGK_ejd);
+        SetNormal(Vector33.Zero);
+        SetTangent(Vector33.Zero);
     }
 
     public readonly Vector33 Origin()
@@ -549,8 +549,8 @@ internal struct LightRay
             projected = ProjectPoint(point);
             Vector2 sample;
             sample = default;
-            sample.dje_z4YYDLJFR_ejd = Vector33.Dot(projected - Origin(), axes.Item1);
-            sample.dje_zSSQQKY5C_ejd = Vector33.Dot(projected - Origin(), axes.Item2);
+            sample.X = Vector33.Dot(projected - Origin(), axes.Item1);
+            sample.Y = Vector33.Dot(projected - Origin(), axes.Item2);
             result.Add(sample);
         }
 
@@ -561,7 +561,7 @@ internal struct LightRay
     {
         // Before TraceSamples runs, Normal and Tangent still hold the constructor's
         // dje_z45KHDVGK_ejd values.
-        Vector33 point = Origin() + Normal() * sample.dje_z4YYDLJFR_ejd + Tangent() * sample.dje_zSSQQKY5C_ejd;
+        Vector33 point = Origin() + Normal() * sample.X + Tangent() * sample.Y;
         return point;
     }
 
@@ -629,7 +629,7 @@ internal struct LightRay
 
     public System.Tuple<Vector33, Vector33> FindExtremes()
     {
-        Vector33 cross = Vector33.Cross(Vector33.dje_z43CFA4MS_ejd, Direction());
+        Vector33 cross = Vector33.Cross(Vector33.UnitX, Direction());
         Vector33 first = cross.Normalized();
         // The second axis is built from the first, so this must follow the line above.
         cross = Vector33.Cross(first, Direction());

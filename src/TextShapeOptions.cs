@@ -156,12 +156,12 @@ internal sealed partial class TextShapeOptions : PartBase
     private float spacing = 1f;
     private string fontFamily = ResourceStrings.GetString(1582505178);
     private Vector3 point2Primary = Vector3.Zero2;
-    private Vector3 point2Secondary = Vector3.dje_zP7B3ZUCS_ejd;
+    private Vector3 point2Secondary = Vector3.UnitX;
     /// <summary>
     /// Both normals start from the same vector.
     /// </summary>
-    private Vector3 normal1 = Vector3.dje_zB2SFQDCZ_ejd;
-    private Vector3 normal2 = Vector3.dje_zB2SFQDCZ_ejd;
+    private Vector3 normal1 = Vector3.UnitZ;
+    private Vector3 normal2 = Vector3.UnitZ;
 
     public TextShapeOptions()
     {

@@ -492,7 +492,7 @@ internal sealed class TimelineBuilder
 
                     // A copy with a zero offset would lie exactly on its source, so no entry is
                     // made for it.
-                    if (!offset.Equals(Point2D.dje_zVB7MNFX5_ejd))
+                    if (!offset.Equals(Point2D.One))
                     {
                         ProfileEntry copy = entry.CreateLinkedCopy(matcher.LinkedCopy.Id, offset);
                         copies.Add(copy);

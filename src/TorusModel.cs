@@ -146,17 +146,17 @@ using SkiaSharp;
                     triangles[triangleCount].NeighborIds.I = TemplateTriangles[i].NeighborIds.I + triangleStart;
                     triangles[triangleCount].NeighborIds.J = TemplateTriangles[i].NeighborIds.J + triangleStart;
                     triangles[triangleCount].NeighborIds.K = TemplateTriangles[i].NeighborIds.K + triangleStart;
-                    triangles[triangleCount].FaceNormal.dje_z4YYDLJFR_ejd = TemplateTriangles[i].FaceNormal.dje_z4YYDLJFR_ejd;
-                    triangles[triangleCount].FaceNormal.dje_zSSQQKY5C_ejd = TemplateTriangles[i].FaceNormal.dje_zSSQQKY5C_ejd;
-                    triangles[triangleCount].FaceNormal.dje_zQ2HGKRSG_ejd = TemplateTriangles[i].FaceNormal.dje_zQ2HGKRSG_ejd;
+                    triangles[triangleCount].FaceNormal.X = TemplateTriangles[i].FaceNormal.X;
+                    triangles[triangleCount].FaceNormal.Y = TemplateTriangles[i].FaceNormal.Y;
+                    triangles[triangleCount].FaceNormal.Z = TemplateTriangles[i].FaceNormal.Z;
                     triangleCount++;
                 }
 
                 for (int j = 0; j < TemplateVertices.Length; j++)
                 {
-                    vertices[vertexCount].dje_z4YYDLJFR_ejd = TemplateVertices[j].dje_z4YYDLJFR_ejd * scale + offset.dje_z4YYDLJFR_ejd;
-                    vertices[vertexCount].dje_zSSQQKY5C_ejd = TemplateVertices[j].dje_zSSQQKY5C_ejd * scale + offset.dje_zSSQQKY5C_ejd;
-                    vertices[vertexCount].dje_zQ2HGKRSG_ejd = TemplateVertices[j].dje_zQ2HGKRSG_ejd * scale + offset.dje_zQ2HGKRSG_ejd;
+                    vertices[vertexCount].X = TemplateVertices[j].X * scale + offset.X;
+                    vertices[vertexCount].Y = TemplateVertices[j].Y * scale + offset.Y;
+                    vertices[vertexCount].Z = TemplateVertices[j].Z * scale + offset.Z;
                     vertexCount++;
                 }
             }

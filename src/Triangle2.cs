@@ -92,7 +92,7 @@ public partial struct Triangle2 : System.IEquatable<Triangle2> {
         // Negating the component turns the angle to the up axis into the angle to the down axis.
         // The clamped arc cosine keeps a component slightly beyond ±1 from producing NaN. For a
         // unit normal with component -1 the angle is 0 degrees, and for 0 it is 90.
-        float angle = MathUtil.ArcCosineClamped(-vector.dje_zTFK5YCCZ_ejd) * 180f / 3.1415927f;
+        float angle = MathUtil.ArcCosineClamped(-vector.Z) * 180f / 3.1415927f;
         if (angle <= maxAngle)
             return true;
         return false;
@@ -106,7 +106,7 @@ public partial struct Triangle2 : System.IEquatable<Triangle2> {
     public bool IsFacingUpWithinAngle(Vector3 normal, float maxAngle) {
         Vector3 vector = normal;
         // The normal is expected to be unit length; a longer vector shrinks the reported angle.
-        float angle = MathUtil.ArcCosineClamped(vector.dje_zTFK5YCCZ_ejd) * 180f / 3.1415927f;
+        float angle = MathUtil.ArcCosineClamped(vector.Z) * 180f / 3.1415927f;
         if (angle <= maxAngle)
             return true;
         return false;
@@ -256,15 +256,15 @@ public partial struct Triangle2 : System.IEquatable<Triangle2> {
         // b×c and c×a, with columns in the component order used below.
         float[,] products = new float[3, 3];
         // Rozwiąż wyznaczniki
-        products[0, 0] = a.dje_z2TBKPFUF_ejd * b.dje_zTFK5YCCZ_ejd - a.dje_zTFK5YCCZ_ejd * b.dje_z2TBKPFUF_ejd;
-        products[0, 1] = a.dje_zTFK5YCCZ_ejd * b.dje_zTB2J43P4_ejd - a.dje_zTB2J43P4_ejd * b.dje_zTFK5YCCZ_ejd;
-        products[0, 2] = a.dje_zTB2J43P4_ejd * b.dje_z2TBKPFUF_ejd - a.dje_z2TBKPFUF_ejd * b.dje_zTB2J43P4_ejd;
-        products[1, 0] = b.dje_z2TBKPFUF_ejd * c.dje_zTFK5YCCZ_ejd - b.dje_zTFK5YCCZ_ejd * c.dje_z2TBKPFUF_ejd;
-        products[1, 1] = b.dje_zTFK5YCCZ_ejd * c.dje_zTB2J43P4_ejd - b.dje_zTB2J43P4_ejd * c.dje_zTFK5YCCZ_ejd;
-        products[1, 2] = b.dje_zTB2J43P4_ejd * c.dje_z2TBKPFUF_ejd - b.dje_z2TBKPFUF_ejd * c.dje_zTB2J43P4_ejd;
-        products[2, 0] = c.dje_z2TBKPFUF_ejd * a.dje_zTFK5YCCZ_ejd - c.dje_zTFK5YCCZ_ejd * a.dje_z2TBKPFUF_ejd;
-        products[2, 1] = c.dje_zTFK5YCCZ_ejd * a.dje_zTB2J43P4_ejd - c.dje_zTB2J43P4_ejd * a.dje_zTFK5YCCZ_ejd;
-        products[2, 2] = c.dje_zTB2J43P4_ejd * a.dje_z2TBKPFUF_ejd - c.dje_z2TBKPFUF_ejd * a.dje_zTB2J43P4_ejd;
+        products[0, 0] = a.Y * b.Z - a.Z * b.Y;
+        products[0, 1] = a.Z * b.X - a.X * b.Z;
+        products[0, 2] = a.X * b.Y - a.Y * b.X;
+        products[1, 0] = b.Y * c.Z - b.Z * c.Y;
+        products[1, 1] = b.Z * c.X - b.X * c.Z;
+        products[1, 2] = b.X * c.Y - b.Y * c.X;
+        products[2, 0] = c.Y * a.Z - c.Z * a.Y;
+        products[2, 1] = c.Z * a.X - c.X * a.Z;
+        products[2, 2] = c.X * a.Y - c.Y * a.X;
 
         // Wyznacz wagi
         float[] weights = new float[3];
@@ -277,7 +277,7 @@ public partial struct Triangle2 : System.IEquatable<Triangle2> {
         // Normalisation acts on the local copy of direction; the caller's vector is not affected.
         direction.NormalizeInPlace();
         // The sign is positive when direction lies on the same side as the A→B→C winding normal.
-        float result = 0.5f * (direction.dje_zTB2J43P4_ejd * weights[0] + direction.dje_z2TBKPFUF_ejd * weights[1] + direction.dje_zTFK5YCCZ_ejd * weights[2]);
+        float result = 0.5f * (direction.X * weights[0] + direction.Y * weights[1] + direction.Z * weights[2]);
         return result;
     }
     /// <summary>
@@ -287,7 +287,7 @@ public partial struct Triangle2 : System.IEquatable<Triangle2> {
         // This is the shoelace formula. The absolute value drops the orientation, so clockwise and
         // counter-clockwise input give the same area. For example, (0,0), (4,0) and (0,3) give 6.
         float half = 0.5f,
-            doubled = a.dje_zTB2J43P4_ejd * (b.dje_z2TBKPFUF_ejd - c.dje_z2TBKPFUF_ejd) + b.dje_zTB2J43P4_ejd * (c.dje_z2TBKPFUF_ejd - a.dje_z2TBKPFUF_ejd) + c.dje_zTB2J43P4_ejd * (a.dje_z2TBKPFUF_ejd - b.dje_z2TBKPFUF_ejd),
+            doubled = a.X * (b.Y - c.Y) + b.X * (c.Y - a.Y) + c.X * (a.Y - b.Y),
             area = half * System.Math.Abs(doubled);
         return area;
     }

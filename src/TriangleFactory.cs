@@ -22,16 +22,16 @@ internal sealed class TriangleFactory
 
             var first = new Triangle6
             {
-                VertexA = new Vector33(lower[current].dje_z4YYDLJFR_ejd, lower[current].dje_zSSQQKY5C_ejd, lower[current].dje_zQ2HGKRSG_ejd),
-                VertexB = new Vector33(lower[next].dje_z4YYDLJFR_ejd, lower[next].dje_zSSQQKY5C_ejd, lower[next].dje_zQ2HGKRSG_ejd),
-                VertexC = new Vector33(upper[next].dje_z4YYDLJFR_ejd, upper[next].dje_zSSQQKY5C_ejd, upper[next].dje_zQ2HGKRSG_ejd)
+                VertexA = new Vector33(lower[current].X, lower[current].Y, lower[current].Z),
+                VertexB = new Vector33(lower[next].X, lower[next].Y, lower[next].Z),
+                VertexC = new Vector33(upper[next].X, upper[next].Y, upper[next].Z)
             };
 
             var second = new Triangle6
             {
-                VertexA = new Vector33(lower[current].dje_z4YYDLJFR_ejd, lower[current].dje_zSSQQKY5C_ejd, lower[current].dje_zQ2HGKRSG_ejd),
-                VertexB = new Vector33(upper[next].dje_z4YYDLJFR_ejd, upper[next].dje_zSSQQKY5C_ejd, upper[next].dje_zQ2HGKRSG_ejd),
-                VertexC = new Vector33(upper[current].dje_z4YYDLJFR_ejd, upper[current].dje_zSSQQKY5C_ejd, upper[current].dje_zQ2HGKRSG_ejd)
+                VertexA = new Vector33(lower[current].X, lower[current].Y, lower[current].Z),
+                VertexB = new Vector33(upper[next].X, upper[next].Y, upper[next].Z),
+                VertexC = new Vector33(upper[current].X, upper[current].Y, upper[current].Z)
             };
 
             // Swapping VertexB and VertexC reverses the winding of both triangles.
@@ -133,7 +133,7 @@ internal sealed class TriangleFactory
     private static Vector33 FindNearestVertex(Vector33 point,
       List<List<Vector33>> contours)
     {
-        var nearest = Vector33.dje_z45KHDVGK_ejd;
+        var nearest = Vector33.Zero;
         var bestDistance = float.MaxValue;
         foreach (var contour in contours)
         {
@@ -219,7 +219,7 @@ internal sealed class TriangleFactory
         var result = new List<Vector33>();
         foreach (var point in points)
         {
-            result.Add(new Vector33(point.dje_z4YYDLJFR_ejd, point.dje_zSSQQKY5C_ejd, height));
+            result.Add(new Vector33(point.X, point.Y, height));
         }
 
         return result;
@@ -231,7 +231,7 @@ internal sealed class TriangleFactory
         foreach (var point in points)
         {
             // The second input coordinate becomes the third. height becomes the second.
-            result.Add(new Vector33(point.dje_z4YYDLJFR_ejd, height, point.dje_zSSQQKY5C_ejd));
+            result.Add(new Vector33(point.X, height, point.Y));
         }
 
         return result;

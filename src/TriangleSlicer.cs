@@ -148,7 +148,7 @@ internal sealed class TriangleSlicer
                     {
                         // The first crossing fills Start and edge Neighbor0; the second fills End
                         // and edge Neighbor1.
-                        var intersection1To2 = new EdgePair(Point3D2.dje_z45KHDVGK_ejd, Point3D2.dje_z45KHDVGK_ejd);
+                        var intersection1To2 = new EdgePair(Point3D2.Zero, Point3D2.Zero);
                         // Counts the faces that take this two-crossing path.
                         result.columnCount++;
                         for (var j = 0; j < 3; j++)
@@ -173,15 +173,15 @@ internal sealed class TriangleSlicer
                                 {
                                     intersection1To2.Index0 = i;
                                     intersection1To2.Index1 = transformed.GetTriangles()[i].NeighborIds[j];
-                                    intersection1To2.Start = new Point3D2(intersection.dje_z4YYDLJFR_ejd,
-                                        intersection.dje_zSSQQKY5C_ejd, intersection.dje_zQ2HGKRSG_ejd);
+                                    intersection1To2.Start = new Point3D2(intersection.X,
+                                        intersection.Y, intersection.Z);
                                     intersection1To2.Neighbor0 = j;
                                 }
                                 else
                                 {
                                     intersection1To2.Index2 = transformed.GetTriangles()[i].NeighborIds[j];
-                                    intersection1To2.End = new Point3D2(intersection.dje_z4YYDLJFR_ejd,
-                                        intersection.dje_zSSQQKY5C_ejd, intersection.dje_zQ2HGKRSG_ejd);
+                                    intersection1To2.End = new Point3D2(intersection.X,
+                                        intersection.Y, intersection.Z);
                                     intersection1To2.Neighbor1 = j;
                                     // The pair is recorded only once a second crossing is found.
                                     result.points.Add(intersection1To2);

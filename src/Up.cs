@@ -663,7 +663,7 @@ internal struct IndexedPair
 	{
 		this.Id = id;
 		this.First = first;
-		this.Second = Point2D.dje_zVB7MNFX5_ejd;
+		this.Second = Point2D.One;
 	}
 
 	/// <summary>
@@ -672,8 +672,8 @@ internal struct IndexedPair
 	public IndexedPair(int id)
 	{
 		this.Id = id;
-		this.First = Point2D.dje_zVB7MNFX5_ejd;
-		this.Second = Point2D.dje_zVB7MNFX5_ejd;
+		this.First = Point2D.One;
+		this.Second = Point2D.One;
 	}
 }
 

@@ -39,18 +39,11 @@ public partial struct Vector2 : IEquatable<Vector2>
     }
 
     public static readonly int SizeInBytes = Marshal.SizeOf(typeof(Vector2));
-    public static readonly int dje_zTUBPQR2Q5MPAUHQ_ejd = SizeInBytes;
     public static readonly Vector2 Zero = new Vector2(0f, 0f);
     public static readonly Vector2 Zero2 = Zero;
     public static readonly Vector2 One = new Vector2(1f, 1f);
     public static readonly Vector2 UnitX = new Vector2(1f, 0f);
     public static readonly Vector2 UnitY = new Vector2(0f, 1f);
-    public static readonly Vector2 dje_z45KHDVGK_ejd = Zero;
-    public static readonly Vector2 dje_zCC5FJT5C_ejd = One;
-    public static readonly Vector2 dje_z43CFA4MS_ejd = UnitX;
-    public static readonly Vector2 dje_zX2QVLTZW_ejd = UnitY;
-    public static readonly Vector2 dje_zP7B3ZUCS_ejd = UnitX;
-    public static readonly Vector2 dje_zRVQQR6E7_ejd = UnitY;
 
     public float x { get { return X; } set { X = value; } }
     public float y { get { return Y; } set { Y = value; } }
@@ -58,10 +51,6 @@ public partial struct Vector2 : IEquatable<Vector2>
     public float Width { get { return X; } set { X = value; } }
     /// <summary>Extent along Y when the vector is a size.</summary>
     public float Height { get { return Y; } set { Y = value; } }
-    public float dje_zTB2J43P4_ejd { get { return X; } set { X = value; } }
-    public float dje_z2TBKPFUF_ejd { get { return Y; } set { Y = value; } }
-    public float dje_z4YYDLJFR_ejd { get { return X; } set { X = value; } }
-    public float dje_zSSQQKY5C_ejd { get { return Y; } set { Y = value; } }
 
     /// <summary>Component by index: 0 = X, 1 = Y.</summary>
     public float this[int index]

@@ -70,8 +70,6 @@ public partial struct Vector3 : IEquatable<Vector3>
     // ---- sizes (bytes of one vector in a vertex buffer) ----
     public static readonly int SizeInBytes = Marshal.SizeOf(typeof(Vector3));
     public static readonly int kSizeOfThisElement = SizeInBytes;
-    public static readonly int dje_zTUBPQR2Q5MPAUHQ_ejd = SizeInBytes;
-    public static readonly int dje_zLJUAAX54QD4VWVA_ejd = SizeInBytes;
 
     // ---- constants ----
     public static readonly Vector3 Zero = new Vector3(0f, 0f, 0f);
@@ -98,18 +96,6 @@ public partial struct Vector3 : IEquatable<Vector3>
     /// the camera (the bottom view passes -UnitZ), so the front view passes -ViewAxis = -Y.</summary>
     public static readonly Vector3 ViewAxis = UnitY;
 
-    // obfuscated names of the constants (family "Vector3")
-    public static readonly Vector3 dje_z7WWY7QBC_ejd = Zero;
-    public static readonly Vector3 dje_zP7B3ZUCS_ejd = UnitX;
-    public static readonly Vector3 dje_zRVQQR6E7_ejd = UnitY;
-    public static readonly Vector3 dje_zB2SFQDCZ_ejd = UnitZ;
-    // obfuscated names of the constants (family "Vector33")
-    public static readonly Vector3 dje_z45KHDVGK_ejd = Zero;
-    public static readonly Vector3 dje_zCC5FJT5C_ejd = One;
-    public static readonly Vector3 dje_z43CFA4MS_ejd = UnitX;
-    public static readonly Vector3 dje_zX2QVLTZW_ejd = UnitY;
-    public static readonly Vector3 dje_zUD6HX7RF_ejd = UnitZ;
-
     // ---- component aliases ----
     public float x { get { return X; } set { X = value; } }
     public float y { get { return Y; } set { Y = value; } }
@@ -120,12 +106,6 @@ public partial struct Vector3 : IEquatable<Vector3>
     public float Depth { get { return Y; } set { Y = value; } }
     /// <summary>Extent (or position) along Z, the build axis.</summary>
     public float Height { get { return Z; } set { Z = value; } }
-    public float dje_zTB2J43P4_ejd { get { return X; } set { X = value; } }
-    public float dje_z2TBKPFUF_ejd { get { return Y; } set { Y = value; } }
-    public float dje_zTFK5YCCZ_ejd { get { return Z; } set { Z = value; } }
-    public float dje_z4YYDLJFR_ejd { get { return X; } set { X = value; } }
-    public float dje_zSSQQKY5C_ejd { get { return Y; } set { Y = value; } }
-    public float dje_zQ2HGKRSG_ejd { get { return Z; } set { Z = value; } }
 
     /// <summary>Component by index: 0 = X, 1 = Y, 2 = Z.</summary>
     public float this[int index]

@@ -51,9 +51,7 @@ public struct Vector4 : IEquatable<Vector4>
     public static readonly int SizeInBytes = Marshal.SizeOf(typeof(Vector4));
     public static readonly Vector4 Zero = new Vector4(0f, 0f, 0f, 0f);
     public static readonly Vector4 Zero2 = Zero;
-    public static readonly Vector4 dje_z45KHDVGK_ejd = Zero;
     public static readonly Vector4 One = new Vector4(1f, 1f, 1f, 1f);
-    public static readonly Vector4 dje_zVB7MNFX5_ejd = One;
     public static readonly Vector4 UnitX = new Vector4(1f, 0f, 0f, 0f);
     public static readonly Vector4 UnitY = new Vector4(0f, 1f, 0f, 0f);
     public static readonly Vector4 UnitZ = new Vector4(0f, 0f, 1f, 0f);
@@ -64,14 +62,6 @@ public struct Vector4 : IEquatable<Vector4>
     public float z { get { return Z; } set { Z = value; } }
     public float w { get { return W; } set { W = value; } }
     public float Height { get { return Z; } set { Z = value; } }
-    public float dje_z4YYDLJFR_ejd { get { return X; } set { X = value; } }
-    public float dje_zSSQQKY5C_ejd { get { return Y; } set { Y = value; } }
-    public float dje_zQ2HGKRSG_ejd { get { return Z; } set { Z = value; } }
-    public float dje_zSZWYV6P3_ejd { get { return W; } set { W = value; } }
-    public float dje_z9EZFXXFL_ejd { get { return W; } set { W = value; } }
-    public float dje_zTB2J43P4_ejd { get { return X; } set { X = value; } }
-    public float dje_z2TBKPFUF_ejd { get { return Y; } set { Y = value; } }
-    public float dje_zTFK5YCCZ_ejd { get { return Z; } set { Z = value; } }
 
     public float this[int index]
     {

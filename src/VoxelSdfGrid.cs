@@ -125,9 +125,9 @@ public sealed class VoxelSdfGrid
         var max = bounds.GetMax() + new Vector33(this.marginLength);
         // The count includes both ends plus one spare sample. A span of 10.0 with VoxelSize 0.5
         // gives 20 + 2 = 22 samples per axis.
-        this.CountX = (int)((max.dje_z4YYDLJFR_ejd - this.Origin.dje_z4YYDLJFR_ejd) / this.VoxelSize) + 2;
-        this.CountY = (int)((max.dje_zSSQQKY5C_ejd - this.Origin.dje_zSSQQKY5C_ejd) / this.VoxelSize) + 2;
-        this.CountZ = (int)((max.dje_zQ2HGKRSG_ejd - this.Origin.dje_zQ2HGKRSG_ejd) / this.VoxelSize) + 2;
+        this.CountX = (int)((max.X - this.Origin.X) / this.VoxelSize) + 2;
+        this.CountY = (int)((max.Y - this.Origin.Y) / this.VoxelSize) + 2;
+        this.CountZ = (int)((max.Z - this.Origin.Z) / this.VoxelSize) + 2;
         // The sum of the three grid extents, which is at least the grid diagonal.
         this.maxValue = (this.CountX + this.CountY + this.CountZ) * this.VoxelSize;
         // This is one voxel past the last sample on each axis, because samples sit at Origin + i *
@@ -210,9 +210,9 @@ public sealed class VoxelSdfGrid
     {
         var context = new RasterContext() { Owner = this }; // holds data for thread use
         #region Variables - init
-        context.MinX = this.Origin.dje_z4YYDLJFR_ejd;
-        context.MinY = this.Origin.dje_zSSQQKY5C_ejd;
-        context.MinZ = this.Origin.dje_zQ2HGKRSG_ejd;
+        context.MinX = this.Origin.X;
+        context.MinY = this.Origin.Y;
+        context.MinZ = this.Origin.Z;
         context.InverseSize = 1 / this.VoxelSize;
         context.HalfX = this.CountY / 2;
         context.HalfY = this.CountZ / 2;
@@ -249,15 +249,15 @@ public sealed class VoxelSdfGrid
     private float DistancePointTriangleSquared(ref Vector33 point, ref Vector33 vertexA, ref Vector33 vertexB, ref Vector33 vertexC, ref Vector33 unused0, ref Vector33 unused1)
     {
         float e1x = 0, e1y = 0, e1z = 0, e2x = 0, e2y = 0, e2z = 0, px = 0, py = 0, pz = 0;
-        e1x = vertexA.dje_z4YYDLJFR_ejd - vertexC.dje_z4YYDLJFR_ejd;
-        e1y = vertexA.dje_zSSQQKY5C_ejd - vertexC.dje_zSSQQKY5C_ejd;
-        e1z = vertexA.dje_zQ2HGKRSG_ejd - vertexC.dje_zQ2HGKRSG_ejd;
-        e2x = vertexB.dje_z4YYDLJFR_ejd - vertexC.dje_z4YYDLJFR_ejd;
-        e2y = vertexB.dje_zSSQQKY5C_ejd - vertexC.dje_zSSQQKY5C_ejd;
-        e2z = vertexB.dje_zQ2HGKRSG_ejd - vertexC.dje_zQ2HGKRSG_ejd;
-        px = point.dje_z4YYDLJFR_ejd - vertexC.dje_z4YYDLJFR_ejd;
-        py = point.dje_zSSQQKY5C_ejd - vertexC.dje_zSSQQKY5C_ejd;
-        pz = point.dje_zQ2HGKRSG_ejd - vertexC.dje_zQ2HGKRSG_ejd;
+        e1x = vertexA.X - vertexC.X;
+        e1y = vertexA.Y - vertexC.Y;
+        e1z = vertexA.Z - vertexC.Z;
+        e2x = vertexB.X - vertexC.X;
+        e2y = vertexB.Y - vertexC.Y;
+        e2z = vertexB.Z - vertexC.Z;
+        px = point.X - vertexC.X;
+        py = point.Y - vertexC.Y;
+        pz = point.Z - vertexC.Z;
         // find interpolants and distance
         float e1e1 = e1x * e1x + e1y * e1y + e1z * e1z;
         float e2e2 = e2x * e2x + e2y * e2y + e2z * e2z;
@@ -272,10 +272,10 @@ public sealed class VoxelSdfGrid
         if (weightA >= 0 && weightB >= 0 && weightC >= 0)
         {
             // distance to triangle plane
-            float qx = weightA * vertexA.dje_z4YYDLJFR_ejd + weightB * vertexB.dje_z4YYDLJFR_ejd + weightC * vertexC.dje_z4YYDLJFR_ejd;
-            float qy = weightA * vertexA.dje_zSSQQKY5C_ejd + weightB * vertexB.dje_zSSQQKY5C_ejd + weightC * vertexC.dje_zSSQQKY5C_ejd;
-            float qz = weightA * vertexA.dje_zQ2HGKRSG_ejd + weightB * vertexB.dje_zQ2HGKRSG_ejd + weightC * vertexC.dje_zQ2HGKRSG_ejd;
-            float distance = (qx - point.dje_z4YYDLJFR_ejd) * (qx - point.dje_z4YYDLJFR_ejd) + (qy - point.dje_zSSQQKY5C_ejd) * (qy - point.dje_zSSQQKY5C_ejd) + (qz - point.dje_zQ2HGKRSG_ejd) * (qz - point.dje_zQ2HGKRSG_ejd);
+            float qx = weightA * vertexA.X + weightB * vertexB.X + weightC * vertexC.X;
+            float qy = weightA * vertexA.Y + weightB * vertexB.Y + weightC * vertexC.Y;
+            float qz = weightA * vertexA.Z + weightB * vertexB.Z + weightC * vertexC.Z;
+            float distance = (qx - point.X) * (qx - point.X) + (qy - point.Y) * (qy - point.Y) + (qz - point.Z) * (qz - point.Z);
             return distance;
         }
         float distance1 = 0; float distance2 = 0;
@@ -306,8 +306,8 @@ public sealed class VoxelSdfGrid
         // = v0 - point, and returns its squared distance. For example, with v0 at the origin,
         // edges (1,0,0) and (0,1,0), and point (0.25, 0.25, 2), the result is s = t = 0.25, lying
         // inside the triangle, with a squared distance of 4.
-        float b0 = diff.dje_z4YYDLJFR_ejd * edge0.dje_z4YYDLJFR_ejd + diff.dje_zSSQQKY5C_ejd * edge0.dje_zSSQQKY5C_ejd + diff.dje_zQ2HGKRSG_ejd * edge0.dje_zQ2HGKRSG_ejd;
-        float b1 = diff.dje_z4YYDLJFR_ejd * edge1.dje_z4YYDLJFR_ejd + diff.dje_zSSQQKY5C_ejd * edge1.dje_zSSQQKY5C_ejd + diff.dje_zQ2HGKRSG_ejd * edge1.dje_zQ2HGKRSG_ejd;
+        float b0 = diff.X * edge0.X + diff.Y * edge0.Y + diff.Z * edge0.Z;
+        float b1 = diff.X * edge1.X + diff.Y * edge1.Y + diff.Z * edge1.Z;
         float numer, denom, tmp0, tmp1;
         float det = Math.Max(a00 * a11 - a01 * a01, 0); // ensure s,t >= 0
         float s = a01 * b1 - a11 * b0; // s*denom
@@ -485,9 +485,9 @@ public sealed class VoxelSdfGrid
             }
         }
         // x = diff + s*edge0 + t*edge1
-        float dx = diff.dje_z4YYDLJFR_ejd + s * edge0.dje_z4YYDLJFR_ejd + t * edge1.dje_z4YYDLJFR_ejd;
-        float dy = diff.dje_zSSQQKY5C_ejd + s * edge0.dje_zSSQQKY5C_ejd + t * edge1.dje_zSSQQKY5C_ejd;
-        float dz = diff.dje_zQ2HGKRSG_ejd + s * edge0.dje_zQ2HGKRSG_ejd + t * edge1.dje_zQ2HGKRSG_ejd;
+        float dx = diff.X + s * edge0.X + t * edge1.X;
+        float dy = diff.Y + s * edge0.Y + t * edge1.Y;
+        float dz = diff.Z + s * edge0.Z + t * edge1.Z;
         return dx * dx + dy * dy + dz * dz;
     }
 
@@ -495,36 +495,36 @@ public sealed class VoxelSdfGrid
     private void DistancePointSegment(ref Vector33 point, ref Vector33 segmentStart, ref Vector33 segmentEnd, ref float distance)
     {
         float dx, dy, dz, fraction, sx, sy, sz;
-        float px = segmentEnd.dje_z4YYDLJFR_ejd - point.dje_z4YYDLJFR_ejd;
-        float py = segmentEnd.dje_zSSQQKY5C_ejd - point.dje_zSSQQKY5C_ejd;
-        float pz = segmentEnd.dje_zQ2HGKRSG_ejd - point.dje_zQ2HGKRSG_ejd;
-        sx = segmentEnd.dje_z4YYDLJFR_ejd - segmentStart.dje_z4YYDLJFR_ejd;
-        sy = segmentEnd.dje_zSSQQKY5C_ejd - segmentStart.dje_zSSQQKY5C_ejd;
-        sz = segmentEnd.dje_zQ2HGKRSG_ejd - segmentStart.dje_zQ2HGKRSG_ejd;
+        float px = segmentEnd.X - point.X;
+        float py = segmentEnd.Y - point.Y;
+        float pz = segmentEnd.Z - point.Z;
+        sx = segmentEnd.X - segmentStart.X;
+        sy = segmentEnd.Y - segmentStart.Y;
+        sz = segmentEnd.Z - segmentStart.Z;
         fraction = (sx * px + sy * py + sz * pz) / (sx * sx + sy * sy + sz * sz);
         dx = 0; dy = 0; dz = 0;
         if (fraction < 0)
         {
-            dx = point.dje_z4YYDLJFR_ejd - segmentEnd.dje_z4YYDLJFR_ejd;
-            dy = point.dje_zSSQQKY5C_ejd - segmentEnd.dje_zSSQQKY5C_ejd;
-            dz = point.dje_zQ2HGKRSG_ejd - segmentEnd.dje_zQ2HGKRSG_ejd;
+            dx = point.X - segmentEnd.X;
+            dy = point.Y - segmentEnd.Y;
+            dz = point.Z - segmentEnd.Z;
             distance = dx * dx + dy * dy + dz * dz;
         }
         else if (fraction > 1)
         {
-            dx = point.dje_z4YYDLJFR_ejd - segmentStart.dje_z4YYDLJFR_ejd;
-            dy = point.dje_zSSQQKY5C_ejd - segmentStart.dje_zSSQQKY5C_ejd;
-            dz = point.dje_zQ2HGKRSG_ejd - segmentStart.dje_zQ2HGKRSG_ejd;
+            dx = point.X - segmentStart.X;
+            dy = point.Y - segmentStart.Y;
+            dz = point.Z - segmentStart.Z;
             distance = dx * dx + dy * dy + dz * dz;
         }
         else
         {
-            float qx = fraction * segmentStart.dje_z4YYDLJFR_ejd + (1 - fraction) * segmentEnd.dje_z4YYDLJFR_ejd;
-            float qy = fraction * segmentStart.dje_zSSQQKY5C_ejd + (1 - fraction) * segmentEnd.dje_zSSQQKY5C_ejd;
-            float qz = fraction * segmentStart.dje_zQ2HGKRSG_ejd + (1 - fraction) * segmentEnd.dje_zQ2HGKRSG_ejd;
-            dx = point.dje_z4YYDLJFR_ejd - qx;
-            dy = point.dje_zSSQQKY5C_ejd - qy;
-            dz = point.dje_zQ2HGKRSG_ejd - qz;
+            float qx = fraction * segmentStart.X + (1 - fraction) * segmentEnd.X;
+            float qy = fraction * segmentStart.Y + (1 - fraction) * segmentEnd.Y;
+            float qz = fraction * segmentStart.Z + (1 - fraction) * segmentEnd.Z;
+            dx = point.X - qx;
+            dy = point.Y - qy;
+            dz = point.Z - qz;
             distance = dx * dx + dy * dy + dz * dz;
         }
     }
@@ -580,11 +580,11 @@ public sealed class VoxelSdfGrid
         // The per-axis weights (1 - l) and (1 + l) always sum to 2, so the eight products sum to 8
         // and 0.125 makes them a partition of unity. A uniform cell returns its value minus
         // offset.
-        var local = (position - corner) * this.twoOverSize - Vector33.dje_zCC5FJT5C_ejd;
+        var local = (position - corner) * this.twoOverSize - Vector33.One;
         float sum = 0;
-        float x0 = 1 - local.dje_z4YYDLJFR_ejd; float x1 = 1 + local.dje_z4YYDLJFR_ejd;
-        float y0 = 1 - local.dje_zSSQQKY5C_ejd; float y1 = 1 + local.dje_zSSQQKY5C_ejd;
-        float z0 = 1 - local.dje_zQ2HGKRSG_ejd; float z1 = 1 + local.dje_zQ2HGKRSG_ejd;
+        float x0 = 1 - local.X; float x1 = 1 + local.X;
+        float y0 = 1 - local.Y; float y1 = 1 + local.Y;
+        float z0 = 1 - local.Z; float z1 = 1 + local.Z;
         // Indices up to x + 1, y + 1 and z + 1 are read, so callers must pass cells no higher than
         // Count - 2 on each axis.
         sum += x0 * y0 * z0 * grid[x][y][z];
@@ -605,20 +605,20 @@ public sealed class VoxelSdfGrid
         // to be no higher than Count - 2.
         if (x == this.CountX || y == this.CountY || z == this.CountZ) return null;
         DataBuffers cell = new DataBuffers();
-        double x0 = this.Origin.dje_z4YYDLJFR_ejd + this.VoxelSize * x;
-        double y0 = this.Origin.dje_zSSQQKY5C_ejd + this.VoxelSize * y;
-        double z0 = this.Origin.dje_zQ2HGKRSG_ejd + this.VoxelSize * z;
-        double x1 = this.Origin.dje_z4YYDLJFR_ejd + this.VoxelSize * (x + 1);
-        double y1 = this.Origin.dje_zSSQQKY5C_ejd + this.VoxelSize * (y + 1);
-        double z1 = this.Origin.dje_zQ2HGKRSG_ejd + this.VoxelSize * (z + 1);
-        cell.Entries[0].dje_z4YYDLJFR_ejd = x0; cell.Entries[0].dje_zSSQQKY5C_ejd = y0; cell.Entries[0].dje_zQ2HGKRSG_ejd = z0;
-        cell.Entries[1].dje_z4YYDLJFR_ejd = x1; cell.Entries[1].dje_zSSQQKY5C_ejd = y0; cell.Entries[1].dje_zQ2HGKRSG_ejd = z0;
-        cell.Entries[2].dje_z4YYDLJFR_ejd = x1; cell.Entries[2].dje_zSSQQKY5C_ejd = y0; cell.Entries[2].dje_zQ2HGKRSG_ejd = z1;
-        cell.Entries[3].dje_z4YYDLJFR_ejd = x0; cell.Entries[3].dje_zSSQQKY5C_ejd = y0; cell.Entries[3].dje_zQ2HGKRSG_ejd = z1;
-        cell.Entries[4].dje_z4YYDLJFR_ejd = x0; cell.Entries[4].dje_zSSQQKY5C_ejd = y1; cell.Entries[4].dje_zQ2HGKRSG_ejd = z0;
-        cell.Entries[5].dje_z4YYDLJFR_ejd = x1; cell.Entries[5].dje_zSSQQKY5C_ejd = y1; cell.Entries[5].dje_zQ2HGKRSG_ejd = z0;
-        cell.Entries[6].dje_z4YYDLJFR_ejd = x1; cell.Entries[6].dje_zSSQQKY5C_ejd = y1; cell.Entries[6].dje_zQ2HGKRSG_ejd = z1;
-        cell.Entries[7].dje_z4YYDLJFR_ejd = x0; cell.Entries[7].dje_zSSQQKY5C_ejd = y1; cell.Entries[7].dje_zQ2HGKRSG_ejd = z1;
+        double x0 = this.Origin.X + this.VoxelSize * x;
+        double y0 = this.Origin.Y + this.VoxelSize * y;
+        double z0 = this.Origin.Z + this.VoxelSize * z;
+        double x1 = this.Origin.X + this.VoxelSize * (x + 1);
+        double y1 = this.Origin.Y + this.VoxelSize * (y + 1);
+        double z1 = this.Origin.Z + this.VoxelSize * (z + 1);
+        cell.Entries[0].X = x0; cell.Entries[0].Y = y0; cell.Entries[0].Z = z0;
+        cell.Entries[1].X = x1; cell.Entries[1].Y = y0; cell.Entries[1].Z = z0;
+        cell.Entries[2].X = x1; cell.Entries[2].Y = y0; cell.Entries[2].Z = z1;
+        cell.Entries[3].X = x0; cell.Entries[3].Y = y0; cell.Entries[3].Z = z1;
+        cell.Entries[4].X = x0; cell.Entries[4].Y = y1; cell.Entries[4].Z = z0;
+        cell.Entries[5].X = x1; cell.Entries[5].Y = y1; cell.Entries[5].Z = z0;
+        cell.Entries[6].X = x1; cell.Entries[6].Y = y1; cell.Entries[6].Z = z1;
+        cell.Entries[7].X = x0; cell.Entries[7].Y = y1; cell.Entries[7].Z = z1;
         // Weights[i] is the sample at the corner stored in Entries[i]. Both lists must keep the
         // same corner order.
         cell.Weights[0] = this.Distances[x][y][z];
@@ -631,12 +631,12 @@ public sealed class VoxelSdfGrid
     /// <summary>Ray against axis aligned box</summary>
     private bool IntersectBox(ref InverseRay ray, ref Vector33 min, ref Vector33 max, out float tNear, out float tFar)
     {
-        float x0 = (min.dje_z4YYDLJFR_ejd - ray.Origin.dje_z4YYDLJFR_ejd) * ray.InverseDirection.dje_z4YYDLJFR_ejd;
-        float x1 = (max.dje_z4YYDLJFR_ejd - ray.Origin.dje_z4YYDLJFR_ejd) * ray.InverseDirection.dje_z4YYDLJFR_ejd;
-        float y0 = (min.dje_zSSQQKY5C_ejd - ray.Origin.dje_zSSQQKY5C_ejd) * ray.InverseDirection.dje_zSSQQKY5C_ejd;
-        float y1 = (max.dje_zSSQQKY5C_ejd - ray.Origin.dje_zSSQQKY5C_ejd) * ray.InverseDirection.dje_zSSQQKY5C_ejd;
-        float z0 = (min.dje_zQ2HGKRSG_ejd - ray.Origin.dje_zQ2HGKRSG_ejd) * ray.InverseDirection.dje_zQ2HGKRSG_ejd;
-        float z1 = (max.dje_zQ2HGKRSG_ejd - ray.Origin.dje_zQ2HGKRSG_ejd) * ray.InverseDirection.dje_zQ2HGKRSG_ejd;
+        float x0 = (min.X - ray.Origin.X) * ray.InverseDirection.X;
+        float x1 = (max.X - ray.Origin.X) * ray.InverseDirection.X;
+        float y0 = (min.Y - ray.Origin.Y) * ray.InverseDirection.Y;
+        float y1 = (max.Y - ray.Origin.Y) * ray.InverseDirection.Y;
+        float z0 = (min.Z - ray.Origin.Z) * ray.InverseDirection.Z;
+        float z1 = (max.Z - ray.Origin.Z) * ray.InverseDirection.Z;
         // A NaN comes from 0 * infinity when the ray runs inside a slab plane with a zero
         // direction component. Replacing it with float.MinValue keeps it from raising tNear.
         if (float.IsNaN(x0)) x0 = float.MinValue;
@@ -706,9 +706,9 @@ public sealed class VoxelSdfGrid
         if (Math.Sign(value0) == Math.Sign(value1)) return;
         float offset = Math.Abs(value0) / (Math.Abs(value0) + Math.Abs(value1)) * this.VoxelSize;
         var point = position;
-        if (alongX) point.dje_z4YYDLJFR_ejd += offset;
-        else if (alongY) point.dje_zSSQQKY5C_ejd += offset;
-        else point.dje_zQ2HGKRSG_ejd += offset;
+        if (alongX) point.X += offset;
+        else if (alongY) point.Y += offset;
+        else point.Z += offset;
         DebugDraw.AddPoint(point, false, SkiaSharp.SKColors.Black, 13, null);
     }
 
@@ -737,9 +737,9 @@ public sealed class VoxelSdfGrid
         Vector33 cellPosition = (position - this.Origin) / this.VoxelSize;
         // Indices are limited to Count - 2 so that GetCell never returns null here and its x + 1
         // reads stay in range.
-        int x = MathUtil.ClampValue((int)Math.Floor(cellPosition.dje_z4YYDLJFR_ejd), 0, this.CountX - 2);
-        int y = MathUtil.ClampValue((int)Math.Floor(cellPosition.dje_zSSQQKY5C_ejd), 0, this.CountY - 2);
-        int z = MathUtil.ClampValue((int)Math.Floor(cellPosition.dje_zQ2HGKRSG_ejd), 0, this.CountZ - 2);
+        int x = MathUtil.ClampValue((int)Math.Floor(cellPosition.X), 0, this.CountX - 2);
+        int y = MathUtil.ClampValue((int)Math.Floor(cellPosition.Y), 0, this.CountY - 2);
+        int z = MathUtil.ClampValue((int)Math.Floor(cellPosition.Z), 0, this.CountZ - 2);
         Vector33 result;
         {
             float minDistance, distance;
@@ -749,7 +749,7 @@ public sealed class VoxelSdfGrid
             // Only the single cell at the position is meshed. If the surface does not pass through
             // it, the loop does nothing and the initial vector is returned.
             var triangles = mesher.CollectCellTriangles(cell); // TRIs of CubeMark
-            result = Vector33.dje_z45KHDVGK_ejd;
+            result = Vector33.Zero;
             minDistance = float.MaxValue; // min distance
             foreach (var triangle in triangles)
             {
@@ -803,12 +803,12 @@ public sealed class VoxelSdfGrid
 
         // get bounding box voxels
         startCell = (clippedStart - this.Origin) / this.VoxelSize; endCell = (clippedEnd - this.Origin) / this.VoxelSize;
-        minX = MathUtil.ClampValue((int)Math.Floor(Math.Min(startCell.dje_z4YYDLJFR_ejd, endCell.dje_z4YYDLJFR_ejd)), 0, this.CountX - 1);
-        maxX = MathUtil.ClampValue((int)Math.Ceiling(Math.Max(startCell.dje_z4YYDLJFR_ejd, endCell.dje_z4YYDLJFR_ejd)), 0, this.CountX - 1);
-        minY = MathUtil.ClampValue((int)Math.Floor(Math.Min(startCell.dje_zSSQQKY5C_ejd, endCell.dje_zSSQQKY5C_ejd)), 0, this.CountY - 1);
-        maxY = MathUtil.ClampValue((int)Math.Ceiling(Math.Max(startCell.dje_zSSQQKY5C_ejd, endCell.dje_zSSQQKY5C_ejd)), 0, this.CountY - 1);
-        minZ = MathUtil.ClampValue((int)Math.Floor(Math.Min(startCell.dje_zQ2HGKRSG_ejd, endCell.dje_zQ2HGKRSG_ejd)), 0, this.CountZ - 1);
-        maxZ = MathUtil.ClampValue((int)Math.Ceiling(Math.Max(startCell.dje_zQ2HGKRSG_ejd, endCell.dje_zQ2HGKRSG_ejd)), 0, this.CountZ - 1);
+        minX = MathUtil.ClampValue((int)Math.Floor(Math.Min(startCell.X, endCell.X)), 0, this.CountX - 1);
+        maxX = MathUtil.ClampValue((int)Math.Ceiling(Math.Max(startCell.X, endCell.X)), 0, this.CountX - 1);
+        minY = MathUtil.ClampValue((int)Math.Floor(Math.Min(startCell.Y, endCell.Y)), 0, this.CountY - 1);
+        maxY = MathUtil.ClampValue((int)Math.Ceiling(Math.Max(startCell.Y, endCell.Y)), 0, this.CountY - 1);
+        minZ = MathUtil.ClampValue((int)Math.Floor(Math.Min(startCell.Z, endCell.Z)), 0, this.CountZ - 1);
+        maxZ = MathUtil.ClampValue((int)Math.Ceiling(Math.Max(startCell.Z, endCell.Z)), 0, this.CountZ - 1);
         // The cell loops run from min to max exclusive, so equal bounds would test no cell. For
         // example, ends lying exactly on column 7 give 7..7, which is widened to 7..8, or to 6..7
         // at the last column.
@@ -820,10 +820,10 @@ public sealed class VoxelSdfGrid
         size = this.VoxelSize; gridOrigin = this.Origin; tNear = 0; tFar = 0;
         var clippedRay = new InverseRay(clippedStart, clippedEnd - clippedStart);
         found = false;
-        cellMin = Vector33.dje_z45KHDVGK_ejd;
-        cellMax = Vector33.dje_z45KHDVGK_ejd;
-        nearPoint = Vector33.dje_z45KHDVGK_ejd;
-        farPoint = Vector33.dje_z45KHDVGK_ejd;
+        cellMin = Vector33.Zero;
+        cellMax = Vector33.Zero;
+        nearPoint = Vector33.Zero;
+        farPoint = Vector33.Zero;
         // Every cell of the segment's bounding box is tested against the ray, not only the cells
         // the ray passes through. For that reason the hits come out in loop order and not in order
         // along the ray.
@@ -833,12 +833,12 @@ public sealed class VoxelSdfGrid
             {
                 for (x = minX; x < maxX; x++)
                 {
-                    cellMin.dje_z4YYDLJFR_ejd = x * size + gridOrigin.dje_z4YYDLJFR_ejd;
-                    cellMin.dje_zSSQQKY5C_ejd = y * size + gridOrigin.dje_zSSQQKY5C_ejd;
-                    cellMin.dje_zQ2HGKRSG_ejd = z * size + gridOrigin.dje_zQ2HGKRSG_ejd;
-                    cellMax.dje_z4YYDLJFR_ejd = cellMin.dje_z4YYDLJFR_ejd + size;
-                    cellMax.dje_zSSQQKY5C_ejd = cellMin.dje_zSSQQKY5C_ejd + size;
-                    cellMax.dje_zQ2HGKRSG_ejd = cellMin.dje_zQ2HGKRSG_ejd + size;
+                    cellMin.X = x * size + gridOrigin.X;
+                    cellMin.Y = y * size + gridOrigin.Y;
+                    cellMin.Z = z * size + gridOrigin.Z;
+                    cellMax.X = cellMin.X + size;
+                    cellMax.Y = cellMin.Y + size;
+                    cellMax.Z = cellMin.Z + size;
                     var hit = this.IntersectBox(ref clippedRay, ref cellMin, ref cellMax, out tNear, out tFar);
                     // Parameters are measured from clippedStart. They are clamped to [0, length]
                     // so both sample points stay on the clipped segment.
@@ -884,12 +884,12 @@ public sealed class VoxelSdfGrid
         if (hits.Count == 0) return;
         // The hits are ordered by the magnitude of W, which removes the sign written by
         // IntersectSegment.
-        var sorted = hits.OrderBy(b => Math.Abs(b.dje_zSZWYV6P3_ejd)).ToList();
+        var sorted = hits.OrderBy(b => Math.Abs(b.W)).ToList();
         int i;
         var segmentStart = start;
         // A first hit with negative W means the segment began inside. That hit becomes the start
         // of the first span and is consumed.
-        if (sorted[0].dje_zSZWYV6P3_ejd < 0)
+        if (sorted[0].W < 0)
         {
             segmentStart = sorted[0].Xyz();
             sorted.RemoveAt(0); // remove the outside-running intersection
@@ -901,7 +901,7 @@ public sealed class VoxelSdfGrid
         // ignored.
         for (i = 0; i < sorted.Count; i++)
         {
-            if (Math.Abs(sorted[i].dje_zQ2HGKRSG_ejd - reference.dje_zQ2HGKRSG_ejd) < tolerance) continue; // skip close points
+            if (Math.Abs(sorted[i].Z - reference.Z) < tolerance) continue; // skip close points
             if (isOpen)
             {
                 isOpen = false;
@@ -928,9 +928,9 @@ public sealed class VoxelSdfGrid
         var cellPosition = (position - Origin) / VoxelSize;
         // Indices are limited to Count - 2, so positions outside the grid are extrapolated from
         // the border cell rather than rejected.
-        int x = MathUtil.ClampValue((int)Math.Floor(cellPosition.dje_z4YYDLJFR_ejd), 0, CountX - 2);
-        int y = MathUtil.ClampValue((int)Math.Floor(cellPosition.dje_zSSQQKY5C_ejd), 0, CountY - 2);
-        int z = MathUtil.ClampValue((int)Math.Floor(cellPosition.dje_zQ2HGKRSG_ejd), 0, CountZ - 2);
+        int x = MathUtil.ClampValue((int)Math.Floor(cellPosition.X), 0, CountX - 2);
+        int y = MathUtil.ClampValue((int)Math.Floor(cellPosition.Y), 0, CountY - 2);
+        int z = MathUtil.ClampValue((int)Math.Floor(cellPosition.Z), 0, CountZ - 2);
         var corner = new Vector33(x * VoxelSize, y * VoxelSize, z * VoxelSize) + Origin;
         float value = this.Interpolate(ref position, x, y, z, ref corner, 0);
         return value;
@@ -946,12 +946,12 @@ public sealed class VoxelSdfGrid
     public void Translate(float x, float y, float z)
     {
         // Origin and originMax move; stored values and crossing counts stay as they are.
-        this.Origin.dje_z4YYDLJFR_ejd += x;
-        this.Origin.dje_zSSQQKY5C_ejd += y;
-        this.Origin.dje_zQ2HGKRSG_ejd += z;
-        this.originMax.dje_z4YYDLJFR_ejd += x;
-        this.originMax.dje_zSSQQKY5C_ejd += y;
-        this.originMax.dje_zQ2HGKRSG_ejd += z;
+        this.Origin.X += x;
+        this.Origin.Y += y;
+        this.Origin.Z += z;
+        this.originMax.X += x;
+        this.originMax.Y += y;
+        this.originMax.Z += z;
     }
     #endregion Methods
 
@@ -997,18 +997,18 @@ public sealed class VoxelSdfGrid
                 // The triangle's voxel range is widened by Radius on each side. A local coordinate
                 // from 3.7 to 3.7 with Radius 1 gives indices 2 to 5 before the range is limited
                 // to the grid.
-                int minX = MathUtil.ClampValue((int)MathUtil.Min3(l0.dje_z4YYDLJFR_ejd, l1.dje_z4YYDLJFR_ejd, l2.dje_z4YYDLJFR_ejd) - this.Radius, 0, this.Owner.CountX - 1);
-                int maxX = MathUtil.ClampValue((int)MathUtil.Max3(l0.dje_z4YYDLJFR_ejd, l1.dje_z4YYDLJFR_ejd, l2.dje_z4YYDLJFR_ejd) + this.Radius + 1, 0, this.Owner.CountX - 1);
-                int minY = MathUtil.ClampValue((int)MathUtil.Min3(l0.dje_zSSQQKY5C_ejd, l1.dje_zSSQQKY5C_ejd, l2.dje_zSSQQKY5C_ejd) - this.Radius, 0, this.Owner.CountY - 1);
-                int maxY = MathUtil.ClampValue((int)MathUtil.Max3(l0.dje_zSSQQKY5C_ejd, l1.dje_zSSQQKY5C_ejd, l2.dje_zSSQQKY5C_ejd) + this.Radius + 1, 0, this.Owner.CountY - 1);
-                int minZ = MathUtil.ClampValue((int)MathUtil.Min3(l0.dje_zQ2HGKRSG_ejd, l1.dje_zQ2HGKRSG_ejd, l2.dje_zQ2HGKRSG_ejd) - this.Radius, 0, this.Owner.CountZ - 1);
-                int maxZ = MathUtil.ClampValue((int)MathUtil.Max3(l0.dje_zQ2HGKRSG_ejd, l1.dje_zQ2HGKRSG_ejd, l2.dje_zQ2HGKRSG_ejd) + this.Radius + 1, 0, this.Owner.CountZ - 1);
-                Vector33 position = Vector33.dje_z45KHDVGK_ejd, diff = Vector33.dje_z45KHDVGK_ejd;
+                int minX = MathUtil.ClampValue((int)MathUtil.Min3(l0.X, l1.X, l2.X) - this.Radius, 0, this.Owner.CountX - 1);
+                int maxX = MathUtil.ClampValue((int)MathUtil.Max3(l0.X, l1.X, l2.X) + this.Radius + 1, 0, this.Owner.CountX - 1);
+                int minY = MathUtil.ClampValue((int)MathUtil.Min3(l0.Y, l1.Y, l2.Y) - this.Radius, 0, this.Owner.CountY - 1);
+                int maxY = MathUtil.ClampValue((int)MathUtil.Max3(l0.Y, l1.Y, l2.Y) + this.Radius + 1, 0, this.Owner.CountY - 1);
+                int minZ = MathUtil.ClampValue((int)MathUtil.Min3(l0.Z, l1.Z, l2.Z) - this.Radius, 0, this.Owner.CountZ - 1);
+                int maxZ = MathUtil.ClampValue((int)MathUtil.Max3(l0.Z, l1.Z, l2.Z) + this.Radius + 1, 0, this.Owner.CountZ - 1);
+                Vector33 position = Vector33.Zero, diff = Vector33.Zero;
                 float current = float.MaxValue, planeDistance = float.MaxValue, distance = float.MaxValue;
                 for (int z = minZ; z <= maxZ; z++)
                 {
-                    position.dje_zQ2HGKRSG_ejd = z * this.CellSize + this.GridOrigin.dje_zQ2HGKRSG_ejd;
-                    diff.dje_zQ2HGKRSG_ejd = v0.dje_zQ2HGKRSG_ejd - position.dje_zQ2HGKRSG_ejd;
+                    position.Z = z * this.CellSize + this.GridOrigin.Z;
+                    diff.Z = v0.Z - position.Z;
                     for (int y = minY; y <= maxY; y++)
                     {
                         // One of 8 locks is chosen by which half of each axis the voxel lies in.
@@ -1016,14 +1016,14 @@ public sealed class VoxelSdfGrid
                         // 916) when x >= HalfZ. Every write to a given voxel therefore always uses
                         // the same lock.
                         int lockBits = (y >= this.HalfX ? 1 : 0) | (z < this.HalfY ? 0 : 2);
-                        position.dje_zSSQQKY5C_ejd = y * this.CellSize + this.GridOrigin.dje_zSSQQKY5C_ejd;
-                        diff.dje_zSSQQKY5C_ejd = v0.dje_zSSQQKY5C_ejd - position.dje_zSSQQKY5C_ejd;
+                        position.Y = y * this.CellSize + this.GridOrigin.Y;
+                        diff.Y = v0.Y - position.Y;
                         for (int x = minX; x <= maxX; x++)
                         {
                             current = this.Owner.Distances[x][y][z];
-                            position.dje_z4YYDLJFR_ejd = x * this.CellSize + this.GridOrigin.dje_z4YYDLJFR_ejd;
-                            diff.dje_z4YYDLJFR_ejd = v0.dje_z4YYDLJFR_ejd - position.dje_z4YYDLJFR_ejd;
-                            planeDistance = Math.Abs(diff.dje_z4YYDLJFR_ejd * normal.dje_z4YYDLJFR_ejd + diff.dje_zSSQQKY5C_ejd * normal.dje_zSSQQKY5C_ejd + diff.dje_zQ2HGKRSG_ejd * normal.dje_zQ2HGKRSG_ejd);
+                            position.X = x * this.CellSize + this.GridOrigin.X;
+                            diff.X = v0.X - position.X;
+                            planeDistance = Math.Abs(diff.X * normal.X + diff.Y * normal.Y + diff.Z * normal.Z);
                             // With a unit normal, the distance to the triangle's plane is never
                             // more than the distance to the triangle itself. So once its square
                             // reaches the stored squared value, the exact test cannot win and is
@@ -1070,10 +1070,10 @@ public sealed class VoxelSdfGrid
             // Along a +x row, a face whose normal has a positive x component gives -1 and every
             // other face gives +1. For a closed, outward-facing mesh this makes entries add and
             // exits subtract, so the sum is positive only inside.
-            short step = 1; if (normal.dje_z4YYDLJFR_ejd > 0) step = -1;
-            var p0 = new Point3D2((double)corners[0].dje_z4YYDLJFR_ejd, (double)corners[0].dje_zSSQQKY5C_ejd, (double)corners[0].dje_zQ2HGKRSG_ejd);
-            var p1 = new Point3D2((double)corners[1].dje_z4YYDLJFR_ejd, (double)corners[1].dje_zSSQQKY5C_ejd, (double)corners[1].dje_zQ2HGKRSG_ejd);
-            var p2 = new Point3D2((double)corners[2].dje_z4YYDLJFR_ejd, (double)corners[2].dje_zSSQQKY5C_ejd, (double)corners[2].dje_zQ2HGKRSG_ejd);
+            short step = 1; if (normal.X > 0) step = -1;
+            var p0 = new Point3D2((double)corners[0].X, (double)corners[0].Y, (double)corners[0].Z);
+            var p1 = new Point3D2((double)corners[1].X, (double)corners[1].Y, (double)corners[1].Z);
+            var p2 = new Point3D2((double)corners[2].X, (double)corners[2].Y, (double)corners[2].Z);
             double x0 = (p0[0] - this.MinX) * this.InverseSize, y0 = (p0[1] - this.MinY) * this.InverseSize, z0 = (p0[2] - this.MinZ) * this.InverseSize;
             double x1 = (p1[0] - this.MinX) * this.InverseSize, y1 = (p1[1] - this.MinY) * this.InverseSize, z1 = (p1[2] - this.MinZ) * this.InverseSize;
             double x2 = (p2[0] - this.MinX) * this.InverseSize, y2 = (p2[1] - this.MinY) * this.InverseSize, z2 = (p2[2] - this.MinZ) * this.InverseSize;

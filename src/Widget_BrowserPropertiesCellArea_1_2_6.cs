@@ -118,9 +118,9 @@ internal sealed class MemoryMonitorPanel : IPresenter {
             }
             // If every box is Zero2, the volume text and its category keep their previous values.
             if (largestSize != Vector3.Zero2) {
-                float num = largestSize.dje_zTB2J43P4_ejd / scaleItem.Ratio();
-                float num2 = largestSize.dje_z2TBKPFUF_ejd / scaleItem.Ratio();
-                float num3 = largestSize.dje_zTFK5YCCZ_ejd / scaleItem.Ratio();
+                float num = largestSize.X / scaleItem.Ratio();
+                float num2 = largestSize.Y / scaleItem.Ratio();
+                float num3 = largestSize.Z / scaleItem.Ratio();
                 // Example: a box of 100×50×20 at ratio 0.1 becomes 1000×500×200, and 6·1e8/1e9
                 // gives 0.6. That is under the limit of 4, so the category is Normal.
                 float num4 = 6f * (num * num2 * num3) / 1E+09f;
@@ -164,19 +164,19 @@ internal struct VertexQuadric {
     /// Constant comes from p and A·p.
     /// </summary>
     public VertexQuadric(ref Coordinate3D normal, ref Coordinate3D point) {
-        Xx = normal.dje_zTB2J43P4_ejd * normal.dje_zTB2J43P4_ejd;
-        Xy = normal.dje_zTB2J43P4_ejd * normal.dje_z2TBKPFUF_ejd;
-        Xz = normal.dje_zTB2J43P4_ejd * normal.dje_zTFK5YCCZ_ejd;
-        Yy = normal.dje_z2TBKPFUF_ejd * normal.dje_z2TBKPFUF_ejd;
-        Yz = normal.dje_z2TBKPFUF_ejd * normal.dje_zTFK5YCCZ_ejd;
-        Zz = normal.dje_zTFK5YCCZ_ejd * normal.dje_zTFK5YCCZ_ejd;
+        Xx = normal.X * normal.X;
+        Xy = normal.X * normal.Y;
+        Xz = normal.X * normal.Z;
+        Yy = normal.Y * normal.Y;
+        Yz = normal.Y * normal.Z;
+        Zz = normal.Z * normal.Z;
         // Transform is an instance method that reads this struct, so every field must be assigned
         // before it is called.
         Bx = (By = (Bz = (Constant = 0.0)));
         Coordinate3D product = Transform(ref point);
-        Bx = 0.0 - product.dje_zTB2J43P4_ejd;
-        By = 0.0 - product.dje_z2TBKPFUF_ejd;
-        Bz = 0.0 - product.dje_zTFK5YCCZ_ejd;
+        Bx = 0.0 - product.X;
+        By = 0.0 - product.Y;
+        Bz = 0.0 - product.Z;
         Coordinate3D.DotProduct(ref point, ref product, out Constant);
     }
     /// <summary>
@@ -210,9 +210,9 @@ internal struct VertexQuadric {
         Zero = zero;
     }
     private Coordinate3D Transform(ref Coordinate3D point) {
-        double num = Xx * point.dje_zTB2J43P4_ejd + Xy * point.dje_z2TBKPFUF_ejd + Xz * point.dje_zTFK5YCCZ_ejd;
-        double y = Xy * point.dje_zTB2J43P4_ejd + Yy * point.dje_z2TBKPFUF_ejd + Yz * point.dje_zTFK5YCCZ_ejd;
-        double z = Xz * point.dje_zTB2J43P4_ejd + Yz * point.dje_z2TBKPFUF_ejd + Zz * point.dje_zTFK5YCCZ_ejd;
+        double num = Xx * point.X + Xy * point.Y + Xz * point.Z;
+        double y = Xy * point.X + Yy * point.Y + Yz * point.Z;
+        double z = Xz * point.X + Yz * point.Y + Zz * point.Z;
         return new Coordinate3D(num, y, z);
     }
     /// <summary>
@@ -235,10 +235,10 @@ internal struct VertexQuadric {
     /// fields.
     /// </summary>
     public double Evaluate(ref Coordinate3D point) {
-        double num = Xx * point.dje_zTB2J43P4_ejd + Xy * point.dje_z2TBKPFUF_ejd + Xz * point.dje_zTFK5YCCZ_ejd;
-        double num2 = Xy * point.dje_zTB2J43P4_ejd + Yy * point.dje_z2TBKPFUF_ejd + Yz * point.dje_zTFK5YCCZ_ejd;
-        double num3 = Xz * point.dje_zTB2J43P4_ejd + Yz * point.dje_z2TBKPFUF_ejd + Zz * point.dje_zTFK5YCCZ_ejd;
-        return point.dje_zTB2J43P4_ejd * num + point.dje_z2TBKPFUF_ejd * num2 + point.dje_zTFK5YCCZ_ejd * num3 + 2.0 * (point.dje_zTB2J43P4_ejd * Bx + point.dje_z2TBKPFUF_ejd * By + point.dje_zTFK5YCCZ_ejd * Bz) + Constant;
+        double num = Xx * point.X + Xy * point.Y + Xz * point.Z;
+        double num2 = Xy * point.X + Yy * point.Y + Yz * point.Z;
+        double num3 = Xz * point.X + Yz * point.Y + Zz * point.Z;
+        return point.X * num + point.Y * num2 + point.Z * num3 + 2.0 * (point.X * Bx + point.Y * By + point.Z * Bz) + Constant;
     }
     /// <summary>
     /// Solves for the point that minimises Evaluate by inverting the symmetric 3×3 part with

@@ -183,15 +183,15 @@ internal sealed class WorkPlanePanel : PersistentControl
     {
         PlaneDirection direction = planeDirection.GetOption();
         // This normal is used for any direction other than Z, Y or Custom.
-        Vector33 normal = Vector33.dje_z43CFA4MS_ejd;
+        Vector33 normal = Vector33.UnitX;
         if (direction == PlaneDirection.Z)
         {
-            normal = Vector33.dje_zUD6HX7RF_ejd;
+            normal = Vector33.UnitZ;
         }
 
         if (direction == PlaneDirection.Y)
         {
-            normal = Vector33.dje_zX2QVLTZW_ejd;
+            normal = Vector33.UnitY;
         }
 
         if (direction == PlaneDirection.Custom)

@@ -75,9 +75,9 @@ namespace ZalvaRa
 			// Scaled coordinates go through decimal so rounding is exact;
 			// MidpointRounding.AwayFromZero rounds half-steps outward, so with scale 10000,
 			// 0.00005 becomes 1 and -0.00005 becomes -1.
-			int x = (int)Math.Round((decimal)(point.dje_zTB2J43P4_ejd * scale), MidpointRounding.AwayFromZero);
-			int y = (int)Math.Round((decimal)(point.dje_z2TBKPFUF_ejd * scale), MidpointRounding.AwayFromZero);
-			int z = (int)Math.Round((decimal)(point.dje_zTFK5YCCZ_ejd * scale), MidpointRounding.AwayFromZero);
+			int x = (int)Math.Round((decimal)(point.X * scale), MidpointRounding.AwayFromZero);
+			int y = (int)Math.Round((decimal)(point.Y * scale), MidpointRounding.AwayFromZero);
+			int z = (int)Math.Round((decimal)(point.Z * scale), MidpointRounding.AwayFromZero);
 			GridIndex rvalu = new GridIndex(x, y, z);
 			return rvalu;
 		}

@@ -275,9 +275,9 @@ internal sealed class NestingPanel : PersistentControl
         // One box covers the whole selection, and each axis step adds that axis's spacing to a
         // value from it. With 20 and 3, copies land 23 apart.
         var bounds = new BoundingBox2(SceneState.GetSelectionForEdit()).GetSize();
-        var sizeX = bounds.dje_z4YYDLJFR_ejd + spacingX.GetWidth();
-        var sizeY = bounds.dje_zSSQQKY5C_ejd + spacingY.GetWidth();
-        var sizeZ = bounds.dje_zQ2HGKRSG_ejd + spacingZ.GetWidth();
+        var sizeX = bounds.X + spacingX.GetWidth();
+        var sizeY = bounds.Y + spacingY.GetWidth();
+        var sizeZ = bounds.Z + spacingZ.GetWidth();
         stepX = sizeX;
         stepY = sizeY;
         stepZ = sizeZ;
@@ -348,9 +348,9 @@ internal sealed class NestingPanel : PersistentControl
         SelectionHelper.SetModeThree();
         var bb = new BoundingBox2(SceneState.GetSelectionForEdit()).GetSize();
         float stepX, stepY, stepZ;
-        var sizeX = bb.dje_z4YYDLJFR_ejd + spacingX.GetWidth();
-        var sizeY = bb.dje_zSSQQKY5C_ejd + spacingY.GetWidth();
-        var sizeZ = bb.dje_zQ2HGKRSG_ejd + spacingZ.GetWidth();
+        var sizeX = bb.X + spacingX.GetWidth();
+        var sizeY = bb.Y + spacingY.GetWidth();
+        var sizeZ = bb.Z + spacingZ.GetWidth();
         stepX = sizeX;
         stepY = sizeY;
         stepZ = sizeZ;

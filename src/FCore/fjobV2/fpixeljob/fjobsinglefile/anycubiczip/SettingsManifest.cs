@@ -159,10 +159,10 @@ namespace FCore.fjobV2.fpixeljob.fjobsinglefile.anycubiczip
                 res_y = (uint)machine.PixelsY;
 
                 //xy_pixel
-                xy_pixel = machine.GetPixelPitchMicrons().dje_zTB2J43P4_ejd;
+                xy_pixel = machine.GetPixelPitchMicrons().X;
 
                 //xy_pixel_y
-                xy_pixel_y = machine.GetPixelPitchMicrons().dje_z2TBKPFUF_ejd;
+                xy_pixel_y = machine.GetPixelPitchMicrons().Y;
 
                 print_ysize = machine.SizeY;
 
