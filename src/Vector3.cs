@@ -5,8 +5,7 @@ using System.Runtime.InteropServices;
 /// <summary>
 /// The program's own 3D vector of floats (OpenTK-style, row-vector convention: a point is
 /// transformed as v * M, translation sits in the fourth row of a <see cref="Matrix4"/>).
-/// The obfuscated dje_..._ejd members that callers still use (families Vector3 and Vector33) all
-/// read the same vector; <c>Vector33</c> is an alias of it.
+/// <c>Vector33</c> is an alias of it.
 /// </summary>
 [Serializable]
 [StructLayout(LayoutKind.Sequential)]
