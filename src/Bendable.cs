@@ -228,8 +228,8 @@ internal partial class Bendable : ChildItem, IModelProvider
                     if (deltaZ == 0)
                     {
                         point.Move(new Vector3(deltaX, deltaY, deltaZ), Guid.Empty, true);
-                        // Carries along the other nodes whose dje_zTB2J43P4_ejd and
-                        // dje_z2TBKPFUF_ejd are exactly equal to the old ones, so a stacked column
+                        // Carries along the other nodes whose X and
+                        // Y are exactly equal to the old ones, so a stacked column
                         // stays together. Height is not compared. Tip nodes and highlighted nodes
                         // are left out, because they are handled on their own.
                         foreach (var node in Nodes().Where(o => o.GetId() != point.GetId() && o.GetPosition().X == oldPosition.X && o.GetPosition().Y == oldPosition.Y && !o.GetMesh().IsHighlighted() && o.GetKind() != SegmentKind.Tip).ToList())

@@ -601,7 +601,7 @@ internal sealed class ContourLayer {
     }
     /// <summary>
     /// Debug arrow across the triangle between its two crossings. A missing crossing leaves that
-    /// end at Point3D2.dje_z45KHDVGK_ejd.
+    /// end at Point3D2.Zero.
     /// </summary>
     private ArrowSegment BuildCrossingArrow(System.Int32 triangle, System.Double level) {
         Point3D2 v0 = GetSnappedVertices()[GetMesh().GetTriangles()[triangle].Vertices[0]];
@@ -973,7 +973,7 @@ internal sealed class ContourLayer {
         if (collectPoints) {
             chunk.SetNormals(new List<Vector33>(links.Count));
             // The per-point vector list stays aligned with the points, using
-            // Vector33.dje_z43CFA4MS_ejd for links without a normal.
+            // Vector33.UnitX for links without a normal.
             for (normalIndex = 0; normalIndex < links.Count; normalIndex++) {
                 if (links[normalIndex].Slot < 0) {
                     chunk.GetNormals().Add(Vector33.UnitX);

@@ -221,9 +221,9 @@ internal sealed class EdgeChainSet(ObjectGroup store, List<List<HalfEdge>> chain
     }
 
     /// <summary>
-    /// Acts only when AngleBetween of the two face normals exceeds 80 and one of the three dje_zQ2HGKRSG_ejd
+    /// Acts only when AngleBetween of the two face normals exceeds 80 and one of the three Z
     /// tests passes. Otherwise the node comes back unchanged. It moves the node offset units
-    /// sideways into the face whose normal has the smaller dje_zQ2HGKRSG_ejd. A replacement node
+    /// sideways into the face whose normal has the smaller Z. A replacement node
     /// keeps its type, Id and Number but lists only the face it lands on.
     /// </summary>
     private Node RefineNode(MeshModel mesh, float offset, float minShift, HalfEdge edge, Vector33 position, Node node)

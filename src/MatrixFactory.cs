@@ -133,7 +133,7 @@ internal sealed partial class MatrixFactory
     public static Matrix4 PivotTransform(float factor, Vector3 direction, Vector3 center)
     {
         Vector3 cross = Vector3.Cross(direction, Vector3.UnitZ);
-        // A direction parallel or opposite to dje_zB2SFQDCZ_ejd skips both alignments, because
+        // A direction parallel or opposite to UnitZ skips both alignments, because
         // scaling along a line ignores its sign.
         if (cross.Length() < 1e-06f)
         {

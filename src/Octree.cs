@@ -181,7 +181,7 @@ public sealed class Octree
         Vector33.CrossOf(ref axes[2], ref axes[5], out axes[14]);
         for (int i = 0; i < axes.Length; i = unchecked(i + 1))
         {
-            // Axes with Length below 0.001 become dje_z45KHDVGK_ejd, which OverlapsOnAxes skips.
+            // Axes with Length below 0.001 become Zero, which OverlapsOnAxes skips.
             if (axes[i].Length() < 0.001f)
             {
                 axes[i] = Vector33.Zero;
@@ -273,8 +273,8 @@ public sealed class Octree
     }
 
     /// <summary>
-    /// Bit 1 of the index picks the dje_z4YYDLJFR_ejd value, bit 2 dje_zSSQQKY5C_ejd and bit 4
-    /// dje_zQ2HGKRSG_ejd, e.g. 5 takes max, min, max. Each corner then goes through
+    /// Bit 1 of the index picks the X value, bit 2 Y and bit 4
+    /// Z, e.g. 5 takes max, min, max. Each corner then goes through
     /// model.TransformPoint, so the result need not be axis-aligned.
     /// </summary>
     private void TransformCorners(ref Vector33 min, ref Vector33 max, Vector33[] corners, MeshModel model)

@@ -80,7 +80,7 @@ internal sealed class PathPlanner
 				directions.Add(sample);
 			}
 		}
-		// Directions are ordered by z, lowest first, and dje_z45KHDVGK_ejd is tried ahead of all
+		// Directions are ordered by z, lowest first, and Zero is tried ahead of all
 		// of them.
 		directions = (from v in directions
 			orderby v.Z
@@ -199,7 +199,7 @@ internal sealed class PathPlanner
 		hits.Clear();
 		grid.IntersectSegment(ref end, ref floor, 0f, hits);
 		// The landing is the highest hit still below end; if none qualifies it stays
-		// dje_z45KHDVGK_ejd.
+		// Zero.
 		Vector33 landing = Vector33.Zero;
 		foreach (Vector4 hit in hits)
 		{

@@ -41,7 +41,7 @@ internal sealed class PointSetMerger
     /// <summary>
     /// Adds one bridging span from other's nearest endpoint to this group's nearest endpoint, then
     /// appends all of other's spans. The strict comparison keeps the first pair found on ties. If
-    /// either list is empty, the bridge joins two Vector33.dje_z45KHDVGK_ejd points. other is left
+    /// either list is empty, the bridge joins two Vector33.Zero points. other is left
     /// unchanged.
     /// </summary>
     public void MergeFrom(PointSetMerger other)

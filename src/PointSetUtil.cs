@@ -49,7 +49,7 @@ internal sealed class PointSetUtil
 	}
 
 	/// <summary>
-	/// Smallest dje_z2TBKPFUF_ejd wins; ties go to the larger dje_zTB2J43P4_ejd. An empty list
+	/// Smallest Y wins; ties go to the larger X. An empty list
 	/// returns the float.MaxValue seed.
 	/// </summary>
 	private static Vector2 FindLowestPoint(List<Vector2> points)

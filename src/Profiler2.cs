@@ -390,8 +390,8 @@ internal sealed partial class Profiler2 {
 	}
 
 	/// <summary>
-	/// Percent of placed area over the used strip: the dje_zTB2J43P4_ejd extent times num2, or the
-	/// dje_z2TBKPFUF_ejd extent times num; Center uses num2 * num. Area 50, extent 10, num2 20
+	/// Percent of placed area over the used strip: the X extent times num2, or the
+	/// Y extent times num; Center uses num2 * num. Area 50, extent 10, num2 20
 	/// gives 25.
 	/// </summary>
 	public float ComputeCoverage() {

@@ -2,8 +2,8 @@ using System;
 using System.Collections.Generic;
 
 /// <summary>
-/// Fills a rectangle from Start to End with rows spaced Step apart along dje_zTB2J43P4_ejd, each
-/// row spanning from start to end on dje_z2TBKPFUF_ejd.
+/// Fills a rectangle from Start to End with rows spaced Step apart along X, each
+/// row spanning from start to end on Y.
 /// </summary>
 internal sealed class SegmentGenerator
 {

@@ -1106,7 +1106,7 @@ internal sealed class SupportGenerator : BackgroundJob, IProgressReporter, Syste
         float radius = GetTopDiameter();
         float radiusSquared = radius * radius;
         float contactDistance = radiusSquared;
-        // Floor nodes are left out. The rest are ordered by ascending dje_zQ2HGKRSG_ejd of
+        // Floor nodes are left out. The rest are ordered by ascending Z of
         // Position, and each cell keeps that order.
         List<Node> sorted = GetCurrentObject().PartSupports.GetObjects().Where(n => n.IsValid && !(n.NodeType == EdgeKind.Floor)).OrderBy(n => n.Position.Z).ToList();
         BoundingBoxOutline[] cells = BuildCells(sorted);

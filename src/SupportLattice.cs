@@ -786,7 +786,7 @@ public sealed partial class SupportLattice : AttachedObjectGroup, ISerializableS
             aIndex++;
         }
 
-        // Each base is drawn from a bottom point at 0 in the dje_zQ2HGKRSG_ejd component to a top
+        // Each base is drawn from a bottom point at 0 in the Z component to a top
         // at twice the node's value there, because a base node's position is its middle. Example:
         // base height 4 gives node value 2, so the bottom is at 0 and the top at 4.
         Vector4[] aBaseBottoms = new Vector4[aBaseCount];
@@ -1326,7 +1326,7 @@ public sealed partial class SupportLattice : AttachedObjectGroup, ISerializableS
     /// <summary>
     /// In selection mode, the offset accumulates into resultScale for the preview. When IsPartlySelected() is
     /// true it also moves the active nodes, but tips move only when IsDraggingModel is set. With no active
-    /// nodes but some active plates, the offset's dje_zQ2HGKRSG_ejd component changes plate length
+    /// nodes but some active plates, the offset's Z component changes plate length
     /// instead. Outside selection mode every node moves.
     /// </summary>
     public override void MoveBy(Vector33 offset)

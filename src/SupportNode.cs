@@ -193,7 +193,7 @@ public sealed class SupportNode : ISerializableSettings
         {
             SetHeight(size);
             // The cylinder starts at fstl.GetAngle() and rises by twice the gap between that value
-            // and the point's dje_zQ2HGKRSG_ejd component; 10 and 4 give a height of 12, spanning
+            // and the point's Z component; 10 and 4 give a height of 12, spanning
             // 4 to 16.
             float height = (Point.Z - fstl.GetAngle()) * 2f;
             SetView(new CylinderPrimitive2(SceneState.GetSettings().NodeColor,

@@ -61,10 +61,10 @@ internal sealed class SupportTreeGenerator : AttachedLineObject, ISerializableSe
             num = num / num4 * num3;
         }
 
-        float dje_z4YYDLJFR_ejd = connectionPoints.Average((Vector33 ip) => ip.X);
+        float averageX = connectionPoints.Average((Vector33 ip) => ip.X);
         // The initializer replaces the averaged third component with the lowest contact value
         // before the offset is added, so the junction sits num2 + num beyond the lowest contact.
-        Vector33 ejd = new Vector33(dje_z4YYDLJFR_ejd, connectionPoints.Average((Vector33 ip) => ip.Y), connectionPoints.Average((Vector33 id) => id.Z))
+        Vector33 ejd = new Vector33(averageX, connectionPoints.Average((Vector33 ip) => ip.Y), connectionPoints.Average((Vector33 id) => id.Z))
         {
             Z = connectionPoints.OrderBy((Vector33 id) => id.Z).First().Z
         } + Vector33.UnitZ * -1f * (num2 + num);

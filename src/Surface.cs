@@ -560,7 +560,7 @@ internal struct LightRay
     public Vector33 PointAt(Vector2 sample)
     {
         // Before TraceSamples runs, Normal and Tangent still hold the constructor's
-        // dje_z45KHDVGK_ejd values.
+        // Zero values.
         Vector33 point = Origin() + Normal() * sample.X + Tangent() * sample.Y;
         return point;
     }

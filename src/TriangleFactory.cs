@@ -128,7 +128,7 @@ internal sealed class TriangleFactory
 
     /// <summary>
     /// Ties keep the first vertex found, because the test is strict. Empty contours return
-    /// dje_z45KHDVGK_ejd.
+    /// Zero.
     /// </summary>
     private static Vector33 FindNearestVertex(Vector33 point,
       List<List<Vector33>> contours)
