@@ -1,252 +1,317 @@
-using FCore.objects;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 
 /// <summary>
-/// Processes each selected model in turn. Stops early once StopRequested is set, and reports through Context
-/// only at the end or when no hollow layer is found.
+/// Builds triangle lists for mesh surfaces from vertex rings and contours; every method returns a
+/// new list and none keeps state.
 /// </summary>
-internal sealed class InfillLayerBuilder : ContextBase, IProgressReporter, IDisposable
+internal sealed class ContourBuilder
 {
-        private List<ObjectGroup> objects;
-
-        private float layerDepth;
-
-        private float voxelSize;
-
-        private bool onlyBottom;
-
-        private CompositeGroup result;
-
-        /// <summary>
-        /// Maps each triangle index of the first mesh to its layer; both ComputeWeight and
-        /// DrawSegment index it by triangle.
-        /// </summary>
-        private int[] layerIndices;
-
-        private int layerCount;
-
-        private float[] layerVolumes;
-
-        public InfillLayerBuilder(LogCallback starter, MessageCallback completed, List<ObjectGroup> stlList, float layerDepth, float voxelSize, bool onlybottom)
-        : base(completed, starter)
+    /// <summary>
+    /// Joins two rings of equal length with two triangles per segment, wrapping the last index back
+    /// to 0, so N outer points give 2N triangles; innerTops must have at least outerTops.Count
+    /// points.
+    /// </summary>
+    public static List<Triangle> StitchRings(List<Vector3> outerTops, List<Vector3> innerTops, bool direction)
     {
-        this.objects = stlList;
-        this.voxelSize = voxelSize;
-        this.layerDepth = layerDepth;
-        this.onlyBottom = onlybottom;
-        this.result = new CompositeGroup();
-    }
+        int bottom, top, prevIndex;
+        Triangle bottomTriangle, topTriangle;
+        List<Triangle> triangleList = new List<Triangle>();
 
-        private int[] GetLayerIndices()
-    {
-        return this.layerIndices;
-    }
-
-        private void SetLayerIndices(int[] value)
-    {
-        this.layerIndices = value;
-    }
-
-        private int GetLayerCount()
-    {
-        return this.layerCount;
-    }
-
-        private void SetLayerCount(int value)
-    {
-        this.layerCount = value;
-    }
-
-        private float[] GetLayerVolumes()
-    {
-        return this.layerVolumes;
-    }
-
-        private void SetLayerVolumes(float[] value)
-    {
-        this.layerVolumes = value;
-    }
-
-    protected override void Execute()
-    {
-        // Each object runs FindHoleIds again and replaces the layer arrays, so DrawSegment always reads
-        // the current object's layers.
-        foreach (ObjectGroup current in this.objects)
+        for (prevIndex = 0; prevIndex < outerTops.Count; prevIndex++)
         {
-            if (this.StopRequested)
+            bottom = prevIndex;
+            top = bottom + 1;
+            if (prevIndex == outerTops.Count - 1)
             {
-                break;
+                // Closes the loop: the last segment joins point Count-1 to point 0, so the
+                // stitched band has no gap.
+                top = 0;
             }
 
-            MeshModel mesh = current.GetAllMeshes().FirstOrDefault();
-            if (mesh == null)
+            Triangle first = new Triangle();
+            first.SetVertexA2(new Vector3(
+                outerTops[bottom].X,
+                outerTops[bottom].Y,
+                outerTops[bottom].Z));
+            first.SetVertexB2(new Vector3(
+                outerTops[top].X,
+                outerTops[top].Y,
+                outerTops[top].Z));
+            first.SetVertexC2(new Vector3(
+                innerTops[top].X,
+                innerTops[top].Y,
+                innerTops[top].Z));
+            bottomTriangle = first;
+            Triangle second = new Triangle();
+            second.SetVertexA2(new Vector3(
+                outerTops[bottom].X,
+                outerTops[bottom].Y,
+                outerTops[bottom].Z));
+            second.SetVertexB2(new Vector3(
+                innerTops[top].X,
+                innerTops[top].Y,
+                innerTops[top].Z));
+            second.SetVertexC2(new Vector3(
+                innerTops[bottom].X,
+                innerTops[bottom].Y,
+                innerTops[bottom].Z));
+            topTriangle = second;
+
+            // Swapping the second and third vertices reverses the winding, which flips the face
+            // normal for the opposite side of the surface.
+            if (direction)
             {
-                continue;
+                Vector3 temp = bottomTriangle.GetVertexB2();
+                bottomTriangle.SetVertexB2(bottomTriangle.GetVertexC());
+                bottomTriangle.SetVertexC2(temp);
+
+                temp = topTriangle.GetVertexB2();
+                topTriangle.SetVertexB2(topTriangle.GetVertexC());
+                topTriangle.SetVertexC2(temp);
             }
 
-            Vector33 size = current.GetPrimaryBounds().GetSize();
-            Vector33 center = current.GetPrimaryBounds().GetCenter();
-
-            SupportLattice lattice = new SupportLattice(current, new FAttachedObjectSettings(), EdgeLayer.Outer, LocalizedStrings.ResourceText168());
-
-            // The tracker is added before any braces exist, so a stopped run can leave a tracker
-            // with no batch after it.
-            this.result.AddChild(new ObjectTracker(current, lattice));
-
-            ExportBatch batch = new ExportBatch(lattice, null, null, null, false);
-
-            // num is half of size.Length(), so the grid covers a cube of that edge around the bounds
-            // center.
-            float num = size.Length() / 2f;
-
-            Vector33 offset = new Vector33(num);
-
-            PointPairGrid grid = new PointPairGrid(center - offset, center + offset, this.layerDepth);
-
-            // Turning 45° and then 35.264° (atan(1/√2)) tilts the grid about the center into the
-            // isometric orientation. The order matters because rotations don't commute.
-            grid.ApplyTransform(Matrix42.CreateRotation(45f, 0f, 0f, center));
-            grid.ApplyTransform(Matrix42.CreateRotation(0f, 35.264f, 0f, center));
-            ProgressReporter.Log(5, 100, LocalizedStrings.LocalizedText2032496387());
-            Tuple<int[], int> layerData = current.GetAllMeshes().First().FindHoleIds(null);
-            this.SetLayerIndices(layerData.Item1);
-            this.SetLayerCount(layerData.Item2);
-            this.SetLayerVolumes(new float[this.GetLayerCount()]);
-            for (int i = 0; i < this.GetLayerCount(); i++)
-            {
-                this.GetLayerVolumes()[i] = ComputeWeight(mesh, i);
-            }
-            // A negative signed volume marks a hollow layer. If none exists, this stops the whole
-            // run, including later objects, and returns without reaching the Invoke after the loop.
-            if (Enumerable.Count(this.GetLayerVolumes(), (float a) => a < 0f) == 0)
-            {
-                this.StopRequested = true;
-                this.isRunning = false;
-                this.Context.Invoke(this.StopRequested, this.result, LocalizedStrings.LocalizedText219());
-                return;
-            }
-            for (int k = 0; k < grid.StartPoints.Count; k++)
-            {
-
-                if (this.StopRequested)
-                {
-                    break;
-                }
-                this.DrawSegment(current, grid.StartPoints[k], grid.EndPoints[k], batch);
-                // Segments fill 5 to 80 percent of the progress bar: k = 50 of 200 gives 18.
-                ProgressReporter.Log(RandomUtils.Clamp((int)((float)k / (float)grid.StartPoints.Count * 75f), 100, 0), 100, LocalizedStrings.ResourceText055());
-            }
-            if (this.StopRequested)
-            {
-                break;
-            }
-            // The batch is added only when every segment finished without StopRequested being set.
-            result.AddChild(batch);
-
-
-            if (StopRequested) break;
-
+            triangleList.Add(bottomTriangle);
+            triangleList.Add(topTriangle);
         }
-        // isRunning is cleared before the final Invoke.
-        this.isRunning = false;
-        Context.Invoke(StopRequested, result, null);
+
+        return triangleList;
     }
 
-        public void DrawSegment(ObjectGroup stl, Vector33 layerStart, Vector33 layerEnd, ExportBatch batch)
+    /// <summary>
+    /// Fans the ring around the single apex depth, giving Count triangles: Count-1 between
+    /// neighbours plus one closing triangle. An empty list throws at Last().
+    /// </summary>
+    public static List<Triangle> BuildFan(List<Vector3> topsVertices, Vector3 depth, bool direction)
+    {
+        List<Triangle> triangleList = new List<Triangle>();
+        int prevIndex;
+
+        for (prevIndex = 0; prevIndex < topsVertices.Count - 1; prevIndex++)
         {
-            Vector33 vector = (layerEnd - layerStart).Normalized();
+            Triangle fanTriangle = new Triangle();
+            fanTriangle.SetVertexA2(depth);
+            fanTriangle.SetVertexB2(topsVertices[prevIndex]);
+            fanTriangle.SetVertexC2(topsVertices[prevIndex + 1]);
+            Triangle triangle = fanTriangle;
 
-            InverseRay ray = new InverseRay(layerStart, vector);
-
-            List<MeshTriangle> list = stl.GetTriangulation().CastRay(ray, stl.GetAllMeshes().First<MeshModel>());
-
-
-            // Hits are sorted along the ray by GetTolerance. Any hit within 0.0001 of one already
-            // kept is dropped, so grazed shared edges count once and the earlier-sorted hit wins.
-            List<MeshTriangle> list2 = System.Linq.Enumerable.ToList<MeshTriangle>(System.Linq.Enumerable.OrderBy<MeshTriangle, float>(list, (MeshTriangle a) => a.GetTolerance()));
-            List<MeshTriangle> list3 = new List<MeshTriangle>();
-            foreach (MeshTriangle item in list2)
+            // Reverses winding by swapping the two ring vertices; the apex stays first.
+            if (direction)
             {
-                bool inside = false;
-                foreach (var item2 in list3)
-                {
-                    if (Math.Abs(item2.GetTolerance() - item.GetTolerance()) < 0.0001)
-                    {
-                        inside = true;
-                    }
-                }
-                if (!inside)
-                {
-                    list3.Add(item);
-                }
+                triangle.SetVertexB2(topsVertices[prevIndex + 1]);
+                triangle.SetVertexC2(topsVertices[prevIndex]);
             }
-            list2 = list3;
-            // Hit 0 and the last hit are taken as the outer skin; interior hits pair as (1,2),
-            // (3,4) and so on. With an odd count after dedupe, the ray adds nothing: 6 hits give
-            // pairs (1,2) and (3,4).
-            if (list2.Count >= 4 && list2.Count % 2 == 0)
+
+            triangleList.Add(triangle);
+        }
+
+        // The closing triangle joins the last ring point back to the first so the cap is closed.
+        Triangle closingTriangle = new Triangle();
+        closingTriangle.SetVertexA2(depth);
+        closingTriangle.SetVertexB2(topsVertices.Last());
+        closingTriangle.SetVertexC2(topsVertices[0]);
+        Triangle lastTriangle = closingTriangle;
+
+        if (direction)
+        {
+            lastTriangle.SetVertexB2(topsVertices[0]);
+            lastTriangle.SetVertexC2(topsVertices.Last());
+        }
+
+        triangleList.Add(lastTriangle);
+
+        return triangleList;
+    }
+
+    /// <summary>
+    /// Triangulates a flat contour set where contour 0 is the outer boundary and every later
+    /// contour is a hole; returns an empty list when there are no contours or no plane fits.
+    /// </summary>
+    public static List<Triangle> BuildStripFaces(List<List<Vector3>> contoursList, Vector3 normal)
+    {
+        // Projected 2D coordinates are multiplied by 10000 and rounded to integers so the
+        // triangulator works on exact long arithmetic; e.g. 1.23456 becomes 12346.
+        int scale = 10000;
+        List<Triangle> triangleList = new List<Triangle>();
+
+        if (contoursList.Count == 0) { return triangleList; }
+
+        AxiralleToor? plane = GeometryIntersection.FitPlane(contoursList[0]);
+        if (!plane.HasValue) { return triangleList; }
+        AxiralleToor projector = plane.Value;
+
+        List<Vector2> vertices;
+        vertices = projector.ToPlaneCoordinates(contoursList[0]);
+
+        // Flips the outer ring so it has the winding IsCounterClockwise checks for before conversion.
+        if (!GeometryUtil.IsCounterClockwise(vertices))
+        {
+            vertices.Reverse();
+        }
+
+        LongVector[] ring = PolygonGeometry.ToIntegerPoints(vertices.ToArray(), scale, false, 0);
+
+        List<LongVector[]> holes = new List<LongVector[]>();
+        for (int contourIndex = 1; contourIndex < contoursList.Count; contourIndex++)
+        {
+            List<Vector2> holeVertices = projector.ToPlaneCoordinates(contoursList[contourIndex]);
+            // Hole reversal depends on the outer ring's orientation after its own correction, not
+            // on each hole's orientation.
+            if (GeometryUtil.IsCounterClockwise(vertices))
             {
-                for (int i = 1; i < list2.Count - 2; i += 2)
+                holeVertices.Reverse();
+            }
+            holes.Add(PolygonGeometry.ToIntegerPoints(holeVertices.ToArray(), scale, false, 0));
+        }
+
+        TriangulationResult fixedResults = PolygonTriangulator.Triangulate(ring, holes);
+        foreach (VoxelIndex triangle in fixedResults.VectorTriangles)
+        {
+            // Unprojected points lose precision through scaling and rounding, so each corner snaps
+            // to the closest original contour vertex; this keeps output vertices identical to the
+            // input ones.
+            Vector3 p1 = FindNearestContourPoint(projector.FromPlaneCoordinates(PolygonGeometry.ToFloatPoint(fixedResults.OutlineVectors[triangle.X], scale)), contoursList);
+            Vector3 p2 = FindNearestContourPoint(projector.FromPlaneCoordinates(PolygonGeometry.ToFloatPoint(fixedResults.OutlineVectors[triangle.Y], scale)), contoursList);
+            Vector3 p3 = FindNearestContourPoint(projector.FromPlaneCoordinates(PolygonGeometry.ToFloatPoint(fixedResults.OutlineVectors[triangle.Z], scale)), contoursList);
+            Triangle face = new Triangle(p1, p2, p3);
+
+            // Faces pointing more than 90 degrees away from the requested normal are re-wound so
+            // all faces share that side.
+            if (MathUtil.AngleBetween(face.GetCenter(), normal) > 90)
+            {
+                triangleList.Add(new Triangle(p1, p3, p2));
+            }
+            else
+            {
+                triangleList.Add(face);
+            }
+        }
+
+        return triangleList;
+    }
+
+    /// <summary>
+    /// Linear scan over every vertex of every contour; on ties the first found wins, and with no
+    /// vertices the result is Vector3.Zero2.
+    /// </summary>
+    private static Vector3 FindNearestContourPoint(Vector3 reference, List<List<Vector3>> contoursList)
+    {
+        int contourIndex;
+        Vector3 matchedPoint = Vector3.Zero2;
+        float minDist = float.MaxValue;
+
+        foreach (List<Vector3> contour in contoursList)
+        {
+            for (contourIndex = 0; contourIndex < contour.Count; contourIndex++)
+            {
+                float distance = (reference - contour[contourIndex]).Length();
+                if (distance < minDist)
                 {
-                    int num = i + 1;
-                    // HitTriangleIndex indexes layerIndices, which was built for the first mesh, so all hits
-                    // are read as belonging to that mesh, including their normals taken from
-                    // list2[0].Mesh.
-                    int value = this.GetLayerIndices()[list2[i].HitTriangleIndex];
-                    int value2 = this.GetLayerIndices()[list2[num].HitTriangleIndex];
-                    if (value == value2 && this.GetLayerVolumes()[value] < 0f)
-                    {
-                        float dot = Vector33.Dot(list2[0].Mesh.GetFaceNormal(list2[i].HitTriangleIndex), vector);
-                        float dot2 = Vector33.Dot(list2[0].Mesh.GetFaceNormal(list2[num].HitTriangleIndex), vector);
-
-                        // A brace is added only when the pair's two faces point in opposite
-                        // directions relative to the ray: the first along it, the second against
-                        // it.
-                        if (dot > 0f && dot2 < 0f)
-                        {
-                            Vector33 point = list2[i].GetCornerC();
-                            Vector33 point2 = list2[num].GetCornerC();
-
-                            StructuralMember member = new StructuralMember(AxisMode.Fixed, ref point, this.voxelSize);
-                            StructuralMember member2 = new StructuralMember(AxisMode.Fixed, ref point2, this.voxelSize);
-                            NodeLine line = new NodeLine(BeamKind.Brace, member, member2, null, null);
-
-                            batch.Parts.Add(member);
-                            batch.Parts.Add(member2);
-                            batch.Supports.Add(line);
-                        }
-                    }
+                    minDist = distance;
+                    matchedPoint = contour[contourIndex];
                 }
             }
         }
 
-        public float ComputeWeight(MeshModel mesh, int layer)
+        return matchedPoint;
+    }
+
+    /// <summary>
+    /// Revolves the polyline inA around the axis corner - offset; each segment becomes a band
+    /// between two rings, or a fan where an end sits on offset or corner. A null inA gives an empty
+    /// list.
+    /// </summary>
+    public static List<Triangle> BuildRadialSegments(int upres, Vector3 offset, Vector3 corner, List<Vector3> inA, List<Vector3> inB)
     {
-        float num = 0f;
-        float num2 = 0f;
-        float num3 = 0f;
-        for (int i = 0; i < mesh.GetTriangles().Length; i++)
+        Vector3 p2, p1;
+        List<Vector3> ringA, ringB;
+        int index;
+        List<Triangle> triangleList = new List<Triangle>();
+
+        if (inA != null)
         {
-            if (this.GetLayerIndices()[i] == layer)
+            for (index = 0; index < inA.Count - 1; index++)
             {
-                Vector33 vertex = mesh.TransformPoint(mesh.GetTriangleVertex(i, 0));
-                Vector33 vertex2 = mesh.TransformPoint(mesh.GetTriangleVertex(i, 1));
-                Vector33 vertex3 = mesh.TransformPoint(mesh.GetTriangleVertex(i, 2));
-                Vector33 normal = mesh.GetFaceNormal(i);
-                // num2 is the dot product of the normal with the first vertex. Summing area-like
-                // term × (n·v) / 3 over a closed layer gives its signed volume, which is negative
-                // for inward-facing shells.
-                num2 = normal.X * vertex.X + normal.Y * vertex.Y + normal.Z * vertex.Z;
-                num3 = RandomUtils.TetrahedronVolume(vertex, vertex2, vertex3, normal);
-                // Degenerate triangles that yield NaN are skipped rather than poisoning the sum.
-                if (!float.IsNaN(num3) && !float.IsNaN(num2))
+                p1 = inA[index];
+                p2 = inA[index + 1];
+
+                // A point equal to offset lies on the axis, so its ring would collapse to one
+                // point; a fan from that point is built instead of a band.
+                if (p1.Equals(offset))
                 {
-                    num += num3 * num2 / 3f;
+                    ringA = RotateRing(upres, p2, corner - offset);
+                    triangleList.AddRange(BuildFan(ringA, p1, true));
+                }
+                else if (p2.Equals(corner))
+                {
+                    ringB = RotateRing(upres, p1, corner - offset);
+                    triangleList.AddRange(BuildFan(ringB, p2, false));
+                }
+                else
+                {
+                    ringA = RotateRing(upres, p1, corner - offset);
+
+                    ringB = RotateRing(upres, p2, corner - offset);
+
+                    triangleList.AddRange(StitchRings(ringA, ringB, false));
                 }
             }
         }
-        return num;
+
+        return triangleList;
+    }
+
+    /// <summary>
+    /// Returns upres copies of startPoint rotated in steps of 2π/upres about offset; the first
+    /// entry is already rotated once, so the last equals the start. E.g. upres 4 gives 90° steps.
+    /// </summary>
+    public static List<Vector3> RotateRing(int upres, Vector3 startPoint, Vector3 offset)
+    {
+        Matrix4 rotation = Matrix4.CreateFromAxisAngle(offset, (float)(2 * Math.PI / upres));
+        int pointCounter;
+        List<Vector3> list = new List<Vector3>();
+
+        for (pointCounter = 0; pointCounter < upres; pointCounter++)
+        {
+            startPoint = Vector3.Rotate(startPoint, rotation);
+            list.Add(startPoint);
+        }
+
+        return list;
+    }
+
+    /// <summary>
+    /// Lifts 2D points into the plane z = n.
+    /// </summary>
+    public static List<Vector3> FlattenToPlaneZ(List<Vector2> vertices, float n)
+    {
+        Vector2 v = default(Vector2);
+        List<Vector3> moved = new List<Vector3>();
+
+        foreach (Vector2 vertex in vertices)
+        {
+            v = vertex;
+            moved.Add(new Vector3(v.X, v.Y, n));
+        }
+
+        return moved;
+    }
+
+    /// <summary>
+    /// Lifts 2D points into the plane y = n, with the 2D second coordinate becoming z.
+    /// </summary>
+    public static List<Vector3> FlattenToPlaneY(List<Vector2> vertices, float n)
+    {
+        Vector2 v = default(Vector2);
+        List<Vector3> moved = new List<Vector3>();
+
+        foreach (Vector2 vertex in vertices)
+        {
+            v = vertex;
+            moved.Add(new Vector3(v.X, n, v.Y));
+        }
+
+        return moved;
     }
 }

@@ -1,68 +1,88 @@
 using System;
 using SkiaSharp;
 
-internal sealed class ContentIconLabel:ContentItem {
-	private string text;
+#region class IconLabel
+internal sealed class IconLabel : DrawableBase
+{
+	private string _text;
+	private SKBitmap _icon;
 
-	private SKBitmap icon;
-
-	public ContentIconLabel(string text, SKBitmap icon = null) {
+	public IconLabel(string text, SKBitmap icon = null)
+	{
 		SetText(text);
 		SetIcon(icon);
 	}
 
-	public string GetText() {
-		return text;
+	public string GetText()
+	{
+		return this._text;
 	}
 
-	public void SetText(string value) {
-		text = value;
+	public void SetText(string text)
+	{
+		this._text = text;
 	}
 
-	public SKBitmap GetIcon() {
-		return icon;
+	public SKBitmap GetIcon()
+	{
+		return this._icon;
 	}
 
-	public void SetIcon(SKBitmap value) {
-		icon = value;
+	public void SetIcon(SKBitmap icon)
+	{
+		this._icon = icon;
 	}
 
-	public override void Draw(ContentPanel panel, SKCanvas canvas, SKRect bounds) {
-		panel.IsVisible();
-		if (GetIcon() != null) {
-			canvas.DrawBitmap(GetIcon(), new SKPoint(bounds.Left, bounds.Top));
-			// Text starts to the right of the icon plus spacing. SKRect is a struct, so the
-			// caller's bounds stay unchanged.
-			bounds.Left += GetIcon().Width + panel.GetSpacing();
+	public override void Draw(PreviewRenderer renderer, SKCanvas canvas, SKRect rect)
+	{
+		renderer.GetShowBorder();
+		if (GetIcon() != null)
+		{
+			canvas.DrawBitmap(GetIcon(), new SKPoint(rect.Left, rect.Top), null);
+			// SKRect is a struct, so this shift changes only the local copy. The caller's rect
+			// stays the same. The text then starts to the right of the icon plus one row spacing.
+			rect.Left += GetIcon().Width + renderer.GetRowSpacing();
 		}
-		SKFont font = ColorPalette.GetFont(GetText());
-		using (SKPaint paint = new SKPaint()) {
+		SKFont font = ThemeConfig.ResolveFont(GetText());
+		using (SKPaint paint = new SKPaint())
+		{
 			paint.TextAlign = SKTextAlign.Left;
 			paint.IsAntialias = true;
-			DrawingHelpers.DrawWrappedText(canvas, font, GetText(), bounds, panel.GetForeground(), SKTextAlign.Left);
+			BitmapHelpers.DrawWrappedText(canvas, font, GetText(), rect, renderer.GetSecondaryColor());
 		}
 	}
 
-	public override SKSize Measure(ContentPanel panel) {
-		// The first measured size is reused. SetText and SetIcon do not clear it.
-		if (cachedSize != SKSize.Empty) {
+	/// <summary>
+	/// The result stays cached until cachedSize goes back to SKSize.Empty. A text that measures
+	/// exactly zero is measured again on every call.
+	/// </summary>
+	public override SKSize MeasureSize(PreviewRenderer renderer)
+	{
+		if (cachedSize != SKSize.Empty)
+		{
 			return cachedSize;
 		}
 		float iconWidth = 0f;
-		if (GetIcon() != null) {
-			iconWidth = panel.GetSpacing() + GetIcon().Width;
+		if (GetIcon() != null)
+		{
+			iconWidth = renderer.GetRowSpacing() + GetIcon().Width;
 		}
-		panel.IsVisible();
-		using (SKPaint paint = new SKPaint(ColorPalette.GetFont(GetText()))) {
-			// The wrap width leaves out the icon column. For example, content width 200 with icon
-			// 16 and spacing 4 leaves 180.
-			cachedSize = DrawingHelpers.MeasureWrappedText(ColorPalette.GetFont(GetText()), GetText(), panel.GetContentWidth() - iconWidth);
+		renderer.GetShowBorder();
+		using (SKPaint paint = new SKPaint(ThemeConfig.ResolveFont(GetText())))
+		{
+			// Text wraps in the width left over after the icon. For example, content width 200,
+			// icon 16 and spacing 4 give a wrap width of 180.
+			cachedSize = BitmapHelpers.MeasureWrappedText(ThemeConfig.ResolveFont(GetText()), GetText(), renderer.GetContentWidth() - iconWidth);
 		}
-		if (GetIcon() != null) {
+		if (GetIcon() != null)
+		{
+			// The icon column is added back to the width, and the height is at least the icon's
+			// height. Continuing the example, text that measures 150 by 10 with a 16-high icon
+			// gives 170 by 16.
 			cachedSize.Width += iconWidth;
-			// The row is as tall as the taller of the icon and the wrapped text.
-			cachedSize.Height = Math.Max(GetIcon().Height, cachedSize.Height);
+			cachedSize.Height = Math.Max((float)GetIcon().Height, cachedSize.Height);
 		}
 		return cachedSize;
 	}
 }
+#endregion class IconLabel
