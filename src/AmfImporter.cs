@@ -147,7 +147,7 @@ internal sealed class AmfImporter : ImportOperation
                     me.FinishBuild(60, 35, true);
                     var norm = root.Materials.Where(x => x.Id == v.Materialid).FirstOrDefault();
                     if (norm != null)
-                        me.SetMeshColor(new SKColor((byte)(norm.Color.Green * 255f), (byte)(norm.Color.Blue * 255f), (byte)(norm.Color.Alpha * 255f), (byte)(norm.Color.Red * 255f)));
+                        me.SetMeshColor(new SKColor((byte)(norm.Color.Red * 255f), (byte)(norm.Color.Green * 255f), (byte)(norm.Color.Blue * 255f), (byte)(norm.Color.Alpha * 255f)));
                     obj0.Add(me);
 
                 }

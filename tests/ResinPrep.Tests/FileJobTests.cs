@@ -125,6 +125,23 @@ public class FileJobTests
     }
 
     [Fact]
+    public void AmfImporterWithoutSlicingColorsTheVolumeWithItsMaterial()
+    {
+        string xml = "<amf unit=\"millimeter\"><material id=\"1\"><color><r>1</r><g>0</g><b>0</b><a>1</a></color></material><object id=\"0\"><mesh><vertices>"
+            + string.Concat(CubeCorners.Select(c => $"<vertex><coordinates><x>{F(c[0])}</x><y>{F(c[1])}</y><z>{F(c[2])}</z></coordinates></vertex>"))
+            + "</vertices><volume materialid=\"1\">" + string.Concat(BinaryStlBox.Faces.Select(f => $"<triangle><v1>{f[0]}</v1><v2>{f[1]}</v2><v3>{f[2]}</v3></triangle>"))
+            + "</volume></mesh></object></amf>";
+        string path = WriteZip(".amf", "cube.amf", xml);
+        var importer = new AmfImporter(null, null, path, false);
+        try
+        {
+            importer.Start2(true);
+            Assert.Equal(new SkiaSharp.SKColor(255, 0, 0, 255), Assert.Single(Assert.Single(importer.Objects).GetMeshes()).GetColor());
+        }
+        finally { File.Delete(path); }
+    }
+
+    [Fact]
     public void ThreeMfImporterReadsCube()
     {
         string xml = "<model unit=\"millimeter\" xmlns=\"http://schemas.microsoft.com/3dmanufacturing/core/2015/02\"><resources><object id=\"1\" type=\"model\"><mesh><vertices>"
