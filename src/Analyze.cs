@@ -309,9 +309,9 @@ internal sealed class GcodeTemplate
         text = text.Replace("wy", previewBuilder.Price.ToString("0.0000"));
         text = text.Replace("px", fM.PixelsX.ToString());
         text = text.Replace("py", fM.PixelsY.ToString());
-        text = text.Replace("w", fM.SizeX.ToString("0.00"));
-        text = text.Replace("h", fM.SizeY.ToString("0.00"));
-        text = text.Replace("l", fM.SizeZ.ToString("0.00"));
+        text = text.Replace("$MachineSizeX", fM.SizeX.ToString("0.00"));
+        text = text.Replace("$MachineSizeY", fM.SizeY.ToString("0.00"));
+        text = text.Replace("$MachineSizeZ", fM.SizeZ.ToString("0.00"));
         text = text.Replace("e_normal", ((float)e_on_delay_b / 1000f).ToString("0.00"));
         text = text.Replace("e_bot", ((float)fP.ExposureTimeBottom / 1000f).ToString("0.00"));
         text = text.Replace("e_on_delay_bot", ((float)fP.ExposureOffTimeBetweenLayersBottom / 1000f).ToString("0.00"));

@@ -332,6 +332,13 @@ public class FormatJobTests : IDisposable
     }
 
     [Fact]
+    public void SlaGcodeJobWritesTheMachineSizeAndLeavesOtherLettersAlone()
+    {
+        PrintJob job = Write(SliceFormat.GCode_SLA, m => { m.GCodeStart = "; width $MachineSizeX"; m.GCodeLayer = "; at CURRENTLAYERNUMBER"; m.GCodeEnd = "; end"; });
+        Assert.Equal("; width " + SceneState.GetMachine().SizeX.ToString("0.00"), File.ReadAllLines(Written(job, SceneState.GetMachine().GcodeFilename)).First());
+    }
+
+    [Fact]
     public void SvgJobWritesOneClosedPathPerLayerFile()
     {
         PrintJob job = Write(SliceFormat.Svg);
