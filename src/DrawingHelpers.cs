@@ -725,13 +725,13 @@ internal static class DrawingHelpers
     {
         using (FileStream stream = new FileStream(fileName, FileMode.Create))
         {
-            bitmap.Encode(SKEncodedImageFormat.Png, 100).SaveTo(stream);
+            bitmap.Encode(SKEncodedImageFormat.Jpeg, 100).SaveTo(stream);
         }
     }
 
     public static void WriteJpegTo(this SKBitmap bitmap, Stream stream)
     {
-        bitmap.Encode(SKEncodedImageFormat.Png, 100).SaveTo(stream);
+        bitmap.Encode(SKEncodedImageFormat.Jpeg, 100).SaveTo(stream);
     }
 
     /// <summary>

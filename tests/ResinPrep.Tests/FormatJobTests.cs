@@ -351,6 +351,21 @@ public class FormatJobTests : IDisposable
     }
 
     [Fact]
+    public void PwszJobWritesItsThreePreviewsAsJpeg()
+    {
+        if (ThemeConfig.GetTitleLabel() == null) ThemeConfig.ApplyDefaults();
+        PrintJob job = Write(SliceFormat.PWSZ);
+        using var zip = System.IO.Compression.ZipFile.OpenRead(job.Path);
+        string[] previews = Enumerable.Range(0, 3).Select(i => EncodedStringTable.LookupString(-2032627552) + i + EncodedStringTable.LookupString(-2032513189)).ToArray();
+        Assert.All(previews, name =>
+        {
+            var head = new byte[3];
+            using (Stream entry = zip.GetEntry(name).Open()) entry.Read(head, 0, 3);
+            Assert.Equal(new byte[] { 0xFF, 0xD8, 0xFF }, head);
+        });
+    }
+
+    [Fact]
     public void PwszJobZipsTheManifestsAndOneImageEntryPerLayer()
     {
         if (ThemeConfig.GetTitleLabel() == null) ThemeConfig.ApplyDefaults();
