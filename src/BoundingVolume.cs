@@ -69,16 +69,16 @@ public sealed class BoundingVolume : Visitor
         {
             Vector33.UnitX, Vector33.UnitY, Vector33.UnitZ, Vector33.Cross(edge0, edge1), Vector33.Cross(Vector33.UnitX, edge0), Vector33.Cross(Vector33.UnitX, edge1), Vector33.Cross(Vector33.UnitX, edge2), Vector33.Cross(Vector33.UnitY, edge0), Vector33.Cross(Vector33.UnitY, edge1), Vector33.Cross(Vector33.UnitY, edge2), Vector33.Cross(Vector33.UnitZ, edge0), Vector33.Cross(Vector33.UnitZ, edge1), Vector33.Cross(Vector33.UnitZ, edge2)
         };
-        // The loop stops at the first axis where OverlapsOnAxis reports no overlap; if every axis
-        // overlaps, the loop runs out and false is returned.
+        // The loop stops at the first axis where OverlapsOnAxis reports no overlap and returns
+        // false; if every axis overlaps, the loop runs out and true is returned.
         for (int i = 0; i < 13; i++)
         {
             if (!OverlapsOnAxis(this, triangle, axes[i]))
             {
-                return true;
+                return false;
             }
         }
-        return false;
+        return true;
     }
 
     /// <summary>

@@ -53,7 +53,7 @@ internal sealed class SphereBounds : Visitor
 
     public override bool OverlapsTriangle(Extents triangle)
     {
-        return IsSeparated(triangle.Normal, triangle.Vertices[0], triangle.Vertices[1], triangle.Vertices[2]);
+        return !IsSeparated(triangle.Normal, triangle.Vertices[0], triangle.Vertices[1], triangle.Vertices[2]);
     }
 
     public override bool IsTriangleClear(MeshTriangle triangle)

@@ -52,4 +52,14 @@ public class MathRulesTests
         LongPoint e = new LongPoint(0, 5), f = new LongPoint(10, 15);
         Assert.False(Geometry.SegmentsIntersect(ref a, ref b, ref e, ref f));
     }
+
+    [Fact]
+    public void BoxAndSphereOverlapATriangleInsideThemAndNotOneFarAway()
+    {
+        var inside = new Extents { Corners = new[] { new Vector3(1f, 1f, 1f), new Vector3(3f, 1f, 1f), new Vector3(1f, 3f, 1f) } };
+        var far = new Extents { Corners = new[] { new Vector3(21f, 21f, 21f), new Vector3(23f, 21f, 21f), new Vector3(21f, 23f, 21f) } };
+        var box = new BoundingVolume(new Vector3(0f, 0f, 0f), new Vector3(10f, 10f, 10f));
+        var sphere = new SphereBounds(new Vector3(1.5f, 1.5f, 1f), 1f);
+        Assert.Equal(new[] { true, false, true, false }, new[] { box.OverlapsTriangle(inside), box.OverlapsTriangle(far), sphere.OverlapsTriangle(inside), sphere.OverlapsTriangle(far) });
+    }
 }
