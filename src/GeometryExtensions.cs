@@ -33,26 +33,26 @@ internal static class GeometryExtensions
     }
     public static Point2D ComponentwiseMin (this Point2D point, Point2D other)
     {
-        point.X = point.X > other.X ? point.X : other.X;
-        point.Y = point.Y > other.Y ? point.Y : other.Y;
-        return point;
-    }
-    public static Point2D ComponentwiseMax (this Point2D point, Point2D other)
-    {
         point.X = point.X < other.X ? point.X : other.X;
         point.Y = point.Y < other.Y ? point.Y : other.Y;
         return point;
     }
+    public static Point2D ComponentwiseMax (this Point2D point, Point2D other)
+    {
+        point.X = point.X > other.X ? point.X : other.X;
+        point.Y = point.Y > other.Y ? point.Y : other.Y;
+        return point;
+    }
     public static Vector2 ComponentwiseMin (this Vector2 vector, Vector2 other)
     {
-        vector.X = vector.X > other.X ? vector.X : other.X;
-        vector.Y = vector.Y > other.Y ? vector.Y : other.Y;
+        vector.X = vector.X < other.X ? vector.X : other.X;
+        vector.Y = vector.Y < other.Y ? vector.Y : other.Y;
         return vector;
     }
     public static Vector2 ComponentwiseMax (this Vector2 vector, Vector2 other)
     {
-        vector.X = vector.X < other.X ? vector.X : other.X;
-        vector.Y = vector.Y < other.Y ? vector.Y : other.Y;
+        vector.X = vector.X > other.X ? vector.X : other.X;
+        vector.Y = vector.Y > other.Y ? vector.Y : other.Y;
         return vector;
     }
     public static string FormatVector3d (this Vector3 vector, string format)

@@ -1170,16 +1170,16 @@ internal sealed partial class GeometryUtil
             foreach (Point2D point in points)
             {
                 Point2D rotated = GeometryExtensions.Rotate(point, angle);
-                upper = GeometryExtensions.ComponentwiseMin(rotated, upper);
-                lower = GeometryExtensions.ComponentwiseMax(rotated, lower);
+                upper = GeometryExtensions.ComponentwiseMax(rotated, upper);
+                lower = GeometryExtensions.ComponentwiseMin(rotated, lower);
             }
         }
         else
         {
             foreach (Point2D point in points)
             {
-                upper = GeometryExtensions.ComponentwiseMin(point, upper);
-                lower = GeometryExtensions.ComponentwiseMax(point, lower);
+                upper = GeometryExtensions.ComponentwiseMax(point, upper);
+                lower = GeometryExtensions.ComponentwiseMin(point, lower);
             }
         }
 
@@ -1225,8 +1225,8 @@ internal sealed partial class GeometryUtil
         Point2D lower = new Point2D(double.MaxValue, double.MaxValue);
         foreach (Point2D point in points)
         {
-            upper = GeometryExtensions.ComponentwiseMin(point, upper);
-            lower = GeometryExtensions.ComponentwiseMax(point, lower);
+            upper = GeometryExtensions.ComponentwiseMax(point, upper);
+            lower = GeometryExtensions.ComponentwiseMin(point, lower);
         }
 
         lower -= new Point2D(margin, margin);
@@ -1240,8 +1240,8 @@ internal sealed partial class GeometryUtil
         Vector2 lower = new Vector2(float.MaxValue, float.MaxValue);
         foreach (Vector2 point in points)
         {
-            upper = GeometryExtensions.ComponentwiseMin(point, upper);
-            lower = GeometryExtensions.ComponentwiseMax(point, lower);
+            upper = GeometryExtensions.ComponentwiseMax(point, upper);
+            lower = GeometryExtensions.ComponentwiseMin(point, lower);
         }
 
         lower -= new Vector2(margin, margin);

@@ -62,4 +62,16 @@ public class MathRulesTests
         var sphere = new SphereBounds(new Vector3(1.5f, 1.5f, 1f), 1f);
         Assert.Equal(new[] { true, false, true, false }, new[] { box.OverlapsTriangle(inside), box.OverlapsTriangle(far), sphere.OverlapsTriangle(inside), sphere.OverlapsTriangle(far) });
     }
+
+    [Fact]
+    public void ComponentwiseMinKeepsTheSmallerAndMaxTheLargerComponents()
+    {
+        Point2D a = new Point2D(1d, 5d), b = new Point2D(3d, 2d);
+        Assert.Equal(new[] { 1d, 2d, 3d, 5d }, new[] { a.ComponentwiseMin(b).X, a.ComponentwiseMin(b).Y, a.ComponentwiseMax(b).X, a.ComponentwiseMax(b).Y });
+        Vector2 c = new Vector2(1f, 5f), d = new Vector2(3f, 2f);
+        Assert.Equal(new[] { 1f, 2f, 3f, 5f }, new[] { c.ComponentwiseMin(d).X, c.ComponentwiseMin(d).Y, c.ComponentwiseMax(d).X, c.ComponentwiseMax(d).Y });
+        // The bounds built on them still run from the lowest to the highest point.
+        Interval bounds = GeometryUtil.GetBounds(new System.Collections.Generic.List<Point2D> { a, b }, 0d);
+        Assert.Equal(new[] { 1d, 2d, 3d, 5d }, new[] { bounds.Start.X, bounds.Start.Y, bounds.End.X, bounds.End.Y });
+    }
 }
