@@ -148,6 +148,21 @@ sealed class OctreeNode2
         {
             bool l_isInChild = false;
 
+            //  Put the object into the first child region that holds both corners of its box
+            //  (Pivot is the low corner, Anchor the high one; a region's GetMax is its low corner).
+            for(int a = 0; a < 8; a++)
+            {
+                Vector3 l_low = l_childRegions[a].GetMax();
+                Vector3 l_high = l_childRegions[a].GetMin();
+                if(l_o.Pivot.X > l_low.X && l_o.Pivot.Y > l_low.Y && l_o.Pivot.Height > l_low.Height
+                    && l_o.Anchor.X < l_high.X && l_o.Anchor.Y < l_high.Y && l_o.Anchor.Height < l_high.Height)
+                {
+                    l_dump_list[a].Add(l_o);
+                    l_isInChild = true;
+                    break;
+                }
+            }
+
             //  If the object doesn't fit into any child region, add it to the node's new &
             //  list of objects.
             if(!l_isInChild)

@@ -74,4 +74,15 @@ public class MathRulesTests
         Interval bounds = GeometryUtil.GetBounds(new System.Collections.Generic.List<Point2D> { a, b }, 0d);
         Assert.Equal(new[] { 1d, 2d, 3d, 5d }, new[] { bounds.Start.X, bounds.Start.Y, bounds.End.X, bounds.End.Y });
     }
+
+    [Fact]
+    public void SubdivideMovesFacesIntoTheOctantsThatHoldThem()
+    {
+        NodeBase Face(float p) => new NodeBase(new Vector3(p + 1f), new Vector3(p), 0, new Vector3(p), 0u, Vector3.UnitZ, new Vector3(p), new Vector3(p + 1f, p, p), new Vector3(p, p + 1f, p + 1f));
+        var node = new OctreeNode2(new DebugLabel(new Vector3(0f), new Vector3(8f)), new System.Collections.Generic.List<NodeBase> { Face(1f), Face(5f) });
+        node.Subdivide();
+        Assert.True(node.HasChildren());
+        // The root keeps no face of its own.
+        Assert.Empty(node.FilterItems(new VisitorBase()));
+    }
 }
