@@ -37,8 +37,8 @@ internal sealed class SignedDistanceGrid {
 		paddingCells = 1;
 		PaddingDistance = padding;
 		CanCreateNewTriangles = allowNewTriangles;
-		// The grid's bounds and crossings are taken in the mesh's world frame (its transform applied): the
-		// distances are too, as the twin VoxelSdfGrid takes transformed vertices and normals.
+		// The grid's bounds are taken in the mesh's world frame (its transform applied): the distances
+		// and crossings are too, from these vertices, as the twin VoxelSdfGrid takes transformed vertices and normals.
 		if (customVertices != null) {
 			vertices = customVertices;
 		}
@@ -277,7 +277,7 @@ internal sealed class SignedDistanceGrid {
 			if (x % 100 == 0 && IsCancelled) {
 				return;
 			}
-			Vector3[] triangle = mesh.GetTriangleCorners (x);
+			Vector3[] triangle = { vertices [mesh.GetFaces ()[x].Indices.A], vertices [mesh.GetFaces ()[x].Indices.B], vertices [mesh.GetFaces ()[x].Indices.C] };
 
 			Vector3 b = mesh.GetFaceNormal (x);
 

@@ -382,6 +382,20 @@ public class SceneJobTests
     }
 
     [Fact]
+    public void DistanceGridsSignTheirCustomVerticesAndNotTheMeshOnes()
+    {
+        MeshModel model = Cube("cube", new[] { 0f, 0f, 0f }, new[] { 10f, 10f, 10f }).GetMeshes()[0];
+        // The given corners shrink the cube to 2.5..7.5; x = 1 lies outside it, x = 5 inside.
+        Vector3[] shrunk = model.GetTransformedVertices().Select(v => new Vector3(5f) + 0.5f * (v - new Vector3(5f))).ToArray();
+        var grid = new SignedDistanceGrid(new Mesh(model), 1f, true, 0f, false, shrunk);
+        grid.Compute();
+        var voxels = new VoxelSdfGrid(model, 1f, true, 0f, false, true, shrunk, model.GetTransformedNormals());
+        voxels.Generate();
+        // The grids start at -1, so world (1, 4, 5) and (5, 4, 5) are cells (2, 5, 6) and (6, 5, 6).
+        Assert.Equal(new[] { 1.5f, -1.5f, 1.5f, -1.5f }, new[] { grid.Distances[2][5][6], grid.Distances[6][5][6], voxels.Distances[2][5][6], voxels.Distances[6][5][6] }.Select(d => (float)System.Math.Round(d, 3)));
+    }
+
+    [Fact]
     public void IrregularNestingPutsTwoOverlappingCubesApartInsideTheArea() => AppHostLayer(() =>
     {
         AppSettings.SetPrintProfile(new FCore.pelleria.PrintProfile());
