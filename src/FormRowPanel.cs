@@ -80,8 +80,9 @@ public sealed class FormRowPanel : TableLayoutPanel, IFrameSettings, IChildrenHo
     {
         IPersistable child;
 
-        // column counts cells including gaps. addedColum sums spans and drives the last-cell
-        // stretch. With 3 columns and 2 items, the last spans 2.
+        // column counts cells including gaps. addedColum sums the columns gaps and items take (an
+        // item at least one) and drives the last-cell stretch. With 3 columns and 2 items, the
+        // last spans 2.
         int column = 0;
         int addedColum = 0;
 
@@ -92,6 +93,7 @@ public sealed class FormRowPanel : TableLayoutPanel, IFrameSettings, IChildrenHo
             if (o == null)
             {
                 column++;
+                addedColum++;
                 continue;
             }
 
@@ -106,8 +108,8 @@ public sealed class FormRowPanel : TableLayoutPanel, IFrameSettings, IChildrenHo
 
             //если это последний элемент, и столбцов больше чем задано контролов
             //то сделаем его ширину на всю оставшуюся таблицу
-            if (o == oChild[^1] && addedColum < ColumnCount -1)
-                child.SetOffset(ColumnCount - oChild.Length + 1);
+            if (column == oChild.Length - 1 && addedColum < ColumnCount -1)
+                child.SetOffset(ColumnCount - addedColum);
 
 
             //add child to Child list
@@ -122,7 +124,7 @@ public sealed class FormRowPanel : TableLayoutPanel, IFrameSettings, IChildrenHo
 
             this.Controls.Add(_child, column, this.m_currrentRow);
             column ++;
-            addedColum += child.GetOffset();
+            addedColum += Math.Max(child.GetOffset(), 1);
 
             if (child.GetOffset() > 1)
             {

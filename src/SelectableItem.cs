@@ -97,7 +97,10 @@ public sealed class SelectableItem : TableLayoutPanel, IDisplaySettings, IContai
         {
             IPropertyBag actualItem = null;
             if (item == null)
+            {
                 currentColumnIndex++;
+                totalColumnspan++;
+            }
             else
             {
                 if (item is string)
@@ -108,10 +111,10 @@ public sealed class SelectableItem : TableLayoutPanel, IDisplaySettings, IContai
                 if (actualItem.Index() == 0)
                     actualItem.Index(1);
 
-                // Stretches the last item over the leftover columns. For example, with 4 columns
-                // and 2 items it spans 4 - 2 + 1 = 3.
-                if (item == items[items.Length - 1] && totalColumnspan < this.ColumnCount - 1)
-                    actualItem.Index(this.ColumnCount - items.Length + 1);
+                // Stretches the last item over the columns the earlier items and gaps leave. For
+                // example, with 4 columns and 2 one-column items it spans 4 - 1 = 3.
+                if (currentColumnIndex == items.Length - 1 && totalColumnspan < this.ColumnCount - 1)
+                    actualItem.Index(this.ColumnCount - totalColumnspan);
 
                 this.GetItems().Add(actualItem);
                 var control = (Control)actualItem;

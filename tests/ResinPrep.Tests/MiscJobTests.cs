@@ -200,4 +200,21 @@ public class MiscJobTests
         }
         finally { SceneState.stlObjects.AddRange(parts); }
     }
+
+    [Fact]
+    public void ARowsLastItemStretchesOnlyOverTheColumnsTheEarlierItemsLeave()
+    {
+        // Four columns, the first item already two wide: the last gets the other two in both row tables.
+        var rows = new FormRowPanel();
+        rows.SetValues(25f, 25f, 25f, 25f);
+        Label2 wide = new Label2("wide"), last = new Label2("last");
+        wide.SetOffset(2);
+        rows.ApplyValues(wide, last);
+        var table = new SelectableItem();
+        table.SetPalette(25f, 25f, 25f, 25f);
+        ThemedLabel wideCell = new ThemedLabel("wide"), lastCell = new ThemedLabel("last");
+        ((IPropertyBag)wideCell).Index(2);
+        table.SetOptions(wideCell, lastCell);
+        Assert.Equal(new[] { 2, 2 }, new[] { rows.GetColumnSpan(last), table.GetColumnSpan(lastCell) });
+    }
 }
