@@ -31,6 +31,7 @@ internal sealed class ProductMediaPanel : PersistentControl
         {
             if (!string.IsNullOrEmpty(this.media.Text))
             {
+                this.textItem = AppStartup.Controls.CreateLabel(this.media.Text);
                 this.layout.ApplyValues(this.textItem);
             }
         }

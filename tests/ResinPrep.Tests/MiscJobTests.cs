@@ -217,4 +217,12 @@ public class MiscJobTests
         table.SetOptions(wideCell, lastCell);
         Assert.Equal(new[] { 2, 2 }, new[] { rows.GetColumnSpan(last), table.GetColumnSpan(lastCell) });
     }
+
+    [Fact]
+    public void AWelcomeTextMediaPanelShowsTheMediasText() => WindowJobTests.WithMainWindow(window =>
+    {
+        IToolItem owner = AppStartup.dialogFactory.CreateFileStore("media", false);
+        new ProductMediaPanel(owner, new FCore.pelleria.ProductMediaDto { Type = ProductMediaType.WelcomeBoxText, Text = "Welcome" });
+        Assert.Contains("Welcome", PrinterJobTests.Controls((System.Windows.Forms.Control)owner).Select(c => c.Text));
+    });
 }
