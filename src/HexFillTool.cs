@@ -125,9 +125,11 @@ internal sealed class HexFillTool : PersistentControl {
 
     public void ApplyPatternToFeature() {
         var selected = AppStartup.GetMainWindow().lza.GetSliceItems().ToList();
-        // Overlays are cleared before the empty check, so an empty selection also removes the old
-        // preview.
+        // Overlays and the kept segments are cleared before the empty check, so an empty selection
+        // also removes the old preview and leaves save nothing to build.
         AppStartup.GetMainWindow().Viewport.ClearOverlays(true);
+        fillSegments = null;
+        targetObject = null;
         if (selected.Count == 0) {
             return;
         }
@@ -224,8 +226,8 @@ internal sealed class HexFillTool : PersistentControl {
         }
 
         AppStartup.GetMainWindow().Viewport.DrawContour(area, 0f, SKColors.Red);
-        // Kept for save; on the early returns above, the values from an earlier preview stay in
-        // place.
+        // Kept for save; on the early returns above, the values cleared by ApplyPatternToFeature
+        // stay cleared.
         fillSegments = insideSegments;
         targetObject = target;
     }
