@@ -125,8 +125,9 @@ internal sealed class ModelExporter : ExportTask
         int lastId = Directory.GetDirectories(modelsDirectory).Length;
 
         // Rebuilt from scratch, so the list follows scene order and drops models no longer in the
-        // scene.
+        // scene. With no loaded models, every scene object is added as a new model.
         PrintSessionLoader.GetSettings().models.Clear();
+        PrintSessionLoader.SetModels(PrintSessionLoader.GetModels() ?? new List<PartInfo>());
 
         foreach (ObjectGroup item in SceneState.stlObjects)
         {

@@ -131,6 +131,26 @@ public class EmbedJobTests
     });
 
     [Fact]
+    public void LaunchWithNoLoadedModelsWritesEachScenePartAsANewModel() => WithStartedSession(dir =>
+    {
+        FCore.WhiteLabel label = ThemeConfig.GetWhiteLabel();
+        string S = FileSystemHelper.GetSeparator();
+        Directory.CreateDirectory(dir + S + L(-2032617444) + S);
+        PrintSessionLoader.SetModels(null);
+        ThemeConfig.SetWhiteLabel(FCore.WhiteLabel.DordaNor);
+        try
+        {
+            AppHost.FindCommand(nameof(LaunchCommand)).RaiseChanged();
+            Assert.True(System.Threading.SpinWait.SpinUntil(() => !Exporting(), 20000));
+            var manifest = System.Text.Json.JsonDocument.Parse(File.ReadAllText(dir + S + L(-2032617334))).RootElement;
+            string entry = L(-2032617455) + "session" + L(-2032617374) + "p1" + L(-2032617396) + "1" + L(-2032617405);
+            Assert.Equal(entry, Assert.Single(manifest.GetProperty("models").EnumerateArray()).GetString());
+            Assert.Equal("cube", Assert.Single(PrintSessionLoader.GetModels()).name);
+        }
+        finally { ThemeConfig.SetWhiteLabel(label); }
+    });
+
+    [Fact]
     public void SaveInAJobFolderSessionHandsTheWorkBackToTheJobFolderInsteadOfWritingAProject() => WithStartedSession(dir =>
     {
         FCore.WhiteLabel label = ThemeConfig.GetWhiteLabel();
