@@ -134,6 +134,21 @@ internal sealed class ProfileDataRecord : RasterLayer
                     segments.Add(new PointPair(new Vector3(x1, y1, Z), new Vector3(x2, y2, Z)));
                 }
 
+                // Deserialize writes each contour as a run of edges; a run ends with the edge that
+                // returns to its first point, and that run becomes one contour again.
+                var contours = new List<Contour>();
+                var outline = new List<Point2D>();
+                foreach (PointPair segment in segments)
+                {
+                    outline.Add(new Point2D(segment.Start.X, segment.Start.Y));
+                    if (segment.End.X == outline[0].X && segment.End.Y == outline[0].Y)
+                    {
+                        contours.Add(new Contour(outline, Z, 0, false, LayerIndex, false, System.Guid.Empty, System.Guid.Empty, Thickness));
+                        outline = new List<Point2D>();
+                    }
+                }
+                SetContours(contours);
+
                 SetFooter(reader.ReadBytes(8));
             }
         }
