@@ -116,22 +116,14 @@ public class FileJobTests
     [Fact]
     public void AmfImporterReadsCube()
     {
-        string xml = "<amf unit=\"millimeter\"><object id=\"0\"><mesh><vertices>"
-            + string.Concat(CubeCorners.Select(c => $"<vertex><coordinates><x>{F(c[0])}</x><y>{F(c[1])}</y><z>{F(c[2])}</z></coordinates></vertex>"))
-            + "</vertices><volume>" + string.Concat(BinaryStlBox.Faces.Select(f => $"<triangle><v1>{f[0]}</v1><v2>{f[1]}</v2><v3>{f[2]}</v3></triangle>"))
-            + "</volume></mesh></object></amf>";
-        string path = WriteZip(".amf", "cube.amf", xml);
+        string path = WriteZip(".amf", "cube.amf", CubeAmf("", "<volume>"));
         AssertImportsCube(new AmfImporter(null, null, path, true), path);
     }
 
     [Fact]
     public void AmfImporterWithoutSlicingColorsTheVolumeWithItsMaterial()
     {
-        string xml = "<amf unit=\"millimeter\"><material id=\"1\"><color><r>1</r><g>0</g><b>0</b><a>1</a></color></material><object id=\"0\"><mesh><vertices>"
-            + string.Concat(CubeCorners.Select(c => $"<vertex><coordinates><x>{F(c[0])}</x><y>{F(c[1])}</y><z>{F(c[2])}</z></coordinates></vertex>"))
-            + "</vertices><volume materialid=\"1\">" + string.Concat(BinaryStlBox.Faces.Select(f => $"<triangle><v1>{f[0]}</v1><v2>{f[1]}</v2><v3>{f[2]}</v3></triangle>"))
-            + "</volume></mesh></object></amf>";
-        string path = WriteZip(".amf", "cube.amf", xml);
+        string path = WriteZip(".amf", "cube.amf", CubeAmf("<material id=\"1\"><color><r>1</r><g>0</g><b>0</b><a>1</a></color></material>", "<volume materialid=\"1\">"));
         var importer = new AmfImporter(null, null, path, false);
         try
         {
@@ -140,6 +132,12 @@ public class FileJobTests
         }
         finally { File.Delete(path); }
     }
+
+    private static string CubeAmf(string material, string volume) =>
+        "<amf unit=\"millimeter\">" + material + "<object id=\"0\"><mesh><vertices>"
+        + string.Concat(CubeCorners.Select(c => $"<vertex><coordinates><x>{F(c[0])}</x><y>{F(c[1])}</y><z>{F(c[2])}</z></coordinates></vertex>"))
+        + "</vertices>" + volume + string.Concat(BinaryStlBox.Faces.Select(f => $"<triangle><v1>{f[0]}</v1><v2>{f[1]}</v2><v3>{f[2]}</v3></triangle>"))
+        + "</volume></mesh></object></amf>";
 
     [Fact]
     public void ThreeMfImporterReadsCube()
