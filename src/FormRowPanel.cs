@@ -80,9 +80,8 @@ public sealed class FormRowPanel : TableLayoutPanel, IFrameSettings, IChildrenHo
     {
         IPersistable child;
 
-        // column counts cells including gaps. addedColum sums the columns gaps and items take (an
-        // item at least one) and drives the last-cell stretch. With 3 columns and 2 items, the
-        // last spans 2.
+        // column counts cells including gaps. addedColum sums the columns gaps and items take and
+        // drives the last-cell stretch. With 3 columns and 2 items, the last spans 2.
         int column = 0;
         int addedColum = 0;
 
@@ -124,7 +123,7 @@ public sealed class FormRowPanel : TableLayoutPanel, IFrameSettings, IChildrenHo
 
             this.Controls.Add(_child, column, this.m_currrentRow);
             column ++;
-            addedColum += Math.Max(child.GetOffset(), 1);
+            addedColum += child.GetOffset();
 
             if (child.GetOffset() > 1)
             {
@@ -262,7 +261,7 @@ public sealed class FormRowPanel : TableLayoutPanel, IFrameSettings, IChildrenHo
     public int GetOffset() 
         => m_span;
 
-    public void SetSpan(int a) 
+    void IPersistable.SetOffset(int a) 
         => m_span = a;
 
     public object GetTag() 

@@ -14,8 +14,8 @@ public interface IFrameSettings : IChildrenHolder, IPersistable
     void SetStep(int value);
     int GetStep();
     /// <summary>
-    /// This is separate from IPersistable's ChangeOffset, and this interface adds no getter for the
-    /// offset.
+    /// This is separate from IPersistable's SetOffset (the column span), and this interface adds no
+    /// getter for the offset.
     /// </summary>
     void SetOffset(int value);
     void Reset();
