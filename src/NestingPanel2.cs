@@ -174,9 +174,10 @@ internal sealed class NestingPanel2 : ProgressPageBase
 
   protected override void OnSaveRequested(object sender, System.EventArgs e)
   {
-    // Cleared first because empty text parses as success without touching the list, so custom
-    // angles then go out empty rather than as the previous values.
-    this.rotationAngles.Clear();
+    // Emptied first because empty text parses as success without touching the list, so custom
+    // angles then go out empty rather than as the previous values. A new list, so a running job
+    // keeps the one it was handed.
+    this.rotationAngles = new System.Collections.Generic.List<float>();
     if (!this.ParseRotationAngles(this.customAnglesInput.GetTitle()))
     {
       AppStartup.GetErrorLogger().ShowError(LocalizedStrings.LocalizedText2032498746() + EncodedStringTable.LookupString(-2032513792) + this.customAnglesInput.GetTitle());

@@ -109,6 +109,27 @@ public class HostSlotJobTests
     });
 
     [Fact]
+    public void SavingTheNestingPanelAgainWhileItRunsKeepsTheRunningJobsCustomAngles() => WindowJobTests.WithShownWindow((window, form) =>
+    {
+        WindowJobTests.SelectedCube(new[] { 0f, 0f, 0f }, new[] { 10f, 10f, 10f });
+        var areas = SceneState.GetNestAreas();
+        SceneState.SetNestAreas(new System.Collections.Generic.List<FCore.pelleria.public_objects.NestArea> { NestAreaBuilder.CreateNestArea(SceneState.GetMachine(), 0f) });
+        try
+        {
+            var panel = new NestingPanel2(AppStartup.dialogFactory.CreateFileStore("nest", false), false);
+            System.Reflection.FieldInfo Field(string name) => typeof(NestingPanel2).GetField(name, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+            ((CheckBoxInput)Field("customAnglesCheck").GetValue(panel)).SetChecked(true);
+            panel.TriggerSecondaryAction();
+            var angles = (System.Collections.Generic.List<float>)Field("rotationAngles").GetValue(panel);
+            panel.TriggerSecondaryAction(); // still busy: starts nothing
+            Assert.Equal(new[] { 0f, 90f, 180f, 270f }, angles);
+            var job = SceneState.GetActiveWorkspace();
+            for (int i = 0; i < 80 && job.IsRunning(); i++) { System.Threading.Thread.Sleep(50); System.Windows.Forms.Application.DoEvents(); }
+        }
+        finally { SceneState.SetNestAreas(areas); }
+    });
+
+    [Fact]
     public void TheSliceCurvesToMeshPanelsRunTurnsTheSlcCubeIntoAMeshPart() => WindowJobTests.WithShownWindow((window, form) =>
     {
         // A 10 x 10 x 1 mm cube read from an SLC file as slice curves (CurveJobTests.SlcOf).
