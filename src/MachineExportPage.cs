@@ -58,6 +58,7 @@ internal sealed class MachineExportPage : PanelBase
         frame_filecontent = f.CreateFrame(null);
         tb_filecontent = f.CreateNamedItem("FFileContent");
         tb_filecontent.SetFlag(true);
+        BuildButtons(true);
 
         frame_exportfile.SetValues(new float[] { 30f, 70f });
         frame_exportfile.ApplyValues(new object[] { "Type", cb_exportfiletype });
@@ -73,7 +74,7 @@ internal sealed class MachineExportPage : PanelBase
         frame_filecontent.SetValues(new float[] { 100f });
         frame_filecontent.ApplyValues(new object[] { tb_filecontent });
         lbl_filecontent.SetContent(frame_filecontent);
-        ((IToolItem)LanguageControl).AddItems(new IPersistable[] { lbl_exportfilename, lbl_preview, lbl_filecontent });
+        ((IToolItem)LanguageControl).AddItems(new IPersistable[] { lbl_exportfilename, lbl_preview, lbl_filecontent, PreviewControl });
 
         cb_exportfiletype.SetSelectedEnum(exportFile.FTypeId);
         tb_exportfilename.SetTitle(exportFile.FFileName ?? string.Empty);

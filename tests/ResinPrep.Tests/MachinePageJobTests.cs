@@ -164,6 +164,33 @@ public class MachinePageJobTests
         Assert.Equal(new[] { true, false, false }, shown);
     }
 
+    /// <summary>
+    /// Opens the export file page for a new text file of the current machine, as the machine page's edit button does; <paramref name="edit"/>
+    /// changes the page's controls, then its OK button is clicked. Returns the export file.
+    /// </summary>
+    private static MachineExportFile EditExportFile(Action<Form> edit)
+    {
+        MachineExportFile file = null;
+        WindowJobTests.WithShownWindow((window, main) =>
+        {
+            file = new MachineExportFile(SceneState.GetMachine().Id, 0);
+            PrinterJobTests.Modal(() => new MachineExportPage(AppStartup.dialogFactory.CreateWindowHost("export", true), SceneState.GetMachine(), file).ShowDialog(), (tick, buttons, form) =>
+            {
+                edit(form);
+                PrinterJobTests.Click(buttons.Single(b => b.Heading() == "OK"));
+                return false;
+            });
+        });
+        return file;
+    }
+
+    [Fact]
+    public void ExportFilePageStoresTheChosenTypeOnOk()
+    {
+        var file = EditExportFile(form => PrinterJobTests.Controls(form).OfType<EnumComboBox<MachineExportFileType>>().Single().SetSelectedEnum(MachineExportFileType.TopView));
+        Assert.Equal(MachineExportFileType.TopView, file.FTypeId);
+    }
+
     private static string[] TreeMachines(Form dialog) => PrinterJobTests.Controls(dialog).OfType<FolderTreeView>().Single().Nodes.Cast<TreeNode>()
         .Single(n => n.Name == EncodedStringTable.LookupString(-2032513212)).Nodes.Cast<TreeNode>().Select(n => n.Text).OrderBy(n => n).ToArray();
 }
