@@ -129,9 +129,9 @@ internal sealed class MachineExportPage : PanelBase
 
     void Cb_exportfiletype_SelectedIndexChanged(object sender, EventArgs e)
     {
-        // The title shows the suffix for the chosen type and is set before visibility is
-        // refreshed.
-        tb_exportfilename.SetTitle(MachineExportFile.GetFileSuffix(cb_exportfiletype.GetValue()));
+        // The group's caption shows the chosen type's description (GetFileSuffix); the typed
+        // file name is kept.
+        lbl_exportfilename.SetTitle(MachineExportFile.GetFileSuffix(cb_exportfiletype.GetValue()));
         SetVisibleExportFile();
     }
 

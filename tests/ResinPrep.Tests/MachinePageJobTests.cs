@@ -191,6 +191,17 @@ public class MachinePageJobTests
         Assert.Equal(MachineExportFileType.TopView, file.FTypeId);
     }
 
+    [Fact]
+    public void ExportFilePageKeepsTheTypedFileNameWhenTheTypeChanges()
+    {
+        var file = EditExportFile(form =>
+        {
+            PrinterJobTests.Controls(form).OfType<ExtendedTextBox>().Single(t => t.Name == "FFileName").Text = "top.png";
+            PrinterJobTests.Controls(form).OfType<EnumComboBox<MachineExportFileType>>().Single().SetSelectedEnum(MachineExportFileType.TopView);
+        });
+        Assert.Equal("top.png", file.FFileName);
+    }
+
     private static string[] TreeMachines(Form dialog) => PrinterJobTests.Controls(dialog).OfType<FolderTreeView>().Single().Nodes.Cast<TreeNode>()
         .Single(n => n.Name == EncodedStringTable.LookupString(-2032513212)).Nodes.Cast<TreeNode>().Select(n => n.Text).OrderBy(n => n).ToArray();
 }
