@@ -170,7 +170,7 @@ internal sealed class ElementFactory : ControlFactory
 
     public TextBox CreateStringList(string[] lines)
     {
-        return new StringList(lines);
+        return new ExtendedTextBox(string.Empty, string.Join(Environment.NewLine, lines)) { IsOn = true };
     }
 
     public IListItemHost CreateCountItem(int itemSize)

@@ -105,8 +105,8 @@ internal sealed class GCodeExportPage : PanelBase
     
     protected override void OnShown(object sender, EventArgs e)
     {
-        // Showing the page copies the editors' current text into the machine, which overwrites the
-        // machine's stored values.
+        // The page's OK handler (PanelBase pairs it with OnHidden, which Cancel runs): OK copies the
+        // editors' text into the machine.
         ApplyToMachine();
     }
     

@@ -202,6 +202,19 @@ public class MachinePageJobTests
         Assert.Equal("top.png", file.FFileName);
     }
 
+    [Fact]
+    public void GCodePageStoresTheEditedStartGCodeOnOk() => WindowJobTests.WithShownWindow((window, main) =>
+    {
+        Machine machine = SceneState.GetMachine().CloneMachine();
+        PrinterJobTests.Modal(() => new GCodeExportPage(AppStartup.dialogFactory.CreateWindowHost("gcode", true), machine).ShowDialog(), (tick, buttons, form) =>
+        {
+            PrinterJobTests.Controls(form).OfType<ExtendedTextBox>().First(t => t.Multiline).Text = "G28";
+            PrinterJobTests.Click(buttons.Single(b => b.Heading() == "OK"));
+            return false;
+        });
+        Assert.Equal("G28", machine.GCodeStart);
+    });
+
     private static string[] TreeMachines(Form dialog) => PrinterJobTests.Controls(dialog).OfType<FolderTreeView>().Single().Nodes.Cast<TreeNode>()
         .Single(n => n.Name == EncodedStringTable.LookupString(-2032513212)).Nodes.Cast<TreeNode>().Select(n => n.Text).OrderBy(n => n).ToArray();
 }
