@@ -257,13 +257,14 @@ internal sealed class CliImporter : ModelImporter
             else
             {
                 // Binary records begin with a 2-byte command: 127 is a layer start followed by a
-                // float Z, and 130 is a polyline.
+                // float Z, and 130 is a polyline; 128 and 129 are the same with 2-byte unsigned
+                // fields, and the hatches (131 short, 132 long) are skipped.
                 while (br.BaseStream.Position != br.BaseStream.Length)
                 {
                     ushort mh = br.ReadUInt16(); //字段宽度2
                     readCount++;
 
-                    if (mh == 127)
+                    if (mh == 127 || mh == 128)
                     {
                         if (jui.Count > 0)
                         {
@@ -284,7 +285,7 @@ internal sealed class CliImporter : ModelImporter
 
                         float pre = z;
 
-                        z = br.ReadSingle() * conversion_factor; //字段宽度4
+                        z = (mh == 127 ? br.ReadSingle() : br.ReadUInt16()) * conversion_factor; //字段宽度4（128为2）
 
                         if (multi)
                         {
@@ -302,15 +303,15 @@ internal sealed class CliImporter : ModelImporter
                         ProgressReporter.Log(readCount, voxel_width, ResourceStrings2.mld());
 
                     }
-                    else if (mh == 130)
+                    else if (mh == 130 || mh == 129)
                     {
-                        var dim = br.ReadInt32();
-                        var orient = br.ReadInt32();
-                        num2 = br.ReadInt32();
-                        // The count is checked against the bytes left, at 8 bytes per point,
-                        // before allocating. This stops a corrupt count from causing a huge
-                        // allocation or reading past the end.
-                        if (num2 < 1 || num2 > (br.BaseStream.Length - br.BaseStream.Position) / 8)
+                        var dim = mh == 130 ? br.ReadInt32() : br.ReadUInt16();
+                        var orient = mh == 130 ? br.ReadInt32() : br.ReadUInt16();
+                        num2 = mh == 130 ? br.ReadInt32() : br.ReadUInt16();
+                        // The count is checked against the bytes left, at 8 bytes per point (4 in
+                        // the short form), before allocating. This stops a corrupt count from
+                        // causing a huge allocation or reading past the end.
+                        if (num2 < 1 || num2 > (br.BaseStream.Length - br.BaseStream.Position) / (mh == 130 ? 8 : 4))
                         {
                             throw new InvalidDataException("Invalid polyline point count: " + num2);
                         }
@@ -321,8 +322,8 @@ internal sealed class CliImporter : ModelImporter
                         // num2-1 entries.
                         for (int i = 0; i < num2; i++)
                         {
-                            float x = br.ReadSingle() * conversion_factor;
-                            float y = br.ReadSingle() * conversion_factor;
+                            float x = (mh == 130 ? br.ReadSingle() : br.ReadUInt16()) * conversion_factor;
+                            float y = (mh == 130 ? br.ReadSingle() : br.ReadUInt16()) * conversion_factor;
 
                             Vector3 point = new Vector3(x, y, last);
 
@@ -342,6 +343,14 @@ internal sealed class CliImporter : ModelImporter
 
 
 
+                    }
+                    else if (mh == 131 || mh == 132)
+                    {
+                        // Id, count, then a start and an end point per hatch; 4-byte fields in the
+                        // long form, 2-byte in the short.
+                        int width = mh == 132 ? 4 : 2;
+                        br.ReadBytes(width);
+                        br.ReadBytes((mh == 132 ? br.ReadInt32() : br.ReadUInt16()) * 4 * width);
                     }
 
                 }
