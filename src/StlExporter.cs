@@ -136,7 +136,7 @@ internal sealed class AmfModelImporter : ModelImporter
                     var mat = deserialize.Materials.Where(a => a.Id == objectmesh.Materialid).FirstOrDefault();
                     if (mat != null)
                     {
-                        fStl.SetSafeColor(new SKColor((byte)(mat.Color.Green * 255), (byte)(mat.Color.Blue * 255), (byte)(mat.Color.Alpha * 255), (byte)(mat.Color.Red * 255)));
+                        fStl.SetSafeColor(new SKColor((byte)(mat.Color.Red * 255), (byte)(mat.Color.Green * 255), (byte)(mat.Color.Blue * 255), (byte)(mat.Color.Alpha * 255)));
                     }
                     meshes.Add(fStl);
                 }

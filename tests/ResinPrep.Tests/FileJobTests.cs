@@ -133,6 +133,19 @@ public class FileJobTests
         finally { File.Delete(path); }
     }
 
+    [Fact]
+    public void AmfModelImporterWithoutMergingColorsTheVolumeWithItsMaterial()
+    {
+        string path = WriteZip(".amf", "cube.amf", CubeAmf("<material id=\"1\"><color><r>1</r><g>0</g><b>0</b><a>1</a></color></material>", "<volume materialid=\"1\">"));
+        var importer = new AmfModelImporter(null, null, path, false);
+        try
+        {
+            importer.ExportModels();
+            Assert.Equal(new SkiaSharp.SKColor(255, 0, 0, 255), Assert.Single(Assert.Single(importer.importedObjects).GetMeshes()).GetColor());
+        }
+        finally { File.Delete(path); }
+    }
+
     private static string CubeAmf(string material, string volume) =>
         "<amf unit=\"millimeter\">" + material + "<object id=\"0\"><mesh><vertices>"
         + string.Concat(CubeCorners.Select(c => $"<vertex><coordinates><x>{F(c[0])}</x><y>{F(c[1])}</y><z>{F(c[2])}</z></coordinates></vertex>"))
