@@ -31,9 +31,9 @@ internal sealed class ThickTriangle : MeshModel, ISerializableSettings
 		SerializationHelper.LoadDepth(reader);
 	}
 
-	public BoxShape CloneTriangle()
+	public ThickTriangle CloneTriangle()
 	{
-		return (BoxShape)CloneCore();
+		return (ThickTriangle)CloneCore();
 	}
 
 	protected override MeshModel CloneCore()

@@ -659,4 +659,11 @@ public class SupportJobTests : System.IDisposable
         Assert.False(command.IsVisible());
         Assert.Equal(1, AppSettings.UndoStack.GetCount());
     });
+
+    [Fact]
+    public void ThickTriangleCloneIsAThickTriangleWithTheSameCorners()
+    {
+        var brace = new ThickTriangle(SkiaSharp.SKColors.Gray, new Vector3(0f, 0f, 0f), new Vector3(4f, 0f, 0f), new Vector3(0f, 4f, 0f), 2f);
+        Assert.Equal(brace.GetVertices(), brace.CloneTriangle().GetVertices());
+    }
 }
