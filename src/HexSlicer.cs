@@ -400,7 +400,10 @@ sealed class HexSlicer : SupportCommandBase
                     holes.Add(contour);
             }
 
+            // An object with no chunks on the first layer has no grid, and so gets no tips.
             HexCell cell = cells.FirstOrDefault(q => q.cell_layer_GUID == group.Key);
+            if (cell == null)
+                continue;
             int lineCount = cell.cell_layer_stat.Count;
 
             foreach (List<DoublePoint> outer in outers)

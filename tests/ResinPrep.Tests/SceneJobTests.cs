@@ -257,6 +257,21 @@ public class SceneJobTests
         finally { RepairServiceSettings.Address = null; System.IO.File.Delete(path); }
     }
 
+    private static ArcMapLayer HexLayer(int index, params (Guid part, double at)[] squares)
+    {
+        var layer = new ArcMapLayer(index, 0.05f * (index + 1), 0.05f);
+        layer.SetItems(squares.Select(s => new Chunk(new System.Collections.Generic.List<Point2D> { new Point2D(s.at, 0), new Point2D(s.at + 4, 0), new Point2D(s.at + 4, 4), new Point2D(s.at, 4) }, layer.ZPositionMm, 0, false, index, false, s.part, Guid.Empty, 0f)).ToList());
+        return layer;
+    }
+
+    [Fact]
+    public void HexTipsPassOverAPartThatStartsAboveTheFirstLayer()
+    {
+        Guid low = Guid.NewGuid(), high = Guid.NewGuid();
+        var layers = new System.Collections.Generic.List<BuildLayer> { HexLayer(0, (low, 0)), HexLayer(1, (low, 0), (high, 10)) };
+        new HexSlicer(FCore.pelleria.InkjetSupportShape.Honeycomb, 0.5f, 0.2f, 40).PostProcess(layers);
+    }
+
     [Fact]
     public void PlaneCutSplitsACubeAtThePlane()
     {
