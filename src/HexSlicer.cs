@@ -243,7 +243,9 @@ sealed class HexSlicer : SupportCommandBase
 
                             foreach (Span2 trline in cell_bit_lines)
                             {
-                                if (trline.ContainsHorizontal(Y))
+                                // The segments run straight down, so the layer's Z is taken
+                                // strictly between the heights of their two ends.
+                                if ((trline.Start.Z - Y) * (trline.End.Z - Y) < 0)
                                 {
                                     lock (lock_)
                                         cell_bit_StatusLayer.Status[r, bit_col_idx] = 255;
@@ -355,7 +357,7 @@ sealed class HexSlicer : SupportCommandBase
                                 foreach (var ip in intersection_points)
                                 {
 
-                                    if (ip.ContainsHorizontal(j))
+                                    if ((ip.Start.Z - j) * (ip.End.Z - j) < 0)
                                     {
                                         lock (lock_)
                                             cell_bit_StatusLayer.Status[r, i] = 255;

@@ -272,6 +272,34 @@ public class SceneJobTests
         new HexSlicer(FCore.pelleria.InkjetSupportShape.Honeycomb, 0.5f, 0.2f, 40).PostProcess(layers);
     }
 
+    /// <summary>Slices each part (4 mm squares) on two layers under it, with a 50 mm high machine, and tells which parts got hex tips on the second.</summary>
+    private static bool[] HexTipsUnder(params ObjectGroup[] parts)
+    {
+        SceneState.stlObjects.AddRange(parts);
+        float height = SceneState.GetMachine().SizeZ;
+        SceneState.GetMachine().SizeZ = 50f;
+        try
+        {
+            var squares = parts.Select(p => (p.Id, (double)p.GetPrimaryBounds().GetMin().X)).ToArray();
+            var layers = new System.Collections.Generic.List<BuildLayer> { HexLayer(0, squares), HexLayer(1, squares) };
+            var hex = new HexSlicer(FCore.pelleria.InkjetSupportShape.Honeycomb, 0.5f, 0.2f, 40);
+            hex.PostProcess(layers);
+            System.Collections.Generic.List<Chunk> chunks = layers[1].GetItems();
+            hex.Do(chunks, 1, layers);
+            return parts.Select(p => chunks.Any(c => c.IsSupport && c.LAYER_ID == p.Id)).ToArray();
+        }
+        finally
+        {
+            foreach (ObjectGroup part in parts)
+                SceneState.stlObjects.Remove(part);
+            SceneState.GetMachine().SizeZ = height;
+        }
+    }
+
+    [Fact]
+    public void HexTipsGoUnderAPartAboveThePlate() =>
+        Assert.Equal(new[] { true }, HexTipsUnder(Cube("part", new[] { 0f, 0f, 1f }, new[] { 4f, 4f, 3f })));
+
     [Fact]
     public void PlaneCutSplitsACubeAtThePlane()
     {
@@ -472,6 +500,8 @@ public class SceneJobTests
         ObjectGroup left = Cube("left", new[] { 0f, 0f, 0f }, new[] { 10f, 10f, 10f });
         ObjectGroup right = Cube("right", new[] { 20f, 0f, 0f }, new[] { 30f, 10f, 10f });
         SceneState.stlObjects.AddRange(new[] { left, right });
+        float height = SceneState.GetMachine().SizeZ;
+        SceneState.GetMachine().SizeZ = 50f;
         try
         {
             var (input, click) = ScalePage(window);
