@@ -116,7 +116,8 @@ sealed class HexSlicer : SupportCommandBase
 
         DebugDraw.LogMessage(EncodedStringTable.LookupString(-2032504560));
 
-        Dictionary<int, List<Chunk>> bitUnion = GroupByGuid(bits[0].GetItems());
+        // One grid per object: the chunks' group id is shared by all objects of one profile.
+        Dictionary<int, List<Chunk>> bitUnion = bits[0].GetItems().GroupBy(q => q.LAYER_ID).Select((g, i) => (g, i)).ToDictionary(p => p.i, p => p.g.ToList());
         SetCellGridData(bitUnion, bits.Count);
 
         Stopwatch st = new Stopwatch();

@@ -301,6 +301,10 @@ public class SceneJobTests
         Assert.Equal(new[] { true }, HexTipsUnder(Cube("part", new[] { 0f, 0f, 1f }, new[] { 4f, 4f, 3f })));
 
     [Fact]
+    public void HexTipsGoUnderEachOfTwoPartsThatShareAProfile() =>
+        Assert.Equal(new[] { true, true }, HexTipsUnder(Cube("left", new[] { 0f, 0f, 1f }, new[] { 4f, 4f, 3f }), Cube("right", new[] { 10f, 0f, 1f }, new[] { 14f, 4f, 3f })));
+
+    [Fact]
     public void PlaneCutSplitsACubeAtThePlane()
     {
         ObjectGroup cube = Cube("cube", new[] { 0f, 0f, 0f }, new[] { 10f, 10f, 10f });
