@@ -28,7 +28,7 @@ internal sealed class SvgFileDisplay : FCore.objects.ObjectGroup, ISerializableS
 
     public override Vector33 GetOrigin()
     {
-        return this.GetPrimaryBounds().Diagonal();
+        return this.GetPrimaryBounds().GetCenter();
     }
 
     public override void ResetDisplay()

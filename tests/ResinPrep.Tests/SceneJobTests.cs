@@ -305,6 +305,14 @@ public class SceneJobTests
         Assert.Equal(new[] { true, true }, HexTipsUnder(Cube("left", new[] { 0f, 0f, 1f }, new[] { 4f, 4f, 3f }), Cube("right", new[] { 10f, 0f, 1f }, new[] { 14f, 4f, 3f })));
 
     [Fact]
+    public void AnSvgPartsOriginIsTheCentreOfItsBounds()
+    {
+        var svg = new SvgFileDisplay("svg");
+        svg.SetPrimaryBounds(new BoundingBox2(new Vector3(10f, 20f, 0f), new Vector3(14f, 30f, 2f)));
+        Assert.Equal(new Vector3(12f, 25f, 1f), svg.GetOrigin());
+    }
+
+    [Fact]
     public void PlaneCutSplitsACubeAtThePlane()
     {
         ObjectGroup cube = Cube("cube", new[] { 0f, 0f, 0f }, new[] { 10f, 10f, 10f });
