@@ -22,7 +22,7 @@ internal sealed class SvgFileDisplay : FCore.objects.ObjectGroup, ISerializableS
     public void Deserialize(IValueReader deserializer)
     {
         if (!SerializationHelper.IsFCADFormat)
-            base.ReadProperties(deserializer);
+            base.Deserialize(deserializer);
         SerializationHelper.LoadDepth(deserializer);
     }
 

@@ -313,6 +313,28 @@ public class SceneJobTests
     }
 
     [Fact]
+    public void AnSvgPartSavedAndReadBackKeepsItsBoundsAndTheValueAfterIt()
+    {
+        var svg = new SvgFileDisplay("svg");
+        svg.SetPrimaryBounds(new BoundingBox2(new Vector3(10f, 20f, 0f), new Vector3(14f, 30f, 2f)));
+        svg.SetSecondaryBounds(svg.GetPrimaryBounds().Clone());
+        var stream = new System.IO.MemoryStream();
+        var writer = new BinarySerializer(stream);
+        writer.Write(new System.Collections.Generic.List<ObjectGroup> { svg });
+        writer.Write(1234);
+        writer.Flush();
+        stream.Position = 0;
+        var reader = new ResourceReader(stream);
+        // The reader's own steps for one list entry (count, type id); the part has no parameterless
+        // constructor for the reader to make it with, so it is made here and reads itself.
+        Assert.Equal(new[] { 1, SerializationHelper.GetTypeToIdMap()[typeof(SvgFileDisplay)] }, new[] { reader.ReadInt(), reader.ReadInt() });
+        var read = new SvgFileDisplay("read");
+        read.Deserialize(reader);
+        Assert.Equal(new Vector3(14f, 30f, 2f), read.GetPrimaryBounds().GetMax());
+        Assert.Equal(1234, reader.ReadInt());
+    }
+
+    [Fact]
     public void PlaneCutSplitsACubeAtThePlane()
     {
         ObjectGroup cube = Cube("cube", new[] { 0f, 0f, 0f }, new[] { 10f, 10f, 10f });
