@@ -151,9 +151,9 @@ internal sealed class Frustum : VisitorBase
     /// </summary>
     public override bool IntersectsTriangle(Entity entity)
     {
-        // The triangle is picked from the entity's mesh by its Index, and its three corners are
-        // read.
-        Vector3[] points = entity.Mesh.GetTriangleCorners(entity.Index);
+        // The triangle is picked from the entity's mesh by its Index, and its three local corners
+        // are read: OctreeNode.QueryShape moves the frustum into the mesh's space.
+        Vector3[] points = { entity.Mesh.GetCornerPosition(entity.Index, 0), entity.Mesh.GetCornerPosition(entity.Index, 1), entity.Mesh.GetCornerPosition(entity.Index, 2) };
         if (GeometryIntersection.TriangleIntersectsCylinder(GetStart(), GetEnd(), GetThickness(), GetTolerance(), points[0], points[1], points[2]))
         {
             return false;

@@ -451,8 +451,13 @@ using System.Threading.Tasks;
             }
             else if(visitor is Frustum)
             {
-                // The frustum is passed on unchanged.
-                shadow = visitor;
+                // The direction is moved as the offset between the moved start and the moved
+                // start + direction; its length carries a scale in ToLocal over to the radius and
+                // height.
+                Frustum frustum = (Frustum)visitor;
+                Vector3 start = mesh.ToLocal(frustum.GetStart());
+                Vector3 axis = mesh.ToLocal(frustum.GetStart() + frustum.GetEnd()) - start;
+                shadow = new Frustum(start, axis, frustum.GetThickness() * axis.Length(), frustum.GetTolerance() * axis.Length());
                 DebugDrawing.LogDebugMessage("Volume unsupportedly  ");
             }else if(visitor is SegmentShape)
             {

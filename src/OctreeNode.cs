@@ -202,7 +202,11 @@ public sealed partial class OctreeNode {
             float width = (ss - ep).Length();
             bb2 = new Sphere(ab, width);
         } else if (bb is Frustum frustum) {
-            bb2 = frustum;
+            // The direction is moved as the offset between the moved start and the moved start +
+            // direction; its length carries a scale in ToLocalPoint over to the radius and height.
+            var start = arcArr.ToLocalPoint(frustum.GetStart());
+            var axis = arcArr.ToLocalPoint(frustum.GetStart() + frustum.GetEnd()) - start;
+            bb2 = new Frustum(start, axis, frustum.GetThickness() * axis.Length(), frustum.GetTolerance() * axis.Length());
             DebugDrawing.LogDebugMessage(ResourceStrings.GetString(1582396693));
         } else if (bb is SegmentShape highLine) {
             var pos = arcArr.ToLocalPoint(highLine.GetStart());

@@ -1,3 +1,4 @@
+using System.Linq;
 using Xunit;
 
 public class MathRulesTests
@@ -84,5 +85,18 @@ public class MathRulesTests
         Assert.True(node.HasChildren());
         // The root keeps no face of its own.
         Assert.Empty(node.FilterItems(new VisitorBase()));
+    }
+
+    [Fact]
+    public void AFrustumQueryFindsTheFaceOfAMovedMeshWhereTheFrustumStandsInTheWorld()
+    {
+        // 24 small faces in a row, so the tree splits them into its octants; the mesh is moved 100 along X.
+        var faces = Enumerable.Range(0, 24).Select(i => new Triangle6(new Vector3(i, 0f, 0f), new Vector3(i + 0.5f, 0f, 0f), new Vector3(i, 0.5f, 0f))).ToList();
+        var mesh = new Mesh(SkiaSharp.SKColors.Gray, faces);
+        mesh.SetTransform(Matrix4.CreateTranslation(100f, 0f, 0f));
+        var tree = new OctreeNode(new BoundingBox2(new Vector3(-1f), new Vector3(25f, 3f, 2f)), Enumerable.Range(0, 24).ToList());
+        tree.Split(mesh, 0, null);
+        Entity found = Assert.Single(tree.QueryShape(new Frustum(new Vector3(105.2f, 0.2f, 0f), Vector3.UnitZ, 0.1f, 2f), mesh));
+        Assert.Equal(5, found.Index);
     }
 }
