@@ -246,7 +246,7 @@ sealed class HexSlicer : SupportCommandBase
                             {
                                 // The segments run straight down, so the layer's Z is taken
                                 // strictly between the heights of their two ends.
-                                if ((trline.Start.Z - Y) * (trline.End.Z - Y) < 0)
+                                if (trline.ContainsDepth(Y))
                                 {
                                     lock (lock_)
                                         cell_bit_StatusLayer.Status[r, bit_col_idx] = 255;
@@ -358,7 +358,7 @@ sealed class HexSlicer : SupportCommandBase
                                 foreach (var ip in intersection_points)
                                 {
 
-                                    if ((ip.Start.Z - j) * (ip.End.Z - j) < 0)
+                                    if (ip.ContainsDepth(j))
                                     {
                                         lock (lock_)
                                             cell_bit_StatusLayer.Status[r, i] = 255;

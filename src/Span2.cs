@@ -35,6 +35,11 @@ public struct Span2 : IEquatable<Span2>
 		return (Start.Y > value && End.Y < value) || (Start.Y < value && End.Y > value);
 	}
 
+	public bool ContainsDepth(double value)
+	{
+		return (Start.Z > value && End.Z < value) || (Start.Z < value && End.Z > value);
+	}
+
 	public float Length()
 	{
 		return (Start - End).Length();
