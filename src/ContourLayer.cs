@@ -1052,10 +1052,22 @@ internal sealed class ContourLayer {
         }
         SliceLevel(level, index);
         // Simplification runs after the level's outlines are complete, with simplifyTolerance in
-        // the same units as the points. A tolerance of zero or less skips it.
+        // the same units as the points. A tolerance of zero or less skips it. The kept points are
+        // in input order, so a per-point vector list keeps the vectors of the kept points.
         if (simplifyTolerance > 0f) {
             foreach (Chunk chunk in GetContourLevels()[index]) {
-                chunk.Points = PolylineMath.SimplifyDouglasPeucker(chunk.Points, simplifyTolerance);
+                List<DoublePoint> kept = PolylineMath.SimplifyDouglasPeucker(chunk.Points, simplifyTolerance);
+                if (chunk.GetNormals() != null) {
+                    List<Vector33> keptNormals = new List<Vector33>(kept.Count);
+                    for (System.Int32 keptIndex = 0, pointIndex = 0; keptIndex < kept.Count; keptIndex++, pointIndex++) {
+                        while (chunk.Points[pointIndex] != kept[keptIndex]) {
+                            pointIndex++;
+                        }
+                        keptNormals.Add(chunk.GetNormals()[pointIndex]);
+                    }
+                    chunk.SetNormals(keptNormals);
+                }
+                chunk.Points = kept;
             }
         }
     }

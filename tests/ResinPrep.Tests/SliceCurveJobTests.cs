@@ -241,4 +241,24 @@ public class SliceCurveJobTests
         Assert.Empty(job.Profile.GetFirstRegions());
         Assert.Equal(19, job.Profile.GetSecondRegions().Count);
     }));
+
+    [Fact]
+    public void ContourLayerSimplifyingAnOutlineKeepsOnePerPointNormalForEachKeptPoint()
+    {
+        // A 10 x 10 x 1 cube cut at 0.5: each side's diagonal adds a point between the corners, which the simplify drops.
+        var mesh = new MeshModel(SkiaSharp.SKColors.Gray);
+        mesh.SetVertices(BinaryStlBox.Corners(new[] { 0f, 0f, 0f }, new[] { 10f, 10f, 1f }).Select(c => new Vector3(c[0], c[1], c[2])).ToArray());
+        mesh.SetTriangles(BinaryStlBox.Faces.Select(f => new Triangle2(f[0], f[1], f[2], default(Vector3))).ToArray());
+        mesh.RecalcTriangleNormals();
+        mesh.EnsureAdjacency();
+        mesh.RelinkTriangles();
+        var table = Enumerable.Range(0, 1002).Select(s => new LevelSlot { Level = s == 500 ? 0 : -1, Above = s < 500 ? 0 : -1, Below = s > 500 ? 0 : -1 }).ToArray();
+        var layer = new ContourLayer(System.Guid.NewGuid(), System.Guid.Empty, mesh) { collectPoints = true };
+        layer.Generate(false, false, 0.01f, () => false, 0, 1, 0f, new List<Segment2> { new Segment2(0.1f, 0.5f, 0) }, table);
+        Chunk outline = Assert.Single(layer.GetContourLevels()[0]);
+        Assert.InRange(outline.Points.Count, 4, 5);
+        Assert.Equal(outline.Points.Count, outline.GetNormals().Count);
+        // Each kept point lies on the side whose normal it keeps: 5 out from the centre (5, 5) along that normal.
+        Assert.All(outline.Points.Select((p, i) => (p.X - 5d) * outline.GetNormals()[i].X + (p.Y - 5d) * outline.GetNormals()[i].Y), d => Assert.Equal(5d, d, 3));
+    }
 }
