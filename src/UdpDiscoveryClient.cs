@@ -44,6 +44,8 @@ internal sealed partial class UdpDiscoveryClient : IJobRunner, IDisposable
 		// -1 means the printer has reported no resume position.
 		this.resumeChunk = -1;
 		this.lastCommand = string.Empty;
+		// A list before the first send, so a datagram arriving earlier is kept, not a null list.
+		this.responses = new List<string>();
 		this.remotePort = remotePort;
 		this.localPort = localPort;
 		this.udpClient = new UdpClient(this.localPort);

@@ -1,5 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
 using FCore.pelleria;
 using Xunit;
 
@@ -62,5 +64,35 @@ public class PrinterAuditJobTests
 
         Assert.Contains(logged, l => l.EndsWith(EncodedStringTable.LookupString(-2032433729)));
         Assert.DoesNotContain(logged, l => l.EndsWith(EncodedStringTable.LookupString(-2032433836)));
+    }
+
+    private static int FreeUdpPort()
+    {
+        using var u = new UdpClient(new IPEndPoint(IPAddress.Loopback, 0));
+        return ((IPEndPoint)u.Client.LocalEndPoint).Port;
+    }
+
+    [Fact]
+    public void CtbUdpClientStillHearsTheBoardAfterADatagramBeforeItsFirstCommand()
+    {
+        int printerPort = FreeUdpPort(), localPort = FreeUdpPort();
+        using var printer = new CtbUdpPrinterStandIn(printerPort);
+        printer.Start();
+        Machine before = SceneState.GetMachine();
+        SceneState.SetMachine(new Machine { DeviceConnectorMachineAddress = IPAddress.Loopback.ToString() });
+        try
+        {
+            using var client = new UdpDiscoveryClient(localPort, printerPort);
+            // A datagram reaches the client's port before it sent anything (a late answer to an earlier run).
+            using (var early = new UdpClient())
+                early.Send(new byte[] { 65 }, 1, new IPEndPoint(IPAddress.Loopback, localPort));
+            System.Threading.Thread.Sleep(300);
+
+            Assert.Equal(EncodedStringTable.LookupString(-2032468069) + " idle", client.GetResult());
+        }
+        finally
+        {
+            SceneState.SetMachine(before);
+        }
     }
 }
