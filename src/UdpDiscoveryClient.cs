@@ -368,7 +368,18 @@ internal sealed partial class UdpDiscoveryClient : IJobRunner, IDisposable
 			return;
 		}
 		ReceiveState state = (ReceiveState)result.AsyncState;
-		byte[] received = state.Client.EndReceive(result, ref state.Endpoint);
+		byte[] received;
+		try
+		{
+			received = state.Client.EndReceive(result, ref state.Endpoint);
+		}
+		catch (SocketException)
+		{
+			// A reset reported for an earlier send (nothing listening at the printer's port) fails
+			// only this receive; receiving goes on.
+			state.Client.BeginReceive(this.OnReceive, state);
+			return;
+		}
 		// lastResponse and receivedAt are written outside the lock; only the list add is locked.
 		this.lastResponse = Encoding.ASCII.GetString(received);
 		this.receivedAt = DateTime.Now;
