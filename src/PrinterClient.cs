@@ -683,6 +683,9 @@ internal sealed partial class PrinterClient : DeviceConnector
     /// <returns>true or false depending on success or failure</returns>
     public override async Task<OperationResult<bool>> StartVideoAsync(int startLayer, int endLayer)
     {
+        // Cleared before the request, so the wait below reads this request's answer, not the marker
+        // or URL an earlier enable or disable left.
+        Label = null;
         var videoEnableResult = await SendCommand(FSdcpCmd.EnableDisableVideo, new FSdcpCommandVideoEnable { Enable = 1 });
 
         if (!videoEnableResult.IsSuccess())
@@ -706,7 +709,7 @@ internal sealed partial class PrinterClient : DeviceConnector
             await Task.Delay(watchdogCounterReset * 500);
         }
 
-        // Clearing the "Error" marker lets the next call wait again; a URL is left in Label.
+        // The "Error" marker is cleared here; a URL is left in Label for the stream.
         if (Label != null && Label.Equals("Error"))
         {
             Label = null;

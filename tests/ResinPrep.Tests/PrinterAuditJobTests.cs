@@ -95,4 +95,40 @@ public class PrinterAuditJobTests
             SceneState.SetMachine(before);
         }
     }
+
+    [Fact]
+    public async System.Threading.Tasks.Task SdcpVideoStartsAgainAfterItWasStopped()
+    {
+        using var printer = new SdcpPrinterStandIn(FreeUdpPort(), PrinterJobTests.FreeTcpPort());
+        printer.Start();
+        var client = (PrinterClient)DeviceConnector.Create(FDeviceConnectorType.Chitubox_SDCP);
+        var logged = new List<string>();
+        client.MessageLogged = l => { lock (logged) logged.Add(l); };
+        await ConnectSdcp(client, printer);
+
+        // Stop the video: the printer's answer to the disable leaves the error marker behind.
+        Assert.True((await client.HomeAsync()).IsSuccess());
+        for (int i = 0; i < 100 && client.Label == null; i++)
+            await System.Threading.Tasks.Task.Delay(50);
+        // Start it again: the call waits for this request's answer and takes the stream address it gives.
+        var start = client.StartVideoAsync(1, 2);
+        for (int i = 0; i < 100 && !start.IsCompleted && !logged.ToArray().Any(l => l.Contains("Camera url")); i++)
+            await System.Threading.Tasks.Task.Delay(50);
+
+        Assert.False(start.IsCompleted, start.IsCompleted ? start.Result.GetError() : null);
+        Assert.Contains("[Websocket] Camera url rtsp://127.0.0.1:554/video", logged.ToArray());
+    }
+
+    // ConnectAsync builds its WebSocket address from hidden strings (no address with the stand-in table), so this
+    // opens the stand-in's WebSocket and joins it to the client as ConnectAsync does.
+    private static async System.Threading.Tasks.Task ConnectSdcp(PrinterClient client, SdcpPrinterStandIn printer)
+    {
+        const System.Reflection.BindingFlags Private = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
+        var socket = new WebSocketClient("ws://127.0.0.1:" + printer.HttpPort + "/");
+        await socket.ConnectAsync();
+        socket.AddMessageReceivedHandler((System.Action<string>)System.Delegate.CreateDelegate(typeof(System.Action<string>), client, "HandleSdcpWebSocketMessage"));
+        typeof(PrinterClient).GetField("webSocketClient", Private).SetValue(client, socket);
+        typeof(PrinterClient).GetField("sdcpIpAddress", Private).SetValue(client, "127.0.0.1");
+        typeof(DeviceConnector).GetField("isConnected", Private).SetValue(client, true);
+    }
 }
