@@ -49,6 +49,8 @@ internal sealed partial class UdpDiscoveryClient : IJobRunner, IDisposable
 		this.remotePort = remotePort;
 		this.localPort = localPort;
 		this.udpClient = new UdpClient(this.localPort);
+		// Sends without a chosen printer go to a broadcast address, which the socket refuses otherwise.
+		this.udpClient.EnableBroadcast = true;
 		ReceiveState state = default(ReceiveState);
 		state.Endpoint = new IPEndPoint(IPAddress.Any, this.localPort);
 		state.Client = this.udpClient;

@@ -97,6 +97,30 @@ public class PrinterAuditJobTests
     }
 
     [Fact]
+    public void CtbUdpDiscoveryReachesBoardsByBroadcast()
+    {
+        // The loopback network's broadcast address stands for the LAN's one the search is sent to without an address.
+        var broadcast = IPAddress.Parse("127.255.255.255");
+        int boardPort = FreeUdpPort();
+        using var board = new UdpClient(new IPEndPoint(broadcast, boardPort));
+        var heard = board.ReceiveAsync();
+        Machine before = SceneState.GetMachine();
+        SceneState.SetMachine(new Machine { DeviceConnectorMachineAddress = broadcast.ToString() });
+        try
+        {
+            using var client = new UdpDiscoveryClient(FreeUdpPort(), boardPort);
+
+            Assert.Empty(client.GetActions());
+            Assert.True(heard.Wait(2000));
+            Assert.Equal(EncodedStringTable.LookupString(-2032484105), System.Text.Encoding.ASCII.GetString(heard.Result.Buffer));
+        }
+        finally
+        {
+            SceneState.SetMachine(before);
+        }
+    }
+
+    [Fact]
     public async System.Threading.Tasks.Task SdcpVideoStartsAgainAfterItWasStopped()
     {
         using var printer = new SdcpPrinterStandIn(FreeUdpPort(), PrinterJobTests.FreeTcpPort());
