@@ -214,7 +214,7 @@ internal class StlImporter : ImportOperation
         totalFacetCount = 0;
         while ((line = source.ReadLine()) != null)
         {
-            if (line.ToLower().Contains("facet"))
+            if (line.ToLower().Contains("facet normal"))
             {
                 totalFacetCount += 1;
             }

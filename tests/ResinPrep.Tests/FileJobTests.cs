@@ -693,6 +693,18 @@ public class FileJobTests
         finally { File.Delete(b); }
     }
 
+    [Fact]
+    public void ExocadPrintRequestOpensListedAsciiStls()
+    {
+        string a = WriteAsciiCube(), b = WriteAsciiCube();
+        try
+        {
+            // Each facet of an ASCII STL has a "facet normal" and an "endfacet" line; the second model is turned a quarter about Z.
+            Assert.Equal(new[] { "10 20 30", "20 10 30" }, OpenedPrintRequestSizes(a, b));
+        }
+        finally { File.Delete(a); File.Delete(b); }
+    }
+
     /// <summary>Opens a print request that lists <paramref name="first"/> as it is and
     /// <paramref name="second"/> turned a quarter about Z, and gives the sizes of the parts it adds.</summary>
     private static List<string> OpenedPrintRequestSizes(string first, string second)
