@@ -268,10 +268,8 @@ class ModelStlImporter : ModelImporter
         //find the line you want, not all lines
         while ((line = a_reader.ReadLine()) != null)
         {
-            // Counts every line containing "facet". In a standard file each triangle has both a
-            // "facet normal" and an "endfacet" line, so this count is an upper bound on the number
-            // of triangles.
-            if (line.ToLower().Contains("facet")) { TriCount++; }
+            // Counts the "facet normal" lines, one per triangle; "endfacet" lines are not counted.
+            if (line.ToLower().Contains("facet normal")) { TriCount++; }
         }
         if (TriCount == 0) { return; }
 

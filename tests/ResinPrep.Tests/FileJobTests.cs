@@ -96,6 +96,22 @@ public class FileJobTests
     }
 
     [Fact]
+    public void ModelStlImportersNonStreamingAsciiReaderReadsCube()
+    {
+        // As the print request import of the model importer's layer (ExocadImporter.2.cs, kept out of the build) reads each listed STL.
+        string path = WriteAsciiCube();
+        var model = new ModelStlImporter(null, null, path);
+        using (Stream stream = File.OpenRead(path))
+        {
+            Assert.True(model.IsAsciiStream(stream));
+            using (var reader = new StreamReader(stream, Encoding.ASCII, true)) model.ReadAsciiFacets(reader);
+        }
+        File.Delete(path);
+        Vector3[] corners = Assert.Single(model.meshTriangles);
+        Assert.Equal(new[] { 36f, 1f, 11f, 3f, 33f }, new[] { corners.Length, corners.Min(c => c.X), corners.Max(c => c.X), corners.Min(c => c.Z), corners.Max(c => c.Z) });
+    }
+
+    [Fact]
     public void ObjFileImporterReadsCube()
     {
         string path = Temp(".obj");
