@@ -436,15 +436,22 @@ internal sealed class PlyFileImporter : ImportOperation
                         {
                             int charCount = 0;
                             if (propertie.firstOperand == @"uchar" ||
-                                propertie.firstOperand == @"uint8")
+                                propertie.firstOperand == @"uint8" || propertie.firstOperand == @"char" || propertie.firstOperand == @"int8")
                             {
                                 charCount = binReader.ReadChar();
+                            }
+                            else if (propertie.firstOperand == @"ushort" || propertie.firstOperand == @"uint16" || propertie.firstOperand == @"short" || propertie.firstOperand == @"int16")
+                            {
+                                charCount = GetHasUnsupportedFormat() ? binReader.ReadUInt16BigEndian() : binReader.ReadUInt16();
+                            }
+                            else if (propertie.firstOperand == @"uint" || propertie.firstOperand == @"uint32" || propertie.firstOperand == @"int" || propertie.firstOperand == @"int32")
+                            {
+                                charCount = GetHasUnsupportedFormat() ? binReader.ReadInt32BigEndian() : binReader.ReadInt32();
                             }
 
                             List<int> listId = new List<int>();
                             // Each index is read as a 4-byte int, whatever index type the header
-                            // declares. The count itself is read only for uchar or uint8 count
-                            // types.
+                            // declares. The count is read at the size of its declared type.
                             for (int k = 0; k < charCount; k++)
                             {
                                 int id = GetHasUnsupportedFormat() ? binReader.ReadInt32BigEndian() : binReader.ReadInt32();

@@ -222,8 +222,12 @@ internal sealed class PlyImporter : ModelImporter
                         if (plyProperty.Type.Equals(ResourceStrings.GetString(1582411726)))
                         {
                             var nb = 0;
-                            if (plyProperty.CountType.Equals(ResourceStrings.GetString(1582411715)) || plyProperty.CountType.Equals(ResourceStrings.GetString(1582411764)))
+                            if (plyProperty.CountType.Equals(ResourceStrings.GetString(1582411715)) || plyProperty.CountType.Equals(ResourceStrings.GetString(1582411764)) || plyProperty.CountType is "char" or "int8")
                                 nb = reader.ReadChar();
+                            else if (plyProperty.CountType is "ushort" or "uint16" or "short" or "int16")
+                                nb = IsBigEndian() ? reader.ReadUInt16BigEndian() : reader.ReadUInt16();
+                            else if (plyProperty.CountType is "uint" or "uint32" or "int" or "int32")
+                                nb = IsBigEndian() ? reader.ReadInt32BigEndian() : reader.ReadInt32();
                             var tabFaceTemp = new List<int>();
                             for (k = 0; k < nb; k++)
                             {

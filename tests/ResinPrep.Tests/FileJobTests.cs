@@ -112,6 +112,27 @@ public class FileJobTests
     }
 
     [Fact]
+    public void PlyFileImporterReadsBinaryFacesWhoseCountIsAnInt()
+    {
+        // ConfigLoader's PLY open. Its header lines are hidden strings, so the elements its header reader builds from "element vertex 8",
+        // "property float x" (y, z), "element face 12" and "property list int int vertex_indices" are handed to it.
+        string path = Temp(".ply"), sep = EncodedStringTable.LookupString(-2032513257);
+        var importer = new PlyFileImporter(null, null, path, FCore.pelleria.FUnit.Millimeters);
+        var vertex = new ParsedRecord(string.Join(sep, "element", "vertex", "8"));
+        vertex.Entries.AddRange(new[] { "x", "y", "z" }.Select(c => new FormatDescriptor(string.Join(sep, "property", "float", c))));
+        var face = new ParsedRecord(string.Join(sep, "element", "face", "12"));
+        face.Entries.Add(new FormatDescriptor(string.Join(sep, "property", EncodedStringTable.LookupString(-2032618497), "int", "int", "vertex_indices")));
+        importer.GetGroups().AddRange(new[] { vertex, face });
+        using (var w = new BinaryWriter(File.Create(path)))
+        {
+            w.Write(Encoding.ASCII.GetBytes("ply\n" + EncodedStringTable.LookupString(-2032618639) + "\nend_header\n"));
+            foreach (float v in CubeCorners.SelectMany(c => c)) w.Write(v);
+            foreach (int[] f in BinaryStlBox.Faces) { w.Write(3); foreach (int i in f) w.Write(i); }
+        }
+        AssertImportsCube(importer, path);
+    }
+
+    [Fact]
     public void ObjFileImporterReadsCube()
     {
         string path = Temp(".obj");
