@@ -69,7 +69,7 @@ internal sealed class JsonMachineReader : MachineLocator
         machine.PixelsY = printerinfo.resolutiony.currentvalue;
         machine.Name = printerinfo.machinename.currentvalue;
 
-        // Project type 0 and 2 both leave the image unmirrored; only 1 mirrors along X. Any other
+        // Project type 0 leaves the image unmirrored, 1 mirrors along X and 2 along Y. Any other
         // value leaves FlipX and FlipY as the Machine constructor set them.
         if (printerinfo.projecttype.currentvalue.Equals(0))
         {
@@ -84,7 +84,7 @@ internal sealed class JsonMachineReader : MachineLocator
         else if (printerinfo.projecttype.currentvalue.Equals(2))
         {
             machine.FlipX = false;
-            machine.FlipY = false;
+            machine.FlipY = true;
         }
 
         // Existing profiles are cleared only when at least one slice preset will replace them.

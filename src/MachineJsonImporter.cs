@@ -56,8 +56,8 @@ internal sealed class MachineJsonImporter : MachineFileImporter
         machine.PixelsX = printerinfo.resolutionx.currentvalue;
         machine.PixelsY = printerinfo.resolutiony.currentvalue;
         machine.Name = printerinfo.machinename.currentvalue;
-        // Only value 1 sets FlipX. Values outside 0 to 2 leave both flips as the Machine
-        // constructor set them.
+        // Value 1 sets FlipX and value 2 sets FlipY. Values outside 0 to 2 leave both flips as the
+        // Machine constructor set them.
         if (printerinfo.projecttype.currentvalue.Equals(0))
         {
             machine.FlipX = false;
@@ -71,7 +71,7 @@ internal sealed class MachineJsonImporter : MachineFileImporter
         else if (printerinfo.projecttype.currentvalue.Equals(2))
         {
             machine.FlipX = false;
-            machine.FlipY = false;
+            machine.FlipY = true;
         }
         // Existing profiles are cleared only when there are replacements. Each slice entry becomes
         // one print profile named after it.

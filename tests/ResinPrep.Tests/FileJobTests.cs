@@ -133,6 +133,32 @@ public class FileJobTests
     }
 
     [Fact]
+    public void JsonMachineProfileOfProjectionType2MirrorsTheImageAlongY()
+    {
+        string path = Temp(".json");
+        var profile = (ProjectFileRecord)Filled(typeof(ProjectFileRecord));
+        profile.printerinfo.projecttype.currentvalue = 2;
+        File.WriteAllText(path, System.Text.Json.JsonSerializer.Serialize(profile));
+        try
+        {
+            // The JSON reader MachineSettingsHelper.LoadMachineFile loads with, and its twin of the other code layer.
+            FCore.pelleria.Machine a = new MachineJsonImporter().LoadMachine(path, out _, out _), b = new JsonMachineReader().FindMachine(path, out _, out _);
+            Assert.Equal(new[] { false, true, false, true }, new[] { a.FlipX, a.FlipY, b.FlipX, b.FlipY });
+        }
+        finally { File.Delete(path); }
+    }
+
+    /// <summary>A new value of the type with every string empty, every list holding one filled item and every other object filled.</summary>
+    private static object Filled(System.Type type)
+    {
+        if (type == typeof(string)) return string.Empty;
+        object value = System.Activator.CreateInstance(type);
+        if (value is System.Collections.IList list) list.Add(Filled(type.GetGenericArguments()[0]));
+        else foreach (var p in type.GetProperties().Where(p => p.CanWrite && !p.PropertyType.IsValueType)) p.SetValue(value, Filled(p.PropertyType));
+        return value;
+    }
+
+    [Fact]
     public void ObjFileImporterReadsCube()
     {
         string path = Temp(".obj");
