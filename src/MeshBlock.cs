@@ -88,6 +88,20 @@ internal sealed class MeshBlock : LayerWriter {
                     }
                     spans.Add(new Span2(new Vector33(x1, y1, LayerZ), new Vector33(x2, y2, LayerZ)));
                 }
+                // Serialize writes each outline as its run of segments, the last one ending on the
+                // outline's first point, so each such run becomes one of the layer's outlines again,
+                // carrying the layer's thickness as the slicer's outlines do (the volume is their area
+                // times it).
+                var outlines = new System.Collections.Generic.List<Chunk>();
+                var points = new System.Collections.Generic.List<DoublePoint>();
+                foreach (var span in spans) {
+                    points.Add(new DoublePoint(span.Start.X, span.Start.Y));
+                    if (span.End.X == points[0].X && span.End.Y == points[0].Y) {
+                        outlines.Add(new Chunk(points, LayerZ, 0, false, LayerIndex, false, Guid.Empty, Guid.Empty, ThicknessMm));
+                        points = new System.Collections.Generic.List<DoublePoint>();
+                    }
+                }
+                AssignItems(outlines);
                 SetTrailer(reader.ReadBytes(8));
             }
         } else using (var buffer = new System.IO.MemoryStream()) { stream.CopyTo(buffer); SetEncodedData(buffer.ToArray()); };

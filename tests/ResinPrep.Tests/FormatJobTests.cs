@@ -391,6 +391,25 @@ public class FormatJobTests : IDisposable
     }
 
     [Fact]
+    public void VectorPwszLayerReadBackKeepsItsOutlinesAndWritesTheSameEntryAgain()
+    {
+        if (ThemeConfig.GetTitleLabel() == null) ThemeConfig.ApplyDefaults();
+        PrintJob job = Write(SliceFormat.PWSZ_Vector);
+        string name = EncodedStringTable.LookupString(-2032627207) + 10 + EncodedStringTable.LookupString(-2032627247);
+        var entry = new MemoryStream();
+        using (var zip = System.IO.Compression.ZipFile.OpenRead(job.Path)) zip.GetEntry(name).Open().CopyTo(entry);
+        // Read as the job's reader reads a layer entry of that name, then written again as the job writes it.
+        var layer = new MeshBlock(name, 10, 2.5f, 10f, 1f, 0f, 0f);
+        layer.ReadFrom(new MemoryStream(entry.ToArray()), (SliceBase)job);
+        // The cube's section: one outline of 8 corners (each side two triangles).
+        Chunk outline = Assert.Single(layer.GetChunkList());
+        Assert.Equal(new[] { 8, 0, 0, 20, 20 }, new[] { outline.PointList.Count, outline.Min.X, outline.Min.Y, outline.Max.X, outline.Max.Y }.Select(System.Convert.ToInt32));
+        var again = new MemoryStream();
+        layer.WriteTo(again, (SliceBase)job);
+        Assert.Equal(entry.ToArray(), again.ToArray());
+    }
+
+    [Fact]
     public void DiagnosingAReadBackJobFindsAnUnsupportedIslandAndTheLargeAreas()
     {
         var job = Read(new CtbFormat(Write(SliceFormat.CTB).Path));
