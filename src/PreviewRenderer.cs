@@ -155,7 +155,7 @@ internal sealed class PreviewRenderer {
     /// </summary>
     public SkiaSharp.SKSizeI MeasureLayout() {
         float height = 2f * GetPadding();
-        float maxWidth = float.MinValue;
+        float maxWidth = 0f;
         foreach (DrawableBase item in Items) {
             SkiaSharp.SKSize size = item.MeasureSize(this);
             height += size.Height + GetRowSpacing();
@@ -165,7 +165,7 @@ internal sealed class PreviewRenderer {
         height -= GetRowSpacing();
         // Shrinks only when the widest item is more than 10 px narrower than the current width.
         // For example, at width 350, padding 10 and a 200 px widest item, the width becomes 220.
-        // With no items maxWidth stays float.MinValue, so this branch is taken on an empty list.
+        // With no items maxWidth stays 0, so an empty list shrinks to the two paddings.
         if (maxWidth < GetWidth() - 10) {
             SetWidth((int) (maxWidth + 2f * GetPadding()));
         }

@@ -1,4 +1,5 @@
 using System.IO;
+using System.Linq;
 using FCore.pelleria;
 using Xunit;
 
@@ -17,5 +18,17 @@ public class FormatAuditJobTests
         string extension = EncodedStringTable.LookupString(-2032528659);
         Assert.Equal(Path.Combine(Path.GetTempPath(), "v4") + EncodedStringTable.LookupString(-2032509585) + extension, job.Path);
         Assert.Equal(extension, ExporterBase.GetFileExtension(SliceFormat.CXDLP_V4, null));
+    }
+
+    [Fact]
+    public void PreviewWithEmptyTextRendersAPaddingSizedBitmap()
+    {
+        // The shared preview renderer as the theme makes it (300 px wide, padding and row spacing 10), its text cleared.
+        var renderer = new PreviewRenderer(300, SkiaSharp.SKColors.Gray, 1f, 12f);
+        renderer.SetText(string.Empty);
+        using (SkiaSharp.SKBitmap bitmap = renderer.RenderBitmap())
+        {
+            Assert.Equal(new[] { 20, 10 }, new[] { bitmap.Width, bitmap.Height });
+        }
     }
 }
