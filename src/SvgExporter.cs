@@ -353,7 +353,10 @@ internal sealed class SvgExporter : FileScanBase
         }
 
         // A contour whose first point lies inside another queued contour is moved to the back.
-        // This way containing contours are written before the ones they contain.
+        // This way containing contours are written before the ones they contain. Once every
+        // queued contour has been moved back in turn (overlapping contours, each starting inside
+        // another), the next one is written as it comes.
+        int moved = 0;
         while (polies.Count > 0)
         {
             List<Point2D> temp = polies.Dequeue();
@@ -366,11 +369,13 @@ internal sealed class SvgExporter : FileScanBase
                     break;
                 }
             }
-            if (was == true)
+            if (was == true && moved <= polies.Count)
             {
                 polies.Enqueue(temp);
+                moved++;
                 continue;
             }
+            moved = 0;
             // by points
             WritePolygons(file, temp);
         }
