@@ -30,8 +30,8 @@ internal sealed class ModelExporter : ExportTask
 
         if (!updateManifest())
         {
-            // A failed manifest update passes true to the callback. Every other outcome, including
-            // full success, passes false.
+            // A failed step passes true to the callback; only full success passes false, as
+            // the other exports do.
             completionCallback?.Invoke(true, null);
 
             return;
@@ -39,21 +39,21 @@ internal sealed class ModelExporter : ExportTask
 
         if (!saveProject())
         {
-            completionCallback?.Invoke(false, null);
+            completionCallback?.Invoke(true, null);
 
             return;
         }
 
         if (!exportModels())
         {
-            completionCallback?.Invoke(false, null);
+            completionCallback?.Invoke(true, null);
 
             return;
         }
 
         if (!exportPreview())
         {
-            completionCallback?.Invoke(false, null);
+            completionCallback?.Invoke(true, null);
 
             return;
         }

@@ -126,6 +126,52 @@ public class ExportAuditJobTests
         Assert.Equal(new[] { 1f, 10f, 25.4f, 0.0000254f }, units.Select(SceneState.GetUnitScale));
     }
 
+    /// <summary>
+    /// LaunchCommand's hand-back (ModelExporter, on its own thread) of the opened cube into a new job folder with its models
+    /// folder; its callback's flag and the cube's model file (descriptor, a hidden name) come back. With the preview blocked a
+    /// folder holds the name of the scene preview file, so the last step cannot write it. The folder separator is a hidden
+    /// string too: its stand-in puts the job folder's entries side by side in one temp folder.
+    /// </summary>
+    private static (bool? failed, string info) HandedBack(bool previewBlocked)
+    {
+        string root = Path.Combine(Path.GetTempPath(), "mx_" + Path.GetRandomFileName()), dir = Path.Combine(root, "job"), S = FileSystemHelper.GetSeparator();
+        Directory.CreateDirectory(dir + S + EncodedStringTable.LookupString(-2032617444) + S);
+        if (previewBlocked) Directory.CreateDirectory(dir + S + EncodedStringTable.LookupString(-2032468572));
+        var (scene, manifest, models, console) = (SceneState.stlObjects.ToList(), PrintSessionLoader.GetSettings(), PrintSessionLoader.GetModels(), AppStartup.consoleMode);
+        bool? failed = null;
+        try
+        {
+            AppStartup.consoleMode = true;
+            SceneState.stlObjects.Clear();
+            SceneState.stlObjects.Add(FileJobTests.OpenedGroupCube());
+            PrintSessionLoader.SetBaseDirectory(dir);
+            PrintSessionLoader.SetSettings(new ProjectManifest { models = new System.Collections.Generic.List<string>(), modifications = new System.Collections.Generic.List<ChangeLogEntry>() });
+            PrintSessionLoader.SetModels(null);
+            var run = new System.Threading.Thread(() => new ModelExporter((f, message) => failed = f, null).Run(true)) { IsBackground = true };
+            run.Start();
+            Assert.True(run.Join(20000), "export still running");
+            string info = dir + S + EncodedStringTable.LookupString(-2032617724) + S + "1" + S + EncodedStringTable.LookupString(-2032617703);
+            return (failed, File.Exists(info) ? File.ReadAllText(info) : null);
+        }
+        finally
+        {
+            AppStartup.consoleMode = console;
+            SceneState.stlObjects.Clear();
+            SceneState.stlObjects.AddRange(scene);
+            PrintSessionLoader.SetBaseDirectory(null);
+            PrintSessionLoader.SetSettings(manifest);
+            PrintSessionLoader.SetModels(models);
+            Directory.Delete(root, true);
+        }
+    }
+
+    [Fact]
+    public void ModelExportThatCannotWriteItsScenePreviewReportsAFailure()
+    {
+        // The manifest step's failure passes true to the callback; so must a later step's.
+        Assert.Equal(true, HandedBack(true).failed);
+    }
+
     private sealed class FloatNear : System.Collections.Generic.IEqualityComparer<float>
     {
         public bool Equals(float x, float y) => System.Math.Abs(x - y) < 1e-3f;
