@@ -161,8 +161,9 @@ internal sealed class ModelExporter : ExportTask
                 model.supportsUri = null;
             }
 
-            model.volume_mm3 = item.GetVolume();
-            model.surface_mm2 = item.GetSurfaceArea();
+            // Computed here: the cached values stay 0 until a panel or preview asks for them.
+            model.volume_mm3 = item.ComputeVolume();
+            model.surface_mm2 = item.ComputeSurfaceArea();
             // For example, an inkjet height of 20 and a volume of 400 give a ratio of 0.05.
             model.supportRatio = item.GetInkjetHeight() / item.GetVolume();
 

@@ -172,6 +172,14 @@ public class ExportAuditJobTests
         Assert.Equal(true, HandedBack(true).failed);
     }
 
+    [Fact]
+    public void ModelExportOfAFreshlyOpenedCubeWritesItsVolumeAndSurface()
+    {
+        // The 10 x 20 x 30 mm cube as opened, its volume and surface not yet asked for by any panel or preview; no cube support.
+        var model = System.Text.Json.JsonDocument.Parse(HandedBack(false).info).RootElement;
+        Assert.Equal(new[] { 6000f, 2200f, 0f }, new[] { "volume_mm3", "surface_mm2", "supportRatio" }.Select(p => model.GetProperty(p).GetSingle()), new FloatNear());
+    }
+
     private sealed class FloatNear : System.Collections.Generic.IEqualityComparer<float>
     {
         public bool Equals(float x, float y) => System.Math.Abs(x - y) < 1e-3f;
