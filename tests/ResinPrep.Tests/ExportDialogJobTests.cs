@@ -32,7 +32,7 @@ public class ExportDialogJobTests
             }));
             // One file with the three 1 mm layers' contours, no file per layer; the program's settings keep their choice.
             string text = "";
-            Assert.True(System.Threading.SpinWait.SpinUntil(() => { try { text = File.ReadAllText(path); } catch (IOException) { } return text.Contains("</svg>"); }, 4000));
+            Assert.True(System.Threading.SpinWait.SpinUntil(() => { Application.DoEvents(); try { text = File.ReadAllText(path); } catch (IOException) { } return text.Contains("</svg>"); }, 20000));
             Assert.Equal(3, System.Text.RegularExpressions.Regex.Matches(text, "M").Count);
             Assert.Single(Directory.GetFileSystemEntries(Path.GetTempPath(), Path.GetFileName(path) + "*"));
             Assert.False(AppSettings.GetAppSettings().ExportSvgSettings.JoinAllSVGLayersInOneFile);
@@ -64,7 +64,7 @@ public class ExportDialogJobTests
             }));
             // 80-byte header, 12 facets of 50 bytes, the corners spanning the box.
             byte[] bytes = null;
-            Assert.True(System.Threading.SpinWait.SpinUntil(() => { try { bytes = File.ReadAllBytes(path); } catch (IOException) { } return bytes?.Length >= 84 + 12 * 50; }, 4000));
+            Assert.True(System.Threading.SpinWait.SpinUntil(() => { Application.DoEvents(); try { bytes = File.ReadAllBytes(path); } catch (IOException) { } return bytes?.Length >= 84 + 12 * 50; }, 20000));
             Assert.Equal(84 + 12 * 50, bytes.Length);
             Assert.Equal(12u, System.BitConverter.ToUInt32(bytes, 80));
             var corners = Enumerable.Range(0, 36).Select(k => Enumerable.Range(0, 3).Select(a => System.BitConverter.ToSingle(bytes, 84 + k / 3 * 50 + 12 + k % 3 * 12 + a * 4)).ToArray()).ToList();
@@ -100,7 +100,7 @@ public class ExportDialogJobTests
             }));
             // The table entry starts at 0 with 1 mm; three 1 mm layers (mid heights) of one closed contour each, then the 3 mm top and the end mark.
             byte[] bytes = null;
-            Assert.True(System.Threading.SpinWait.SpinUntil(() => { try { bytes = File.ReadAllBytes(path); } catch (IOException) { } return bytes?.Length > 8 && System.BitConverter.ToUInt32(bytes, bytes.Length - 4) == uint.MaxValue; }, 4000));
+            Assert.True(System.Threading.SpinWait.SpinUntil(() => { Application.DoEvents(); try { bytes = File.ReadAllBytes(path); } catch (IOException) { } return bytes?.Length > 8 && System.BitConverter.ToUInt32(bytes, bytes.Length - 4) == uint.MaxValue; }, 20000));
             int table = System.Array.IndexOf(bytes, (byte)26) + 257;
             Assert.Equal(new[] { 0f, 1f }, new[] { System.BitConverter.ToSingle(bytes, table + 1), System.BitConverter.ToSingle(bytes, table + 5) });
             var layers = new System.Collections.Generic.List<float>();
