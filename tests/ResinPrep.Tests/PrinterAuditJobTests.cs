@@ -66,16 +66,10 @@ public class PrinterAuditJobTests
         Assert.DoesNotContain(logged, l => l.EndsWith(EncodedStringTable.LookupString(-2032433836)));
     }
 
-    private static int FreeUdpPort()
-    {
-        using var u = new UdpClient(new IPEndPoint(IPAddress.Loopback, 0));
-        return ((IPEndPoint)u.Client.LocalEndPoint).Port;
-    }
-
     [Fact]
     public void CtbUdpClientStillHearsTheBoardAfterADatagramBeforeItsFirstCommand()
     {
-        int printerPort = FreeUdpPort(), localPort = FreeUdpPort();
+        int printerPort = PrinterJobTests.FreeUdpPort(), localPort = PrinterJobTests.FreeUdpPort();
         using var printer = new CtbUdpPrinterStandIn(printerPort);
         printer.Start();
         Machine before = SceneState.GetMachine();
@@ -101,14 +95,14 @@ public class PrinterAuditJobTests
     {
         // The loopback network's broadcast address stands for the LAN's one the search is sent to without an address.
         var broadcast = IPAddress.Parse("127.255.255.255");
-        int boardPort = FreeUdpPort();
+        int boardPort = PrinterJobTests.FreeUdpPort();
         using var board = new UdpClient(new IPEndPoint(broadcast, boardPort));
         var heard = board.ReceiveAsync();
         Machine before = SceneState.GetMachine();
         SceneState.SetMachine(new Machine { DeviceConnectorMachineAddress = broadcast.ToString() });
         try
         {
-            using var client = new UdpDiscoveryClient(FreeUdpPort(), boardPort);
+            using var client = new UdpDiscoveryClient(PrinterJobTests.FreeUdpPort(), boardPort);
 
             Assert.Empty(client.GetActions());
             Assert.True(heard.Wait(2000));
@@ -123,7 +117,7 @@ public class PrinterAuditJobTests
     [Fact]
     public async System.Threading.Tasks.Task SdcpVideoStartsAgainAfterItWasStopped()
     {
-        using var printer = new SdcpPrinterStandIn(FreeUdpPort(), PrinterJobTests.FreeTcpPort());
+        using var printer = new SdcpPrinterStandIn(PrinterJobTests.FreeUdpPort(), PrinterJobTests.FreeTcpPort());
         printer.Start();
         var client = (PrinterClient)DeviceConnector.Create(FDeviceConnectorType.Chitubox_SDCP);
         var logged = new List<string>();

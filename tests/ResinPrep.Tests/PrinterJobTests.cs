@@ -36,7 +36,7 @@ public class PrinterJobTests
         return port;
     }
 
-    private static int FreeUdpPort()
+    internal static int FreeUdpPort()
     {
         using var u = new UdpClient(new IPEndPoint(IPAddress.Loopback, 0));
         return ((IPEndPoint)u.Client.LocalEndPoint).Port;
