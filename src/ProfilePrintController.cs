@@ -474,10 +474,10 @@ internal sealed partial class ProfilePrintController : PanelBase
                     float scale = global::System.Math.Min(scaleX, scaleY);
                     // Begin and end bracket the scale as one transform on the part.
                     part.BeginTransform(0u);
-                    Vector33 center = part.GetCenter();
-                    // The pivot sits at Z 0, so points on the platform plane stay on it while X
-                    // and Y shrink toward the part centre.
-                    part.ScaleAround(scale, scale, scale, new Vector33(center.X, center.Y, 0f));
+                    // The pivot is the origin the ratios are taken from, so the scaled part lies
+                    // inside the area even when it sat off to one side; at Z 0, points on the
+                    // platform plane stay on it.
+                    part.ScaleAround(scale, scale, scale, new Vector33(0f, 0f, 0f));
                     part.ResetDisplay();
                     part.EndTransform(0u);
                 }
