@@ -314,24 +314,28 @@ internal sealed class ProfileUploader : ChartViewBase
         done_req(false);
         PB.Spacing(0);
         prepare_export(false);
-        await Task.Run(() =>
+        bool sent = await Task.Run(() =>
         {
-            upload_nano(profile, nanoip, platename);
+            return upload_nano(profile, nanoip, platename);
         });
         PB.Spacing(0);
         primarySeries.SetEnabled(true);
         prepare_export(true);
-        // Reached even when upload_nano reported an error, because it catches its own exceptions.
-        // The dialog closes either way.
-        AppHost.GetLogger().Warn(ResourceStrings2.ExportSent(), ResourceStrings2.ExportDone());
+        // upload_nano catches its own exceptions and reports them; the export is only told as sent
+        // when it was. The dialog closes either way.
+        if (sent)
+        {
+            AppHost.GetLogger().Warn(ResourceStrings2.ExportSent(), ResourceStrings2.ExportDone());
+        }
         Model.Close();
     }
 
     /// <summary>
     /// Runs on a worker thread. The bytes come from export type 2 (the prepared file), 0 (STL built
-    /// in memory) or 1 (SLC written to a temp file and read back).
+    /// in memory) or 1 (SLC written to a temp file and read back). Returns whether the upload
+    /// was sent without error.
     /// </summary>
-    private void upload_nano(NanoDLPProfile profile, string nanoip, string platename)
+    private bool upload_nano(NanoDLPProfile profile, string nanoip, string platename)
     {
         byte[] data = null;
         string fileName = string.Empty;
@@ -374,8 +378,10 @@ internal sealed class ProfileUploader : ChartViewBase
             WebClient client = new WebClient();
             Uri uri = new Uri(string.Concat(new string[] { nanoip, ResourceStrings.GetString(1582415318), platename, ResourceStrings.GetString(1582469771), profile.ProfileID.ToString(), ResourceStrings.GetString(1582469813) }));
             client.UploadProgressChanged += upload_progress;
-            // This is the only place the flag is set to true, which ends the wait loop below.
-            client.UploadDataCompleted += (sender, e) => done_req(true);
+            // This is the only place the flag is set to true, which ends the wait loop below. The
+            // completion's error is kept and thrown after the loop, so the catch reports it.
+            Exception uploadError = null;
+            client.UploadDataCompleted += (sender, e) => { uploadError = e.Error; done_req(true); };
             Encoding encoding = Encoding.GetEncoding(ResourceStrings.GetString(1582415356));
             client.Encoding = encoding;
             // The tick count makes the boundary differ between uploads.
@@ -393,6 +399,11 @@ internal sealed class ProfileUploader : ChartViewBase
             {
                 Thread.Sleep(50);
             }
+            if (uploadError != null)
+            {
+                throw uploadError;
+            }
+            return true;
         }
         catch (Exception ep)
         {
@@ -400,6 +411,7 @@ internal sealed class ProfileUploader : ChartViewBase
             {
                 AppHost.GetLogger().Notify(ResourceStrings2.UnknownError() + ResourceStrings.GetString(1582503739) + ep.Message);
             });
+            return false;
         }
     }
 

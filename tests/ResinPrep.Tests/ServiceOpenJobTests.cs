@@ -95,19 +95,18 @@ public class ServiceOpenJobTests
         using var printer = new NanoDlpPrinterStandIn(PrinterJobTests.FreeTcpPort());
         printer.Start();
         string[] listed = null;
+        ImageButton ok = null;
         // Type the address, Reload; with the profiles listed, pick the second and press the upload (OK) button.
         var model = FileJobTests.OpenedStl(BinaryStlBox.Write(new[] { 0f, 0f, 0f }, new[] { 10f, 10f, 10f }));
         AppSettings.LoadedModels.Add(model);
-        // The upload's end, as the job logs it once the upload has returned to the window's thread.
-        string sent = "warning: " + ResourceStrings2.ExportDone() + ": " + ResourceStrings2.ExportSent();
         string[] logged = Logged(() =>
         {
             PrinterJobTests.Modal(() =>
             {
                 new NanoDlpUploadTool().Upload(null);
                 // The OK close starts the upload; its end is posted to the window's thread, whose posts Modal's timer runs: the
-                // messages run until it has logged the end.
-                System.Threading.SpinWait.SpinUntil(() => { Application.DoEvents(); return ((DefaultErrorLogger)AppStartup.GetErrorLogger()).GetEntries().Contains(sent); }, 10000);
+                // messages run until it has ended: something logged and the upload button enabled again.
+                System.Threading.SpinWait.SpinUntil(() => { Application.DoEvents(); return ok.Enabled && ((DefaultErrorLogger)AppStartup.GetErrorLogger()).GetEntries().Any(); }, 10000);
             }, (tick, buttons, form) =>
             {
                 var profiles = PrinterJobTests.Controls(form).OfType<ComboBox>().First();
@@ -120,7 +119,7 @@ public class ServiceOpenJobTests
                 {
                     listed = profiles.Items.Cast<object>().Select(p => profiles.GetItemText(p)).ToArray();
                     profiles.SelectedIndex = 1;
-                    PrinterJobTests.Click(buttons.Single(b => b.DialogResult == DialogResult.OK));
+                    PrinterJobTests.Click(ok = buttons.Single(b => b.DialogResult == DialogResult.OK));
                 }
                 return false;
             });
@@ -129,11 +128,9 @@ public class ServiceOpenJobTests
 
         Assert.Equal(new[] { "1,Standard,50.00,8.00ms", "2,Fine,25.00,6.00ms" }, listed);
         // The STL of the scene is made; the request's text encoding is named by a hidden string (a stand-in limit), so the send
-        // ends in the program's error message and nothing is posted; then the job ends with its export warning.
+        // ends in the program's error message and nothing is posted; the job then tells of no export sent.
         Assert.Equal(new[] { "profiles" }, printer.Received);
-        Assert.Collection(logged,
-            error => Assert.StartsWith("info: " + ResourceStrings2.UnknownError() + ResourceStrings.GetString(1582503739) + "'" + ResourceStrings.GetString(1582415356) + "'", error),
-            warning => Assert.Equal(sent, warning));
+        Assert.StartsWith("info: " + ResourceStrings2.UnknownError() + ResourceStrings.GetString(1582503739) + "'" + ResourceStrings.GetString(1582415356) + "'", Assert.Single(logged));
     }
 
     [Fact]
