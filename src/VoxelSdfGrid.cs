@@ -151,8 +151,8 @@ public sealed class VoxelSdfGrid
     /// <summary>Calculate unsigned distance field from the triangles</summary>
     private void ComputeDistances()
     {
-        // Only this pass uses the normal array. RasterizeCrossings reads corners from the vertex
-        // array too, and face normals from the mesh itself.
+        // RasterizeCrossings reads corners from the vertex array too, and face normals from the
+        // normal array.
         var context = new DistanceSweepContext() { Owner = this }; // holds data for thread use
         #region Locals
         int i, x, y, z, k;
@@ -1066,7 +1066,7 @@ public sealed class VoxelSdfGrid
         {
             // Abort is polled only on every 100th triangle.
             if (index % 100 == 0 && this.Owner.AbortRequested) return; // abort check
-            var ids = this.Owner.mesh.GetTriangles()[index].Vertices; var corners = new[] { this.Owner.vertices[ids.I], this.Owner.vertices[ids.J], this.Owner.vertices[ids.K] }; var normal = this.Owner.mesh.GetFaceNormal(index);
+            var ids = this.Owner.mesh.GetTriangles()[index].Vertices; var corners = new[] { this.Owner.vertices[ids.I], this.Owner.vertices[ids.J], this.Owner.vertices[ids.K] }; var normal = this.Owner.normals[index];
             // Along a +x row, a face whose normal has a positive x component gives -1 and every
             // other face gives +1. For a closed, outward-facing mesh this makes entries add and
             // exits subtract, so the sum is positive only inside.

@@ -473,6 +473,19 @@ public class SceneJobTests
     }
 
     [Fact]
+    public void VoxelGridsSignWithTheirCustomNormalsAndNotTheMeshOnes()
+    {
+        MeshModel model = Cube("cube", new[] { 0f, 0f, 0f }, new[] { 10f, 10f, 10f }).GetMeshes()[0];
+        // Mirrored in x (x -> 10 - x, normals' x negated): each side face now lies where the mesh has its opposite one.
+        Vector3[] mirrored = model.GetTransformedVertices().Select(v => new Vector3(10f - v.X, v.Y, v.Z)).ToArray();
+        Vector3[] normals = model.GetTransformedNormals().Select(n => new Vector3(-n.X, n.Y, n.Z)).ToArray();
+        var voxels = new VoxelSdfGrid(model, 1f, true, 0f, false, true, mirrored, normals);
+        voxels.Generate();
+        // The grid starts at -1: cell (0, 5, 6) is world (-1, 4, 5), 1 outside; (2, 5, 6) is (1, 4, 5), 1 inside.
+        Assert.Equal(new[] { 1f, -1f }, new[] { voxels.Distances[0][5][6], voxels.Distances[2][5][6] }.Select(d => (float)System.Math.Round(d, 3)));
+    }
+
+    [Fact]
     public void IrregularNestingPutsTwoOverlappingCubesApartInsideTheArea() => AppHostLayer(() =>
     {
         AppSettings.SetPrintProfile(new FCore.pelleria.PrintProfile());
