@@ -157,6 +157,7 @@ internal sealed class SupportController : PersistentControl {
         settingsDock.Close(EncodedStringTable.LookupString(-2032600335));
         if (footSettings != null) {
             footSettings.Dispose();
+            footSettings = null;
         }
         FAttachedObjectSettings settings = SceneState.GetSupportProfile().SupportFeetConnectorSettings;
         SupportFootType footType = settingsModel.GetFootType();
@@ -183,6 +184,7 @@ internal sealed class SupportController : PersistentControl {
     protected void UpdateStructureSupport() {
         settingsDock.Close(EncodedStringTable.LookupString(-2032600347));
         structureSettings?.Dispose();
+        structureSettings = null;
         FAttachedObjectSettings settings = null;
         SupportStructureType structureType = settingsModel.GetStructureType();
         if (structureType == SupportStructureType.SinglePoles) {

@@ -104,4 +104,41 @@ public class SupportPanelJobTests
             AppStartup.SetAppController(controller);
         }
     });
+
+    [Fact]
+    public void AutomaticSupportPanelSwitchedToTheDefaultStructureAndNoFootKeepsNoClosedSettingsPanelAndSizesItsDensityFromTheDefaultDiameter() => WindowJobTests.WithShownWindow((window, form) =>
+    {
+        var (machine, print) = (SceneState.GetMachine(), SceneState.GetPrintProfile());
+        var own = new FCore.pelleria.Machine(FCore.pelleria.MachineType.DLP, "m");
+        SceneState.SetMachine(own);
+        SceneState.SetPrintProfile(own.printprofiles[0]);
+        SceneState.SelectSupportProfile(own.supportprofiles[0].SId);
+        try
+        {
+            new SupportCommand().RaiseChanged();
+            var panel = Assert.IsType<SupportController>(window.GetActiveTool());
+            System.Func<string, System.Reflection.FieldInfo> field = name => typeof(SupportController).GetField(name, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+            var model = (SupportSettingsModel)field("settingsModel").GetValue(panel);
+            // The selectors' choices (each raises the model's structure or foot event): a lattice whose top diameter is
+            // edited to 0.7, then the default structure, which has no settings section; a raft foot, then none.
+            model.SetStructureType(FCore.pelleria.SupportStructureType.Lattice);
+            ((System.Collections.Generic.Dictionary<string, IFloatSettings>)typeof(ObjectSettingsPanel).GetField("Floats", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(field("structureSettings").GetValue(panel)))["DiameterTop"].SetWidth(0.7f);
+            model.SetStructureType(FCore.pelleria.SupportStructureType.Default);
+            model.SetFootType(FCore.pelleria.SupportFootType.Raft);
+            model.SetFootType(FCore.pelleria.SupportFootType.None);
+            Assert.Equal(0.5f, panel.GetSupportDiameter());
+            // The density slider moved to 50 % sets the critical density to 4 x 0.5 / 0.5 (OnDensityChanged, SetDensity).
+            var inputs = PrinterJobTests.Controls((System.Windows.Forms.Control)model.RootGroup).ToList();
+            PrinterJobTests.Controls(inputs.OfType<NumericSlider>().Single(c => c.Name == "Density")).OfType<System.Windows.Forms.TrackBar>().Single().Value = 50;
+            Assert.Equal(4f, ((NumericInputControl)inputs.Single(c => c.Name == "CriticalSurfaceDensity")).GetWidth(), 3);
+            Assert.Null(field("structureSettings").GetValue(panel));
+            Assert.Null(field("footSettings").GetValue(panel));
+            window.CloseActiveTool();
+        }
+        finally
+        {
+            SceneState.SetMachine(machine);
+            SceneState.SetPrintProfile(print);
+        }
+    });
 }
