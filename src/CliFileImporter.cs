@@ -221,8 +221,9 @@ internal sealed class CliFileImporter : ImportOperation
         }
         else
         {
-            // Each command is a 16-bit word. Any word other than 127 or 130 is consumed with no
-            // payload read.
+            // Each command is a 16-bit word. 127 starts a layer with a float Z and 130 is a polyline;
+            // 128 and 129 are the same with uint16 fields, and hatches (131 short, 132 long) are
+            // skipped with their payload. Any other word is consumed with no payload read.
             while (reader.BaseStream.Position != reader.BaseStream.Length)
             {
                 var returnedInt = reader.ReadUInt16();
@@ -230,7 +231,7 @@ internal sealed class CliFileImporter : ImportOperation
                 // exactly 2.
                 layersCounter++;
                 // read word -> 2 bytes as int16
-                if (returnedInt == 127)
+                if (returnedInt == 127 || returnedInt == 128)
                 {
                     if (currentLayer.Count > 0)
                     {
@@ -244,7 +245,7 @@ internal sealed class CliFileImporter : ImportOperation
                     if (layersCounter == 2 && currentBatchLayerFirstLayerFound == 0) batchLayersOverlaped = true;
                     // means new layer
                     lastz = z;
-                    z = reader.ReadSingle();
+                    z = returnedInt == 127 ? reader.ReadSingle() : reader.ReadUInt16();
                     z *= dimension;
                     if (batchLayersOverlaped)
                     {
@@ -259,24 +260,24 @@ internal sealed class CliFileImporter : ImportOperation
                     currentLayer = new List<CurvePoint[]>();
                     ProgressReporter.Report(layersCounter, hatch, LocalizedStrings.LocalizedText1402());
                 }
-                else if (returnedInt == 130)
+                else if (returnedInt == 130 || returnedInt == 129)
                 {
-                    var hatchStyle = reader.ReadInt32();
-                    var hatchCounter = reader.ReadInt32();
-                    var hatchBoundaries = reader.ReadInt32();
+                    var hatchStyle = returnedInt == 130 ? reader.ReadInt32() : reader.ReadUInt16();
+                    var hatchCounter = returnedInt == 130 ? reader.ReadInt32() : reader.ReadUInt16();
+                    var hatchBoundaries = returnedInt == 130 ? reader.ReadInt32() : reader.ReadUInt16();
                     var remainingBytes = reader.BaseStream.Length - reader.BaseStream.Position;
-                    // Each point takes 8 bytes, and the count is widened to long so the product
-                    // cannot overflow. For example, 1000 points need 8000 bytes left. A count
-                    // below 1 would give a negative array size.
-                    if (hatchBoundaries < 1 || (long)hatchBoundaries * 2 * sizeof(float) > remainingBytes)
+                    // Each point takes 8 bytes (4 in the short form), and the count is widened to long
+                    // so the product cannot overflow. For example, 1000 points need 8000 bytes left. A
+                    // count below 1 would give a negative array size.
+                    if (hatchBoundaries < 1 || (long)hatchBoundaries * 2 * (returnedInt == 130 ? sizeof(float) : sizeof(ushort)) > remainingBytes)
                         throw new InvalidDataException("Invalid point count " + hatchBoundaries + " in CLI file.");
                     // All points are read so the stream stays aligned. The last point is read but
                     // neither stored nor counted in the bounds.
                     var curveLinePositions = new CurvePoint[hatchBoundaries - 1];
                     for (var i = 0; i < hatchBoundaries; i++)
                     {
-                        var x = reader.ReadSingle() * dimension;
-                        var y = reader.ReadSingle() * dimension;
+                        var x = (returnedInt == 130 ? reader.ReadSingle() : reader.ReadUInt16()) * dimension;
+                        var y = (returnedInt == 130 ? reader.ReadSingle() : reader.ReadUInt16()) * dimension;
                         if (i >= curveLinePositions.Length) continue;
                         var cpos = new Vector33(x, y, lastbatchz);
                         vmaxa = Vector33.Max(cpos, vmaxa);
@@ -287,6 +288,14 @@ internal sealed class CliFileImporter : ImportOperation
                     }
 
                     currentLayer.Add(curveLinePositions);
+                }
+                else if (returnedInt == 131 || returnedInt == 132)
+                {
+                    // Id, count, then a start and an end point per hatch: 4-byte fields in the long
+                    // form, 2-byte in the short.
+                    var width = returnedInt == 132 ? 4 : 2;
+                    reader.ReadBytes(width);
+                    reader.ReadBytes((returnedInt == 132 ? reader.ReadInt32() : reader.ReadUInt16()) * 4 * width);
                 }
             }
         }
