@@ -484,27 +484,38 @@ public class FileJobTests
     }
 
     [Fact]
-    public void BinaryCliImporterSkipsHatchesAndReadsShortLayersAndPolylines()
+    public void BinaryCliImportersSkipHatchesAndReadShortLayersAndPolylines()
     {
-        var bytes = new MemoryStream();
-        var w = new BinaryWriter(bytes);
-        // The header ends with the importer's own marker (the stand-in string table gives its key).
-        w.Write(Encoding.ASCII.GetBytes(ResourceStrings.GetString(1582409069)));
-        w.Write((ushort)127); w.Write(0f);
-        w.Write((ushort)130); w.Write(1); w.Write(0); w.Write(4);
-        foreach (float v in new[] { 0f, 0f, 1f, 0f, 1f, 1f, 0f, 0f }) w.Write(v);
-        w.Write((ushort)132); w.Write(1); w.Write(1);
-        foreach (float v in new[] { 0f, 0f, 1f, 1f }) w.Write(v);
-        w.Write((ushort)128); w.Write((ushort)1);
-        w.Write((ushort)129); w.Write((ushort)1); w.Write((ushort)0); w.Write((ushort)4);
-        foreach (ushort v in new ushort[] { 0, 0, 2, 0, 2, 2, 0, 0 }) w.Write(v);
-        w.Write((ushort)131); w.Write((ushort)1); w.Write((ushort)1);
-        foreach (ushort v in new ushort[] { 0, 0, 2, 2 }) w.Write(v);
+        if (SceneState.GetSettings() == null) SceneState.SetSettings(new FCore.code.PelleRia());
+        // A long layer with a long polyline and a long hatch, then a short layer with a short polyline and a short hatch,
+        // behind the header marker each importer looks for.
+        MemoryStream Cli(string header)
+        {
+            var bytes = new MemoryStream();
+            var w = new BinaryWriter(bytes);
+            w.Write(Encoding.ASCII.GetBytes(header));
+            w.Write((ushort)127); w.Write(0f);
+            w.Write((ushort)130); w.Write(1); w.Write(0); w.Write(4);
+            foreach (float v in new[] { 0f, 0f, 1f, 0f, 1f, 1f, 0f, 0f }) w.Write(v);
+            w.Write((ushort)132); w.Write(1); w.Write(1);
+            foreach (float v in new[] { 0f, 0f, 1f, 1f }) w.Write(v);
+            w.Write((ushort)128); w.Write((ushort)1);
+            w.Write((ushort)129); w.Write((ushort)1); w.Write((ushort)0); w.Write((ushort)4);
+            foreach (ushort v in new ushort[] { 0, 0, 2, 0, 2, 2, 0, 0 }) w.Write(v);
+            w.Write((ushort)131); w.Write((ushort)1); w.Write((ushort)1);
+            foreach (ushort v in new ushort[] { 0, 0, 2, 2 }) w.Write(v);
+            return new MemoryStream(bytes.ToArray());
+        }
+        // The stand-in string table gives CliImporter's marker as its key; the open's CliFileImporter ends its header at $$ENDHEADER.
         var importer = new CliImporter(null, null, "part.cli", false, 0.05f, false, false, 80, false);
-        importer.ParseStream(new MemoryStream(bytes.ToArray()));
-        var layers = ((CurveGroup)importer.importedObjects.Single().GetMeshes().Single()).GetLayers();
-        Assert.Equal(new[] { 0f, 1f }, layers.Keys);
-        Assert.Equal(new[] { 1f, 2f }, layers.Values.Select(l => l.Single().Max(p => p.X)));
+        importer.ParseStream(Cli(ResourceStrings.GetString(1582409069)));
+        var fileImporter = new CliFileImporter(null, null, "part.cli", false, 0.05f, false, false, 80, false);
+        fileImporter.ParseCliData(Cli("$$HEADERSTART\n$$BINARY\n$$ENDHEADER"));
+        foreach (var layers in new[] { ((CurveGroup)importer.importedObjects.Single().GetMeshes().Single()).GetLayers(), ((CurvesDisplay)fileImporter.Objects.Single().GetLayers().Single()).GetLayers() })
+        {
+            Assert.Equal(new[] { 0f, 1f }, layers.Keys);
+            Assert.Equal(new[] { 1f, 2f }, layers.Values.Select(l => l.Single().Max(p => p.X)));
+        }
     }
 
     /// <summary>The user's part in the file dialogs: every dialog is confirmed with the given files.</summary>

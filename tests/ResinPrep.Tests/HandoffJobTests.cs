@@ -187,31 +187,6 @@ public class HandoffJobTests
     }
 
     [Fact]
-    public void CliImportSkipsHatchesAndReadsShortLayersAndPolylines()
-    {
-        if (SceneState.GetSettings() == null) SceneState.SetSettings(new PelleRia());
-        var bytes = new MemoryStream();
-        var w = new BinaryWriter(bytes);
-        w.Write(Encoding.ASCII.GetBytes("$$HEADERSTART\n$$BINARY\n$$ENDHEADER"));
-        // A long layer with a long polyline and a long hatch, then a short layer with a short polyline and a short hatch.
-        w.Write((ushort)127); w.Write(0f);
-        w.Write((ushort)130); w.Write(1); w.Write(0); w.Write(4);
-        foreach (float v in new[] { 0f, 0f, 1f, 0f, 1f, 1f, 0f, 0f }) w.Write(v);
-        w.Write((ushort)132); w.Write(1); w.Write(1);
-        foreach (float v in new[] { 0f, 0f, 1f, 1f }) w.Write(v);
-        w.Write((ushort)128); w.Write((ushort)1);
-        w.Write((ushort)129); w.Write((ushort)1); w.Write((ushort)0); w.Write((ushort)4);
-        foreach (ushort v in new ushort[] { 0, 0, 2, 0, 2, 2, 0, 0 }) w.Write(v);
-        w.Write((ushort)131); w.Write((ushort)1); w.Write((ushort)1);
-        foreach (ushort v in new ushort[] { 0, 0, 2, 2 }) w.Write(v);
-        var importer = new CliFileImporter(null, null, "part.cli", false, 0.05f, false, false, 80, false);
-        importer.ParseCliData(new MemoryStream(bytes.ToArray()));
-        var layers = ((CurvesDisplay)importer.Objects.Single().GetLayers().Single()).GetLayers();
-        Assert.Equal(new[] { 0f, 1f }, layers.Keys);
-        Assert.Equal(new[] { 1f, 2f }, layers.Values.Select(l => l.Single().Max(p => p.X)));
-    }
-
-    [Fact]
     public void CliImportAsAMeshClosesAPartOfTwoLayers()
     {
         if (SceneState.GetSettings() == null) SceneState.SetSettings(new PelleRia());
